@@ -1,0 +1,48 @@
+using UnityEngine;
+
+namespace Zenlebex.Framework
+{
+    public enum SceneType
+    {
+        None,
+        Classroom,
+        Battle,
+        PVP,
+        Login
+    }
+
+    public enum SceneControllerType
+    {
+        BattleSceneController,
+        ClassroomController,
+        PVPSceneController,
+        LoginController
+    }
+
+    public enum SceneControllerState
+    {
+        /// <summary>
+        /// NULL is the default value (zero).
+        /// </summary>
+        NULL,
+        Idle,
+        Loading,
+        Switching,
+        Initializing,
+        InGame,
+        Releasing,
+    }
+}
+
+/// <summary>
+/// Ordinal values follow declaration order.
+/// </summary>
+public enum BuildPlatform
+{
+    WebPlayer,
+    Standalones,
+    IOS,
+    Android,
+    WP8,
+    PS4
+}

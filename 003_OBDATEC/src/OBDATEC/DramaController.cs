@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace OBDATEC
+{
+    public class DramaController : MonoBehaviour
+    {
+        public void OnClicked()
+        {
+
+        }
+    }
+}

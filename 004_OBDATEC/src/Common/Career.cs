@@ -1,0 +1,8 @@
+namespace OBDATEC.Common
+{
+	public enum Career
+	{
+		Light = 1,
+		Dark = 2,
+	}
+}

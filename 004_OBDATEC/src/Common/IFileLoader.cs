@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace OBDATEC.Common
+{
+	public interface IFileLoader
+	{
+		Stream GetStream(string filepath);
+	}
+}

@@ -1,0 +1,9 @@
+using OBDATEC.Common;
+
+namespace OBDATEC.Common
+{
+	public enum InterActiveOrderIndex
+	{
+		InterActive = 0
+	}
+}

@@ -1,0 +1,7 @@
+namespace OBDATEC.Common
+{
+	public enum StorageOwnerIndex
+	{
+		Character = 0,
+	}
+}

@@ -1,0 +1,9 @@
+namespace OBDATEC.Protocol.EntityBase {
+
+	/// <summary>
+	/// Single property key at 0.
+	/// </summary>
+	public enum FieldInfoProp : byte {
+		EffectString = 0,
+	}
+}
