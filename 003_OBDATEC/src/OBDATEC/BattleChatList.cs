@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Protocol.EntityBase;
 using OBDATEC.Common;
+using Zenlebex.Framework;
 
 namespace OBDATEC
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 
 using OBDATEC;
 using OBDATEC.Common;
+using Zenlebex.Framework;
 
 namespace OBDATEC
 {

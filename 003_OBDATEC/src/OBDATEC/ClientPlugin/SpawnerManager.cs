@@ -1,4 +1,5 @@
 using OBDATEC.Common;
+using Zenlebex.Framework;
 
 namespace OBDATEC.ClientPlugin {
     /// <summary>
