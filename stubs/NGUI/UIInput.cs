@@ -1,0 +1,112 @@
+// Stand-in for NGUI's UIInput and UIPopupList: text entry and drop-down choice that keep their value,
+// show it on their label and raise onChange / onSubmit.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+    public enum Validation
+    {
+        None,
+        Integer,
+        Float,
+        Alphanumeric,
+        Username,
+        Name,
+    }
+
+    public static UIInput current;
+
+    public UILabel label;
+    public int characterLimit;
+    public Validation validation = Validation.None;
+    public bool isSelected;
+    public List<EventDelegate> onSubmit = new List<EventDelegate>();
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    [SerializeField]
+    private string mValue = "";
+    [SerializeField]
+    private string mDefaultText = "";
+
+    public string defaultText
+    {
+        get { return mDefaultText; }
+        set
+        {
+            mDefaultText = value;
+            UpdateLabel();
+        }
+    }
+
+    public string value
+    {
+        get { return mValue; }
+        set
+        {
+            string v = value ?? "";
+            if (characterLimit > 0 && v.Length > characterLimit)
+            {
+                v = v.Substring(0, characterLimit);
+            }
+            if (mValue == v)
+            {
+                return;
+            }
+            mValue = v;
+            UpdateLabel();
+            Raise(onChange);
+        }
+    }
+
+    // What pressing Enter does: raises onSubmit.
+    public void Submit()
+    {
+        Raise(onSubmit);
+    }
+
+    private void UpdateLabel()
+    {
+        if (label != null)
+        {
+            label.text = string.IsNullOrEmpty(mValue) ? mDefaultText : mValue;
+        }
+    }
+
+    private void Raise(List<EventDelegate> list)
+    {
+        UIInput previous = current;
+        current = this;
+        EventDelegate.Execute(list);
+        current = previous;
+    }
+}
+
+public class UIPopupList : UIWidgetContainer
+{
+    public static UIPopupList current;
+
+    public List<string> items = new List<string>();
+    public bool isLocalized;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    [SerializeField]
+    private string mSelectedItem;
+
+    public string value
+    {
+        get { return mSelectedItem; }
+        set
+        {
+            if (mSelectedItem == value)
+            {
+                return;
+            }
+            mSelectedItem = value;
+            UIPopupList previous = current;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = previous;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for NGUI's UIProgressBar, UISlider and UIScrollBar: a 0..1 value that raises onChange when
+// it changes.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIProgressBar : UIWidgetContainer
+{
+    public static UIProgressBar current;
+
+    public UIWidget foregroundWidget;
+    public Transform thumb;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    [SerializeField]
+    private float mValue = 1f;
+
+    public float value
+    {
+        get { return mValue; }
+        set
+        {
+            float v = Mathf.Clamp01(value);
+            if (mValue == v)
+            {
+                return;
+            }
+            mValue = v;
+            UIProgressBar previous = current;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = previous;
+        }
+    }
+}
+
+public class UISlider : UIProgressBar { }
+
+public class UIScrollBar : UIProgressBar
+{
+    [SerializeField]
+    private float mSize = 1f;
+
+    public float barSize
+    {
+        get { return mSize; }
+        set { mSize = Mathf.Clamp01(value); }
+    }
+}
