@@ -857,7 +857,7 @@ public class AudioPrefabController : MonoBehaviour
 
         Object file = null;
 
-        if (ConfigManager.ResourceMode == Common.ResourceModeType.AssetBundle)
+        if (ConfigManager.ResourceMode == global::Common.ResourceModeType.LocalAB)
         {
             // In AssetBundle mode, waits for ResourceManager, then falls back to Resources if the
             // asset is not in the Immortality store.
@@ -1009,7 +1009,7 @@ public class AudioPrefabController : MonoBehaviour
     private IEnumerator _releaseAudioBundleByAudioName(string audioName)
     {
         // Bundles exist only in AssetBundle mode, so there is nothing to release otherwise.
-        if (ConfigManager.ResourceMode == Common.ResourceModeType.Resource)
+        if (ConfigManager.ResourceMode == global::Common.ResourceModeType.Resource)
             yield break;
 
 
@@ -1048,7 +1048,7 @@ public class AudioPrefabController : MonoBehaviour
 
     private IEnumerator _releaseAudioBundle(string bundleName)
     {
-        if (ConfigManager.ResourceMode == Common.ResourceModeType.Resource)
+        if (ConfigManager.ResourceMode == global::Common.ResourceModeType.Resource)
             yield break;
 
 

@@ -1,4 +1,3 @@
-using Dependence;
 using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
 using System;
@@ -104,7 +103,7 @@ public class LoginUIController : MonoBehaviour
 
     void Start()
     {        
-        Singleton<GameSystem>.Instance.TimeRecorder[GameSystem.TimeRecordType.BeginGame.ToString()] = DateTime.Now;
+        Singleton<GameSystem>.Instance.TimeRecorder[GameSystem.TimeRecordType.GameTitleTime.ToString()] = DateTime.Now;
 
         if (PlayerPrefs.GetInt("ReStart", 0) == 1)
         {

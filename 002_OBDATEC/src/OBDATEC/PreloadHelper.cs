@@ -190,7 +190,7 @@ namespace OBDATEC
                 yield return null;
             }
 
-            bool useAB = ConfigManager.ResourceMode != Common.ResourceModeType.NONE;
+            bool useAB = ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource;
 
             for (int i = 0; i < resPaths.Length; ++i)
             {				
@@ -231,7 +231,7 @@ namespace OBDATEC
                 yield return null;
             }
 
-            bool useAB = ConfigManager.ResourceMode != Common.ResourceModeType.NONE;
+            bool useAB = ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource;
 
             foreach (PreloadGroup pg in _currentPreloadGroups)
             {
@@ -247,10 +247,10 @@ namespace OBDATEC
                     if (IsEffectPreloadToStore)
                         continue;
 
-                    if (ConfigManager.ResourceMode == Common.ResourceModeType.AB_MEMORY)
+                    if (ConfigManager.ResourceMode == global::Common.ResourceModeType.LocalAB)
                     {
                         IsEffectPreloadToStore = true;
-                        yield return StartCoroutine(ResourceManager.Instance.PreloadEffectAssetAsync(ConfigManager.ResourceMode != Common.ResourceModeType.NONE));
+                        yield return StartCoroutine(ResourceManager.Instance.PreloadEffectAssetAsync(ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource));
                         continue;
                     }
                     IsEffectPreloadToStore = true;
@@ -325,7 +325,7 @@ namespace OBDATEC
                         continue;
                     // In AB_MEMORY mode the Effect assets are not put into pools here; the flag is
                     // still set so they are skipped from now on.
-                    if (ConfigManager.ResourceMode == Common.ResourceModeType.AB_MEMORY)
+                    if (ConfigManager.ResourceMode == global::Common.ResourceModeType.LocalAB)
                     {
                         IsEffectPreloadToPool = true;
                         continue;

@@ -236,7 +236,7 @@ namespace OBDATEC
 						_store.Push (resPath, asset, type);
 					} else {
 						// Both resource modes take the same bundle path.
-						if(ConfigManager.ResourceMode == ResourceModeType.DYNAMIC_CHECK){
+						if(ConfigManager.ResourceMode == ResourceModeType.Remote){
 							yield return StartCoroutine (_bundleLoad (resPath, interrupt));
 						}else{
 							yield return StartCoroutine (_bundleLoad (resPath, interrupt));
@@ -517,10 +517,10 @@ namespace OBDATEC
 				yield return new WaitForSeconds(_resourceManagerWaitingGap);
 			}
 
-			// In OFFLINE_ALL_RESOURCE mode the maps stay empty and _bundleMapValid stays false,
+			// In Resource mode the maps stay empty and _bundleMapValid stays false,
 			// yet Ready still becomes true. Any bundle lookup after that logs an error and returns
 			// null.
-			if(ConfigManager.ResourceMode != ResourceModeType.OFFLINE_ALL_RESOURCE){
+			if(ConfigManager.ResourceMode != ResourceModeType.Resource){
 				while (DownloadManager.Instance.ConfigLoaded == false) {
 					yield return null;
 				}
@@ -733,9 +733,9 @@ namespace OBDATEC
 				string errmsg = "[ResourceManager._bundleLoad] Asset " + resPath + " is not in any bundle.";
 				Debug.LogError(errmsg);
 				LoadingFail(errmsg);
-				// BundelDownloadError is raised only for interrupting loads, so callers without
-				// interrupt learn of the failure only through the callback result.
-				if(interrupt)
+				// BundelDownloadError is raised only for interrupting loads (when someone listens),
+				// so callers without interrupt learn of the failure only through the callback result.
+				if(interrupt && BundelDownloadError != null)
 					BundelDownloadError(errmsg);
 				yield break;
 			}

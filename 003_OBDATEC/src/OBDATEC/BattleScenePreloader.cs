@@ -70,7 +70,7 @@ namespace OBDATEC
         IEnumerator BackgroundPreloading(MapPreloadData preloadData)
         {
             // Asset bundles are used for every resource mode except ProjectResource.
-            bool useAB = ConfigManager.ResourceMode != global::Common.ResourceModeType.ProjectResource;
+            bool useAB = ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource;
             foreach (KeyValuePair<string, HashSet<int>> group in preloadData.SceneData)
             {
                 switch (group.Key)
@@ -82,7 +82,7 @@ namespace OBDATEC
                             {
                                 int modelId = MobMainData.Data[mobId].ModelId;
                                 string path = _mobRootPath + modelId.ToString() + ".prefab";
-                                yield return Singleton<ResourceManager>.Instance.Load(useAB, path);
+                                yield return Singleton<ResourceManager>.Instance.Load(useAB, path, false);
                             }
                             // Counts the item even when its mob id is unknown, so progress still
                             // advances.
@@ -96,7 +96,7 @@ namespace OBDATEC
                             {
                                 int modelId = MobMainData.Data[mobId].ModelId;
                                 string path = _mobRootPath + modelId.ToString() + ".prefab";
-                                yield return Singleton<ResourceManager>.Instance.Load(useAB, path);
+                                yield return Singleton<ResourceManager>.Instance.Load(useAB, path, false);
                             }
                             _completed++;
                         }

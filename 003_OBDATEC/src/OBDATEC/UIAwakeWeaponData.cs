@@ -72,7 +72,7 @@ namespace OBDATEC
             UnityEngine.Object file = null;
             // In asset mode this waits for the ResourceManager. Resources.Load is the fallback
             // when no asset is found or in any other mode.
-            if (ConfigManager.ResourceMode == ResourceModeType.UseAssets)
+            if (ConfigManager.ResourceMode == ResourceModeType.Resource)
             {
                 while (!Singleton<ResourceManager>.Instance.Ready)
                 {

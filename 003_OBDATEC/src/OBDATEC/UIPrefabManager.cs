@@ -228,7 +228,7 @@ namespace OBDATEC
                     yield return StartCoroutine(
                         Zenlebex.Framework.Singleton<ResourceManager>.Instance.GetAssetAsync(
                             ResourceStoreType.PREFAB,
-                            ConfigManager.ResourceMode != Common.ResourceModeType.RM_CLIENT_ONLY,
+                            ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource,
                             path,
                             parent,
                             _asyncCallBack,
@@ -316,7 +316,7 @@ namespace OBDATEC
                 yield return StartCoroutine(
                     Zenlebex.Framework.Singleton<ResourceManager>.Instance.GetAssetAsync(
                         ResourceStoreType.PREFAB,
-                        ConfigManager.ResourceMode != Common.ResourceModeType.RM_CLIENT_ONLY,
+                        ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource,
                         path,
                         parent,
                         _getAssetObjectCallBack,
@@ -389,7 +389,7 @@ namespace OBDATEC
             // bundle wait on each other, and the callbacks rebuild this same key to find the
             // entry.
             string bundlePath = path;
-            if (ConfigManager.ResourceMode != Common.ResourceModeType.RM_CLIENT_ONLY)
+            if (ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource)
             {
                 bundlePath = Zenlebex.Framework.Singleton<ResourceManager>.Instance.GetBundleName(path);
             }
@@ -476,7 +476,7 @@ namespace OBDATEC
                 Debug.LogError("[UIPrefabManager._asyncCallBack] Not find prefab, path: " + path);
             }
             string bundlePath = path;
-            if (ConfigManager.ResourceMode != Common.ResourceModeType.RM_CLIENT_ONLY)
+            if (ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource)
             {
                 bundlePath = Zenlebex.Framework.Singleton<ResourceManager>.Instance.GetBundleName(path);
             }
@@ -525,7 +525,7 @@ namespace OBDATEC
             if (!isSucceed) { downloadedObj = null; }
 
             string bundlePath = path;
-            if (ConfigManager.ResourceMode != Common.ResourceModeType.RM_CLIENT_ONLY)
+            if (ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource)
             {
                 bundlePath = Zenlebex.Framework.Singleton<ResourceManager>.Instance.GetBundleName(path);
             }

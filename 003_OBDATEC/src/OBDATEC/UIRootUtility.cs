@@ -148,7 +148,7 @@ namespace OBDATEC
                 yield return _skipTime;
             }
 
-            if (ConfigManager.ResourceMode == global::Common.ResourceModeType.AssetBundle)
+            if (ConfigManager.ResourceMode == global::Common.ResourceModeType.LocalAB)
             {
                 // In asset-bundle mode, finished download requests are unloaded just before the
                 // intro plays.

@@ -42,7 +42,7 @@ namespace OBDATEC.Common
 
             List<int> tempList = new List<int>();
 
-            DataUtility.EditorForceInit(global::Common.ResourceModeType.Load);
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
             DataUtility.LoadSceneAttributes();
 
             this.Data = BaseData<int, MobMainData>.Data;

@@ -303,7 +303,7 @@ namespace OBDATEC.SkillViewer
             // switch.
             SceneManager.Instance.StartConnect = true;
             StartCoroutine(InitializePool());
-            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Local);
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
         }
 
         private IEnumerator InitializePool()

@@ -194,7 +194,7 @@ namespace Zenlebex.Framework
                 yield return new WaitForSeconds(0.1f);
             }
             // 如果配置表是本地方式加载则不需要下载，配置表下载分为两个阶段，故如果没有加载完该阶段必须等，避免两个阶段重复
-            if (ConfigManager.ResourceMode != ResourceModeType.Local)
+            if (ConfigManager.ResourceMode != ResourceModeType.Resource)
             {
                 yield return StartCoroutine(Singleton<ResourceManager>.Instance.LoadAllAssetsInBundle("Attribute", ResourceStoreType.StoreForPermanent));
             }

@@ -21,7 +21,7 @@ namespace Zenlebex.Framework {
         /// <summary>
         /// 遊戲檔案初始化
         /// </summary>
-        private static void InitAttributesInfo(Common.ResourceModeType resMode) {
+        private static void InitAttributesInfo(global::Common.ResourceModeType resMode) {
             // Only Resource mode reads tables from bundled resources. Every other ResourceModeType
             // value falls back to the disk loader, so adding a new mode needs a branch here if it
             // should not read from disk.

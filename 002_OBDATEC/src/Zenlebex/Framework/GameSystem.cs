@@ -60,7 +60,7 @@ public class GameSystem : Singleton<GameSystem>
         }
 
         // bundleのアセット先読み
-        if (ConfigManager.ResourceMode != global::Common.ResourceModeType.Load)
+        if (ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource)
         {
             yield return StartCoroutine(Singleton<ResourceManager>.Instance.LoadAllAssetsInBundle("Attribute", ResourceStoreType.StoreForPermanent));
         }

@@ -119,7 +119,7 @@ namespace Zenlebex.Framework
         {
             // Local mode loads only scenes in the build settings; any other mode also falls back
             // to downloaded scene bundles.
-            if (ConfigManager.ResourceMode == ResourceModeType.Local)
+            if (ConfigManager.ResourceMode == ResourceModeType.Resource)
             {
                 yield return SceneManager.Instance.StartCoroutine(loadSceneFromResourceAsync(sceneName));
             }
@@ -131,7 +131,7 @@ namespace Zenlebex.Framework
 
         private static void doLoadScene(string sceneName)
         {
-            if (ConfigManager.ResourceMode == ResourceModeType.Local)
+            if (ConfigManager.ResourceMode == ResourceModeType.Resource)
             {
                 loadSceneFromResource(sceneName);
             }

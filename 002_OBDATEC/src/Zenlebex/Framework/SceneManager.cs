@@ -249,7 +249,7 @@ namespace Zenlebex.Framework
                 if (SceneControllers.TryGetValue(controller, out cc))
                 {
                     // 如果是主线场景切换则停止下载
-                    if (ConfigManager.ResourceMode == ResourceModeType.Package)
+                    if (ConfigManager.ResourceMode == ResourceModeType.Remote)
                     {
                         // Background downloads are stopped only in package resource mode, before
                         // the switch starts loading the scene bundle.
