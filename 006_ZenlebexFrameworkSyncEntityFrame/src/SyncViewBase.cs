@@ -288,9 +288,9 @@ namespace Zenlebex.Framework.SyncEntityFramework
 				return;
 			}
 
-			// Include-mode updates are batched until OnAfterTreeUpdated; other modes are sent now,
+			// NoFilter updates are batched until OnAfterTreeUpdated; other modes are sent now,
 			// without the peer that set the props.
-			if (entity.PeerFilter.Mode == SyncEntityPeerFilter<TPeer>.FilterMode.Include)
+			if (entity.PeerFilter.Mode == EntityFilterMode.NoFilter)
 			{
 				if (entity.PropsSetter == null)
 				{
@@ -394,14 +394,14 @@ namespace Zenlebex.Framework.SyncEntityFramework
 
 		protected void RemoveEntities(IEnumerable<SyncEntityBase<TPeer>> entities)
 		{
-			// Include-mode removals are batched into one message to all peers; others go out at
+			// NoFilter removals are batched into one message to all peers; others go out at
 			// once to their filtered peers.
 			bool noPeer = PeerCount == 0;
 			foreach (SyncEntityBase<TPeer> entity in entities)
 			{
 				if (!noPeer)
 				{
-					if (entity.PeerFilter.Mode == SyncEntityPeerFilter<TPeer>.FilterMode.Include)
+					if (entity.PeerFilter.Mode == EntityFilterMode.NoFilter)
 					{
 						_updateEntityIDList.Add(entity.EntityID);
 					}
@@ -554,7 +554,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 					continue;
 				}
 
-				if (entity.PeerFilter.Mode == SyncEntityPeerFilter<TPeer>.FilterMode.Include)
+				if (entity.PeerFilter.Mode == EntityFilterMode.NoFilter)
 				{
 					_updateEntityIDList.Add(entity.EntityID);
 					_updateEntityTypeList.Add(entity.EntityType);
@@ -831,7 +831,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 
 				if (PeerCount > 1)
 				{
-					if (entity.PeerFilter.Mode == SyncEntityPeerFilter<TPeer>.FilterMode.Include)
+					if (entity.PeerFilter.Mode == EntityFilterMode.NoFilter)
 					{
 						_updateEntityIDList.Add(entityID);
 					}

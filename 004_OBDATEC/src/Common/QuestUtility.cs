@@ -563,24 +563,24 @@ namespace Common
                             var coin = r.RewardCoins[j];
                             // A coin ID without a mapped currency key is skipped and the remaining
                             // coins still apply.
-                            if (!Protocol.PlayerAccumulatePropBase.RewardPropsMap.ContainsKey(coin.ID))
+                            if (!global::OBDATEC.Protocol.PlayerAccumulatePropBase.RewardPropsMap.ContainsKey(coin.ID))
                             {
                                 CommonLogger.Error("[QuestUtility.OnBonus] invalid coin.Type = " + coin.ID);
                                 continue;
                             }
 
-                            if (!rewardContainer.CurrencyReward.ContainsKey(Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID]))
+                            if (!rewardContainer.CurrencyReward.ContainsKey(global::OBDATEC.Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID]))
                             {
-                                rewardContainer.CurrencyReward.Add(Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID], coin.Count);
+                                rewardContainer.CurrencyReward.Add(global::OBDATEC.Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID], coin.Count);
                             }
                             else
                             {
-                                rewardContainer.CurrencyReward[Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID]] += coin.Count;
+                                rewardContainer.CurrencyReward[global::OBDATEC.Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID]] += coin.Count;
                             }
 
                             // Among the currencies, only silver is also listed in the client
                             // display data.
-                            if (coin.ID == (int)Protocol.PlayerAccumulatePropBase.PropConstant.Silver)
+                            if (coin.ID == (int)global::OBDATEC.Protocol.PlayerAccumulatePropBase.PropConstant.Silver)
                             {
                                 SetupUIShowRewardInfo(rewardContainer, r.RewardIconName, coin);
                             }
