@@ -206,7 +206,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
         }
         /// <summary>
         /// Unknown property IDs are skipped. When dontSetOutOfDate is false, each property is also
-        /// marked for the next update pass.
+        /// marked for the next update pass; otherwise any value queued for it is dropped.
         /// </summary>
         internal virtual void SetSerializedProps(Dictionary<byte, object> serializedProps, bool dontSetOutOfDate)
         {
@@ -219,6 +219,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
                 // date if dontSetOutOfDate is false.
                 updater.SetSerializedValue(entry.Value);
                 if (!dontSetOutOfDate) updater.NeedUpdate();
+                else this.UpdateTable.Remove(entry.Key);
             }
         }
         internal void Update()

@@ -467,6 +467,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 			{
 				return;
 			}
+			entity.Update();
 			entity.SetSyncView(this);
 
 			EntityTable.Add(entityID, entity);
@@ -538,6 +539,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 				{
 					continue;
 				}
+				entity.Update();
 				entity.SetSyncView(this);
 
 				EntityTable.Add(entityID, entity);
@@ -637,8 +639,8 @@ namespace Zenlebex.Framework.SyncEntityFramework
             }
 
 			entity.PropsSetter = peer;
-			// The second argument is true when other peers exist to relay to.
-			entity.SetSerializedProps(props, PeerCount > 1);
+			// With no other peer to relay to, the props are not marked for sending.
+			entity.SetSerializedProps(props, PeerCount <= 1);
 		}
 
 		public virtual void PeerUpdateEntities(TPeer peer, int[] entityIDArray, Dictionary<byte, object>[] propsArray)
@@ -667,7 +669,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 				return;
 			}
 
-			// This passes true when at most one peer is attached, the reverse of PeerUpdateEntity.
+			// This passes true when at most one peer is attached, as PeerUpdateEntity does.
 			bool singlePeerMode = PeerCount <= 1;
 
 			for (int i = 0; i < entityIDArray.Length; ++i)
