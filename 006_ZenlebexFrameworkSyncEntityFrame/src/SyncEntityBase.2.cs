@@ -119,7 +119,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
                     if (this._blackCacheTable.TryGetValue(peer, out res)) return res;
 
                     // get
-                    if (!this._blackList.Contains(peer)) return this._blackNullCache;
+                    if (this._blackList.Contains(peer)) return this._blackNullCache;
                     res = this._blackNullCache.Remove(peer);
                     
                     // cache
@@ -253,6 +253,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
                                 }
                                 else // BlackList
                                 {
+                                    if (this._blackList == null) this._blackList = new HashSet<TPeer>();
                                     if (!this.BlackListReady)
                                     {
                                         this._view.PeerArray.SplitTo(this._blackList, out this._blackInverseCache, out this._blackNullCache);
@@ -286,6 +287,13 @@ namespace Zenlebex.Framework.SyncEntityFramework
                                 }
                                 else // WhiteList
                                 {
+                                    if (this._whiteList == null) this._whiteList = new HashSet<TPeer>();
+                                    if (!this.WhiteListReady)
+                                    {
+                                        this._view.PeerArray.SplitTo(this._whiteList, out this._whiteNullCache, out this._whiteInverseCache);
+                                        this._whiteCacheTable = new Dictionary<TPeer, TPeer[]>();
+                                    }
+
                                     // send create
                                     TPeer peerServiceProvider = this._view.DefaultPeer;
                                     peerServiceProvider.SendSyncCreateEntity(

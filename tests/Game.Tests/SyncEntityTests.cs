@@ -144,5 +144,109 @@ namespace Game.Tests
             Assert.Equal(new Dictionary<byte, object> { { 0, 80 } }, Assert.Single(updates));
             InProcessServer.Close("127.0.0.1:5901");
         }
+
+        /// <summary>
+        /// A server-side peer that only records to whom the view sends what.
+        /// </summary>
+        public class ListPeer : ISyncPeer<ListPeer>
+        {
+            public string Name;
+            public List<string> Log;
+
+            private void Record(string what, ListPeer[] peers)
+            {
+                Log.Add(what + " " + string.Join(",", System.Array.ConvertAll(peers, p => p.Name)));
+            }
+
+            public void AttachView(int viewType, ISyncView<ListPeer> view) { }
+            public void DetachView(int viewType) { }
+            public void SendSyncCreateEntity(int viewType, ListPeer[] peers, int entityID, byte type, Dictionary<byte, object> props) { Record("Create", peers); }
+            public void SendSyncCreateEntities(int viewType, ListPeer[] peers, int[] entityIDArray, byte[] typeArray, Dictionary<byte, object>[] propsArray) { Record("Creates", peers); }
+            public void SendSyncUpdateEntity(int viewType, ListPeer[] peers, int entityID, Dictionary<byte, object> props) { Record("Update", peers); }
+            public void SendSyncUpdateEntities(int viewType, ListPeer[] peers, int[] entityIDArray, Dictionary<byte, object>[] propsArray) { Record("Updates", peers); }
+            public void SendSyncEntityRPC(int viewType, ListPeer[] peers, int entityID, byte funcID, object[] param) { Record("RPC", peers); }
+            public void SendSyncRemoveEntity(int viewType, ListPeer[] peers, int entityID) { Record("Remove", peers); }
+            public void SendSyncRemoveEntities(int viewType, ListPeer[] peers, int[] entityIDArray) { Record("Removes", peers); }
+        }
+
+        public class ListView : SyncViewBase<ListPeer>
+        {
+            public ListView() : base(1)
+            {
+            }
+
+            public ListEntity Create()
+            {
+                return (ListEntity)CreateEntity(0);
+            }
+
+            protected override void OnPeerAttached(ListPeer peer) { }
+            protected override void OnPeerDetached(ListPeer peer) { }
+
+            protected override SyncEntityBase<ListPeer> OnCreateEntityFromView(int entityID, byte entityType, object state)
+            {
+                return new ListEntity(entityID, entityType);
+            }
+
+            protected override SyncEntityBase<ListPeer> OnCreateEntityFromPeer(ListPeer peer, int entityID, byte entityType, Dictionary<byte, object> serializedProps)
+            {
+                return null;
+            }
+        }
+
+        public class ListEntity : SyncEntityBase<ListEntity, ListPeer, ListView>
+        {
+            public ListEntity(int entityID, byte entityType) : base(entityID, entityType, null)
+            {
+            }
+
+            [EntityRPC(ID = 1)]
+            private bool Ping()
+            {
+                return true;
+            }
+        }
+
+        private static ListView ViewWithPeers(List<string> log, out ListPeer[] peers)
+        {
+            ListView view = new ListView();
+            peers = new[] { new ListPeer { Name = "A", Log = log }, new ListPeer { Name = "B", Log = log }, new ListPeer { Name = "C", Log = log } };
+            foreach (ListPeer peer in peers)
+            {
+                view.AttachPeer(peer);
+            }
+            return view;
+        }
+
+        [Fact]
+        public void BlackListedPeerDoesNotGetRelayedRPC()
+        {
+            List<string> log = new List<string>();
+            ListPeer[] peers;
+            ListView view = ViewWithPeers(log, out peers);
+            ListEntity entity = view.Create();
+            entity.PeerFilter.BlackListAdd(peers[0]);
+            entity.PeerFilter.Mode = EntityFilterMode.UseBlackList;
+            log.Clear();
+
+            view.PeerEntityRPC(peers[1], entity.EntityID, 1, new object[0]);
+
+            Assert.Equal(new[] { "RPC C" }, log);
+        }
+
+        [Fact]
+        public void SwitchingBetweenWhiteAndBlackListSendsCreateAndRemove()
+        {
+            List<string> log = new List<string>();
+            ListPeer[] peers;
+            ListView view = ViewWithPeers(log, out peers);
+            ListEntity entity = view.Create();
+            entity.PeerFilter.WhiteListAdd(peers[0]);
+            entity.PeerFilter.Mode = EntityFilterMode.UseWhiteList;
+            entity.PeerFilter.Mode = EntityFilterMode.UseBlackList;
+            entity.PeerFilter.Mode = EntityFilterMode.UseWhiteList;
+
+            Assert.Equal(new[] { "Create A,B,C", "Remove B,C", "Create B,C", "Remove ", "Create ", "Remove B,C" }, log);
+        }
     }
 }
