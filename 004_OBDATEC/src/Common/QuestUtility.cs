@@ -540,9 +540,9 @@ namespace Common
             {
                 var rewards = MissionReward.RandomData[randomDataID];
                 // The roll is uniform in 1..10000. Rates are cumulative, and a row wins once the
-                // running total exceeds the roll. For example, rates 3000 and 7000 give the first
-                // row rolls 1..2999. At most one row is awarded per ID. If the rates add up to
-                // 10000 or less, some rolls give nothing, such as a roll of exactly 10000.
+                // running total reaches the roll. For example, rates 3000 and 7000 give the first
+                // row rolls 1..3000. At most one row is awarded per ID. If the rates add up to
+                // less than 10000, the highest rolls give nothing.
                 var rand = _randomControl.Next(1, 10001);
 
                 int rate = 0;
@@ -551,7 +551,7 @@ namespace Common
                 {
                     var r = rewards[i];                    
                     rate += r.Rate;
-                    if (rate > rand)
+                    if (rate >= rand)
                     {
                         for (var z = 0; z < r.RewardItems.Count; z++)
                         {

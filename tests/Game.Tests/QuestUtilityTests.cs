@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using Common;
+using LitJson;
+using OBDATEC.Common;
+using Xunit;
+using Zenlebex.Framework.Util;
+
+namespace Game.Tests
+{
+    [Collection("Tables")]
+    public class QuestUtilityTests
+    {
+        private static void LoadTables()
+        {
+            TextLoader loader = new TextLoader();
+            loader.Files["Scene"] = "ID\tRankType\tRankS\tRankA\tRankB\n1\t1\t60\t120\t180\n2\t2\t30\t20\t10\n";
+            loader.Files["Reward"] = "ID\tRandomID\tRate\tIcon\tCoin\tCount\tItem\tCount\n1\t50\t10000\tnpc01\t1\t5\t2001\t3\n";
+            loader.Files["Usable"] = "ID\tName\n2001\tPotion\n";
+            BaseData.RegisterLoader(loader);
+            BaseData<int, SceneMain>.FilePath = "Scene";
+            BaseData<int, SceneMain>.Load();
+            BaseData<int, MissionReward>.FilePath = "Reward";
+            BaseData<int, MissionReward>.Load();
+            BaseData<int, UsableItemData>.FilePath = "Usable";
+            BaseData<int, UsableItemData>.Load();
+        }
+
+        [Fact]
+        public void RankFollowsTheSceneThresholds()
+        {
+            LoadTables();
+
+            Assert.Equal((int)RankType.RANKB, QuestUtility.CalculateRank(JsonMapper.ToObject("{\"MissionID\":1,\"Time\":150}")));
+            Assert.Equal((int)RankType.RANKC, QuestUtility.CalculateRank(JsonMapper.ToObject("{\"MissionID\":1,\"Time\":200}")));
+            Assert.Equal((int)RankType.RANKA, QuestUtility.CalculateRank(JsonMapper.ToObject("{\"MissionID\":2,\"KillCount\":25}")));
+        }
+
+        [Fact]
+        public void FullRateRewardIsAlwaysGiven()
+        {
+            LoadTables();
+            const int rolls = 50000;
+            List<int> rewardIDs = new List<int>();
+            for (int i = 0; i < rolls; i++)
+            {
+                rewardIDs.Add(50);
+            }
+            QuestUtility.RewardContainer container = new QuestUtility.RewardContainer(1, 0, 0);
+
+            QuestUtility.RewardHandler(rewardIDs, new List<int>(), ref container);
+
+            Assert.Equal(5 * rolls, container.CurrencyReward["Silver"]);
+            Assert.Equal(2001, container.RewardDataCache[1]);
+            Assert.Equal(2 * rolls, container.RewardDataForClient.Count);
+        }
+    }
+}
