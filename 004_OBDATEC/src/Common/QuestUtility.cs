@@ -540,9 +540,9 @@ namespace Common
             {
                 var rewards = MissionReward.RandomData[randomDataID];
                 // The roll is uniform in 1..10000. Rates are cumulative, and a row wins once the
-                // running total exceeds the roll. For example, rates 3000 and 7000 give the first
-                // row rolls 1..2999. At most one row is awarded per ID. If the rates add up to
-                // 10000 or less, some rolls give nothing, such as a roll of exactly 10000.
+                // running total reaches the roll. For example, rates 3000 and 7000 give the first
+                // row rolls 1..3000. At most one row is awarded per ID. If the rates add up to
+                // less than 10000, the highest rolls give nothing.
                 var rand = _randomControl.Next(1, 10001);
 
                 int rate = 0;
@@ -551,7 +551,7 @@ namespace Common
                 {
                     var r = rewards[i];                    
                     rate += r.Rate;
-                    if (rate > rand)
+                    if (rate >= rand)
                     {
                         for (var z = 0; z < r.RewardItems.Count; z++)
                         {
@@ -563,24 +563,24 @@ namespace Common
                             var coin = r.RewardCoins[j];
                             // A coin ID without a mapped currency key is skipped and the remaining
                             // coins still apply.
-                            if (!Protocol.PlayerAccumulatePropBase.RewardPropsMap.ContainsKey(coin.ID))
+                            if (!global::OBDATEC.Protocol.PlayerAccumulatePropBase.RewardPropsMap.ContainsKey(coin.ID))
                             {
                                 CommonLogger.Error("[QuestUtility.OnBonus] invalid coin.Type = " + coin.ID);
                                 continue;
                             }
 
-                            if (!rewardContainer.CurrencyReward.ContainsKey(Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID]))
+                            if (!rewardContainer.CurrencyReward.ContainsKey(global::OBDATEC.Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID]))
                             {
-                                rewardContainer.CurrencyReward.Add(Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID], coin.Count);
+                                rewardContainer.CurrencyReward.Add(global::OBDATEC.Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID], coin.Count);
                             }
                             else
                             {
-                                rewardContainer.CurrencyReward[Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID]] += coin.Count;
+                                rewardContainer.CurrencyReward[global::OBDATEC.Protocol.PlayerAccumulatePropBase.RewardPropsMap[coin.ID]] += coin.Count;
                             }
 
                             // Among the currencies, only silver is also listed in the client
                             // display data.
-                            if (coin.ID == (int)Protocol.PlayerAccumulatePropBase.PropConstant.Silver)
+                            if (coin.ID == (int)global::OBDATEC.Protocol.PlayerAccumulatePropBase.PropConstant.Silver)
                             {
                                 SetupUIShowRewardInfo(rewardContainer, r.RewardIconName, coin);
                             }
