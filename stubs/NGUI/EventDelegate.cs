@@ -31,6 +31,20 @@ public class EventDelegate
         mMethodName = methodName;
     }
 
+    public void Set(MonoBehaviour target, string methodName)
+    {
+        mTarget = target;
+        mMethodName = methodName;
+        mCallback = null;
+    }
+
+    public void Clear()
+    {
+        mTarget = null;
+        mMethodName = null;
+        mCallback = null;
+    }
+
     public bool Execute()
     {
         if (mCallback == null && mTarget != null && !string.IsNullOrEmpty(mMethodName))

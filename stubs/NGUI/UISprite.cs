@@ -75,6 +75,7 @@ public class UISpriteData
 
 public class UIAtlas : MonoBehaviour
 {
+    public Material spriteMaterial;
     public List<UISpriteData> spriteList = new List<UISpriteData>();
 
     public UISpriteData GetSprite(string name)

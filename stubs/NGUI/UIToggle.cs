@@ -32,6 +32,19 @@ public class UIToggle : UIWidgetContainer
         }
     }
 
+    // The toggle of the group that is on, if any.
+    public static UIToggle GetActiveToggle(int group)
+    {
+        foreach (UIToggle toggle in list)
+        {
+            if (toggle.group == group && toggle.value)
+            {
+                return toggle;
+            }
+        }
+        return null;
+    }
+
     private void OnEnable()
     {
         list.Add(this);
