@@ -5,12 +5,21 @@ using Zenlebex.Framework.Logging;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// Every item ID with its item type. Columns: ID, ItemType.
+    /// Every item ID with its item type (OBDATEC.Protocol.ItemType). The item tables add their rows
+    /// as they load; a file of its own (columns: ID, ItemType) may add more.
     /// </summary>
     public class AllItemTypes : BaseData<int, AllItemTypes>
     {
         public int ID { get; private set; }
         public int ItemType { get; private set; }
+
+        public static void Add(int id, int itemType)
+        {
+            AllItemTypes item = new AllItemTypes();
+            item.ID = id;
+            item.ItemType = itemType;
+            Data[id] = item;
+        }
 
         protected override void FileParser(Stream streamData)
         {
@@ -24,10 +33,7 @@ namespace OBDATEC.Common
 
         protected void UnitParser(string[] data)
         {
-            AllItemTypes item = new AllItemTypes();
-            item.ID = int.Parse(data[0]);
-            item.ItemType = int.Parse(data[1]);
-            Data[item.ID] = item;
+            Add(int.Parse(data[0]), int.Parse(data[1]));
         }
     }
 }

@@ -10,6 +10,13 @@ namespace OBDATEC.Common
     public class UnUsableItemData : BaseData<int, UnUsableItemData>
     {
         public int ID { get; private set; }
+        public string Name { get; private set; }
+        public int Quality { get; private set; }
+        public int FilterType { get; private set; }
+        public bool IsThrow { get; private set; }
+        public int MoneyValue { get; private set; }
+        public int ItemBound { get; private set; }
+        public int EnhanceExp { get; private set; }
 
         protected override void FileParser(Stream streamData)
         {
@@ -25,7 +32,15 @@ namespace OBDATEC.Common
         {
             UnUsableItemData item = new UnUsableItemData();
             item.ID = int.Parse(data[(int)UnUsableItemDataParam.ID]);
+            item.Name = data[(int)UnUsableItemDataParam.Name];
+            item.Quality = int.Parse(data[(int)UnUsableItemDataParam.Quality]);
+            item.FilterType = int.Parse(data[(int)UnUsableItemDataParam.FilterType]);
+            item.IsThrow = int.Parse(data[(int)UnUsableItemDataParam.IsThrow]) != 0;
+            item.MoneyValue = int.Parse(data[(int)UnUsableItemDataParam.MoneyValue]);
+            item.ItemBound = int.Parse(data[(int)UnUsableItemDataParam.ItemBound]);
+            item.EnhanceExp = int.Parse(data[(int)UnUsableItemDataParam.EnhanceExp]);
             Data[item.ID] = item;
+            AllItemTypes.Add(item.ID, (int)global::OBDATEC.Protocol.ItemType.UnUsableItem);
         }
     }
 }

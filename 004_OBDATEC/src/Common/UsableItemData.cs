@@ -10,6 +10,17 @@ namespace OBDATEC.Common
     public class UsableItemData : BaseData<int, UsableItemData>
     {
         public int ID { get; private set; }
+        public string Name { get; private set; }
+        public string Icon { get; private set; }
+        public int Quality { get; private set; }
+        public int FilterType { get; private set; }
+        public bool IsUseAtStorageOrKnapsack { get; private set; }
+        public bool IsMoveToShortCut { get; private set; }
+        public bool IsThrow { get; private set; }
+        public int MoneyValue { get; private set; }
+        public int ItemBound { get; private set; }
+        public int EnhanceExp { get; private set; }
+        public int SkillID { get; private set; }
 
         protected override void FileParser(Stream streamData)
         {
@@ -25,7 +36,19 @@ namespace OBDATEC.Common
         {
             UsableItemData item = new UsableItemData();
             item.ID = int.Parse(data[(int)UsableItemDataParam.ID]);
+            item.Name = data[(int)UsableItemDataParam.Name];
+            item.Icon = data[(int)UsableItemDataParam.Icon];
+            item.Quality = int.Parse(data[(int)UsableItemDataParam.Quality]);
+            item.FilterType = int.Parse(data[(int)UsableItemDataParam.FilterType]);
+            item.IsUseAtStorageOrKnapsack = int.Parse(data[(int)UsableItemDataParam.IsUseAtStorageOrKnapsack]) != 0;
+            item.IsMoveToShortCut = int.Parse(data[(int)UsableItemDataParam.IsMoveToShortCut]) != 0;
+            item.IsThrow = int.Parse(data[(int)UsableItemDataParam.IsThrow]) != 0;
+            item.MoneyValue = int.Parse(data[(int)UsableItemDataParam.MoneyValue]);
+            item.ItemBound = int.Parse(data[(int)UsableItemDataParam.ItemBound]);
+            item.EnhanceExp = int.Parse(data[(int)UsableItemDataParam.EnhanceExp]);
+            item.SkillID = int.Parse(data[(int)UsableItemDataParam.SkillID]);
             Data[item.ID] = item;
+            AllItemTypes.Add(item.ID, (int)global::OBDATEC.Protocol.ItemType.UsableItem);
         }
     }
 }
