@@ -82,7 +82,7 @@ namespace Zenlebex.Framework {
             BaseData<int, EMotion>.FilePath = "00000100_Character_EmotionList";
             BaseData<int, EMotion>.OnLoaded += OnLoaded<EMotion>;
             BaseData<int, PlayerExpData>.FilePath = "00000100_Character_Exp_Data";
-            BaseData<int, PlayerExpData>.OnLoaded += OnLoaded<CourseData>;
+            BaseData<int, PlayerExpData>.OnLoaded += OnLoaded<PlayerExpData>;
             BaseData<int, CourseData>.FilePath = "00000200_Character_Curriculum";
             BaseData<int, CourseData>.OnLoaded += OnLoaded<CourseData>;
             BaseData<int, CharacterMastery>.FilePath = "00000200_Character_Mastery";
