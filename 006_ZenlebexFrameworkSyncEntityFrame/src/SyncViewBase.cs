@@ -288,9 +288,9 @@ namespace Zenlebex.Framework.SyncEntityFramework
 				return;
 			}
 
-			// Include-mode updates are batched until OnAfterTreeUpdated; other modes are sent now,
+			// NoFilter updates are batched until OnAfterTreeUpdated; other modes are sent now,
 			// without the peer that set the props.
-			if (entity.PeerFilter.Mode == SyncEntityPeerFilter<TPeer>.FilterMode.Include)
+			if (entity.PeerFilter.Mode == EntityFilterMode.NoFilter)
 			{
 				if (entity.PropsSetter == null)
 				{
@@ -394,14 +394,14 @@ namespace Zenlebex.Framework.SyncEntityFramework
 
 		protected void RemoveEntities(IEnumerable<SyncEntityBase<TPeer>> entities)
 		{
-			// Include-mode removals are batched into one message to all peers; others go out at
+			// NoFilter removals are batched into one message to all peers; others go out at
 			// once to their filtered peers.
 			bool noPeer = PeerCount == 0;
 			foreach (SyncEntityBase<TPeer> entity in entities)
 			{
 				if (!noPeer)
 				{
-					if (entity.PeerFilter.Mode == SyncEntityPeerFilter<TPeer>.FilterMode.Include)
+					if (entity.PeerFilter.Mode == EntityFilterMode.NoFilter)
 					{
 						_updateEntityIDList.Add(entity.EntityID);
 					}
@@ -467,6 +467,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 			{
 				return;
 			}
+			entity.Update();
 			entity.SetSyncView(this);
 
 			EntityTable.Add(entityID, entity);
@@ -538,6 +539,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 				{
 					continue;
 				}
+				entity.Update();
 				entity.SetSyncView(this);
 
 				EntityTable.Add(entityID, entity);
@@ -554,7 +556,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 					continue;
 				}
 
-				if (entity.PeerFilter.Mode == SyncEntityPeerFilter<TPeer>.FilterMode.Include)
+				if (entity.PeerFilter.Mode == EntityFilterMode.NoFilter)
 				{
 					_updateEntityIDList.Add(entity.EntityID);
 					_updateEntityTypeList.Add(entity.EntityType);
@@ -637,8 +639,8 @@ namespace Zenlebex.Framework.SyncEntityFramework
             }
 
 			entity.PropsSetter = peer;
-			// The second argument is true when other peers exist to relay to.
-			entity.SetSerializedProps(props, PeerCount > 1);
+			// With no other peer to relay to, the props are not marked for sending.
+			entity.SetSerializedProps(props, PeerCount <= 1);
 		}
 
 		public virtual void PeerUpdateEntities(TPeer peer, int[] entityIDArray, Dictionary<byte, object>[] propsArray)
@@ -667,7 +669,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 				return;
 			}
 
-			// This passes true when at most one peer is attached, the reverse of PeerUpdateEntity.
+			// This passes true when at most one peer is attached, as PeerUpdateEntity does.
 			bool singlePeerMode = PeerCount <= 1;
 
 			for (int i = 0; i < entityIDArray.Length; ++i)
@@ -831,7 +833,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 
 				if (PeerCount > 1)
 				{
-					if (entity.PeerFilter.Mode == SyncEntityPeerFilter<TPeer>.FilterMode.Include)
+					if (entity.PeerFilter.Mode == EntityFilterMode.NoFilter)
 					{
 						_updateEntityIDList.Add(entityID);
 					}
