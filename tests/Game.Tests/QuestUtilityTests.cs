@@ -13,9 +13,9 @@ namespace Game.Tests
         private static void LoadTables()
         {
             TextLoader loader = new TextLoader();
-            loader.Files["Scene"] = "ID\tRankType\tRankS\tRankA\tRankB\n1\t1\t60\t120\t180\n2\t2\t30\t20\t10\n";
+            loader.Files["Scene"] = "ID\tName\tMissionGroup\tChapter\tMissionType\tSceneType\tQuestBehavior\tMaxPlayer\tRecommendedLV\tAP\tAPFirstTime\tRankType\tRankS\tRankA\tRankB\tMissionDesc\tEndNPC\tScenePreserveTime\tEventListGroup\tEventListSpriteName\tRaidBossIcon\tStoryChapterBackground\tFailNextQuestID\tDateCheck\tShowItems\tDropOutItems\n1\ts1\t1\t1\t1\t1\t0\t1\t1\t0\t0\t1\t60\t120\t180\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\n2\ts2\t1\t1\t1\t1\t0\t1\t1\t0\t0\t2\t30\t20\t10\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\n";
             loader.Files["Reward"] = "ID\tRandomID\tRate\tIcon\tCoin\tCount\tItem\tCount\n1\t50\t10000\tnpc01\t1\t5\t2001\t3\n";
-            loader.Files["Usable"] = "ID\tName\n2001\tPotion\n";
+            loader.Files["Usable"] = "ID\tName\n2001\tPotion\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0\n";
             BaseData.RegisterLoader(loader);
             BaseData<int, SceneMain>.FilePath = "Scene";
             BaseData<int, SceneMain>.Load();
