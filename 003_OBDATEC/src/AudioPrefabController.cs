@@ -866,7 +866,7 @@ public class AudioPrefabController : MonoBehaviour
                 yield return null;
             }
 
-            file = ResourceManager.Instance.GetAsset(OBDATEC.ResourceStoreType.Immortality, fileName);
+            file = ResourceManager.Instance.GetAsset(OBDATEC.ResourceStoreType.StoreForPermanent, fileName);
             if (file == null)
                 file = Resources.Load(_filePath + fileName);
         }

@@ -79,7 +79,7 @@ namespace OBDATEC
                     yield return null;
                 }
 
-                file = Singleton<ResourceManager>.Instance.GetAsset(ResourceStoreType.AttributeData, fileName);
+                file = Singleton<ResourceManager>.Instance.GetAsset(ResourceStoreType.StoreForPermanent, fileName);
             }
 
             if (file == null)
