@@ -14,7 +14,7 @@ namespace Zenlebex.Framework
         /// When false, UIVisiable and UIEnable do nothing at all, including updating
         /// UIVisiableFlags.
         /// </summary>
-        public bool IsActive = true;
+        public bool IsActive { get; set; } = true;
 
         private Action<int> _clickSkillSlotEvent;
         private Action _clickAttackButtonEvent;
