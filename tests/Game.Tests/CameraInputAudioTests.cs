@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+
+namespace Game.Tests
+{
+    public class CameraInputAudioTests
+    {
+        [Fact]
+        public void CameraAxisIsClampedPerComponentAndZoomPassesUnchanged()
+        {
+            ICameraMediator camera = new BaseCameraMediator();
+            List<Vector2> axes = new List<Vector2>();
+            float zoom = 0f;
+            camera.AddAxisEvent(v => axes.Add(v));
+            camera.AddZoomEvent(z => zoom = z);
+
+            camera.Axis = new Vector2(25f, -30f);
+            camera.Axis = new Vector2(3f, 4f);
+            camera.Zoom = 42f;
+
+            Assert.Equal(new Vector2(10f, -10f), axes[0]);
+            Assert.Equal(new Vector2(3f, 4f), axes[1]);
+            Assert.Equal(42f, zoom);
+        }
+
+        [Fact]
+        public void InactiveJoystickKeepsTheOffsetButTellsNoOneUntilReset()
+        {
+            IJoystickMediator joystick = new BaseJoystickMediator();
+            List<Vector2> told = new List<Vector2>();
+            joystick.AddOffsetEvent(v => told.Add(v));
+
+            joystick.IsActive = false;
+            joystick.Offset = new Vector2(1f, 0f);
+            Assert.Empty(told);
+            Assert.Equal(new Vector2(1f, 0f), joystick.Offset);
+
+            joystick.ResetFlag();
+            joystick.Offset = new Vector2(0f, 1f);
+            Assert.Equal(new Vector2(0f, 1f), Assert.Single(told));
+        }
+    }
+}
