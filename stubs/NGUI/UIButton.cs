@@ -5,6 +5,14 @@ using UnityEngine;
 
 public class UIButton : UIWidgetContainer
 {
+    // Unity gives an instantiated copy its own lists; the copy must not share the original's.
+    internal override Component CloneFor(GameObject owner)
+    {
+        UIButton c = (UIButton)base.CloneFor(owner);
+        c.onClick = new List<EventDelegate>(onClick);
+        return c;
+    }
+
     public static UIButton current;
 
     public List<EventDelegate> onClick = new List<EventDelegate>();

@@ -51,6 +51,14 @@ public class UIEventListener : MonoBehaviour
 
 public class UIEventTrigger : MonoBehaviour
 {
+    // Unity gives an instantiated copy its own lists; the copy must not share the original's.
+    internal override Component CloneFor(GameObject owner)
+    {
+        UIEventTrigger c = (UIEventTrigger)base.CloneFor(owner);
+        c.onClick = new List<EventDelegate>(onClick);
+        return c;
+    }
+
     public static UIEventTrigger current;
     public List<EventDelegate> onClick = new List<EventDelegate>();
 

@@ -5,6 +5,15 @@ using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
+    // Unity gives an instantiated copy its own lists; the copy must not share the original's.
+    internal override Component CloneFor(GameObject owner)
+    {
+        UIInput c = (UIInput)base.CloneFor(owner);
+        c.onSubmit = new List<EventDelegate>(onSubmit);
+        c.onChange = new List<EventDelegate>(onChange);
+        return c;
+    }
+
     public enum Validation
     {
         None,
@@ -84,6 +93,15 @@ public class UIInput : MonoBehaviour
 
 public class UIPopupList : UIWidgetContainer
 {
+    // Unity gives an instantiated copy its own lists; the copy must not share the original's.
+    internal override Component CloneFor(GameObject owner)
+    {
+        UIPopupList c = (UIPopupList)base.CloneFor(owner);
+        c.onChange = new List<EventDelegate>(onChange);
+        c.items = new List<string>(items);
+        return c;
+    }
+
     public static UIPopupList current;
 
     public List<string> items = new List<string>();

@@ -6,6 +6,15 @@ using UnityEngine;
 
 public class UIPlayTween : MonoBehaviour
 {
+    // Unity gives an instantiated copy its own lists; the copy must not share the original's.
+    internal override Component CloneFor(GameObject owner)
+    {
+        UIPlayTween c = (UIPlayTween)base.CloneFor(owner);
+        c.onFinished = new List<EventDelegate>(onFinished);
+        c.mWaiting = new List<UITweener>();
+        return c;
+    }
+
     public static UIPlayTween current;
 
     public GameObject tweenTarget;
@@ -18,7 +27,7 @@ public class UIPlayTween : MonoBehaviour
     public DisableCondition disableWhenFinished = DisableCondition.DoNotDisable;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-    private readonly List<UITweener> mWaiting = new List<UITweener>();
+    private List<UITweener> mWaiting = new List<UITweener>();
     private bool mForward;
 
     private void OnClick()

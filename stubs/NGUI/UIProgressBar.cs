@@ -5,6 +5,14 @@ using UnityEngine;
 
 public class UIProgressBar : UIWidgetContainer
 {
+    // Unity gives an instantiated copy its own lists; the copy must not share the original's.
+    internal override Component CloneFor(GameObject owner)
+    {
+        UIProgressBar c = (UIProgressBar)base.CloneFor(owner);
+        c.onChange = new List<EventDelegate>(onChange);
+        return c;
+    }
+
     public static UIProgressBar current;
 
     public UIWidget foregroundWidget;

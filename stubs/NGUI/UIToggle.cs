@@ -5,6 +5,14 @@ using UnityEngine;
 
 public class UIToggle : UIWidgetContainer
 {
+    // Unity gives an instantiated copy its own lists; the copy must not share the original's.
+    internal override Component CloneFor(GameObject owner)
+    {
+        UIToggle c = (UIToggle)base.CloneFor(owner);
+        c.onChange = new List<EventDelegate>(onChange);
+        return c;
+    }
+
     public static UIToggle current;
     private static readonly List<UIToggle> list = new List<UIToggle>();
 

@@ -45,6 +45,14 @@ namespace AnimationOrTween
 
 public abstract class UITweener : MonoBehaviour
 {
+    // Unity gives an instantiated copy its own lists; the copy must not share the original's.
+    internal override Component CloneFor(GameObject owner)
+    {
+        UITweener c = (UITweener)base.CloneFor(owner);
+        c.onFinished = new List<EventDelegate>(onFinished);
+        return c;
+    }
+
     public enum Method
     {
         Linear,

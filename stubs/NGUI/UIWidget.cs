@@ -4,6 +4,17 @@ using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
+    // Unity gives an instantiated copy its own lists; the copy must not share the original's.
+    internal override Component CloneFor(GameObject owner)
+    {
+        UIRect c = (UIRect)base.CloneFor(owner);
+        c.leftAnchor = Copy(leftAnchor);
+        c.rightAnchor = Copy(rightAnchor);
+        c.bottomAnchor = Copy(bottomAnchor);
+        c.topAnchor = Copy(topAnchor);
+        return c;
+    }
+
     public class AnchorPoint
     {
         public Transform target;
@@ -27,6 +38,13 @@ public abstract class UIRect : MonoBehaviour
     public AnchorPoint rightAnchor = new AnchorPoint();
     public AnchorPoint bottomAnchor = new AnchorPoint();
     public AnchorPoint topAnchor = new AnchorPoint();
+
+    private static AnchorPoint Copy(AnchorPoint a)
+    {
+        AnchorPoint copy = new AnchorPoint();
+        copy.Set(a.target, a.relative, a.absolute);
+        return copy;
+    }
 
     public abstract float alpha { get; set; }
 
