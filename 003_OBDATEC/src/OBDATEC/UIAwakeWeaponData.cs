@@ -72,14 +72,14 @@ namespace OBDATEC
             UnityEngine.Object file = null;
             // In asset mode this waits for the ResourceManager. Resources.Load is the fallback
             // when no asset is found or in any other mode.
-            if (ConfigManager.ResourceMode == ResourceModeType.UseAssets)
+            if (ConfigManager.ResourceMode == ResourceModeType.Resource)
             {
                 while (!Singleton<ResourceManager>.Instance.Ready)
                 {
                     yield return null;
                 }
 
-                file = Singleton<ResourceManager>.Instance.GetAsset(ResourceStoreType.AttributeData, fileName);
+                file = Singleton<ResourceManager>.Instance.GetAsset(ResourceStoreType.StoreForPermanent, fileName);
             }
 
             if (file == null)

@@ -21,7 +21,7 @@ namespace Zenlebex.Framework {
         /// <summary>
         /// 遊戲檔案初始化
         /// </summary>
-        private static void InitAttributesInfo(Common.ResourceModeType resMode) {
+        private static void InitAttributesInfo(global::Common.ResourceModeType resMode) {
             // Only Resource mode reads tables from bundled resources. Every other ResourceModeType
             // value falls back to the disk loader, so adding a new mode needs a branch here if it
             // should not read from disk.
@@ -82,7 +82,7 @@ namespace Zenlebex.Framework {
             BaseData<int, EMotion>.FilePath = "00000100_Character_EmotionList";
             BaseData<int, EMotion>.OnLoaded += OnLoaded<EMotion>;
             BaseData<int, PlayerExpData>.FilePath = "00000100_Character_Exp_Data";
-            BaseData<int, PlayerExpData>.OnLoaded += OnLoaded<CourseData>;
+            BaseData<int, PlayerExpData>.OnLoaded += OnLoaded<PlayerExpData>;
             BaseData<int, CourseData>.FilePath = "00000200_Character_Curriculum";
             BaseData<int, CourseData>.OnLoaded += OnLoaded<CourseData>;
             BaseData<int, CharacterMastery>.FilePath = "00000200_Character_Mastery";
