@@ -55,6 +55,9 @@ namespace Game.Tests
             Assert.Equal(100002, BaseData<int, SkillMainData>.Data[10000201].GroupID);
             Assert.Equal(new List<int> { 10000101 }, SkillMainData.GroupIDToSkillIDList[100001]);
             Assert.Equal(110, CharAttrMainData.DataDict[1][1].ActionPoint);
+            Assert.Equal(2, AwakeUpgradeData.GetInsidePointTotalCount(1, 1));
+            Assert.Single(BaseData<int, AwakeUpgradeData>.Data[1].SkillGroupIDToSkillListDict[100001]);
+            Assert.Equal(1, AwakeGroupData.GetLevelGroupByVertexID(1, 2));
             // Mall, gacha, drama, monsters.
             Assert.Equal(300, BaseData<int, MallTable>.Data[20900403].CurrencyValue);
             Assert.Equal(2, BaseData<int, EggTable>.Data[20900403].ItemList.Count);

@@ -1,0 +1,13 @@
+namespace OBDATEC.Common
+{
+    /// <summary>
+    /// An inner-tree awake vertex: what opening it upgrades (UpgradeProperty) and its parameters,
+    /// e.g. a skill ID in UpgradeParam1.
+    /// </summary>
+    public class AwakeInsideData : AwakeData
+    {
+        public int UpgradeProperty;
+        public string UpgradeParam1;
+        public string UpgradeParam2;
+    }
+}
