@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using Common;
 
 using Zenlebex.Framework.Logging;
 
@@ -29,6 +30,10 @@ namespace OBDATEC.Common
         public int EnhanceAccessoryKind { get; private set; }
         public Dictionary<string, int> CombatAttrData { get; private set; }
         public int EnchantNum { get; private set; }
+        /// <summary>
+        /// The enchant groups this item may roll, with their weights.
+        /// </summary>
+        public WeightedDataList EnchantData { get; private set; }
         public int EnchantMoney { get; private set; }
         public int EnchantItemID { get; private set; }
         public int EnchantItemNum { get; private set; }
@@ -79,6 +84,15 @@ namespace OBDATEC.Common
                 equip.CombatAttrData[attr.ToString()] = int.Parse(data[(int)attr]);
             }
             equip.EnchantNum = int.Parse(data[(int)EquipDataParam.EnchantNum]);
+            List<WeightedData> enchants = new List<WeightedData>();
+            for (int i = (int)EquipDataParam.EnchantGroup1; i <= (int)EquipDataParam.EnchantGroup4; i += 2)
+            {
+                if (int.Parse(data[i]) != 0)
+                {
+                    enchants.Add(new WeightedData() { Content = int.Parse(data[i]), Weight = int.Parse(data[i + 1]) });
+                }
+            }
+            equip.EnchantData = new WeightedDataList(enchants);
             equip.EnchantMoney = int.Parse(data[(int)EquipDataParam.EnchantMoney]);
             equip.EnchantItemID = int.Parse(data[(int)EquipDataParam.EnchantItemID]);
             equip.EnchantItemNum = int.Parse(data[(int)EquipDataParam.EnchantItemNum]);
