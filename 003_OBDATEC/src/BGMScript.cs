@@ -4,8 +4,6 @@ using Zenlebex.Framework;
 using Fabric.Core;
 using OBDATEC;
 using OBDATEC.Common;
-using WB.WBNetwork;
-using Zenlebex.WBServices;
 
 public class BGMScript : MonoBehaviour
 {
