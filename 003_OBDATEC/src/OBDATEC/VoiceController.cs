@@ -1,5 +1,4 @@
 using Common;
-using Dependence;
 using Zenlebex.Framework;
 using System.Collections;
 using System.Collections.Generic;
@@ -164,7 +163,7 @@ namespace OBDATEC
 		{
 			// Stops the last stoppable voice, even when this one is not stoppable.
 			AudioPrefabController.Instance.StopAudio(_lastPlay);
-			AudioPrefabController.Instance.PlayAudio(voiceEventName, AudioPrefabController.AudioType.Voice, playAuto: false);
+			AudioPrefabController.Instance.PlayAudio(voiceEventName, AudioPrefabController.AudioType.Voice, false);
 			if (isStoppable)
 			{
 				_lastPlay = voiceEventName;
@@ -473,7 +472,7 @@ namespace OBDATEC
 			case Voice.Weapon:
 				// The weapon voice plays only in town while the intro camera's main camera is
 				// active.
-				if (Singleton<SceneManager>.Instance.CurrentSceneType != SceneType.Town)
+				if (Singleton<SceneManager>.Instance.CurrentSceneType != SceneType.Classroom)
 				{
 					return false;
 				}
@@ -508,7 +507,7 @@ namespace OBDATEC
 		private void StartPlaying(Voice voice, int param = 0)
 		{
 			string eventName = GetEventName(voice, param);
-			AudioPrefabController.Instance.PlayAudio(eventName, base.gameObject, AudioPrefabController.AudioType.Voice, playAuto: false);
+			AudioPrefabController.Instance.PlayAudio(eventName, base.gameObject, AudioPrefabController.AudioType.Voice, false);
 			_currentVoice = voice;
 			_currentPlay = eventName;
 			_currentPriority = GetPriority(voice);

@@ -60,10 +60,10 @@ namespace Zenlebex.Framework
                 _activeFlag = true;
             }
 
-            if (Common.BaseData<string, Common.Constant>.Data.ContainsKey("CameraTurnSpeed"))
+            if (OBDATEC.Common.BaseData<string, OBDATEC.Common.Constant>.Data.ContainsKey("CameraTurnSpeed"))
             {
                 // The table value is scaled down, e.g. 800 gives 0.08.
-                Speed = Common.BaseData<string, Common.Constant>.Data["CameraTurnSpeed"].Value01 / 10000f;
+                Speed = OBDATEC.Common.BaseData<string, OBDATEC.Common.Constant>.Data["CameraTurnSpeed"].Value01 / 10000f;
             }    
         }
 
