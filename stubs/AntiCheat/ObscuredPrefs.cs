@@ -32,6 +32,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static void DeleteKey(string key) { PlayerPrefs.DeleteKey(Prefix + key); }
 
+        public static void Save() { PlayerPrefs.Save(); }
+
         public static void DeleteAll()
         {
             foreach (string key in PlayerPrefs.KeysStartingWith(Prefix))

@@ -8,9 +8,9 @@ public class UICamera : MonoBehaviour
     public static Vector2 lastTouchPosition = Vector2.zero;
     public static GameObject hoveredObject;
     public static RaycastHit lastHit;
-    public static bool allowMultiTouch = true;
 
     public LayerMask eventReceiverMask = -1;
+    public bool allowMultiTouch = true;
 
     public static UICamera eventHandler
     {
