@@ -30,6 +30,12 @@ namespace OBDATEC.Common
         public int CurrencyValue { get { return Avatars[0].CurrencyValue; } }
         public int Quality { get { return Avatars[0].Quality; } }
         public int IsHairLink { get { return Avatars[0].IsHairLink; } }
+        public int ActionStyleID { get { return Avatars[0].ActionStyleID; } }
+        public int FilterValue { get { return Avatars[0].FilterValue; } }
+        /// <summary>
+        /// Whether the item can be broken down, i.e. gives pieces when it is.
+        /// </summary>
+        public bool IsDecompose { get { return Avatars[0].DecomposeNum > 0; } }
 
         /// <summary>
         /// The item's data for the given gender, or null.
