@@ -153,7 +153,6 @@ namespace UnityEngine
             Application.s_loadedLevelName = name;
             Application.s_loadedLevel = index;
             Time.LevelLoaded();
-            Debug.Log("[Engine] Level loaded: " + name);
             if (index >= 0 && Scenes[index].Value != null) { Scenes[index].Value(); }
             foreach (MonoBehaviour mb in LiveBehaviours())
             {

@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Resources, TextAsset and AssetBundle (the Unity engine is not here):
-// files under the repository's Resources/ folder load as TextAssets; a path with no file loads as
-// a blank placeholder GameObject named after it (prefabs are not shipped).
+// files under the repository's Resources/ folder load as TextAssets. Prefabs are not shipped: a
+// prefab path with no file loads as a blank placeholder GameObject named after it. A prefab path is
+// one asked for as a GameObject, or asked for untyped under "ResourcesAB/" outside its TextAsset
+// folder (where the game keeps its prefabs); any other missing path loads as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,13 +64,19 @@ namespace UnityEngine
                 {
                     obj = new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
                 }
-                else if (path.Length > 0)
+                else if (IsPrefabPath(path, systemTypeInstance))
                 {
                     obj = GameObject.CreateAsset(Path.GetFileName(path));
                 }
                 if (obj != null) { s_cache[path] = obj; }
             }
             return obj != null && systemTypeInstance.IsInstanceOfType(obj) ? obj : null;
+        }
+
+        private static bool IsPrefabPath(string path, Type type)
+        {
+            if (type == typeof(GameObject)) { return true; }
+            return type == typeof(Object) && path.StartsWith("ResourcesAB/") && !path.StartsWith("ResourcesAB/TextAsset/");
         }
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
