@@ -5,7 +5,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// Buff主資料; columns follow BuffMainDataParam. BuffData keeps the raw row, read by column index; the SpecialFunCount blocks after SpecialFunIndex are the buff's special functions.
+    /// Buff主資料; columns follow BuffMainDataParam. BuffData keeps the raw row, read by column index;
+    /// the SpecialFunCount blocks after SpecialFunIndex are the buff's special functions.
     /// </summary>
     public class BuffMainData : BaseData<int, BuffMainData>
     {
@@ -15,7 +16,8 @@ namespace OBDATEC.Common
         /// </summary>
         public string[] BuffData { get; private set; }
         /// <summary>
-        /// Special functions by the condition that runs them; every condition has a list, maybe empty.
+        /// Special functions by the condition that runs them; every condition has a list, maybe
+        /// empty.
         /// </summary>
         public Dictionary<BSFConditionType, List<BuffSpecialFunctionData>> BuffSpecialFunctions { get; private set; }
 

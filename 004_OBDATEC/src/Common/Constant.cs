@@ -3,7 +3,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 常數資料, keyed by name. Value01 to Value08 are numbers, Value09 to Value16 text (colour tags, effect names).
+    /// 常數資料, keyed by name. Value01 to Value08 are numbers, Value09 to Value16 text (colour tags,
+    /// effect names).
     /// </summary>
     public class Constant : BaseData<string, Constant>
     {

@@ -5,7 +5,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 排程資料: when each timed action runs, in cron form; columns follow CronJobDataIndex. A field is "*" or a number.
+    /// 排程資料: when each timed action runs, in cron form; columns follow CronJobDataIndex. A field is
+    /// "*" or a number.
     /// </summary>
     public class CronJobData : BaseData<int, CronJobData>
     {

@@ -5,7 +5,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 鑽石購買資料, keyed by store product ID. Version is the highest row version; the client sends it to ask for a newer table.
+    /// 鑽石購買資料, keyed by store product ID. Version is the highest row version; the client sends it
+    /// to ask for a newer table.
     /// </summary>
     public class DiamondTable : BaseData<string, DiamondTable>
     {
@@ -27,7 +28,8 @@ namespace OBDATEC.Common
         public BuyLimitType DataBuyLimitType { get; private set; }
         public int BuyLimit { get; private set; }
         /// <summary>
-        /// What a purchase gives, count by item kind; the column holds kind:count pairs split by ';'.
+        /// What a purchase gives, count by item kind; the column holds kind:count pairs split by
+        /// ';'.
         /// </summary>
         public Dictionary<int, int> Dict { get; private set; }
 

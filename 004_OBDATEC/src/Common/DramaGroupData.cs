@@ -5,7 +5,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 劇情資料: each drama group is its dramas in file order (actor, action, action parameters split by ';').
+    /// 劇情資料: each drama group is its dramas in file order (actor, action, action parameters split
+    /// by ';').
     /// </summary>
     public class DramaGroupData : BaseData<int, DramaGroupData>
     {

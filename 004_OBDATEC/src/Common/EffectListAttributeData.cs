@@ -3,7 +3,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 特效清單資料 (effect list): the effect names EffectManager may start. Nothing reads a column past the name.
+    /// 特效清單資料 (effect list): the effect names EffectManager may start. Nothing reads a column past
+    /// the name.
     /// </summary>
     public class EffectListAttributeData : BaseData<string, EffectListAttributeData>
     {

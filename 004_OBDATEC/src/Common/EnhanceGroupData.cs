@@ -4,7 +4,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 強化群組資料: the attribute gain per enhance level; columns follow EnhanceGroupDataParam, attributes named by EquipDataParam from HP_MAX on.
+    /// 強化群組資料: the attribute gain per enhance level; columns follow EnhanceGroupDataParam,
+    /// attributes named by EquipDataParam from HP_MAX on.
     /// </summary>
     public class EnhanceGroupData : BaseData<int, EnhanceGroupData>
     {

@@ -4,7 +4,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 飾品經驗資料: the exp each level needs, by quality. DataDictExp[quality][level - 1] is the exp of that level.
+    /// 飾品經驗資料: the exp each level needs, by quality. DataDictExp[quality][level - 1] is the exp of
+    /// that level.
     /// </summary>
     public class EquipExpData : BaseData<int, EquipExpData>
     {

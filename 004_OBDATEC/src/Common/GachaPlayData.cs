@@ -4,7 +4,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 扭蛋演出資料; columns follow GachaPlayDataType. Each row is one animation set of a machine for a star rank.
+    /// 扭蛋演出資料; columns follow GachaPlayDataType. Each row is one animation set of a machine for a
+    /// star rank.
     /// </summary>
     public class GachaPlayData : BaseData<int, GachaPlayData>
     {

@@ -7,7 +7,8 @@ namespace OBDATEC.Common
 {
     /// <summary>
     /// 遊戲內運鏡資料: camera paths as a JSON array, each entry
-    /// {"Key":1,"TargetStyle":0,"States":[{"Duration":1.0,"Position":[x,y,z],"Rotation":[x,y,z,w]}]}.
+    /// {"Key":1,"TargetStyle":0,"States":[{"Duration":1.0,"Position":[x,y,z],"Rotation":[x,y,z,w]}]
+    /// }.
     /// InGameCameraPlayer reads the same form straight from disk.
     /// </summary>
     public class InGameCameraData : BaseData<int, InGameCameraData>

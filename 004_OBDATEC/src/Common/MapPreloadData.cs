@@ -5,7 +5,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 地圖預載資料: the IDs to preload for a scene, by kind ("Mob", …); the column holds kind:id,id;kind:id.
+    /// 地圖預載資料: the IDs to preload for a scene, by kind ("Mob", …); the column holds
+    /// kind:id,id;kind:id.
     /// </summary>
     public class MapPreloadData : BaseData<int, MapPreloadData>
     {

@@ -4,7 +4,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// RP獎勵資料: the stage rewards of each career, keyed by group. Columns: group ID, then RpPresentType's columns.
+    /// RP獎勵資料: the stage rewards of each career, keyed by group. Columns: group ID, then
+    /// RpPresentType's columns.
     /// </summary>
     public class RpPresentGroupData : BaseData<int, RpPresentGroupData>
     {

@@ -3,7 +3,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 場景元素資料: one map of a scene with its music and loading tips. SceneMainID is set after loading by DataUtility.SetSceneMainIDInSceneElement.
+    /// 場景元素資料: one map of a scene with its music and loading tips. SceneMainID is set after loading
+    /// by DataUtility.SetSceneMainIDInSceneElement.
     /// </summary>
     public class SceneElement : BaseData<int, SceneElement>
     {

@@ -4,7 +4,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 場景群組資料: the scene elements (with their mission elements) a level group picks from; one row a sample.
+    /// 場景群組資料: the scene elements (with their mission elements) a level group picks from; one row a
+    /// sample.
     /// </summary>
     public class SceneGroup : BaseData<int, SceneGroup>
     {

@@ -3,7 +3,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 材質球資料: shader name and up to three texture, colour, int, float and vector properties; columns follow ShaderDataType. A name of "0" marks an unused slot.
+    /// 材質球資料: shader name and up to three texture, colour, int, float and vector properties;
+    /// columns follow ShaderDataType. A name of "0" marks an unused slot.
     /// </summary>
     public class ShaderData : BaseData<int, ShaderData>
     {

@@ -3,7 +3,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 技能傷害資料; columns follow SkillDamageDataIndex. Time, cost and range columns are formula text for SkillCommon.FindParam.
+    /// 技能傷害資料; columns follow SkillDamageDataIndex. Time, cost and range columns are formula text
+    /// for SkillCommon.FindParam.
     /// </summary>
     public class SkillDamageData : BaseData<int, SkillDamageData>
     {

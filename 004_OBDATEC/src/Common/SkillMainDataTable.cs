@@ -5,7 +5,9 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 技能主資料; columns follow SkillMainDataParam up to SpfStart. Each later block of SpfBlockWidth columns is one special function: condition, method ID and its parameters; a condition of 0 ends the list.
+    /// 技能主資料; columns follow SkillMainDataParam up to SpfStart. Each later block of SpfBlockWidth
+    /// columns is one special function: condition, method ID and its parameters; a condition of 0
+    /// ends the list.
     /// </summary>
     public class SkillMainData : BaseData<int, SkillMainData>
     {
@@ -46,7 +48,8 @@ namespace OBDATEC.Common
         public int VoiceType { get; private set; }
         public float VoiceDelay { get; private set; }
         /// <summary>
-        /// Special functions by the condition that runs them; every condition has a list, maybe empty.
+        /// Special functions by the condition that runs them; every condition has a list, maybe
+        /// empty.
         /// </summary>
         public Dictionary<SPFuncConditionType, List<SpecialFunctionData>> SpecialFunctions { get; private set; }
 

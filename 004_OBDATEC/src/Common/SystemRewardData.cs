@@ -4,7 +4,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 系統獎勵資料: rank and score rewards of the leaderboards. DataTable lists the rows of each board in file order.
+    /// 系統獎勵資料: rank and score rewards of the leaderboards. DataTable lists the rows of each board
+    /// in file order.
     /// </summary>
     public class SystemRewardData : BaseData<int, SystemRewardData>
     {
