@@ -1,12 +1,9 @@
 using System;
-using Framework.ForDisplay;
 using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
 using Zenlebex.Framework.ProtocolContract;
 using OBDATEC.Common;
-using OBDATEC.Protocol.Entity.Buff;
 using OBDATEC.Protocol.EntityBase;
-using OBDATEC.Protocol.Message.Response;
 
 namespace OBDATEC.ClientPlugin
 {
@@ -34,7 +31,7 @@ namespace OBDATEC.ClientPlugin
 					
 					// The buff family "10331000" during the tutorial (OnTutorial == 1) gives the
 					// timer its tutorial mode.
-					if(0 == data.BuffData[(int)BuffField.BuffFamilyID].CompareTo("10331000") && AvatarHelper.Instance.OnTutorial == 1)
+					if(0 == data.BuffData[(int)BuffMainDataParam.FamilyID].CompareTo("10331000") && AvatarHelper.Instance.OnTutorial == 1)
 					{
 						isTutorial = true;
 					}
@@ -80,7 +77,7 @@ namespace OBDATEC.ClientPlugin
 			//Tutorial Set
 			bool isTutorial = false;
 			
-			if(0 == data.BuffData[(int)BuffField.BuffFamilyID].CompareTo("10331000") && AvatarHelper.Instance.OnTutorial == 1)
+			if(0 == data.BuffData[(int)BuffMainDataParam.FamilyID].CompareTo("10331000") && AvatarHelper.Instance.OnTutorial == 1)
 			{
 				isTutorial = true;
 			}
@@ -98,7 +95,7 @@ namespace OBDATEC.ClientPlugin
 			// while its effects start.
 			buff.Affect();
 			
-			character.BuffContainer.Add(int.Parse(data.BuffData[(int)BuffField.ID]), buff);
+			character.BuffContainer.Add(int.Parse(data.BuffData[(int)BuffMainDataParam.ID]), buff);
 		}
 	}//end of class BuffFactory
 }

@@ -1,4 +1,3 @@
-using Framework.ForDisplay;
 using OBDATEC.Common;
 
 namespace OBDATEC.ClientPlugin
@@ -30,7 +29,7 @@ namespace OBDATEC.ClientPlugin
 		public int BuffID {
 			get{
 				// These properties parse BuffData on every access; a non-numeric field throws.
-				return int.Parse(_data.BuffData[(int)BuffField.ID]);
+				return int.Parse(_data.BuffData[(int)BuffMainDataParam.ID]);
 			}
 		}
 		
@@ -42,7 +41,7 @@ namespace OBDATEC.ClientPlugin
 		/// </value>
 		public int FamilyID {
 			get{
-				return int.Parse(_data.BuffData[(int)BuffField.BuffFamilyID]);
+				return int.Parse(_data.BuffData[(int)BuffMainDataParam.FamilyID]);
 			}
 		}
 		
@@ -54,7 +53,7 @@ namespace OBDATEC.ClientPlugin
 		/// </value>
 		public int BuffLevel {
 			get{
-				return int.Parse(_data.BuffData[(int)BuffField.Level]);
+				return int.Parse(_data.BuffData[(int)BuffMainDataParam.Level]);
 			}
 		}
 		
@@ -66,19 +65,19 @@ namespace OBDATEC.ClientPlugin
 		/// </value>
 		public int GroupID {
 			get{
-				return int.Parse(_data.BuffData[(int)BuffField.BuffGroupID]);
+				return int.Parse(_data.BuffData[(int)BuffMainDataParam.CheckGroupID]);
 			}
 		}
 
 		public string Name {
 			get{
-				return _data.BuffData[(int)BuffField.BuffName];
+				return _data.BuffData[(int)BuffMainDataParam.Name];
 			}
 		}
 		
 		public string Tip {
 			get{
-				return _data.BuffData[(int)BuffField.Description];
+				return _data.BuffData[(int)BuffMainDataParam.Introduction];
 			}
 		}
 		

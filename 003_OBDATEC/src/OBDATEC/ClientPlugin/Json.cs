@@ -5,7 +5,6 @@ using UnityEngine;
 using Zenlebex.Framework.Logging;
 using Zenlebex.Framework;
 using OBDATEC.Protocol;
-using OBDATEC.Protocol.SkillStrategy;
 using OBDATEC.Protocol.EntityBase;
 using OBDATEC.Common;
 using System.Reflection;
@@ -312,9 +311,9 @@ namespace OBDATEC.ClientPlugin
         {
             // The byte is compared against the enum values. Any other operation type is ignored
             // without error.
-            if (buffType == (int)EnumBuffOperType.ADD)
+            if (buffType == (int)BuffRPCType.AttachBuff)
                 BuffFactory.CreateBuff(buffID, SrcEntity, remainTime);
-            else if (buffType == (int)EnumBuffOperType.REMOVE)
+            else if (buffType == (int)BuffRPCType.DetachBuff)
                 BuffFactory.DestroyBuff(buffID, SrcEntity);
         }
 
@@ -432,7 +431,7 @@ namespace OBDATEC.ClientPlugin
             // ChangeAction always reports SKILLUSED to the same listeners the server skill RPC
             // uses.
             if (_skillStateChangeEvent != null)
-                _skillStateChangeEvent(entityID, actionID, (byte)EnumSkillType.SKILLUSED); // SKILLUSED相当于指令附带正常的效果部分
+                _skillStateChangeEvent(entityID, actionID, (byte)SkillRPCType.StartLaunching); // SKILLUSED相当于指令附带正常的效果部分
         }
 
         public void UseFX(string fxid)
