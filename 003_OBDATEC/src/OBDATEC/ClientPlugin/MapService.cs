@@ -3,7 +3,6 @@ using ExitGames.Client.Photon;
 using Common;
 using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
-using Zenlebex.Framework.PhotonClientUtility.Unity3D;
 using Zenlebex.Framework.ProtocolContract;
 using Zenlebex.Framework.SyncEntityFramework;
 using UnityEngine;
@@ -35,8 +34,8 @@ namespace OBDATEC.ClientPlugin
 
             // Registers Vector3 and DateTime so they can travel as Photon parameters. Each new
             // instance registers them again.
-            PhotonPeer.RegisterType(typeof(Vector3), (byte) CustomTypeId.Vector3, CustomTypeSerializer.SerializeVector3, CustomTypeSerializer.DeserializeVector3);
-            PhotonPeer.RegisterType(typeof(DateTime), (byte) CustomTypeId.DateTime, CustomTypeSerializer.SerializeDateTime, CustomTypeSerializer.DeserializeDateTime);
+            PhotonPeer.RegisterType(typeof(Vector3), (byte) CustomTypeCode.Vector3, CustomTypeSerializer.SerializeVector3, CustomTypeSerializer.DeserializeVector3);
+            PhotonPeer.RegisterType(typeof(DateTime), (byte) CustomTypeCode.DateTime, CustomTypeSerializer.SerializeDateTime, CustomTypeSerializer.DeserializeDateTime);
         }
 
         public ServerPeer Peer
@@ -47,8 +46,6 @@ namespace OBDATEC.ClientPlugin
         // All callbacks shouldn't be null.
         public void AddConnectedEvent(System.Action action)
         {
-            // Connected and disconnected events are multicast here, while the peer-level Add
-            // methods below replace their handler.
             _connectedCallback += action;
         }
 
@@ -64,7 +61,6 @@ namespace OBDATEC.ClientPlugin
 
         public void AddStatusChangedEvent(System.Action<StatusCode> action)
         {
-            // ServerPeer assigns rather than appends, so this replaces the handler Init installed.
             _peer.AddPeerStatusChangedEvent(action);
         }
 
@@ -107,13 +103,6 @@ namespace OBDATEC.ClientPlugin
         public void Connect(string address, string applicationName, System.Action<bool> handler)
         {
             // Ignore handler if it's null.
-            if (!_peer.Connect(address, applicationName))
-            {
-                // When Connect fails immediately, the previous state callback is told false, not
-                // the handler passed to this call.
-                _connectionStateChangeCallback(false);
-                return;
-            }
             if (handler != null)
             {
                 _connectionStateChangeCallback = handler;
@@ -121,6 +110,10 @@ namespace OBDATEC.ClientPlugin
             else
             {
                 _connectionStateChangeCallback = delegate { };
+            }
+            if (!_peer.Connect(address, applicationName))
+            {
+                _connectionStateChangeCallback(false);
             }
         }
 
@@ -204,9 +197,10 @@ namespace OBDATEC.ClientPlugin
                     }
                     break;
                 case StatusCode.EncryptionEstablished:
-                    // _connectedCallback is null unless at least one handler was added, so add one
-                    // before connecting.
-                    _connectedCallback();
+                    if (_connectedCallback != null)
+                    {
+                        _connectedCallback();
+                    }
                     break;
                 case StatusCode.Disconnect:
                     _disconnectProcess();

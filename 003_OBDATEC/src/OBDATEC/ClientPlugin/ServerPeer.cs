@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using Zenlebex.Framework.PhotonClientUtility;
-using Zenlebex.Framework.PhotonClientUtility.Unity3D;
 using Zenlebex.Framework.Logging;
 using Zenlebex.Framework.ProtocolContract;
+using OBDATEC.Protocol;
 
 namespace OBDATEC.ClientPlugin
 {
@@ -21,37 +21,34 @@ namespace OBDATEC.ClientPlugin
         // Should be called at least once before creating an instance of SyncPhotonPeer
         static ServerPeer()
         {
-            // The send and receive parameter codes are the same set, and both sides must use the
-            // same mapping.
-            SetSendCode((byte)ParameterCode.DataType, (byte)ParameterCode.Data, (byte)ParameterCode.ChannelId,
-                        (byte)ParameterCode.Ticket, (byte)ParameterCode.Response, (byte)ParameterCode.Message,
-                        (byte)ParameterCode.Category);
+            // The sync operation and event codes (0 to 6); both sides must use the same mapping.
+            SetSendCode((byte)OpCode.SyncCreateEntity, (byte)OpCode.SyncCreateEntities, (byte)OpCode.SyncUpdateEntity,
+                        (byte)OpCode.SyncUpdateEntities, (byte)OpCode.SyncEntityRPC, (byte)OpCode.SyncRemoveEntity,
+                        (byte)OpCode.SyncRemoveEntities);
 
-            SetReceiveCode((byte)ParameterCode.DataType, (byte)ParameterCode.Data, (byte)ParameterCode.ChannelId,
-                           (byte)ParameterCode.Ticket, (byte)ParameterCode.Response, (byte)ParameterCode.Message,
-                           (byte)ParameterCode.Category);
+            SetReceiveCode((byte)EventCode.SyncCreateEntity, (byte)EventCode.SyncCreateEntities, (byte)EventCode.SyncUpdateEntity,
+                           (byte)EventCode.SyncUpdateEntities, (byte)EventCode.SyncEntityRPC, (byte)EventCode.SyncRemoveEntity,
+                           (byte)EventCode.SyncRemoveEntities);
         }
 
         // All callbacks shouldn't be null.
         public void AddPeerDebugReturnEvent(System.Action<DebugLevel, string> action)
         {
-            // Assigns rather than appends, replacing any existing handler.
-            _peerDebugReturnEvent = action;
+            _peerDebugReturnEvent += action;
         }
 
         public void AddPeerStatusChangedEvent(System.Action<StatusCode> action)
         {
-            PeerStatusChangedEvent = action;
+            PeerStatusChangedEvent += action;
         }
 
         public void AddPeerReturnEvent(System.Action<EventData> action)
         {
-            PeerReturnEvent = action;
+            PeerReturnEvent += action;
         }
 
         public void RemovePeerDebugReturnEvent(System.Action<DebugLevel, string> action)
         {
-            // Removing a delegate that is not the current handler leaves the handler unchanged.
             _peerDebugReturnEvent -= action;
         }
 
