@@ -22,7 +22,7 @@ namespace OBDATEC.Protocol
         {
             RegisterParameterInfo((byte)Param.ProductID, typeof(string));
             RegisterParameterInfo((byte)Param.Data, typeof(string));
-            RegisterParameterInfo((byte)Param.DeviceType, typeof(string));
+            RegisterParameterInfo((byte)Param.DeviceType, typeof(int));
             RegisterParameterInfo((byte)Param.Price, typeof(string));
             RegisterParameterInfo((byte)Param.Guid, typeof(string));
         }
@@ -45,9 +45,9 @@ namespace OBDATEC.Protocol
             set { Parameters[(byte)Param.Data] = value; }
         }
 
-        public string DeviceType
+        public int DeviceType
         {
-            get { return (string)Parameters[(byte)Param.DeviceType]; }
+            get { return (int)Parameters[(byte)Param.DeviceType]; }
             set { Parameters[(byte)Param.DeviceType] = value; }
         }
 
