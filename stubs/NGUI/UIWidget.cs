@@ -136,7 +136,7 @@ public class UIWidget : UIRect
         get { return null; }
     }
 
-    public Vector2 pivotOffset
+    private Vector2 pivotOffset
     {
         get
         {

@@ -5,8 +5,6 @@ namespace UnityEngine
     public partial class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
         public int cullingMask = -1;
         public int eventMask = -1;
