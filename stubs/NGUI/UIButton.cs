@@ -67,11 +67,12 @@ public class UIButton : UIWidgetContainer
 
     protected virtual void OnClick()
     {
-        if (current == null && isEnabled)
+        if (isEnabled)
         {
+            UIButton previous = current;
             current = this;
             EventDelegate.Execute(onClick);
-            current = null;
+            current = previous;
         }
     }
 }
