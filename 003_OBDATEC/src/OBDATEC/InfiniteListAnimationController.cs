@@ -11,7 +11,7 @@ namespace OBDATEC{
 		public int EndIndex = 0;
 		public int DataListCount = 0;
 		public float TweenAnimationUnitDelay = 0.0f;
-		public TweenAnimationType AnimationType = TweenAnimationType.Normal;
+		public TweenAnimationType AnimationType = TweenAnimationType.Start;
 		public Vector3 TweenAnimationUnit = Vector3.zero;
 		public System.Action TweenCallback = null;
 		public List<Vector3> ItemPosList = null;
@@ -63,7 +63,7 @@ namespace OBDATEC{
 			// not called.
 			switch(animationParam.AnimationType)
 			{
-			case TweenAnimationType.Normal:
+			case TweenAnimationType.Start:
 				_isPlayTweenAnimation = true;
 				break;
 			}

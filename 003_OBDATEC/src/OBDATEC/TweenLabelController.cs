@@ -40,7 +40,7 @@ namespace OBDATEC
                         UIUtility.ObjectSetActive(_tweenLabel.gameObject, labelEndState);
                         _isPlayingTween = false;
                     });
-                    _tweenController.PlayTweeners();
+                    _tweenController.PlayTweeners(true);
                 }
                 else
                 {

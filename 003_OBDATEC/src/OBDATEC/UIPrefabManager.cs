@@ -227,7 +227,7 @@ namespace OBDATEC
                     // both instantiates and releases the bundle slot taken in _prepareAsync.
                     yield return StartCoroutine(
                         Zenlebex.Framework.Singleton<ResourceManager>.Instance.GetAssetAsync(
-                            ResourceStoreType.PREFAB,
+                            ResourceStoreType.StoreForScene,
                             ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource,
                             path,
                             parent,
@@ -315,7 +315,7 @@ namespace OBDATEC
                 // which instantiates nothing and ignores parent.
                 yield return StartCoroutine(
                     Zenlebex.Framework.Singleton<ResourceManager>.Instance.GetAssetAsync(
-                        ResourceStoreType.PREFAB,
+                        ResourceStoreType.StoreForScene,
                         ConfigManager.ResourceMode != global::Common.ResourceModeType.Resource,
                         path,
                         parent,
