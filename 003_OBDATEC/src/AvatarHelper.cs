@@ -4,14 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Zenlebex.Framework;
-using Zenlebex.Framework.WBAvatarData;
-using Zenlebex.Framework.WBStatus;
-using Zenlebex.Framework.WBThreePersonCamera;
-using Zenlebex.Framework.Event;
 
 using OBDATEC;
 using OBDATEC.Common;
-using WB.GMHandle;
 using OBDATEC.Protocol;
 
 using Avatar = Zenlebex.Framework.WBAvatarData.Avatar;

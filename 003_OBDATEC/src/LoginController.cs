@@ -1,37 +1,306 @@
+using System;
+using System.Collections.Generic;
+using ExitGames.Client.Photon;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
 using UnityEngine;
+using Zenlebex.Framework;
+using Zenlebex.Framework.Logging;
 
-namespace Zenlebex.Framework
+/// <summary>
+/// Scene controller of the login and role-select scenes, and the login over the network: with the
+/// login data the login UI hands over it connects to ServerIP:Port (AppName), sends OpCode.Login and
+/// handles the login events (role list, name check, role create/delete, ticket, teleport); it also
+/// reconnects after a lost connection.
+/// </summary>
+public class LoginController : BaseSceneController
 {
     /// <summary>
-    /// Scene controller of the login scene. Holds the login data the login UI hands over
-    /// (the encoded account info and the password) for the connect to the server.
+    /// A message the server kept for a role until its next login.
     /// </summary>
-    public class LoginController : BaseSceneController
+    public class LoginMessage
     {
-        public static LoginController Instance { get; private set; }
+        public int MsgId;
+        public List<object> MsgArgs;
+    }
 
-        /// <summary>
-        /// True while logging in again after a lost connection.
-        /// </summary>
-        public bool IsReConnect { get; set; }
+    private const string _loginSceneName = "40000000";
+    private const string _roleSelectSceneName = "40000001";
+    private const string _okButtonMsgID = "188";
 
-        public string AccountInfo { get; private set; }
-        public string Password { get; private set; }
+    public static LoginController Instance { get; private set; }
 
-        public override SceneType Type
+    /// <summary>
+    /// True while logging in again after a lost connection.
+    /// </summary>
+    public bool IsReConnect { get; set; }
+
+    public string AccountInfo { get; private set; }
+    public string Password { get; private set; }
+
+    /// <summary>
+    /// Messages kept for roles, by role name.
+    /// </summary>
+    public Dictionary<string, LoginMessage> LoginCacheMsg = new Dictionary<string, LoginMessage>();
+
+    /// <summary>
+    /// Raised when a lost connection has been logged in again.
+    /// </summary>
+    public event Action OnReconnectedEvent;
+
+    /// <summary>
+    /// The role list of the account (JSON array of WBAvatarData) as the server last sent it.
+    /// </summary>
+    public string RoleList { get; private set; }
+
+    /// <summary>
+    /// The role slots bought on top of the free ones.
+    /// </summary>
+    public int RolesColumn { get; private set; }
+
+    /// <summary>
+    /// Account data sent with the role list (e.g. IsDoneTutorial).
+    /// </summary>
+    public Dictionary<string, object> AccountMiscData { get; private set; }
+
+    /// <summary>
+    /// The last answer to a name check, role creation and role deletion (null: none yet).
+    /// </summary>
+    public bool? IsNameFree { get; private set; }
+    public bool? IsCreateRoleSuccess { get; private set; }
+    public bool? IsDeleteRoleSuccess { get; private set; }
+
+    /// <summary>
+    /// The scene the server last sent the player to.
+    /// </summary>
+    public int TeleportSceneID { get; private set; }
+
+    private bool _isConnecting;
+    private bool _manualDisconnect;
+
+    public override SceneType Type
+    {
+        get { return SceneType.Login; }
+    }
+
+    private void Awake()
+    {
+        Instance = this;
+        RoleList = "[]";
+        AccountMiscData = new Dictionary<string, object>();
+        OnFinishInit += OnSceneInit;
+    }
+
+    public void SetLoginData(string accountInfo, string password)
+    {
+        AccountInfo = accountInfo;
+        Password = password;
+    }
+
+    /// <summary>
+    /// Shows why a login (or the version check) failed: the system message of that number.
+    /// </summary>
+    public static void ShowLoginFailedMsg(int result)
+    {
+        UIWarningInfo.Instance.Show(MessageManager.Instance.GetSysMsgID(result), _okButtonMsgID, null);
+    }
+
+    /// <summary>
+    /// Leaves the server on the game's own decision (timeouts, failed checks) and goes back to the
+    /// login scene.
+    /// </summary>
+    public void ManualDisconected()
+    {
+        Disconnect();
+        IsReConnect = false;
+        SceneSwitcher.CheckPreloadedAndChangeScene(GetType().Name, _loginSceneName, string.Empty);
+    }
+
+    /// <summary>
+    /// A GM disconnect command follows: log in again as after a lost connection.
+    /// </summary>
+    public void OnGMCommandReconnect()
+    {
+        IsReConnect = true;
+    }
+
+    /// <summary>
+    /// Leaves the game for the role-select scene, which logs in again.
+    /// </summary>
+    public void OnReturnCreateAvatar()
+    {
+        Disconnect();
+        IsReConnect = false;
+        SceneSwitcher.CheckPreloadedAndChangeScene(GetType().Name, _roleSelectSceneName, SceneSwitcher.Instance.LoadingScene);
+    }
+
+    private void OnSceneInit(bool isReConnect)
+    {
+        if (!string.IsNullOrEmpty(AccountInfo) && !Services.IsConnected() && !_isConnecting)
         {
-            get { return SceneType.Login; }
+            Connect();
         }
+    }
 
-        private void Awake()
-        {
-            Instance = this;
-        }
+    private static IServerServices Services
+    {
+        get { return Singleton<NetworkManager>.Instance.Services; }
+    }
 
-        public void SetLoginData(string accountInfo, string password)
+    private void Connect()
+    {
+        _isConnecting = true;
+        _manualDisconnect = false;
+        Services.RemoveConnectedEvent(OnConnected);
+        Services.AddConnectedEvent(OnConnected);
+        Services.RemoveDisconnectedEvent(OnDisconnected);
+        Services.AddDisconnectedEvent(OnDisconnected);
+        Services.RemovePeerReturnEvent(OnPeerEvent);
+        Services.AddPeerReturnEvent(OnPeerEvent);
+        Services.Connect(ConfigManager.ServerIP + ":" + ConfigManager.Port, ConfigManager.AppName, OnConnectResult);
+    }
+
+    private void Disconnect()
+    {
+        _manualDisconnect = true;
+        if (Services.IsConnected())
         {
-            AccountInfo = accountInfo;
-            Password = password;
+            Services.Disconnect(null);
         }
+    }
+
+    private void OnConnectResult(bool result)
+    {
+        if (!result)
+        {
+            _isConnecting = false;
+        }
+    }
+
+    private void OnConnected()
+    {
+        _isConnecting = false;
+        string accountInfo = AccountInfo;
+        if (IsReConnect)
+        {
+            Dictionary<string, object> accountArgs = NormalDictCodec.Decode(AccountInfo);
+            accountArgs["isreconnect"] = true.ToString();
+            accountInfo = NormalDictCodec.Encode(accountArgs);
+        }
+        RequestLogin request = new RequestLogin((byte)OpCode.Login);
+        request.AccountInfo = accountInfo;
+        request.Password = Password;
+        Send(request);
+    }
+
+    private void OnDisconnected()
+    {
+        _isConnecting = false;
+        Services.View.Clear();
+        if (_manualDisconnect)
+        {
+            return;
+        }
+        // A lost connection: log in again.
+        IsReConnect = true;
+        Connect();
+    }
+
+    private static void Send(Zenlebex.Framework.ProtocolContract.ProtocolContractBase request)
+    {
+        Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true);
+    }
+
+    private void OnPeerEvent(EventData eventData)
+    {
+        Dictionary<byte, object> parameters = eventData.Parameters ?? new Dictionary<byte, object>();
+        switch ((EventCode)eventData.Code)
+        {
+            case EventCode.ServerStatus:
+                CommonLogger.Debug("[LoginController] server status " + GetParam<int>(parameters, LoginEventParam.Code));
+                break;
+            case EventCode.LoginFailed:
+            case EventCode.GameLoginFailed:
+                Disconnect();
+                IsReConnect = false;
+                ShowLoginFailedMsg(GetParam<int>(parameters, LoginEventParam.Code));
+                break;
+            case EventCode.LoginRoleList:
+                SetRoleList(GetParam<string>(parameters, LoginEventParam.Data));
+                RolesColumn = GetParam<int>(parameters, LoginEventParam.Code);
+                AccountMiscData = NormalDictCodec.Decode(GetParam<string>(parameters, LoginEventParam.Extra) ?? string.Empty);
+                break;
+            case EventCode.LoginName:
+                IsNameFree = GetParam<int>(parameters, LoginEventParam.Code) == 0;
+                if (IsNameFree == false)
+                {
+                    ShowLoginFailedMsg(GetParam<int>(parameters, LoginEventParam.Code));
+                }
+                break;
+            case EventCode.CreateRoleResponse:
+                IsCreateRoleSuccess = GetParam<int>(parameters, LoginEventParam.Code) == 0;
+                if (IsCreateRoleSuccess == true)
+                {
+                    SetRoleList(GetParam<string>(parameters, LoginEventParam.Data));
+                }
+                else
+                {
+                    ShowLoginFailedMsg(GetParam<int>(parameters, LoginEventParam.Code));
+                }
+                break;
+            case EventCode.DeleteRoleResponse:
+                IsDeleteRoleSuccess = GetParam<int>(parameters, LoginEventParam.Code) == 0;
+                if (IsDeleteRoleSuccess == true)
+                {
+                    SetRoleList(GetParam<string>(parameters, LoginEventParam.Data));
+                }
+                break;
+            case EventCode.LoginTicket:
+                RequestGameLogin gameLogin = new RequestGameLogin((byte)OpCode.GameLogin);
+                gameLogin.Ticket = GetParam<string>(parameters, LoginEventParam.Data);
+                Send(gameLogin);
+                break;
+            case EventCode.Teleport:
+                OnTeleport(GetParam<int>(parameters, LoginEventParam.Code));
+                break;
+        }
+    }
+
+    /// <summary>
+    /// The server puts the player in a scene: after a reconnect into the scene already shown the
+    /// scene controller only initializes again; otherwise the game switches to it.
+    /// </summary>
+    private void OnTeleport(int sceneID)
+    {
+        TeleportSceneID = sceneID;
+        if (IsReConnect && SceneManager.Instance.CurrentSceneName == sceneID.ToString())
+        {
+            IsReConnect = false;
+            SceneManager.ReConnect();
+            if (OnReconnectedEvent != null)
+            {
+                OnReconnectedEvent();
+            }
+            return;
+        }
+        IsReConnect = false;
+        SceneSwitcher.Instance.SwitchBySceneMainID(sceneID);
+    }
+
+    private void SetRoleList(string roleList)
+    {
+        RoleList = string.IsNullOrEmpty(roleList) ? "[]" : roleList;
+    }
+
+    private static T GetParam<T>(Dictionary<byte, object> parameters, LoginEventParam key)
+    {
+        object value;
+        if (parameters.TryGetValue((byte)key, out value) && value is T)
+        {
+            return (T)value;
+        }
+        return default(T);
     }
 }

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using OBDATEC.ClientPlugin.API;
-using OBDATEC.ClientPlugin.Asset;
 using OBDATEC.ClientPlugin;
 using Zenlebex.Framework;
 using OBDATEC.Protocol.EntityBase;

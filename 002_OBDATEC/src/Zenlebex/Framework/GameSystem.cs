@@ -82,6 +82,7 @@ public class GameSystem : Singleton<GameSystem>
 
     private void RegisterServices()
     {
+        Singleton<NetworkManager>.Instance.Services = new OBDATEC.ClientPlugin.MapService();
     }
 }
 
