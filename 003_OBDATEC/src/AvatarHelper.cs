@@ -674,7 +674,7 @@ public class AvatarHelper : MonoBehaviour
         //Login
         if (AvatarHelper.Instance.Order != -1)
         {
-            RequestLoginToGame requestToRoleLogin = new RequestLoginToGame((byte)ActionRequest.ActionCode.ROLELOGIN);
+            RequestLoginToGame requestToRoleLogin = new RequestLoginToGame((byte)OpCode.LoginToGame);
 
             // Cast to byte, so a value above 255 wraps around. The same applies to OnTutorial
             // below.
@@ -684,7 +684,7 @@ public class AvatarHelper : MonoBehaviour
 
             // With no network service the request is dropped without notice.
             if (Singleton<NetworkManager>.Instance.Services != null)
-                Singleton<NetworkManager>.Instance.Services.Peer.SendPeerOperationRequest((byte)ActionRequest.ActionCode.ROLELOGIN, requestToRoleLogin.Parameters, true, (byte)0, true);
+                Singleton<NetworkManager>.Instance.Services.Peer.SendPeerOperationRequest((byte)OpCode.LoginToGame, requestToRoleLogin.Parameters, true, (byte)0, true);
         }
     }
     public void OnFadeRequestLogin()

@@ -405,10 +405,10 @@ namespace Zenlebex.Framework
                 AllUIComponent[(int)UIIndex.BottomButton].transform.GetChild(0).GetComponent<UIButton>().isEnabled = false;
                 AllUIComponent[(int)UIIndex.BottomButton].transform.GetChild(0).GetChild(4).gameObject.SetActive(false);
 
-                RequestLoginName result = new RequestLoginName((byte)ZenlebexMessageProtocolCode.RequestLoginName);
+                RequestLoginName result = new RequestLoginName((byte)OpCode.LoginName);
                 result.Name = Container.GetName();
                 if (NetworkManager.Instance.Services != null)
-                    NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)ZenlebexMessageProtocolCode.RequestLoginName, result.Parameters, true, 0, true);
+                    NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)OpCode.LoginName, result.Parameters, true, 0, true);
             }
             else if (CurrentState == (int)UIIndex.Confirm)
             {
@@ -857,10 +857,10 @@ namespace Zenlebex.Framework
             {
                 AvatarHelper.Instance.AssignDeletRoleEvent(OnDeleteRoleEvent);
                 AvatarHelper.Instance.AssignDeletRoleFailedEvent(OnDeleteRoleFailedEvent);
-                RequestLoginDeleteRole result = new RequestLoginDeleteRole((byte)ZenlebexMessageProtocolCode.RequestLoginDeletedRole);
+                RequestLoginDeleteRole result = new RequestLoginDeleteRole((byte)OpCode.LoginDeleteRole);
                 result.RoleIndex = (byte)Container.GetIndex();
                 if (NetworkManager.Instance.Services != null)
-                    NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)ZenlebexMessageProtocolCode.RequestLoginDeletedRole, result.Parameters, true, 0, true);
+                    NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)OpCode.LoginDeleteRole, result.Parameters, true, 0, true);
                 DeleteCheckedWindow.SetActive(false);
                 // The name is kept here because OnDeleteRoleEvent clears the slot data before
                 // formatting the result message.
@@ -1531,9 +1531,9 @@ namespace Zenlebex.Framework
             // only the diamond request goes out.
             if (Container.AvatarDatas.Length <= index)
             {
-                RequestLoginGetDiamond result = new RequestLoginGetDiamond((byte)ZenlebexMessageProtocolCode.RequestLoginGetDiamond);
+                RequestLoginGetDiamond result = new RequestLoginGetDiamond((byte)OpCode.LoginGetDiamond);
                 if (NetworkManager.Instance.Services != null)
-                    NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)ZenlebexMessageProtocolCode.RequestLoginGetDiamond, result.Parameters, true, 0, true);
+                    NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)OpCode.LoginGetDiamond, result.Parameters, true, 0, true);
                 _isChatacterEmpty = true;
                 _isLoadingAvatar = false;
                 return;
@@ -1953,22 +1953,22 @@ namespace Zenlebex.Framework
 
         private void _onRequestTutorialLogin()
         {
-            RequestLoginCreateRole result = new RequestLoginCreateRole((byte)ZenlebexMessageProtocolCode.RequestLoginCreateRole);
+            RequestLoginCreateRole result = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
             result.CreateRoleStr = Container.GetAvatarJson();
             // "0" asks the server to create the role from the avatar JSON. _onRequestBuyRoleSlot
             // sends "1" with no role data.
             result.NewRoleSlotStr = "0";
             AvatarHelper.Instance.Order = Container.GetIndex();
             if (NetworkManager.Instance.Services != null)
-                NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)ZenlebexMessageProtocolCode.RequestLoginCreateRole, result.Parameters, true, 0, true);
+                NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)OpCode.LoginCreateRole, result.Parameters, true, 0, true);
         }
 
         private void _onRequestBuyRoleSlot()
         {
-            RequestLoginCreateRole result = new RequestLoginCreateRole((byte)ZenlebexMessageProtocolCode.RequestLoginCreateRole);
+            RequestLoginCreateRole result = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
             result.NewRoleSlotStr = "1";
             if (NetworkManager.Instance.Services != null)
-                NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)ZenlebexMessageProtocolCode.RequestLoginCreateRole, result.Parameters, true, 0, true);
+                NetworkManager.Instance.Services.Peer.SendPeerOperationRequest((byte)OpCode.LoginCreateRole, result.Parameters, true, 0, true);
         }
 
         private void OnCheckFadeOutTweenAndDestroy()

@@ -1,0 +1,456 @@
+// Stand-in for the game server (not part of the game's scripts): a plain in-process server that the
+// Photon stand-in reaches at the configured address. It keeps accounts and roles in memory and
+// answers each request from its content with the login events (EventCode) and, once the client has
+// loaded its map (OpCode.LoadMapDone), creates the map, player and actor entities with the sync
+// events. The client's calls on its player entity are answered by the handlers in PlayerRPCs and
+// MiscCmds, which later slices extend.
+using System;
+using System.Collections.Generic;
+using ExitGames.Client.Photon;
+using LitJson;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using UnityEngine;
+using Zenlebex.Framework;
+
+namespace GameServerStandIn
+{
+    public class GameServer : InProcessServer
+    {
+        /// <summary>
+        /// The town scene the game starts in.
+        /// </summary>
+        public const int TownSceneID = 40000007;
+        public const int TownMapGroupID = 40901000;
+
+        /// <summary>
+        /// One connected client: its account, the role it plays and its entities.
+        /// </summary>
+        public class Client
+        {
+            public ServerConnection Connection;
+            public Account Account;
+            public WBAvatarData Role;
+            public string Ticket;
+            public int MapEntityID;
+            public int PlayerEntityID;
+            public int ActorEntityID;
+
+            public void SendEvent(EventCode code, Dictionary<byte, object> parameters)
+            {
+                Connection.SendEvent(new EventData { Code = (byte)code, Parameters = parameters });
+            }
+
+            public void SendLoginEvent(EventCode code, int result, string data, string extra)
+            {
+                Dictionary<byte, object> parameters = new Dictionary<byte, object>();
+                parameters[(byte)LoginEventParam.Code] = result;
+                if (data != null)
+                {
+                    parameters[(byte)LoginEventParam.Data] = data;
+                }
+                if (extra != null)
+                {
+                    parameters[(byte)LoginEventParam.Extra] = extra;
+                }
+                SendEvent(code, parameters);
+            }
+
+            public void SendCreateEntity(int entityID, EntityType type, Dictionary<byte, object> props)
+            {
+                SendEvent(EventCode.SyncCreateEntity, new Dictionary<byte, object>
+                {
+                    { 0, (int)ViewType.Game }, { 1, entityID }, { 2, (byte)type }, { 3, props },
+                });
+            }
+
+            public void SendEntityRPC(int entityID, byte funcID, params object[] args)
+            {
+                SendEvent(EventCode.SyncEntityRPC, new Dictionary<byte, object>
+                {
+                    { 0, (int)ViewType.Game }, { 1, entityID }, { 2, funcID }, { 3, args },
+                });
+            }
+
+            public void SendPlayerRPC(PlayerInfoRPC funcID, params object[] args)
+            {
+                SendEntityRPC(PlayerEntityID, (byte)funcID, args);
+            }
+
+            public void SendMiscAck(PlayerInfoRPC_MiscAck subCode, long[] args, string jsonData)
+            {
+                SendPlayerRPC(PlayerInfoRPC.MiscAck, (int)subCode, args ?? new long[0], jsonData ?? string.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Answers to the client's calls on its player entity (PlayerInfoRPC), with their arguments.
+        /// </summary>
+        public readonly Dictionary<PlayerInfoRPC, Action<Client, object[]>> PlayerRPCs = new Dictionary<PlayerInfoRPC, Action<Client, object[]>>();
+
+        /// <summary>
+        /// Answers to the sub-commands of PlayerInfoRPC.MiscCmd: (client, number arguments, JSON).
+        /// </summary>
+        public readonly Dictionary<PlayerInfoRPC_MiscCmd, Action<Client, long[], string>> MiscCmds = new Dictionary<PlayerInfoRPC_MiscCmd, Action<Client, long[], string>>();
+
+        private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
+        private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
+        private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();
+        private int _nextEntityID = 1;
+
+        public GameServer()
+        {
+            _operations[OpCode.Login] = OnLogin;
+            _operations[OpCode.LoginName] = OnLoginName;
+            _operations[OpCode.LoginCreateRole] = OnCreateRole;
+            _operations[OpCode.LoginDeleteRole] = OnDeleteRole;
+            _operations[OpCode.LoginToGame] = OnLoginToGame;
+            _operations[OpCode.GameLogin] = OnGameLogin;
+            _operations[OpCode.LoadMapDone] = OnLoadMapDone;
+            _operations[OpCode.SyncEntityRPC] = OnEntityRPC;
+            PlayerRPCs[PlayerInfoRPC.MiscCmd] = OnMiscCmd;
+        }
+
+        /// <summary>
+        /// Starts a server at the address ("127.0.0.1:5055").
+        /// </summary>
+        public static GameServer Start(string address)
+        {
+            GameServer server = new GameServer();
+            Listen(address, server);
+            return server;
+        }
+
+        public Account FindAccount(string name)
+        {
+            Account account;
+            return _accounts.TryGetValue(name, out account) ? account : null;
+        }
+
+        public override void OnConnected(ServerConnection connection)
+        {
+            _clients[connection] = new Client { Connection = connection };
+        }
+
+        public override void OnDisconnected(ServerConnection connection)
+        {
+            _clients.Remove(connection);
+        }
+
+        public override void OnOperationRequest(ServerConnection connection, OperationRequest request)
+        {
+            Client client;
+            Action<Client, Dictionary<byte, object>> operation;
+            if (!_clients.TryGetValue(connection, out client))
+            {
+                return;
+            }
+            if (!_operations.TryGetValue((OpCode)request.OperationCode, out operation))
+            {
+                Debug.LogWarning("[GameServer] no answer to operation " + (OpCode)request.OperationCode);
+                return;
+            }
+            operation(client, request.Parameters ?? new Dictionary<byte, object>());
+        }
+
+        /// <summary>
+        /// An unknown account is made by its first login; a known one needs its password. The answer
+        /// is the role list, or straight the ticket when a player logs in again into the game.
+        /// </summary>
+        private void OnLogin(Client client, Dictionary<byte, object> parameters)
+        {
+            RequestLogin request = new RequestLogin((byte)OpCode.Login) { Parameters = parameters };
+            if (!request.TryValidateParameters())
+            {
+                client.SendLoginEvent(EventCode.LoginFailed, (int)SystemMessageType.ErrorPasswordOrAccount, null, null);
+                return;
+            }
+            Dictionary<string, object> accountArgs = NormalDictCodec.Decode(request.AccountInfo ?? string.Empty);
+            string name = accountArgs.ContainsKey("account") ? Convert.ToString(accountArgs["account"]) : string.Empty;
+            if (string.IsNullOrEmpty(name))
+            {
+                client.SendLoginEvent(EventCode.LoginFailed, (int)SystemMessageType.InvaildAccount, null, null);
+                return;
+            }
+            if (string.IsNullOrEmpty(request.Password))
+            {
+                client.SendLoginEvent(EventCode.LoginFailed, (int)SystemMessageType.ErrorPassword, null, null);
+                return;
+            }
+
+            Account account = FindAccount(name);
+            if (account == null)
+            {
+                account = new Account { Name = name, Password = request.Password };
+                _accounts[name] = account;
+            }
+            else if (account.Password != request.Password)
+            {
+                client.SendLoginEvent(EventCode.LoginFailed, (int)SystemMessageType.ErrorPassword, null, null);
+                return;
+            }
+            foreach (Client other in new List<Client>(_clients.Values))
+            {
+                if (other != client && other.Account == account)
+                {
+                    other.Connection.Disconnect();
+                }
+            }
+            client.Account = account;
+
+            bool isReconnect = accountArgs.ContainsKey("isreconnect") && Convert.ToString(accountArgs["isreconnect"]) == true.ToString();
+            if (isReconnect && account.PlayingRole != null)
+            {
+                client.Role = account.PlayingRole;
+                SendTicket(client);
+                return;
+            }
+            account.PlayingRole = null;
+            client.SendLoginEvent(EventCode.LoginRoleList, account.RolesColumn, RoleList(account), AccountMisc(account));
+        }
+
+        private void OnLoginName(Client client, Dictionary<byte, object> parameters)
+        {
+            if (client.Account == null)
+            {
+                return;
+            }
+            RequestLoginName request = new RequestLoginName((byte)OpCode.LoginName) { Parameters = parameters };
+            string name = request.TryValidateParameters() ? request.Name : null;
+            client.SendLoginEvent(EventCode.LoginName, CheckName(name), null, null);
+        }
+
+        /// <summary>
+        /// NewRoleSlotStr "0" creates the role in the first free slot; "1" would buy a slot with
+        /// diamonds, which no account here has.
+        /// </summary>
+        private void OnCreateRole(Client client, Dictionary<byte, object> parameters)
+        {
+            if (client.Account == null)
+            {
+                return;
+            }
+            RequestLoginCreateRole request = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole) { Parameters = parameters };
+            if (!request.TryValidateParameters() || request.NewRoleSlotStr != "0")
+            {
+                client.SendLoginEvent(EventCode.CreateRoleResponse, (int)SystemMessageType.TemporaryNotCreateFigure, null, null);
+                return;
+            }
+            WBAvatarData role;
+            try
+            {
+                role = WBAvatarData.ToObject(JsonMapper.ToObject(request.CreateRoleStr));
+            }
+            catch (Exception)
+            {
+                client.SendLoginEvent(EventCode.CreateRoleResponse, (int)SystemMessageType.TemporaryNotCreateFigure, null, null);
+                return;
+            }
+            int result = CheckName(role.Name);
+            int slot = client.Account.FreeSlot();
+            if (result == 0 && slot < 0)
+            {
+                result = (int)SystemMessageType.FigureSlotLimited;
+            }
+            if (result != 0)
+            {
+                client.SendLoginEvent(EventCode.CreateRoleResponse, result, null, null);
+                return;
+            }
+            role.Order = slot;
+            role.LV = 1;
+            role.TutorialState = 0;
+            client.Account.Roles.Add(role);
+            client.SendLoginEvent(EventCode.CreateRoleResponse, 0, RoleList(client.Account), null);
+        }
+
+        private void OnDeleteRole(Client client, Dictionary<byte, object> parameters)
+        {
+            if (client.Account == null)
+            {
+                return;
+            }
+            RequestLoginDeleteRole request = new RequestLoginDeleteRole((byte)OpCode.LoginDeleteRole) { Parameters = parameters };
+            WBAvatarData role = request.TryValidateParameters() ? client.Account.RoleInSlot(request.RoleIndex) : null;
+            if (role == null)
+            {
+                client.SendLoginEvent(EventCode.DeleteRoleResponse, (int)SystemMessageType.SelectFigure, null, null);
+                return;
+            }
+            client.Account.Roles.Remove(role);
+            if (client.Account.PlayingRole == role)
+            {
+                client.Account.PlayingRole = null;
+            }
+            client.SendLoginEvent(EventCode.DeleteRoleResponse, 0, RoleList(client.Account), null);
+        }
+
+        private void OnLoginToGame(Client client, Dictionary<byte, object> parameters)
+        {
+            if (client.Account == null)
+            {
+                return;
+            }
+            RequestLoginToGame request = new RequestLoginToGame((byte)OpCode.LoginToGame) { Parameters = parameters };
+            WBAvatarData role = request.TryValidateParameters() ? client.Account.RoleInSlot(request.RoleIndex) : null;
+            if (role == null)
+            {
+                client.SendLoginEvent(EventCode.GameLoginFailed, (int)SystemMessageType.SelectFigure, null, null);
+                return;
+            }
+            client.Role = role;
+            client.Account.PlayingRole = role;
+            SendTicket(client);
+        }
+
+        private void SendTicket(Client client)
+        {
+            client.Ticket = Guid.NewGuid().ToString("N");
+            client.SendLoginEvent(EventCode.LoginTicket, 0, client.Ticket, null);
+        }
+
+        private void OnGameLogin(Client client, Dictionary<byte, object> parameters)
+        {
+            RequestGameLogin request = new RequestGameLogin((byte)OpCode.GameLogin) { Parameters = parameters };
+            if (client.Role == null || client.Ticket == null || !request.TryValidateParameters() || request.Ticket != client.Ticket)
+            {
+                client.SendLoginEvent(EventCode.GameLoginFailed, (int)SystemMessageType.InvaildAccount, null, null);
+                return;
+            }
+            client.Ticket = null;
+            client.SendLoginEvent(EventCode.Teleport, TownSceneID, null, null);
+        }
+
+        /// <summary>
+        /// The client shows its map: the map, its player and the player's actor are created there,
+        /// and the player is named as the client's own.
+        /// </summary>
+        private void OnLoadMapDone(Client client, Dictionary<byte, object> parameters)
+        {
+            if (client.Role == null)
+            {
+                return;
+            }
+            if (client.PlayerEntityID != 0)
+            {
+                client.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
+                {
+                    { 0, (int)ViewType.Game }, { 1, new[] { client.MapEntityID, client.PlayerEntityID, client.ActorEntityID } },
+                });
+            }
+            client.MapEntityID = _nextEntityID++;
+            client.PlayerEntityID = _nextEntityID++;
+            client.ActorEntityID = _nextEntityID++;
+
+            client.SendCreateEntity(client.MapEntityID, EntityType.MapInfo, new Dictionary<byte, object>
+            {
+                { (byte)MapInfoProp.MapGroupId, TownMapGroupID },
+            });
+            client.SendCreateEntity(client.PlayerEntityID, EntityType.PlayerInfo, PlayerProps(client.Role));
+            client.SendCreateEntity(client.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
+            {
+                { (byte)ActorInfoProp.SrcEntityID, client.PlayerEntityID },
+                { (byte)ActorInfoProp.TargetPosition, Vector3.zero },
+                { (byte)ActorInfoProp.MoveType, (byte)0 },
+                { (byte)ActorInfoProp.MoveSpeed, 5f },
+                { (byte)ActorInfoProp.FaceTo, Vector3.forward },
+                { (byte)ActorInfoProp.AliveType, (byte)0 },
+                { (byte)ActorInfoProp.Position, Vector3.zero },
+                { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
+                { (byte)ActorInfoProp.BuffEffectList, string.Empty },
+            });
+            client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
+            client.SendPlayerRPC(PlayerInfoRPC.InitDone);
+        }
+
+        private void OnEntityRPC(Client client, Dictionary<byte, object> parameters)
+        {
+            object entityID, funcID, args;
+            if (!parameters.TryGetValue(1, out entityID) || !parameters.TryGetValue(2, out funcID) || !parameters.TryGetValue(3, out args))
+            {
+                return;
+            }
+            Action<Client, object[]> answer;
+            if ((int)entityID == client.PlayerEntityID && PlayerRPCs.TryGetValue((PlayerInfoRPC)(byte)funcID, out answer))
+            {
+                answer(client, (object[])args ?? new object[0]);
+                return;
+            }
+            Debug.LogWarning("[GameServer] no answer to RPC " + funcID + " on entity " + entityID);
+        }
+
+        private void OnMiscCmd(Client client, object[] args)
+        {
+            Action<Client, long[], string> answer;
+            if (args.Length == 3 && args[0] is int && MiscCmds.TryGetValue((PlayerInfoRPC_MiscCmd)(int)args[0], out answer))
+            {
+                answer(client, (long[])args[1], (string)args[2]);
+                return;
+            }
+            Debug.LogWarning("[GameServer] no answer to MiscCmd " + (args.Length > 0 ? args[0] : null));
+        }
+
+        /// <summary>
+        /// 0 when the name can be given to a new role, else the message saying why not.
+        /// </summary>
+        private int CheckName(string name)
+        {
+            if (string.IsNullOrEmpty(name) || name.Trim().Length == 0)
+            {
+                return (int)SystemMessageType.BadFormatName;
+            }
+            foreach (Account account in _accounts.Values)
+            {
+                if (account.Roles.Exists(r => r.Name == name))
+                {
+                    return (int)SystemMessageType.SameName;
+                }
+            }
+            return 0;
+        }
+
+        private static string RoleList(Account account)
+        {
+            JsonData list = new JsonData();
+            list.SetJsonType(JsonType.Array);
+            foreach (WBAvatarData role in account.Roles)
+            {
+                list.Add(WBAvatarData.ToJson(role));
+            }
+            return list.ToJson();
+        }
+
+        private static string AccountMisc(Account account)
+        {
+            Dictionary<string, object> misc = new Dictionary<string, object>();
+            misc["IsDoneTutorial"] = account.IsDoneTutorial ? 1 : 0;
+            return NormalDictCodec.Encode(misc);
+        }
+
+        private static Dictionary<byte, object> PlayerProps(WBAvatarData role)
+        {
+            return new Dictionary<byte, object>
+            {
+                { (byte)PlayerInfoProp.PlayerName, role.Name },
+                { (byte)PlayerInfoProp.PlayerClass, role.Career },
+                { (byte)PlayerInfoProp.PlayerGender, role.Gender },
+                { (byte)PlayerInfoProp.PlayerLevel, role.LV },
+                { (byte)PlayerInfoProp.PlayerWeapon, role.Weapon },
+                { (byte)PlayerInfoProp.PlayerFaceStyle, role.FaceStyle },
+                { (byte)PlayerInfoProp.PlayerSkinColor, role.SkinColor },
+                { (byte)PlayerInfoProp.PlayerSkinIntensity, (float)role.SkinIntensity },
+                { (byte)PlayerInfoProp.PlayerHairStyle, role.HairStyle },
+                { (byte)PlayerInfoProp.PlayerHairColorR, (float)role.HairColorR },
+                { (byte)PlayerInfoProp.PlayerHairColorG, (float)role.HairColorG },
+                { (byte)PlayerInfoProp.PlayerHairColorB, (float)role.HairColorB },
+                { (byte)PlayerInfoProp.DeadFlag, 0 },
+                { (byte)PlayerInfoProp.RebornLimit, 0 },
+                { (byte)PlayerInfoProp.GuildName, string.Empty },
+                { (byte)PlayerInfoProp.PlayerAvatarBodyUpper, role.BodyUpper },
+                { (byte)PlayerInfoProp.PlayerAvatarBodyLower, role.BodyLower },
+                { (byte)PlayerInfoProp.PlayerWeaponState, 0 },
+            };
+        }
+    }
+}
