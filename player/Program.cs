@@ -23,6 +23,7 @@ namespace Player
             FrameLoop.LevelLoaded += name => Console.WriteLine("[Scene] " + name);
 
             GameScenes.Register();
+            GameServerStandIn.GameServer.Start(OBDATEC.ConfigManager.ServerIP + ":" + OBDATEC.ConfigManager.Port);
             FrameLoop.LoadFirstScene();
 
             Stopwatch clock = Stopwatch.StartNew();

@@ -151,6 +151,13 @@ public class LoginController : BaseSceneController
 
     private void Connect()
     {
+        if (!IsReConnect)
+        {
+            // A new login: the previous account's answers no longer hold.
+            SetRoleList(null);
+            RolesColumn = 0;
+            AccountMiscData = new Dictionary<string, object>();
+        }
         _isConnecting = true;
         _manualDisconnect = false;
         Services.RemoveConnectedEvent(OnConnected);

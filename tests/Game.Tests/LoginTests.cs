@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Protocol;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The login from the start: the game boots to the login scene, the login data goes to
+    /// LoginController as the login UI hands it over, the role-select scene logs in over the
+    /// network to the game-server stand-in, and the role screen's requests follow.
+    /// </summary>
+    [Collection("Tables")]
+    public class LoginTests : IDisposable
+    {
+        private readonly string _address;
+        private readonly GameServer _server;
+
+        public LoginTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "login-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        /// <summary>
+        /// What LoginUIController does on the login button in the market build (LoginByTypeID, then
+        /// the switch to SceneSwitcher's next scene once resources are ready).
+        /// </summary>
+        private static void LogIn(string account, string password)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), password);
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+        }
+
+        /// <summary>
+        /// Sends a role-screen request as UICreateController and AvatarHelper send it.
+        /// </summary>
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        private static void CreateRole(string name)
+        {
+            WBAvatarData role = new WBAvatarData { Name = name, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole request = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            request.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            request.NewRoleSlotStr = "0";
+            Send(request);
+        }
+
+        private static void LeaveToLoginScene()
+        {
+            LoginController.Instance.ManualDisconected();
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Login
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            Assert.False(Services.IsConnected());
+        }
+
+        private static string[] RoleNames()
+        {
+            List<string> names = new List<string>();
+            LitJson.JsonData list = LitJson.JsonMapper.ToObject(LoginController.Instance.RoleList);
+            for (int i = 0; i < list.Count; i++)
+            {
+                names.Add(WBAvatarData.ToObject(list[i]).Name);
+            }
+            return names.ToArray();
+        }
+
+        [Fact]
+        public void LogInCreateDeleteAndEnterTheTown()
+        {
+            LogIn("alice", "secret");
+            Assert.True(Services.IsConnected());
+            Assert.Empty(RoleNames());
+
+            CreateRole("Hero");
+            CreateRole("Spare");
+            Assert.Equal(new[] { "Hero", "Spare" }, RoleNames());
+
+            RequestLoginDeleteRole delete = new RequestLoginDeleteRole((byte)OpCode.LoginDeleteRole);
+            delete.RoleIndex = 1;
+            Send(delete);
+            Assert.True(LoginController.Instance.IsDeleteRoleSuccess);
+            Assert.Equal(new[] { "Hero" }, RoleNames());
+
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            // Ticket, game login, then the server sends the player to the town, and SceneSwitcher
+            // asks for the town scene under the town controller.
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+            Assert.Equal("40000007", SceneManager.NextSceneName);
+
+            // The town's scene controller reports the map loaded (ClassroomController.OnInit).
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.NotNull(player);
+            Assert.Equal("Hero", player.PlayerName);
+            Assert.Equal(1, player.PlayerLevel);
+            Assert.True(player.IsInitDone);
+        }
+
+        [Fact]
+        public void WrongPasswordIsRefused()
+        {
+            LogIn("bob", "right");
+            CreateRole("Bobby");
+            LeaveToLoginScene();
+
+            LogIn("bob", "wrong");
+            Assert.False(Services.IsConnected());
+            Assert.Empty(RoleNames());
+
+            LogIn("bob", "right");
+            Assert.Equal(new[] { "Bobby" }, RoleNames());
+        }
+
+        [Fact]
+        public void RoleNamesAreUniqueAndNotEmpty()
+        {
+            LogIn("carol", "pw");
+            CreateRole("Carol");
+            CreateRole("Carol");
+            Assert.False(LoginController.Instance.IsCreateRoleSuccess);
+            CreateRole(string.Empty);
+            Assert.False(LoginController.Instance.IsCreateRoleSuccess);
+            Assert.Equal(new[] { "Carol" }, RoleNames());
+
+            RequestLoginName check = new RequestLoginName((byte)OpCode.LoginName);
+            check.Name = "Carol";
+            Send(check);
+            Assert.False(LoginController.Instance.IsNameFree);
+            check.Name = "Dave";
+            Send(check);
+            Assert.True(LoginController.Instance.IsNameFree);
+        }
+
+        [Fact]
+        public void DeletedRoleIsGoneFromTheNextList()
+        {
+            LogIn("erin", "pw");
+            CreateRole("Erin");
+            RequestLoginDeleteRole delete = new RequestLoginDeleteRole((byte)OpCode.LoginDeleteRole);
+            delete.RoleIndex = 0;
+            Send(delete);
+            LeaveToLoginScene();
+
+            LogIn("erin", "pw");
+            Assert.True(Services.IsConnected());
+            Assert.Empty(RoleNames());
+        }
+    }
+}
