@@ -1,9 +1,11 @@
 // Stand-in for the A* Pathfinding Project (Seeker, RichAI, Path, PathCompleteState). There is no
 // navigation graph here; like the NavMesh stand-in, the ground is walkable everywhere, so a path
 // search always completes with the straight line from start to end. RichAI searches a path to its
-// target (again every repathRate seconds while repeatedlySearchPaths is on) and hands it to the
-// Seeker's pathCallback; it moves nothing itself.
+// target (again every repathRate seconds while repeatedlySearchPaths is on), hands it to the Seeker's
+// pathCallback and steers the game's movement controller (Nav) to the path's end through its
+// SetDestination(Vector3); it does not move the object itself.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public enum PathCompleteState
@@ -52,12 +54,13 @@ namespace Pathfinding
         public float centerOffset = 1f;
         public float maxSpeed = 1f;
         public Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        // The character controller that the game hands to the mover; kept, not driven.
+        // The game's movement controller that the AI steers.
         public object Nav;
 
         private Seeker mSeeker;
         private float mLastRepath = float.NegativeInfinity;
         private bool mSearched;
+        private Transform mSearchedTarget;
 
         private void Awake()
         {
@@ -75,12 +78,27 @@ namespace Pathfinding
                 mSearched = false;
                 return;
             }
-            bool due = !mSearched || (repeatedlySearchPaths && Time.time - mLastRepath >= repathRate);
+            bool due = !mSearched || target != mSearchedTarget || (repeatedlySearchPaths && Time.time - mLastRepath >= repathRate);
             if (due)
             {
                 mSearched = true;
+                mSearchedTarget = target;
                 mLastRepath = Time.time;
-                mSeeker.StartPath(transform.position, target.position);
+                Path path = mSeeker.StartPath(transform.position, target.position);
+                Steer(path.vectorPath[path.vectorPath.Count - 1]);
+            }
+        }
+
+        private void Steer(Vector3 destination)
+        {
+            if (Nav == null)
+            {
+                return;
+            }
+            MethodInfo setDestination = Nav.GetType().GetMethod("SetDestination", new[] { typeof(Vector3) });
+            if (setDestination != null)
+            {
+                setDestination.Invoke(Nav, new object[] { destination });
             }
         }
     }
