@@ -233,40 +233,40 @@ namespace OBDATEC
                 {
                     _genderToCareerTakeWeaponOutEffectNameDict = new Dictionary<int, Dictionary<int, string>>();
 
-                    _genderToCareerTakeWeaponOutEffectNameDict.Add((int)ENUM_CHARACTER_GENDER.MALE, new Dictionary<int, string>());
-                    _genderToCareerTakeWeaponOutEffectNameDict.Add((int)ENUM_CHARACTER_GENDER.FEMALE, new Dictionary<int, string>());
+                    _genderToCareerTakeWeaponOutEffectNameDict.Add((int)PlayerGender.Male, new Dictionary<int, string>());
+                    _genderToCareerTakeWeaponOutEffectNameDict.Add((int)PlayerGender.Female, new Dictionary<int, string>());
 
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_S, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value09);
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_M, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value10);
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_L, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value11);
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_M, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value12);
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_L, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value13);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_S, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value09);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_M, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value10);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_L, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value11);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_M, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value12);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_L, BaseData<string, Constant>.Data[_weaponTakeOutEffectMale].Value13);
 
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_S, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value09);
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_M, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value10);
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_L, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value11);
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_M, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value12);
-                    _genderToCareerTakeWeaponOutEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_L, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value13);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_S, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value09);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_M, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value10);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_L, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value11);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_M, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value12);
+                    _genderToCareerTakeWeaponOutEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_L, BaseData<string, Constant>.Data[_weaponTakeOutEffectFemale].Value13);
                 }
 
                 if (_genderToCareerTakeWeaponOffEffectNameDict == null)
                 {
                     _genderToCareerTakeWeaponOffEffectNameDict = new Dictionary<int, Dictionary<int, string>>();
 
-                    _genderToCareerTakeWeaponOffEffectNameDict.Add((int)ENUM_CHARACTER_GENDER.MALE, new Dictionary<int, string>());
-                    _genderToCareerTakeWeaponOffEffectNameDict.Add((int)ENUM_CHARACTER_GENDER.FEMALE, new Dictionary<int, string>());
+                    _genderToCareerTakeWeaponOffEffectNameDict.Add((int)PlayerGender.Male, new Dictionary<int, string>());
+                    _genderToCareerTakeWeaponOffEffectNameDict.Add((int)PlayerGender.Female, new Dictionary<int, string>());
 
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_S, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value09);
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_M, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value10);
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_L, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value11);
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_M, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value12);
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.MALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_L, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value13);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_S, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value09);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_M, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value10);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_L, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value11);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_M, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value12);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Male].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_L, BaseData<string, Constant>.Data[_weaponTakeOffEffectMale].Value13);
 
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_S, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value09);
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_M, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value10);
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_L, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value11);
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_M, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value12);
-                    _genderToCareerTakeWeaponOffEffectNameDict[(int)ENUM_CHARACTER_GENDER.FEMALE].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_L, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value13);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_S, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value09);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_M, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value10);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.DARK_L, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value11);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_M, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value12);
+                    _genderToCareerTakeWeaponOffEffectNameDict[(int)PlayerGender.Female].Add((int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.LIGHT_L, BaseData<string, Constant>.Data[_weaponTakeOffEffectFemale].Value13);
                 }
             }
 
@@ -2167,14 +2167,14 @@ namespace OBDATEC
                     OBDATEC.ClientPlugin.PlayerInfo playerInfo = _info as OBDATEC.ClientPlugin.PlayerInfo;
                     // Each gender uses its own casting effect first and falls back to the other
                     // one. "0" in the table means no effect.
-                    if (playerInfo.PlayerGender == (int)ENUM_CHARACTER_GENDER.MALE)
+                    if (playerInfo.PlayerGender == (int)PlayerGender.Male)
                     { 
                         if (_skill.CastingEffectMale != "0")
                             cast = EffectManager.StartEffect(gameObject, _skill.CastingEffectMale, 1f, false);
                         else if (_skill.CastingEffectFemale != "0")
                             cast = EffectManager.StartEffect(gameObject, _skill.CastingEffectFemale, 1f, false);
                     }
-                    else if (playerInfo.PlayerGender == (int)ENUM_CHARACTER_GENDER.FEMALE)
+                    else if (playerInfo.PlayerGender == (int)PlayerGender.Female)
                     {
                         if (_skill.CastingEffectFemale != "0")
                             cast = EffectManager.StartEffect(gameObject, _skill.CastingEffectFemale, 1f, false);
@@ -2865,7 +2865,7 @@ namespace OBDATEC
             }
             else if (info != null)
             {
-                if (info.PlayerGender == (int)ENUM_CHARACTER_GENDER.MALE)
+                if (info.PlayerGender == (int)PlayerGender.Male)
                 {
                     if (_skill.LaunchEffectMale != "0")
                     {
@@ -2890,7 +2890,7 @@ namespace OBDATEC
                         }
                     }
                 }
-                else if (info.PlayerGender == (int)ENUM_CHARACTER_GENDER.FEMALE)
+                else if (info.PlayerGender == (int)PlayerGender.Female)
                 {
                     if (_skill.LaunchEffectFemale != "0")
                     {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CustomGameData;
-using GameResource;
 using Zenlebex.Framework.Logging;
 
 namespace OBDATEC

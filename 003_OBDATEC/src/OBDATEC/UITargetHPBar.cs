@@ -5,10 +5,8 @@ using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
 using Zenlebex.Framework.ProtocolContract;
 using UnityEngine;
-using VoxelEngine;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
-using WB.PVP_V2;
 
 #endregion
 

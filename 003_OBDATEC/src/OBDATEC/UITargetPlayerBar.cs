@@ -5,7 +5,6 @@ using Zenlebex.Framework.Logging;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using System.Collections.Generic;
-using VoxelEngine;
 
 namespace OBDATEC
 {

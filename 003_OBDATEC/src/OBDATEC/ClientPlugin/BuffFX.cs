@@ -1,7 +1,6 @@
 using Fabric.Core;
 using Framework.ForDisplay;
 using Zenlebex.Framework;
-using TORLALIN;
 using UnityEngine;
 using OBDATEC.Common;
 using OBDATEC.Protocol.EntityBase;
