@@ -30,7 +30,7 @@ public class EffectManager : Zenlebex.Framework.Singleton<EffectManager>
         return StartEffect(new GameObject(EffectContainer) { transform = { position = position, rotation = rotation } }, EffectContainer, 1, true);
     }
 
-    public static EffectController StartEffect(GameObject Parent, string EffectContainer, float scale, bool hasObj = false)
+    public static EffectController StartEffect(GameObject Parent, string EffectContainer, float scale = 1f, bool hasObj = false)
     {
         // A null or unknown name returns null, so the else branch below never runs.
         if (EffectContainer == null || BaseData<string, EffectListAttributeData>.Data.ContainsKey(EffectContainer) == false)

@@ -73,7 +73,7 @@ namespace OBDATEC
             }
             
             //销毁怪物
-            Common.Singleton<SpawnerManager>.Instance.DestroyField(fieldInfo);
+            Zenlebex.Framework.Singleton<SpawnerManager>.Instance.DestroyField(fieldInfo);
         }
 
         private void OnSetupEvent()

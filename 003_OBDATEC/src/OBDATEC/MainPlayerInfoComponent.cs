@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using OBDATEC.ClientPlugin;
@@ -21,14 +22,19 @@ namespace OBDATEC
 
         private MovingState _movingState;
 
+        /// <summary>
+        /// Set while the player stands in an enemy's skill range and has been warned once.
+        /// </summary>
+        private bool _isSurprise;
+
         public static MainPlayerInfoComponent Current
         {
             get { return _current; }
         }
 
-        public static bool IsCurrentNull
+        public static bool IsCurrentNull()
         {
-            get { return _current == null; }
+            return _current == null;
         }
 
         public PlayerInfo PlayerInfo
@@ -81,6 +87,75 @@ namespace OBDATEC
                 }
             }
             return nearest;
+        }
+
+        /// <summary>
+        /// Shakes the view by the CameraShakeData row after the delay in seconds.
+        /// </summary>
+        public void ScreenShake(int screenShakeID, float screenShakeDelay)
+        {
+            StartCoroutine(ShakeLater(screenShakeID, screenShakeDelay));
+        }
+
+        private IEnumerator ShakeLater(int screenShakeID, float screenShakeDelay)
+        {
+            if (screenShakeDelay > 0f)
+                yield return new WaitForSeconds(screenShakeDelay);
+            SimpleShakeCameraController shaker = GetComponent<SimpleShakeCameraController>();
+            if (shaker == null)
+                shaker = gameObject.AddComponent<SimpleShakeCameraController>();
+            shaker.ShakeByID(screenShakeID);
+        }
+
+        public bool IsSurprise()
+        {
+            return _isSurprise;
+        }
+
+        public void SetSurprise(bool isSurprise)
+        {
+            _isSurprise = isSurprise;
+        }
+
+        /// <summary>
+        /// The server reset the skill cool-downs: the skill buttons start over.
+        /// </summary>
+        public void ResetCD()
+        {
+            UIRootUISkillController.Instance.ActionUI.ResetCDButton();
+        }
+
+        /// <summary>
+        /// The server reports a dodged hit: the player plays the dodge motion.
+        /// </summary>
+        public void ShowDodge()
+        {
+            OnDodge();
+        }
+
+        /// <summary>
+        /// Keeps the player turned toward its target for the given seconds.
+        /// </summary>
+        public void LookAtTarget(float timeToLookAtTarget)
+        {
+            StartCoroutine(LookAtTargetFor(timeToLookAtTarget));
+        }
+
+        private IEnumerator LookAtTargetFor(float time)
+        {
+            float end = Time.time + time;
+            do
+            {
+                GameObject target;
+                if (Singleton<UnitySpawnContainer>.Instance.GameObjects.TryGetValue(_targetID, out target) && target != null)
+                {
+                    Vector3 to = target.transform.position;
+                    to.y = transform.position.y;
+                    transform.LookAt(to);
+                }
+                yield return null;
+            }
+            while (Time.time < end);
         }
     }
 }

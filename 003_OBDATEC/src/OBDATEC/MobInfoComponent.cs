@@ -218,7 +218,7 @@ namespace OBDATEC
         protected override void OnRemovedEvent()
         {
             MobInfo item = this._info as MobInfo;
-            OBDATEC.Common.Singleton<OBDATEC.ClientPlugin.SpawnerManager>.Instance.DestroyMob(item);
+            Zenlebex.Framework.Singleton<OBDATEC.ClientPlugin.SpawnerManager>.Instance.DestroyMob(item);
             this.RemoveComponent();
         }
 

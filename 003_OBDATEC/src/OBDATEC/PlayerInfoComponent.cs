@@ -413,7 +413,7 @@ namespace OBDATEC
                     bool bBuff66 = false;
                     foreach (var buff in Info.BuffContainer)
                     {
-                        if (BuffMainData.Data[buff.Key].BuffData[(int)Buff.Col_isNoSKillBack] == "1")
+                        if (BuffMainData.Data[buff.Key].BuffData[(int)BuffMainDataParam.ImmunityBack] == "1")
                         {
                             bBuff66 = true;
                             break;
@@ -728,7 +728,7 @@ namespace OBDATEC
 
                 int state = (Info as OBDATEC.ClientPlugin.PlayerInfo).CurrnetWeaponState;
                 // IN maps to the drawn pose here, and OUT maps to the NONE layer below.
-                if (state == (int)AVATAR_WEAPON_STATE.IN)
+                if (state == (int)WeaponState.TakeOut)
                 {
                     _animator.SetBool("WeponOutReady", true);
                 }
@@ -739,7 +739,7 @@ namespace OBDATEC
                 }
 
                 //Switch Weapon
-                _mecanime.OnSwitchWeapon(state == (int)AVATAR_WEAPON_STATE.OUT
+                _mecanime.OnSwitchWeapon(state == (int)WeaponState.None
                     ? (int)ENUM_AVATAR_WEAPON_TYPE_FOR_ANI_LAYER.NONE
                     : global::AvatarHelper.Instance.GetAinmatorLayer((Info as OBDATEC.ClientPlugin.PlayerInfo).PlayerWeapon));
             }
@@ -756,7 +756,7 @@ namespace OBDATEC
         /// </summary>
         public float DoSF125()
         {
-            SpecialFunctionData sfRef = FindSpecialFunction(SPFuncConditionType.Launching, (int)SPMethodID.SkillVelocity);
+            SpecialFunctionData sfRef = FindSpecialFunction(SPFuncConditionType.BeforeLaunching, (int)SPMethodID.SkillVelocity);
             if (sfRef != null && _mecanime != null)
             {
                 return float.Parse(sfRef.Params[_mecanime.Combo]);
@@ -1051,7 +1051,7 @@ namespace OBDATEC
         protected virtual void OnRemovedEvent()
         {
 	        OBDATEC.ClientPlugin.PlayerInfo playerInfo = this._info as OBDATEC.ClientPlugin.PlayerInfo;
-	        OBDATEC.Common.Singleton<OBDATEC.ClientPlugin.SpawnerManager>.Instance.DestroyPlayer(playerInfo);
+	        Zenlebex.Framework.Singleton<OBDATEC.ClientPlugin.SpawnerManager>.Instance.DestroyPlayer(playerInfo);
 
 	        RemoveComponent();
 
@@ -1073,24 +1073,24 @@ namespace OBDATEC
         {
             if (_info is OBDATEC.ClientPlugin.PlayerInfo)
             {
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.Level, OnLevelChanged);
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.PlayerGuildName, OnGuildNameChanged);
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.PlayerWeaponInHand, OnWeaponChanged);
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.DeadFlag, OnDeadFlagChanged);
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.AvatarHeadWearID, OnAvatarHeadWearChanged);
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.AvatarBodyUpperID, OnAvatarBodyUpperChanged);
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.AvatarBodyLowerID, OnAvatarBodyLowerChanged);
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.AvatarWaistID, OnAvatarWaistChanged);
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.AvatarBackID, OnAvatarBackChanged);
-                _info.AddPropertyChangeHandler((byte)PlayerActorInfo.PropertyIndex.WeaponState, OnWeaponStateChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.PlayerLevel, OnLevelChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.GuildName, OnGuildNameChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.PlayerWeapon, OnWeaponChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.DeadFlag, OnDeadFlagChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.PlayerAvatarHeadWear, OnAvatarHeadWearChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.PlayerAvatarBodyUpper, OnAvatarBodyUpperChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.PlayerAvatarBodyLower, OnAvatarBodyLowerChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.PlayerAvatarWaist, OnAvatarWaistChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.PlayerAvatarBack, OnAvatarBackChanged);
+                _info.AddPropertyChangeHandler((byte)Protocol.EntityBase.PlayerInfoProp.PlayerWeaponState, OnWeaponStateChanged);
             }
 
-            _info.AddActorInfoPropertyChangeHandler((byte)ActorInfo.PropertyIndex.Target, OnTargetChanged);
-            _info.AddActorInfoPropertyChangeHandler((byte)ActorInfo.PropertyIndex.MoveSpeed, OnMoveSpeedChanged);
-            _info.AddActorInfoPropertyChangeHandler((byte)ActorInfo.PropertyIndex.FaceTo, OnFaceToChange);
-            _info.AddActorInfoPropertyChangeHandler((byte)ActorInfo.PropertyIndex.MoveType, OnMoveTypeChanged);
-            _info.AddActorInfoPropertyChangeHandler((byte)ActorInfo.PropertyIndex.CanBetargetUntil, OnCanBetargetUntilChange);
-            _info.AddActorInfoPropertyChangeHandler((byte)ActorInfo.PropertyIndex.BuffListChanged, OnBuffEffectListChange);
+            _info.AddActorInfoPropertyChangeHandler((byte)Protocol.EntityBase.ActorInfoProp.TargetPosition, OnTargetChanged);
+            _info.AddActorInfoPropertyChangeHandler((byte)Protocol.EntityBase.ActorInfoProp.MoveSpeed, OnMoveSpeedChanged);
+            _info.AddActorInfoPropertyChangeHandler((byte)Protocol.EntityBase.ActorInfoProp.FaceTo, OnFaceToChange);
+            _info.AddActorInfoPropertyChangeHandler((byte)Protocol.EntityBase.ActorInfoProp.MoveType, OnMoveTypeChanged);
+            _info.AddActorInfoPropertyChangeHandler((byte)Protocol.EntityBase.ActorInfoProp.CanBetargetUntil, OnCanBetargetUntilChange);
+            _info.AddActorInfoPropertyChangeHandler((byte)Protocol.EntityBase.ActorInfoProp.BuffEffectList, OnBuffEffectListChange);
 
             InitSkillHandler();
             _info.AddUseFXEvent(OnUseFX);
@@ -1272,7 +1272,7 @@ namespace OBDATEC
             // The controller is passed only while the weapon is drawn, so a weapon changed while
             // put away leaves the animator layer alone.
             gameObject.AddComponent<global::AvatarWeapon>().CreateWeapon(gameObject, (int)value, false, false,
-                (Info as OBDATEC.ClientPlugin.PlayerInfo).CurrnetWeaponState == (int)AVATAR_WEAPON_STATE.OUT ? null : _mecanime);
+                (Info as OBDATEC.ClientPlugin.PlayerInfo).CurrnetWeaponState == (int)WeaponState.None ? null : _mecanime);
         }
 
         /// <summary>
@@ -1390,11 +1390,11 @@ namespace OBDATEC
         /// </summary>
         protected virtual void OnSkillStateChangeHandler(int targetID , int skillID , byte castState)
         {
-            if (skillID == (int)Skill.Dodge)
+            if (skillID == (int)SlotID.Dodge)
             {
                 OnDodge();
             }
-            else if (skillID == (int)Skill.ItemUse)
+            else if (skillID == (int)SlotID.ItemUse)
             {
                 OnItemUsed();
             }
@@ -1420,7 +1420,7 @@ namespace OBDATEC
                 _animator = GetComponent<Animator>();
             }
 
-            if (weaponState == (int)AVATAR_WEAPON_STATE.OUT)
+            if (weaponState == (int)WeaponState.None)
             {
                 StartCoroutine(RunSwitchTakeOffWeaponMotion());
             }
@@ -1630,29 +1630,29 @@ namespace OBDATEC
         {
             string text;
             FloatingTextManager.TextType type = FloatingTextManager.TextType.BuffTag;
-            if (data.BuffData[(int)Buff.Col_FloatingText].CompareTo("0") != 0)
+            if (data.BuffData[(int)BuffMainDataParam.LocalizationID].CompareTo("0") != 0)
             {
-                text = Localization.Get(data.BuffData[(int)Buff.Col_FloatingText]);
+                text = Localization.Get(data.BuffData[(int)BuffMainDataParam.LocalizationID]);
             }
             else
             {
                 text = null;
             }
             String icon;
-            if (data.BuffData[(int)Buff.Col_IconID].CompareTo("0") != 0)
+            if (data.BuffData[(int)BuffMainDataParam.IconID].CompareTo("0") != 0)
             {
-                icon = data.BuffData[(int)Buff.Col_IconID];
+                icon = data.BuffData[(int)BuffMainDataParam.IconID];
             }
             else
             {
                 icon = null;
             }
 
-            if (data.BuffData[(int)Buff.Col_IsDebuff] == "1")
+            if (data.BuffData[(int)BuffMainDataParam.Type] == "1")
             {
                 type = FloatingTextManager.TextType.BuffTag;
             }
-            else if (data.BuffData[(int)Buff.Col_IsDebuff] == "2")
+            else if (data.BuffData[(int)BuffMainDataParam.Type] == "2")
             {
                 type = FloatingTextManager.TextType.DebuffTag;
             }
@@ -1667,7 +1667,7 @@ namespace OBDATEC
         /// </summary>
         protected virtual void OnAddBuff(BuffMainData data)
         {
-            if (data.BuffData[(int) Buff.Col_IsDebuff] == "2")
+            if (data.BuffData[(int) BuffMainDataParam.Type] == "2")
             {
                 VoiceController voice = GetComponent<VoiceController>();
                 if (voice)
@@ -2098,12 +2098,12 @@ namespace OBDATEC
             _info.AddEmotionEvent(OnEmotionHandler);
 
             _castSkillHandlerDic = new Dictionary<byte, Action<int, int>>();
-            _castSkillHandlerDic.Add((byte)SkillCastState.Casting, StartCasting);
-            _castSkillHandlerDic.Add((byte)SkillCastState.Channeling, StartChanneling);
-            _castSkillHandlerDic.Add((byte)SkillCastState.Launching, StartLaunching);
-            _castSkillHandlerDic.Add((byte)SkillCastState.AftercastingForCasting, StopCasting);
-            _castSkillHandlerDic.Add((byte)SkillCastState.AftercastingForChannelng, StopChanneling);
-            _castSkillHandlerDic.Add((byte)SkillCastState.Called, MakeHitEffect);
+            _castSkillHandlerDic.Add((byte)Protocol.EntityBase.SkillRPCType.StartCasting, StartCasting);
+            _castSkillHandlerDic.Add((byte)Protocol.EntityBase.SkillRPCType.StartChanneling, StartChanneling);
+            _castSkillHandlerDic.Add((byte)Protocol.EntityBase.SkillRPCType.StartLaunching, StartLaunching);
+            _castSkillHandlerDic.Add((byte)Protocol.EntityBase.SkillRPCType.StopCasting, StopCasting);
+            _castSkillHandlerDic.Add((byte)Protocol.EntityBase.SkillRPCType.StopChanneling, StopChanneling);
+            _castSkillHandlerDic.Add((byte)Protocol.EntityBase.SkillRPCType.MakeHitEffect, MakeHitEffect);
         }
 
         protected virtual void StartCasting(int targetID , int skillID)
@@ -2316,7 +2316,7 @@ namespace OBDATEC
 
             // The Savior group also lights up the savior display and the team list entry for this
             // player.
-            if (_skill.GroupID == (int)Skill.Savior)
+            if (_skill.GroupID == (int)SlotID.Savior)
             {
                 SaviorController.Instance.TurnOn(Info as OBDATEC.ClientPlugin.PlayerInfo);
                 if (UITeamMemberController.Instance != null)
@@ -2449,7 +2449,7 @@ namespace OBDATEC
         /// </summary>
         protected virtual void DoSF400(int targetID)
         {
-            SpecialFunctionData sf400 = FindSpecialFunction(SPFuncConditionType.Launching, (int)SPMethodID.SelfRangeReferCastingTime);
+            SpecialFunctionData sf400 = FindSpecialFunction(SPFuncConditionType.BeforeLaunching, (int)SPMethodID.SelfRangeReferCastingTime);
             if (sf400 != null)
             {
                 if (_rangeEffectAuto != null)
@@ -2796,7 +2796,7 @@ namespace OBDATEC
         /// </summary>
         private string DoSF118()
         {
-            SpecialFunctionData sf118 = FindSpecialFunction(SPFuncConditionType.Launching, (int)SPMethodID.SetFlyEffect);
+            SpecialFunctionData sf118 = FindSpecialFunction(SPFuncConditionType.BeforeLaunching, (int)SPMethodID.SetFlyEffect);
             if (sf118 != null)
             {
                 return sf118.Params[_mecanime.Combo];
@@ -2812,7 +2812,7 @@ namespace OBDATEC
             // Fires Params[Combo] projectiles. Params[Combo + 4] picks the mode: 0 is a parabola
             // with random height, 1 is straight. Each next shot's speed is scaled by
             // FlySpeed.Value01 / 10000, so 8000 gives 10, 8, 6.4 and so on.
-            SpecialFunctionData sf111 = FindSpecialFunction(SPFuncConditionType.Launching, (int)SPMethodID.SkillSubcase);
+            SpecialFunctionData sf111 = FindSpecialFunction(SPFuncConditionType.BeforeLaunching, (int)SPMethodID.SkillSubcase);
             if (sf111 != null)
             {
                 if (_skill.FlyingVelocity > 0)
@@ -2851,7 +2851,7 @@ namespace OBDATEC
         private void DoSF109()
         {
             OBDATEC.ClientPlugin.PlayerInfo info = _info as OBDATEC.ClientPlugin.PlayerInfo;
-            SpecialFunctionData sf109 = FindSpecialFunction(SPFuncConditionType.Launching, (int)SPMethodID.ShowEffect);
+            SpecialFunctionData sf109 = FindSpecialFunction(SPFuncConditionType.BeforeLaunching, (int)SPMethodID.ShowEffect);
             if (sf109 != null)
             {
                 if (_mecanime != null)
@@ -2949,7 +2949,7 @@ namespace OBDATEC
         /// </summary>
         private bool DoSF119()
         {
-            SpecialFunctionData sf119 = FindSpecialFunction(SPFuncConditionType.Launching, (int)SPMethodID.SfBulletMethod);
+            SpecialFunctionData sf119 = FindSpecialFunction(SPFuncConditionType.BeforeLaunching, (int)SPMethodID.SfBulletMethod);
             if (sf119 == null)
                 return false;
             switch (int.Parse(sf119.Params[(int)SkillSpecialParameter.SP00_Status]))
@@ -2975,7 +2975,7 @@ namespace OBDATEC
         private bool DoSF113()
         {
             OBDATEC.ClientPlugin.PlayerInfo info = _info as OBDATEC.ClientPlugin.PlayerInfo;
-            SpecialFunctionData sf113 = FindSpecialFunction(SPFuncConditionType.Launching, (int)SPMethodID.SetBulletMethod);
+            SpecialFunctionData sf113 = FindSpecialFunction(SPFuncConditionType.BeforeLaunching, (int)SPMethodID.SetBulletMethod);
             if (info == null)
             {
                 if (sf113 != null)
@@ -3026,7 +3026,7 @@ namespace OBDATEC
         /// </summary>
         private float DoSF114()
         {
-            SpecialFunctionData sf114 = FindSpecialFunction(SPFuncConditionType.Launching, (int)SPMethodID.SkillBulletDelay);
+            SpecialFunctionData sf114 = FindSpecialFunction(SPFuncConditionType.BeforeLaunching, (int)SPMethodID.SkillBulletDelay);
             if (sf114 != null)
             {
                 return float.Parse(sf114.Params[_mecanime.Combo]);

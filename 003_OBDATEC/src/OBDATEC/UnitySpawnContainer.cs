@@ -58,9 +58,9 @@ namespace OBDATEC
                 // GetComponent<PlayerInfoComponent>.
                 if(comp is MobInfoComponent) {
                     MobInfoComponent mobComp = comp as MobInfoComponent;
-                    Common.Singleton<SpawnerManager>.Instance.DestroyMob(mobComp.Info as MobInfo);
+                    Zenlebex.Framework.Singleton<SpawnerManager>.Instance.DestroyMob(mobComp.Info as MobInfo);
                 } else {
-                    Common.Singleton<SpawnerManager>.Instance.DestroyPlayer(comp.Info as PlayerInfo);
+                    Zenlebex.Framework.Singleton<SpawnerManager>.Instance.DestroyPlayer(comp.Info as PlayerInfo);
                 }
             }
             invalidIDSet.Clear();
