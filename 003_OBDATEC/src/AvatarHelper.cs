@@ -4,14 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Zenlebex.Framework;
-using Zenlebex.Framework.WBAvatarData;
-using Zenlebex.Framework.WBStatus;
-using Zenlebex.Framework.WBThreePersonCamera;
-using Zenlebex.Framework.Event;
 
 using OBDATEC;
 using OBDATEC.Common;
-using WB.GMHandle;
 using OBDATEC.Protocol;
 
 using Avatar = Zenlebex.Framework.WBAvatarData.Avatar;
@@ -679,7 +674,7 @@ public class AvatarHelper : MonoBehaviour
         //Login
         if (AvatarHelper.Instance.Order != -1)
         {
-            RequestLoginToGame requestToRoleLogin = new RequestLoginToGame((byte)ActionRequest.ActionCode.ROLELOGIN);
+            RequestLoginToGame requestToRoleLogin = new RequestLoginToGame((byte)OpCode.LoginToGame);
 
             // Cast to byte, so a value above 255 wraps around. The same applies to OnTutorial
             // below.
@@ -689,7 +684,7 @@ public class AvatarHelper : MonoBehaviour
 
             // With no network service the request is dropped without notice.
             if (Singleton<NetworkManager>.Instance.Services != null)
-                Singleton<NetworkManager>.Instance.Services.Peer.SendPeerOperationRequest((byte)ActionRequest.ActionCode.ROLELOGIN, requestToRoleLogin.Parameters, true, (byte)0, true);
+                Singleton<NetworkManager>.Instance.Services.Peer.SendPeerOperationRequest((byte)OpCode.LoginToGame, requestToRoleLogin.Parameters, true, (byte)0, true);
         }
     }
     public void OnFadeRequestLogin()

@@ -1,34 +1,34 @@
 using UnityEngine;
 
 /// <summary>
-/// Puts the localized text of its key on the UILabel beside it, at Start and whenever the key
-/// changes; while disabled it leaves the label alone.
+/// Shows the localized text of a key (Localization) on the UILabel of its object; setting Key
+/// changes the text. KeyForEditor is the key set in the inspector.
 /// </summary>
 public class UILabelLocalize : MonoBehaviour
 {
-    public string KeyForEditor;
+    public string KeyForEditor = string.Empty;
+
+    private string _key = string.Empty;
 
     public string Key
     {
-        get { return KeyForEditor; }
+        get { return _key; }
         set
         {
-            KeyForEditor = value;
-            Apply();
+            _key = value;
+            UILabel label = GetComponent<UILabel>();
+            if (label != null && !string.IsNullOrEmpty(_key))
+            {
+                label.text = Localization.Get(_key);
+            }
         }
     }
 
     private void Start()
     {
-        Apply();
-    }
-
-    private void Apply()
-    {
-        if (!enabled || string.IsNullOrEmpty(KeyForEditor))
-            return;
-        UILabel label = GetComponent<UILabel>();
-        if (label != null)
-            label.text = Localization.Get(KeyForEditor);
+        if (string.IsNullOrEmpty(_key))
+        {
+            Key = KeyForEditor;
+        }
     }
 }
