@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zenlebex.WB.ClientMain;
 using UnityEngine;
 using OBDATEC;
 using OBDATEC.Common;
