@@ -41,5 +41,20 @@ namespace Game.Tests
             joystick.Offset = new Vector2(0f, 1f);
             Assert.Equal(new Vector2(0f, 1f), Assert.Single(told));
         }
+
+        [Fact]
+        public void IntroCameraPathCountsOnlyCompleteNodesAndNegativeDurationsBecomeInsignificant()
+        {
+            IntroCameraDatas.IntroData path = new IntroCameraDatas.IntroData();
+            path.AddCameraPosition(new Vector3(0f, 1f, 2f));
+            path.AddCameraPosition(new Vector3(3f, 4f, 5f));
+            path.AddCameraRotation(Vector3.zero);
+            path.AddCameraRotation(Vector3.up);
+            path.AddCameraDuration(-1f);
+
+            Assert.Equal(1, path.NodeCount);
+            Assert.Equal(IntroCameraDatas.Insignificant, path.GetCameraDuration(0));
+            Assert.Equal(1, path.Copy().CameraPositionX.Count);
+        }
     }
 }
