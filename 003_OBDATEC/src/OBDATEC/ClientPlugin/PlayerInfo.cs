@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using OBDATEC.Common;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Zenlebex.Framework.Logging;
@@ -94,6 +95,18 @@ namespace OBDATEC.ClientPlugin
             SendRPC((byte)PlayerInfoRPC.MiscCmd, (int)subCode, args ?? new long[0], jsonData ?? string.Empty);
         }
 
+        private void SendRPCMiscCmd(PlayerInfoRPC_MiscCmd subCode, params long[] args)
+        {
+            SendRPCMiscCmd(subCode, args, string.Empty);
+        }
+
+        private void SendRPCMiscCmd(PlayerInfoRPC_MiscCmd subCode, string jsonData)
+        {
+            SendRPCMiscCmd(subCode, null, jsonData);
+        }
+
+        // ---- calls of their own (PlayerInfoRPC 1 to 29) ----
+
         public void SendRPCUpdateTargetPosition(Vector3 position, Vector3 targetPosition, Vector3 faceTo)
         {
             SendRPC((byte)PlayerInfoRPC.UpdateTargetPosition, position, targetPosition, faceTo);
@@ -102,6 +115,335 @@ namespace OBDATEC.ClientPlugin
         public void SendRPCSendGMCommand(string command)
         {
             SendRPC((byte)PlayerInfoRPC.SendGMCommand, command);
+        }
+
+        public void SendRPCCreateInstance(int sceneMainID)
+        {
+            SendRPC((byte)PlayerInfoRPC.CreateInstance, sceneMainID);
+        }
+
+        public void SendRPCEquipOperation(int operation, int equipPos, int containerPos)
+        {
+            SendRPC((byte)PlayerInfoRPC.EquipOperation, operation, equipPos, containerPos);
+        }
+
+        public void SendRPCAvatarEquipOperation(int command, string equipPos, int itemPos)
+        {
+            SendRPC((byte)PlayerInfoRPC.AvatarOperation, command, equipPos, itemPos);
+        }
+
+        public void SendRPCSubAvatarEquipOperation(int command, string equipPos, string subPos, int itemPos)
+        {
+            SendRPC((byte)PlayerInfoRPC.SubAvatarOperation, command, equipPos, subPos, itemPos);
+        }
+
+        public void SendRPCDropItem(string containerName, int containerPos, int count)
+        {
+            SendRPC((byte)PlayerInfoRPC.DropItem, containerName, containerPos, count);
+        }
+
+        public void SendRPCDecomposeAvatar(string containerName, int containerPos)
+        {
+            SendRPC((byte)PlayerInfoRPC.DecomposeAvatar, containerName, containerPos);
+        }
+
+        public void SendRPCUseItem(int slotList, int itemID, Vector3 faceTo, string target, bool isSkill)
+        {
+            SendRPC((byte)PlayerInfoRPC.UseItem, slotList, itemID, faceTo, target ?? string.Empty, isSkill);
+        }
+
+        public void SendRPCTransactionSubmit(bool isSubmit, string traderName)
+        {
+            SendRPC((byte)PlayerInfoRPC.TradeSubmit, isSubmit, traderName);
+        }
+
+        public void SendRPCTransactionConfirm(string traderName)
+        {
+            SendRPC((byte)PlayerInfoRPC.TradeConfirm, traderName);
+        }
+
+        /// <summary>
+        /// A store receipt for the server to verify.
+        /// </summary>
+        public void SendRPCPurchase(string receipt, int count, string deviceType)
+        {
+            SendRPC((byte)PlayerInfoRPC.ReceivePurchase, receipt, count, deviceType);
+        }
+
+        /// <summary>
+        /// A cached purchase sent again until the server has verified it (KakinMediator's cache).
+        /// </summary>
+        public void SendRPCPurchaseAll(string productID, string data, int deviceType, Guid guid, string price)
+        {
+            SendRPC((byte)PlayerInfoRPC.ReceivePurchase, productID, data, deviceType, guid.ToString(), price);
+        }
+
+        public void SendRPCCheckRaidPointReward()
+        {
+            SendRPC((byte)PlayerInfoRPC.CheckRaidPointReward);
+        }
+
+        public void SendRPCSeacch(string playerName)
+        {
+            SendRPC((byte)PlayerInfoRPC.SearchPeople, playerName);
+        }
+
+        public void SendRPCPeopleView(string playerName)
+        {
+            SendRPC((byte)PlayerInfoRPC.PeopleViewFromClinet, playerName);
+        }
+
+        public void SendRPCGetMood(string playerName)
+        {
+            SendRPC((byte)PlayerInfoRPC.GetMood, playerName);
+        }
+
+        // ---- sub-commands of PlayerInfoRPC.MiscCmd ----
+
+        public void SendRPCLearnSkill(int skillID)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.SkillLearn, skillID);
+        }
+
+        public void SendRPCSlotSkill(int slotID, int skillID)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.SkillSlot, slotID, skillID);
+        }
+
+        public void SendRPCSlotItem(int slotID, int itemID, int itemPos)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.ItemSlot, slotID, itemID, itemPos);
+        }
+
+        public void SendRPCStoreShop(int storeID, int itemID, int count)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.StoreShop, storeID, itemID, count);
+        }
+
+        public void SendRPCStoreSell(long[] items)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.StoreSell, items, string.Empty);
+        }
+
+        public void SendRPCLearning(long[] args, string jsonData)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.Learning, args, jsonData);
+        }
+
+        /// <summary>
+        /// Learning action 4: take up the mastery family.
+        /// </summary>
+        public void SendRPCAssignLearning(int familyID)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.Learning, 4, familyID);
+        }
+
+        /// <summary>
+        /// Quest action 5: give the quest up (as the party screen sends it).
+        /// </summary>
+        public void SendRPCGiveUp()
+        {
+            SendRPCQuest(new long[] { 5 }, string.Empty);
+        }
+
+        /// <summary>
+        /// The parties open for the quests (OnGetMatchData answers): the screen's state, then the quests.
+        /// </summary>
+        public void SendRPCToGetQuestPartyList(MissionStateIndex state, List<int> questIDs, string jsonData)
+        {
+            List<long> args = new List<long>();
+            args.Add((long)state);
+            if (questIDs != null)
+            {
+                questIDs.ForEach(id => args.Add(id));
+            }
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.Quest, args.ToArray(), jsonData);
+        }
+
+        public void SendRPCTeam(long[] args, string jsonData)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TeamCmd, args, jsonData);
+        }
+
+        public void SendRPCTransactionUpdate(long[] items, string traderName)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, items, traderName);
+        }
+
+        public void SendRPCTransactionCancel(string traderName)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TradeCancel, traderName);
+        }
+
+        public void SendRPCTransactionMoneyUpdate(int money, string traderName)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TradeMoneyUpdate, new long[] { money }, traderName);
+        }
+
+        public void SendRPCGuildCreate(string guildName)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, guildName);
+        }
+
+        public void SendRPCGuildAppliableRetrieve()
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildAppliableRetrieve);
+        }
+
+        public void SendRPCGuildApply(string guildName)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, guildName);
+        }
+
+        public void SendRPCGuildLeave()
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildLeave);
+        }
+
+        public void SendRPCGuildEditApplySetting(global::Protocol.GuildApplySetting setting)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildEditApplySetting, (long)setting);
+        }
+
+        public void SendRPCGuildEditDescription(string description)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildEditDescription, description);
+        }
+
+        public void SendRPCGuildGetApplier()
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildGetApplier);
+        }
+
+        public void SendRPCGuildReplyApply(int accept, string playerName)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildReplyApply, new long[] { accept }, playerName);
+        }
+
+        public void SendRPCGuildSetPosition(int position, string playerName)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildSetPosition, new long[] { position }, playerName);
+        }
+
+        public void SendRPCGuildGetTotalRP()
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildGetTotalRP);
+        }
+
+        public void SendRPCGuildGetMessage()
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildGetMsg);
+        }
+
+        public void SendRPCGuildSendMessage(string message)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildSendMsg, message);
+        }
+
+        public void SendRPCGuildEditTopMessage(string message)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildEditTopMessage, message);
+        }
+
+        public void SendRPCGuildKickOut(string playerName)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GuildKick, playerName);
+        }
+
+        public void SendRPCExmemory(int pieceType)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.Exmemory, pieceType);
+        }
+
+        public void SendRPCGetBillboardData(global::Protocol.BillBoardType type)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.BillboardData, (long)type);
+        }
+
+        public void SendRPCGetNewBillboardData(global::Protocol.BillBoardType type)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.NewBillboardData, (long)type);
+        }
+
+        public void SendRPCCurrentRankForBillboardGet(global::Protocol.BillBoardType type)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.CurrentRankForBillboard, (long)type);
+        }
+
+        public void SendRPCGetAllBillboardScoreData()
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.CurrentAllBillboardScore);
+        }
+
+        /// <summary>
+        /// Moves to another server's channel.
+        /// </summary>
+        public void SendRPCRequestTeleport(string serverName, int channelIndex)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TeleportCmd, new long[] { channelIndex }, serverName);
+        }
+
+        /// <summary>
+        /// Asks for the servers and channels to move to.
+        /// </summary>
+        public void SendRPCRequestTeleportMenu()
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TeleportCmd);
+        }
+
+        public void SendRPCEdit(string mood)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.EditMoodMsg, mood);
+        }
+
+        public void SendRPCMallVersionCheck(long version)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.MallVersionCheck, version);
+        }
+
+        public void SendRPCBaitoStart()
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.BaitoStart);
+        }
+
+        public void SendRPCBaitoResult(int itemAmount, int maxCombo)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.BaitoResult, itemAmount, maxCombo);
+        }
+
+        public void SendRPCTryGetReward(int taskID, DailyQuestData.DailyQuestType dailyType)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire, taskID, (long)dailyType);
+        }
+
+        public void SendRPCSetMatchReady(MatchReadyState state, string jsonData)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)state }, jsonData);
+        }
+
+        public void SendRPCSetMatchStartQuest(MatchReadyState state, string jsonData)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.SetMatchStartQuest, new long[] { (long)state }, jsonData);
+        }
+
+        public void SendRPCAwakeUpdate(int vertexID, int uid)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.AwakeCmd, vertexID, uid);
+        }
+
+        public void SendRPCGetRaidBossHp(int sceneMainID)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GetRaidBossHp, sceneMainID);
+        }
+
+        public void SendRPCGetRaidBossFreeTicket(int sceneMainID)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.GetRaidBossFreeTicket, sceneMainID);
+        }
+
+        public void SendRPCGMReport(string report)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.CustomerServiceReport, report);
         }
 
         public void SendRPCVersionCheck(string versionID, string fixVersionID)
