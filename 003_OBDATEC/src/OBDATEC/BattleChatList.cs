@@ -172,11 +172,11 @@ namespace OBDATEC
 	                if (PlayerPrefs.GetInt(ChatUtility.SelectChannel, 2)==0)
 	                {
 	                    _targetPlayer = _whisperTargetLabel.value;
-	                    this._pinfo.SendRPC((byte)Zenlebex.Framework.ProtocolContract.Command.SomeoneInfo.LocalTalking, (byte)PlayerPrefs.GetInt(ChatUtility.SelectChannel, 2), _inputText.value, _targetPlayer);
+	                    this._pinfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.ChatCmd, (byte)PlayerPrefs.GetInt(ChatUtility.SelectChannel, 2), _inputText.value, _targetPlayer);
 	                }
 	                else
 	                {
-	                    this._pinfo.SendRPC((byte)Zenlebex.Framework.ProtocolContract.Command.SomeoneInfo.LocalTalking, (byte)PlayerPrefs.GetInt(ChatUtility.SelectChannel, 2), _inputText.value, _targetPlayer);
+	                    this._pinfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.ChatCmd, (byte)PlayerPrefs.GetInt(ChatUtility.SelectChannel, 2), _inputText.value, _targetPlayer);
 	                }
 					this._pinfo.SendRPCSendGMCommand(_inputText.value);
 					

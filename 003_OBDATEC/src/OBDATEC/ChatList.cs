@@ -286,11 +286,11 @@ namespace OBDATEC
                             i++;
                         }
 
-                        _pinfo.SendRPC((byte)EBasePlayerInfo.Chat, (byte)PlayerPrefs.GetInt(selectChannel, 2), str, TarName);
+                        _pinfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.ChatCmd, (byte)PlayerPrefs.GetInt(selectChannel, 2), str, TarName);
                     }
                     else
                     {
-                        _pinfo.SendRPC((byte)EBasePlayerInfo.Chat, (byte)PlayerPrefs.GetInt(selectChannel, 2), InputText.value,
+                        _pinfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.ChatCmd, (byte)PlayerPrefs.GetInt(selectChannel, 2), InputText.value,
                             TarName);
                     }
 

@@ -86,8 +86,8 @@ namespace OBDATEC
         {
             if (MainPlayerInfoComponent.Current.PlayerInfo != null)
             {
-                MainPlayerInfoComponent.Current.PlayerInfo.SendRPC((byte)PlayerInfoOperation.AccountManager, 
-                    (int)AccountManagerOperation.GetStatus,
+                MainPlayerInfoComponent.Current.PlayerInfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd, 
+                    (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.ShopMallStatus,
                     new long[0], 
                     _version);
                 _isReady = false;
@@ -250,8 +250,8 @@ namespace OBDATEC
             if (MainPlayerInfoComponent.Current != null)
             {
                 PlayerInfo curPlayerInfo = MainPlayerInfoComponent.Current.Info as PlayerInfo;
-                curPlayerInfo.SendRPC((byte) PlayerInfoOperation.AccountManager, 
-                    (int) AccountManagerOperation.CheckDiamondTable,
+                curPlayerInfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd, 
+                    (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.GetDiamondTable,
                     new long[] { DiamondTable.Version }, 
                     "");
             }

@@ -948,7 +948,7 @@ namespace OBDATEC
 
             if (MainPlayerInfoComponent.Current != null)
             {
-                MainPlayerInfoComponent.Current.PlayerInfo.SendRPC((byte)OBDATEC.Common.RpcCommand.OPERATION_PLAYER_INFO, (int)OBDATEC.Common.OperationPlayerInfoType.R_CMD_RATEAPP, new long[] { 1 }, string.Empty);
+                MainPlayerInfoComponent.Current.PlayerInfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.RateMyApplication, new long[] { 1 }, string.Empty);
             }
         }
         #endregion

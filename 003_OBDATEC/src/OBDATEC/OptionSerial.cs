@@ -34,7 +34,7 @@ namespace OBDATEC
 			string code = CodeTable.Instance.Conversion(_input.text);
 
 			OBDATEC.ClientPlugin.PlayerInfo pi = MainPlayerInfoComponent.Current.Info as OBDATEC.ClientPlugin.PlayerInfo;
-			pi.SendRPC((byte)OBDATEC.ClientPlugin.PeerOperCode.GMCmd, (int)ATTRIBUTE.GM_OTHER, new long[0], code);
+			pi.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.SerialNumber, new long[0], code);
 		}
 	}
 }

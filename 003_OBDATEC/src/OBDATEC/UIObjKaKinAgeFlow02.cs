@@ -32,7 +32,7 @@ namespace OBDATEC
 			{
 				BasePlayerInfoMediator<SkillMediator>.Instance.OwnerInfo.Above20 = true;
 				// Sent after Above20 is set on OwnerInfo, so the RPC goes out with the new value.
-				BasePlayerInfoMediator<SkillMediator>.Instance.OwnerInfo.SendRPC( (byte)QuestControlCode.Player_Active_LevelUpPayOut );
+				BasePlayerInfoMediator<SkillMediator>.Instance.OwnerInfo.SendRPC( (byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.Above20 );
 				
 				PlayerPrefsAdapter.SetInt(BasePlayerInfoMediator<MainUIMediator>.Instance.Above20Prefs, 1);
 			}
