@@ -1,0 +1,111 @@
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+
+namespace Game.Tests
+{
+    [Collection("Tables")]
+    public class ActorTests
+    {
+        private static void LoadTables()
+        {
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            BaseData<int, BuffMainData>.Load();
+            BaseData<string, EffectListAttributeData>.Load();
+        }
+
+        [Fact]
+        public void ShippedBuffTicksEverySecondAndEndsOnceAfterItsTotalTime()
+        {
+            LoadTables();
+            // Buff 10300001: TotalTime 10, TickTime 1.
+            BuffMainData data = BaseData<int, BuffMainData>.Data[10300001];
+            int ticks = 0;
+            int removed = 0;
+            TimerBuff timer = new TimerBuff(() => ticks++, () => removed++, data, 0, 0, false);
+
+            for (int i = 0; i < 9; i++)
+                timer.Update(1f);
+            Assert.Equal(9, ticks);
+            Assert.Equal(0, removed);
+
+            // The same buff sent again starts its time over.
+            timer.ResetTimer(false);
+            for (int i = 0; i < 9; i++)
+                timer.Update(1f);
+            Assert.Equal(0, removed);
+
+            for (int i = 0; i < 3; i++)
+                timer.Update(1f);
+            Assert.Equal(1, removed);
+            Assert.Equal(18, ticks);
+        }
+
+        [Fact]
+        public void ServerRemainTimeShortensTheBuffAndTutorialBuffsDoNotRunOut()
+        {
+            LoadTables();
+            BuffMainData data = BaseData<int, BuffMainData>.Data[10300001];
+            int removed = 0;
+            TimerBuff resumed = new TimerBuff(() => { }, () => removed++, data, 2.5, 0, false);
+            TimerBuff tutorial = new TimerBuff(() => { }, () => removed += 100, data, 0, 0, true);
+
+            for (int i = 0; i < 30; i++)
+            {
+                resumed.Update(1f);
+                tutorial.Update(1f);
+            }
+
+            Assert.Equal(1, removed);
+        }
+
+        [Fact]
+        public void NavigationWalksToTheDestinationAtItsSpeedAndAForcedPositionJumps()
+        {
+            FrameLoop.Reset();
+            GameObject actor = new GameObject("Actor");
+            NavController navi = actor.AddComponent<BaseNavController>();
+            navi.Speed = 3f;
+            navi.StoppingDistance = 0.01f;
+
+            navi.SetDestination(new Vector3(3f, 0f, 4f));
+            FrameLoop.RunFrames(30, 1f / 30f);
+            Assert.Equal(3f, Vector3.Distance(Vector3.zero, actor.transform.position), 3);
+            Assert.Equal(3f, navi.DesiredSpeed);
+
+            FrameLoop.RunFrames(60, 1f / 30f);
+            Assert.Equal(0f, Vector3.Distance(new Vector3(3f, 0f, 4f), actor.transform.position), 3);
+            Assert.Equal(0f, navi.DesiredSpeed);
+
+            navi.ForceDestination(new Vector3(-10f, 0f, 0f));
+            FrameLoop.RunFrames(5, 1f / 30f);
+            Assert.Equal(new Vector3(-10f, 0f, 0f), actor.transform.position);
+        }
+
+        [Fact]
+        public void EffectsStartOnlyByTableNameAndStoppingRemovesTheirHost()
+        {
+            FrameLoop.Reset();
+            LoadTables();
+            GameObject actor = new GameObject("Actor");
+
+            Assert.Null(EffectManager.StartEffect(actor, "NoSuchEffect", 1f, false));
+            EffectController hit = EffectManager.StartEffect(actor, "FX_Hit01");
+            Assert.Equal(1, actor.transform.childCount);
+
+            EffectController placed = EffectManager.StartEffect(new Vector3(1f, 0f, 0f), Quaternion.identity, "FX_Heal01");
+            GameObject host = GameObject.Find("FX_Heal01");
+            Assert.NotNull(host);
+
+            EffectManager.StopEffect(hit);
+            EffectManager.StopEffect(placed);
+            FrameLoop.RunFrames(1);
+            Assert.Equal(0, actor.transform.childCount);
+            Assert.Null(GameObject.Find("FX_Heal01"));
+        }
+    }
+}
