@@ -74,10 +74,10 @@ public class CountDownDestroy : MonoBehaviour {
 								case OBDATEC.Common.SkillSpreadShape.SpreadOval:
 										enter = IsInSector ();
 										break;
-								case OBDATEC.Common.SkillSpreadShape.SpreadRectangle:
+								case OBDATEC.Common.SkillSpreadShape.Rectangle:
 										enter = IsInRectangle ();
 										break;
-								case OBDATEC.Common.SkillSpreadShape.SpreadCircle:
+								case OBDATEC.Common.SkillSpreadShape.Circle:
 										enter = IsInCircle ();
 										break;
 								}
@@ -155,9 +155,9 @@ public class CountDownDestroy : MonoBehaviour {
 				Vector3 faceDir = (_skillPos - InfoComponent.transform.position).normalized;
 				Vector3 spreadPivot = _skillPos;
 
-				if (_skill.SpreadPoint == OBDATEC.Common.SkillSpreadPoint.AroundSkillTarget) {
+				if (_skill.SpreadPoint == OBDATEC.Common.SkillSpreadPoint.Target) {
 						spreadPivot = _skillPos - faceDir * (Common.SkillCommon.FindParam (_skill.SpreadParam1) / 2);
-				} else if (_skill.SpreadPoint == OBDATEC.Common.SkillSpreadPoint.AroundMySelf) {
+				} else if (_skill.SpreadPoint == OBDATEC.Common.SkillSpreadPoint.Self) {
 						spreadPivot = InfoComponent.transform.position;
 				}
 
@@ -185,13 +185,13 @@ public class CountDownDestroy : MonoBehaviour {
 
 		private bool IsInCircle ()
 		{
-				if (_skill.SpreadPoint == OBDATEC.Common.SkillSpreadPoint.AroundMySelf) {
+				if (_skill.SpreadPoint == OBDATEC.Common.SkillSpreadPoint.Self) {
 						// The 0.2 margin widens the radius slightly. Spread points other than
 						// these two always count as inside.
 						if (Vector3.Distance (InfoComponent.transform.position, MainPlayerInfoComponent.Current.transform.position) > _skill.SpreadParam2 + 0.2f) {
 								return false;
 						}
-				} else if (_skill.SpreadPoint == OBDATEC.Common.SkillSpreadPoint.AroundSkillTarget) {
+				} else if (_skill.SpreadPoint == OBDATEC.Common.SkillSpreadPoint.Target) {
 						if (Vector3.Distance (_effect.transform.position, MainPlayerInfoComponent.Current.transform.position) > _skill.SpreadParam2 + 0.2f) {
 								return false;
 						}					else 

@@ -1,6 +1,5 @@
 using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
-using Zenlebex.Framework.WorldFramework.Server;
 using System;
 using System.Collections;
 using System.Collections.Generic;

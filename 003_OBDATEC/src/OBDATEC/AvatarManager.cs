@@ -5,11 +5,7 @@ using OBDATEC.Common;
 
 using System.Collections.Generic;
 
-using OBDATEC.Shader;
 
-using GMGame.Common;
-using Main.Config;
-using OBDATEC.Brush;
 using Zenlebex.Framework.Logging;
 using Zenlebex.Framework;
 

@@ -126,7 +126,7 @@ namespace OBDATEC
         protected float _hitDuration;
         protected bool _isSelected;
         protected bool _skillAngle;
-        protected Protocol.EntityBase.DeadFlagIndex _deadflag = Protocol.EntityBase.DeadFlagIndex.Alive;
+        protected Protocol.EntityBase.DeadFlagIndex _deadflag = Protocol.EntityBase.DeadFlagIndex.Live;
         // Navigater
         protected NJGMapItem _mapItem;
         protected int _targetID;
@@ -1306,7 +1306,7 @@ namespace OBDATEC
         /// </summary>
         protected virtual void OnDeadFlagChanged(byte property , object value)
         {
-            if ((int)value == (int)Protocol.EntityBase.DeadFlagIndex.Alive)
+            if ((int)value == (int)Protocol.EntityBase.DeadFlagIndex.Live)
             {
                 if (_targetBarInstance != null)
                 {
@@ -1750,7 +1750,7 @@ namespace OBDATEC
                         Debug.LogError("[PlayerInfo.CreateEffectRange] SpreadShape is Point and can not show the range effect, SkillID: " + skillRangeInfo.SkillID, gameObject);
                         break;
                     }
-                case SkillSpreadShape.Fan:
+                case SkillSpreadShape.Sector:
                     {
                         // Only fan angles of 45, 60, 90, 120 and 180 degrees have prefabs. Any
                         // other SpreadParam2 logs an error and returns before anything is spawned
@@ -1824,7 +1824,7 @@ namespace OBDATEC
                     {
                         // Areas centred on the caster with a range of 40 or more use the separate
                         // Circle2 prefab.
-                        if (skill.SpreadPoint == SkillSpreadPoint.Me && (SkillCommon.FindParam((int)skill.SpreadParam1) >= 40))
+                        if (skill.SpreadPoint == SkillSpreadPoint.Self && (SkillCommon.FindParam((int)skill.SpreadParam1) >= 40))
                         {
                             effectObj = PoolHelper.Spawn("Effect", "ResourcesAB/Effect/Ef_Icon_RangeCircle2" + tag);
                         }
@@ -1853,14 +1853,14 @@ namespace OBDATEC
             {
                 // Spawned inactive. Activation is left to the CountDownDestroy created below.
                 effectObj.SetActive(false);
-                if (skill.SpreadPoint == SkillSpreadPoint.Me)
+                if (skill.SpreadPoint == SkillSpreadPoint.Self)
                 {
                     // Lifted 0.1 above the caster and parented to it, so a self-centred area moves
                     // with the character.
                     effectObj.transform.position = gameObject.transform.position + Vector3.up * 0.1f;
                     effectObj.transform.parent = gameObject.transform;
                 }
-                else if (skill.SpreadPoint == SkillSpreadPoint.Enemy)
+                else if (skill.SpreadPoint == SkillSpreadPoint.Target)
                 {
                     // Targets beyond MaximumRange are pulled in along the caster-to-target line,
                     // to the spread distance of the current _skill from the caster.
@@ -1924,7 +1924,7 @@ namespace OBDATEC
 
                 //SkillRange45D的特別處理
                 _skillAngle = false;
-                if (_skill.SpreadShape == SkillSpreadShape.Fan && _skill.SpreadParam2 == 90)
+                if (_skill.SpreadShape == SkillSpreadShape.Sector && _skill.SpreadParam2 == 90)
                 {
                     _skillAngle = true;
                     effectObj.transform.localEulerAngles += Vector3.up * 45f;
@@ -2114,7 +2114,7 @@ namespace OBDATEC
 
             _duringSkill = true;
             if (_skill.SightingTypes == SkillSightingTargetType.Enemy || 
-                _skill.SightingTypes == SkillSightingTargetType.Ally)
+                _skill.SightingTypes == SkillSightingTargetType.Friend)
             {
                 if (_skill.SpreadShape == SkillSpreadShape.Rectangle)
                 {
@@ -2130,7 +2130,7 @@ namespace OBDATEC
                     if (objs.ContainsKey(targetID))
                     {
                         lockTarget = objs[targetID];
-                        if (_skill.SpreadPoint == SkillSpreadPoint.Enemy && lockTarget != null)
+                        if (_skill.SpreadPoint == SkillSpreadPoint.Target && lockTarget != null)
                         {
                             // A locked target beyond MaximumRange is replaced by a point at the
                             // spread distance along the line to it. The projectile then stops at
@@ -2240,7 +2240,7 @@ namespace OBDATEC
                 obj = objs[targetID];
             }
 
-            if (_skill.SpreadPoint == SkillSpreadPoint.Me)
+            if (_skill.SpreadPoint == SkillSpreadPoint.Self)
             {
                 if (_skill.SpreadShape == SkillSpreadShape.Rectangle)
                 {
@@ -2477,7 +2477,7 @@ namespace OBDATEC
                 // units away puts the centre 6 units along FaceTo.
                 if (int.Parse(sf400.Params[(int) SkillSpecialParameter.SP01_PointToMouseDirection]) == 1)
                 {
-                    if (_skill.SpreadShape == SkillSpreadShape.Rectangle || _skill.SpreadShape == SkillSpreadShape.Fan)
+                    if (_skill.SpreadShape == SkillSpreadShape.Rectangle || _skill.SpreadShape == SkillSpreadShape.Sector)
                     {
                         centerPos = gameObject.transform.position + Info.FaceTo.normalized * Vector3.Distance(gameObject.transform.position, lockTarget.transform.position);
                     }

@@ -83,7 +83,7 @@ namespace OBDATEC.ClientPlugin
 			PlayerInfo pInfoInfo_ = _info as PlayerInfo;
 			// In a PVP battle, a player who is not a teammate gets the RankPVP constant effect
 			// (Value11) instead of the buff's own effect; colour does the same with Value10.
-			if(pInfoInfo_ != null && Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.PVPBattle)
+			if(pInfoInfo_ != null && Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.PVP)
 			{
 				if(BasePlayerInfoMediator<PVPMediator>.Instance.IsTeammate(pInfoInfo_.PlayerName))
 				{
@@ -111,7 +111,7 @@ namespace OBDATEC.ClientPlugin
 			//change color
 			if(int.Parse(_data.BuffData[77])!=0)//default value
 			{
-				if(pInfoInfo_ != null && Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.PVPBattle)
+				if(pInfoInfo_ != null && Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.PVP)
 				{
 					if(BasePlayerInfoMediator<PVPMediator>.Instance.IsTeammate(pInfoInfo_.PlayerName))
 					{
