@@ -28,6 +28,7 @@ namespace Player
             FrameLoop.AddScene(Logo, () => Build(BuildLogo));
             FrameLoop.AddScene(Loading, () => Build(BuildLoading));
             FrameLoop.AddScene(Login, () => Build(BuildLogin));
+            GamePrefabs.Register();
         }
 
         /// <summary>

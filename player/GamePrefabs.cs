@@ -1,0 +1,41 @@
+// The UI prefabs of the game as their prefab files would hold them (no prefab files ship with the
+// scripts): the objects, their components and the inspector values. A prefab path not given here
+// loads as a blank placeholder.
+using OBDATEC;
+using UnityEngine;
+
+namespace Player
+{
+    public static class GamePrefabs
+    {
+        public const string WarningInfo = "ResourcesAB/CommonUINew/UIWarningInfo";
+        public const string DoubleButtonInfo = "ResourcesAB/CommonUINew/DoubleButtonInfo";
+
+        public static void Register()
+        {
+            // The one-button dialog: the text under "Info", the button caption under
+            // "DecisionButton/Label" (UIWarningInfo finds both by name).
+            Resources.AddPrefab(WarningInfo, root =>
+            {
+                root.AddComponent<UIWarningInfo>();
+                Child(root, "Info").AddComponent<UILabel>();
+                Child(Child(root, "DecisionButton"), "Label").AddComponent<UILabel>();
+            });
+
+            // The two-button dialog: the text and the caption of the choice.
+            Resources.AddPrefab(DoubleButtonInfo, root =>
+            {
+                Message2ButtonManager dialog = root.AddComponent<Message2ButtonManager>();
+                dialog.Message = Child(root, "Message").AddComponent<UILabel>();
+                dialog.Type = Child(Child(root, "OKButton"), "Label").AddComponent<UILabel>();
+            });
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+    }
+}

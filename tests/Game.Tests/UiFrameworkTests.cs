@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using OBDATEC;
+using OBDATEC.Common;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+
+namespace Game.Tests
+{
+    [Collection("Tables")]
+    public class UiFrameworkTests
+    {
+        private static void BootToLogin()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "ui-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+            FrameLoop.RunFrames(30);
+        }
+
+        [Fact]
+        public void DialogsOpenFromTheirPrefabsAndCloseByHandOrAllAtOnce()
+        {
+            BootToLogin();
+            GameObject uiRoot = GameObject.Find("UI Root");
+
+            // A system message: its text is read through the message table, shown in the
+            // one-button dialog under UI Root; showing it drops every blocking.
+            Singleton<BlockingPanel>.Instance.TurnOn(BlockingPanel.BlockingType.LoadUI, 50);
+            MessageManager.Instance.SendMessage(SystemMessageType.PressEnter);
+            UIWarningInfo warning = UIWarningInfo.Instance;
+            Assert.Same(uiRoot.transform, warning.transform.parent);
+            Assert.True(warning.gameObject.activeInHierarchy);
+            Assert.Equal("Press Enter.", warning.DialogueLabel.text);
+            Assert.Equal("OK", warning.BtnLabel.text);
+            Assert.False(Singleton<BlockingPanel>.Instance.IsBlocking);
+            Assert.True(BusinessMenu.IsOpen);
+
+            warning.OnClicked();
+            Assert.False(warning.gameObject.activeSelf);
+            Assert.False(BusinessMenu.IsOpen);
+
+            // The two-button dialog loads its prefab asynchronously, then records itself;
+            // closing everything answers it with "cancel".
+            List<bool> answers = new List<bool>();
+            Message2ButtonManager.Instance.Init("518", "523", answer => answers.Add(answer), "Bob");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
+            Message2ButtonManager dialog = GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>();
+            Assert.Equal("Delete Bob?", dialog.Message.text);
+            Assert.Equal("Delete", dialog.Type.text);
+
+            UIStateRecorder.Instance.TurnOffAllOpenedUI();
+            Assert.False(dialog.gameObject.activeSelf);
+            Assert.Equal(new[] { false }, answers.ToArray());
+        }
+    }
+}
