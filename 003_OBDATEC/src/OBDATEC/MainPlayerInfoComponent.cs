@@ -1,0 +1,161 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol.EntityBase;
+using Zenlebex.Framework;
+
+namespace OBDATEC
+{
+    /// <summary>
+    /// The own player's component. The one made last is Current until it is destroyed.
+    /// </summary>
+    public class MainPlayerInfoComponent : PlayerInfoComponent
+    {
+        private static MainPlayerInfoComponent _current;
+
+        /// <summary>
+        /// While false, SetMovingState leaves the moving state as it is.
+        /// </summary>
+        public bool MovingStateActive = true;
+
+        private MovingState _movingState;
+
+        /// <summary>
+        /// Set while the player stands in an enemy's skill range and has been warned once.
+        /// </summary>
+        private bool _isSurprise;
+
+        public static MainPlayerInfoComponent Current
+        {
+            get { return _current; }
+        }
+
+        public static bool IsCurrentNull()
+        {
+            return _current == null;
+        }
+
+        public PlayerInfo PlayerInfo
+        {
+            get { return Info as PlayerInfo; }
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+            _current = this;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (_current == this)
+                _current = null;
+        }
+
+        public void SetMovingState(MovingState state)
+        {
+            if (!MovingStateActive)
+                return;
+            _movingState = state;
+        }
+
+        /// <summary>
+        /// The spawned mob nearest to the player. mobID 0 takes any mob and mobType -1 any type.
+        /// Null when none fits.
+        /// </summary>
+        public GameObject FindNearestMobByID(int mobID, int mobType)
+        {
+            GameObject nearest = null;
+            float nearestDistance = float.MaxValue;
+            foreach (MobInfoComponent mob in Singleton<UnitySpawnContainer>.Instance.MobComponents.Values)
+            {
+                if (mob == null)
+                    continue;
+                MobInfo info = mob.Info as MobInfo;
+                if (info == null || (mobID != 0 && info.MobID != mobID))
+                    continue;
+                if (mobType != -1 && (!MobMainData.Data.ContainsKey(info.MobID) || MobMainData.Data[info.MobID].MobType != mobType))
+                    continue;
+                float distance = (mob.transform.position - transform.position).sqrMagnitude;
+                if (distance < nearestDistance)
+                {
+                    nearestDistance = distance;
+                    nearest = mob.gameObject;
+                }
+            }
+            return nearest;
+        }
+
+        /// <summary>
+        /// Shakes the view by the CameraShakeData row after the delay in seconds.
+        /// </summary>
+        public void ScreenShake(int screenShakeID, float screenShakeDelay)
+        {
+            StartCoroutine(ShakeLater(screenShakeID, screenShakeDelay));
+        }
+
+        private IEnumerator ShakeLater(int screenShakeID, float screenShakeDelay)
+        {
+            if (screenShakeDelay > 0f)
+                yield return new WaitForSeconds(screenShakeDelay);
+            SimpleShakeCameraController shaker = GetComponent<SimpleShakeCameraController>();
+            if (shaker == null)
+                shaker = gameObject.AddComponent<SimpleShakeCameraController>();
+            shaker.ShakeByID(screenShakeID);
+        }
+
+        public bool IsSurprise()
+        {
+            return _isSurprise;
+        }
+
+        public void SetSurprise(bool isSurprise)
+        {
+            _isSurprise = isSurprise;
+        }
+
+        /// <summary>
+        /// The server reset the skill cool-downs: the skill buttons start over.
+        /// </summary>
+        public void ResetCD()
+        {
+            UIRootUISkillController.Instance.ActionUI.ResetCDButton();
+        }
+
+        /// <summary>
+        /// The server reports a dodged hit: the player plays the dodge motion.
+        /// </summary>
+        public void ShowDodge()
+        {
+            OnDodge();
+        }
+
+        /// <summary>
+        /// Keeps the player turned toward its target for the given seconds.
+        /// </summary>
+        public void LookAtTarget(float timeToLookAtTarget)
+        {
+            StartCoroutine(LookAtTargetFor(timeToLookAtTarget));
+        }
+
+        private IEnumerator LookAtTargetFor(float time)
+        {
+            float end = Time.time + time;
+            do
+            {
+                GameObject target;
+                if (Singleton<UnitySpawnContainer>.Instance.GameObjects.TryGetValue(_targetID, out target) && target != null)
+                {
+                    Vector3 to = target.transform.position;
+                    to.y = transform.position.y;
+                    transform.LookAt(to);
+                }
+                yield return null;
+            }
+            while (Time.time < end);
+        }
+    }
+}
