@@ -58,5 +58,43 @@ namespace Game.Tests
             Assert.False(dialog.gameObject.activeSelf);
             Assert.Equal(new[] { false }, answers.ToArray());
         }
+            [Fact]
+        public void ListFillsItsPooledCellsFromTheDataAndUnblocksWhenDone()
+        {
+            BootToLogin();
+            GameObject cellPrefab = Resources.AddPrefab("ResourcesAB/CommonUINew/FriendCell", root =>
+            {
+                root.tag = "ListItem";
+                FriendCellBehavior cell = root.AddComponent<FriendCellBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.PlayerName = new GameObject("Name").AddComponent<UILabel>();
+                cell.PlayerName.transform.SetParent(root.transform, false);
+                root.AddComponent<BoxCollider>();
+            });
+            GameObject list = new GameObject("FriendList");
+            list.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 300);
+            InfiniteScrollView view = list.AddComponent<InfiniteScrollView>();
+            UITable table = new GameObject("Table").AddComponent<UITable>();
+            table.transform.SetParent(list.transform, false);
+            table.columns = 1;
+            InfiniteListPopulator populator = list.AddComponent<InfiniteListPopulator>();
+            populator.ItemPrefab = cellPrefab.transform;
+            populator.Table = table;
+            populator.DraggablePanel = view;
+            populator.CellHeight = 100;
+            FrameLoop.RunFrames(1);
+
+            populator.InitTableView(new System.Collections.ArrayList { "Ann", "Bob", "Cid" });
+            Assert.True(Singleton<BlockingPanel>.Instance.IsBlocking);
+            FrameLoop.RunFrames(30);
+
+            // 300 / 100 visible rows plus 5 spare: 8 pooled cells, three of them showing data.
+            Assert.Equal(8, populator.ItemsPool.Count);
+            string[] shown = populator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf)
+                .ConvertAll(c => ((FriendCellBehavior)c).PlayerName.text).ToArray();
+            Assert.Equal(new[] { "Ann", "Bob", "Cid" }, shown);
+            Assert.Equal(1f, populator.ItemBehaviorPool[0].DisplaySet.alpha);
+            Assert.False(Singleton<BlockingPanel>.Instance.IsBlocking);
+        }
     }
 }
