@@ -96,5 +96,71 @@ namespace Game.Tests
             Assert.Equal(1f, populator.ItemBehaviorPool[0].DisplaySet.alpha);
             Assert.False(Singleton<BlockingPanel>.Instance.IsBlocking);
         }
+            private class ListLogger : Zenlebex.Framework.Logging.ICommonLogger
+        {
+            public List<string> Errors = new List<string>();
+
+            public void Debug(object message) { }
+            public void Error(object message) { lock (Errors) Errors.Add(message.ToString()); }
+            public void Warn(object message) { }
+        }
+
+        [Fact]
+        public void SystemMessageNumberGivesItsSixDigitKeyAndOneMissingFromTheTableIsLogged()
+        {
+            ListLogger logger = new ListLogger();
+            Zenlebex.Framework.Logging.CommonLogger.SetLogger(logger);
+            BaseData<int, MessageData>.Data[355] = new MessageData();
+
+            Assert.Equal("SYS000355", MessageManager.Instance.GetSysMsgID(355));
+            Assert.Empty(logger.Errors);
+            Assert.Equal("SYS009999", MessageManager.Instance.GetSysMsgID(9999));
+            Assert.Equal(new[] { "[MessageManager.GetSysMsgID] No system message 9999" }, logger.Errors.ToArray());
+        }
+
+        [Fact]
+        public void MediatorsAreSetUpOnTheGameSystemAndMadeAgainAfterBeingDropped()
+        {
+            BootToLogin();
+            GameObject system = GameObject.Find("GameSystem");
+
+            PlayerInfoMediatorManager.Init();
+            SubAvatarMediator mediator = system.GetComponent<SubAvatarMediator>();
+            Assert.NotNull(mediator);
+            Assert.NotNull(system.GetComponent<CalandarPerformanceMediator>());
+            Assert.Same(mediator, BasePlayerInfoMediator<SubAvatarMediator>.Instance);
+
+            // The role screen drops every mediator on the GameSystem object.
+            foreach (BasePlayerInfoMediator m in system.GetComponents<BasePlayerInfoMediator>())
+            {
+                UnityEngine.Object.Destroy(m);
+            }
+            FrameLoop.RunFrames(1);
+            Assert.False(BasePlayerInfoMediator<SubAvatarMediator>.IsExistInstance);
+            SubAvatarMediator again = BasePlayerInfoMediator<SubAvatarMediator>.Instance;
+            Assert.NotSame(mediator, again);
+            Assert.Same(system, again.gameObject);
+        }
+
+        [Fact]
+        public void AtlasIsKeptAfterItsFirstLoadAndAMissingOneIsLogged()
+        {
+            BootToLogin();
+            ListLogger logger = new ListLogger();
+            Zenlebex.Framework.Logging.CommonLogger.SetLogger(logger);
+            UIAtlas atlas = Resources.AddPrefab("ResourcesAB/Atlas/UIicon_01", root => root.AddComponent<UIAtlas>()).GetComponent<UIAtlas>();
+            UISprite icon = new GameObject("Icon").AddComponent<UISprite>();
+            UISprite other = new GameObject("Other").AddComponent<UISprite>();
+
+            UIAtlasLoader.LoadAtlas("UIicon_01", icon, icon);
+            UIAtlasLoader.LoadAtlas("UIicon_99", other, other);
+            FrameLoop.RunFrames(30);
+
+            Assert.Same(atlas, icon.atlas);
+            Assert.True(UIAtlasLoader.IsContainAtlas("UIicon_01"));
+            Assert.Null(other.atlas);
+            Assert.False(UIAtlasLoader.IsContainAtlas("UIicon_99"));
+            Assert.Contains("[UIAtlasLoader.LoadAtlas] No atlas at ResourcesAB/Atlas/UIicon_99", logger.Errors);
+        }
     }
 }
