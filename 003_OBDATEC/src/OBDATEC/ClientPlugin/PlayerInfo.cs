@@ -11,7 +11,8 @@ namespace OBDATEC.ClientPlugin
     /// <summary>
     /// The client's player entity: its synced props, the server's calls on it, and the SendRPC*
     /// wrappers that send the client's calls under their PlayerInfoRPC / PlayerInfoRPC_MiscCmd codes.
-    /// Partial, so that each slice adds the wrappers and answers its own files call.
+    /// Partial, so that each slice adds the wrappers and answers its own files call (the item calls
+    /// are in PlayerInfo.Inventory.cs).
     /// </summary>
     public partial class PlayerInfo : PlayerInfoBase<ServerPeer, MapView>
     {
@@ -122,11 +123,6 @@ namespace OBDATEC.ClientPlugin
             SendRPC((byte)PlayerInfoRPC.CreateInstance, sceneMainID);
         }
 
-        public void SendRPCEquipOperation(int operation, int equipPos, int containerPos)
-        {
-            SendRPC((byte)PlayerInfoRPC.EquipOperation, operation, equipPos, containerPos);
-        }
-
         public void SendRPCAvatarEquipOperation(int command, string equipPos, int itemPos)
         {
             SendRPC((byte)PlayerInfoRPC.AvatarOperation, command, equipPos, itemPos);
@@ -135,21 +131,6 @@ namespace OBDATEC.ClientPlugin
         public void SendRPCSubAvatarEquipOperation(int command, string equipPos, string subPos, int itemPos)
         {
             SendRPC((byte)PlayerInfoRPC.SubAvatarOperation, command, equipPos, subPos, itemPos);
-        }
-
-        public void SendRPCDropItem(string containerName, int containerPos, int count)
-        {
-            SendRPC((byte)PlayerInfoRPC.DropItem, containerName, containerPos, count);
-        }
-
-        public void SendRPCDecomposeAvatar(string containerName, int containerPos)
-        {
-            SendRPC((byte)PlayerInfoRPC.DecomposeAvatar, containerName, containerPos);
-        }
-
-        public void SendRPCUseItem(int slotList, int itemID, Vector3 faceTo, string target, bool isSkill)
-        {
-            SendRPC((byte)PlayerInfoRPC.UseItem, slotList, itemID, faceTo, target ?? string.Empty, isSkill);
         }
 
         public void SendRPCTransactionSubmit(bool isSubmit, string traderName)
