@@ -77,10 +77,10 @@ namespace OBDATEC
             AccessoryItemList accessoryItemList = downloadedGameObject.AddComponent<AccessoryItemList>();
             accessoryItemList.ListType = ItemFilterType.Decoration;
             accessoryItemList.CurFilterClickType = FilterClickType.Single;
-            accessoryItemList.ListFilterUIType = Common.FilterUIType.Single;
+            accessoryItemList.ListFilterUIType = Common.FilterUIType.ManufacturePage;
             accessoryItemList.CurPageType = PageType.ManufacturePage;
             accessoryItemList.CurBinaryType = _btnIndexToBinaryTypeDict[_btnClickedIndex];
-            accessoryItemList.SortType = Common.FilterSortType.Quality;
+            accessoryItemList.SortType = Common.FilterSortType.QualityHigh;
         }
     }
 }

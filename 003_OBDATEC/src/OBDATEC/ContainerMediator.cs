@@ -6,6 +6,7 @@ using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
 
 namespace OBDATEC
 {
@@ -156,7 +157,7 @@ namespace OBDATEC
 		{
 			if(_ownerInfo != null)
 			{
-				_ownerInfo.SendRPC((byte)GameMessageType.UseItemEquip, itemPos, itemPosList);
+				_ownerInfo.SendRPC((byte)PlayerInfoRPC.EnhanceEquip, itemPos, itemPosList);
 			}
 		}
 
@@ -168,7 +169,7 @@ namespace OBDATEC
 		{
 			if(_ownerInfo != null)
 			{
-				_ownerInfo.SendRPC((byte)GameMessageType.EquipFunctionRequest, (int)ItemFunctionType.Reforge, item, string.Empty);
+				_ownerInfo.SendRPC((byte)PlayerInfoRPC.MiscCmd, (int)PlayerInfoRPC_MiscCmd.Reforge, item, string.Empty);
 			}
 		}
 
@@ -180,7 +181,7 @@ namespace OBDATEC
 		{
 			if(_ownerInfo != null)
 			{
-				_ownerInfo.SendRPC((byte)GameMessageType.EquipFunctionRequest, (int)ItemFunctionType.Enchan, item, string.Empty);
+				_ownerInfo.SendRPC((byte)PlayerInfoRPC.MiscCmd, (int)PlayerInfoRPC_MiscCmd.Enchant, item, string.Empty);
 			}
 		}
 		
@@ -192,7 +193,7 @@ namespace OBDATEC
 		{
 			if(_ownerInfo != null)
 			{
-				_ownerInfo.SendRPC((byte)GameMessageType.EquipFunctionRequest, (int)ItemFunctionType.UnEnchan, item, string.Empty);
+				_ownerInfo.SendRPC((byte)PlayerInfoRPC.MiscCmd, (int)PlayerInfoRPC_MiscCmd.EnchantPick, item, string.Empty);
 			}
 		}
 
@@ -204,7 +205,7 @@ namespace OBDATEC
 		{
 			if(_ownerInfo != null)
 			{
-				_ownerInfo.SendRPC((byte)GameMessageType.EquipFunctionRequest, (int)ItemFunctionType.Manufacture, item, string.Empty);
+				_ownerInfo.SendRPC((byte)PlayerInfoRPC.MiscCmd, (int)PlayerInfoRPC_MiscCmd.Manufacture, item, string.Empty);
 			}
 		}
 

@@ -91,19 +91,19 @@ namespace OBDATEC
         //取得「item」品質
         private static Dictionary<ItemType, Func<int, int>> _qualityGetter = new Dictionary<ItemType, Func<int, int>>()
         {
-            {ItemType.EQUIP, GetEquipQuality},
-            {ItemType.USABLE, GetUsableQuality},
-            {ItemType.MATERIAL, GetUnUsableQuality},
-            {ItemType.AVATAR, GetAvatarQuality},
+            {ItemType.Equip, GetEquipQuality},
+            {ItemType.UsableItem, GetUsableQuality},
+            {ItemType.UnUsableItem, GetUnUsableQuality},
+            {ItemType.Avatar, GetAvatarQuality},
         };
 
         //取得「item」大類型
         private static Dictionary<ItemType, Func<int, int>> _filterGetter = new Dictionary<ItemType, Func<int, int>>()
         {
-            {ItemType.EQUIP,GetEquipFilterType},
-            {ItemType.USABLE, GetUsableFilterType},
-            {ItemType.MATERIAL,GetUnUsableFilterType},
-            {ItemType.AVATAR,GetAvatarFilterType},
+            {ItemType.Equip,GetEquipFilterType},
+            {ItemType.UsableItem, GetUsableFilterType},
+            {ItemType.UnUsableItem,GetUnUsableFilterType},
+            {ItemType.Avatar,GetAvatarFilterType},
         };
 
         /// <summary>
@@ -250,16 +250,16 @@ namespace OBDATEC
             ItemType type = GetItemType(itemID);
             switch (type)
             {
-                case ItemType.EQUIP:
+                case ItemType.Equip:
                     return EquipData.Data[itemID].MoneyValue;
 
-                case ItemType.USABLE:
+                case ItemType.UsableItem:
                     return UsableItemData.Data[itemID].MoneyValue;
 
-                case ItemType.MATERIAL:
+                case ItemType.UnUsableItem:
                     return UnUsableItemData.Data[itemID].MoneyValue;
 
-                case ItemType.AVATAR:
+                case ItemType.Avatar:
                     return AvatarGroupData.Data[itemID].CurrencyValue;
             }
             return -1;
@@ -438,18 +438,18 @@ namespace OBDATEC
             // found in none of the first three tables is USABLE.
             if (AvatarGroupData.Data.ContainsKey(itemID))
             {
-                return ItemType.AVATAR;    //換裝類型
+                return ItemType.Avatar;    //換裝類型
             }
             if (EquipData.Data.ContainsKey(itemID))
             {
-                return ItemType.EQUIP;     //裝備類型
+                return ItemType.Equip;     //裝備類型
             }
             if (UnUsableItemData.Data.ContainsKey(itemID))
             {
-                return ItemType.MATERIAL;  //素材類型
+                return ItemType.UnUsableItem;  //素材類型
             }
 
-            return ItemType.USABLE;
+            return ItemType.UsableItem;
         }
 
         /// <summary>
@@ -630,13 +630,13 @@ namespace OBDATEC
 
         public static string GetAtlasName(int itemType, int itemID)
         {
-            if (itemType == (int)(ItemType.AVATAR))  //換裝類型
+            if (itemType == (int)(ItemType.Avatar))  //換裝類型
             {
                 // Only positions 0 and 2–6 have atlases, so position 1 throws. SetItemIconAtlas
                 // checks the key before calling here; other callers must check too.
                 return _avatarPosToAtlasNameDict[AvatarGroupData.GetAvatarPosType(itemID)];
             }
-            return itemType == (int)(ItemType.EQUIP) ? "UIicon_Accessory" : "UIicon_01";    //裝備類型、默認
+            return itemType == (int)(ItemType.Equip) ? "UIicon_Accessory" : "UIicon_01";    //裝備類型、默認
         }
 
         public static bool IsEquipping(ItemBase item)
@@ -1139,7 +1139,7 @@ namespace OBDATEC
         {
             // Guards the lookup in GetAtlasName, which throws for avatar positions without an
             // atlas entry.
-            if (itemType == (int)(ItemType.AVATAR) && !_avatarPosToAtlasNameDict.ContainsKey(AvatarGroupData.GetAvatarPosType(itemID)))  //換裝類型
+            if (itemType == (int)(ItemType.Avatar) && !_avatarPosToAtlasNameDict.ContainsKey(AvatarGroupData.GetAvatarPosType(itemID)))  //換裝類型
             {
                 CommonLogger.Error("[BackPackItemBehaviorNew.SetIcon] _avatarPosToAtlasNameDict not contain key");
                 return;

@@ -18,28 +18,28 @@ namespace OBDATEC
         /// </summary>
         private static Dictionary<FilterSortType, Func<List<ItemBase>, List<ItemBase>>> _sortedListGetter = new Dictionary<FilterSortType, Func<List<ItemBase>, List<ItemBase>>>()
         {
-            { FilterSortType.TimeNearList, GetTimeNearList },
-            { FilterSortType.TimeFarList, GetTimeFarList },
-            { FilterSortType.QualityHighList, GetQualityHighList },
-            { FilterSortType.QualityLowList, GetQualityLowList },
-            { FilterSortType.NameHighList, GetNameHighList },
-            { FilterSortType.NameLowList, GetNameLowList },
-            { FilterSortType.LevelHighList, GetLevelHighList },
-            { FilterSortType.LevelLowList, GetLevelLowList }
+            { FilterSortType.TimeNear, GetTimeNearList },
+            { FilterSortType.TimeFar, GetTimeFarList },
+            { FilterSortType.QualityHigh, GetQualityHighList },
+            { FilterSortType.QualityLow, GetQualityLowList },
+            { FilterSortType.NameHigh, GetNameHighList },
+            { FilterSortType.NameLow, GetNameLowList },
+            { FilterSortType.LevelHigh, GetLevelHighList },
+            { FilterSortType.LevelLow, GetLevelLowList }
         };
         /// <summary>
         /// 道具排序，分頁面使用之排序規則
         /// </summary>
         private static Dictionary<FilterSortType, Func<ItemBase, ItemBase, int>> _sortedListGetterUseByPageType = new Dictionary<FilterSortType, Func<ItemBase, ItemBase, int>>()
         {
-            { FilterSortType.TimeNearList, GetTimeNearList },
-            { FilterSortType.TimeFarList, GetTimeFarList },
-            { FilterSortType.QualityHighList, GetQualityHighList },
-            { FilterSortType.QualityLowList, GetQualityLowList },
-            { FilterSortType.NameHighList, GetNameHighList },
-            { FilterSortType.NameLowList, GetNameLowList },
-            { FilterSortType.LevelHighList, GetLevelHighList },
-            { FilterSortType.LevelLowList, GetLevelLowList }
+            { FilterSortType.TimeNear, GetTimeNearList },
+            { FilterSortType.TimeFar, GetTimeFarList },
+            { FilterSortType.QualityHigh, GetQualityHighList },
+            { FilterSortType.QualityLow, GetQualityLowList },
+            { FilterSortType.NameHigh, GetNameHighList },
+            { FilterSortType.NameLow, GetNameLowList },
+            { FilterSortType.LevelHigh, GetLevelHighList },
+            { FilterSortType.LevelLow, GetLevelLowList }
         };
 
         /// <summary>

@@ -55,9 +55,9 @@ namespace OBDATEC
         {
             _localizeToFileterType = new Dictionary<string, FilterSortType>();
             _localizeToFileterType.Add("838", FilterSortType.Default);
-            _localizeToFileterType.Add("839", FilterSortType.Level);
-            _localizeToFileterType.Add("840", FilterSortType.Quality);
-            _localizeToFileterType.Add("841", FilterSortType.ReceivedTime);
+            _localizeToFileterType.Add("839", FilterSortType.LevelHigh);
+            _localizeToFileterType.Add("840", FilterSortType.QualityHigh);
+            _localizeToFileterType.Add("841", FilterSortType.TimeNear);
             _localizeToFileterType.Add("842", FilterSortType.Equip);
             _localizeToFileterType.Add("843", FilterSortType.Attribute);
             _localizeToFileterType.Add("911", FilterSortType.Kind);
@@ -65,9 +65,9 @@ namespace OBDATEC
 
             _filterSortTypeToLocalize = new Dictionary<FilterSortType, string>();
             _filterSortTypeToLocalize.Add(FilterSortType.Default, "838");
-            _filterSortTypeToLocalize.Add(FilterSortType.Level, "839");
-            _filterSortTypeToLocalize.Add(FilterSortType.Quality, "840");
-            _filterSortTypeToLocalize.Add(FilterSortType.ReceivedTime, "841");
+            _filterSortTypeToLocalize.Add(FilterSortType.LevelHigh, "839");
+            _filterSortTypeToLocalize.Add(FilterSortType.QualityHigh, "840");
+            _filterSortTypeToLocalize.Add(FilterSortType.TimeNear, "841");
             _filterSortTypeToLocalize.Add(FilterSortType.Equip, "842");
             _filterSortTypeToLocalize.Add(FilterSortType.Attribute, "843");
             _filterSortTypeToLocalize.Add(FilterSortType.Kind, "911");

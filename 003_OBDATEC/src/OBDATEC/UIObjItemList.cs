@@ -4,7 +4,6 @@ using OBDATEC.Common;
 using OBDATEC.Protocol;
 using UnityEngine;
 using UnityUI = UnityEngine;
-using XDay.UtilityAPI;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 
@@ -34,7 +33,7 @@ namespace OBDATEC
         {
             // The layout overrides apply only to the backpack list and run before base.Start. The
             // clip region is centred at (7, -69) and is 916 by 474, with four columns.
-            if (this.ListFilterUIType == FilterUIType.Backpack)
+            if (this.ListFilterUIType == FilterUIType.BegPage)
             {
                 var scrollView = GetComponentInChildren<InfiniteScrollView>();
                 if (scrollView)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using XDay.UtilityAPI;
 
 namespace OBDATEC
 {
@@ -19,7 +18,7 @@ namespace OBDATEC
             ResourceManager.GameObjectCallback Callback = (UnityEngine.GameObject downloadItem, List<object> listParam) =>
             {
                 var itemList = downloadItem.AddComponent<UIObjItemList>();
-                itemList.ListFilterUIType = OBDATEC.Common.FilterUIType.Backpack;
+                itemList.ListFilterUIType = OBDATEC.Common.FilterUIType.BegPage;
                 itemList.ListType = ItemFilterType.All;
                 itemList.CurFilterClickType = FilterClickType.Single;
                 itemList.CurPageType = PageType.BegPage;

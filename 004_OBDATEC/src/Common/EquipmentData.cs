@@ -1,10 +1,12 @@
 namespace OBDATEC.Common
 {
 	/// <summary>
-	/// Each sort key has a pair of values, one per direction.
+	/// Each sort key has a pair of values, one per direction. Default and the keys from Equip on
+	/// are the filter's other choices, which have no sort rule.
 	/// </summary>
 	public enum FilterSortType
 	{
+		Default = 0,
 		TimeNear = 1,
 		TimeFar = 2,
 		QualityHigh = 3,
@@ -13,6 +15,10 @@ namespace OBDATEC.Common
 		NameLow = 6,
 		LevelHigh = 7,
 		LevelLow = 8,
+		Equip = 9,
+		Attribute = 10,
+		Kind = 11,
+		Cat = 12,
 	}
 
 	public enum FilterUIType

@@ -6,5 +6,6 @@ namespace OBDATEC.Protocol {
 	public enum ItemCodecType : byte {
 		Client = 1,
 		Server = 2,
+		JSON = 3,
 	}
 }
