@@ -11,9 +11,8 @@ namespace OBDATEC
     public class BackpackContainer : BaseContainer
     {
         /// <summary>
-        /// The items of one filter: All; Usable (usable items), Portion (the potions among them),
-        /// Item (the other usable items); Material; Decoration (equips); Avatar. Any other filter
-        /// gives an empty list.
+        /// The items of one filter: All; Usable (usable items); Material; Decoration (equips);
+        /// Avatar. Any other filter gives an empty list.
         /// </summary>
         public ArrayList GetItemList(ItemFilterType filterType)
         {
@@ -52,10 +51,6 @@ namespace OBDATEC
                     return true;
                 case ItemFilterType.Usable:
                     return item.SrcType == ItemType.UsableItem;
-                case ItemFilterType.Portion:
-                    return item.SrcType == ItemType.UsableItem && ItemDataUtility.GetPotionType(item.ItemID) != PotionType.Error;
-                case ItemFilterType.Item:
-                    return item.SrcType == ItemType.UsableItem && ItemDataUtility.GetPotionType(item.ItemID) == PotionType.Error;
                 case ItemFilterType.Material:
                     return item.SrcType == ItemType.UnUsableItem;
                 case ItemFilterType.Decoration:

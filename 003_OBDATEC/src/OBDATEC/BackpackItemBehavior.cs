@@ -86,7 +86,7 @@ namespace OBDATEC
 
                 ShowCreateList(equip);
 
-                quality = ItemDataUtility.GetItemQuality(ItemType.EQUIPMENT, equip.ID);
+                quality = ItemDataUtility.GetItemQuality(ItemType.Equip, equip.ID);
             }
             
             SetStar(quality);

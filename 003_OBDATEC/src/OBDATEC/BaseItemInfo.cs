@@ -18,8 +18,8 @@ namespace OBDATEC
         /// </summary>
         protected static Dictionary<Career, string> _careerInfoIDMap = new Dictionary<Career, string>
                                                                          {
-                                                                             {Career.Palladin, "139"},
-                                                                             {Career.MonsterSlayer, "140"},
+                                                                             {Career.Light, "139"},
+                                                                             {Career.Dark, "140"},
                                                                          };
         /// <summary>
         /// Maps the bound flag, 1 or 0, to the localization key of its label.

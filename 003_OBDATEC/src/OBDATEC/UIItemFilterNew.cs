@@ -113,7 +113,7 @@ namespace OBDATEC
             // IndexOf gives -1, which means the All button in Single mode and is logged in other
             // modes. This runs before the new callbacks are stored, so it reaches the previous
             // callback or a no-op.
-            if (startValue != BinaryType.Zero)
+            if (startValue != BinaryType.None)
                 OnFilterButtonClicked(_filterData.FilterButtonList.IndexOf((int)startValue));
 
             _onFilterChangeCallback = onFilBarCallback;
@@ -301,7 +301,7 @@ namespace OBDATEC
                 return;
             }
 
-            bool isUsefullAllButton = filterData.FilterAllButtonState == (int)BinaryType.One;
+            bool isUsefullAllButton = filterData.FilterAllButtonState == (int)BinaryType.first;
             AllButton.SetActive(isUsefullAllButton);
             FilterBtnGrid.gameObject.SetActive(true);
 

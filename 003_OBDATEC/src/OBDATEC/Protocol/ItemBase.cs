@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using OBDATEC.Common;
 
 namespace OBDATEC.Protocol
 {
@@ -44,9 +45,22 @@ namespace OBDATEC.Protocol
             return stackable == null ? 1 : stackable.StackNum;
         }
 
+        /// <summary>
+        /// The quality in the item's table (1 when the table has no row for it).
+        /// </summary>
         public int GetItemQuality()
         {
-            return ItemDataUtility.GetItemQuality(SrcType, ItemID);
+            switch (SrcType)
+            {
+                case ItemType.Equip:
+                    return EquipData.Data.ContainsKey(ItemID) ? EquipData.Data[ItemID].Quality : 1;
+                case ItemType.UsableItem:
+                    return UsableItemData.Data.ContainsKey(ItemID) ? UsableItemData.Data[ItemID].Quality : 1;
+                case ItemType.UnUsableItem:
+                    return UnUsableItemData.Data.ContainsKey(ItemID) ? UnUsableItemData.Data[ItemID].Quality : 1;
+                default:
+                    return AvatarGroupData.Data.ContainsKey(ItemID) ? AvatarGroupData.Data[ItemID].Quality : 1;
+            }
         }
     }
 
