@@ -94,6 +94,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Dictionary<PlayerInfoRPC_MiscCmd, Action<Client, long[], string>> MiscCmds = new Dictionary<PlayerInfoRPC_MiscCmd, Action<Client, long[], string>>();
 
+        /// <summary>
+        /// The players' items (Inventory.cs).
+        /// </summary>
+        public readonly Inventory Items;
+
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
         private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();
@@ -110,6 +115,7 @@ namespace GameServerStandIn
             _operations[OpCode.LoadMapDone] = OnLoadMapDone;
             _operations[OpCode.SyncEntityRPC] = OnEntityRPC;
             PlayerRPCs[PlayerInfoRPC.MiscCmd] = OnMiscCmd;
+            Items = Inventory.Register(this);
         }
 
         /// <summary>
