@@ -1,7 +1,5 @@
 using Zenlebex.Framework;
-using Zenlebex.Framework.Data;
 using Zenlebex.Framework.Logging;
-using Zenlebex.Contract;
 using Zenlebex.WB;
 using UnityEngine;
 using OBDATEC;

@@ -194,7 +194,7 @@ public class UIInterActiveOrderController : MonoBehaviour
                     AvatarHelper.Instance.UIInteractiveMenuToggle = NPCMenuToggle;
                 }
                 AvatarHelper.Instance.UIInteractiveTrigger = _isTrigger;
-                UserInputManager.Instance.UIEvent.UIVisiable(UIEventType.UIInteractive, _isTrigger, "UIInterActiveOrderController._triggerInteractiveBtn.2");
+                UserInputManager.Instance.UIEvent.UIVisiable((int)UIEventType.UIInteractive, _isTrigger, "UIInterActiveOrderController._triggerInteractiveBtn.2");
             }
             else if (AvatarHelper.Instance.UIInteractiveMobActorEntityID == _mobActorEntityID ||
                      AvatarHelper.Instance.UIInteractiveMenuToggle == NPCMenuToggle
@@ -207,9 +207,9 @@ public class UIInterActiveOrderController : MonoBehaviour
                 if (SceneManager.Instance.CurrentSceneType != SceneType.Zone)
                 {
 
-                    UserInputManager.Instance.UIEvent.UIVisiable(UIEventType.UIOnBtn, !_isTrigger, "UIInterActiveOrderController._triggerInteractiveBtn.3");
+                    UserInputManager.Instance.UIEvent.UIVisiable((int)UIEventType.UIOnBtn, !_isTrigger, "UIInterActiveOrderController._triggerInteractiveBtn.3");
                 }
-                UserInputManager.Instance.UIEvent.UIVisiable(UIEventType.UIInteractive, _isTrigger, "UIInterActiveOrderController._triggerInteractiveBtn.4");
+                UserInputManager.Instance.UIEvent.UIVisiable((int)UIEventType.UIInteractive, _isTrigger, "UIInterActiveOrderController._triggerInteractiveBtn.4");
             }
         }
         else if (_isTrigger) {

@@ -173,7 +173,8 @@ namespace OBDATEC
                     gameObject,
                     decorationCallback,
                     arguments,
-                    modelPath));
+                    modelPath,
+                    string.Empty));
             }
         }
 

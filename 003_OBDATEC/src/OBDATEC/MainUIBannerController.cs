@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Zenlebex.Framework;
-using Engine.Common;
 
 namespace OBDATEC {
     public class MainUIBannerController : MonoBehaviour {

@@ -508,7 +508,7 @@ namespace OBDATEC
 					case (int)NPCSpawner.PresskeyExeventType.Animation:
 						// 指向動畫點NPC
 						int mobID = conditionGO.Param[2];
-						GameObject mobObj = MainPlayerInfoComponent.Current.FindNearestMobByID(mobID , (int)E_MOB_TYPE.MOB_TYPE_ENEMY);
+						GameObject mobObj = MainPlayerInfoComponent.Current.FindNearestMobByID(mobID , (int)MobType.General);
 						if (mobObj != null)
 						{
 							// 判斷目標的陣營
@@ -628,7 +628,7 @@ namespace OBDATEC
 				if (MainPlayerInfoComponent.Current != null)
 				{
 					int targetIndex = conditionGO.Param[2];
-					GameObject target = MainPlayerInfoComponent.Current.FindNearestMobByID(targetIndex , (int)E_MOB_TYPE.MOB_TYPE_ENEMY);
+					GameObject target = MainPlayerInfoComponent.Current.FindNearestMobByID(targetIndex , (int)MobType.General);
 					if (target != null)
 					{
 						// Param[1] of 1 gives yellow and 2 gives red. Other values leave the

@@ -4,8 +4,6 @@ namespace OBDATEC
 	using System.Collections.Generic;
 	using OBDATEC.ClientPlugin;
 	using Zenlebex.Framework;
-	using Photon;
-	using Zenlebex.Framework.Control;
 
 	// PromptGO的目標指定物件
 	// PromptGO會被附加在主角上，然後顯示於此物件的位置

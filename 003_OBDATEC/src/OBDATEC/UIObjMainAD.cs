@@ -4,9 +4,7 @@ using OBDATEC.Common;
 using OBDATEC;
 using TouchScript;
 using OBDATEC.ClientPlugin;
-using Zenlebex.SyncEntity.Common;
 using Zenlebex.Framework.ProtocolContract;
-using Zenlebex.SyncEntity.Common.Command;
 using Zenlebex.Framework.Logging;
 
 namespace OBDATEC

@@ -1,6 +1,5 @@
 using System;
 using Zenlebex.Framework;
-using Zenlebex.WB.ClientMain;
 using UnityEngine;
 using OBDATEC;
 using OBDATEC.ClientPlugin;

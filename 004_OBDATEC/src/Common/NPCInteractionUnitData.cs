@@ -29,12 +29,12 @@ namespace OBDATEC.Common
         }
 
         /// <summary>
-        /// One result: ParaA names the model part, ParaB and ParaC build the animator parameter.
+        /// One result: ParaA is the mob (MobMainData ID) whose model part is driven, ParaB and ParaC build the animator parameter.
         /// </summary>
         public class InteractionResultSet
         {
             public InteractionResultType Result;
-            public string ParaA;
+            public int ParaA;
             public string ParaB;
             public int ParaC;
             public InteractionParaDType ParaD;
@@ -76,7 +76,7 @@ namespace OBDATEC.Common
                 string[] p = set.Split(',');
                 InteractionResultSet result = new InteractionResultSet();
                 result.Result = (InteractionResultType)int.Parse(p[0]);
-                result.ParaA = p[1];
+                result.ParaA = int.Parse(p[1]);
                 result.ParaB = p[2];
                 result.ParaC = int.Parse(p[3]);
                 result.ParaD = (InteractionParaDType)int.Parse(p[4]);
