@@ -2,7 +2,6 @@
 /// Bundle版本更新
 /// </summary>
 using UnityEngine;
-using Framework.ResManagement;
 using System.Text;
 
 namespace OBDATEC
