@@ -416,7 +416,7 @@ public class AvatarHelper : MonoBehaviour
     /// <param name="deliCallBack">下一個要執行的工作</param>
     /// <param name="deliParaObj">下一個要執行的工作所帶的參數</param>
     /// <returns>GameObject</returns>
-    public GameObject GetAvatar(int gender, Avatar part, int avatarIndex, Action<List<object>> deliCallBack, List<object> deliParaObj)
+    public GameObject GetAvatar(int gender, Avatar part, int avatarIndex = 0, Action<List<object>> deliCallBack = null, List<object> deliParaObj = null)
     {
         // 骨架是單一組
         GameObject avatarObject = null;

@@ -78,6 +78,7 @@ public class LoginController : BaseSceneController
     public int TeleportSceneID { get; private set; }
 
     private bool _isConnecting;
+    private bool _wasConnected;
     private bool _manualDisconnect;
 
     public override SceneType Type
@@ -136,9 +137,14 @@ public class LoginController : BaseSceneController
         SceneSwitcher.CheckPreloadedAndChangeScene(GetType().Name, _roleSelectSceneName, SceneSwitcher.Instance.LoadingScene);
     }
 
+    /// <summary>
+    /// The role-select scene logs in with the data the login scene handed over; the login scene
+    /// itself only waits for it.
+    /// </summary>
     private void OnSceneInit(bool isReConnect)
     {
-        if (!string.IsNullOrEmpty(AccountInfo) && !Services.IsConnected() && !_isConnecting)
+        if (SceneManager.Instance.CurrentSceneName != _loginSceneName
+            && !string.IsNullOrEmpty(AccountInfo) && !Services.IsConnected() && !_isConnecting)
         {
             Connect();
         }
@@ -159,6 +165,7 @@ public class LoginController : BaseSceneController
             AccountMiscData = new Dictionary<string, object>();
         }
         _isConnecting = true;
+        _wasConnected = false;
         _manualDisconnect = false;
         Services.RemoveConnectedEvent(OnConnected);
         Services.AddConnectedEvent(OnConnected);
@@ -189,6 +196,7 @@ public class LoginController : BaseSceneController
     private void OnConnected()
     {
         _isConnecting = false;
+        _wasConnected = true;
         string accountInfo = AccountInfo;
         if (IsReConnect)
         {
@@ -208,6 +216,13 @@ public class LoginController : BaseSceneController
         Services.View.Clear();
         if (_manualDisconnect)
         {
+            return;
+        }
+        if (!_wasConnected)
+        {
+            // The server could not be reached.
+            IsReConnect = false;
+            ShowLoginFailedMsg((int)SystemMessageType.ConnectError);
             return;
         }
         // A lost connection: log in again.

@@ -90,6 +90,7 @@ namespace Game.Tests
             LoginController.Instance.ManualDisconected();
             FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Login
                 && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(15);
             Assert.False(Services.IsConnected());
         }
 
