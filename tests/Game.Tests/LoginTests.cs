@@ -122,24 +122,51 @@ namespace Game.Tests
             Assert.True(LoginController.Instance.IsDeleteRoleSuccess);
             Assert.Equal(new[] { "Hero" }, RoleNames());
 
-            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
-            toGame.RoleIndex = 0;
-            toGame.FlowIndex = 0;
-            toGame.TutorialIndex = 0;
-            Send(toGame);
-            // Ticket, game login, then the server sends the player to the town, and SceneSwitcher
-            // asks for the town scene under the town controller.
-            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
-            Assert.Equal("40000007", SceneManager.NextSceneName);
-
-            // The town's scene controller reports the map loaded (ClassroomController.OnInit).
-            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
-            FrameLoop.RunFrames(15);
+            EnterGame(0);
             PlayerInfo player = Services.View.MainPlayer;
             Assert.NotNull(player);
             Assert.Equal("Hero", player.PlayerName);
             Assert.Equal(1, player.PlayerLevel);
             Assert.True(player.IsInitDone);
+        }
+
+        /// <summary>
+        /// Enters the game with the role in the slot (AvatarHelper.OnRequestLogin's request): the
+        /// server sends the player to the town, SceneSwitcher asks for the town scene under the
+        /// town controller, and the town's controller reports the map loaded
+        /// (ClassroomController.OnInit's request).
+        /// </summary>
+        private static void EnterGame(byte slot)
+        {
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = slot;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+            Assert.Equal("40000007", SceneManager.NextSceneName);
+
+            Services.Peer.SendPeerOperationRequest((byte)OpCode.LoadMapDone, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void LostConnectionLogsInAgainIntoTheGame()
+        {
+            LogIn("dan", "pw");
+            CreateRole("Dan");
+            EnterGame(0);
+            Assert.NotNull(Services.View.MainPlayer);
+
+            // The connection drops (not the game's own disconnect): the game logs in again and the
+            // server takes the player straight back to the town with the same role.
+            Services.Disconnect(null);
+            FrameLoop.RunFrames(30);
+            Assert.True(Services.IsConnected());
+            Assert.False(LoginController.Instance.IsReConnect);
+            Services.Peer.SendPeerOperationRequest((byte)OpCode.LoadMapDone, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            Assert.Equal("Dan", Services.View.MainPlayer.PlayerName);
         }
 
         [Fact]
