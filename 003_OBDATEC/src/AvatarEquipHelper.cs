@@ -6,8 +6,6 @@ using Zenlebex.Framework.Logging;
 using System;
 using System.Collections.Generic;
 using Zenlebex.Framework;
-using Main.Config;
-using GMGame.Common;
 
 /// <summary>
 /// Singleton host. Reuses the scene object named "GameSystem" when it exists, otherwise creates an

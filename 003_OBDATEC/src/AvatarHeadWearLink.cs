@@ -31,8 +31,8 @@ public class AvatarHeadWearLink : MonoBehaviour
 	
 	private static readonly Dictionary<int, List<string>> EquipPosToRootList = new Dictionary<int, List<string>>
 			{
-				{(int)EquipmentPosition.Hair, HairRootList},
-				{(int)EquipmentPosition.Back, BackRootList},
+				{(int)AvatarPosType.Hair, HairRootList},
+				{(int)AvatarPosType.Back, BackRootList},
 			};	
 	
 	public void Create(GameObject role, string shader, int itemPrefabID, int roleHair, int roleGender, Action callback)

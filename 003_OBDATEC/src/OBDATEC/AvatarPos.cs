@@ -31,8 +31,8 @@ namespace OBDATEC
                         // upper body and the second as lower, so both slots point at the parents
                         // of parts of the same loaded model. This needs at least two skinned
                         // meshes.
-                        initParam.SkinData[(int)AvatarPosType.BODY_UPPER] = skinArray[0].transform.parent.gameObject;
-                        initParam.SkinData[(int)AvatarPosType.BODY_LOWER] = skinArray[1].transform.parent.gameObject;
+                        initParam.SkinData[(int)AvatarPosType.BodyUpper] = skinArray[0].transform.parent.gameObject;
+                        initParam.SkinData[(int)AvatarPosType.BodyLower] = skinArray[1].transform.parent.gameObject;
 
                         OnSwitchDataFinished(initParam);
                         list.Clear();
@@ -64,7 +64,7 @@ namespace OBDATEC
                 // Looks up whatever is worn in the opposite half. Equipping upper checks lower,
                 // and equipping anything else checks upper.
                 AvatarData anotherBodyData = AvatarGroupData.GetAvatarDataByGender(
-                    (initParam.Data.EquipPos == (int)AvatarPosType.BODY_UPPER) ? initParam.Info.AvatarBodyLower :
+                    (initParam.Data.EquipPos == (int)AvatarPosType.BodyUpper) ? initParam.Info.AvatarBodyLower :
                     initParam.Info.AvatarBodyUpper, 
                     (int)initParam.Info.PlayerGender);
 
@@ -81,7 +81,7 @@ namespace OBDATEC
                 Dictionary<int, int> baseSkinGroup = AvatarEquipHelper.Instance.HumanBaseDressID[(int)initParam.Info.PlayerGender];
                 // The one-piece outfit would otherwise stay on the other half, so that half is
                 // reset to the gender's default clothing. Both pieces then load together.
-                AvatarPosType posType = (initParam.Data.EquipPos == (int)AvatarPosType.BODY_UPPER) ? AvatarPosType.BODY_LOWER : AvatarPosType.BODY_UPPER;
+                AvatarPosType posType = (initParam.Data.EquipPos == (int)AvatarPosType.BodyUpper) ? AvatarPosType.BodyLower : AvatarPosType.BodyUpper;
                 anotherBodyData = AvatarGroupData.GetAvatarDataByGender(baseSkinGroup[(int)posType], (int)initParam.Info.PlayerGender);
 
                 initParam.ResourcesList.Add(anotherBodyData);
@@ -98,8 +98,8 @@ namespace OBDATEC
             // queued before loading.
             if (initParam.Data.IsJumpsuit == (int)YesNoEnum.YES)
             {
-                AvatarData upper = AvatarGroupData.GetAvatarDataByGender(baseGroup[(int)AvatarPosType.BODY_UPPER], (int)initParam.Info.PlayerGender);
-                AvatarData lower = AvatarGroupData.GetAvatarDataByGender(baseGroup[(int)AvatarPosType.BODY_LOWER], (int)initParam.Info.PlayerGender);
+                AvatarData upper = AvatarGroupData.GetAvatarDataByGender(baseGroup[(int)AvatarPosType.BodyUpper], (int)initParam.Info.PlayerGender);
+                AvatarData lower = AvatarGroupData.GetAvatarDataByGender(baseGroup[(int)AvatarPosType.BodyLower], (int)initParam.Info.PlayerGender);
 
                 initParam.ResourcesList.Add(upper);
                 initParam.ResourcesList.Add(lower);

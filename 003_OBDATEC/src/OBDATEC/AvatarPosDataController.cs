@@ -63,7 +63,7 @@ namespace OBDATEC
         protected string GetPrefabPath(int equipPos)
         {
             // Top and Body prefabs load from Equipment, every other slot from MiscEquipment.
-            return equipPos == (int)AvatarTypeOperator.Top || equipPos == (int)AvatarTypeOperator.Body ? _resourceBasePath : _miscAvatarBasePath;
+            return equipPos == (int)AvatarPosType.BodyUpper || equipPos == (int)AvatarPosType.BodyLower ? _resourceBasePath : _miscAvatarBasePath;
         }
 
         protected void StartLoad(AvatarPosDataInitParam initParam)
@@ -207,14 +207,14 @@ namespace OBDATEC
         {
             if (_baseSwitchers == null)
             {
-                _baseSwitchers = new AvatarPosBase[(int)AvatarTypeOperator.Weapon + 1];
-                _baseSwitchers[(int)AvatarTypeOperator.Helmet] = new AvatarPosOther();
-                _baseSwitchers[(int)AvatarTypeOperator.Headgear] = new AvatarPosNull();
-                _baseSwitchers[(int)AvatarTypeOperator.Body] = new AvatarPosBody();
-                _baseSwitchers[(int)AvatarTypeOperator.Top] = new AvatarPosBody();
-                _baseSwitchers[(int)AvatarTypeOperator.Shoes] = new AvatarPosOther();
-                _baseSwitchers[(int)AvatarTypeOperator.BackText] = new AvatarPosOther();
-                _baseSwitchers[(int)AvatarTypeOperator.Weapon] = new AvatarPosWeapon();
+                _baseSwitchers = new AvatarPosBase[(int)AvatarPosType.Weapon + 1];
+                _baseSwitchers[(int)AvatarPosType.Hair] = new AvatarPosOther();
+                _baseSwitchers[(int)AvatarPosType.Head] = new AvatarPosNull();
+                _baseSwitchers[(int)AvatarPosType.BodyLower] = new AvatarPosBody();
+                _baseSwitchers[(int)AvatarPosType.BodyUpper] = new AvatarPosBody();
+                _baseSwitchers[(int)AvatarPosType.Waist] = new AvatarPosOther();
+                _baseSwitchers[(int)AvatarPosType.Back] = new AvatarPosOther();
+                _baseSwitchers[(int)AvatarPosType.Weapon] = new AvatarPosWeapon();
             }
 
             if (_initParam == null)

@@ -183,8 +183,8 @@ namespace OBDATEC
                         return;
                     }
 
-                    roleParts[(int)AvatarTypeOperator.Body] = childrens[0].transform.parent.gameObject;
-                    roleParts[(int)AvatarTypeOperator.Top] = childrens[1].transform.parent.gameObject;
+                    roleParts[(int)AvatarPosType.BodyLower] = childrens[0].transform.parent.gameObject;
+                    roleParts[(int)AvatarPosType.BodyUpper] = childrens[1].transform.parent.gameObject;
                 }
                 else
                 {
