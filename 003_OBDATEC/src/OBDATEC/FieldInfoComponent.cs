@@ -135,12 +135,12 @@ namespace OBDATEC
                 _castSkillHandlerDic.Clear();
             }
 
-            _castSkillHandlerDic.Add((byte) CastState.SStart, StartCasting);
-            _castSkillHandlerDic.Add((byte) CastState.SChannelling, StartChanneling);
-            _castSkillHandlerDic.Add((byte) CastState.SLaunching, StartLaunching);
-            _castSkillHandlerDic.Add((byte) CastState.SStop, StopCasting);
-            _castSkillHandlerDic.Add((byte) CastState.SIdle, StopChanneling);
-            _castSkillHandlerDic.Add((byte) CastState.SNone, MakeHitEffect);
+            _castSkillHandlerDic.Add((byte) OBDATEC.Protocol.EntityBase.SkillRPCType.StartCasting, StartCasting);
+            _castSkillHandlerDic.Add((byte) OBDATEC.Protocol.EntityBase.SkillRPCType.StartChanneling, StartChanneling);
+            _castSkillHandlerDic.Add((byte) OBDATEC.Protocol.EntityBase.SkillRPCType.StartLaunching, StartLaunching);
+            _castSkillHandlerDic.Add((byte) OBDATEC.Protocol.EntityBase.SkillRPCType.StopCasting, StopCasting);
+            _castSkillHandlerDic.Add((byte) OBDATEC.Protocol.EntityBase.SkillRPCType.StopChanneling, StopChanneling);
+            _castSkillHandlerDic.Add((byte) OBDATEC.Protocol.EntityBase.SkillRPCType.MakeHitEffect, MakeHitEffect);
         }
 
         /// <summary>

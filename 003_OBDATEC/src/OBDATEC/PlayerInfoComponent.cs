@@ -1223,27 +1223,27 @@ namespace OBDATEC
 
         protected virtual void OnAvatarHeadWearChanged(byte property, object value)
         {
-	        CheckActorIDThenSetInitAvatarArray((int)Enum_PosType.HeadWear, (int)value);
+	        CheckActorIDThenSetInitAvatarArray((int)AvatarPosType.Hair, (int)value);
         }
 
         protected virtual void OnAvatarBodyUpperChanged(byte property, object value)
         {
-            CheckActorIDThenSetInitAvatarArray((int)Enum_PosType.BodyUpper, (int)value);
+            CheckActorIDThenSetInitAvatarArray((int)AvatarPosType.BodyUpper, (int)value);
         }
 
         protected virtual void OnAvatarBodyLowerChanged(byte property, object value)
         {
-            CheckActorIDThenSetInitAvatarArray((int)Enum_PosType.BodyLower, (int)value);
+            CheckActorIDThenSetInitAvatarArray((int)AvatarPosType.BodyLower, (int)value);
         }
 
         protected virtual void OnAvatarWaistChanged(byte property, object value)
         {
-            CheckActorIDThenSetInitAvatarArray((int)Enum_PosType.Waist, (int)value);
+            CheckActorIDThenSetInitAvatarArray((int)AvatarPosType.Waist, (int)value);
         }
 
         protected virtual void OnAvatarBackChanged(byte property, object value)
         {
-            CheckActorIDThenSetInitAvatarArray((int)Enum_PosType.Back, (int)value);
+            CheckActorIDThenSetInitAvatarArray((int)AvatarPosType.Back, (int)value);
         }
 
         protected virtual void OnLevelChanged(byte property, object value)
@@ -2758,7 +2758,7 @@ namespace OBDATEC
 	            OBDATEC.ClientPlugin.PlayerInfo info = Info as OBDATEC.ClientPlugin.PlayerInfo;
 
 	            BaseRoleParams param = new BaseRoleParams((int)info.PlayerGender, info.PlayerHairStyle, info.PlayerFaceStyle);
-	            StartCoroutine(AvatarManager.Instance.DownloadBaseRoleAvatar((int)Enum_PosType.Init, param, (initAssets) =>
+	            StartCoroutine(AvatarManager.Instance.DownloadBaseRoleAvatar((int)AvatarPosType.Count, param, (initAssets) =>
 	            {
 		            AvatarSetLoginProperty avatarSetTool = gameObject.AddComponent<AvatarSetLoginProperty>();
 		            avatarSetTool.DownloadAvatarResources(initAssets, AvatarManager.Instance.GetAvatarPosDataString(info), info.PlayerGender, (linkDataList) =>
