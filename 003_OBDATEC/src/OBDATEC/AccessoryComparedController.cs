@@ -43,12 +43,12 @@ namespace OBDATEC
         {
             if (!Common.BaseData<int, Common.EquipData>.Data.ContainsKey(itemID))
             {
-                Logging.CommonLogger.Error("[AccessoryComparedController.DownloadInstance] EquipData not contain key [" + itemID + "]");
+                Zenlebex.Framework.Logging.CommonLogger.Error("[AccessoryComparedController.DownloadInstance] EquipData not contain key [" + itemID + "]");
                 return;
             }
             if (Common.BaseData<int, Common.EquipData>.Data[itemID].CareerLimit != career)
             {
-                MessageManager.Instance.SendMessage(Common.SystemMessageType.CareerError);
+                MessageManager.Instance.SendMessage(Common.SystemMessageType.CareerNotInvalid);
                 return;
             }
             // if the equip is equipping , open only block
@@ -81,13 +81,13 @@ namespace OBDATEC
             {
                 if (instance == null)
                 {
-                    Logging.CommonLogger.Error("[AccessoryComparedController.SetComparedController] downloadedGameObject is null");
+                    Zenlebex.Framework.Logging.CommonLogger.Error("[AccessoryComparedController.SetComparedController] downloadedGameObject is null");
                     return;
                 }
                 AccessoryComparedController controller = instance.GetComponent<AccessoryComparedController>();
                 if (controller == null)
                 {
-                    Logging.CommonLogger.Error("[AccessoryComparedController.SetComparedController] compared controller is null");
+                    Zenlebex.Framework.Logging.CommonLogger.Error("[AccessoryComparedController.SetComparedController] compared controller is null");
                     return;
                 }
                 controller.TurnOn(equip);
@@ -105,9 +105,9 @@ namespace OBDATEC
             _previosEquip = BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipPosTypeByItemID(equip.ItemID));
             // Drop state means the previous item is worn, and the arrow is shown. Equip state
             // means the candidate is worn.
-            _equipOperation = EquipOperation.Drop;
+            _equipOperation = EquipOperation.Off;
             _abilityInfoType = AccessoryInfoUIType.Detail;
-            EquipLabel.text = Localization.Get(_equipOperation == EquipOperation.Drop ? "938" : "944");
+            EquipLabel.text = Localization.Get(_equipOperation == EquipOperation.Off ? "938" : "944");
             EnchantLabel.text = Localization.Get(_abilityInfoType == AccessoryInfoUIType.Detail ? "848" : "143");
             // set
             Arrow.SetActive(true);
@@ -151,17 +151,17 @@ namespace OBDATEC
         {
             // The label and arrow change at once. The panels change only when the slot update
             // arrives in OnEquipSlotUpdateCallback.
-            _equipOperation = _equipOperation == EquipOperation.Drop ? EquipOperation.Equip : EquipOperation.Drop;
-            EquipLabel.text = Localization.Get(_equipOperation == EquipOperation.Drop ? "938" : "944");
-            Arrow.SetActive(_equipOperation != EquipOperation.Equip);
-            if (_equipOperation == EquipOperation.Equip)
+            _equipOperation = _equipOperation == EquipOperation.Off ? EquipOperation.On : EquipOperation.Off;
+            EquipLabel.text = Localization.Get(_equipOperation == EquipOperation.Off ? "938" : "944");
+            Arrow.SetActive(_equipOperation != EquipOperation.On);
+            if (_equipOperation == EquipOperation.On)
             {
                 BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(_equipOperation, _currentEquip);
             }
             else
             {
                 // Switching back re-equips the previous item rather than sending a Drop.
-                BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(EquipOperation.Equip, _previosEquip);
+                BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(EquipOperation.On, _previosEquip);
             }
         }
 
@@ -183,9 +183,9 @@ namespace OBDATEC
         {
             // Once the candidate is worn, it moves to the left side and the right shows the equip
             // set.
-            RightCenterSet.SetActive(_equipOperation != EquipOperation.Equip);
-            RightEquipSet.SetActive(_equipOperation == EquipOperation.Equip);
-            SetLeftAccessoryItemInfo(_equipOperation == EquipOperation.Equip ? _currentEquip : _previosEquip);
+            RightCenterSet.SetActive(_equipOperation != EquipOperation.On);
+            RightEquipSet.SetActive(_equipOperation == EquipOperation.On);
+            SetLeftAccessoryItemInfo(_equipOperation == EquipOperation.On ? _currentEquip : _previosEquip);
             AccessoryItemInfoLeft.SetCurrentPage(_abilityInfoType);
             AccessoryItemInfoRight.SetCurrentPage(_abilityInfoType);
         }

@@ -438,7 +438,7 @@ namespace OBDATEC
         public void OnEquipItemClicked()
         {
             // A worn item is taken off, and anything else replaces whatever is in its slot.
-            BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(_curOperation ? EquipOperation.Drop : EquipOperation.Replace, _curEquip);
+            BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(_curOperation ? EquipOperation.Off : EquipOperation.On, _curEquip);
         }
 
         /// <summary>

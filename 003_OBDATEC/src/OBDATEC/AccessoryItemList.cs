@@ -65,7 +65,7 @@ namespace OBDATEC
                 // comparison is needed.
                 infoUI.gameObject.SetActive(false);
                 // Only Drop presses are handled. Other press types never reach the base handler.
-                if (curPressType == (int)ButtonType.Drop)
+                if (curPressType == (int)UIPressButton.ActionType.Short)
                 {
                     // buttonIndex indexes _filterItemList, so it must follow the filtered order.
                     _equipCurr = _filterItemList[buttonIndex] as Protocol.Equip;
@@ -88,10 +88,10 @@ namespace OBDATEC
             }
             // Selection stays put when the slot was empty or after an equip. Otherwise it moves to
             // the previous item's position in the filtered list.
-            RefreshClickedItem(_equipPrev == null ? SelectItemIndex : operation == Protocol.EquipOperation.Equip ? SelectItemIndex : GetPreviosSelectItemIndex(_filterItemList, _equipPrev.Container.ContainerPos));
+            RefreshClickedItem(_equipPrev == null ? SelectItemIndex : operation == Protocol.EquipOperation.On ? SelectItemIndex : GetPreviosSelectItemIndex(_filterItemList, _equipPrev.Container.ContainerPos));
 
             // -1 marks that the slot held nothing before.
-            RefreshLastEquipStatus((int)posType, _equipPrev == null ? -1 : operation == Protocol.EquipOperation.Equip ? _equipPrev.Container.ContainerPos : _equipCurr.Container.ContainerPos, Protocol.ItemType.Equip);
+            RefreshLastEquipStatus((int)posType, _equipPrev == null ? -1 : operation == Protocol.EquipOperation.On ? _equipPrev.Container.ContainerPos : _equipCurr.Container.ContainerPos, Protocol.ItemType.Equip);
 
             ItemPopulator.InitTableView(_behaviorList, SelectItemIndex - 1, 0, "RepositionListNotUseTableReposition");
         }

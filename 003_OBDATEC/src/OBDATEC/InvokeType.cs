@@ -13,6 +13,11 @@ namespace OBDATEC
         /// <summary>
         /// グループ対応
         /// </summary>
-        Group
+        Group,
+
+        /// <summary>
+        /// Placed in the scene with its inspector values, not loaded.
+        /// </summary>
+        Static
     }
 }

@@ -460,13 +460,13 @@ namespace OBDATEC
             // Unlike GetItemType, equip is checked before avatar here.
             if (EquipData.Data.ContainsKey(itemID))
             {
-                return InfoUIType.ACESSORY;     //裝備顯示
+                return InfoUIType.Accessory;     //裝備顯示
             }
             if (AvatarGroupData.Data.ContainsKey(itemID))
             {
-                return InfoUIType.AVATAR;       //換裝顯示
+                return InfoUIType.Avatar;       //換裝顯示
             }
-            return InfoUIType.GENERAL;          //一般顯示
+            return InfoUIType.Stackable;          //一般顯示
         }
 
         public static void ReleaseAllItemInfo()
@@ -513,7 +513,7 @@ namespace OBDATEC
             {
                 // Only the general panel receives localizeID; the equip and avatar panels get an
                 // empty string.
-                itemInfos[itemInfoType].TurnOn(itemID, stackNum, itemInfoType == (int)(InfoUIType.GENERAL) ? localizeID : String.Empty);
+                itemInfos[itemInfoType].TurnOn(itemID, stackNum, itemInfoType == (int)(InfoUIType.Stackable) ? localizeID : String.Empty);
                 // On the cached path the callback fires synchronously, before this method returns.
                 callbackWrapper();
                 callbackWrapper = null;
@@ -543,7 +543,7 @@ namespace OBDATEC
                 _itemInfo = itemInfos;
                 
                 itemInfos[itemInfoType] = downloadItem.GetComponent<BaseItemInfoNew>();
-                itemInfos[itemInfoType].TurnOn(itemID, stackNum, itemInfoType == (int)(InfoUIType.GENERAL) ? localizeID : String.Empty);
+                itemInfos[itemInfoType].TurnOn(itemID, stackNum, itemInfoType == (int)(InfoUIType.Stackable) ? localizeID : String.Empty);
 
                 callbackWrapper();
                 callbackWrapper = null;
@@ -681,7 +681,7 @@ namespace OBDATEC
             if (EquipData.Data.ContainsKey(itemID))
                 return EquipData.Data[itemID].IsThrow;
             if (AvatarGroupData.Data.ContainsKey(itemID))
-                return AvatarGroupData.Data[itemID].IsDecompose;
+                return AvatarGroupData.Data[itemID].IsDecompose ? (int)IsMoveToShortCut.Yes : (int)IsMoveToShortCut.No;
 
             return 1;
         }
@@ -717,7 +717,7 @@ namespace OBDATEC
             if (UsableItemData.Data.ContainsKey(itemID))
                 return UsableItemData.Data[itemID].IsMoveToShortCut;
             // Non-usable and unknown IDs report the not-set value.
-            return (int)Is_Short_Cut.Is_Short_Cut_Not_Set;
+            return (int)IsMoveToShortCut.No;
         }
 
         /// <summary>

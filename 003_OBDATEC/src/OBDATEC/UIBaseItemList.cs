@@ -288,7 +288,7 @@ namespace OBDATEC
             itemBehavior.ItemStatus = ItemDataUtility.GetItemStatus(clickedItem);
             // Skill equip state is held by SkillMediator. Every other item type asks
             // ItemDataUtility.
-            itemBehavior.IsEquipping = (type == ItemType.Skill)
+            itemBehavior.IsEquipping = (type == ItemType.UsableItem)
                                                         ? BasePlayerInfoMediator<SkillMediator>.Instance.IsEquippingItem(clickedItem.ItemID, clickedItem.Container.ContainerPos)
                                                         : ItemDataUtility.IsEquipping(clickedItem);
             itemBehavior.IsSubEquipping = ItemDataUtility.IsSubEquipping(clickedItem);
@@ -432,7 +432,7 @@ namespace OBDATEC
                     behaviorData.ItemIcon = ItemDataUtility.GetIconSpriteName(item.ItemID);
                     behaviorData.ItemStatus = ItemDataUtility.GetItemStatus(item);
                     behaviorData.CurrentFilterUIType = (int)ListFilterUIType;
-                    behaviorData.IsEquipping = (type == ItemType.Skill)
+                    behaviorData.IsEquipping = (type == ItemType.UsableItem)
                                                                 ? BasePlayerInfoMediator<SkillMediator>.Instance.IsEquippingItem(item.ItemID, item.Container.ContainerPos)
                                                                 : ItemDataUtility.IsEquipping(item);
                     behaviorData.IsSubEquipping = ItemDataUtility.IsSubEquipping(item);

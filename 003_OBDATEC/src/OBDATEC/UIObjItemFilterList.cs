@@ -41,7 +41,7 @@ namespace OBDATEC
 
             // An accessory filter survives turning off and on. Any other filter resets to All each
             // time.
-            if (_curFilterType != ItemFilterType.Accseeory)
+            if (_curFilterType != ItemFilterType.Decoration)
                 _curFilterType = ItemFilterType.All;
 
             Refresh();

@@ -69,9 +69,8 @@ namespace OBDATEC
 			// Needs a selected item with an EquipData row. A null selection or an unknown id
 			// throws here.
 			EquipData eData = BaseData<int, EquipData>.Data[BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem.ItemID];
-			string pos = eData.EquipPos;
-			// EquipPos must match an EquipPosType name exactly, including case, or Enum.Parse
-			// throws.
+			string pos = eData.EquipPos.ToString();
+			// EquipPos must be an EquipPosType number, or Enum.Parse throws.
 			EquipPosType type = (EquipPosType)System.Enum.Parse(typeof(EquipPosType), pos);
 			int Quali = eData.Quality;
 			

@@ -184,18 +184,18 @@ namespace OBDATEC
                 _itemInfo[(int)InfoUIType.Accessory].OnInfoUpdate(data);
             }
 
-            RefreshClickedItem(_equipPrev == null ? SelectItemIndex : operation == EquipOperation.Add
+            RefreshClickedItem(_equipPrev == null ? SelectItemIndex : operation == EquipOperation.On
                 ? SelectItemIndex
                 : GetPreviosSelectItemIndex(_filterItemList, _equipPrev.Container.ContainerPos));
 
-            RefreshLastEquipStatus((int)posType, _equipPrev == null ? -1 : operation == EquipOperation.Add ? _equipPrev.Container.ContainerPos : _equipCurr.Container.ContainerPos, ItemType.Equip);
+            RefreshLastEquipStatus((int)posType, _equipPrev == null ? -1 : operation == EquipOperation.On ? _equipPrev.Container.ContainerPos : _equipCurr.Container.ContainerPos, ItemType.Equip);
             ItemPopulator.InitTableView(_behaviorList, SelectItemIndex - 1, 0, "RepositionListNotUseTableReposition");
         }
 
         private void OnSlotItemPosChange(int itemID, int itemPos, int itemPosPrev)
         {
             RefreshClickedItem(SelectItemIndex);
-            RefreshLastEquipStatus(-1, itemPosPrev, ItemType.SkillItem);
+            RefreshLastEquipStatus(-1, itemPosPrev, ItemType.UsableItem);
             ItemPopulator.InitTableView(_behaviorList, SelectItemIndex - 1, 0, "RepositionListNotUseTableReposition");
         }
 

@@ -40,7 +40,7 @@ namespace OBDATEC.Common
         public int EnchantLVLimit { get; private set; }
         public int EnchantInitID { get; private set; }
         public int EnchantInitLV { get; private set; }
-        public bool IsThrow { get; private set; }
+        public int IsThrow { get; private set; }
 
         protected override void FileParser(Stream streamData)
         {
@@ -99,7 +99,7 @@ namespace OBDATEC.Common
             equip.EnchantLVLimit = int.Parse(data[(int)EquipDataParam.EnchantLVLimit]);
             equip.EnchantInitID = int.Parse(data[(int)EquipDataParam.EnchantInit]);
             equip.EnchantInitLV = int.Parse(data[(int)EquipDataParam.EnchantInitLV]);
-            equip.IsThrow = int.Parse(data[(int)EquipDataParam.IsThrow]) != 0;
+            equip.IsThrow = int.Parse(data[(int)EquipDataParam.IsThrow]);
             Data[equip.ID] = equip;
             AllItemTypes.Add(equip.ID, (int)global::OBDATEC.Protocol.ItemType.Equip);
         }

@@ -135,6 +135,13 @@ namespace OBDATEC.Common {
 		ZenyLimitTrader = 263,
 		ZenyLimitSelf = 264,
 		/// <summary>
+		/// The item messages of the backpack: a worn equip cannot be dropped; "{0} x{1}" dropped or
+		/// used.
+		/// </summary>
+		CannotDropItemWhenEquiping = 265,
+		TeamMemberDropThisItem = 266,
+		TeamMemberUse = 267,
+		/// <summary>
 		/// Messages about a resource that is not enough start at 300.
 		/// </summary>
 		APNotEnough = 300,

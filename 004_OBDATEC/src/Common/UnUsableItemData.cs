@@ -13,7 +13,7 @@ namespace OBDATEC.Common
         public string Name { get; private set; }
         public int Quality { get; private set; }
         public int FilterType { get; private set; }
-        public bool IsThrow { get; private set; }
+        public int IsThrow { get; private set; }
         public int MoneyValue { get; private set; }
         public int ItemBound { get; private set; }
         public int EnhanceExp { get; private set; }
@@ -35,7 +35,7 @@ namespace OBDATEC.Common
             item.Name = data[(int)UnUsableItemDataParam.Name];
             item.Quality = int.Parse(data[(int)UnUsableItemDataParam.Quality]);
             item.FilterType = int.Parse(data[(int)UnUsableItemDataParam.FilterType]);
-            item.IsThrow = int.Parse(data[(int)UnUsableItemDataParam.IsThrow]) != 0;
+            item.IsThrow = int.Parse(data[(int)UnUsableItemDataParam.IsThrow]);
             item.MoneyValue = int.Parse(data[(int)UnUsableItemDataParam.MoneyValue]);
             item.ItemBound = int.Parse(data[(int)UnUsableItemDataParam.ItemBound]);
             item.EnhanceExp = int.Parse(data[(int)UnUsableItemDataParam.EnhanceExp]);

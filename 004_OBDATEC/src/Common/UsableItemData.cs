@@ -14,9 +14,9 @@ namespace OBDATEC.Common
         public string Icon { get; private set; }
         public int Quality { get; private set; }
         public int FilterType { get; private set; }
-        public bool IsUseAtStorageOrKnapsack { get; private set; }
-        public bool IsMoveToShortCut { get; private set; }
-        public bool IsThrow { get; private set; }
+        public int IsUseAtStorageOrKnapsack { get; private set; }
+        public int IsMoveToShortCut { get; private set; }
+        public int IsThrow { get; private set; }
         public int MoneyValue { get; private set; }
         public int ItemBound { get; private set; }
         public int EnhanceExp { get; private set; }
@@ -40,9 +40,9 @@ namespace OBDATEC.Common
             item.Icon = data[(int)UsableItemDataParam.Icon];
             item.Quality = int.Parse(data[(int)UsableItemDataParam.Quality]);
             item.FilterType = int.Parse(data[(int)UsableItemDataParam.FilterType]);
-            item.IsUseAtStorageOrKnapsack = int.Parse(data[(int)UsableItemDataParam.IsUseAtStorageOrKnapsack]) != 0;
-            item.IsMoveToShortCut = int.Parse(data[(int)UsableItemDataParam.IsMoveToShortCut]) != 0;
-            item.IsThrow = int.Parse(data[(int)UsableItemDataParam.IsThrow]) != 0;
+            item.IsUseAtStorageOrKnapsack = int.Parse(data[(int)UsableItemDataParam.IsUseAtStorageOrKnapsack]);
+            item.IsMoveToShortCut = int.Parse(data[(int)UsableItemDataParam.IsMoveToShortCut]);
+            item.IsThrow = int.Parse(data[(int)UsableItemDataParam.IsThrow]);
             item.MoneyValue = int.Parse(data[(int)UsableItemDataParam.MoneyValue]);
             item.ItemBound = int.Parse(data[(int)UsableItemDataParam.ItemBound]);
             item.EnhanceExp = int.Parse(data[(int)UsableItemDataParam.EnhanceExp]);
