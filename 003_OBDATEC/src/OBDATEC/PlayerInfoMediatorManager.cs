@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using OBDATEC.ClientPlugin;
+using Zenlebex.Framework;
 
 namespace OBDATEC
 {
@@ -40,10 +41,28 @@ namespace OBDATEC
         public static void SetOwner(PlayerInfo info)
         {
             _owner = info;
-            Zenlebex.Framework.GameSystem system = Zenlebex.Framework.Singleton<Zenlebex.Framework.GameSystem>.Instance;
+            GameSystem system = Singleton<GameSystem>.Instance;
             foreach (BasePlayerInfoMediator mediator in system.GetComponents<BasePlayerInfoMediator>())
             {
                 mediator.Owner = info;
+            }
+        }
+
+        /// <summary>
+        /// Tells every mediator that the owner's first sync has reached the client (the server's
+        /// InitDone).
+        /// </summary>
+        public static void OwnerInitDone()
+        {
+            // The mediators live on the GameSystem object; without one there is nobody to tell.
+            GameSystem system = (GameSystem)UnityEngine.Object.FindObjectOfType(typeof(GameSystem));
+            if (system == null)
+            {
+                return;
+            }
+            foreach (BasePlayerInfoMediator mediator in system.GetComponents<BasePlayerInfoMediator>())
+            {
+                mediator.OwnerInitDone();
             }
         }
     }

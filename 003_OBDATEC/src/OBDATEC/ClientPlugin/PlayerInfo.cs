@@ -71,6 +71,7 @@ namespace OBDATEC.ClientPlugin
         public override void RPC_FromServer_InitDone()
         {
             IsInitDone = true;
+            PlayerInfoMediatorManager.OwnerInitDone();
         }
 
         public override void RPC_FromServer_MiscAck(int subCode, long[] args, string jsonData)
