@@ -2482,7 +2482,7 @@ namespace OBDATEC
                         centerPos = gameObject.transform.position + Info.FaceTo.normalized * Vector3.Distance(gameObject.transform.position, lockTarget.transform.position);
                     }
                 }
-                _rangeEffectAuto = CreateEffectRange(Vector3.zero, info, centerPos, (byte)SRSPotition.Center);
+                _rangeEffectAuto = CreateEffectRange(Vector3.zero, info, centerPos, (byte)Protocol.EntityBase.SkillRangeRPCType.Normal);
             }
         }
 

@@ -414,7 +414,7 @@ namespace OBDATEC
         {
             AvatarDatas[CurrentAvatar].Career = (byte)career;
             // Every career other than Swordsman gets the staff.
-            if (career == OBDATEC.Common.PlayerClass.Swordsman)
+            if (career == OBDATEC.Common.PlayerClass.Warrior)
                 this.OnSelectShortSword();
             else
                 this.OnSelectStaff();
@@ -628,7 +628,7 @@ namespace OBDATEC
             int actualWeaponID = weaponID;
             if(weaponID < AvatarHelper.MinWeapon || weaponID > AvatarHelper.MaxWeapon)// Invalid WeaponID
             {
-                if(career == (int)OBDATEC.Common.PlayerClass.Swordsman)
+                if(career == (int)OBDATEC.Common.PlayerClass.Warrior)
                     actualWeaponID = AvatarHelper.Instance.InitWeaponIndex[0];
                 else
                     actualWeaponID = AvatarHelper.Instance.InitWeaponIndex[3];

@@ -415,7 +415,7 @@ namespace OBDATEC.ClientPlugin
 		/// </summary>
 		private void DoBSF206()
 		{
-			var bsf = FindBuffSpecialFunction(BSFConditionType.FirstBuffEffect, 206);
+			var bsf = FindBuffSpecialFunction(BSFConditionType.CreateBuff, 206);
 			if(bsf == null)
 				return;
 			
