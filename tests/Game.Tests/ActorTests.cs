@@ -16,6 +16,7 @@ namespace Game.Tests
             BaseData.RegisterLoader(new ClientFileLoaderFromResource());
             BaseData<int, BuffMainData>.Load();
             BaseData<string, EffectListAttributeData>.Load();
+            BaseData<int, ShaderData>.Load();
         }
 
         [Fact]
@@ -106,6 +107,29 @@ namespace Game.Tests
             FrameLoop.RunFrames(1);
             Assert.Equal(0, actor.transform.childCount);
             Assert.Null(GameObject.Find("FX_Heal01"));
+        }
+
+        [Fact]
+        public void ABuffShaderOnTheModelGoesBackToTheModelsOwnWhenRestored()
+        {
+            FrameLoop.Reset();
+            LoadTables();
+            GameObject mob = new GameObject("Mob");
+            GameObject body = new GameObject("Body");
+            body.transform.parent = mob.transform;
+            SkinnedMeshRenderer renderer = body.AddComponent<SkinnedMeshRenderer>();
+            renderer.materials = new[] { new Material(Shader.Find("WB_Model/Standard")) };
+            MobShaderController shader = mob.AddComponent<MobShaderController>();
+            shader.ModelRender = new[] { body };
+
+            // Shader row 1: Mobile/Diffuse.
+            shader.InitShaderFromData(1);
+            Assert.Equal("Mobile/Diffuse", renderer.materials[0].shader.name);
+            // The same shader again changes nothing.
+            shader.InitShaderFromData(1);
+
+            shader.RestoreShaderFromData(1);
+            Assert.Equal("WB_Model/Standard", renderer.materials[0].shader.name);
         }
     }
 }
