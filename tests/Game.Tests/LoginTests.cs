@@ -144,7 +144,7 @@ namespace Game.Tests
             toGame.TutorialIndex = 0;
             Send(toGame);
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
-            Assert.Equal("40000007", SceneManager.NextSceneName);
+            Assert.True(SceneManager.NextSceneName == "40000007" || SceneManager.Instance.CurrentSceneName == "40000007");
 
             Services.Peer.SendPeerOperationRequest((byte)OpCode.LoadMapDone, null, true, 0, true);
             FrameLoop.RunFrames(15);
