@@ -59,7 +59,7 @@ public class EmoCellBehavior : InfiniteItemBehavior
         if (true == IsClickTime())
         {
             OBDATEC.ClientPlugin.PlayerInfo playerInfo = MainPlayerInfoComponent.Current.Info as OBDATEC.ClientPlugin.PlayerInfo;
-            playerInfo.SendRPC((byte)PlayerInfoBase.PlayerRPC.PlayerNotice, (byte)6, id.ToString(), string.Empty);
+            playerInfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.ChatCmd, (byte)OBDATEC.Protocol.EntityBase.ChatChannel.Face, id.ToString(), string.Empty);
 
             BasePlayerInfoMediator<MainUIMediator>.Instance.EmoID = id;
             if (SceneManager.Instance.CurrentSceneType == SceneType.BattlePrepare)

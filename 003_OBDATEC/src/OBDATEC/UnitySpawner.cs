@@ -51,7 +51,7 @@ namespace OBDATEC {
 		void ResetEmotion() {
 			PlayerInfo _mainPlayer = MainPlayerInfoComponent.Current.Info as PlayerInfo;
 			_mainPlayer.SendRPC(
-				(byte)EnumData_ActorEvent.Emotion,
+				(byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.ChatCmd,
 				new object[] {
 				(byte)6,
 				BasePlayerInfoMediator<MainUIMediator>.Instance.EmoID.ToString(),
