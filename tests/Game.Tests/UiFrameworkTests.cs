@@ -162,5 +162,19 @@ namespace Game.Tests
             Assert.False(UIAtlasLoader.IsContainAtlas("UIicon_99"));
             Assert.Contains("[UIAtlasLoader.LoadAtlas] No atlas at ResourcesAB/Atlas/UIicon_99", logger.Errors);
         }
+            [Fact]
+        public void DialogShownWithoutChangingTheBusinessMenuLeavesItAsItWas()
+        {
+            BootToLogin();
+            BusinessMenu.Close();
+            List<object> args = new List<object> { "Ann" };
+
+            UIWarningInfo.Instance.ShowWithoutChangeBusinessMenu("518", "188", null, args);
+            Assert.Equal("Delete Ann?", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.False(BusinessMenu.IsOpen);
+            UIWarningInfo.Instance.OnClicked();
+            Assert.False(BusinessMenu.IsOpen);
+            Assert.False(UIWarningInfo.Instance.gameObject.activeSelf);
+        }
     }
 }
