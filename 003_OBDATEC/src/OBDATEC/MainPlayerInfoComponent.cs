@@ -146,16 +146,53 @@ namespace OBDATEC
             float end = Time.time + time;
             do
             {
-                GameObject target;
-                if (Singleton<UnitySpawnContainer>.Instance.GameObjects.TryGetValue(_targetID, out target) && target != null)
-                {
-                    Vector3 to = target.transform.position;
-                    to.y = transform.position.y;
-                    transform.LookAt(to);
-                }
+                CheckAndFaceToTarget();
                 yield return null;
             }
             while (Time.time < end);
+        }
+
+        public bool IsAlive()
+        {
+            return PlayerInfo.DeadFlag == (int)DeadFlagIndex.Live;
+        }
+
+        /// <summary>
+        /// Skill buttons act while the player is alive and its movement is not held by a scripted
+        /// scene (MovingStateActive).
+        /// </summary>
+        public bool IsCanUseCDButton
+        {
+            get { return MovingStateActive && IsAlive(); }
+        }
+
+        /// <summary>
+        /// A key stands for a skill button: the press goes the way a touch on the button goes.
+        /// </summary>
+        public void KeybroadPressCDButton(int skillID, bool isPress)
+        {
+            if (isPress && !IsCanUseCDButton)
+                return;
+            Singleton<UserInputManager>.Instance.UIEvent.PressCDButton(skillID, isPress, false, false);
+        }
+
+        /// <summary>
+        /// Turns the player to its current target, if that target is spawned.
+        /// </summary>
+        public void CheckAndFaceToTarget()
+        {
+            GameObject target;
+            if (Singleton<UnitySpawnContainer>.Instance.GameObjects.TryGetValue(_targetID, out target) && target != null)
+            {
+                Vector3 to = target.transform.position;
+                to.y = transform.position.y;
+                transform.LookAt(to);
+            }
+        }
+
+        public void SendGMMessage(string command)
+        {
+            PlayerInfo.SendRPCSendGMCommand(command);
         }
     }
 }
