@@ -160,7 +160,7 @@ namespace Zenlebex.Framework
             _clickObjectMeditaor.RemoveClickObjectEvent(OnClickObject);
             _clickObjectMeditaor.RemoveRemoveClickObjectEvent(OnRemoveClickObject);
 
-            if (AvatarHelper.Instance && SceneManager.State == SceneControllerState.Global)
+            if (AvatarHelper.Instance && SceneManager.State == SceneControllerState.Switching)
             {
                 // Stored as spherical (radius, polar, azimuth) relative to the look-at point.
                 // SetupInitialCamera converts it back and corrects the azimuth for the change in
