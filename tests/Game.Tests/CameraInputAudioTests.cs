@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using OBDATEC;
 using Xunit;
 using Zenlebex.Framework;
 
@@ -55,6 +56,24 @@ namespace Game.Tests
             Assert.Equal(1, path.NodeCount);
             Assert.Equal(IntroCameraDatas.Insignificant, path.GetCameraDuration(0));
             Assert.Equal(1, path.Copy().CameraPositionX.Count);
+        }
+
+        [Fact]
+        public void MobVoiceSilencesMobsForTwoSecondsWithoutExtendingAndNeverThePlayer()
+        {
+            FrameLoop.Reset();
+            VoiceGlobalCDManager cd = VoiceGlobalCDManager.Instance;
+
+            cd.StartGlobalCD(RelationType.Mob);
+            FrameLoop.RunFrames(30);
+            cd.StartGlobalCD(RelationType.Mob);
+            Assert.True(cd.IsGlobalCD(RelationType.Mob));
+            Assert.False(cd.IsGlobalCD(RelationType.NPC));
+            cd.StartGlobalCD(RelationType.Player);
+            Assert.False(cd.IsGlobalCD(RelationType.Player));
+
+            FrameLoop.RunFrames(33);
+            Assert.False(cd.IsGlobalCD(RelationType.Mob));
         }
     }
 }
