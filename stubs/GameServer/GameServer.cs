@@ -110,6 +110,7 @@ namespace GameServerStandIn
             _operations[OpCode.LoadMapDone] = OnLoadMapDone;
             _operations[OpCode.SyncEntityRPC] = OnEntityRPC;
             PlayerRPCs[PlayerInfoRPC.MiscCmd] = OnMiscCmd;
+            Town.Register(this);
         }
 
         /// <summary>

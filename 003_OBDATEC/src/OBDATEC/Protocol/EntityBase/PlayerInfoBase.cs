@@ -7,7 +7,7 @@ namespace OBDATEC.Protocol.EntityBase
     /// The synced player (PlayerInfoProp) and the server's calls on it (PlayerInfoRPC 101 on).
     /// The client's calls (PlayerInfoRPC 1 to 29) go out through SendRPC.
     /// </summary>
-    public abstract class PlayerInfoBase<TPeer, TView> : SyncEntityBase<PlayerInfoBase<TPeer, TView>, TPeer, TView>
+    public abstract partial class PlayerInfoBase<TPeer, TView> : SyncEntityBase<PlayerInfoBase<TPeer, TView>, TPeer, TView>
         where TPeer : class, ISyncPeer<TPeer>
         where TView : SyncViewBase<TPeer>
     {
