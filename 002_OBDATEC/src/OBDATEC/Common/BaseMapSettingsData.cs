@@ -13,11 +13,4 @@ namespace OBDATEC.Common
 
         public abstract void Read(XmlNode node);
     }
-
-    /// <summary>
-    /// A map marker whose settings only the client reads (the MapSettings_* files of ClientMapSetting).
-    /// </summary>
-    public abstract class BaseClientMapSettingsData : BaseMapSettingsData
-    {
-    }
 }
