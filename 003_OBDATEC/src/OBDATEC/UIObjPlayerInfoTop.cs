@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LitJson;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
-using OBDATEC.Common.Const;
+using static OBDATEC.Common.Const;
 
 namespace OBDATEC
 {
