@@ -115,11 +115,8 @@ namespace GameServerStandIn
             _operations[OpCode.LoadMapDone] = OnLoadMapDone;
             _operations[OpCode.SyncEntityRPC] = OnEntityRPC;
             PlayerRPCs[PlayerInfoRPC.MiscCmd] = OnMiscCmd;
-<<<<<<< HEAD
-            Town.Register(this);
-=======
             Items = Inventory.Register(this);
->>>>>>> login
+            Town.Register(this);
         }
 
         /// <summary>
