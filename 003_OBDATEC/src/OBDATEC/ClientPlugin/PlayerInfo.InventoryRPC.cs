@@ -1,10 +1,26 @@
+using Zenlebex.Framework.SyncEntityFramework;
+
+namespace OBDATEC.Protocol.EntityBase
+{
+    /// <summary>
+    /// The server's item calls on the player (J06). Kept here, beside their client side below,
+    /// so that both join the build together once ContainerMediator compiles.
+    /// </summary>
+    public abstract partial class PlayerInfoBase<TPeer, TView>
+    {
+        [EntityRPC(ID = (byte)PlayerInfoRPC.ItemAdd)]
+        public abstract void RPC_FromServer_ItemAdd(string containerName, int itemPos, string itemData);
+        [EntityRPC(ID = (byte)PlayerInfoRPC.ItemRemove)]
+        public abstract void RPC_FromServer_ItemRemove(string containerName, int itemPos);
+        [EntityRPC(ID = (byte)PlayerInfoRPC.EquipSlotUpdate)]
+        public abstract void RPC_FromServer_EquipSlotUpdate(string equipPos, int itemPos);
+    }
+}
+
 namespace OBDATEC.ClientPlugin
 {
     /// <summary>
-    /// The server's item calls on the player (J06), handed to the item mediators. Each override
-    /// needs its declaration on PlayerInfoBase, e.g.
-    /// [EntityRPC(ID = (byte)PlayerInfoRPC.ItemAdd)] public abstract void RPC_FromServer_ItemAdd(string containerName, int itemPos, string itemData);
-    /// and the same for ItemRemove and EquipSlotUpdate.
+    /// The server's item calls, handed to the item mediators.
     /// </summary>
     public partial class PlayerInfo
     {
