@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using OBDATEC.Common;
 
 namespace OBDATEC.Protocol
@@ -62,78 +61,5 @@ namespace OBDATEC.Protocol
                     return AvatarGroupData.Data.ContainsKey(ItemID) ? AvatarGroupData.Data[ItemID].Quality : 1;
             }
         }
-    }
-
-    /// <summary>
-    /// A piece of equipment (an accessory), worn in the equip positions named in EquipingPos.
-    /// </summary>
-    public class Equip : ItemBase, IEquipable
-    {
-        public int EnhanceLevel;
-        public int EnhanceExp;
-        public int ReforgeNum;
-
-        /// <summary>
-        /// The EquipPosType names of the positions the equip is worn in.
-        /// </summary>
-        public List<string> EquipingPos = new List<string>();
-
-        public List<EnchantOnEquip> EnchantOnEquipData = new List<EnchantOnEquip>();
-
-        /// <summary>
-        /// The enchant the equip came with, or null.
-        /// </summary>
-        public EnchantOnEquip OriginalEnchant;
-
-        public override ItemType SrcType { get { return ItemType.Equip; } }
-
-        public bool IsEquiping()
-        {
-            return EquipingPos.Count > 0;
-        }
-    }
-
-    /// <summary>
-    /// A usable item (potion, ticket ...), held in stacks.
-    /// </summary>
-    public class Item : ItemBase, IStackable
-    {
-        public int StackNum { get; set; }
-
-        public override ItemType SrcType { get { return ItemType.UsableItem; } }
-    }
-
-    /// <summary>
-    /// A material (not usable), held in stacks.
-    /// </summary>
-    public class UnUsableltem : ItemBase, IStackable
-    {
-        public int StackNum { get; set; }
-
-        public override ItemType SrcType { get { return ItemType.UnUsableItem; } }
-    }
-
-    /// <summary>
-    /// A costume piece, worn in the avatar positions named in AvatarEquipingPos.
-    /// </summary>
-    public class AvatarEquip : ItemBase, IEquipable
-    {
-        public List<string> AvatarEquipingPos = new List<string>();
-
-        public override ItemType SrcType { get { return ItemType.Avatar; } }
-
-        public bool IsEquiping()
-        {
-            return AvatarEquipingPos.Count > 0;
-        }
-    }
-
-    /// <summary>
-    /// One enchant on an equip: the enchant's ID and its level (from 1).
-    /// </summary>
-    public class EnchantOnEquip
-    {
-        public int EnchantID;
-        public int EnchantLV;
     }
 }
