@@ -1,0 +1,40 @@
+using OBDATEC.Protocol.EntityBase;
+
+namespace OBDATEC.ClientPlugin
+{
+    /// <summary>
+    /// The town's answers on the player: the values the post-load sequence waits for.
+    /// </summary>
+    public partial class PlayerInfo
+    {
+        /// <summary>
+        /// Sets the handler of the value answers; the main player's setup calls it.
+        /// </summary>
+        private void SetTownHandlers()
+        {
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.PlayerGetValue, OnPlayerGetValue);
+        }
+
+        /// <summary>
+        /// A value the client asked for (SendRPCGetValue) or a check's result (SendRPCVersionCheck):
+        /// the key in the text, the value first in the numbers. UIRootUtility polls AvatarHelper for
+        /// them; an unknown key is left alone.
+        /// </summary>
+        private void OnPlayerGetValue(long[] args, string key)
+        {
+            if (args == null || args.Length == 0)
+            {
+                return;
+            }
+            switch (key)
+            {
+                case "NextGuideQuestID":
+                    AvatarHelper.Instance.NextGuideSceneGroupID = (int)args[0];
+                    break;
+                case "VersionResult":
+                    AvatarHelper.Instance.VersionResult = (int)args[0];
+                    break;
+            }
+        }
+    }
+}
