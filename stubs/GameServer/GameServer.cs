@@ -116,6 +116,7 @@ namespace GameServerStandIn
             _operations[OpCode.SyncEntityRPC] = OnEntityRPC;
             PlayerRPCs[PlayerInfoRPC.MiscCmd] = OnMiscCmd;
             Items = Inventory.Register(this);
+            Town.Register(this);
         }
 
         /// <summary>
