@@ -145,19 +145,30 @@ namespace OBDATEC.ClientPlugin
         }
 
         /// <summary>
-        /// A store receipt for the server to verify.
+        /// A store receipt for the server to verify (NormalDictCodec text: Data, Count, DeviceType).
         /// </summary>
         public void SendRPCPurchase(string receipt, int count, string deviceType)
         {
-            SendRPC((byte)PlayerInfoRPC.ReceivePurchase, receipt, count, deviceType);
+            Dictionary<string, object> purchase = new Dictionary<string, object>();
+            purchase["Data"] = receipt;
+            purchase["Count"] = count;
+            purchase["DeviceType"] = deviceType;
+            SendRPC((byte)PlayerInfoRPC.ReceivePurchase, NormalDictCodec.Encode(purchase));
         }
 
         /// <summary>
-        /// A cached purchase sent again until the server has verified it (KakinMediator's cache).
+        /// A cached purchase sent again until the server has verified it (KakinMediator's cache;
+        /// NormalDictCodec text: ProductID, Data, DeviceType, Guid, Price).
         /// </summary>
         public void SendRPCPurchaseAll(string productID, string data, int deviceType, Guid guid, string price)
         {
-            SendRPC((byte)PlayerInfoRPC.ReceivePurchase, productID, data, deviceType, guid.ToString(), price);
+            Dictionary<string, object> purchase = new Dictionary<string, object>();
+            purchase["ProductID"] = productID;
+            purchase["Data"] = data;
+            purchase["DeviceType"] = deviceType;
+            purchase["Guid"] = guid.ToString();
+            purchase["Price"] = price;
+            SendRPC((byte)PlayerInfoRPC.ReceivePurchase, NormalDictCodec.Encode(purchase));
         }
 
         public void SendRPCCheckRaidPointReward()

@@ -20,6 +20,14 @@ namespace OBDATEC.Protocol.EntityBase
 
         public abstract int MapGroupId { get; set; }
 
+        /// <summary>
+        /// The client's report on the map's quest (MapView.RPCCode.Setup, its SetupMask and JSON).
+        /// </summary>
+        [EntityRPC(ID = (byte)MapInfoRPC.QuestChecked)]
+        protected void RPC_ToServer_QuestChecked(byte setupMask, string jsonData)
+        {
+        }
+
         [EntityRPC(ID = (byte)MapInfoRPC.TeleportTo)]
         public abstract void RPC_FromServer_TeleportTo(int mapGroupId, int mapId, int mapIndex);
         [EntityRPC(ID = (byte)MapInfoRPC.QuestEvent)]

@@ -59,6 +59,68 @@ namespace OBDATEC.Protocol.EntityBase
         {
         }
 
+        // The client's calls: SendRPC sends a call only under a registered ID with these argument
+        // types; the server runs them, so the client's bodies are empty (more in PlayerInfoBase.Town.cs and .Inventory.cs).
+        [EntityRPC(ID = (byte)PlayerInfoRPC.AvatarOperation)]
+        protected void RPC_ToServer_AvatarOperation(int command, string equipPos, int itemPos)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.SubAvatarOperation)]
+        protected void RPC_ToServer_SubAvatarOperation(int command, string equipPos, string subPos, int itemPos)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.EnhanceEquip)]
+        protected void RPC_ToServer_EnhanceEquip(int itemPos, int[] materialPosList)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.ChatCmd)]
+        protected void RPC_ToServer_ChatCmd(byte channel, string text, string targetName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.TradeSubmit)]
+        protected void RPC_ToServer_TradeSubmit(bool isSubmit, string traderName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.TradeConfirm)]
+        protected void RPC_ToServer_TradeConfirm(string traderName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.ReceivePurchase)]
+        protected void RPC_ToServer_ReceivePurchase(string purchase)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.CheckRaidPointReward)]
+        protected void RPC_ToServer_CheckRaidPointReward()
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.SearchPeople)]
+        protected void RPC_ToServer_SearchPeople(string playerName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.PeopleViewFromClinet)]
+        protected void RPC_ToServer_PeopleView(string playerName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.GetMood)]
+        protected void RPC_ToServer_GetMood(string playerName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.Above20)]
+        protected void RPC_ToServer_Above20()
+        {
+        }
+
         [EntityRPC(ID = (byte)PlayerInfoRPC.AssurePlayerEntity)]
         public abstract void RPC_FromServer_AssurePlayerEntity();
         [EntityRPC(ID = (byte)PlayerInfoRPC.InitDone)]
