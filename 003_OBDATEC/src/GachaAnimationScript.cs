@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Zenlebex.Framework;
 using OBDATEC;
-using WB.ResourceManager;
 using OBDATEC.Common;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Engine.Event;
 using Zenlebex.Framework;
 
 namespace OBDATEC

@@ -4,20 +4,23 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
+    /// One prize of a capsule: the item ID and its chance (Prob[0], in ten-thousandths).
+    /// </summary>
+    public class ItemUnit
+    {
+        public int ID;
+        public int[] Prob;
+    }
+
+    /// <summary>
     /// 扭蛋內容資料 (capsule contents), keyed by mall goods ID. Prob[0] is the chance in ten-thousandths.
     /// </summary>
     public class EggTable : BaseData<int, EggTable>
     {
-        public class EggItem
-        {
-            public int ID;
-            public int[] Prob;
-        }
-
         /// <summary>
         /// The capsule's items by item ID, in file order.
         /// </summary>
-        public Dictionary<int, EggItem> ItemList { get; private set; }
+        public Dictionary<int, ItemUnit> ItemList { get; private set; }
 
         // * functions----------------------------------------------------------
         protected override void FileParser(Stream streamData)
@@ -29,12 +32,12 @@ namespace OBDATEC.Common
         {
             EggTable newData = new EggTable();
             int id = int.Parse(data[0]);
-            EggItem item = new EggItem();
+            ItemUnit item = new ItemUnit();
             item.ID = int.Parse(data[1]);
             item.Prob = TableColumn.ParseIDList(data[2]).ToArray();
             if (!Data.ContainsKey(id))
             {
-                newData.ItemList = new Dictionary<int, EggItem>();
+                newData.ItemList = new Dictionary<int, ItemUnit>();
                 Data[id] = newData;
             }
             Data[id].ItemList[item.ID] = item;
