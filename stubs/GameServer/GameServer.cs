@@ -99,6 +99,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Inventory Items;
 
+        /// <summary>
+        /// The roles' purses and the shops' answers (Shops.cs).
+        /// </summary>
+        public readonly Shops Shops;
+
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
         private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();
@@ -117,6 +122,7 @@ namespace GameServerStandIn
             PlayerRPCs[PlayerInfoRPC.MiscCmd] = OnMiscCmd;
             Items = Inventory.Register(this);
             Town.Register(this);
+            Shops = Shops.Register(this);
         }
 
         /// <summary>

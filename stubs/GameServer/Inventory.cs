@@ -210,7 +210,7 @@ namespace GameServerStandIn
             Debug.LogWarning("[GameServer] UseItem: the player has no item " + args[1]);
         }
 
-        private static void Take(GameServer.Client client, Bag bag, int pos, int num)
+        internal static void Take(GameServer.Client client, Bag bag, int pos, int num)
         {
             ServerItem item = bag.Items[pos];
             if (num >= item.Stack)

@@ -1,0 +1,57 @@
+using Zenlebex.Framework.SyncEntityFramework;
+
+namespace OBDATEC.Protocol.EntityBase
+{
+    /// <summary>
+    /// The server's shop calls on the player (J05): a mall good's draw or gift box (Egg: the
+    /// PlayerInfoRPC_Egg command and the item IDs) and a currency's new amount (PropMiscUpdate:
+    /// PlayerAccumulatePropBase.CoinType and amount). Kept beside their client side below, so
+    /// that both join the build together once MainUIMediator compiles.
+    /// </summary>
+    public abstract partial class PlayerInfoBase<TPeer, TView>
+    {
+        [EntityRPC(ID = (byte)PlayerInfoRPC.Egg)]
+        public abstract void RPC_FromServer_Egg(int cmd, long[] list);
+        [EntityRPC(ID = (byte)PlayerInfoRPC.PropMiscUpdate)]
+        public abstract void RPC_FromServer_PropMiscUpdate(int coinType, int amount);
+    }
+}
+
+namespace OBDATEC.ClientPlugin
+{
+    using OBDATEC.Protocol;
+    using OBDATEC.Protocol.EntityBase;
+
+    /// <summary>
+    /// The server's shop answers, handed to the hub and the shop mediators.
+    /// </summary>
+    public partial class PlayerInfo
+    {
+        /// <summary>
+        /// Sets the handlers of the shops' MiscAck answers; the main player's setup calls it.
+        /// </summary>
+        private void SetShopHandlers()
+        {
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.StoreResult, BasePlayerInfoMediator<StoreMediator>.Instance.ReceiveStoreResult);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.ShopMallStatus, (args, data) => BasePlayerInfoMediator<KakinMediator>.Instance.OnReceiveMallShopStatus(data));
+        }
+
+        public override void RPC_FromServer_Egg(int cmd, long[] list)
+        {
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnEggRun(cmd, list);
+        }
+
+        public override void RPC_FromServer_PropMiscUpdate(int coinType, int amount)
+        {
+            switch ((PlayerAccumulatePropBase.CoinType)coinType)
+            {
+                case PlayerAccumulatePropBase.CoinType.Diamond:
+                    BasePlayerInfoMediator<MainUIMediator>.Instance.ReceiveUpdateDiamond(amount);
+                    break;
+                case PlayerAccumulatePropBase.CoinType.GameCoin:
+                    BasePlayerInfoMediator<MainUIMediator>.Instance.ReceiveUpdateMoney(amount);
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,302 @@
+// Stand-in for the game server's shops (not part of the game's scripts): each role's purse
+// (diamonds and money) kept in memory, and the answers to the premium mall (MiscCmd MallKakin: a
+// gacha draw, a gift box or an item), the NPC store (StoreShop, StoreSell) and store receipts
+// (ReceivePurchase). Every answer is worked out from the request, the shipped tables and the purse:
+// the price is checked and taken here, a gacha draws from the capsule table with a random roll.
+// There is no store to verify a receipt with, so no receipt is ever paid out: diamonds come only
+// from Grant, which nothing but a test calls.
+using System;
+using System.Collections.Generic;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using UnityEngine;
+using Zenlebex.Framework;
+using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
+
+namespace GameServerStandIn
+{
+    public class Shops
+    {
+        /// <summary>
+        /// The mall command's request types (KakinUtility): on the gacha page the currency's own
+        /// number, on the item page ItemForDiamond.
+        /// </summary>
+        public const int ItemForDiamond = 5;
+
+        /// <summary>
+        /// StoreResult's first number: a buy or a sell.
+        /// </summary>
+        public const int StoreBuy = 0;
+        public const int StoreSell = 1;
+
+        public class Purse
+        {
+            public Dictionary<CoinType, int> Coins = new Dictionary<CoinType, int>();
+
+            /// <summary>
+            /// Mall goods bought so far, by mall ID (MallTable.LimitTime).
+            /// </summary>
+            public Dictionary<int, int> Bought = new Dictionary<int, int>();
+
+            public int this[CoinType coin]
+            {
+                get { int value; return Coins.TryGetValue(coin, out value) ? value : 0; }
+                set { Coins[coin] = value; }
+            }
+        }
+
+        private readonly GameServer _server;
+        private readonly Dictionary<WBAvatarData, Purse> _purses = new Dictionary<WBAvatarData, Purse>();
+        private readonly System.Random _random = new System.Random();
+
+        private Shops(GameServer server)
+        {
+            _server = server;
+        }
+
+        public static Shops Register(GameServer server)
+        {
+            Shops shops = new Shops(server);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.MallKakin] = shops.OnMallKakin;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreShop] = shops.OnStoreShop;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreSell] = shops.OnStoreSell;
+            server.PlayerRPCs[PlayerInfoRPC.ReceivePurchase] = shops.OnReceivePurchase;
+            return shops;
+        }
+
+        public Purse PurseOf(WBAvatarData role)
+        {
+            Purse purse;
+            if (!_purses.TryGetValue(role, out purse))
+            {
+                purse = new Purse();
+                _purses[role] = purse;
+            }
+            return purse;
+        }
+
+        /// <summary>
+        /// Adds to a role's purse. Nothing in the server or the player calls it: a test does, to
+        /// give a role diamonds or money it would otherwise have earned or bought.
+        /// </summary>
+        public void Grant(WBAvatarData role, CoinType coin, int amount)
+        {
+            PurseOf(role)[coin] += amount;
+        }
+
+        /// <summary>
+        /// (type, mall table version, mall ID, count), as KakinUtility/KakinDoubleBtn send it. The
+        /// good must be in the client's version of the mall table, the type must be the one its
+        /// page and currency give, a ten-draw only where the good allows it, within the good's
+        /// buy limit, and the purse must hold the price (the sale price when there is one). Then
+        /// the price is taken and the good given: a gacha machine (GroupNum) draws count prizes
+        /// (Egg AnimationOne/AnimationTen), a gift box gives all it holds (Egg GiftBox), an item of
+        /// the item page goes to the backpack.
+        /// </summary>
+        private void OnMallKakin(GameServer.Client client, long[] args, string json)
+        {
+            MallTable good;
+            if (args == null || args.Length != 4 || !BaseData<int, MallTable>.Data.TryGetValue((int)args[2], out good))
+            {
+                Debug.LogWarning("[GameServer] MallKakin: no such mall good");
+                return;
+            }
+            int type = (int)args[0], count = (int)args[3];
+            bool isEgg = BaseData<int, EggTable>.Data.ContainsKey(good.ID);
+            bool isGacha = isEgg && good.GroupNum > 0;
+            if (args[1] != MallTable.Version)
+            {
+                Debug.LogWarning("[GameServer] MallKakin: the client's mall table is version " + args[1] + ", not " + MallTable.Version);
+                return;
+            }
+            if (type != (good.Page == 2 ? ItemForDiamond : (int)good.CurrencyType) || (good.Page == 2 && good.CurrencyType != CoinType.Diamond))
+            {
+                Debug.LogWarning("[GameServer] MallKakin: good " + good.ID + " is not sold for request type " + type);
+                return;
+            }
+            if (count < 1 || (isGacha && count != 1 && (count != 10 || good.SkillTen == 0)) || (isEgg && !isGacha && count != 1))
+            {
+                Debug.LogWarning("[GameServer] MallKakin: good " + good.ID + " is not sold " + count + " at once");
+                return;
+            }
+            Purse purse = PurseOf(client.Role);
+            int bought;
+            purse.Bought.TryGetValue(good.ID, out bought);
+            if (good.LimitTime > 0 && bought + count > good.LimitTime)
+            {
+                Debug.LogWarning("[GameServer] MallKakin: good " + good.ID + " is sold out for this player");
+                return;
+            }
+            int price = (good.CurrencyValue_sales > 0 ? good.CurrencyValue_sales : good.CurrencyValue) * count;
+            if (purse[good.CurrencyType] < price)
+            {
+                Debug.LogWarning("[GameServer] MallKakin: " + price + " " + good.CurrencyType + " needed, the player has " + purse[good.CurrencyType]);
+                return;
+            }
+
+            List<long> given = new List<long>();
+            if (isGacha)
+            {
+                for (int i = 0; i < count; i++)
+                {
+                    given.Add(Draw(BaseData<int, EggTable>.Data[good.ID]));
+                }
+            }
+            else if (isEgg)
+            {
+                foreach (ItemUnit prize in BaseData<int, EggTable>.Data[good.ID].ItemList.Values)
+                {
+                    given.Add(prize.ID);
+                }
+            }
+            else
+            {
+                given.Add(good.ID);
+            }
+            int goodsCount = isEgg ? 1 : good.GoodsCount * count;
+            foreach (long itemID in given)
+            {
+                if (!_server.Items.AddItem(client, (int)itemID, goodsCount))
+                {
+                    Debug.LogWarning("[GameServer] MallKakin: item " + itemID + " could not be given");
+                }
+            }
+            purse[good.CurrencyType] -= price;
+            purse.Bought[good.ID] = bought + count;
+            SendCoin(client, purse, good.CurrencyType);
+            if (isEgg)
+            {
+                PlayerInfoRPC_Egg cmd = isGacha ? (count == 10 ? PlayerInfoRPC_Egg.AnimationTen : PlayerInfoRPC_Egg.AnimationOne) : PlayerInfoRPC_Egg.GiftBox;
+                client.SendPlayerRPC(PlayerInfoRPC.Egg, (int)cmd, given.ToArray());
+            }
+        }
+
+        /// <summary>
+        /// One prize of the capsule: a roll below the sum of the chances (Prob[0]) picks the prize
+        /// whose share it falls in, in file order.
+        /// </summary>
+        private int Draw(EggTable capsule)
+        {
+            int total = 0;
+            foreach (ItemUnit prize in capsule.ItemList.Values)
+            {
+                total += prize.Prob[0];
+            }
+            int roll = _random.Next(total);
+            foreach (ItemUnit prize in capsule.ItemList.Values)
+            {
+                roll -= prize.Prob[0];
+                if (roll < 0)
+                {
+                    return prize.ID;
+                }
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// (store ID, item ID, count): the store must sell the item to the player's class, and the
+        /// purse hold MoneyVal × count money. The items go to the backpack (ItemStack × count) and
+        /// the money is taken. StoreResult (buy, 1 or 0, item ID, count) either way.
+        /// </summary>
+        private void OnStoreShop(GameServer.Client client, long[] args, string json)
+        {
+            Dictionary<int, StoreData> store;
+            StoreData goods = null;
+            bool ok = args != null && args.Length == 3 && args[2] > 0
+                && StoreData.DataDict.TryGetValue((int)args[0], out store) && store.TryGetValue((int)args[1], out goods)
+                && goods.CareerCond.Contains((PlayerClass)client.Role.Career);
+            Purse purse = PurseOf(client.Role);
+            long price = ok ? goods.MoneyVal * args[2] : 0;
+            ok = ok && purse[CoinType.GameCoin] >= price
+                && _server.Items.AddItem(client, goods.ItemID, goods.ItemStack * (int)args[2]);
+            if (ok)
+            {
+                purse[CoinType.GameCoin] -= (int)price;
+                SendCoin(client, purse, CoinType.GameCoin);
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.StoreResult,
+                new long[] { StoreBuy, ok ? 1 : 0, args != null && args.Length > 1 ? args[1] : 0, args != null && args.Length > 2 ? args[2] : 0 }, null);
+        }
+
+        /// <summary>
+        /// (slot, count, slot, count, …), as StoreMediator.SendRPCStoreSell flattens its list: each
+        /// slot must hold that many of an item that is not worn. All or nothing: the items leave the
+        /// backpack and their table price (MoneyValue each) is paid. StoreResult (sell, 1 or 0).
+        /// </summary>
+        private void OnStoreSell(GameServer.Client client, long[] args, string json)
+        {
+            Inventory.Bag bag = _server.Items.BagOf(client);
+            bool ok = args != null && args.Length > 0 && args.Length % 2 == 0;
+            int earned = 0;
+            for (int i = 0; ok && i < args.Length; i += 2)
+            {
+                Inventory.ServerItem item;
+                int price;
+                ok = bag.Items.TryGetValue((int)args[i], out item) && args[i + 1] > 0 && args[i + 1] <= item.Stack
+                    && !bag.Worn.ContainsValue((int)args[i]) && SellPrice(item.ItemID, out price);
+                if (ok)
+                {
+                    SellPrice(item.ItemID, out price);
+                    earned += price * (int)args[i + 1];
+                }
+            }
+            if (ok)
+            {
+                for (int i = 0; i < args.Length; i += 2)
+                {
+                    Inventory.Take(client, bag, (int)args[i], (int)args[i + 1]);
+                }
+                Purse purse = PurseOf(client.Role);
+                purse[CoinType.GameCoin] += earned;
+                SendCoin(client, purse, CoinType.GameCoin);
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.StoreResult, new long[] { StoreSell, ok ? 1 : 0 }, null);
+        }
+
+        private static bool SellPrice(int itemID, out int price)
+        {
+            price = 0;
+            if (UsableItemData.Data.ContainsKey(itemID))
+            {
+                price = UsableItemData.Data[itemID].MoneyValue;
+            }
+            else if (UnUsableItemData.Data.ContainsKey(itemID))
+            {
+                price = UnUsableItemData.Data[itemID].MoneyValue;
+            }
+            else if (EquipData.Data.ContainsKey(itemID))
+            {
+                price = EquipData.Data[itemID].MoneyValue;
+            }
+            else if (AvatarGroupData.Data.ContainsKey(itemID))
+            {
+                price = AvatarGroupData.Data[itemID].CurrencyValue;
+            }
+            else
+            {
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A store receipt (SendRPCPurchase/SendRPCPurchaseAll). A receipt can only be honoured
+        /// once the store that issued it confirms it, and there is no store here: every receipt
+        /// is refused and nothing is paid.
+        /// </summary>
+        private void OnReceivePurchase(GameServer.Client client, object[] args)
+        {
+            Debug.LogWarning("[GameServer] ReceivePurchase: the receipt cannot be verified; nothing is paid");
+        }
+
+        /// <summary>
+        /// The purse's new amount of the currency (PropMiscUpdate: coin type, amount).
+        /// </summary>
+        private static void SendCoin(GameServer.Client client, Purse purse, CoinType coin)
+        {
+            client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)coin, purse[coin]);
+        }
+    }
+}
