@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The shops from the town: the mall command and the store calls the player sends as the shop
+    /// pages do, answered by the game-server stand-in from the purse and the shipped tables.
+    /// </summary>
+    [Collection("Tables")]
+    public class ShopTests : IDisposable
+    {
+        private const int Gacha = 20900403;
+        private const int GiftBox = 20900404;
+        private const int Potion = 20100001;
+
+        private readonly string _address;
+        private readonly GameServer _server;
+        private readonly List<long[]> _storeResults = new List<long[]>();
+
+        public ShopTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "shop-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// Logs in, makes a role, enters the town and takes the store's answers as StoreMediator does.
+        /// </summary>
+        private PlayerInfo EnterTown(string account)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+
+            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.NotNull(player);
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.StoreResult, (args, data) => _storeResults.Add(args));
+            return player;
+        }
+
+        private Shops.Purse PurseOf(string account)
+        {
+            return _server.Shops.PurseOf(_server.FindAccount(account).PlayingRole);
+        }
+
+        /// <summary>
+        /// The mall command as KakinUtility.OKButton sends it: type, mall table version, mall ID, count.
+        /// </summary>
+        private static void BuyInMall(PlayerInfo player, int type, int mallID, int count)
+        {
+            long[] aryParams = { type, MallTable.Version, mallID, count };
+            player.SendRPC(12, new object[] { 39, aryParams, new LitJson.JsonData().ToJson() });
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void MallAndStoreTakeThePriceAndGiveTheGoods()
+        {
+            PlayerInfo player = EnterTown("shopper");
+            Shops.Purse purse = PurseOf("shopper");
+            _server.Shops.Grant(_server.FindAccount("shopper").PlayingRole, CoinType.Diamond, 3800);
+
+            // The premium page lists the mall table's goods, ordered as the page sorts them.
+            List<MallTableList> goods = new List<MallTableList>();
+            foreach (MallTable record in BaseData<int, MallTable>.Data.Values)
+            {
+                goods.Add(new MallTableList(record));
+            }
+            System.Collections.ArrayList list = new System.Collections.ArrayList(goods);
+            list.Sort(new MallTableComparer());
+            Assert.Equal(new object[] { Gacha, GiftBox, Potion }, Array.ConvertAll(list.ToArray(), g => (object)((MallTableList)g).ID));
+
+            BuyInMall(player, (int)CoinType.Diamond, Gacha, 1);
+            Assert.Equal(3500, purse[CoinType.Diamond]);
+            BuyInMall(player, (int)CoinType.Diamond, Gacha, 10);
+            Assert.Equal(500, purse[CoinType.Diamond]);
+            BuyInMall(player, (int)CoinType.Diamond, GiftBox, 1);
+            Assert.Equal(0, purse[CoinType.Diamond]);
+            Assert.Equal(11, purse.Bought[Gacha]);
+
+            // Slot 0 holds the first prize drawn; selling one pays its table price.
+            player.SendRPCStoreSell(new long[] { 0, 1 });
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new long[] { Shops.StoreSell, 1 }, _storeResults[0]);
+            int money = purse[CoinType.GameCoin];
+            Assert.True(money >= 20);
+
+            player.SendRPCStoreShop(1, Potion, 1);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new long[] { Shops.StoreBuy, 1, Potion, 1 }, _storeResults[1]);
+            Assert.Equal(money - 20, purse[CoinType.GameCoin]);
+        }
+
+        [Fact]
+        public void TooFewDiamondsOrASoldOutGoodBuyNothing()
+        {
+            PlayerInfo player = EnterTown("short");
+            Shops.Purse purse = PurseOf("short");
+            _server.Shops.Grant(_server.FindAccount("short").PlayingRole, CoinType.Diamond, 799);
+
+            BuyInMall(player, (int)CoinType.Diamond, Gacha, 10);
+            Assert.Equal(799, purse[CoinType.Diamond]);
+            Assert.False(purse.Bought.ContainsKey(Gacha));
+
+            // The gift box may be bought once.
+            BuyInMall(player, (int)CoinType.Diamond, GiftBox, 1);
+            BuyInMall(player, (int)CoinType.Diamond, GiftBox, 1);
+            Assert.Equal(299, purse[CoinType.Diamond]);
+            Assert.Equal(1, purse.Bought[GiftBox]);
+        }
+
+        [Fact]
+        public void StoreRefusesABuyThePlayerCannotPay()
+        {
+            PlayerInfo player = EnterTown("poor");
+            player.SendRPCStoreShop(1, Potion, 1);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new long[] { Shops.StoreBuy, 0, Potion, 1 }, _storeResults[0]);
+        }
+
+        [Fact]
+        public void DiamondPurchaseEndsUnpaid()
+        {
+            PlayerInfo player = EnterTown("payer");
+            string failed = null;
+            Action<string, int> onFailed = (error, response) => failed = error;
+            GoogleIABManager.purchaseFailedEvent += onFailed;
+            try
+            {
+                GoogleIAB.purchaseProduct("diamond_100");
+            }
+            finally
+            {
+                GoogleIABManager.purchaseFailedEvent -= onFailed;
+            }
+            Assert.NotNull(failed);
+
+            // A receipt sent anyway (as the debug window's test purchase does) is not paid out.
+            player.SendRPCPurchase("<receipt>", 1, "0");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, PurseOf("payer")[CoinType.Diamond]);
+        }
+    }
+}
