@@ -136,13 +136,14 @@ namespace Game.Tests
             Assert.Equal(0, purse[CoinType.Diamond]);
             Assert.Equal(11, purse.Bought[Gacha]);
 
-            // Slot 0 holds the first prize drawn; selling one pays its table price.
+            // Slot 0 holds the first prize drawn; selling one pays its table price (potion 20, stone 10).
             player.SendRPCStoreSell(new long[] { 0, 1 });
             FrameLoop.RunFrames(15);
             Assert.Equal(new long[] { Shops.StoreSell, 1 }, _storeResults[0]);
-            int money = purse[CoinType.GameCoin];
-            Assert.True(money >= 20);
+            Assert.Contains(purse[CoinType.GameCoin], new[] { 10, 20 });
 
+            _server.Shops.Grant(_server.FindAccount("shopper").PlayingRole, CoinType.GameCoin, 20);
+            int money = purse[CoinType.GameCoin];
             player.SendRPCStoreShop(1, Potion, 1);
             FrameLoop.RunFrames(15);
             Assert.Equal(new long[] { Shops.StoreBuy, 1, Potion, 1 }, _storeResults[1]);
