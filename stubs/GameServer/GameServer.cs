@@ -201,6 +201,8 @@ namespace GameServerStandIn
             {
                 if (other != client && other.Account == account)
                 {
+                    // The account logs in elsewhere: the earlier client is told so and let go.
+                    other.SendLoginEvent(EventCode.LoginFailed, (int)SystemMessageType.SameAccount, null, null);
                     other.Connection.Disconnect();
                 }
             }
