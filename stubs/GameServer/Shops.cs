@@ -58,6 +58,7 @@ namespace GameServerStandIn
         public static Shops Register(GameServer server)
         {
             Shops shops = new Shops(server);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.ShopMallStatus] = shops.OnShopMallStatus;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.MallKakin] = shops.OnMallKakin;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreShop] = shops.OnStoreShop;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreSell] = shops.OnStoreSell;
@@ -83,6 +84,23 @@ namespace GameServerStandIn
         public void Grant(WBAvatarData role, CoinType coin, int amount)
         {
             PurseOf(role)[coin] += amount;
+        }
+
+        /// <summary>
+        /// The mall's goods on sale (ShopMallStatus: mall ID to "1", as DataStatus reads it): every
+        /// good of the mall table, less those the player has bought up to their limit.
+        /// </summary>
+        private void OnShopMallStatus(GameServer.Client client, long[] args, string json)
+        {
+            Purse purse = PurseOf(client.Role);
+            Dictionary<string, object> status = new Dictionary<string, object>();
+            foreach (MallTable good in BaseData<int, MallTable>.Data.Values)
+            {
+                int bought;
+                purse.Bought.TryGetValue(good.ID, out bought);
+                status[good.ID.ToString()] = good.LimitTime > 0 && bought >= good.LimitTime ? "0" : "1";
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.ShopMallStatus, null, NormalDictCodec.Encode(status));
         }
 
         /// <summary>

@@ -166,6 +166,15 @@ namespace Game.Tests
             BuyInMall(player, (int)CoinType.Diamond, GiftBox, 1);
             Assert.Equal(299, purse[CoinType.Diamond]);
             Assert.Equal(1, purse.Bought[GiftBox]);
+
+            // The mall status KakinMediator asks for then shows the gift box closed.
+            StatusTable status = null;
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.ShopMallStatus, (args, data) => status = DataStatus.Decode(data));
+            player.SendRPC((byte)PlayerInfoRPC.MiscCmd, (int)PlayerInfoRPC_MiscCmd.ShopMallStatus, new long[0], "0");
+            FrameLoop.RunFrames(15);
+            Assert.True(status.IsEnabled);
+            Assert.True(status[Gacha].IsOpen);
+            Assert.False(status[GiftBox].IsOpen);
         }
 
         [Fact]
