@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Zenlebex.Framework;
 using OBDATEC;
+using WB.ResourceManager;
 using OBDATEC.Common;
 
 /// <summary>

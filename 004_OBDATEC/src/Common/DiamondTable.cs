@@ -31,7 +31,12 @@ namespace OBDATEC.Common
         /// What a purchase gives, count by item kind; the column holds kind:count pairs split by
         /// ';'.
         /// </summary>
-        public Dictionary<int, int> Dict { get; private set; }
+        public Dictionary<int, Reward> Dict { get; private set; }
+
+        public class Reward
+        {
+            public int Cnt;
+        }
 
         // * functions----------------------------------------------------------
         protected override void FileParser(Stream streamData)
@@ -51,11 +56,11 @@ namespace OBDATEC.Common
             newData.IsReset = int.Parse(data[6]) != 0;
             newData.DataBuyLimitType = (BuyLimitType)int.Parse(data[7]);
             newData.BuyLimit = int.Parse(data[8]);
-            newData.Dict = new Dictionary<int, int>();
+            newData.Dict = new Dictionary<int, Reward>();
             foreach (string pair in data[9].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] kv = pair.Split(':');
-                newData.Dict[int.Parse(kv[0])] = int.Parse(kv[1]);
+                newData.Dict[int.Parse(kv[0])] = new Reward { Cnt = int.Parse(kv[1]) };
             }
             Version = Math.Max(Version, long.Parse(data[10]));
             Data[data[0]] = newData;

@@ -6,5 +6,11 @@ namespace OBDATEC.Common
     public class GachaAnimationSet
     {
         public int HappenProbability;
+
+        /// <summary>
+        /// The animation states played in order (AnimationState00 to 08) and each one's time.
+        /// </summary>
+        public string[] GachaAnimationName;
+        public float[] GachaAnimationTime;
     }
 }

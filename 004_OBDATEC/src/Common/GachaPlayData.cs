@@ -27,6 +27,14 @@ namespace OBDATEC.Common
             int rank = int.Parse(data[(int)GachaPlayDataType.StarRank]);
             GachaAnimationSet set = new GachaAnimationSet();
             set.HappenProbability = int.Parse(data[(int)GachaPlayDataType.HappenProbability]);
+            int states = ((int)GachaPlayDataType.GachaPlayDataCount - (int)GachaPlayDataType.AnimationState00) / 2;
+            set.GachaAnimationName = new string[states];
+            set.GachaAnimationTime = new float[states];
+            for (int i = 0; i < states; i++)
+            {
+                set.GachaAnimationName[i] = data[(int)GachaPlayDataType.AnimationState00 + 2 * i];
+                set.GachaAnimationTime[i] = float.Parse(data[(int)GachaPlayDataType.AnimationState00Time + 2 * i], System.Globalization.CultureInfo.InvariantCulture);
+            }
             if (!Data.ContainsKey(machine))
             {
                 newData.PlayListDictionary = new Dictionary<int, List<GachaAnimationSet>>();
