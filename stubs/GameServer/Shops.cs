@@ -172,6 +172,12 @@ namespace GameServerStandIn
             {
                 given.Add(good.ID);
             }
+            // Room for every prize in a slot of its own, as if none joined a stack.
+            if (_server.Items.BagOf(client).Items.Count + given.Count > Inventory.BaggageNum)
+            {
+                Debug.LogWarning("[GameServer] MallKakin: the backpack has no room for " + given.Count + " items");
+                return;
+            }
             int goodsCount = isEgg ? 1 : good.GoodsCount * count;
             foreach (long itemID in given)
             {
@@ -251,12 +257,11 @@ namespace GameServerStandIn
             for (int i = 0; ok && i < args.Length; i += 2)
             {
                 Inventory.ServerItem item;
-                int price;
+                int price = 0;
                 ok = bag.Items.TryGetValue((int)args[i], out item) && args[i + 1] > 0 && args[i + 1] <= item.Stack
                     && !bag.Worn.ContainsValue((int)args[i]) && SellPrice(item.ItemID, out price);
                 if (ok)
                 {
-                    SellPrice(item.ItemID, out price);
                     earned += price * (int)args[i + 1];
                 }
             }
