@@ -1,7 +1,5 @@
 using System.Xml;
 
-using UnityEngine;
-
 namespace OBDATEC.Common
 {
     /// <summary>
