@@ -100,7 +100,7 @@ namespace Zenlebex.WB
             PlayTween.Play(false);
             IsOpen = false;
             UIStateRecorder.Instance.Remove(gameObject.name);
-            UserInputManager.Instance.UIEvent.UIVisiable((int)UserInputManager.UIType.GameMenu, true, "UIAllTaskMenuController.OnClose");
+            UserInputManager.Instance.UIEvent.UIVisiable((int)UIType.GameMenu, true, "UIAllTaskMenuController.OnClose");
             BusinessMenu.Close();
             _waitedVoice = VoiceController.Voice.Bye;
         }
@@ -296,7 +296,7 @@ namespace Zenlebex.WB
             BlockingPanel.Instance.TurnOff(BlockingPanel.BlockingType.UIAllTaskMenuController);
             SetAllVisible(true);
             PlayTween.Play(true);
-            UserInputManager.Instance.UIEvent.UIVisiable((int)UserInputManager.UIType.GameMenu, false, "UIAllTaskMenuController.Open");
+            UserInputManager.Instance.UIEvent.UIVisiable((int)UIType.GameMenu, false, "UIAllTaskMenuController.Open");
         }
 
         private void SetMenuVisible(bool isVisible)
