@@ -39,6 +39,11 @@ namespace GameServerStandIn
             /// </summary>
             public Dictionary<int, int> Bought = new Dictionary<int, int>();
 
+            /// <summary>
+            /// The player has answered the diamond shop's age question as 20 or over.
+            /// </summary>
+            public bool Above20;
+
             public int this[CoinType coin]
             {
                 get { int value; return Coins.TryGetValue(coin, out value) ? value : 0; }
@@ -63,6 +68,7 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreShop] = shops.OnStoreShop;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreSell] = shops.OnStoreSell;
             server.PlayerRPCs[PlayerInfoRPC.ReceivePurchase] = shops.OnReceivePurchase;
+            server.PlayerRPCs[PlayerInfoRPC.Above20] = shops.OnAbove20;
             return shops;
         }
 
@@ -312,6 +318,16 @@ namespace GameServerStandIn
         private void OnReceivePurchase(GameServer.Client client, object[] args)
         {
             Debug.LogWarning("[GameServer] ReceivePurchase: the receipt cannot be verified; nothing is paid");
+        }
+
+        /// <summary>
+        /// The age gate's answer (UIObjKaKinAgeFlow02): kept with the role and confirmed with Egg
+        /// Above20 (1).
+        /// </summary>
+        private void OnAbove20(GameServer.Client client, object[] args)
+        {
+            PurseOf(client.Role).Above20 = true;
+            client.SendPlayerRPC(PlayerInfoRPC.Egg, (int)PlayerInfoRPC_Egg.Above20, new long[] { 1 });
         }
 
         /// <summary>

@@ -203,9 +203,12 @@ namespace Game.Tests
             }
             Assert.NotNull(failed);
 
-            // A receipt sent anyway (as the debug window's test purchase does) is not paid out.
+            // A receipt sent anyway (as the debug window's test purchase does), past the age gate,
+            // is not paid out.
+            player.SendRPC((byte)PlayerInfoRPC.Above20);
             player.SendRPCPurchase("<receipt>", 1, "0");
             FrameLoop.RunFrames(15);
+            Assert.True(PurseOf("payer").Above20);
             Assert.Equal(0, PurseOf("payer")[CoinType.Diamond]);
         }
     }

@@ -36,8 +36,19 @@ namespace OBDATEC.ClientPlugin
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.ShopMallStatus, (args, data) => BasePlayerInfoMediator<KakinMediator>.Instance.OnReceiveMallShopStatus(data));
         }
 
+        /// <summary>
+        /// The diamond shop's age gate: true once the player has said 20 or over
+        /// (UIObjKaKinAgeFlow01/02; the server confirms it with Egg Above20).
+        /// </summary>
+        public bool Above20 { get; set; }
+
         public override void RPC_FromServer_Egg(int cmd, long[] list)
         {
+            if (cmd == (int)PlayerInfoRPC_Egg.Above20)
+            {
+                Above20 = list != null && list.Length > 0 && list[0] != 0;
+                return;
+            }
             BasePlayerInfoMediator<MainUIMediator>.Instance.OnEggRun(cmd, list);
         }
 
