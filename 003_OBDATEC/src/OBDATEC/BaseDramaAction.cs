@@ -38,9 +38,9 @@ namespace OBDATEC
         {
             switch(actionType)
             {
-                case DramaActionType.CreateActor:
+                case DramaActionType.Appear:
                     return new AppearAction(actor);
-                case DramaActionType.DestroyActor:
+                case DramaActionType.Disappear:
                     return new DisappearAction(actor);
                 case DramaActionType.Speak:
                     return new SpeakAction(actor);
@@ -56,13 +56,13 @@ namespace OBDATEC
                     return new GuideAction(actor);
                 case DramaActionType.FadeToBlack:
                     return new FadeToBlackAction(actor);
-                case DramaActionType.Effect:
+                case DramaActionType.PlayEffect:
                     return new EffectAction(actor);
-                case DramaActionType.AudioAction:
+                case DramaActionType.PlayAudio:
                     return new AudioAction(actor);
-                case DramaActionType.MusicAction:
+                case DramaActionType.PlayMusic:
                     return new MusicAction(actor);
-                case DramaActionType.Voice:
+                case DramaActionType.PlayVoice:
                     return new VoiceAction(actor);
                 default:
                     return new NullAction(actor);

@@ -91,6 +91,8 @@ namespace OBDATEC.Common
             }
         }
 
-        protected abstract void FileParser(Stream streamData);
+        protected virtual void FileParser(Stream streamData)
+        {
+        }
     }
 }
