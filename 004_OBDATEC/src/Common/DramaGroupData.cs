@@ -5,8 +5,8 @@ using System.IO;
 namespace OBDATEC.Common
 {
     /// <summary>
-    /// 劇情資料: each drama group is its dramas in file order (actor, action, action parameters split
-    /// by ';').
+    /// 劇情資料: each drama group is its dramas in file order; columns follow DramaDataParams
+    /// (group, drama, actor, action, two action parameters, during).
     /// </summary>
     public class DramaGroupData : BaseData<int, DramaGroupData>
     {
@@ -15,17 +15,19 @@ namespace OBDATEC.Common
         // * functions----------------------------------------------------------
         protected override void FileParser(Stream streamData)
         {
-            TxtFileParser.Parse(streamData, 1, UnitParser, 4);
+            TxtFileParser.Parse(streamData, 1, UnitParser, (int)DramaDataParams.During + 1);
         }
 
         protected void UnitParser(string[] data)
         {
             DramaGroupData newData = new DramaGroupData();
-            int group = int.Parse(data[0]);
+            int group = int.Parse(data[(int)DramaDataParams.GroupID]);
             DramaData drama = new DramaData();
-            drama.ActorID = int.Parse(data[1]);
-            drama.Action = (DramaActionType)int.Parse(data[2]);
-            drama.Params = data[3].Split(';');
+            drama.DramaID = int.Parse(data[(int)DramaDataParams.DramaID]);
+            drama.ActorID = int.Parse(data[(int)DramaDataParams.Actor]);
+            drama.Action = (DramaActionType)int.Parse(data[(int)DramaDataParams.Action]);
+            drama.Params = new string[] { data[(int)DramaDataParams.Param1], data[(int)DramaDataParams.Param2] };
+            drama.During = float.Parse(data[(int)DramaDataParams.During], System.Globalization.CultureInfo.InvariantCulture);
             if (!Data.ContainsKey(group))
             {
                 newData.Dramas = new List<DramaData>();

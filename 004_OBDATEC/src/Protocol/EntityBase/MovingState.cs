@@ -12,5 +12,7 @@ namespace OBDATEC.Protocol.EntityBase {
 		Dodge = 5,
 		Stop = 6,
 	  CantChangePos = 7,
+		Ignored = 8,
+		Idle = 9,
 	}
 }
