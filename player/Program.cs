@@ -23,6 +23,7 @@ namespace Player
             FrameLoop.LevelLoaded += name => Console.WriteLine("[Scene] " + name);
 
             GameScenes.Register();
+            GamePrefabs.Register();
             FrameLoop.LoadFirstScene();
 
             Stopwatch clock = Stopwatch.StartNew();

@@ -257,6 +257,19 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    Array array = f.GetValue(target) as Array;
+                    if (array != null && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+                    {
+                        array = (Array)array.Clone();
+                        for (int i = 0; i < array.Length; i++)
+                        {
+                            Object item = array.GetValue(i) as Object;
+                            Object mappedItem;
+                            if (!ReferenceEquals(item, null) && map.TryGetValue(item, out mappedItem)) { array.SetValue(mappedItem, i); }
+                        }
+                        f.SetValue(target, array);
+                        continue;
+                    }
                     if (!typeof(Object).IsAssignableFrom(f.FieldType)) { continue; }
                     Object v = f.GetValue(target) as Object;
                     Object mapped;
