@@ -1,6 +1,6 @@
-// The game's prefabs as its prefab files would hold them (no prefab files ship with the scripts):
-// the objects, their components and the inspector values. Shared by the start and the tests.
-// Each prefab is built inactive, then handed to the engine stand-in as the asset its path loads.
+// The UI prefabs of the game as their prefab files would hold them (no prefab files ship with the
+// scripts): the objects, their components and the inspector values. A prefab path not given here
+// loads as a blank placeholder.
 using OBDATEC;
 using UnityEngine;
 
@@ -8,24 +8,42 @@ namespace Player
 {
     public static class GamePrefabs
     {
+        public const string WarningInfo = "ResourcesAB/CommonUINew/UIWarningInfo";
+        public const string DoubleButtonInfo = "ResourcesAB/CommonUINew/DoubleButtonInfo";
         public const string DramaManagerPath = "ResourcesAB/CommonUINew/DramaManager";
         public const string DramaActorPath = "ResourcesAB/DramaActor/";
 
         public static void Register()
         {
-            Resources.AddPrefab(DramaManagerPath, BuildDramaManager());
-            Resources.AddPrefab(DramaActorPath + "DramaActor_Dialogue", BuildDramaDialogue("DramaActor_Dialogue"));
-            Resources.AddPrefab(DramaActorPath + "DramaActor_Background", BuildDramaBackground("DramaActor_Background"));
-            Resources.AddPrefab(DramaActorPath + "DramaActor_50000001", BuildDramaCharacter("DramaActor_50000001"));
+            // The one-button dialog: the text under "Info", the button caption under
+            // "DecisionButton/Label" (UIWarningInfo finds both by name).
+            Resources.AddPrefab(WarningInfo, root =>
+            {
+                root.AddComponent<UIWarningInfo>();
+                Child(root, "Info").AddComponent<UILabel>();
+                Child(Child(root, "DecisionButton"), "Label").AddComponent<UILabel>();
+            });
+
+            // The two-button dialog: the text and the caption of the choice.
+            Resources.AddPrefab(DoubleButtonInfo, root =>
+            {
+                Message2ButtonManager dialog = root.AddComponent<Message2ButtonManager>();
+                dialog.Message = Child(root, "Message").AddComponent<UILabel>();
+                dialog.Type = Child(Child(root, "OKButton"), "Label").AddComponent<UILabel>();
+            });
+
+            Resources.AddPrefab(DramaManagerPath, BuildDramaManager);
+            Resources.AddPrefab(DramaActorPath + "DramaActor_Dialogue", BuildDramaDialogue);
+            Resources.AddPrefab(DramaActorPath + "DramaActor_Background", BuildDramaBackground);
+            Resources.AddPrefab(DramaActorPath + "DramaActor_50000001", BuildDramaCharacter);
         }
 
         /// <summary>
         /// The drama stage: five pivots from left outside to right outside, the actor stage, the
         /// full-screen controller that takes the taps, and the skip button.
         /// </summary>
-        private static GameObject BuildDramaManager()
+        private static void BuildDramaManager(GameObject root)
         {
-            GameObject root = Root("DramaManager");
             GameObject pivots = Child(root, "Pivots");
             string[] pivotNames = { "LeftOutside", "Left", "Center", "Right", "RightOutside" };
             Transform[] pivotTransforms = new Transform[pivotNames.Length];
@@ -56,13 +74,11 @@ namespace Player
             manager.SkipCollider = skipCollider;
             manager.DramaTrigger = trigger;
             manager.ClickedSound = "S_UI_Yes";
-            return root;
         }
 
         /// <summary>The dialogue box: its frame and text, the name tag and the "next" arrow.</summary>
-        private static GameObject BuildDramaDialogue(string name)
+        private static void BuildDramaDialogue(GameObject root)
         {
-            GameObject root = Root(name);
             root.AddComponent<UIWidget>();
             DramaDialogue dialogue = root.AddComponent<DramaDialogue>();
             dialogue.ActorType = DramaActorType.Dialogue;
@@ -75,13 +91,11 @@ namespace Player
             dialogue.Arrow.AddComponent<UISprite>().spriteName = "icon_next";
             dialogue.Arrow.SetActive(false);
             Fades(dialogue, root);
-            return root;
         }
 
         /// <summary>A full-screen background texture that loads the texture it is given.</summary>
-        private static GameObject BuildDramaBackground(string name)
+        private static void BuildDramaBackground(GameObject root)
         {
-            GameObject root = Root(name);
             GameObject image = Child(root, "Texture");
             UITexture texture = image.AddComponent<UITexture>();
             image.AddComponent<BackgroundLoader>();
@@ -91,13 +105,11 @@ namespace Player
             background.Background = texture;
             background.BackgroundAnchor = root.AddComponent<UIAnchor>();
             Fades(background, image);
-            return root;
         }
 
         /// <summary>A standing character with its plain face and one special expression.</summary>
-        private static GameObject BuildDramaCharacter(string name)
+        private static void BuildDramaCharacter(GameObject root)
         {
-            GameObject root = Root(name);
             UITexture body = root.AddComponent<UITexture>();
             body.SetDimensions(400, 700);
             DramaCharacter character = root.AddComponent<DramaCharacter>();
@@ -108,38 +120,30 @@ namespace Player
             character.TweenControllers = new UIPlayTween[types.Length + 1];
             character.AlphaTweeners = new TweenAlpha[types.Length + 1];
             character.TweenControllers[0] = DramaHelper.GetTweenController(root);
-            character.AlphaTweeners[0] = DramaHelper.GetAlphaTweener(root, 0, 1, FadeDuration);
+            character.AlphaTweeners[0] = DramaHelper.GetAlphaTweener(root, 0, 1, DramaFadeDuration);
             for (int i = 0; i < types.Length; i++)
             {
                 GameObject face = Child(root, "Emotion_" + types[i]);
                 EmotionBehavior emotion = face.AddComponent<EmotionBehavior>();
                 emotion.Type = types[i];
                 emotion.Sprite = face.AddComponent<UISprite>();
-                emotion.Sprite.spriteName = name + "_" + types[i];
+                emotion.Sprite.spriteName = root.name + "_" + types[i];
                 emotion.TweenController = DramaHelper.GetTweenController(face);
-                emotion.AlphaTweener = DramaHelper.GetAlphaTweener(face, 0, 1, FadeDuration);
+                emotion.AlphaTweener = DramaHelper.GetAlphaTweener(face, 0, 1, DramaFadeDuration);
                 character.Emotions[i] = emotion;
                 character.TweenControllers[i + 1] = emotion.TweenController;
                 character.AlphaTweeners[i + 1] = emotion.AlphaTweener;
                 face.SetActive(i == 0);
             }
-            return root;
         }
 
-        // ---- building ----
-        private const float FadeDuration = 0.2f;
+        private const float DramaFadeDuration = 0.2f;
 
+        /// <summary>The fade in and out of a drama actor, on the image that fades.</summary>
         private static void Fades(BaseDramaActor actor, GameObject image)
         {
-            actor.AlphaTweeners = new TweenAlpha[] { DramaHelper.GetAlphaTweener(image, 0, 1, FadeDuration) };
+            actor.AlphaTweeners = new TweenAlpha[] { DramaHelper.GetAlphaTweener(image, 0, 1, DramaFadeDuration) };
             actor.TweenControllers = new UIPlayTween[] { DramaHelper.GetTweenController(image) };
-        }
-
-        private static GameObject Root(string name)
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            return go;
         }
 
         private static GameObject Child(GameObject parent, string name)

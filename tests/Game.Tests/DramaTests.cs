@@ -18,10 +18,11 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "drama-test-" + Guid.NewGuid().ToString("N")));
             FrameLoop.Reset();
             GameScenes.Register();
-            GamePrefabs.Register();
             FrameLoop.LoadFirstScene();
             Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
-            // The tables, as GameSystem loads them once the resources are ready.
+            // The tables, as GameSystem loads them once the resources are ready (the loader set
+            // again in case another test registered its own).
+            BaseData.RegisterLoader(new Zenlebex.Framework.ClientFileLoaderFromResource());
             Zenlebex.Framework.DataUtility.LoadAllAttributes();
             FrameLoop.RunFrames(5);
         }
