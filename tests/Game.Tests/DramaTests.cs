@@ -91,6 +91,54 @@ namespace Game.Tests
             Assert.Equal(1, finished);
         }
 
+        [Fact]
+        public void SkipEndsTheDramaAtOnceAndHandsBackOnlyOnce()
+        {
+            Boot();
+            int finished = 0;
+            DramaManager.Instance.SetGroup(1, () => finished++);
+            Assert.True(FrameLoop.RunUntil(() => FindDialogue() != null && FindDialogue().DialogueLabel.text.Length > 0, 120));
+            DramaManager manager = DramaManager.Instance;
+
+            manager.SkipButton.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            Assert.Equal(1, finished);
+            Assert.Equal(DramaManager.DramaState.Idle, manager.State);
+            Assert.False(manager.Controller.activeSelf);
+            Assert.False(manager.SkipButton.gameObject.activeSelf);
+
+            Tap();
+            FrameLoop.RunFrames(30);
+            Assert.Equal(1, finished);
+            Assert.False(manager.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void GroupNotInTheTableHandsStraightBack()
+        {
+            Boot();
+            int finished = 0;
+            DramaManager.Instance.SetGroup(999, () => finished++);
+            FrameLoop.RunFrames(3);
+
+            Assert.Equal(1, finished);
+            Assert.False(DramaManager.Instance.IsDownloadingFake);
+            Assert.Equal(DramaManager.DramaState.Idle, DramaManager.Instance.State);
+            Assert.False(DramaManager.Instance.Controller.activeSelf);
+        }
+
+        [Fact]
+        public void TableActionNumbersMakeTheirActions()
+        {
+            Assert.IsType<AppearAction>(BaseDramaAction.CreateAction((DramaActionType)1, null));
+            Assert.IsType<DisappearAction>(BaseDramaAction.CreateAction((DramaActionType)2, null));
+            Assert.IsType<SpeakAction>(BaseDramaAction.CreateAction((DramaActionType)10, null));
+            Assert.IsType<EffectAction>(BaseDramaAction.CreateAction((DramaActionType)30, null));
+            Assert.IsType<AudioAction>(BaseDramaAction.CreateAction((DramaActionType)40, null));
+            Assert.IsType<MusicAction>(BaseDramaAction.CreateAction((DramaActionType)50, null));
+            Assert.IsType<VoiceAction>(BaseDramaAction.CreateAction((DramaActionType)60, null));
+            Assert.IsType<NullAction>(BaseDramaAction.CreateAction((DramaActionType)99, null));
+        }
+
         private static DramaDialogue FindDialogue()
         {
             Transform t = DramaManager.Instance.ActorStage == null ? null : DramaManager.Instance.ActorStage.Find("DramaActor_Dialogue(Clone)");
