@@ -23,6 +23,11 @@ namespace OBDATEC
         /// <summary>
         /// UIMenu閉じる
         /// </summary>
-        Closing
+        Closing,
+
+        /// <summary>
+        /// 動作なし
+        /// </summary>
+        None
     }
 }

@@ -88,7 +88,7 @@ namespace OBDATEC
             // shown instead.
             if(pi.CurMatchData != null || Zenlebex.Framework.SceneManager.Instance.IsBattleMap())
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.MessageID360);
+                MessageManager.Instance.SendMessage(SystemMessageType.CannotTelePortInQuestState);
                 return;
             }
 

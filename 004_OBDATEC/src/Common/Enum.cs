@@ -18,7 +18,8 @@ namespace Common
 	{
 		JP,
 		CHT,
-		EN
+		EN,
+		KR
 	}
 
 	public enum RepeatTypeIndex

@@ -276,5 +276,7 @@ namespace OBDATEC.Common {
 		NotHasAnyEqiup = 962,
 		NotHasAnyEqiupOrSubAbility = 963,
 		RateApplicationReward = 964,
+		GMReportSuccess = 965,
+		GMReportEmailEorrno = 966,
 	}
 }
