@@ -205,7 +205,7 @@ namespace OBDATEC
                 CommonLogger.Error("[OptionGMReport.OnGMReportFinished] send gmReport fail");
                 return;
             }
-            MessageManager.Instance.SendMessage(SystemMessageType.GMReportSuccess);
+            MessageManager.Instance.SendMessage(SystemMessageType.ThankYouForYourQuestion);
             // On success the title and content are cleared, the e-mail stays, and the form unlocks
             // for a new report.
             input2.value = string.Empty;
@@ -224,7 +224,7 @@ namespace OBDATEC
             }
             if (false == RegexUtilities.IsValidEmail(input1.value))
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.GMReportEmailEorrno);
+                MessageManager.Instance.SendMessage(SystemMessageType.MailAddressIsInvaild);
                 return;
             }
             if (MainPlayerInfoComponent.IsCurrentNull())

@@ -276,7 +276,5 @@ namespace OBDATEC.Common {
 		NotHasAnyEqiup = 962,
 		NotHasAnyEqiupOrSubAbility = 963,
 		RateApplicationReward = 964,
-		GMReportSuccess = 965,
-		GMReportEmailEorrno = 966,
 	}
 }
