@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The options menu from the town: the GM report and the serial code as OptionGMReport and
+    /// OptionSerial send them, answered by the game-server stand-in; the news page's web view.
+    /// </summary>
+    [Collection("Tables")]
+    public class StatusTests : IDisposable
+    {
+        private readonly string _address;
+        private readonly GameServer _server;
+        private readonly List<long[]> _reportResults = new List<long[]>();
+
+        public StatusTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "status-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        private PlayerInfo EnterTown(string account)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+
+            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.NotNull(player);
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.CustomerServiceReport, (args, data) => _reportResults.Add(args));
+            return player;
+        }
+
+        /// <summary>
+        /// The report as OptionGMReport.OnClickSend encodes it.
+        /// </summary>
+        private static void SendReport(PlayerInfo player, ReportServiceCategory category, string mail, string content)
+        {
+            Dictionary<string, object> dataDict = new Dictionary<string, object>();
+            dataDict.Add("type", (int)category);
+            dataDict.Add("e-mail", mail);
+            dataDict.Add("title", "Help");
+            dataDict.Add("content", content);
+            player.SendRPCGMReport(NormalDictCodec.Encode(dataDict));
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// The code as OptionSerial.OnClickDecision converts and sends it.
+        /// </summary>
+        private static void SendSerial(PlayerInfo player, string entered)
+        {
+            string code = CodeTable.Instance.Conversion(entered);
+            player.SendRPC((byte)PlayerInfoRPC.MiscCmd, (int)PlayerInfoRPC_MiscCmd.SerialNumber, new long[0], code);
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void GMReportIsKeptAndSerialCodeIsTakenOnceWithItsAnswerShown()
+        {
+            PlayerInfo player = EnterTown("reporter");
+
+            SendReport(player, ReportServiceCategory.Account, "me@example.com", "I cannot log in.");
+            SendReport(player, ReportServiceCategory.Other, "me@example.com", string.Empty);
+            Assert.Equal(new[] { 1L, 0L }, _reportResults.ConvertAll(a => a[0]).ToArray());
+            Assert.Single(_server.Status.Reports);
+            Assert.Equal(ReportServiceCategory.Account, _server.Status.Reports[0].Category);
+            Assert.Equal("reporter", _server.Status.Reports[0].RoleName);
+
+            _server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
+            SendSerial(player, "きゃあいう");
+            Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.True(UIWarningInfo.Instance.gameObject.activeSelf);
+            UIWarningInfo.Instance.OnClicked();
+            SendSerial(player, "きゃあいう");
+            Assert.Equal("This serial code has already been used.", UIWarningInfo.Instance.DialogueLabel.text);
+            SendSerial(player, "あいうえ");
+            Assert.Equal("This serial code is not valid.", UIWarningInfo.Instance.DialogueLabel.text);
+            // Three kana are not converted, so the entered text goes out as it is.
+            SendSerial(player, "あいう");
+            Assert.Equal("A serial code has 16 characters.", UIWarningInfo.Instance.DialogueLabel.text);
+        }
+    }
+
+    [Collection("Tables")]
+    public class StatusRuleTests
+    {
+        [Fact]
+        public void SerialCodeIsConvertedOnlyWhenEveryKanaMapsToFourGroups()
+        {
+            Assert.Equal("A262A222B222C222", CodeTable.Instance.Conversion("きゃあいう"));
+            Assert.Equal("A322A222B222C222", CodeTable.Instance.Conversion("アあいう"));
+            Assert.Equal("あいう", CodeTable.Instance.Conversion("あいう"));
+            Assert.Equal("あいうX", CodeTable.Instance.Conversion("あいうX"));
+            Assert.Equal("きゃあいうえ", CodeTable.Instance.Conversion("きゃあいうえ"));
+        }
+
+        [Fact]
+        public void ReportNeedsOneWholeEmailAddress()
+        {
+            Assert.True(RegexUtilities.IsValidEmail("player.one@mail.example.com"));
+            Assert.False(RegexUtilities.IsValidEmail(string.Empty));
+            Assert.False(RegexUtilities.IsValidEmail(null));
+            Assert.False(RegexUtilities.IsValidEmail("player@mail"));
+            Assert.False(RegexUtilities.IsValidEmail("a@b.com c@d.com"));
+        }
+
+        [Fact]
+        public void NewsWebViewLoadsNothingOffMobileButStillTurnsOnAndOff()
+        {
+            GameObject news = new GameObject("News");
+            WebViewController controller = news.AddComponent<WebViewController>();
+            controller.ToggleWebView(true);
+            WebViewObject view = news.GetComponent<WebViewObject>();
+            Assert.NotNull(view);
+            Assert.True(view.visibility);
+            controller.ToggleWebView(false);
+            Assert.False(view.visibility);
+        }
+    }
+}
