@@ -1,4 +1,3 @@
-using Zenlebex.Common;
 using Zenlebex.Framework.Logging;
 using UnityEngine;
 using OBDATEC.ClientPlugin;

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
-using WB.GamePlay;
 using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
 

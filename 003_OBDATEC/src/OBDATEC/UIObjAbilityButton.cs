@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using LibCSharpClientApi;
 
 using Zenlebex.Framework;
 using Zenlebex.Framework.Tools;

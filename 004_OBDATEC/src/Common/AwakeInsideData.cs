@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace OBDATEC.Common
 {
     /// <summary>
@@ -9,5 +11,9 @@ namespace OBDATEC.Common
         public int UpgradeProperty;
         public string UpgradeParam1;
         public string UpgradeParam2;
+        /// <summary>
+        /// The materials opening it spends (the table's ConsumptionType/Value pairs, kind 0 none).
+        /// </summary>
+        public List<AwakeInsideConsumeData> ConsumeList = new List<AwakeInsideConsumeData>();
     }
 }

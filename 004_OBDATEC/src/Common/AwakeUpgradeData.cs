@@ -77,6 +77,14 @@ namespace OBDATEC.Common
                 edge.NextVertexID = int.Parse(data[i + 5]);
                 vertex.EdgeDataList.Add(edge);
             }
+            for (int i = (int)AwakeUpgradeType.ConsumptionType1; i <= (int)AwakeUpgradeType.ConsumptionType3; i += 2)
+            {
+                int consumeType = int.Parse(data[i]);
+                if (consumeType != 0)
+                {
+                    vertex.ConsumeList.Add(new AwakeInsideConsumeData { ConsumeType = consumeType, ConsumeValue = int.Parse(data[i + 1]) });
+                }
+            }
             vertex.LastVertextList = TableColumn.ParseIDList(string.Join(";", data, (int)AwakeUpgradeType.LastVertex1, 3));
 
             if (!Data.ContainsKey(career))
