@@ -1,6 +1,8 @@
-// Stand-in for the game server's answers to the options menu (not part of the game's scripts): the
-// customer-service (GM) report form and the serial codes. Reports are kept in memory; a serial code
-// is one the server has been given (AddSerial), taken once per role.
+// Stand-in for the game server's answers to the options menu and the awake page (not part of the
+// game's scripts): the customer-service (GM) report form, the serial codes and the opening of inner
+// awake vertices. Reports are kept in memory; a serial code is one the server has been given
+// (AddSerial), taken once per role; a vertex opens after one of the vertices before it, for the
+// fragments the awake table asks, and the answer carries the new counts and open vertices.
 using System;
 using System.Collections.Generic;
 using OBDATEC;
@@ -30,7 +32,17 @@ namespace GameServerStandIn
         /// </summary>
         public const int SerialLength = 16;
 
+        /// <summary>
+        /// A role's awake fragments by kind and its open inner vertices (group and UID as text).
+        /// </summary>
+        public class Awake
+        {
+            public readonly Dictionary<int, int> Fragments = new Dictionary<int, int>();
+            public readonly HashSet<string> OpenVertices = new HashSet<string>();
+        }
+
         public readonly List<Report> Reports = new List<Report>();
+        private readonly Dictionary<WBAvatarData, Awake> _awakes = new Dictionary<WBAvatarData, Awake>();
         private readonly Dictionary<string, HashSet<string>> _serials = new Dictionary<string, HashSet<string>>();
 
         public static Status Register(GameServer server)
@@ -38,6 +50,7 @@ namespace GameServerStandIn
             Status status = new Status();
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CustomerServiceReport] = status.OnCustomerServiceReport;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SerialNumber] = status.OnSerialNumber;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.AwakeCmd] = status.OnAwakeCmd;
             return status;
         }
 
@@ -48,6 +61,88 @@ namespace GameServerStandIn
         public void AddSerial(string code)
         {
             _serials[code] = new HashSet<string>();
+        }
+
+        public Awake AwakeOf(WBAvatarData role)
+        {
+            Awake awake;
+            if (!_awakes.TryGetValue(role, out awake))
+            {
+                awake = new Awake();
+                _awakes[role] = awake;
+            }
+            return awake;
+        }
+
+        /// <summary>
+        /// Gives a role awake fragments of a kind. Nothing in the server or the player calls it: a
+        /// test does, as the fragments would have been earned in battle.
+        /// </summary>
+        public void GrantFragments(WBAvatarData role, int kind, int amount)
+        {
+            Awake awake = AwakeOf(role);
+            int owned;
+            awake.Fragments.TryGetValue(kind, out owned);
+            awake.Fragments[kind] = owned + amount;
+        }
+
+        /// <summary>
+        /// Opens the inner vertex (group, UID) of the role's career when it is not open yet, one
+        /// vertex before it is open (or none comes before it) and the fragments suffice: the
+        /// fragments are spent and their new counts sent (AwakeUpgradeData: count, fragment key),
+        /// then the open vertices (AwakeOpenVertexData) and the open count of the group
+        /// (AwakeGroupOpenListData). Short of fragments, the answer is MemoryFragmentNotEnough.
+        /// </summary>
+        private void OnAwakeCmd(GameServer.Client client, long[] args, string json)
+        {
+            AwakeUpgradeData upgrade;
+            AwakeData found;
+            if (args == null || args.Length < 2 || !BaseData<int, AwakeUpgradeData>.Data.TryGetValue(client.Role.Career, out upgrade)
+                || !upgrade.GroupPlusUIDToAwakeDataDict.TryGetValue(args[0].ToString() + args[1].ToString(), out found))
+            {
+                return;
+            }
+            AwakeInsideData vertex = (AwakeInsideData)found;
+            Awake awake = AwakeOf(client.Role);
+            string key = vertex.VertexGroup.ToString() + vertex.VertexID.ToString();
+            bool reachable = vertex.LastVertextList.Count == 0
+                || vertex.LastVertextList.Exists(last => awake.OpenVertices.Contains(vertex.VertexGroup.ToString() + last.ToString()));
+            if (awake.OpenVertices.Contains(key) || !reachable)
+            {
+                return;
+            }
+            foreach (AwakeInsideConsumeData consume in vertex.ConsumeList)
+            {
+                int owned;
+                awake.Fragments.TryGetValue(consume.ConsumeType, out owned);
+                if (owned < consume.ConsumeValue)
+                {
+                    client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.MemoryFragmentNotEnough);
+                    return;
+                }
+            }
+            foreach (AwakeInsideConsumeData consume in vertex.ConsumeList)
+            {
+                awake.Fragments[consume.ConsumeType] -= consume.ConsumeValue;
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeUpgradeData, new long[] { awake.Fragments[consume.ConsumeType] },
+                    AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict[consume.ConsumeType]);
+            }
+            awake.OpenVertices.Add(key);
+            Dictionary<string, object> open = new Dictionary<string, object>();
+            int groupCount = 0;
+            foreach (string openKey in awake.OpenVertices)
+            {
+                open[openKey] = 1;
+                AwakeData openVertex;
+                if (upgrade.GroupPlusUIDToAwakeDataDict.TryGetValue(openKey, out openVertex) && openVertex.VertexGroup == vertex.VertexGroup)
+                {
+                    groupCount++;
+                }
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeOpenVertexData, null, NormalDictCodec.Encode(open));
+            Dictionary<string, object> counts = new Dictionary<string, object>();
+            counts[vertex.VertexGroup.ToString()] = groupCount;
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeGroupOpenListData, null, NormalDictCodec.Encode(counts));
         }
 
         /// <summary>

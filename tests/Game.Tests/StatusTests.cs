@@ -25,6 +25,7 @@ namespace Game.Tests
         private readonly string _address;
         private readonly GameServer _server;
         private readonly List<long[]> _reportResults = new List<long[]>();
+        private readonly List<string> _awakeAnswers = new List<string>();
 
         public StatusTests()
         {
@@ -85,6 +86,9 @@ namespace Game.Tests
             PlayerInfo player = Services.View.MainPlayer;
             Assert.NotNull(player);
             player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.CustomerServiceReport, (args, data) => _reportResults.Add(args));
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.AwakeUpgradeData, (args, key) => _awakeAnswers.Add(key + "=" + args[0]));
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.AwakeOpenVertexData, (args, data) => _awakeAnswers.Add("open " + data));
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.AwakeGroupOpenListData, (args, data) => _awakeAnswers.Add("groups " + data));
             return player;
         }
 
@@ -137,11 +141,43 @@ namespace Game.Tests
             SendSerial(player, "あいう");
             Assert.Equal("A serial code has 16 characters.", UIWarningInfo.Instance.DialogueLabel.text);
         }
+
+        [Fact]
+        public void AwakeVertexOpensAfterTheOneBeforeItAndSpendsItsFragments()
+        {
+            PlayerInfo player = EnterTown("awaker");
+            WBAvatarData role = _server.FindAccount("awaker").PlayingRole;
+            _server.Status.GrantFragments(role, (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1, 7);
+
+            // Vertex 2 of group 1 follows vertex 1, which is not open yet: no answer.
+            player.SendRPCAwakeUpdate(1, 2);
+            FrameLoop.RunFrames(15);
+            Assert.Empty(_awakeAnswers);
+
+            // Vertex 1 costs 5 of the first fragment (the awake table's consumption columns).
+            player.SendRPCAwakeUpdate(1, 1);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { "AwakeFragment1=2", "open {\"11\":1}", "groups {\"1\":1}" }, _awakeAnswers.ToArray());
+            Assert.Equal(2, _server.Status.AwakeOf(role).Fragments[1]);
+
+            // Vertex 2 is reachable now but 2 fragments are short of its 5: the message says so.
+            player.SendRPCAwakeUpdate(1, 2);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(3, _awakeAnswers.Count);
+            Assert.Equal("Not enough awake fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+        }
     }
 
     [Collection("Tables")]
     public class StatusRuleTests
     {
+        [Fact]
+        public void ExmemoryLevelsAreReadOverallFirstFromTheServersList()
+        {
+            Assert.Equal(new List<int> { 3, 10, 0 }, global::Protocol.ExmemoryData.Decode("[3,10,0]").MemberList);
+            Assert.Empty(global::Protocol.ExmemoryData.Decode(string.Empty).MemberList);
+        }
+
         [Fact]
         public void SerialCodeIsConvertedOnlyWhenEveryKanaMapsToFourGroups()
         {
