@@ -71,7 +71,7 @@ public class CountDownDestroy : MonoBehaviour {
 						if (_isCalInSide && _effect != null && OBDATEC.MainPlayerInfoComponent.Current != null) {
 								bool enter = false;
 								switch (_skill.SpreadShape) {
-								case OBDATEC.Common.SkillSpreadShape.SpreadOval:
+								case OBDATEC.Common.SkillSpreadShape.Sector:
 										enter = IsInSector ();
 										break;
 								case OBDATEC.Common.SkillSpreadShape.Rectangle:

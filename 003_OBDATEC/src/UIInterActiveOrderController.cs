@@ -204,7 +204,7 @@ public class UIInterActiveOrderController : MonoBehaviour
                 AvatarHelper.Instance.UIInteractiveMenuToggle = null;
                 AvatarHelper.Instance.UIInteractiveTrigger = _isTrigger;
                 // The UIOnBtn button is restored on release except in Zone scenes.
-                if (SceneManager.Instance.CurrentSceneType != SceneType.Zone)
+                if (SceneManager.Instance.CurrentSceneType != SceneType.Battle)
                 {
 
                     UserInputManager.Instance.UIEvent.UIVisiable((int)UIEventType.UIOnBtn, !_isTrigger, "UIInterActiveOrderController._triggerInteractiveBtn.3");

@@ -823,7 +823,7 @@ namespace OBDATEC
 
                                 // The lobby and tutorial run the final step at once. Other scenes
                                 // first refresh the weapon state of team members.
-                                if (Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.LobbyScene ||
+                                if (Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Classroom ||
                                     AvatarHelper.Instance.OnTutorial == 1)
                                 {
                                     MainPlayerInfoComponent.Current.CheckWeaponState();

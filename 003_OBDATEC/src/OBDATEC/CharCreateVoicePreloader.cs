@@ -12,8 +12,8 @@ namespace OBDATEC
         {
             int loadingCount = 0;
 
-            loadingCount += StartPreloading(OBDATEC.Common.PlayerGender.MALE);
-            loadingCount += StartPreloading(OBDATEC.Common.PlayerGender.FEMALE);
+            loadingCount += StartPreloading(OBDATEC.Common.PlayerGender.Male);
+            loadingCount += StartPreloading(OBDATEC.Common.PlayerGender.Female);
 
             return loadingCount;
         }
@@ -58,14 +58,14 @@ namespace OBDATEC
         /// </summary>
         private bool IsAlreadyLoading(OBDATEC.Common.PlayerGender gender)
         {
-            if (gender == OBDATEC.Common.PlayerGender.MALE)
+            if (gender == OBDATEC.Common.PlayerGender.Male)
             {
                 if (_maleLoading)
                     return true;
 
                 _maleLoading = true;
             }
-            else if (gender == OBDATEC.Common.PlayerGender.FEMALE)
+            else if (gender == OBDATEC.Common.PlayerGender.Female)
             {
                 if (_femaleLoading)
                     return true;

@@ -385,10 +385,10 @@ namespace OBDATEC
                 }
             }
 
-            // Body reactions play only for impact camps other than None, Mine and Enemy. For those
+            // Body reactions play only for impact camps other than None, Team and Enemy. For those
             // three only the visual hit effect above is played.
             if (DelaySkill.ImpactCamps != SkillImpactCamp.None &&
-                DelaySkill.ImpactCamps != SkillImpactCamp.Mine &&
+                DelaySkill.ImpactCamps != SkillImpactCamp.Team &&
                 DelaySkill.ImpactCamps != SkillImpactCamp.Enemy)
             {
                 if (_mecanime != null)
@@ -714,7 +714,7 @@ namespace OBDATEC
         /// </summary>
         public void CheckWeaponState()
         {
-            if (SceneManager.Instance.CurrentSceneType == SceneType.RoleData)
+            if (SceneManager.Instance.CurrentSceneType == SceneType.Login)
             {
                 if (_animator == null)
                 {
@@ -862,13 +862,13 @@ namespace OBDATEC
                 _collider.radius = 0.5f;
                 _collider.center = new Vector3(0, 1, 0);
 
-                if (SceneManager.Instance.CurrentSceneType == SceneType.Field)
+                if (SceneManager.Instance.CurrentSceneType == SceneType.Battle)
                 {
                     QuestVoiceManager.Instance.RegisterVoiceCtrl(GetComponent<VoiceController>(), RelationType.Player);
                 }
 
                 // 武器掛載
-                if (SceneManager.Instance.CurrentSceneType != SceneType.RoleData)
+                if (SceneManager.Instance.CurrentSceneType != SceneType.Login)
                 {
                     OnSwitchWeapon(actionStyle);
                 }
@@ -1022,7 +1022,7 @@ namespace OBDATEC
             // Applies an HP value stored by SetHpToMecanime about 2 seconds after the first
             // Update, outside the role-data scene. 99999999 is the "nothing stored" marker: it is
             // both the read default and the value written back after use.
-            if (SceneManager.Instance.CurrentSceneType != SceneType.RoleData && _beginTime > 0.0f)
+            if (SceneManager.Instance.CurrentSceneType != SceneType.Login && _beginTime > 0.0f)
             {
                 _beginTime -= Time.deltaTime;
                 if (_beginTime <= 0.0f)
@@ -2565,7 +2565,7 @@ namespace OBDATEC
         {
 	        if (Info.ActorInfoID == OBDATEC.MainPlayerInfoComponent.Current.Info.ActorInfoID)
 	        {
-		        MainPlayerInfoComponent.Current.SetMovingState(Protocol.EntityBase.MovingState.Standing);
+		        MainPlayerInfoComponent.Current.SetMovingState(Protocol.EntityBase.MovingState.Idle);
 	        }
         }
 

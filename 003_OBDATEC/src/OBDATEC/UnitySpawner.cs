@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Zenlebex.Framework;
-using Zenlebex.Common;
 using OBDATEC;
 using Zenlebex.Framework.SyncEntityFramework;
 using OBDATEC.Common;

@@ -65,6 +65,11 @@ namespace OBDATEC.Common
     public enum SkillImpactCamp
     {
         /// <summary>
+        /// No camp (no table row has it).
+        /// </summary>
+        None = -1,
+
+        /// <summary>
         /// 敌方
         /// </summary>
         Enemy,

@@ -8,7 +8,11 @@ namespace Zenlebex.Framework
         Classroom,
         Battle,
         PVP,
-        Login
+        Login,
+        /// <summary>
+        /// No scene controller reports it: the gacha plays inside the town.
+        /// </summary>
+        GachaScene
     }
 
     public enum SceneControllerType

@@ -28,5 +28,15 @@ namespace OBDATEC.Common
         {
             Cmd = (int)PlayerInfoRPC_MiscCmd.MallKakin,
         }
+
+        /// <summary>
+        /// A role's tutorial state once the tutorial is done or skipped (UICreateController).
+        /// </summary>
+        public const int TUTORIALFINISHSTATE = 2;
+
+        /// <summary>
+        /// Table scales are percentages: Scale / PERCENTBASE is added to 1.
+        /// </summary>
+        public const int PERCENTBASE = 100;
     }
 }

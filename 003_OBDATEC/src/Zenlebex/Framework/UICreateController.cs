@@ -375,7 +375,7 @@ namespace Zenlebex.Framework
                     Container.GetWeapon() > AvatarHelper.MaxWeapon)
                 {
                     SetMoveButton(true);
-                    global::OBDATEC.MessageManager.Instance.SendMessage(SystemMessageType.ChooseWeaponType);
+                    global::OBDATEC.MessageManager.Instance.SendMessage(SystemMessageType.SeleteCareer);
                     return;
                 }
                 PlayTweenerSwitcher((int)UIMoveTweenIndex.Career, false);
@@ -399,7 +399,7 @@ namespace Zenlebex.Framework
                 if (Container.GetName().CompareTo(string.Empty) == 0)
                 {
                     SetMoveButton(true);
-                    global::OBDATEC.MessageManager.Instance.SendMessage(SystemMessageType.InputName);
+                    global::OBDATEC.MessageManager.Instance.SendMessage(SystemMessageType.EnterYourFigureName);
                     return;
                 }
                 AllUIComponent[(int)UIIndex.BottomButton].transform.GetChild(0).GetComponent<UIButton>().isEnabled = false;
@@ -732,7 +732,7 @@ namespace Zenlebex.Framework
                 {
                     if (LabelName.text.Contains(item.Value.word))
                     {
-                        MessageManager.Instance.SendMessage(SystemMessageType.DisableWordName);
+                        MessageManager.Instance.SendMessage(SystemMessageType.IncludeProhibitText);
                         return;
                     }
                 }
@@ -754,7 +754,7 @@ namespace Zenlebex.Framework
             if (Container.AvatarDatas.Length <= Container.CurrentAvatar ||
                Container.CurrentAvatar < 0)
             {
-                global::OBDATEC.MessageManager.Instance.SendMessage(SystemMessageType.LoadAvatarFail);
+                global::OBDATEC.MessageManager.Instance.SendMessage(SystemMessageType.SelectFigure);
                 return;
             }
             AvatarHelper.Instance.Order = (byte)Container.GetIndex();
@@ -762,7 +762,7 @@ namespace Zenlebex.Framework
             var avatarData = Container.AvatarDatas[Container.CurrentAvatar];
             if(avatarData == null)
             {
-                global::OBDATEC.MessageManager.Instance.SendMessage(SystemMessageType.LoadAvatarFail);
+                global::OBDATEC.MessageManager.Instance.SendMessage(SystemMessageType.SelectFigure);
                 return;
             }
 
@@ -1273,7 +1273,7 @@ namespace Zenlebex.Framework
         
         public void GetResopnseAction(long diamondNum)
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.BuyDiamondFail, diamondNum);
+            MessageManager.Instance.SendMessage(SystemMessageType.DiamondNotEnough, diamondNum);
         }
         
         /// <summary>
