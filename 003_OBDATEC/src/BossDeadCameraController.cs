@@ -90,7 +90,7 @@ public class BossDeadCameraController : MonoBehaviour
             // 滅世場景不是練功場，因此當鏡頭出來時人物應該是全靜止
             if (BaseData<int, SceneMain>.Data.ContainsKey(AvatarHelper.Instance.SceneID) && BaseData<int, SceneMain>.Data[AvatarHelper.Instance.SceneID].ScenePreserveTime == 0 && MainPlayerInfoComponent.Current != null)
             {
-                MainPlayerInfoComponent.Current.SetMovingState(EntityBase.MovingState.None);
+                MainPlayerInfoComponent.Current.SetMovingState(OBDATEC.Protocol.EntityBase.MovingState.Idle);
                 MainPlayerInfoComponent.Current.MovingStateActive = false;
             }
         }

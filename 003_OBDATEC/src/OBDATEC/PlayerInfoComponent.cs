@@ -1783,7 +1783,7 @@ namespace OBDATEC
                         // The projector sits half the range ahead, so a fan whose apex is at the
                         // caster is covered. With a FindParam result of 10, z is 5 and
                         // orthographicSize is 10 × 1.1 / 2 = 5.5, which leaves 10 % margin.
-                        vPosition.z = SkillCommon.FindParam((int)skill.SpreadParam1) / 2;
+                        vPosition.z = SkillCommon.FindParam(skill.SpreadParam1) / 2;
                         if (skill.SpreadParam2 == 90)
                         {
                             vPosition.x = -vPosition.z;
@@ -1796,14 +1796,14 @@ namespace OBDATEC
                             vPosition.z = 0;
                         }
                         projector.transform.localPosition = vPosition;
-                        projector.orthographicSize =  SkillCommon.FindParam((int)skill.SpreadParam1) * 1.1f / 2;
+                        projector.orthographicSize =  SkillCommon.FindParam(skill.SpreadParam1) * 1.1f / 2;
                         if (skill.SpreadParam2 == 90)
                         {
                             vPosition.x = -vPosition.z;
                         }
                         if (skill.SpreadParam2 == 120 || skill.SpreadParam2 == 180)
                         {
-                            projector.orthographicSize = SkillCommon.FindParam((int)skill.SpreadParam1) * 1.1f;
+                            projector.orthographicSize = SkillCommon.FindParam(skill.SpreadParam1) * 1.1f;
                         }
                         break;
                     }
@@ -1812,19 +1812,19 @@ namespace OBDATEC
                         effectObj = PoolHelper.Spawn("Effect", "ResourcesAB/Effect/Ef_Icon_RangeBox" + tag);
                         projector = effectObj.GetComponentInChildren<Projector>();
                         vPosition = projector.transform.localPosition;
-                        vPosition.z = SkillCommon.FindParam((int)skill.SpreadParam1) / 2;
+                        vPosition.z = SkillCommon.FindParam(skill.SpreadParam1) / 2;
                         projector.transform.localPosition = vPosition;
-                        projector.orthographicSize = SkillCommon.FindParam((int)skill.SpreadParam1) / 2 * 1.1f;
+                        projector.orthographicSize = SkillCommon.FindParam(skill.SpreadParam1) / 2 * 1.1f;
                         // Projector aspectRatio is width over height, here SpreadParam2 over the
                         // length. A width of 4 on a length of 10 gives 0.4.
-                        projector.aspectRatio = (float)skill.SpreadParam2 / (float)SkillCommon.FindParam((int)skill.SpreadParam1);
+                        projector.aspectRatio = (float)skill.SpreadParam2 / (float)SkillCommon.FindParam(skill.SpreadParam1);
                         break;
                     }
                 case SkillSpreadShape.Circle:
                     {
                         // Areas centred on the caster with a range of 40 or more use the separate
                         // Circle2 prefab.
-                        if (skill.SpreadPoint == SkillSpreadPoint.Self && (SkillCommon.FindParam((int)skill.SpreadParam1) >= 40))
+                        if (skill.SpreadPoint == SkillSpreadPoint.Self && (SkillCommon.FindParam(skill.SpreadParam1) >= 40))
                         {
                             effectObj = PoolHelper.Spawn("Effect", "ResourcesAB/Effect/Ef_Icon_RangeCircle2" + tag);
                         }
@@ -1868,7 +1868,7 @@ namespace OBDATEC
                     {
                         Vector3 vv = skillPos;
                         Vector3 skillDirection = (skillPos - gameObject.transform.position).normalized;
-                        skillDirection = skillDirection * SkillCommon.FindParam((int) _skill.SpreadParam1) +
+                        skillDirection = skillDirection * SkillCommon.FindParam(_skill.SpreadParam1) +
                                            gameObject.transform.position;
                         effectObj.transform.position = skillDirection + Vector3.up * 0.1f;
                     }
@@ -1881,7 +1881,7 @@ namespace OBDATEC
                             // Steps back half the length toward the caster. This offsets the
                             // half-length forward shift the projector got in the Rectangle case,
                             // so the box is laid out from skillPos.
-                            vv -= skillDirection * SkillCommon.FindParam((int)skill.SpreadParam1) / 2;
+                            vv -= skillDirection * SkillCommon.FindParam(skill.SpreadParam1) / 2;
                             effectObj.transform.position = vv + Vector3.up * 0.1f;
                             effectObj.transform.parent = gameObject.transform;
                         }
@@ -2121,7 +2121,7 @@ namespace OBDATEC
                     // Point at the rectangle's full length along the caster's yaw, raised 1 unit.
                     // Yaw 90 with a length of 8 gives a point 8 units along +x.
                     float radianAngle = gameObject.transform.localEulerAngles.y * Mathf.Deg2Rad;
-                    _flyEffectTargetPos = gameObject.transform.position + Vector3.forward * SkillCommon.FindParam((int)_skill.SpreadParam1) * Mathf.Cos(radianAngle) + Vector3.up + Vector3.right * SkillCommon.FindParam((int)_skill.SpreadParam1) * Mathf.Sin(radianAngle);
+                    _flyEffectTargetPos = gameObject.transform.position + Vector3.forward * SkillCommon.FindParam(_skill.SpreadParam1) * Mathf.Cos(radianAngle) + Vector3.up + Vector3.right * SkillCommon.FindParam(_skill.SpreadParam1) * Mathf.Sin(radianAngle);
                 }
                 else
                 {
@@ -2139,7 +2139,7 @@ namespace OBDATEC
                             {
                                 Vector3 vv = lockTarget.transform.position;
                                 Vector3 skillDirection = (lockTarget.transform.position - gameObject.transform.position).normalized;
-                                skillDirection = skillDirection * SkillCommon.FindParam((int)_skill.SpreadParam1) + gameObject.transform.position;
+                                skillDirection = skillDirection * SkillCommon.FindParam(_skill.SpreadParam1) + gameObject.transform.position;
                                 Vector3 v = skillDirection + Vector3.up * 0.1f;
                                 _flyEffectTargetPos = new Vector3(v.x, v.y, v.z);
                             }
@@ -2245,7 +2245,7 @@ namespace OBDATEC
                 if (_skill.SpreadShape == SkillSpreadShape.Rectangle)
                 {
                     float radianAngle = gameObject.transform.localEulerAngles.y * Mathf.Deg2Rad;
-                    _flyEffectTargetPos = gameObject.transform.position + Vector3.forward * SkillCommon.FindParam((int)_skill.SpreadParam1) * Mathf.Cos(radianAngle) + Vector3.up + Vector3.right * SkillCommon.FindParam((int)_skill.SpreadParam1) * Mathf.Sin(radianAngle);
+                    _flyEffectTargetPos = gameObject.transform.position + Vector3.forward * SkillCommon.FindParam(_skill.SpreadParam1) * Mathf.Cos(radianAngle) + Vector3.up + Vector3.right * SkillCommon.FindParam(_skill.SpreadParam1) * Mathf.Sin(radianAngle);
                 }
                 else if (obj != null)
                 {
@@ -2600,7 +2600,7 @@ namespace OBDATEC
             if (SceneManager.Instance.IsBattleMap())
             {
                 // 因為劇情播放中，動作暫停。所以等待劇情結束
-                while (DramaManager.Instance.State != DramaState.None)
+                while (DramaManager.Instance.State != DramaManager.DramaState.Idle)
                 {
                     yield return new WaitForSeconds(0.1f);
                 }

@@ -7,6 +7,6 @@ namespace Protocol
     /// </summary>
     public class TeamData
     {
-        public List<string> MemberList = new List<string>();
+        public HashSet<string> MemberList = new HashSet<string>();
     }
 }
