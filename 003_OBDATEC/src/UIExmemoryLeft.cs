@@ -458,12 +458,12 @@ public class UIExmemoryLeft : UIObject
             _spriteDict = new Dictionary<ExmemoryAbilityType, string>();
             // Several types share a sprite, but the keys must be unique because Add throws on a
             // duplicate key.
-            _spriteDict.Add(ExmemoryAbilityType.AttackArmor, "outputUI_HP_bk01");
-            _spriteDict.Add(ExmemoryAbilityType.DexArmor, "outputUI_SP_bk01");
-            _spriteDict.Add(ExmemoryAbilityType.MDEF, "outputUI_ATK_bk01");
-            _spriteDict.Add(ExmemoryAbilityType.PATK, "outputUI_ATK_bk01");
-            _spriteDict.Add(ExmemoryAbilityType.PDEF, "outputUI_LDEF_bk01");
-            _spriteDict.Add(ExmemoryAbilityType.WillArmor, "outputUI_DDEF_bk01");
+            _spriteDict.Add(ExmemoryAbilityType.HP, "outputUI_HP_bk01");
+            _spriteDict.Add(ExmemoryAbilityType.SP, "outputUI_SP_bk01");
+            _spriteDict.Add(ExmemoryAbilityType.DATK, "outputUI_ATK_bk01");
+            _spriteDict.Add(ExmemoryAbilityType.LATK, "outputUI_ATK_bk01");
+            _spriteDict.Add(ExmemoryAbilityType.LDEF, "outputUI_LDEF_bk01");
+            _spriteDict.Add(ExmemoryAbilityType.DDEF, "outputUI_DDEF_bk01");
         }
     }
 
@@ -472,12 +472,12 @@ public class UIExmemoryLeft : UIObject
         if (_abilityNameDict == null)
         {
             _abilityNameDict = new Dictionary<ExmemoryAbilityType, string>();
-            _abilityNameDict.Add(ExmemoryAbilityType.AttackArmor, "HP");
-            _abilityNameDict.Add(ExmemoryAbilityType.DexArmor, "SP");
-            _abilityNameDict.Add(ExmemoryAbilityType.MDEF, "ATK");
-            _abilityNameDict.Add(ExmemoryAbilityType.PATK, "ATK");
-            _abilityNameDict.Add(ExmemoryAbilityType.PDEF, "LDEF");
-            _abilityNameDict.Add(ExmemoryAbilityType.WillArmor, "DDEF");
+            _abilityNameDict.Add(ExmemoryAbilityType.HP, "HP");
+            _abilityNameDict.Add(ExmemoryAbilityType.SP, "SP");
+            _abilityNameDict.Add(ExmemoryAbilityType.DATK, "ATK");
+            _abilityNameDict.Add(ExmemoryAbilityType.LATK, "ATK");
+            _abilityNameDict.Add(ExmemoryAbilityType.LDEF, "LDEF");
+            _abilityNameDict.Add(ExmemoryAbilityType.DDEF, "DDEF");
         }
     }
 

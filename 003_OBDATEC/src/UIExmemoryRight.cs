@@ -192,7 +192,7 @@ public class UIExmemoryRight : UIObject
 		this._abilityNameDict.Add(ExmemoryAbilityType.HP, "HP");
 		this._abilityNameDict.Add(ExmemoryAbilityType.SP, "SP");
 		// PATK and MATK share one "ATK" label.
-		this._abilityNameDict.Add(ExmemoryAbilityType.PATK, "ATK");
+		this._abilityNameDict.Add(ExmemoryAbilityType.LATK, "ATK");
 		this._abilityNameDict.Add(ExmemoryAbilityType.MATK, "ATK");
 		this._abilityNameDict.Add(ExmemoryAbilityType.LDEF, "LDEF");
 		this._abilityNameDict.Add(ExmemoryAbilityType.DDEF, "DDEF");

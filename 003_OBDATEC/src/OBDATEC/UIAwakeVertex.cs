@@ -121,7 +121,7 @@ namespace OBDATEC
         {
             // Non-Star nodes start the edge fill at once. Star nodes first play the piece level-up
             // animation, and OnPieceAnimationFinished starts the fill.
-            if (_awakeDataType != (byte)DataType.Star)
+            if (_awakeDataType != (byte)AwakeData.Type.InSide)
             {
                 // Tick is 0.5 / 50 = 0.01 s. Each step adds (1 / 50) * 5 = 0.1 fill, so each stage
                 // takes about ten steps.
@@ -192,7 +192,7 @@ namespace OBDATEC
             // Level nodes are keyed as UID followed by "10"; other nodes as group followed by UID.
             // For example, group 2, UID 3 gives "23", and a Level UID 4 gives "410".
             if (BasePlayerInfoMediator<MainUIMediator>.Instance.AwakeOpenVertexDict.
-                ContainsKey(awakeData.DataType == (byte)DataType.Level ? _awakeUID.ToString() + _openNextVertexUID.ToString(): _awakeGroup.ToString() + _awakeUID.ToString()))
+                ContainsKey(awakeData.DataType == AwakeData.Type.OutSide ? _awakeUID.ToString() + _openNextVertexUID.ToString(): _awakeGroup.ToString() + _awakeUID.ToString()))
             {
                 for (int i = 0; i < _edgeList.Count; i++)
                 {
@@ -217,7 +217,7 @@ namespace OBDATEC
             for (int j = 0; j < awakeData.LastVertextList.Count; j++)
             {
                 if (BasePlayerInfoMediator<MainUIMediator>.Instance.AwakeOpenVertexDict
-                    .ContainsKey(awakeData.DataType == (byte)DataType.Level ? awakeData.LastVertextList[j].ToString() + _openNextVertexUID.ToString() : _awakeGroup.ToString() + awakeData.LastVertextList[j].ToString()))
+                    .ContainsKey(awakeData.DataType == AwakeData.Type.OutSide ? awakeData.LastVertextList[j].ToString() + _openNextVertexUID.ToString() : _awakeGroup.ToString() + awakeData.LastVertextList[j].ToString()))
                 {
                     IconGlow.gameObject.SetActive(true);
                     break;
@@ -245,7 +245,7 @@ namespace OBDATEC
             _curCareer = career;
             _awakeGroup = awakeData.VertexGroup;
             _awakeUID = awakeData.VertexID;
-            _awakeDataType = awakeData.DataType;
+            _awakeDataType = (byte)awakeData.DataType;
             _edgeList = new List<UISprite>();
             _nextVertexDataList = new List<AwakeData>();
             _edgeIndexToSpriteInvertDataDict = new Dictionary<int, SpriteInvertData>();
@@ -257,7 +257,7 @@ namespace OBDATEC
             {
                 UIAtlasLoader.LoadAtlas(awakeData.VertexAtlas, VertexIcon, this);
                 
-                if (awakeData.DataType == (byte)DataType.Star)
+                if (awakeData.DataType == AwakeData.Type.InSide)
                 {
                     if (_curAwakeTypeToAnimationActionDict == null)
                     {
@@ -405,7 +405,7 @@ namespace OBDATEC
                 _onDemoFinishedCallback(_nextVertexDataList[i].VertexGroup.ToString() + _nextVertexDataList[i].VertexID.ToString());
             }
 
-            if (_awakeDataType == (byte)DataType.Star)
+            if (_awakeDataType == (byte)AwakeData.Type.InSide)
             {
                 switch (_curAwakeInsideData.UpgradeProperty)
                 {

@@ -11,6 +11,11 @@ namespace OBDATEC.Common
         public class AbilityData
         {
             public int ConsumeMaterial;
+            /// <summary>
+            /// The ability the piece raises (ExmemoryAbilityType) and by how much.
+            /// </summary>
+            public int Type;
+            public int IncreaseAbility;
         }
 
         public class AdditionalAbility
@@ -33,14 +38,14 @@ namespace OBDATEC.Common
         // * functions----------------------------------------------------------
         protected override void FileParser(Stream streamData)
         {
-            TxtFileParser.Parse(streamData, 1, UnitParser, 5);
+            TxtFileParser.Parse(streamData, 1, UnitParser, 7);
         }
 
         protected void UnitParser(string[] data)
         {
             ExmemoryGroupData newData = new ExmemoryGroupData();
-            // Columns: class, level, consume material, additional type, additional increase; rows of one
-            // level come together.
+            // Columns: class, level, consume material, additional type, additional increase, the
+            // piece's ability type and increase; rows of one level come together, one a piece.
             int cls = int.Parse(data[0]);
             int level = int.Parse(data[1]);
             if (!Data.ContainsKey(cls))
@@ -53,7 +58,7 @@ namespace OBDATEC.Common
             {
                 memories.Add(new ExmemoryData());
             }
-            memories[level - 1].AbilityList.Add(new AbilityData { ConsumeMaterial = int.Parse(data[2]) });
+            memories[level - 1].AbilityList.Add(new AbilityData { ConsumeMaterial = int.Parse(data[2]), Type = int.Parse(data[5]), IncreaseAbility = int.Parse(data[6]) });
             if (int.Parse(data[3]) != 0)
             {
                 memories[level - 1].AdditionalAbilityList.Add(new AdditionalAbility { Type = int.Parse(data[3]), IncreaseAbility = int.Parse(data[4]) });
