@@ -296,7 +296,7 @@ namespace OBDATEC
                 // Equipping puts the piece on the preview model and hides the drop button.
                 // Unequipping takes it off and shows the drop button only if the item can be
                 // broken down.
-                if (avatarUpdate.EquipOperation == (int)EquipOperation.EquipOn)
+                if (avatarUpdate.EquipOperation == (int)EquipOperation.On)
                 {
                     AvatarEquipHelper.Instance.EquipOn
                         (_curAvatarData,
@@ -329,7 +329,7 @@ namespace OBDATEC
                     return;
                 }
                 BasePlayerInfoMediator<AvatarMediator>.Instance.SendEquipOperation(
-                    !_curOperation ? EquipOperation.EquipOn : EquipOperation.EquipOff,
+                    !_curOperation ? EquipOperation.On : EquipOperation.Off,
                        _curEquip
                        );
             }
@@ -451,7 +451,7 @@ namespace OBDATEC
                 // sub-avatar RPC is sent before the main equip-on request.
                 _curPlayerInfo.SendRPCSubAvatarEquipOperation
                     (0, "SubAvatar" + AvatarDataType.PosTypeToMapKey[_curAvatarData.EquipPos], "SubAvatar0", _selectItemInfo.Container.ContainerPos);
-                BasePlayerInfoMediator<AvatarMediator>.Instance.SendEquipOperation(EquipOperation.EquipOn, _curEquip);
+                BasePlayerInfoMediator<AvatarMediator>.Instance.SendEquipOperation(EquipOperation.On, _curEquip);
             }
         }
         /// <summary>

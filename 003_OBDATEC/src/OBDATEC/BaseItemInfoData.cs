@@ -15,7 +15,7 @@ namespace OBDATEC
     public class AvatarInfoData : BaseItemInfoData
     {
         /// <summary>
-        /// AvatarItemInfoNew compares this with (int)EquipOperation.EquipOn and treats any other
+        /// AvatarItemInfoNew compares this with (int)EquipOperation.On and treats any other
         /// value as equip off.
         /// </summary>
         public int EquipOperation;
