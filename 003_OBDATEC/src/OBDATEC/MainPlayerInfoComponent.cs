@@ -63,6 +63,15 @@ namespace OBDATEC
         }
 
         /// <summary>
+        /// Shows the player's weapon state on the battle HUD's weapon button, when there is one.
+        /// </summary>
+        public void SetWeaponStateIcon()
+        {
+            if (UIRootUISkillController.Instance != null && UIRootUISkillController.Instance.WeaponState != null)
+                UIRootUISkillController.Instance.WeaponState.SetIcon(PlayerInfo.CurrnetWeaponState);
+        }
+
+        /// <summary>
         /// The spawned mob nearest to the player. mobID 0 takes any mob and mobType -1 any type.
         /// Null when none fits.
         /// </summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using OBDATEC.Common;
 using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
 
 namespace OBDATEC.ClientPlugin
 {
@@ -157,6 +158,14 @@ namespace OBDATEC.ClientPlugin
 
         public void SetForceUpdatePosition(Action<Vector3> action) { _actorInfo.SetForceUpdatePosition(action); }
         public void ShowSkillRange(Action<Vector3, SkillRangeInfo, Vector3, byte> action) { _actorInfo.ShowSkillRange(action); }
+
+        /// <summary>
+        /// Asks the server to take the weapon out or put it away (WeaponState).
+        /// </summary>
+        public void SendRPCChangeWeaponState(int weaponState)
+        {
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.ChangeWeaponState, weaponState);
+        }
 
         void ICharacterBase.AddPropertyChangeHandler(byte property, Action<byte, object> handler) { AddPropertyChangeHandler(property, handler); }
         int ICharacterBase.EntityID { get { return EntityID; } }
