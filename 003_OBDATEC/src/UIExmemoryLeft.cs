@@ -79,7 +79,7 @@ public class UIExmemoryLeft : UIObject
         ExmemoryGroupData groupData = BaseData<int, ExmemoryGroupData>.Data[(int)CurrentPlayer.PlayerClass];
         List<ExmemoryGroupData.AbilityData> list = groupData.MemoryList[_exmemoryLevelList[0]].AbilityList;
         int consumeMaterial = list[_clikcPieceType - 1].ConsumeMaterial;
-        // Strictly less: fragments must exceed the cost. With cost 5 and 5 fragments, EXM001 is
+        // Strictly less: fragments must exceed the cost. With cost 5 and 5 fragments, MemoryFragmentNotEnough is
         // shown.
         if (consumeMaterial < BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment)
         {
@@ -89,7 +89,7 @@ public class UIExmemoryLeft : UIObject
         }
         else
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.EXM001);
+            MessageManager.Instance.SendMessage(SystemMessageType.MemoryFragmentNotEnough);
         }
     }
 

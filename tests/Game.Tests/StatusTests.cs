@@ -164,7 +164,7 @@ namespace Game.Tests
             player.SendRPCAwakeUpdate(1, 2);
             FrameLoop.RunFrames(15);
             Assert.Equal(3, _awakeAnswers.Count);
-            Assert.Equal("Not enough awake fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
         }
     }
 

@@ -76,7 +76,7 @@ namespace OBDATEC
         {
             if (!_isAllPieceEnough)
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.AwakeNotEnoughPiece);
+                MessageManager.Instance.SendMessage(SystemMessageType.MemoryFragmentNotEnough);
                 return;
             }
 

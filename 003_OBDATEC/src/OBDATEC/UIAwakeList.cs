@@ -155,16 +155,16 @@ namespace OBDATEC
             if (_genderToCareerToAwakeEffectNameDict == null)
             {
                 _genderToCareerToAwakeEffectNameDict = new Dictionary<int, Dictionary<int, string>>();
-                _genderToCareerToAwakeEffectNameDict.Add((int)PlayerInfo.Gender.Male, new Dictionary<int, string>());
-                _genderToCareerToAwakeEffectNameDict.Add((int)PlayerInfo.Gender.Female, new Dictionary<int, string>());
+                _genderToCareerToAwakeEffectNameDict.Add((int)Gender.MALE, new Dictionary<int, string>());
+                _genderToCareerToAwakeEffectNameDict.Add((int)Gender.FEMALE, new Dictionary<int, string>());
 
-                _genderToCareerToAwakeEffectNameDict[(int)PlayerInfo.Gender.Male].Add((int)PlayerInfo.CareerClass.Warrior,
+                _genderToCareerToAwakeEffectNameDict[(int)Gender.MALE].Add((int)PlayerClass.Warrior,
                                     BaseData<string, Constant>.Data[_awakeEffectConstantKey].Value09);
-                _genderToCareerToAwakeEffectNameDict[(int)PlayerInfo.Gender.Male].Add((int)PlayerInfo.CareerClass.Mage,
+                _genderToCareerToAwakeEffectNameDict[(int)Gender.MALE].Add((int)PlayerClass.Mage,
                                     BaseData<string, Constant>.Data[_awakeEffectConstantKey].Value10);
-                _genderToCareerToAwakeEffectNameDict[(int)PlayerInfo.Gender.Female].Add((int)PlayerInfo.CareerClass.Warrior,
+                _genderToCareerToAwakeEffectNameDict[(int)Gender.FEMALE].Add((int)PlayerClass.Warrior,
                                     BaseData<string, Constant>.Data[_awakeEffectConstantKey].Value11);
-                _genderToCareerToAwakeEffectNameDict[(int)PlayerInfo.Gender.Female].Add((int)PlayerInfo.CareerClass.Mage,
+                _genderToCareerToAwakeEffectNameDict[(int)Gender.FEMALE].Add((int)PlayerClass.Mage,
                                     BaseData<string, Constant>.Data[_awakeEffectConstantKey].Value12);
             }
             _curPlayerInfo = MainPlayerInfoComponent.Current.Info as PlayerInfo;
@@ -878,7 +878,7 @@ namespace OBDATEC
 
                     playAnimation(cameraConnector = effectTarget.transform);
                     // Fired after the camera is attached, so the rig's motion carries the camera.
-                    cameraAnimator.SetTrigger(_curPlayerInfo.PlayerGender == (int)PlayerInfo.Gender.Male
+                    cameraAnimator.SetTrigger(_curPlayerInfo.PlayerGender == (int)Gender.MALE
                         ? "Male" : "Female");
                 };
 

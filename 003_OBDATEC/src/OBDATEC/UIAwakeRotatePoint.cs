@@ -41,11 +41,11 @@ namespace OBDATEC
                 Debug.LogError("[UIAwakeRotatePoint.ReloadAsset] Current info type must to be scriptableObject");
                 return;
             }
-            // Path example: WeaponID "12345678" with a non-Common asset type loads
+            // Path example: WeaponID "12345678" with a non-Awake asset type loads
             // "WeaponRotateInfo/12345678Animation".
             UIAwakeRotateInfo curRotateInfo = Resources.Load<UIAwakeRotateInfo>("WeaponRotateInfo/" 
                                             + WeaponID 
-                                            + ((CurAssetType == AssetType.Common) ? string.Empty : _curAnimatinoEnd));
+                                            + ((CurAssetType == AssetType.Awake) ? string.Empty : _curAnimatinoEnd));
             if (curRotateInfo == null)
             {
                 Debug.LogError("[UIAwakeRotatePoint.ReloadAsset] CurRotateInfo is null");

@@ -102,7 +102,7 @@ namespace OBDATEC
 			UIlayerSettingHelper.SettingLayer(this._weaponGameObject, "NGUI", true);
 			this._curWeaponTrans = this._weaponGameObject.transform;
 			this._curWeaponTrans.SetParent((this._weaponDataType != 0) ? base.gameObject.transform : this._curWeaponRoot);
-			this._curWeaponTrans.gameObject.AddComponent<UIAwakeRotatePoint>().TurnOn((this._weaponDataType != 0) ? AssetType.Item : AssetType.Weapon);
+			this._curWeaponTrans.gameObject.AddComponent<UIAwakeRotatePoint>().TurnOn((this._weaponDataType != 0) ? AssetType.Awake : AssetType.Animation);
 			// The shadow look replaces shader, texture and tint on the first material only.
 			// Without a MeshRenderer the model stays as loaded.
 			if (this._isOpenShadow)

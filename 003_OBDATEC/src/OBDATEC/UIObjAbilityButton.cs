@@ -82,8 +82,8 @@ namespace OBDATEC
 
             PlayerName.text = CurrentPlayer.PlayerName;
             GuildName.text = string.IsNullOrEmpty(CurrentPlayer.GuildName) ? Localization.Get("1032") : CurrentPlayer.GuildName;
-            CareerIcon.spriteName = (CurrentPlayer.PlayerClass == (int)PlayerClass.MALE) ? _careerIconNameLight : _careerIconNameDark;
-            AttackIcon.spriteName = (CurrentPlayer.PlayerClass == (int)PlayerClass.MALE) ? _attackIconNameLight : _attackIconNameDark;
+            CareerIcon.spriteName = (CurrentPlayer.PlayerClass == (int)PlayerClass.Warrior) ? _careerIconNameLight : _careerIconNameDark;
+            AttackIcon.spriteName = (CurrentPlayer.PlayerClass == (int)PlayerClass.Warrior) ? _attackIconNameLight : _attackIconNameDark;
             MoodInput.value = CurrentPlayer.Mood;
             // Cleared first so that repeated turn-ons do not stack handlers and send the edit RPC
             // several times.
@@ -117,10 +117,10 @@ namespace OBDATEC
             {
                 CharAttrMainData attrMainData = CharAttrMainData.DataDict[(int)CurrentPlayer.PlayerClass][(int)CurrentPlayer.PlayerLevel];
                 
-                // Attribute key Value2 for the MALE class, Value3 otherwise.
-                UIObjAbliltyInfoSeek.Index attrIndex = CurrentPlayer.PlayerClass == (int)PlayerClass.MALE ? UIObjAbliltyInfoSeek.Index.Value2 : UIObjAbliltyInfoSeek.Index.Value3;
+                // Attribute key ATK_LIGHT for the Warrior class, ATK_DARK otherwise.
+                UIObjAbliltyInfoSeek.Index attrIndex = CurrentPlayer.PlayerClass == (int)PlayerClass.Warrior ? UIObjAbliltyInfoSeek.Index.ATK_LIGHT : UIObjAbliltyInfoSeek.Index.ATK_DARK;
                 string attrKey = attrIndex.ToString();
-                string careerName = Localization.Get(CurrentPlayer.PlayerClass == (int)PlayerClass.MALE ? "148" : "149");
+                string careerName = Localization.Get(CurrentPlayer.PlayerClass == (int)PlayerClass.Warrior ? "148" : "149");
                 float finalAttr = combatData.FinalAttrData[attrKey];
                 float oriAttr = attrMainData.CombatAttrData[attrKey];
                 // Bonus equals the final value minus the base value for this level. With a final

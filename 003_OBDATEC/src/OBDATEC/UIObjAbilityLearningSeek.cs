@@ -87,7 +87,7 @@ namespace OBDATEC
 
             Abilitys = new AbilityDisplayerPlus[(int)Index.Count];
             // The skill with this ID is hidden, and which one depends on the player's class.
-            int ignoreID = CurrentInfo.PlayerClass == (int)PlayerClass.MALE ? 10602000 : 10601000;
+            int ignoreID = CurrentInfo.PlayerClass == (int)PlayerClass.Warrior ? 10602000 : 10601000;
             IEnumerator<int> keyGRP = CharacterMastery.GroupIDs.Keys.GetEnumerator();
             while (keyGRP.MoveNext())
             {

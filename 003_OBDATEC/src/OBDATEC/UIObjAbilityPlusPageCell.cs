@@ -163,7 +163,7 @@ namespace OBDATEC
                 // buttonEvent.
                 if (equip == null)
                 {
-                    MessageManager.Instance.SendMessage(SystemMessageType.AbilitPlusEquipNullMessage);
+                    MessageManager.Instance.SendMessage(SystemMessageType.NotHasAnyEqiup);
                     return;
                 }
 

@@ -47,7 +47,7 @@ namespace OBDATEC.Common
             vertex.VertexID = int.Parse(data[(int)AwakeDataType.VertexID]);
             vertex.VertexType = int.Parse(data[(int)AwakeDataType.VertexType]);
             vertex.VertexAtlas = data[(int)AwakeDataType.VertexAtlas];
-            vertex.VertexIcon = data[(int)AwakeDataType.VertexIcon];
+            vertex.VertexIcon = int.Parse(data[(int)AwakeDataType.VertexIcon]);
             vertex.VertexPositionX = float.Parse(data[(int)AwakeDataType.VertexPositionX]);
             vertex.VertexPositionY = float.Parse(data[(int)AwakeDataType.VertexPositionY]);
             for (int i = (int)AwakeDataType.EdgeType1; i <= (int)AwakeDataType.EdgeType3; i += AwakeDataType.EdgeType2 - AwakeDataType.EdgeType1)

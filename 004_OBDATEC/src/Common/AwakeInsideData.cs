@@ -10,7 +10,7 @@ namespace OBDATEC.Common
     {
         public int UpgradeProperty;
         public string UpgradeParam1;
-        public string UpgradeParam2;
+        public int UpgradeParam2;
         /// <summary>
         /// The materials opening it spends (the table's ConsumptionType/Value pairs, kind 0 none).
         /// </summary>

@@ -62,10 +62,10 @@ namespace OBDATEC.Common
             vertex.VertexPositionY = float.Parse(data[(int)AwakeUpgradeType.VertexY]);
             vertex.VertexType = int.Parse(data[(int)AwakeUpgradeType.VertexType]);
             vertex.VertexAtlas = data[(int)AwakeUpgradeType.VertexAtlas];
-            vertex.VertexIcon = data[(int)AwakeUpgradeType.VertexIcon];
+            vertex.VertexIcon = int.Parse(data[(int)AwakeUpgradeType.VertexIcon]);
             vertex.UpgradeProperty = int.Parse(data[(int)AwakeUpgradeType.UpgradeProperty]);
             vertex.UpgradeParam1 = data[(int)AwakeUpgradeType.PropertyValue1];
-            vertex.UpgradeParam2 = data[(int)AwakeUpgradeType.PropertyValue2];
+            vertex.UpgradeParam2 = int.Parse(data[(int)AwakeUpgradeType.PropertyValue2]);
             for (int i = (int)AwakeUpgradeType.LineType1; i <= (int)AwakeUpgradeType.LineType3; i += AwakeUpgradeType.LineType2 - AwakeUpgradeType.LineType1)
             {
                 EdgeData edge = new EdgeData();
@@ -73,7 +73,7 @@ namespace OBDATEC.Common
                 edge.EdgeRotation = float.Parse(data[i + 1]);
                 edge.PosX = float.Parse(data[i + 2]);
                 edge.PosY = float.Parse(data[i + 3]);
-                edge.IsOpenFillInverse = int.Parse(data[i + 4]) != 0;
+                edge.IsOpenFillInverse = int.Parse(data[i + 4]);
                 edge.NextVertexID = int.Parse(data[i + 5]);
                 vertex.EdgeDataList.Add(edge);
             }

@@ -19,7 +19,7 @@ namespace OBDATEC.Common
         public int VertexID;
         public int VertexType;
         public string VertexAtlas;
-        public string VertexIcon;
+        public int VertexIcon;
         public float VertexPositionX;
         public float VertexPositionY;
         public List<EdgeData> EdgeDataList = new List<EdgeData>();

@@ -12,6 +12,6 @@ namespace OBDATEC.Common
         public int NextVertexID;
         public float PosX;
         public float PosY;
-        public bool IsOpenFillInverse;
+        public int IsOpenFillInverse;
     }
 }

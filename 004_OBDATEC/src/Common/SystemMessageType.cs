@@ -276,5 +276,6 @@ namespace OBDATEC.Common {
 		NotHasAnyEqiup = 962,
 		NotHasAnyEqiupOrSubAbility = 963,
 		RateApplicationReward = 964,
+		SUBAVATAR_SYSTEM_000001 = 965,
 	}
 }
