@@ -2,7 +2,9 @@
 // game's scripts): the customer-service (GM) report form, the serial codes and the opening of inner
 // awake vertices. Reports are kept in memory; a serial code is one the server has been given
 // (AddSerial), taken once per role; a vertex opens after one of the vertices before it, for the
-// fragments the awake table asks, and the answer carries the new counts and open vertices.
+// fragments the awake table asks, and the answer carries the new counts and open vertices; a
+// sub-avatar slot open at the role's level takes an avatar item of the backpack made for its
+// position, and the answer is the role's sub-avatar slots.
 using System;
 using System.Collections.Generic;
 using OBDATEC;
@@ -41,6 +43,13 @@ namespace GameServerStandIn
             public readonly HashSet<string> OpenVertices = new HashSet<string>();
         }
 
+        /// <summary>
+        /// A role's sub-avatar slots: sub-avatar position ("SubAvatarHead", …) to slot to the
+        /// backpack slot worn there (-1 none).
+        /// </summary>
+        private readonly Dictionary<WBAvatarData, Dictionary<string, Dictionary<string, int>>> _subAvatars = new Dictionary<WBAvatarData, Dictionary<string, Dictionary<string, int>>>();
+        private GameServer _server;
+
         public readonly List<Report> Reports = new List<Report>();
         private readonly Dictionary<WBAvatarData, Awake> _awakes = new Dictionary<WBAvatarData, Awake>();
         private readonly Dictionary<string, HashSet<string>> _serials = new Dictionary<string, HashSet<string>>();
@@ -48,6 +57,8 @@ namespace GameServerStandIn
         public static Status Register(GameServer server)
         {
             Status status = new Status();
+            status._server = server;
+            server.PlayerRPCs[PlayerInfoRPC.SubAvatarOperation] = status.OnSubAvatarOperation;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CustomerServiceReport] = status.OnCustomerServiceReport;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SerialNumber] = status.OnSerialNumber;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.AwakeCmd] = status.OnAwakeCmd;
@@ -143,6 +154,70 @@ namespace GameServerStandIn
             Dictionary<string, object> counts = new Dictionary<string, object>();
             counts[vertex.VertexGroup.ToString()] = groupCount;
             client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeGroupOpenListData, null, NormalDictCodec.Encode(counts));
+        }
+
+        /// <summary>
+        /// The sub-avatar slots of one position as the client reads them: the backpack slot worn,
+        /// -1 empty, -2 locked (its opening level is above the role's).
+        /// </summary>
+        public Dictionary<string, object> SubAvatarSlotsOf(WBAvatarData role, string subPos)
+        {
+            Dictionary<string, Dictionary<string, int>> positions;
+            Dictionary<string, int> worn;
+            if (!_subAvatars.TryGetValue(role, out positions))
+            {
+                positions = new Dictionary<string, Dictionary<string, int>>();
+                _subAvatars[role] = positions;
+            }
+            if (!positions.TryGetValue(subPos, out worn))
+            {
+                worn = new Dictionary<string, int>();
+                positions[subPos] = worn;
+            }
+            Dictionary<string, object> slots = new Dictionary<string, object>();
+            List<int> levels = SubAvatarUtility.GetSubAvatarLevelData();
+            for (int i = 0; i < levels.Count; i++)
+            {
+                string slot = BackPack.POS_SUB_AVATAR + i;
+                int itemPos;
+                slots[slot] = role.LV < levels[i] ? -2 : worn.TryGetValue(slot, out itemPos) ? itemPos : -1;
+            }
+            return slots;
+        }
+
+        /// <summary>
+        /// Sub-avatar equip (command, sub-avatar position, slot, backpack slot): the slot must be
+        /// open and the item an avatar of that position; the answer is the position's slots
+        /// (SubAvatarDataUpdate). Anything else is left unanswered.
+        /// </summary>
+        private void OnSubAvatarOperation(GameServer.Client client, object[] args)
+        {
+            if (args.Length != 4 || !(args[0] is int) || (int)args[0] != BackPack.CMD_SUB_EQUIP || !(args[3] is int))
+            {
+                return;
+            }
+            string subPos = args[1] as string;
+            string slot = args[2] as string;
+            int itemPos = (int)args[3];
+            int posType;
+            if (subPos == null || !subPos.StartsWith(BackPack.POS_SUB_AVATAR)
+                || !AvatarDataType.MapKeyToPosType.TryGetValue(subPos.Substring(BackPack.POS_SUB_AVATAR.Length), out posType))
+            {
+                return;
+            }
+            Dictionary<string, object> slots = SubAvatarSlotsOf(client.Role, subPos);
+            object state;
+            Inventory.ServerItem item;
+            if (slot == null || !slots.TryGetValue(slot, out state) || (int)state == -2
+                || !_server.Items.BagOf(client).Items.TryGetValue(itemPos, out item) || item.Type != ItemType.Avatar
+                || AvatarGroupData.GetAvatarPosType(item.ItemID) != posType)
+            {
+                return;
+            }
+            _subAvatars[client.Role][subPos][slot] = itemPos;
+            Dictionary<string, object> update = new Dictionary<string, object>();
+            update[subPos] = SubAvatarSlotsOf(client.Role, subPos);
+            client.SendPlayerRPC(PlayerInfoRPC.SubAvatarDataUpdate, NormalDictCodec.Encode(update));
         }
 
         /// <summary>

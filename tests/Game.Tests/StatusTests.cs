@@ -166,11 +166,35 @@ namespace Game.Tests
             Assert.Equal(3, _awakeAnswers.Count);
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
         }
+
+        [Fact]
+        public void SubAvatarIsSetInAnOpenSlotForItsPosition()
+        {
+            PlayerInfo player = EnterTown("dresser");
+            player.SendRPCSendGMCommand("additem 60400001");
+            FrameLoop.RunFrames(15);
+            // The first free backpack slot.
+            const int itemPos = 0;
+
+            // A head piece goes in the first head slot; the slots opening above level 1 stay locked.
+            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHead", "SubAvatar0", itemPos);
+            FrameLoop.RunFrames(15);
+            Dictionary<string, SubAvatarUtility.SubAvatarData> slots = player.NewSubAvaterData["SubAvatarHead"];
+            Assert.Equal(new[] { itemPos, -2, -2, -2 }, new List<SubAvatarUtility.SubAvatarData>(slots.Values).ConvertAll(d => d.ItemPos).ToArray());
+
+            // Not into a locked slot, nor into another position's slots.
+            player.NewSubAvaterData.Clear();
+            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHead", "SubAvatar1", itemPos);
+            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHair", "SubAvatar0", itemPos);
+            FrameLoop.RunFrames(15);
+            Assert.Empty(player.NewSubAvaterData);
+        }
     }
 
     [Collection("Tables")]
     public class StatusRuleTests
     {
+
         [Fact]
         public void ExmemoryLevelsAreReadOverallFirstFromTheServersList()
         {

@@ -64,8 +64,8 @@ namespace OBDATEC
             ItemName.text           = ItemDataUtility.GetItemName(item.ItemID);
             ItemIcon.spriteName     = ItemDataUtility.GetIconSpriteName(item.ItemID);
             UIAtlasLoader.LoadAtlas(item.ItemID, ItemIcon, this);
-            // The filter type is Bag when opened from the bag and Shop otherwise.
-            TypeIcon.spriteName     = ItemDataUtility.GetTypeIconSpriteName(_currentFilterUIType, item.SrcType, (_currentFilterUIType == FilterUIType.Bag) ? ItemFilterType.Bag : ItemFilterType.Shop, item.ItemID);
+            // The filter type is All when opened from the bag and Avatar otherwise.
+            TypeIcon.spriteName     = ItemDataUtility.GetTypeIconSpriteName(_currentFilterUIType, item.SrcType, (_currentFilterUIType == FilterUIType.BegPage) ? ItemFilterType.All : ItemFilterType.Avatar, item.ItemID);
             ItemDescription.text    = ItemDataUtility.GetSubAvatarDescription(item.ItemID, ", ");
             PosType.text            = Localization.Get(ItemDataUtility.GetAvatarItemEquipPosLocalizeID(itemType));
             ItemDataUtility.SetStar(ItemStars, ItemDataUtility.GetItemQuality(item.SrcType, item.ItemID));

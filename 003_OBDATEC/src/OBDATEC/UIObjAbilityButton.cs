@@ -28,6 +28,10 @@ namespace OBDATEC
         string _attackIconNameLight;
         [SerializeField]
         string _attackIconNameDark;
+        [SerializeField]
+        string _careerIconNameLight;
+        [SerializeField]
+        string _careerIconNameDark;
 
         public UISprite AttackIcon;
         public UISprite CareerIcon;
