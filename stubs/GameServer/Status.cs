@@ -4,7 +4,8 @@
 // (AddSerial), taken once per role; a vertex opens after one of the vertices before it, for the
 // fragments the awake table asks, and the answer carries the new counts and open vertices; a
 // sub-avatar slot open at the role's level takes an avatar item of the backpack made for its
-// position, and the answer is the role's sub-avatar slots.
+// position, and the answer is the role's sub-avatar slots; an avatar item is worn at (or taken off)
+// its own position, answered with the slot now worn there.
 using System;
 using System.Collections.Generic;
 using OBDATEC;
@@ -48,6 +49,7 @@ namespace GameServerStandIn
         /// backpack slot worn there (-1 none).
         /// </summary>
         private readonly Dictionary<WBAvatarData, Dictionary<string, Dictionary<string, int>>> _subAvatars = new Dictionary<WBAvatarData, Dictionary<string, Dictionary<string, int>>>();
+        private readonly Dictionary<WBAvatarData, Dictionary<string, int>> _avatars = new Dictionary<WBAvatarData, Dictionary<string, int>>();
         private GameServer _server;
 
         public readonly List<Report> Reports = new List<Report>();
@@ -59,6 +61,7 @@ namespace GameServerStandIn
             Status status = new Status();
             status._server = server;
             server.PlayerRPCs[PlayerInfoRPC.SubAvatarOperation] = status.OnSubAvatarOperation;
+            server.PlayerRPCs[PlayerInfoRPC.AvatarOperation] = status.OnAvatarOperation;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CustomerServiceReport] = status.OnCustomerServiceReport;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SerialNumber] = status.OnSerialNumber;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.AwakeCmd] = status.OnAwakeCmd;
@@ -218,6 +221,61 @@ namespace GameServerStandIn
             Dictionary<string, object> update = new Dictionary<string, object>();
             update[subPos] = SubAvatarSlotsOf(client.Role, subPos);
             client.SendPlayerRPC(PlayerInfoRPC.SubAvatarDataUpdate, NormalDictCodec.Encode(update));
+        }
+
+        /// <summary>
+        /// The backpack slots worn at the role's avatar positions ("Hair", …).
+        /// </summary>
+        public Dictionary<string, int> AvatarsOf(WBAvatarData role)
+        {
+            Dictionary<string, int> worn;
+            if (!_avatars.TryGetValue(role, out worn))
+            {
+                worn = new Dictionary<string, int>();
+                _avatars[role] = worn;
+            }
+            return worn;
+        }
+
+        /// <summary>
+        /// Avatar equip (EquipOperation, position key, backpack slot): On wears an avatar item of
+        /// that position, Off takes off the one worn there; the answer is AvatarSlotUpdate
+        /// (position, slot now worn, -1 none).
+        /// </summary>
+        private void OnAvatarOperation(GameServer.Client client, object[] args)
+        {
+            if (args.Length != 3 || !(args[0] is int) || !(args[2] is int))
+            {
+                return;
+            }
+            string equipPos = args[1] as string;
+            int itemPos = (int)args[2];
+            int posType;
+            Inventory.ServerItem item;
+            Dictionary<string, int> worn = AvatarsOf(client.Role);
+            if (equipPos == null || !AvatarDataType.MapKeyToPosType.TryGetValue(equipPos, out posType))
+            {
+                return;
+            }
+            if ((int)args[0] == (int)EquipOperation.On)
+            {
+                if (!_server.Items.BagOf(client).Items.TryGetValue(itemPos, out item) || item.Type != ItemType.Avatar
+                    || AvatarGroupData.GetAvatarPosType(item.ItemID) != posType)
+                {
+                    return;
+                }
+                worn[equipPos] = itemPos;
+            }
+            else if ((int)args[0] == (int)EquipOperation.Off && worn.ContainsKey(equipPos) && worn[equipPos] == itemPos)
+            {
+                worn.Remove(equipPos);
+                itemPos = -1;
+            }
+            else
+            {
+                return;
+            }
+            client.SendPlayerRPC(PlayerInfoRPC.AvatarSlotUpdate, equipPos, itemPos);
         }
 
         /// <summary>

@@ -188,6 +188,11 @@ namespace Game.Tests
             player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHair", "SubAvatar0", itemPos);
             FrameLoop.RunFrames(15);
             Assert.Empty(player.NewSubAvaterData);
+
+            // Worn as the main head avatar, as AvatarMediator sends it.
+            player.SendRPCAvatarEquipOperation((int)EquipOperation.On, "Head", itemPos);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(itemPos, _server.Status.AvatarsOf(_server.FindAccount("dresser").PlayingRole)["Head"]);
         }
     }
 

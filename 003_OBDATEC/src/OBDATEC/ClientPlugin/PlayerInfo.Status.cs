@@ -4,12 +4,16 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The server's exmemory levels on the player (the level list as a JSON number list).
+    /// The server's exmemory levels on the player (the level list as a JSON number list) and the
+    /// backpack slot now worn at an avatar position.
     /// </summary>
     public abstract partial class PlayerInfoBase<TPeer, TView>
     {
         [EntityRPC(ID = (byte)PlayerInfoRPC.ExmemoryLevelUpdate)]
         public abstract void RPC_FromServer_ExmemoryLevelUpdate(string levelList);
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.AvatarSlotUpdate)]
+        public abstract void RPC_FromServer_AvatarSlotUpdate(string equipPos, int itemPos);
     }
 }
 
@@ -36,6 +40,11 @@ namespace OBDATEC.ClientPlugin
             });
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.AwakeGroupOpenListData, (args, data) => MainUIMediator.Instance.OnAwakeLevelGroupOpenVertexCountUpdate(data));
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.CustomerServiceReport, (args, data) => MainUIMediator.Instance.OnGMReportFinished(args.Length > 0 ? (int)args[0] : 0));
+        }
+
+        public override void RPC_FromServer_AvatarSlotUpdate(string equipPos, int itemPos)
+        {
+            BasePlayerInfoMediator<AvatarMediator>.Instance.ReceiveAvatarSlotUpdate(equipPos, itemPos);
         }
 
         public override void RPC_FromServer_ExmemoryLevelUpdate(string levelList)
