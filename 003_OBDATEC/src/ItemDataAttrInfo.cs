@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using OBDATEC;
 using OBDATEC.Common;
-using Protocol = OBDATEC.Protocol;
 /// <summary>
 /// Holds three enhancement attribute rows, and each array index is one row across all six arrays.
 /// </summary>
@@ -21,28 +20,28 @@ public class ItemDataAttrInfo:MonoBehaviour
     /// </summary>
     private static Dictionary<string, string> _attributeInfoMap = new Dictionary<string, string>
                                                                 {
-                                                                    {Protocol.EquipAttrIndex.Stamina.ToString(), "145"},
-                                                                    {Protocol.EquipAttrIndex.Strength.ToString(), "146"},
-                                                                    {Protocol.EquipAttrIndex.Intellength.ToString(), "147"},
-                                                                    {Protocol.EquipAttrIndex.Agility.ToString(), "148"},
-                                                                    {Protocol.EquipAttrIndex.PhyCrit.ToString(), "149"},
-                                                                    {Protocol.EquipAttrIndex.MagCrit.ToString(), "150"},
-                                                                    {Protocol.EquipAttrIndex.Block.ToString(), "151"},
-                                                                    {Protocol.EquipAttrIndex.CritReduction.ToString(), "152"},
-                                                                    {Protocol.EquipAttrIndex.PhyDef.ToString(), "153"},
-                                                                    {Protocol.EquipAttrIndex.MagDef.ToString(), "154"},
-                                                                    {Protocol.EquipAttrIndex.Potency.ToString(), "155"},
-                                                                    {Protocol.EquipAttrIndex.SpellAccuracy.ToString(), "156"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.Stamina.ToString(), "145"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.Strength.ToString(), "146"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.Intellength.ToString(), "147"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.Agility.ToString(), "148"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.PhyCrit.ToString(), "149"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.MagCrit.ToString(), "150"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.Block.ToString(), "151"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.CritReduction.ToString(), "152"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.PhyDef.ToString(), "153"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.MagDef.ToString(), "154"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.Potency.ToString(), "155"},
+                                                                    {OBDATEC.Protocol.EquipAttrIndex.SpellAccuracy.ToString(), "156"},
                                                                 };
-    private Protocol.Equip _equip;
+    private OBDATEC.Protocol.Equip _equip;
     private float exp1, exp2;
     public void Init()
     {
         // Only equipment carries enhancement experience. Any other selection, or none, sets _equip
         // to null.
-        if ((BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem as Protocol.Equip) !=null)
+        if ((BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem as OBDATEC.Protocol.Equip) !=null)
         {
-            _equip = BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem as Protocol.Equip;
+            _equip = BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem as OBDATEC.Protocol.Equip;
             // exp1 is the mediator's OrigExp and exp2 the equipment's current EnhanceExp, both
             // read for the same selected item.
             exp1 = BasePlayerInfoMediator<MainUIMediator>.Instance.OrigExp;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XDay.UtilityAPI;
 using OBDATEC.Common;
 
 /// <summary>

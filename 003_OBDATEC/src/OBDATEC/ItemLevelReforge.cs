@@ -1,5 +1,4 @@
 using UnityEngine;
-using Zenlebex.Common;
 using OBDATEC.Common;
 using OBDATEC.Protocol;
 

@@ -3,7 +3,6 @@ using Zenlebex.Framework;
 using UnityEngine;
 using OBDATEC;
 using OBDATEC.Common;
-using OBDATEC.Launcher;
 using OBDATEC.Protocol;
 
 

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using Zenlebex.Framework;
 using OBDATEC.ClientPlugin;
-using OBDATEC.P31ClientLibServer.Model;
 
 using OBDATEC.Common;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using OBDATEC.ClientPlugin;
-using OBDATEC.P31ClientLibServer.Model;
 
 using System.Collections.Generic;
 
