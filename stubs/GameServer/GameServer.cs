@@ -104,6 +104,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Shops Shops;
 
+        /// <summary>
+        /// The roles' skills and slots (Skills.cs).
+        /// </summary>
+        public readonly Skills Skills;
+
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
         private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();
@@ -123,6 +128,7 @@ namespace GameServerStandIn
             Items = Inventory.Register(this);
             Town.Register(this);
             Shops = Shops.Register(this);
+            Skills = Skills.Register(this);
         }
 
         /// <summary>

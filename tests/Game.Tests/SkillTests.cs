@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Skills from the town: the learn call the player sends as SkillMediator.SendLearnSkill does,
+    /// answered by the game-server stand-in from the skill-learn table, and the learned state the
+    /// skill pages read (SkillLearnInfo).
+    /// </summary>
+    [Collection("Tables")]
+    public class SkillTests : IDisposable
+    {
+        private const int Slash = 10000101;
+        private const int Slash2 = 10000102;
+        private const int Derived = 10000301;
+
+        private readonly string _address;
+        private readonly GameServer _server;
+        private readonly List<int> _learned = new List<int>();
+
+        public SkillTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "skill-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// Logs in, makes a class-1 role, enters the town and takes the learned-skill answers as
+        /// SkillMediator.ReceiveAddUsableSkill does (SkillLearnInfo.SetLearned).
+        /// </summary>
+        private PlayerInfo EnterTown(string account)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+
+            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.NotNull(player);
+            SkillLearnInfo.InitLearnInfoMap();
+            SkillLearnInfo.InitSkillDemanders();
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.SkillLearnAdd, (args, data) =>
+            {
+                _learned.Add((int)args[0]);
+                SkillLearnInfo.SetLearned((int)args[0]);
+            });
+            return player;
+        }
+
+        private static void Learn(PlayerInfo player, int skillID)
+        {
+            player.SendRPCLearnSkill(skillID);
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void LearningASkillOpensItsDerivedSkill()
+        {
+            PlayerInfo player = EnterTown("learner");
+            Assert.Equal(new[] { Slash }, SkillLearnInfo.GetLearnableSkill(player));
+
+            Learn(player, Slash);
+            Assert.Equal(new[] { Slash }, _learned);
+            Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
+            // The derived skill needs only the first; the second level needs level 3 as well.
+            Assert.Equal(new[] { Derived }, SkillLearnInfo.GetLearnableSkill(player));
+            Assert.Contains(Slash2, SkillLearnInfo.LearnableSkills);
+        }
+
+        [Fact]
+        public void ServerRefusesASkillThePlayerCannotLearnYet()
+        {
+            PlayerInfo player = EnterTown("novice");
+            Learn(player, Derived);
+            Learn(player, Slash2);
+            Learn(player, 10000201);
+            Assert.Empty(_learned);
+
+            Learn(player, Slash);
+            Learn(player, Slash);
+            Assert.Equal(new[] { Slash }, _learned);
+        }
+
+    }
+
+    /// <summary>
+    /// The learned-state rules the skill pages rest on, from the shipped skill-learn table.
+    /// </summary>
+    [Collection("Tables")]
+    public class SkillLearnInfoTests
+    {
+        private const int Slash = 10000101;
+        private const int Slash2 = 10000102;
+        private const int Derived = 10000301;
+
+        [Fact]
+        public void LearningAHigherLevelMarksItsPrerequisitesLearned()
+        {
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            BaseData<int, SkillLearnData>.Load();
+            SkillLearnInfo.InitLearnInfoMap();
+            SkillLearnInfo.InitSkillDemanders();
+
+            SkillLearnInfo.SetLearned(Slash2);
+            Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
+            Assert.False(SkillLearnInfo.LearnableSkills.Contains(Slash));
+            Assert.False(SkillLearnInfo.LearnableSkills.Contains(Slash2));
+            Assert.True(SkillLearnInfo.LearnableSkills.Contains(Derived));
+        }
+    }
+}
