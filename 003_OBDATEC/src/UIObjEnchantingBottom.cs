@@ -43,17 +43,17 @@ public class UIObjEnchantingBottom : UIObject {
       if (Itemtype != null) {
         // Only equipment moves past item selection. Any other item, or no selection, shows a
         // message and stays on the page.
-        if (Itemtype.SrcType == ItemType.Equipment) {
+        if (Itemtype.SrcType == ItemType.Equip) {
           NowPage = (EnchantingFlow)((int)NowPage + 1);
           SetPageButton();
           Manager.Change(_pagename[(int)NowPage]);
 
         } else {
-          MessageManager.Instance.SendMessage(SystemMessageType.EnchantItemInvalid);
+          MessageManager.Instance.SendMessage(SystemMessageType.CanNotEnchant);
         }
 
       } else {
-        MessageManager.Instance.SendMessage(SystemMessageType.EnchantItemNotSelected);
+        MessageManager.Instance.SendMessage(SystemMessageType.PleaseSelectEquip);
       }
 
       break;

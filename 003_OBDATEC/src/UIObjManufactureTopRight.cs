@@ -55,11 +55,11 @@ public class UIObjManufactureTopRight : UIObject
         uIManufactureItemList.ListType = ItemFilterType.Decoration;
         uIManufactureItemList.CurFilterClickType = FilterClickType.Single;
         uIManufactureItemList.CurBusinessType = ((_curFlow != 0) ? UIManufactureItemList.BusinessType.Evolution : UIManufactureItemList.BusinessType.Create);
-        uIManufactureItemList.ListFilterUIType = ((uIManufactureItemList.CurBusinessType != UIManufactureItemList.BusinessType.Create) ? FilterUIType.TypeAndQuality : FilterUIType.TypeOnly);
+        uIManufactureItemList.ListFilterUIType = ((uIManufactureItemList.CurBusinessType != UIManufactureItemList.BusinessType.Create) ? FilterUIType.ManufacturePage : FilterUIType.ManufactureCreatePage);
         uIManufactureItemList.CurPageType = ((uIManufactureItemList.CurBusinessType != UIManufactureItemList.BusinessType.Create) ? PageType.ManufacturePage : PageType.None);
         uIManufactureItemList.MakeController = MakeController;
         uIManufactureItemList.CurrentFlow = _curFlow;
-        uIManufactureItemList.SortType = FilterSortType.CriticalRate;
+        uIManufactureItemList.SortType = FilterSortType.Attribute;
         uIManufactureItemList.GroupController = Manager;
     }
 }

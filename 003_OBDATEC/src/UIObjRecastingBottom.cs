@@ -62,12 +62,12 @@ public class UIObjRecastingBottom : OBDATEC.UIObject
                         }
                         else
                         {
-                            MessageManager.Instance.SendMessage(SystemMessageType.MSG_ERROR_EQUIP_RECASTING);
+                            MessageManager.Instance.SendMessage(SystemMessageType.CanNotRecast);
                         }             
                     }
                     else
                     {
-                        MessageManager.Instance.SendMessage(SystemMessageType.MSG_ERROR_UNSELECT_ITEM_RECASTING);
+                        MessageManager.Instance.SendMessage(SystemMessageType.PleaseSelectEquip);
                     }
                 }
               break;
@@ -111,17 +111,17 @@ public class UIObjRecastingBottom : OBDATEC.UIObject
                             }
                             else
                             {
-                                MessageManager.Instance.SendMessage(SystemMessageType.MSG_ERROR_MAX_REFORGE); 
+                                MessageManager.Instance.SendMessage(SystemMessageType.ArriveRecastMaximum); 
                             }
                         }
                         else
                         {
-                            MessageManager.Instance.SendMessage(SystemMessageType.MSG_ERROR_ITEM_ENOUGH);
+                            MessageManager.Instance.SendMessage(SystemMessageType.MeterialNotenough);
                         }
                     }
                     else
                     {
-                        MessageManager.Instance.SendMessage(SystemMessageType.MSG_ERROR_MONEY_ENOUGH); 
+                        MessageManager.Instance.SendMessage(SystemMessageType.MoneyNotEnough); 
                     }
                 }
               break;

@@ -135,11 +135,11 @@ public class UIObjStrengBottom : OBDATEC.UIObject
         // IsRecastLimit was set in OnClickNextPage when this recast used the last allowed count.
         if (BasePlayerInfoMediator<OBDATEC.MainUIMediator>.Instance.IsRecastLimit)
         {
-            OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.Backfill);//洗練成功！目前已達裝備洗練上限
+            OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.ArriveRecastMaximum);//洗練成功！目前已達裝備洗練上限
         }
         else
         {
-            OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.StrengL_Success);
+            OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.RecastUp);
         }
     }
     /// <summary>
@@ -188,7 +188,7 @@ public class UIObjStrengBottom : OBDATEC.UIObject
                 {
                     // Only Equipment items can be strengthened. The cast below assumes that type
                     // is an Equip.
-                    if (selectItem.SrcType == ItemType.Equipment)
+                    if (selectItem.SrcType == ItemType.Equip)
                     {
                         if (OBDATEC.BasePlayerInfoMediator<OBDATEC.ContainerMediator>.Instance.CanEquipLevelUp(
                             selectItem as OBDATEC.Protocol.Equip))
@@ -200,17 +200,17 @@ public class UIObjStrengBottom : OBDATEC.UIObject
                         }
                         else
                         {
-                            OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.StrengUnlock);//強化LV未達此裝等上限or不可強化物
+                            OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.CanNotStrengthen);//強化LV未達此裝等上限or不可強化物
                         }
                     }
                     else
                     {
-                        OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.Streng_Notice2);
+                        OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.SelectEquip);
                     }
                 }
                 else
                 {
-                    OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.EquipSlotIDError);
+                    OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.PleaseSelectEquip);
                 }
                 break;
             case StrengFlow.StrengMain:
@@ -229,12 +229,12 @@ public class UIObjStrengBottom : OBDATEC.UIObject
                     }
                     else
                     {
-                        OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.NoMoney);
+                        OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.MoneyNotEnough);
                     }
                 }
                 else
                 {
-                    OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.Streng_Notice3);
+                    OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.PleaseSelectMeterial);
                 }
                 break;
             case StrengFlow.SelectMaterial:
@@ -248,7 +248,7 @@ public class UIObjStrengBottom : OBDATEC.UIObject
             case StrengFlow.RecastSelectItem:
                 if (selectItem != null)
                 {
-                    if (selectItem.SrcType == ItemType.Equipment)
+                    if (selectItem.SrcType == ItemType.Equip)
                     {
                         var equip = (OBDATEC.BasePlayerInfoMediator<OBDATEC.MainUIMediator>.Instance.SelectItem as OBDATEC.Protocol.Equip);
                             // The table's ReforgeNum is the allowed count and the equip's
@@ -273,17 +273,17 @@ public class UIObjStrengBottom : OBDATEC.UIObject
                             }
                             else
                             {
-                                OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.Recast_Limit);//洗練次數已達上限！
+                                OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.RecastLimit);//洗練次數已達上限！
                             }
                     }
                     else
                     {
-                        OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.Recast_Notice);
+                        OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.CanNotRecast);
                     }
                 }
                 else
                 {
-                    OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.EquipSlotIDError);
+                    OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.PleaseSelectEquip);
                 }
                 break;
             case StrengFlow.StrengSuccess:
@@ -305,12 +305,12 @@ public class UIObjStrengBottom : OBDATEC.UIObject
                     }
                     else
                     {
-                        OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.Recast_Notice2);
+                        OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.PleaseSelectMeterial);
                     }
                 }
                 else
                 {
-                    OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.NoMoney);
+                    OBDATEC.MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.MoneyNotEnough);
                 }
                 break;
         }

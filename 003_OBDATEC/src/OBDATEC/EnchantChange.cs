@@ -73,7 +73,7 @@ namespace OBDATEC
             }
             else
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.MainUIEquipSkillReplaceCanNotExecuted);
+                MessageManager.Instance.SendMessage(SystemMessageType.EnchantUnchance);
             }
         }
 

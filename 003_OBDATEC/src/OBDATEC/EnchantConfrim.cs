@@ -98,7 +98,7 @@ namespace OBDATEC
                     {
                         // Inform player change success
                         enchantID = _equip.EnchantOnEquipData[Root.SelectSkillNumber].EnchantID;
-                        MessageManager.Instance.SendMessage(SystemMessageType.MainUIEquipSkillReplacedFinished, Localization.Get("N" + enchantID.ToString()));
+                        MessageManager.Instance.SendMessage(SystemMessageType.EnchantReplace, Localization.Get("N" + enchantID.ToString()));
                         Root.IsEnchantChange = false;
                     }
                     
@@ -111,16 +111,16 @@ namespace OBDATEC
                         // if is new enchant
                         if (enchantCell.GetEnchantLevel() == 0)
                         {
-                            MessageManager.Instance.SendMessage(SystemMessageType.MainUIEquipInheritStoneNew, Localization.Get("N" + enchantID.ToString()));
+                            MessageManager.Instance.SendMessage(SystemMessageType.AddNewAbility, Localization.Get("N" + enchantID.ToString()));
                             
                         }
                         else if (enchantCell.IsLevelFull())
                         {
-                            MessageManager.Instance.SendMessage(SystemMessageType.MainUIEquipInheritStoneReachFullLevel);
+                            MessageManager.Instance.SendMessage(SystemMessageType.AbilityLevelMax);
                         }
                         else
                         {
-                            MessageManager.Instance.SendMessage(SystemMessageType.MainUIEquipInheritStoneUpgrade, Localization.Get("N" + enchantID.ToString()));
+                            MessageManager.Instance.SendMessage(SystemMessageType.AbilityLevelUp, Localization.Get("N" + enchantID.ToString()));
                         }
                     }
                     // The cells were just re-initialised unselected, so this toggle selects the
@@ -147,12 +147,12 @@ namespace OBDATEC
                     }
                     else
                     {
-                        MessageManager.Instance.SendMessage(SystemMessageType.MainUIEquipSkillReplaceBalanceNotEnough);
+                        MessageManager.Instance.SendMessage(SystemMessageType.MoneyNotEnough);
                     }
                 }
                 else
                 {
-                    MessageManager.Instance.SendMessage(SystemMessageType.MainUIEquipSkillReplaceTicketNotEnough);
+                    MessageManager.Instance.SendMessage(SystemMessageType.EnchantVoucherNotEnough);
                 }
             }
         }

@@ -21,7 +21,7 @@ namespace OBDATEC {
                        gameObject, BegPageCallback, _begPrefabLocal, gameObject.name, true));
       SetUpCoinPointNum();
       // The top bar is hidden again each time the list opens.
-      Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, false, "[EnchantRoot.OnDestroy]");
+      Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, false, "[EnchantRoot.OnDestroy]");
     }
 
     public void SetAction() {
@@ -84,7 +84,7 @@ namespace OBDATEC {
         _sourceList = downloadedGameObject.AddComponent<EnchantSourceSelectList>();
         // The list shows only decorations, with one filter type picked at a time, laid out as a
         // bag page.
-        _sourceList.ListFilterUIType = FilterUIType.OnlyTypeList;
+        _sourceList.ListFilterUIType = FilterUIType.EnhanceSelectList;
         _sourceList.ListType = ItemFilterType.Decoration;
         _sourceList.CurPageType = PageType.BegPage;
         _sourceList.CurFilterClickType = FilterClickType.Single;

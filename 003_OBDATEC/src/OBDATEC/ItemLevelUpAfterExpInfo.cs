@@ -189,7 +189,7 @@ namespace OBDATEC
 						
 						break;
 					
-					case OBDATEC.Protocol.ItemType.Item:
+					case OBDATEC.Protocol.ItemType.UsableItem:
 						OBDATEC.Protocol.Item _itemType = (OBDATEC.Protocol.Item)_item;
 						// Item exp times count is computed in long, so large stacks do not
 						// overflow int.
@@ -198,7 +198,7 @@ namespace OBDATEC
 						totalExp += iExp * iCount;
 						break;
 					
-					case OBDATEC.Protocol.ItemType.Unused:
+					case OBDATEC.Protocol.ItemType.UnUsableItem:
 						OBDATEC.Protocol.UnUsableltem _unUsableItemType = (OBDATEC.Protocol.UnUsableltem)_item;
 						long uExp = BaseData<int, UnUsableItemData>.Data[_unUsableItemType.ItemID].EnhanceExp;
 						long uCount = _count;

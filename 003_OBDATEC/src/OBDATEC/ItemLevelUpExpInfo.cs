@@ -208,7 +208,7 @@ namespace OBDATEC
                                 }
                             }
                             break;
-                        case Protocol.ItemType.Item:
+                        case Protocol.ItemType.UsableItem:
                             {
                                 Protocol.Item _item1 = _item as Protocol.Item;
                                 long _exp = Common.BaseData<int, Common.UsableItemData>.Data[_item1.ItemID].EnhanceExp;
@@ -219,7 +219,7 @@ namespace OBDATEC
 
                             }
                             break;
-                        case Protocol.ItemType.UnUsable:
+                        case Protocol.ItemType.UnUsableItem:
                             {
                                 Protocol.UnUsableltem _item2 = _item as Protocol.UnUsableltem;
                                 long _exp = Common.BaseData<int, Common.UnUsableItemData>.Data[_item2.ItemID].EnhanceExp;
@@ -319,7 +319,7 @@ public class ItemLevelUpMoneyInfo : MonoBehaviour
                                 }
                             }
                             break;
-                        case OBDATEC.Protocol.ItemType.Item:
+                        case OBDATEC.Protocol.ItemType.UsableItem:
                             {
                                 OBDATEC.Protocol.Item _item1 = _item as OBDATEC.Protocol.Item;
                                 int _exp = OBDATEC.Common.BaseData<int, OBDATEC.Common.UsableItemData>.Data[_item1.ItemID].EnhanceExp;
@@ -328,7 +328,7 @@ public class ItemLevelUpMoneyInfo : MonoBehaviour
 
                             }
                             break;
-                        case OBDATEC.Protocol.ItemType.UnUsable:
+                        case OBDATEC.Protocol.ItemType.UnUsableItem:
                             {
                                 OBDATEC.Protocol.UnUsableltem _item2 = _item as OBDATEC.Protocol.UnUsableltem;
                                 int _exp = OBDATEC.Common.BaseData<int, OBDATEC.Common.UnUsableItemData>.Data[_item2.ItemID].EnhanceExp;

@@ -99,7 +99,7 @@ namespace OBDATEC
             if (downloadedGameObject != null)
             {
                 MaterialList = downloadedGameObject.AddComponent<MaxUpMaterialList>();
-                MaterialList.ListFilterUIType = FilterUIType.TypeOnlyCurrent;
+                MaterialList.ListFilterUIType = FilterUIType.MaxUpPage;
                 MaterialList.ListType = ItemFilterType.Decoration;
                 MaterialList.CurPageType = PageType.BegPage;
                 MaterialList.MaterialSelect = base.gameObject.GetComponent<MaxUpMaterialSelect>();

@@ -174,7 +174,7 @@ namespace OBDATEC
         private void SetDifferentValue()
         {
             EquipData equipData = BaseData<int, EquipData>.Data[_selectedMaxUpItemID];
-            EquipPosType equipPosType = (EquipPosType) Enum.Parse(typeof (EquipPosType), equipData.EquipPos);
+            EquipPosType equipPosType = (EquipPosType) Enum.Parse(typeof (EquipPosType), equipData.EquipPos.ToString());
             Equip t = BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(equipPosType);
             ItemDataUtility.SetCombatAttrDiff(t, _selectEquip, RaiseStatus);
         }

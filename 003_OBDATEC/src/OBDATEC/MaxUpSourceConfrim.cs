@@ -115,17 +115,17 @@ namespace OBDATEC
                     }
                     else
                     {
-                        MessageManager.Instance.SendMessage(SystemMessageType.MaterialMoneyNotEnough);
+                        MessageManager.Instance.SendMessage(SystemMessageType.MoneyNotEnough);
                     }
                 }
                 else
                 {
-                    MessageManager.Instance.SendMessage(SystemMessageType.MaterialNotEnough);
+                    MessageManager.Instance.SendMessage(SystemMessageType.MeterialNotenough);
                 }
             }
             else
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.MaxAchieved);
+                MessageManager.Instance.SendMessage(SystemMessageType.EvolutionMax);
             }
         }
 

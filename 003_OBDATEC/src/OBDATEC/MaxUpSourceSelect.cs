@@ -50,7 +50,7 @@ namespace  OBDATEC
             {
                 // All list settings are applied right after AddComponent.
                 _maxUpSourceList = downloadedGameObject.AddComponent<MaxUpSourceList>();
-                _maxUpSourceList.ListFilterUIType = FilterUIType.CustomEquipfillterBar;
+                _maxUpSourceList.ListFilterUIType = FilterUIType.MaxUpPage;
                 _maxUpSourceList.ListType = ItemFilterType.Decoration;
                 _maxUpSourceList.CurPageType= PageType.BegPage;
                 _maxUpSourceList.CurFilterClickType = FilterClickType.Single;

@@ -323,13 +323,13 @@ namespace OBDATEC
         {
             if (!IsBackPackEnough(_curManuData))
             {
-                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.M_561);
+                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.BackPackNotEnough);
                 return false;
             }
 
             if (!IsMoneyEnough(_curManuData))
             {
-                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.M_303);
+                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.MoneyNotEnough);
                 return false;
             }
 
@@ -337,14 +337,14 @@ namespace OBDATEC
             {
                 if (!IsLevelEnough(_curManuData, _curItem as Equip))
                 {
-                    MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.M_216);
+                    MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.AccessoryLevelNotEnough);
                     return false;
                 }
             }
 
             if (!IsMaterialEnough(_curManuData))
             {
-                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.M_205);
+                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.MeterialNotenough);
                 return false;
             }
             return true;

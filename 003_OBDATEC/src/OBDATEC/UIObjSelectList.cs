@@ -73,7 +73,7 @@ namespace OBDATEC
                 this._clickItem = this._filterItemList[index];
                 this._clickItemIndex = index;
                 this._clickItemPos = this._clickItem.Container.ContainerPos;
-                if (this._clickItem.SrcType == ItemType.UnUsableltem && stringList.Contains(this._clickItem.ItemID.ToString()))
+                if (this._clickItem.SrcType == ItemType.UnUsableItem && stringList.Contains(this._clickItem.ItemID.ToString()))
                     array[stringList.IndexOf(this._clickItem.ItemID.ToString())] = new UIObjSelectList.TempItemBaseCache(this._clickItem, this._clickItemIndex, this._clickItemPos);
                 ++index;
             }
@@ -86,7 +86,7 @@ namespace OBDATEC
                     this._clickItem = baseCacheList[num2].Item;
                     this._clickItemIndex = baseCacheList[num2].Index;
                     this._clickItemPos = baseCacheList[num2].Item.Container.ContainerPos;
-                    if (this._clickItem.SrcType == ItemType.UnUsableltem && stringList.Contains(this._clickItem.ItemID.ToString()))
+                    if (this._clickItem.SrcType == ItemType.UnUsableItem && stringList.Contains(this._clickItem.ItemID.ToString()))
                     {
                         // Raises the quantity one step at a time and stops as soon as the cap is
                         // met, so no more of a material is taken than needed. Step 0 is ignored by
@@ -142,7 +142,7 @@ namespace OBDATEC
                         byItemContainerPos.SetOrderAndQuantity(this.MaterialDic.Count - 1, 1);
                         this.MaterialSelect.ResetText(this.MaterialDic);
                     }
-                    else if (this._clickItem.SrcType == ItemType.UnUsableltem)
+                    else if (this._clickItem.SrcType == ItemType.UnUsableItem)
                     {
                         InputValueInfo info = new InputValueInfo();
                         info.Content = ItemDataUtility.GetItemName(itemID);
@@ -413,14 +413,14 @@ namespace OBDATEC
                                 break;
                             }
                             break;
-                        case ItemType.Item:
+                        case ItemType.UsableItem:
                             Item obj1 = (Item)key;
                             long enhanceExp1 = (long)BaseData<int, UsableItemData>.Data[obj1.ItemID].EnhanceExp;
                             int num2 = num1;
                             long num3 = enhanceExp1 * (long)num2;
                             num += num3;
                             break;
-                        case ItemType.UnUsableltem:
+                        case ItemType.UnUsableItem:
                             UnUsableltem obj2 = (UnUsableltem)key;
                             long enhanceExp2 = (long)BaseData<int, UnUsableItemData>.Data[obj2.ItemID].EnhanceExp;
                             int num4 = num1;

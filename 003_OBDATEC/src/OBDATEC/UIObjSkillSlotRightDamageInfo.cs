@@ -108,7 +108,7 @@ namespace OBDATEC
 							int para2 = SkillDamage.DamageShowPara2;
 							switch (SkillDamage.DamageShowType)
 							{
-							case SkillDamageShowType.DEFAULT:
+							case SkillDamageShowType.SkillDamage:
 								// Example: MinMainDamage 100, MinMainDamagePercent 2500,
 								// TotalAttack 400 gives 100 + (int)(400 * 0.25) = 200. The cast
 								// truncates the fraction.
@@ -120,7 +120,7 @@ namespace OBDATEC
 								break;
 							// Numbers come from the skill in DamageShowPara1, but the text key
 							// stays this skill's own.
-							case SkillDamageShowType.USE_OTHER_SKILLID:
+							case SkillDamageShowType.OtherSkillDamage:
 								int otherSkillID = para1;
 								if (BaseData<int, SkillDamageData>.Data.ContainsKey(otherSkillID))
 								{
@@ -136,7 +136,7 @@ namespace OBDATEC
 								}
 
 								break;
-							case SkillDamageShowType.USE_SPECIALFUNCTION:
+							case SkillDamageShowType.MultiSegmentSkillDamage104:
 								// Needs method 104 under TRIGGER_ATTACK with at least four numeric
 								// Params. int.Parse throws on any non-numeric entry.
 								sfd = FindSpecialFunction(SPFuncConditionType.TRIGGER_ATTACK, 104);
@@ -162,7 +162,7 @@ namespace OBDATEC
 									damageInfo = string.Empty;
 								}
 								break;
-							case SkillDamageShowType.USE_DEBUFF_PAGE1_AND_DAMAGEDATA_PAGE1:
+							case SkillDamageShowType.DebuffDamage:
 								debuffID = para1;
 								if (BaseData<int, BuffMainData>.Data.ContainsKey(debuffID))
 								{
@@ -179,7 +179,7 @@ namespace OBDATEC
 									damageInfo = string.Empty;
 								}
 								break;
-							case SkillDamageShowType.USE_DEBUFF_PAGE1_AND_DAMAGEDATA_PAGE1_2_3:
+							case SkillDamageShowType.SpEffectDamage:
 								minMainDamage = SkillDamage.MinMainDamage + (int)(TotalAttack * (SkillDamage.MinMainDamagePercent / denominator));
 								maxMainDamage = SkillDamage.MaxMainDamage + (int)(TotalAttack * (SkillDamage.MaxMainDamagePercent / denominator));
 								debuffID = para1;
@@ -196,7 +196,7 @@ namespace OBDATEC
 									damageInfo = string.Empty;
 								}
 								break;
-							case SkillDamageShowType.USE_DEBUFF_PAGE1:
+							case SkillDamageShowType.NonDamage:
 								debuffID = para1;
 								if (BaseData<int, BuffMainData>.Data.ContainsKey(debuffID))
 								{
@@ -209,7 +209,7 @@ namespace OBDATEC
 									damageInfo = string.Empty;
 								}
 								break;
-							case SkillDamageShowType.USE_OTHER_SKILLID_WITH_PARAM:
+							case SkillDamageShowType.OtherSkillDamage107:
 								int otherSkillID2 = para1;
 								if (BaseData<int, SkillDamageData>.Data.ContainsKey(otherSkillID2))
 								{
@@ -224,10 +224,10 @@ namespace OBDATEC
 									damageInfo = string.Empty;
 								}
 								break;
-							case SkillDamageShowType.USE_ANOTHER_WAY:
+							case SkillDamageShowType.General01:
 								damageInfo = string.Format(Localization.Get("C"+_skillID), para1, nonDefine, nonDefine, nonDefine, nonDefine);
 								break;
-							case SkillDamageShowType.HP_SP:
+							case SkillDamageShowType.General02:
 								damageInfo = string.Format(Localization.Get("C"+_skillID), para1, para2, nonDefine, nonDefine, nonDefine);
 								break;
 							default:

@@ -150,7 +150,7 @@ namespace OBDATEC
             // GetCareerType. EquipPos must exactly match an EquipPosType name or Enum.Parse
             // throws.
             var equip = BaseData<int, EquipData>.Data[_selectedUpgradeItemID];
-            var equips = BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos((EquipPosType)Enum.Parse(typeof(EquipPosType), equip.EquipPos));
+            var equips = BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos((EquipPosType)Enum.Parse(typeof(EquipPosType), equip.EquipPos.ToString()));
             ItemDataUtility.SetCombatAttrDiff(equips, _selectEquip, RaiseStatus);
         }
         private void OnBaseItemInfoTurnOn()

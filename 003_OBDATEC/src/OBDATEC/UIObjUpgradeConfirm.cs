@@ -112,7 +112,7 @@ public class UIObjUpgradeConfirm : UnityEngine.MonoBehaviour
     {
         if (!BasePlayerInfoMediator<ContainerMediator>.Instance.CanEquipLevelUp(_currentItem as Equip))
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.UpgradeNoNeed);
+            MessageManager.Instance.SendMessage(SystemMessageType.ArriveStrengthenMaximum);
         }
         else
         {
@@ -126,12 +126,12 @@ public class UIObjUpgradeConfirm : UnityEngine.MonoBehaviour
                 }
                 else
                 {
-                    MessageManager.Instance.SendMessage(SystemMessageType.UpgradeNoMoney);
+                    MessageManager.Instance.SendMessage(SystemMessageType.MoneyNotEnough);
                 }
             }
             else
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.UpgradeNoMaterial);
+                MessageManager.Instance.SendMessage(SystemMessageType.MeterialNotenough);
             }
         }  
       
@@ -141,7 +141,7 @@ public class UIObjUpgradeConfirm : UnityEngine.MonoBehaviour
     {
         if (!BasePlayerInfoMediator<ContainerMediator>.Instance.CanEquipLevelUp(_currentItem as Equip))
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.UpgradeNoNeed);
+            MessageManager.Instance.SendMessage(SystemMessageType.ArriveStrengthenMaximum);
         }
         else
         {
@@ -351,7 +351,7 @@ public class UIObjUpgradeConfirm : UnityEngine.MonoBehaviour
                         }
                     }
                     break;
-                case ItemType.Item:
+                case ItemType.UsableItem:
                     Item tempItem = (Item)_item;
                     // Stackable materials give EnhanceExp times the count, e.g. 50 × 3 = 150. The
                     // ID must exist in the table or the lookup throws.
@@ -359,7 +359,7 @@ public class UIObjUpgradeConfirm : UnityEngine.MonoBehaviour
                     long totalItemExp = itemExp * itemCount;
                     TotalExp += totalItemExp;
                     break;
-                case ItemType.UnUsableltem:
+                case ItemType.UnUsableItem:
                     UnUsableltem unusableItem = (UnUsableltem)_item;
                     long unusableitemExp = BaseData<int, UnUsableItemData>.Data[unusableItem.ItemID].EnhanceExp;
                     long unusabletotalItemExp = unusableitemExp * itemCount;

@@ -40,7 +40,7 @@ namespace OBDATEC
                 // The list component is added at runtime and configured for single selection of
                 // pet/decoration items.
                 EnhanceItemList = downloadedGameObject.AddComponent<UIObjEnhanceItemList>();
-                EnhanceItemList.ListFilterUIType = Common.FilterUIType.PET;
+                EnhanceItemList.ListFilterUIType = Common.FilterUIType.EnhanceSelectList;
                 EnhanceItemList.ListType = ItemFilterType.Decoration;
                 EnhanceItemList.CurPageType = PageType.BegPage;
                 EnhanceItemList.CurFilterClickType = FilterClickType.Single;

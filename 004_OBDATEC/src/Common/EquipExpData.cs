@@ -9,7 +9,7 @@ namespace OBDATEC.Common
     /// </summary>
     public class EquipExpData : BaseData<int, EquipExpData>
     {
-        public static Dictionary<byte, List<int>> DataDictExp = new Dictionary<byte, List<int>>();
+        public static Dictionary<byte, List<long>> DataDictExp = new Dictionary<byte, List<long>>();
 
         // * functions----------------------------------------------------------
         protected override void FileParser(Stream streamData)
@@ -25,9 +25,9 @@ namespace OBDATEC.Common
             byte quality = byte.Parse(data[0]);
             if (!DataDictExp.ContainsKey(quality))
             {
-                DataDictExp[quality] = new List<int>();
+                DataDictExp[quality] = new List<long>();
             }
-            DataDictExp[quality].Add(int.Parse(data[2]));
+            DataDictExp[quality].Add(long.Parse(data[2]));
             Data[quality * 1000 + int.Parse(data[1])] = newData;
         }
     }
