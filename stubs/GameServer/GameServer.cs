@@ -129,6 +129,7 @@ namespace GameServerStandIn
             Town.Register(this);
             Shops = Shops.Register(this);
             Skills = Skills.Register(this);
+            Growth.Register(this);
         }
 
         /// <summary>
@@ -145,6 +146,21 @@ namespace GameServerStandIn
         {
             Account account;
             return _accounts.TryGetValue(name, out account) ? account : null;
+        }
+
+        /// <summary>
+        /// The connection playing the role, or null.
+        /// </summary>
+        public Client FindClient(WBAvatarData role)
+        {
+            foreach (Client client in _clients.Values)
+            {
+                if (client.Role == role)
+                {
+                    return client;
+                }
+            }
+            return null;
         }
 
         public override void OnConnected(ServerConnection connection)

@@ -29,6 +29,9 @@ namespace GameServerStandIn
             public ItemType Type;
             public int Stack = 1;
             public long GetTime;
+            public int EnhanceLevel;
+            public int EnhanceExp;
+            public int ReforgeNum;
         }
 
         public class Bag
@@ -223,7 +226,7 @@ namespace GameServerStandIn
             SendItem(client, bag, pos);
         }
 
-        private static void SendItem(GameServer.Client client, Bag bag, int pos)
+        internal static void SendItem(GameServer.Client client, Bag bag, int pos)
         {
             client.SendPlayerRPC(PlayerInfoRPC.ItemAdd, BackPack, pos, Encode(bag, pos));
         }
@@ -251,6 +254,9 @@ namespace GameServerStandIn
                     }
                 }
                 json["EquipingPos"] = worn;
+                json["EnhanceLevel"] = item.EnhanceLevel;
+                json["EnhanceExp"] = item.EnhanceExp;
+                json["ReforgeNum"] = item.ReforgeNum;
             }
             else
             {

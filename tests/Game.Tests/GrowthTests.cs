@@ -12,16 +12,18 @@ using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
 using Zenlebex.Framework.ProtocolContract;
+using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// Skills from the town: the learn call the player sends as SkillMediator.SendLearnSkill does,
-    /// answered by the game-server stand-in from the skill-learn table, and the learned state the
-    /// skill pages read (SkillLearnInfo).
+    /// Skills and equipment growth from the town: the learn call the player sends as
+    /// SkillMediator.SendLearnSkill does and the enhance call ContainerMediator.SendStrengEquip
+    /// sends, answered by the game-server stand-in from the tables, and the learned state the skill
+    /// pages read (SkillLearnInfo).
     /// </summary>
     [Collection("Tables")]
-    public class SkillTests : IDisposable
+    public class GrowthTests : IDisposable
     {
         private const int Slash = 10000101;
         private const int Slash2 = 10000102;
@@ -31,9 +33,9 @@ namespace Game.Tests
         private readonly GameServer _server;
         private readonly List<int> _learned = new List<int>();
 
-        public SkillTests()
+        public GrowthTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "skill-test-" + Guid.NewGuid().ToString("N")));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "growth-test-" + Guid.NewGuid().ToString("N")));
             FrameLoop.Reset();
             _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
             _server = GameServer.Start(_address);
@@ -121,6 +123,50 @@ namespace Game.Tests
             // The derived skill needs only the first; the second level needs level 3 as well.
             Assert.Equal(new[] { Derived }, SkillLearnInfo.GetLearnableSkill(player));
             Assert.Contains(Slash2, SkillLearnInfo.LearnableSkills);
+        }
+
+        private const int Ring = 20010001;
+        private const int Stone = 20200001;
+
+        /// <summary>
+        /// The enhance call as ContainerMediator.SendStrengEquip sends it: the equip's slot, then
+        /// (slot, count) pairs of materials.
+        /// </summary>
+        private static void Enhance(PlayerInfo player, int equipPos, params int[] materials)
+        {
+            player.SendRPC((byte)PlayerInfoRPC.EnhanceEquip, equipPos, materials);
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void EnhancingTakesMaterialsAndMoneyAndRaisesTheLevel()
+        {
+            PlayerInfo player = EnterTown("smith");
+            player.SendRPCSendGMCommand("additem " + Ring);
+            player.SendRPCSendGMCommand("additem " + Stone + " 3");
+            FrameLoop.RunFrames(15);
+            WBAvatarData role = _server.FindAccount("smith").PlayingRole;
+            Inventory.Bag bag = _server.Items.BagOf(_server.FindClient(role));
+            Shops.Purse purse = _server.Shops.PurseOf(role);
+
+            // Two stones give 100 exp, which costs 100 money: too little money first.
+            _server.Shops.Grant(role, CoinType.GameCoin, 99);
+            Enhance(player, 0, 1, 2);
+            Assert.Equal(0, bag.Items[0].EnhanceLevel);
+            Assert.Equal(3, bag.Items[1].Stack);
+
+            _server.Shops.Grant(role, CoinType.GameCoin, 1);
+            Enhance(player, 0, 1, 2);
+            Assert.Equal(1, bag.Items[0].EnhanceLevel);
+            Assert.Equal(0, bag.Items[0].EnhanceExp);
+            Assert.Equal(1, bag.Items[1].Stack);
+            Assert.Equal(0, purse[CoinType.GameCoin]);
+
+            // Level 1 is the first recast's limit: no more enhancing until the equip is recast.
+            _server.Shops.Grant(role, CoinType.GameCoin, 100);
+            Enhance(player, 0, 1, 1);
+            Assert.Equal(1, bag.Items[0].EnhanceLevel);
+            Assert.Equal(1, bag.Items[1].Stack);
         }
 
         [Fact]
