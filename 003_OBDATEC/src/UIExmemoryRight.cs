@@ -113,10 +113,10 @@ public class UIExmemoryRight : UIObject
 		this._statusLabelDict = new Dictionary<string, int>();
 		// Values are indexes into PlayerStatus (HP 0, SP 1, attack 2, LDEF 3, DDEF 4), so it needs
 		// at least five labels.
-		this._statusLabelDict.Add(CharAttrMainDataIndex.HP.ToString(), 0);
-		this._statusLabelDict.Add(CharAttrMainDataIndex.SP.ToString(), 1);
-		this._statusLabelDict.Add(CharAttrMainDataIndex.LDEF.ToString(), 3);
-		this._statusLabelDict.Add(CharAttrMainDataIndex.DDEF.ToString(), 4);
+		this._statusLabelDict.Add(CharAttrMainDataIndex.HP_MAX.ToString(), 0);
+		this._statusLabelDict.Add(CharAttrMainDataIndex.SP_MAX.ToString(), 1);
+		this._statusLabelDict.Add(CharAttrMainDataIndex.DEF_LIGHT.ToString(), 3);
+		this._statusLabelDict.Add(CharAttrMainDataIndex.DEF_DARK.ToString(), 4);
 		this._statusLabelDict.Add(this.GetCareerATKString(), 2);
 		this._previousStatus = new Dictionary<string, int>();
 		foreach (string current in this._statusLabelDict.Keys)
@@ -128,14 +128,14 @@ public class UIExmemoryRight : UIObject
 	private string GetCareerATKString()
 	{
 		string result;
-		// Class 1 uses PATK; every other class uses MATK.
+		// Class 1 uses ATK_LIGHT; every other class uses ATK_DARK.
 		if (CurrentPlayer.PlayerClass == 1)
 		{
-			result = CharAttrMainDataIndex.PATK.ToString();
+			result = CharAttrMainDataIndex.ATK_LIGHT.ToString();
 		}
 		else
 		{
-			result = CharAttrMainDataIndex.MATK.ToString();
+			result = CharAttrMainDataIndex.ATK_DARK.ToString();
 		}
 		return result;
 	}
@@ -191,9 +191,9 @@ public class UIExmemoryRight : UIObject
 		this._abilityNameDict = new Dictionary<ExmemoryAbilityType, string>();
 		this._abilityNameDict.Add(ExmemoryAbilityType.HP, "HP");
 		this._abilityNameDict.Add(ExmemoryAbilityType.SP, "SP");
-		// PATK and MATK share one "ATK" label.
+		// LATK and DATK share one "ATK" label.
 		this._abilityNameDict.Add(ExmemoryAbilityType.LATK, "ATK");
-		this._abilityNameDict.Add(ExmemoryAbilityType.MATK, "ATK");
+		this._abilityNameDict.Add(ExmemoryAbilityType.DATK, "ATK");
 		this._abilityNameDict.Add(ExmemoryAbilityType.LDEF, "LDEF");
 		this._abilityNameDict.Add(ExmemoryAbilityType.DDEF, "DDEF");
 	}

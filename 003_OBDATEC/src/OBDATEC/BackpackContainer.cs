@@ -43,6 +43,22 @@ namespace OBDATEC
             return list;
         }
 
+        /// <summary>
+        /// The avatar items that go in the avatar position (main or sub-avatar).
+        /// </summary>
+        public ArrayList GetAvatarList(AvatarPosType posType)
+        {
+            ArrayList list = new ArrayList();
+            foreach (ItemBase item in _items.Values)
+            {
+                if (item is AvatarEquip && AvatarGroupData.GetAvatarPosType(item.ItemID) == (int)posType)
+                {
+                    list.Add(item);
+                }
+            }
+            return list;
+        }
+
         private static bool IsInFilter(ItemBase item, ItemFilterType filterType)
         {
             switch (filterType)

@@ -167,7 +167,7 @@ namespace OBDATEC
                 {
                     UIUtility.ObjectSetActive(_singlePageObject, true, this);
                     UIUtility.ObjectSetActive(_doublePageObject, false, this);
-                    _selectedItemBase = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(BasePlayerInfoMediator<ContainerMediator>.CONTAINER_NAME_BACKPACK, _currentItemPos);
+                    _selectedItemBase = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, _currentItemPos);
                     BaseDataSetUp();
                     TurnOn();
                 }
@@ -175,7 +175,7 @@ namespace OBDATEC
                 {
                     UIUtility.ObjectSetActive(_singlePageObject, false, this);
                     UIUtility.ObjectSetActive(_doublePageObject, true, this);
-                    _selectedItemBase = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(BasePlayerInfoMediator<ContainerMediator>.CONTAINER_NAME_BACKPACK, _currentItemPos);
+                    _selectedItemBase = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, _currentItemPos);
                     BaseDataSetUp();
                     TurnOn();
                 }
@@ -272,7 +272,7 @@ namespace OBDATEC
             _currentPlayerInfo = MainPlayerInfoComponent.Current.Info as PlayerInfo;
             if (BasePlayerInfoMediator<MainUIMediator>.Instance.SelectedSlotSubAvatarItemPos.ItemPos != -1)
             {
-                _equipedItemBase = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(BasePlayerInfoMediator<ContainerMediator>.CONTAINER_NAME_BACKPACK, BasePlayerInfoMediator<MainUIMediator>.Instance.SelectedSlotSubAvatarItemPos.ItemPos);
+                _equipedItemBase = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, BasePlayerInfoMediator<MainUIMediator>.Instance.SelectedSlotSubAvatarItemPos.ItemPos);
                 _currentPlayerInfo = MainPlayerInfoComponent.Current.Info as PlayerInfo;
                 SetUpEquipPage(_equipedItemBase);
                 SetUpSelectPage(_selectedItemBase);
@@ -408,7 +408,7 @@ namespace OBDATEC
         {
             if(BasePlayerInfoMediator<MainUIMediator>.Instance.SelectedSlotSubAvatarItemPos.ItemPos != -1)
             {
-                _selectedItemBase = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(BasePlayerInfoMediator<ContainerMediator>.CONTAINER_NAME_BACKPACK, BasePlayerInfoMediator<MainUIMediator>.Instance.SelectedSlotSubAvatarItemPos.ItemPos);
+                _selectedItemBase = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, BasePlayerInfoMediator<MainUIMediator>.Instance.SelectedSlotSubAvatarItemPos.ItemPos);
             }
 
             BasePlayerInfoMediator<MainUIMediator>.Instance.SelectedSlotSubAvatarItemPos.ItemPos = itemPos;

@@ -6,6 +6,7 @@ namespace OBDATEC
     using OBDATEC.ClientPlugin;
     using System.Linq;
     using OBDATEC.Protocol;
+    using OBDATEC.Common;
 
     /// <summary>
     /// Shows each stat's base value for the player's class and level, and the difference to the

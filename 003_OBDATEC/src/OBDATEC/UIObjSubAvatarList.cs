@@ -32,11 +32,11 @@ namespace OBDATEC
             // Head has no list of its own here, so Hair pieces are shown for it.
             if (BasePlayerInfoMediator<MainUIMediator>.Instance.SelectObject.ToString() != "Head")
             {
-                CastArrayListToItemBase(BackPack.GetSubAvatarList((Common.AvatarPosType)Common.AvatarDataType.MapKeyToPosType[BasePlayerInfoMediator<MainUIMediator>.Instance.SelectObject.ToString()]));
+                CastArrayListToItemBase(BackPack.GetAvatarList((Common.AvatarPosType)Common.AvatarDataType.MapKeyToPosType[BasePlayerInfoMediator<MainUIMediator>.Instance.SelectObject.ToString()]));
             }
             else
             {
-                CastArrayListToItemBase(BackPack.GetSubAvatarList((Common.AvatarPosType)Common.AvatarDataType.MapKeyToPosType["Hair"]));
+                CastArrayListToItemBase(BackPack.GetAvatarList((Common.AvatarPosType)Common.AvatarDataType.MapKeyToPosType["Hair"]));
             }
 
             RefreshInfiniteList(GetFilterItemDataList(ItemSortUtility.GetSortedItemData(ItemFilter.CurFilterType, _backPackList, CurPageType), _behaviorList, _filterItemList));
