@@ -228,6 +228,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SavedQualityOptionReplacesTheCurrentLevelOnDetect()
+        {
+            int level = QualitySettings.GetQualityLevel();
+            int saved = level == 1 ? 2 : 1;
+            PlayerPrefs.SetInt("USER_QUALITY_OPTION", saved);
+            new GameObject("Quality").AddComponent<QualityManager>().DetectQuality();
+            Assert.Equal(saved, QualitySettings.GetQualityLevel());
+            QualitySettings.SetQualityLevel(level);
+            PlayerPrefs.DeleteKey("USER_QUALITY_OPTION");
+        }
+
+        [Fact]
         public void NewsWebViewLoadsNothingOffMobileButStillTurnsOnAndOff()
         {
             GameObject news = new GameObject("News");
