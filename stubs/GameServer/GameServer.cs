@@ -104,6 +104,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Shops Shops;
 
+        /// <summary>
+        /// The quest parties and raids (Battle.cs).
+        /// </summary>
+        public readonly Battle Battle;
+
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
         private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();
@@ -123,6 +128,7 @@ namespace GameServerStandIn
             Items = Inventory.Register(this);
             Town.Register(this);
             Shops = Shops.Register(this);
+            Battle = Battle.Register(this);
         }
 
         /// <summary>

@@ -1,0 +1,62 @@
+using System;
+using OBDATEC.Protocol.EntityBase;
+using UnityEngine;
+
+namespace OBDATEC.ClientPlugin
+{
+    /// <summary>
+    /// The player's quest party (match) as the server's answers leave it: its members and their
+    /// ready flags, kept under the player's name ("&lt;name&gt;MatchData") so that the party screens
+    /// can rebuild it after a scene change.
+    /// </summary>
+    public partial class PlayerInfo
+    {
+        /// <summary>
+        /// The party the player is in; null when none.
+        /// </summary>
+        public global::Protocol.MatchData CurMatchData { get; set; }
+
+        private void SetMatchHandlers()
+        {
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.GetMatchedMembers, OnMatchedMembers);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MatchedMemberSetReady, OnMatchedMemberSetReady);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MatchDataClear, OnMatchDataClear);
+        }
+
+        /// <summary>
+        /// The party's members, captain first.
+        /// </summary>
+        private void OnMatchedMembers(long[] args, string matchData)
+        {
+            int questID = 0;
+            Guid guid = Guid.Empty;
+            CurMatchData = global::Protocol.MatchData.Decode(matchData, ref questID, ref guid);
+            PlayerPrefs.SetString(PlayerName + "MatchData", matchData);
+        }
+
+        /// <summary>
+        /// A member's ready flag (1 ready, else not ready) with the member's name.
+        /// </summary>
+        private void OnMatchedMemberSetReady(long[] args, string memberName)
+        {
+            if (CurMatchData == null || args == null || args.Length == 0)
+            {
+                return;
+            }
+            global::Protocol.MatchMemberData member = CurMatchData.MemberList.Find(m => m.PlayerName == memberName);
+            if (member != null)
+            {
+                member.IsReady = args[0] == 1;
+            }
+        }
+
+        /// <summary>
+        /// The player has left the party (or was kicked).
+        /// </summary>
+        private void OnMatchDataClear(long[] args, string jsonData)
+        {
+            CurMatchData = null;
+            PlayerPrefs.SetString(PlayerName + "MatchData", string.Empty);
+        }
+    }
+}

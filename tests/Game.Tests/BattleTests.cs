@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using LitJson;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Quest parties (J03): the party screens' calls as PlayerInfo sends them, answered by the
+    /// game-server stand-in and kept by the player's CurMatchData.
+    /// </summary>
+    [Collection("Tables")]
+    public class BattleTests : IDisposable
+    {
+        private const int PartyQuest = 40101001;
+        private const int SoloQuest = 40101000;
+        private readonly string _address;
+        private readonly GameServer _server;
+
+        public BattleTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// Logs in, makes a role and enters the town as the login and role screens do.
+        /// </summary>
+        private static PlayerInfo EnterTown(string account)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            Assert.NotNull(Services.View.MainPlayer);
+            return Services.View.MainPlayer;
+        }
+
+        /// <summary>
+        /// What UIMissionElement.AcceptQuest sends.
+        /// </summary>
+        private static void Accept(PlayerInfo player, int quest, int isAutoParty, string matchID)
+        {
+            JsonData json = new JsonData();
+            json["SceneMainID"] = quest;
+            json["IsAutoParty"] = isAutoParty;
+            json["MatchID"] = matchID;
+            json["MissionElementID"] = -1;
+            player.SendRPCQuest(new long[] { (long)MissionStateIndex.AcceptQuest }, json.ToJson());
+            FrameLoop.RunFrames(15);
+        }
+
+        private static string Answer(PlayerInfo player, PlayerInfoRPC_MiscAck code, Action send)
+        {
+            string text = null;
+            player.SetMiscAckHandler(code, (args, json) => text = json);
+            send();
+            FrameLoop.RunFrames(15);
+            return text;
+        }
+
+        [Fact]
+        public void PartyQuestMakesAMatchTheListShowsAndLeavingClearsIt()
+        {
+            PlayerInfo player = EnterTown("captain");
+            Accept(player, PartyQuest, 1, string.Empty);
+            Assert.Equal("captain", player.CurMatchData.CaptainData.PlayerName);
+            Assert.False(player.CurMatchData.CaptainData.IsReady);
+
+            player.SendRPCSetMatchReady(MatchReadyState.Ready, string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.True(player.CurMatchData.MemberList[0].IsReady);
+
+            // The party screen's list of open parties, read as UIMissionPartyController and
+            // UIMissionPartyBehavior read it.
+            string list = Answer(player, PlayerInfoRPC_MiscAck.OnGetMatchData,
+                () => player.SendRPCToGetQuestPartyList(MissionStateIndex.GetMatchList, new List<int> { PartyQuest }, string.Empty));
+            List<Dictionary<string, object>> parties = ListOfDictCodec.Decode(NormalDictCodec.Decode(list)[PartyQuest.ToString()].ToString());
+            Assert.Single(parties);
+            int quest = 0;
+            Guid guid = Guid.Empty;
+            global::Protocol.MatchData listed = global::Protocol.MatchData.Decode(parties[0]["MemberList"].ToString(), ref quest, ref guid);
+            Assert.Equal(PartyQuest, quest);
+            Assert.Equal(parties[0]["ID"], guid.ToString());
+            Assert.True(listed.CaptainData.IsReady);
+
+            player.SendRPCTeam(new long[] { (long)TeamCmdIndex.LeaveTeam }, string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.Null(player.CurMatchData);
+            Assert.Empty(_server.Battle.Matches);
+            Assert.Equal(string.Empty, PlayerPrefs.GetString("captainMatchData"));
+        }
+
+        [Fact]
+        public void JoiningAFullOrUnknownPartyIsRefused()
+        {
+            PlayerInfo player = EnterTown("loner");
+            Accept(player, SoloQuest, 1, string.Empty);
+            string full = _server.Battle.Matches[0].ID.ToString();
+            Assert.NotNull(Answer(player, PlayerInfoRPC_MiscAck.JoinMatchFailed, () => Accept(player, SoloQuest, 2, full)));
+            Assert.NotNull(Answer(player, PlayerInfoRPC_MiscAck.JoinMatchFailed, () => Accept(player, PartyQuest, 2, Guid.NewGuid().ToString())));
+            Assert.Single(_server.Battle.Matches[0].Members);
+        }
+
+        [Fact]
+        public void RaidBossHpComesBackAsTheServerKeepsIt()
+        {
+            PlayerInfo player = EnterTown("raider");
+            _server.Battle.RaidBosses[PartyQuest] = new long[] { 1200, 5000 };
+            long[] hp = null;
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.PlayerGetValue, (args, key) => hp = key == Battle.RaidBossHpKey ? args : null);
+            player.SendRPCGetRaidBossHp(PartyQuest);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new long[] { 1200, 5000 }, hp);
+        }
+    }
+}
