@@ -1,6 +1,4 @@
-using Zenlebex.Contract;
 using Zenlebex.Framework;
-using Zenlebex.Framework.Data;
 using Zenlebex.Framework.Logging;
 using Zenlebex.WB;
 using UnityEngine;

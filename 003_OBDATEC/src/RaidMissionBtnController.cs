@@ -32,7 +32,7 @@ public class RaidMissionBtnController : MonoBehaviour
     public void SetupTitle(int sceneMainID)
     {
         // The returned value is treated as seconds until the end.
-        int timeLeft = CalendarComponent.Instance.ActivityRunningLeftTime((int)ActivityType.RaidBoss, sceneMainID);
+        int timeLeft = CalendarComponent.Instance.ActivityRunningLeftTime((int)CalendarType.Raid, sceneMainID);
         timeLeftSec = System.DateTime.Now.AddSeconds(timeLeft);
     }
 
@@ -41,7 +41,7 @@ public class RaidMissionBtnController : MonoBehaviour
     /// </summary>
     public void SetupAllInfo(int sceneMainID)
     {
-        int timeLeft = CalendarComponent.Instance.ActivityRunningLeftTime((int)ActivityType.RaidBoss, sceneMainID);
+        int timeLeft = CalendarComponent.Instance.ActivityRunningLeftTime((int)CalendarType.Raid, sceneMainID);
         timeLeftSec = System.DateTime.Now.AddSeconds(timeLeft);
 
         if (!OBDATEC.Common.BaseData<int, OBDATEC.Common.SceneMain>.Data.ContainsKey(sceneMainID))

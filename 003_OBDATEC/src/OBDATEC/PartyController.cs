@@ -1,4 +1,3 @@
-using Engine.Utility;
 using Zenlebex.Framework.Logging;
 using LitJson;
 using Protocol;

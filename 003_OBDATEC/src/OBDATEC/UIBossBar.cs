@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenlebex.Framework;
-using OBDATEC.ClientPlugin.CombatData;
 using Zenlebex.Framework.Logging;
 
 namespace OBDATEC

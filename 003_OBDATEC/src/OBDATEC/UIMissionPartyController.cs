@@ -255,7 +255,7 @@ namespace OBDATEC
             QuestCheckedBtn.gameObject.SetActive(false);
             PartyDecisionButton.gameObject.SetActive(false);
 
-            _curInfo.SendRPCToGetQuestPartyList(MissionStateIndex.MissionCarryoutController, _curCanCreateQuestList, GetEmptyJsonData());
+            _curInfo.SendRPCToGetQuestPartyList(MissionStateIndex.GetMatchList, _curCanCreateQuestList, GetEmptyJsonData());
         }
         /// <summary>
         /// 重新整理任務隊伍資訊
@@ -268,7 +268,7 @@ namespace OBDATEC
             UIAnimationPlayer.Instance.SetFinishCallBack(UIAnimationPlayer.UIAnimationType.AnimationUI_Loading, OnAnimationFinished);
             UIAnimationPlayer.Instance.SetDelatFinishTime(UIAnimationPlayer.UIAnimationType.AnimationUI_Loading, _animationDuration);
             UIAnimationPlayer.Instance.PlayAnimation("AnimationUI_ClassLoading", UIAnimationPlayer.UIAnimationType.AnimationUI_Loading);
-            _curInfo.SendRPCToGetQuestPartyList(MissionStateIndex.MissionCarryoutController, _curCanCreateQuestList, GetEmptyJsonData());
+            _curInfo.SendRPCToGetQuestPartyList(MissionStateIndex.GetMatchList, _curCanCreateQuestList, GetEmptyJsonData());
         }
         /// <summary>
         /// 點選隊伍的決定出擊
@@ -512,7 +512,7 @@ namespace OBDATEC
             }
             string str = PlayerPrefs.GetString(_curInfo.PlayerName + "MatchData");
             // Decode also fills _curQuestID and _curQuestGuid.
-            MatchData matchData = MatchData.Decode(str, out _curQuestID, out _curQuestGuid);
+            MatchData matchData = MatchData.Decode(str, ref _curQuestID, ref _curQuestGuid);
             SceneMain sceneMainData = BaseData<int, SceneMain>.Data[questId];
 
             // The panel opens only when the saved scene belongs to this element's group. The tab

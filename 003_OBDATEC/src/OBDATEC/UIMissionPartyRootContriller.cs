@@ -5,7 +5,6 @@ using TouchScript.Layers;
 using UnityEngine;
 using System.Runtime.InteropServices;
 
-using Dependence;
 using Protocol;
 using Zenlebex.WB;
 using OBDATEC.Protocol;
@@ -327,7 +326,7 @@ namespace OBDATEC
                 {
                     // Reads the player info fresh instead of relying on _curInfo.
                     _curInfo = MainPlayerInfoComponent.Current.Info as OBDATEC.ClientPlugin.PlayerInfo;
-                    _curInfo.SendRPCQuest(new long[1] { (long)QuestUpdateAction.QU_QuestPreFinished }, rewardData);
+                    _curInfo.SendRPCQuest(new long[1] { (long)MissionStateIndex.AssignBonus }, rewardData);
                     return;
                 }
             }
@@ -773,7 +772,7 @@ namespace OBDATEC
                     if(CheckAndSetCurrentPlayerInfoInstance())
                     {
                         QuestFinishedLabel.gameObject.SetActive(false);
-                        _curInfo.SendRPCQuest(new long[1] { (long)QuestUpdateAction.QU_QuestPreFinished }, _curQuestRewardData);
+                        _curInfo.SendRPCQuest(new long[1] { (long)MissionStateIndex.AssignBonus }, _curQuestRewardData);
                     }
                 }
             }
@@ -927,7 +926,7 @@ namespace OBDATEC
             // Requires player info. When it is missing, an error is logged and nothing is sent.
             if(result && CheckAndSetCurrentPlayerInfoInstance(true))
             {
-                _curInfo.SendRPCQuest(new long[1] { (long)QuestUpdateAction.QU_QuestPreFinished }, _curQuestRewardData);
+                _curInfo.SendRPCQuest(new long[1] { (long)MissionStateIndex.AssignBonus }, _curQuestRewardData);
             }
         }
 
@@ -959,7 +958,7 @@ namespace OBDATEC
                 // Sends {"PlayerName": name}; captains and members use the same request.
                 var json = new LitJson.JsonData();
                 json["PlayerName"] = _curInfo.PlayerName;
-                _curInfo.SendRPCTeam(new long[] { (long)TeamUpdateAction.TU_AskForLeaveTeam }, json.ToJson());
+                _curInfo.SendRPCTeam(new long[] { (long)TeamCmdIndex.LeaveTeam }, json.ToJson());
             }
         }
 

@@ -1,13 +1,11 @@
 #region using
 
 using Zenlebex.Framework;
-using Zenlebex.Framework.PhotonClientUtility.Unity3D.ConstValues;
 using Zenlebex.Framework.ProtocolContract;
 using System;
 using UnityEngine;
 using OBDATEC;
 using OBDATEC.Common;
-using MessageBoxEventMediator = WB.LobbyServerContract.MessageBoxEventMediator;
 #endregion
 
 namespace Zenlebex.WB
