@@ -433,7 +433,7 @@ public class CDButton : UIButton
 		// silently.
 		if (!_isSpEnough)
 		{
-			MessageManager.Instance.SendMessage(SystemMessageType.SkillNotEnough);
+			MessageManager.Instance.SendMessage(SystemMessageType.SPNotEnough);
 			return;
 		}
 		if (_isCD)

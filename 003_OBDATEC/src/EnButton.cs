@@ -118,7 +118,7 @@ public class EnButton : UIButton
 
         // The main city scene disables the button: the fill stays at 0 and clicks are ignored.
         _schoolEnable = true;
-        if (Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.MainCity)
+        if (Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.Classroom)
         {
             _schoolEnable = false;
         }

@@ -179,7 +179,7 @@ namespace OBDATEC
         /// </summary>
         public void SetUpMatchData(string matchData)
         {
-            if (Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.IndoorScene)
+            if (Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Classroom)
             {
                 _currentMatchDataString = matchData;
 

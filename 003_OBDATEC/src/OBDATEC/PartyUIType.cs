@@ -6,6 +6,7 @@ namespace OBDATEC
     public enum PartyUIType
     {
         Team,
-        AutoParty
+        AutoParty,
+        Invalid
     }
 }

@@ -305,7 +305,7 @@ namespace OBDATEC
         private IEnumerator Play(GameObject animator, SaviorTweenerCounter counter, GameObject startEffect, Action callback)
         {
             startEffect.SetActive(true);
-            yield return new WaitForSeconds(BaseData<string, Constant>.Data[_startEffectID].Value16);
+            yield return new WaitForSeconds(float.Parse(BaseData<string, Constant>.Data[_startEffectID].Value16, System.Globalization.CultureInfo.InvariantCulture));
             animator.SetActive(true);
             counter.SetCallback(callback);
             counter.SetDisappearTime(_animationLength);

@@ -26,7 +26,7 @@ namespace OBDATEC
 
         #region Public method
 
-        public void SetLableAndPlay(string text, bool playTween, bool labelEndState)
+        public void SetLableAndPlay(string text, bool playTween, bool labelEndState = true)
         {
             UIUtility.SetLabelText(_tweenLabel, text);
             if (playTween && !_isPlayingTween)
@@ -49,7 +49,7 @@ namespace OBDATEC
             }
         }
         
-        public void Play(bool playTween, bool labelEndState)
+        public void Play(bool playTween, bool labelEndState = true)
         {
             SetLableAndPlay(_tweenLabel.text, playTween, labelEndState);
         }

@@ -165,7 +165,7 @@ namespace OBDATEC
             // passes. Relies on _curSceneMain having been set by a party cell click.
             if(BasePlayerInfoMediator<MainUIMediator>.Instance.AP < (MainPlayerInfoComponent.Current.Info as ClientPlugin.PlayerInfo).GetConsumeAP(_curSceneMain.ID))
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.HaveNoAp);
+                MessageManager.Instance.SendMessage(SystemMessageType.APNotEnough);
                 return;
             }
             // The answer comes back in OnSelectJoinInstance. MemberList[0] is taken in received

@@ -9,6 +9,7 @@ using Protocol;
 using Zenlebex.WB;
 using OBDATEC.Protocol;
 using OBDATEC.Common;
+using OBDATEC.Protocol.EntityBase;
 
 namespace OBDATEC
 {
@@ -650,7 +651,7 @@ namespace OBDATEC
         {
             // Rebuilds the party from the match data saved in PlayerPrefs. This happens only in
             // the Game scene and only if the saved string is not empty; isVisible is not read.
-            if(Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Game
+            if(Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Classroom
                 && PlayerPrefs.HasKey(_curInfo.PlayerName + "MatchData"))
             {
                 string data = PlayerPrefs.GetString(_curInfo.PlayerName + "MatchData");
@@ -823,7 +824,7 @@ namespace OBDATEC
                     // start.
                     IfClientHasQuestDataThenShowQuestMemberUI(isVisible);
                 }
-                else if(Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Game
+                else if(Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Classroom
                     && isVisible
                     && !_isOnMatchStart)
                 {

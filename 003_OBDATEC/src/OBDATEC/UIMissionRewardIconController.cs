@@ -31,7 +31,7 @@ namespace OBDATEC
                 IconSprite.spriteName = iconData.IconID;
 
                 if(IconDisplayer != null)
-                    IconDisplayer.Show (Localization.Get("N" + ItemID.ToString ()), ItemCount.ToString());
+                    IconDisplayer.Show (new string[] { Localization.Get("N" + ItemID.ToString ()), ItemCount.ToString() });
 
                 if(UIButton != null)
                     UIButton.SetButtonIndexAndExecuteType (ItemIndex, ItemID);

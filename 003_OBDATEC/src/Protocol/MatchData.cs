@@ -14,12 +14,9 @@ namespace Protocol
         public List<MatchMemberData> MemberList = new List<MatchMemberData>();
 
         /// <summary>
-        /// The captain: the first member, or null while the party is empty.
+        /// The captain: Decode makes it the first member (null while the party is empty).
         /// </summary>
-        public MatchMemberData CaptainData
-        {
-            get { return MemberList.Count > 0 ? MemberList[0] : null; }
-        }
+        public MatchMemberData CaptainData;
 
         /// <summary>
         /// Reads a match text; sets questID and guid to the match's quest and Guid when the text
@@ -61,6 +58,7 @@ namespace Protocol
                     match.MemberList.Add(member);
                 }
             }
+            match.CaptainData = match.MemberList.Count > 0 ? match.MemberList[0] : null;
             return match;
         }
     }
