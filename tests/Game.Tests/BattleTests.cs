@@ -32,6 +32,9 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N")));
             FrameLoop.Reset();
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
             _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
             _server = GameServer.Start(_address);
             GameScenes.Register();
