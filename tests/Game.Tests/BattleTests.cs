@@ -35,6 +35,9 @@ namespace Game.Tests
             DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
             BaseData.RegisterLoader(new ClientFileLoaderFromResource());
             DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            // QuestUtilityTests points the scene table at its own file and leaves it so.
+            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
+            BaseData<int, SceneMain>.Load();
             _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
             _server = GameServer.Start(_address);
             GameScenes.Register();
