@@ -34,6 +34,11 @@ namespace OBDATEC.ClientPlugin
                 case "VersionResult":
                     AvatarHelper.Instance.VersionResult = (int)args[0];
                     break;
+                case "RaidBossHp":
+                    AvatarHelper.Instance.RaidBossHp = (int)args[0];
+                    AvatarHelper.Instance.RaidBossHpMax = args.Length > 1 ? (int)args[1] : 0;
+                    BasePlayerInfoMediator<MainUIMediator>.Instance.OnRaidBossHPUpdate(AvatarHelper.Instance.RaidBossHp, AvatarHelper.Instance.RaidBossHpMax);
+                    break;
             }
         }
     }
