@@ -123,6 +123,9 @@ namespace Game.Tests
         public void PartyQuestMakesAMatchTheListShowsAndLeavingClearsIt()
         {
             PlayerInfo player = EnterTown("captain");
+            // UIMissionElement.AcceptQuest marks the quest played for the main player, then sends.
+            PlayedListUtility.AddSceneToPlayedList(PartyQuest, string.Empty);
+            Assert.Equal(PartyQuest + ",", PlayerPrefs.GetString("captain_PlayedList"));
             Accept(player, PartyQuest, 1, string.Empty);
             Assert.Equal("captain", player.CurMatchData.CaptainData.PlayerName);
             Assert.False(player.CurMatchData.CaptainData.IsReady);
