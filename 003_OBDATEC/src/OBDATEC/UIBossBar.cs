@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenlebex.Framework;
+
 using Zenlebex.Framework.Logging;
 
 namespace OBDATEC

@@ -3,11 +3,12 @@ using UnityEngine;
 namespace OBDATEC
 {
     /// <summary>
-    /// A filled bar (the boss's HP): shown with its fill rate, hidden, or refilled.
+    /// A boss's head-bar fill (UIBossBar): its filled sprites show the HP rate, shown with TurnOn
+    /// and hidden with TurnOff.
     /// </summary>
     public class UIFilledSpriteController : MonoBehaviour
     {
-        public UISprite FilledSprite;
+        public UISprite[] FilledSprites = new UISprite[0];
 
         public void TurnOn(float rate)
         {
@@ -22,7 +23,11 @@ namespace OBDATEC
 
         public void SetFilledAmount(float rate)
         {
-            FilledSprite.fillAmount = Mathf.Clamp01(rate);
+            foreach (UISprite sprite in FilledSprites)
+            {
+                if (sprite != null)
+                    sprite.fillAmount = Mathf.Clamp01(rate);
+            }
         }
     }
 }

@@ -3,12 +3,12 @@ using UnityEngine;
 namespace Zenlebex.WB
 {
     /// <summary>
-    /// The mission target "finish within the time": the seconds left as minutes and seconds,
-    /// updated each second by UIMissionInformation's count-down.
+    /// The mission target "time left": the seconds in CountLabels, least significant digit
+    /// first. SetTime shows it once; ChangeTime takes each tick of the mission's countdown.
     /// </summary>
     public class MissionTargetTimeController : BaseMissionTargetController
     {
-        public UILabel TimeLabel;
+        public UILabel[] CountLabels;
 
         public void SetTime(int second)
         {
@@ -18,13 +18,9 @@ namespace Zenlebex.WB
             this.NumTweenPlay(true);
         }
 
-        /// <summary>
-        /// Shows the seconds left as "m:ss"; a count-down past zero shows 0:00.
-        /// </summary>
         public void ChangeTime(int second)
         {
-            second = Mathf.Max(second, 0);
-            this.TimeLabel.text = (second / 60) + ":" + (second % 60).ToString("00");
+            this.setLableNum(Mathf.Max(second, 0), this.CountLabels);
         }
     }
 }

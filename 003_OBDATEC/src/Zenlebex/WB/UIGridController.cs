@@ -1,45 +1,17 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Zenlebex.WB
 {
     /// <summary>
-    /// A list of buttons laid out by a UIGrid (the mission screen's chapters): each button is a
-    /// copy of a prefab named by the caller, with its label and its click handler.
+    /// The buttons of a grid (the quest list's chapters).
     /// </summary>
-    public class UIGridController : MonoBehaviour
+    public class UIGridController : UIButtonListController
     {
         public UIGrid Grid;
 
-        private readonly List<GameObject> _buttons = new List<GameObject>();
+        protected override GameObject Container { get { return Grid.gameObject; } }
 
-        public GameObject AddButton(GameObject prefab, UIEventListener.VoidDelegate onClick, string name, string text)
-        {
-            GameObject button = NGUITools.AddChild(Grid.gameObject, prefab);
-            button.name = name;
-            UILabel label = button.GetComponentInChildren<UILabel>();
-            if (label != null)
-            {
-                label.text = text;
-            }
-            if (onClick != null)
-            {
-                UIEventListener.Get(button).onClick = onClick;
-            }
-            _buttons.Add(button);
-            return button;
-        }
-
-        public void ClearButton()
-        {
-            foreach (GameObject button in _buttons)
-            {
-                Object.Destroy(button);
-            }
-            _buttons.Clear();
-        }
-
-        public void Reposition()
+        public override void Reposition()
         {
             Grid.Reposition();
         }
