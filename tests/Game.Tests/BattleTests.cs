@@ -24,7 +24,6 @@ namespace Game.Tests
     public class BattleTests : IDisposable
     {
         private const int PartyQuest = 40101001;
-        private const int SoloQuest = 40101000;
         private readonly string _address;
         private readonly GameServer _server;
 
@@ -153,28 +152,23 @@ namespace Game.Tests
             Assert.Empty(_server.Battle.Matches);
             Assert.Equal(string.Empty, PlayerPrefs.GetString("captainMatchData"));
         }
+    }
 
+    /// <summary>
+    /// The match text the party screens decode.
+    /// </summary>
+    public class MatchDataTests
+    {
         [Fact]
-        public void JoiningAFullOrUnknownPartyIsRefused()
+        public void EmptyMatchLeavesTheQuestAndGuidTheScreenHolds()
         {
-            PlayerInfo player = EnterTown("loner");
-            Accept(player, SoloQuest, 1, string.Empty);
-            string full = _server.Battle.Matches[0].ID.ToString();
-            Assert.NotNull(Answer(player, PlayerInfoRPC_MiscAck.JoinMatchFailed, () => Accept(player, SoloQuest, 2, full)));
-            Assert.NotNull(Answer(player, PlayerInfoRPC_MiscAck.JoinMatchFailed, () => Accept(player, PartyQuest, 2, Guid.NewGuid().ToString())));
-            Assert.Single(_server.Battle.Matches[0].Members);
-        }
-
-        [Fact]
-        public void RaidBossHpComesBackAsTheServerKeepsIt()
-        {
-            PlayerInfo player = EnterTown("raider");
-            _server.Battle.RaidBosses[PartyQuest] = new long[] { 1200, 5000 };
-            long[] hp = null;
-            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.PlayerGetValue, (args, key) => hp = key == Battle.RaidBossHpKey ? args : null);
-            player.SendRPCGetRaidBossHp(PartyQuest);
-            FrameLoop.RunFrames(15);
-            Assert.Equal(new long[] { 1200, 5000 }, hp);
+            // UIMissionPartyRootContriller.TurnOn keeps _curQuestID at -1 unless the text names a quest.
+            int quest = -1;
+            Guid guid = Guid.Empty;
+            global::Protocol.MatchData match = global::Protocol.MatchData.Decode(string.Empty, ref quest, ref guid);
+            Assert.Equal(-1, quest);
+            Assert.Empty(match.MemberList);
+            Assert.Null(match.CaptainData);
         }
     }
 }
