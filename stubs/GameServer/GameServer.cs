@@ -109,6 +109,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Battle Battle;
 
+        /// <summary>
+        /// The roles' skills and slots (Skills.cs).
+        /// </summary>
+        public readonly Skills Skills;
+
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
         private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();
@@ -129,6 +134,8 @@ namespace GameServerStandIn
             Town.Register(this);
             Shops = Shops.Register(this);
             Battle = Battle.Register(this);
+            Skills = Skills.Register(this);
+            Growth.Register(this);
         }
 
         /// <summary>
@@ -145,6 +152,21 @@ namespace GameServerStandIn
         {
             Account account;
             return _accounts.TryGetValue(name, out account) ? account : null;
+        }
+
+        /// <summary>
+        /// The connection playing the role, or null.
+        /// </summary>
+        public Client FindClient(WBAvatarData role)
+        {
+            foreach (Client client in _clients.Values)
+            {
+                if (client.Role == role)
+                {
+                    return client;
+                }
+            }
+            return null;
         }
 
         public override void OnConnected(ServerConnection connection)
