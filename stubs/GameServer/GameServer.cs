@@ -110,6 +110,11 @@ namespace GameServerStandIn
         public readonly Status Status;
 
         /// <summary>
+        /// The quest parties and raids (Battle.cs).
+        /// </summary>
+        public readonly Battle Battle;
+
+        /// <summary>
         /// The roles' skills and slots (Skills.cs).
         /// </summary>
         public readonly Skills Skills;
@@ -134,6 +139,7 @@ namespace GameServerStandIn
             Town.Register(this);
             Shops = Shops.Register(this);
             Status = Status.Register(this);
+            Battle = Battle.Register(this);
             Skills = Skills.Register(this);
             Growth.Register(this);
         }
