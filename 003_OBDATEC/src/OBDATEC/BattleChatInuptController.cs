@@ -68,7 +68,7 @@ namespace OBDATEC
         {
             _isNormalInputOn = true;
             _normalInputTweener.SetOnFinishedEvent(() => {});
-            _normalInputTweener.PlayTweeners();
+            _normalInputTweener.PlayTweeners(true);
             
             if (_isWhisperInputOn)
             {
@@ -98,7 +98,7 @@ namespace OBDATEC
             if (_isNormalInputOn)
             {
                 _whisperInputTweener.SetOnFinishedEvent(() => {});
-                _whisperInputTweener.PlayTweeners();
+                _whisperInputTweener.PlayTweeners(true);
                 ChatUtility.TurnWidgets(_whisperInputTweener.gameObject, true);
             }
         }

@@ -113,7 +113,7 @@ namespace OBDATEC
             _sideBannerTweenController.PlayTweeners(false);
             _isSideBannerShow = false;
 
-            if (info.TargetChannel == OBDATEC.Protocol.EntityBase.ChatChannel.Talk)
+            if (info.TargetChannel == OBDATEC.Protocol.EntityBase.ChatChannel.SecretFrom)
             {
                 SetWhisperChange(true);
                 ChatUtility.TurnWidgets(_whisperTargetObject, true);
@@ -288,8 +288,8 @@ namespace OBDATEC
                 string str = string.Empty;
                 switch (data.Channel)
                 {
-                    case (byte)ChatChannel.Talk:
-                    if  (_acceptChannel.Contains((byte)ChatChannel.Look))
+                    case (byte)ChatChannel.SecretFrom:
+                    if  (_acceptChannel.Contains((byte)ChatChannel.SecretTo))
                     {
                         if (_isVisible && PlayerPrefs.GetInt(ChatUtility.ChatSize, 6) == 0)
                         {
@@ -304,7 +304,7 @@ namespace OBDATEC
                     }
                     break;
 
-                    case (byte)ChatChannel.Look:													
+                    case (byte)ChatChannel.SecretTo:													
                     if (_isVisible && PlayerPrefs.GetInt(ChatUtility.ChatSize, 6) == 0)
                     {
                         OnSizeButton();
@@ -314,24 +314,24 @@ namespace OBDATEC
                     break;
 
                     case (byte)ChatChannel.Area:
-                    case (byte)ChatChannel.User:
-                    if (_acceptChannel.Contains((byte)ChatChannel.User))
+                    case (byte)ChatChannel.General:
+                    if (_acceptChannel.Contains((byte)ChatChannel.General))
                     {
                         str = BaseData<string, Constant>.Data["ChatTextColor"].Value12;
                         str = str + data.Talker + ":" + data.TalkString + "[-]";
                     }
                     break;
 
-                    case (byte)ChatChannel.Squad:
-                    if (_acceptChannel.Contains((byte)ChatChannel.Squad))
+                    case (byte)ChatChannel.Team:
+                    if (_acceptChannel.Contains((byte)ChatChannel.Team))
                     {
                         str = BaseData<string, Constant>.Data["ChatTextColor"].Value13;
                         str = str + data.Talker + ":" + data.TalkString + "[-]";
                     }
                     break;
 
-                    case (byte)ChatChannel.Guild:
-                    if (_acceptChannel.Contains((byte)ChatChannel.Guild))
+                    case (byte)ChatChannel.Clan:
+                    if (_acceptChannel.Contains((byte)ChatChannel.Clan))
                     {
                         str = BaseData<string, Constant>.Data["ChatTextColor"].Value14;
                         str = str + data.Talker + ":" + data.TalkString + "[-]";
@@ -339,7 +339,7 @@ namespace OBDATEC
                     break;
 
                     // Motion
-                    case (byte)ChatChannel.Motion:
+                    case (byte)ChatChannel.Face:
                     int motionId;
                     if (int.TryParse(data.TalkString, out motionId) && BaseData<int, EMotion>.Data.ContainsKey(motionId))
                     {
@@ -349,7 +349,7 @@ namespace OBDATEC
                     break;
 
                     // 指令回覆
-                    case (byte)ChatChannel.SysReply:														
+                    case (byte)ChatChannel.GM1:														
                     str = BaseData<string, Constant>.Data["SystemTextColor"].Value10;
                     str = str + data.TalkString + "[-]";
                     if (PlayerPrefs.GetInt(ChatUtility.ChatSize, 6) == 0)
@@ -359,7 +359,7 @@ namespace OBDATEC
                     break;
 
                     // 系統廣播
-                    case (byte)ChatChannel.SysBoardcast:														
+                    case (byte)ChatChannel.GM2:														
                     str = BaseData<string, Constant>.Data["SystemTextColor"].Value11;
                     if (data.Talker.Length > 0)
                         str = str+data.Talker+":";
@@ -371,7 +371,7 @@ namespace OBDATEC
                     break;
                     
                     // 寵物對話
-                    case (byte)ChatChannel.PetChat:														
+                    case (byte)ChatChannel.GM3:														
                     str = BaseData<string, Constant>.Data["SystemTextColor"].Value12;
                     str = string.Empty;
                     str = str + data.TalkString + "[-]";

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using OBDATEC.ClientPlugin;
 using Zenlebex.Framework;
 using OBDATEC.Common;
+using Zenlebex.Framework.ProtocolContract.Chat;
 
 namespace OBDATEC
 {

@@ -1,0 +1,75 @@
+using UnityEngine;
+
+namespace OBDATEC
+{
+    /// <summary>
+    /// The community menu of the main interface: one page object per CommunityType, of which Open
+    /// shows one and Close hides all. Instance is the menu in the scene, null while there is none.
+    /// </summary>
+    public class CommunityMenu : MonoBehaviour
+    {
+        public enum GroupPage
+        {
+            Search = CommunityType.Search,
+            Class = CommunityType.Class,
+            ClassChatBoard = CommunityType.ClassChatBoard,
+            Friend = CommunityType.Friend,
+            Team = CommunityType.Team
+        }
+
+        public static CommunityMenu Instance { get; private set; }
+
+        /// <summary>
+        /// The page objects, indexed by CommunityType.
+        /// </summary>
+        public GameObject[] Pages = new GameObject[0];
+
+        /// <summary>
+        /// The open page as int, -1 while closed.
+        /// </summary>
+        public int CurrentPage = -1;
+
+        /// <summary>
+        /// The text the page was opened with (a player name, or empty).
+        /// </summary>
+        public string Parameter = string.Empty;
+
+        private void Awake()
+        {
+            Instance = this;
+        }
+
+        private void OnDestroy()
+        {
+            if (Instance == this)
+            {
+                Instance = null;
+            }
+        }
+
+        public void Open(int page, string parameter)
+        {
+            CurrentPage = page;
+            Parameter = parameter;
+            for (int i = 0; i < Pages.Length; i++)
+            {
+                if (Pages[i] != null)
+                {
+                    Pages[i].SetActive(i == page);
+                }
+            }
+        }
+
+        public void Close()
+        {
+            CurrentPage = -1;
+            for (int i = 0; i < Pages.Length; i++)
+            {
+                if (Pages[i] != null)
+                {
+                    Pages[i].SetActive(false);
+                }
+            }
+        }
+    }
+}
