@@ -3,7 +3,6 @@ using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using Zenlebex.Framework;
 using P31RestKit;
-using Zenlebex.Framework.ProtocolContract.Friend;
 
 namespace OBDATEC
 {

@@ -95,7 +95,7 @@ namespace OBDATEC
                                             new Action(delegate ()
                 {
                     StartCoroutine(FpsChecker.WaitTimeThenExecute(this,
-                                                the_time: 0.5f,
+                                                time: 0.5f,
                                                 callback: new Action(delegate()
                     {
                         ButtonDetail.onClick.Add(new EventDelegate(DonwloadIDCard));

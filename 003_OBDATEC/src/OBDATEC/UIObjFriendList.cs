@@ -167,7 +167,7 @@ namespace OBDATEC
         {
             if (_showList.Count == 0 && _isNeedShowMessageIfIsEmpty)
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.SKILL_NO_BUDDY_ON);
+                MessageManager.Instance.SendMessage(SystemMessageType.CantFindTarget);
             }
             // Cleared every time, so only the first populate after a search can raise the message.
             _isNeedShowMessageIfIsEmpty = false;

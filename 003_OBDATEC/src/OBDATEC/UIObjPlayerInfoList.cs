@@ -74,7 +74,7 @@ namespace OBDATEC
             else 
             {
                 RefreshClean();
-                MessageManager.Instance.SendMessage(SystemMessageType.SKILL_NO_ROLE_NAME);
+                MessageManager.Instance.SendMessage(SystemMessageType.CantFindTarget);
             }
         }
 
@@ -181,7 +181,7 @@ namespace OBDATEC
         {
             if (_showList.Count == 0 && _isNeedShowMessageIfIsEmpty)
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.SKILL_NO_BUDDY_ON);
+                MessageManager.Instance.SendMessage(SystemMessageType.CantFindTarget);
             }
             _isNeedShowMessageIfIsEmpty = false;
         }

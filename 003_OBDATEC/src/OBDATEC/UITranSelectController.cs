@@ -2,7 +2,6 @@ using Zenlebex.Framework;
 using System.Collections.Generic;
 using UnityEngine;
 using OBDATEC.ClientPlugin;
-using OBDATEC.LitJson;
 using OBDATEC.Protocol;
 
 namespace OBDATEC

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using OBDATEC.ClientPlugin;
-using OBDATEC.LitJson;
 using OBDATEC.Protocol;
 
 namespace OBDATEC

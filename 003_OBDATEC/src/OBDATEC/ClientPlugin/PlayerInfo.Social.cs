@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using OBDATEC.Common;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Zenlebex.Framework.SyncEntityFramework;
@@ -18,6 +19,35 @@ namespace OBDATEC.Protocol.EntityBase
         {
         }
 
+        [EntityRPC(ID = (byte)PlayerInfoRPC.InviteCmd)]
+        protected void RPC_ToServer_InviteCmd(int inviteType, string targetName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.ReplyCmd)]
+        protected void RPC_ToServer_ReplyCmd(int inviteType, string inviterName, int reply)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.BlackListAdd)]
+        protected void RPC_ToServer_BlackListAdd(string targetName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.FriendListClient)]
+        protected void RPC_ToServer_FriendListClient(string targetName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.BlackListClient)]
+        protected void RPC_ToServer_BlackListClient(string targetName)
+        {
+        }
+
+        [EntityRPC(ID = (byte)PlayerInfoRPC.ReceiveInvite)]
+        public abstract void RPC_FromServer_ReceiveInvite(int inviteType, string inviterName);
+        [EntityRPC(ID = (byte)PlayerInfoRPC.ReceiveInviteResult)]
+        public abstract void RPC_FromServer_ReceiveInviteResult(int inviteType, string targetName, int reply);
         [EntityRPC(ID = (byte)PlayerInfoRPC.View)]
         public abstract void RPC_FromServer_View(string playerData);
         [EntityRPC(ID = (byte)PlayerInfoRPC.PeopleViewFromServer)]
@@ -59,6 +89,122 @@ namespace OBDATEC.ClientPlugin
         /// A mood answer (SendRPCGetMood): Name and Mood are set.
         /// </summary>
         public Action<FriendData> SearchGetMood = _ => { };
+
+        /// <summary>
+        /// What a player's action button asks the server to do with another player.
+        /// </summary>
+        public enum SocialConfirmType
+        {
+            FriendConfirm,
+            FriendDelConfirm,
+            BlackConfirm,
+            BlackDelConfirm,
+            TeamInviteConfirm,
+            TeamKickConfirm,
+            TeamLeaveConfirm,
+            TeamDisposeConfirm,
+            TradeConfirm
+        }
+
+        /// <summary>
+        /// Asks the player to confirm the action on targetName (a two-button dialog with the
+        /// action's label), then sends it.
+        /// </summary>
+        public void OnClickInviteSocialConfirm(string targetName, SocialConfirmType type)
+        {
+            Message2ButtonManager.Instance.Init(SocialConfirmLabel(type), string.Empty, result =>
+            {
+                if (result)
+                {
+                    SendSocialCommand(targetName, type);
+                }
+            }, targetName);
+        }
+
+        /// <summary>
+        /// Invitations (friend, team, trade) go to the other player through the server; the
+        /// others act on the player's own lists and team. Team removals go out as the team
+        /// command with the action in its number and the player in its text.
+        /// </summary>
+        public void SendSocialCommand(string targetName, SocialConfirmType type)
+        {
+            switch (type)
+            {
+                case SocialConfirmType.FriendConfirm:
+                    SendRPC((byte)PlayerInfoRPC.InviteCmd, (int)InviteType.Friend, targetName);
+                    break;
+                case SocialConfirmType.TeamInviteConfirm:
+                    SendRPC((byte)PlayerInfoRPC.InviteCmd, (int)InviteType.Team, targetName);
+                    break;
+                case SocialConfirmType.TradeConfirm:
+                    SendRPC((byte)PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, targetName);
+                    break;
+                case SocialConfirmType.FriendDelConfirm:
+                    SendRPC((byte)PlayerInfoRPC.FriendListClient, targetName);
+                    break;
+                case SocialConfirmType.BlackConfirm:
+                    SendRPC((byte)PlayerInfoRPC.BlackListAdd, targetName);
+                    break;
+                case SocialConfirmType.BlackDelConfirm:
+                    SendRPC((byte)PlayerInfoRPC.BlackListClient, targetName);
+                    break;
+                default:
+                    SendRPCTeam(new long[] { (long)type }, targetName);
+                    break;
+            }
+        }
+
+        private static string SocialConfirmLabel(SocialConfirmType type)
+        {
+            switch (type)
+            {
+                case SocialConfirmType.FriendConfirm: return "317";
+                case SocialConfirmType.FriendDelConfirm: return "514";
+                case SocialConfirmType.BlackConfirm: return "524";
+                case SocialConfirmType.BlackDelConfirm: return "515";
+                case SocialConfirmType.TeamInviteConfirm: return "318";
+                case SocialConfirmType.TeamKickConfirm: return "516";
+                case SocialConfirmType.TradeConfirm: return "316";
+                default: return "517";
+            }
+        }
+
+        /// <summary>
+        /// Another player invites this one: the player is asked, and the answer goes back.
+        /// </summary>
+        public override void RPC_FromServer_ReceiveInvite(int inviteType, string inviterName)
+        {
+            Message2ButtonManager.Instance.Init(InviteLabel(inviteType), string.Empty, result =>
+            {
+                SendRPCInviteReply(inviteType, inviterName, result ? InviteReplyType.Yes : InviteReplyType.No);
+            }, inviterName);
+        }
+
+        public void SendRPCInviteReply(int inviteType, string inviterName, InviteReplyType reply)
+        {
+            SendRPC((byte)PlayerInfoRPC.ReplyCmd, inviteType, inviterName, (int)reply);
+        }
+
+        /// <summary>
+        /// The answer to this player's invitation: a new friend brings the lists again.
+        /// </summary>
+        public override void RPC_FromServer_ReceiveInviteResult(int inviteType, string targetName, int reply)
+        {
+            if (inviteType == (int)InviteType.Friend && reply == (int)InviteReplyType.Yes)
+            {
+                SendGetAllFriendList();
+            }
+        }
+
+        private static string InviteLabel(int inviteType)
+        {
+            switch ((InviteType)inviteType)
+            {
+                case InviteType.Friend: return "317";
+                case InviteType.Team: return "318";
+                default: return "316";
+            }
+        }
 
         public void SendGetAllFriendList()
         {
