@@ -16,7 +16,7 @@ using Zenlebex.Framework;
 
 namespace GameServerStandIn
 {
-    public class GameServer : InProcessServer
+    public partial class GameServer : InProcessServer
     {
         /// <summary>
         /// The town scene the game starts in.
@@ -123,6 +123,7 @@ namespace GameServerStandIn
             Items = Inventory.Register(this);
             Town.Register(this);
             Shops = Shops.Register(this);
+            Social = Social.Register(this);
         }
 
         /// <summary>

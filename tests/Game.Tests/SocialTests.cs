@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The community side of the player (J10): search, moods and chat through the game-server
+    /// stand-in and back through PlayerInfo's handlers and ChatMediator.
+    /// </summary>
+    [Collection("Tables")]
+    public class SocialTests : IDisposable
+    {
+        private readonly string _address;
+        private readonly GameServer _server;
+
+        public SocialTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "social-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            // ChatMediator lets go of the ResourceManager in OnDestroy; it goes first, while that
+            // one is still there (else the teardown would make a new, unready one for the next test).
+            if (BasePlayerInfoMediator<ChatMediator>.IsExistInstance)
+            {
+                UnityEngine.Object.DestroyImmediate(BasePlayerInfoMediator<ChatMediator>.Instance);
+            }
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        private static void CreateRole(string name)
+        {
+            WBAvatarData role = new WBAvatarData { Name = name, Gender = 1, Career = 2, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+        }
+
+        /// <summary>
+        /// Logs in, makes the player's role and a second, offline one in the next slot, and enters
+        /// the town with the first.
+        /// </summary>
+        private static PlayerInfo EnterTown(string account, string otherRole)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+
+            CreateRole(account);
+            CreateRole(otherRole);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            Assert.NotNull(Services.View.MainPlayer);
+            return Services.View.MainPlayer;
+        }
+
+        [Fact]
+        public void ChatLineComesBackThroughTheChatMediator()
+        {
+            PlayerInfo player = EnterTown("talker", "listener");
+            List<string> lines = new List<string>();
+            BasePlayerInfoMediator<ChatMediator>.Instance.NewChatCallback += (channel, talker, target, text) =>
+                lines.Add(channel + "|" + talker + "|" + target + "|" + text);
+
+            // As BattleChatList sends a line on the channel the player chose.
+            player.SendRPC((byte)PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "hello", string.Empty);
+            // A whisper to a role that is not in the game reaches nobody.
+            player.SendRPC((byte)PlayerInfoRPC.ChatCmd, (byte)ChatChannel.SecretFrom, "psst", "listener");
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal(new List<string> { (byte)ChatChannel.General + "|talker||hello" }, lines);
+        }
+
+        [Fact]
+        public void SearchFindsARoleByNameButNotTheAskerOrAnUnknownName()
+        {
+            PlayerInfo player = EnterTown("seeker", "hidden");
+            List<FriendData> found = new List<FriendData>();
+            player.SearchCallBack += found.Add;
+
+            player.SendRPCSeacch("hidden");
+            player.SendRPCSeacch("seeker");
+            player.SendRPCSeacch("nobody");
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal(3, found.Count);
+            Assert.Equal("hidden", found[0].Name);
+            Assert.Equal(1, found[0].Level);
+            Assert.Equal(2, found[0].Career);
+            Assert.False(found[0].IsOnline);
+            Assert.Null(found[1]);
+            Assert.Null(found[2]);
+        }
+
+        [Fact]
+        public void EditedMoodBecomesTheOwnMoodAndOthersAskForIt()
+        {
+            PlayerInfo player = EnterTown("moody", "calm");
+            List<string> moods = new List<string>();
+            player.SearchGetMood += data => moods.Add(data.Name + ":" + data.Mood);
+
+            player.SendRPCEdit("sunny");
+            player.SendRPCGetMood("calm");
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal("sunny", player.Mood);
+            Assert.Equal(new List<string> { "moody:sunny", "calm:" }, moods);
+        }
+    }
+}
