@@ -6,7 +6,6 @@ using Common;
 using Fabric;
 using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
-using Photon;
 using Protocol;
 using UnityEngine;
 using OBDATEC;

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using UFADataModel;
-using UFADataRequest;
 using UnityEngine;
 using OBDATEC.ClientPlugin;
 

@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using OBDATEC.ClientPlugin;
-using OBDATEC.ClientPluginOnClient;
-using UFADataRequest;
 
 namespace OBDATEC
 {

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using OBDATEC.ClientPlugin;
-using UFADataRequest;
-using UFADataModel;
 
 namespace OBDATEC
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Zenlebex.Framework;
-using Zenlebex.Framework.Attributes;
 using Zenlebex.Framework.Logging;
-using Zenlebex.Framework.Resources;
 using UnityEngine;
 
 namespace OBDATEC

@@ -1,4 +1,3 @@
-using Config;
 using UnityEngine;
 using OBDATEC.Common;
 using OBDATEC.ClientPlugin;

@@ -2,7 +2,6 @@ using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
 using UnityEngine;
 using OBDATEC;
-using OBDATEC.Group.Utility;
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
