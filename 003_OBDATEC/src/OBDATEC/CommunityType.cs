@@ -1,7 +1,8 @@
 namespace OBDATEC
 {
     /// <summary>
-    /// The pages of the community menu, sent as int to CommunityMenu.Open.
+    /// The views of the community menu, as its buttons open them (CommunityMenu.Open takes the
+    /// number; -1 is "none open").
     /// </summary>
     public enum CommunityType
     {
@@ -9,6 +10,6 @@ namespace OBDATEC
         Class,
         ClassChatBoard,
         Friend,
-        Team
+        Team,
     }
 }
