@@ -63,10 +63,10 @@ public class UIClassListBehavior : InfiniteItemBehavior
     { 
         switch (joinSetting)
         {
-            case (int)GuildApplySetting.AcceptAll:
+            case (int)GuildApplySetting.AutoJoin:
                 applyLabel.text = Localization.Get("858");
                 break;
-            case (int)GuildApplySetting.RequireApprove:
+            case (int)GuildApplySetting.NeedApply:
                 applyLabel.text = Localization.Get("341");                
                 break;
             // Join settings other than AcceptAll and RequireApprove leave the label text as it
@@ -83,7 +83,7 @@ public class UIClassListBehavior : InfiniteItemBehavior
         if (!IsGuildFull() && !DoesHaveGuild())
         {
             // Only AcceptAll hides the button before any reply. Other settings keep it visible.
-            if (_joinSetting == (int)GuildApplySetting.AcceptAll)
+            if (_joinSetting == (int)GuildApplySetting.AutoJoin)
             {
                 JoinButton.gameObject.SetActive(false);
             }

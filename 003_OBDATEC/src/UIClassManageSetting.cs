@@ -145,11 +145,11 @@ public class UIClassManageSetting : UIObject
     {
         switch (type)
         {
-            case GuildApplySetting.RequireApprove:
+            case GuildApplySetting.NeedApply:
                 return "351";
-            case GuildApplySetting.AcceptAll:
+            case GuildApplySetting.AutoJoin:
                 return "352";
-            case GuildApplySetting.RequireLevel:
+            case GuildApplySetting.Deny:
                 return "353";
             default:
                 return string.Empty;

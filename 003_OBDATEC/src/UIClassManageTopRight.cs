@@ -28,7 +28,7 @@ public class UIClassManageTopRight : UIObject
     {
         // The return group is set before control passes to the guild billboard.
         Manager.ReturnGroup = Manager.StartGroup;
-        BillboardController.TurnOn(BillBoardType.GUILD, new UIStateController(OBDATEC.BillboardEntryPoint.UIGroupManager, null, Manager, null, null));
+        BillboardController.TurnOn(BillBoardType.NewBillboardGuildRP, new UIStateController(OBDATEC.BillboardEntryPoint.UIGroupManager, null, Manager, null, null));
     }
 
     public void ClassManageButtonClicked()

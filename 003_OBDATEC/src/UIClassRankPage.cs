@@ -59,7 +59,7 @@ public class UIClassRankPage : UIObject
         // Subscribe before sending the request so the reply reaches this page; OnTurnOff removes
         // the handler, so repeated turn-ons don't stack handlers.
         MainUIMediator.Instance.OnBillboardListUpdate += OnBillboardListUpdate;
-        CurrentPlayer.SendRPCGetBillboardData(Protocol.BillBoardType.guild_rp);
+        CurrentPlayer.SendRPCGetBillboardData(Protocol.BillBoardType.BillboardGuildRP);
         base.OnTurnOn();
     }
 

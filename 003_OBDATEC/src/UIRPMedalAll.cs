@@ -42,7 +42,7 @@ public class UIRPMedalAll : UIObject
     {
         OBDATEC.ClientPlugin.PlayerInfo info = MainPlayerInfoComponent.Current.Info as OBDATEC.ClientPlugin.PlayerInfo;
         // Requests the current rank before the reward screen opens.
-        info.SendRPCCurrentRankForBillboardGet(Protocol.BillBoardType.raiding_point);
+        info.SendRPCCurrentRankForBillboardGet(Protocol.BillBoardType.PersonalRP);
         RewardController.TurnOn(RewardModel.RewardUIType.RPWeek, new UIStateController(BillboardEntryPoint.UIGroupManager, null, Manager, null, null));
     }
 
@@ -52,7 +52,7 @@ public class UIRPMedalAll : UIObject
         RewardListParam rewardListParam = new RewardListParam();
         rewardListParam.BillboardType = SystemRewardData.SystemRewardSystemType.RewardRPWeekList;
         rewardListParam.RankType = SystemRewardData.RewardSubType.CurrentRPWeekRank;
-        rewardListParam.SubCondition = RewardConditionType.RPWeek;
+        rewardListParam.SubCondition = RewardConditionType.Rank;
 
         RPTitle.text = Localization.Get("307");
 

@@ -252,7 +252,7 @@ namespace OBDATEC
 
                 // The own entry is matched by guild name on the guild board and by player name on
                 // every other board.
-                var wantcompareName = (type == BillBoardType.GUILD) ? playerInfo.GuildName : playerInfo.PlayerName;
+                var wantcompareName = (type == BillBoardType.NewBillboardGuildRP) ? playerInfo.GuildName : playerInfo.PlayerName;
                 cell.CompareName(wantcompareName);
             }
 
@@ -307,11 +307,11 @@ namespace OBDATEC
         {
             switch (type)
             {
-                case BillBoardType.GUILD:
+                case BillBoardType.NewBillboardGuildRP:
                     return new BillboardModelGuild();
-                case BillBoardType.TRAINING_ATTACK:
+                case BillBoardType.NewAtkTraining:
                     return new BillboardModelTrainingAttack();
-                case BillBoardType.RAID:
+                case BillBoardType.BossRank:
                     return new BillboardModelRaid();
                 default:
                     return new BillboardModelNull();

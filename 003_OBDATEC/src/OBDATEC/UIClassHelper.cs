@@ -113,9 +113,9 @@ namespace OBDATEC
         };
         private static Dictionary<global::Protocol.GuildPosition, string> _guildPosToRankWordDict = new Dictionary<global::Protocol.GuildPosition, string>()
         {
-            {global::Protocol.GuildPosition.NONE, Localization.Get("346")},
-            {global::Protocol.GuildPosition.VICE_LEADER, Localization.Get("345")},
-            {global::Protocol.GuildPosition.LEADER, Localization.Get("344")},
+            {global::Protocol.GuildPosition.First, Localization.Get("346")},
+            {global::Protocol.GuildPosition.SubLeader, Localization.Get("345")},
+            {global::Protocol.GuildPosition.Leader, Localization.Get("344")},
         };
         private const string _killCount = "kill_count";
         private const string _hitTimes = "hit_times";
@@ -133,7 +133,7 @@ namespace OBDATEC
             global::Protocol.GuildPosition rankKey = (global::Protocol.GuildPosition)memberRank;
             if (_guildPosToRankWordDict.ContainsKey(rankKey))
             {
-                if (memberRank != (int)global::Protocol.GuildPosition.NONE)
+                if (memberRank != (int)global::Protocol.GuildPosition.First)
                 {
                     label.gameObject.SetActive(true);
                     SetLabelText(label, _guildPosToRankWordDict[rankKey]);
@@ -308,11 +308,11 @@ namespace OBDATEC
             RpCareerType rpCareerKey;
             if (info.PlayerGender == (byte)OBDATEC.ClientPlugin.PlayerInfo.GenderType.Man)
             {
-                rpCareerKey = info.PlayerClass == (int)CareerType.Warrior ? RpCareerType.WarriorM : RpCareerType.MageM;
+                rpCareerKey = info.PlayerClass == (int)CareerType.Warrior ? RpCareerType.MaleLight : RpCareerType.MaleDark;
             }
             else
             {
-                rpCareerKey = info.PlayerClass == (int)CareerType.Warrior ? RpCareerType.WarriorF : RpCareerType.MageF;
+                rpCareerKey = info.PlayerClass == (int)CareerType.Warrior ? RpCareerType.FemaleLight : RpCareerType.FemaleDark;
             }
             groupList = BaseData<int, RpPresentGroupData>.Data[OBDATEC.ClientPlugin.CareerRankBillboardManager.RpPresentGroupID].CareerGroupDict[(byte)rpCareerKey].RpCareerList;
         }
