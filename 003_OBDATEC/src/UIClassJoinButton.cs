@@ -49,7 +49,7 @@ public class UIClassJoinButton : UIObject
         }
         else
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.GuildIsEmpty);
+            MessageManager.Instance.SendMessage(SystemMessageType.EnterVaildGuildName);
         }
 
         // The box is cleared after every click, whether or not a search was sent.
@@ -94,7 +94,7 @@ public class UIClassJoinButton : UIObject
         {
             if (CurrentPlayer.GuildName != string.Empty)
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.YourAreInAGuild);
+                MessageManager.Instance.SendMessage(SystemMessageType.NeedLeaveOriginalClass);
                 return;
             }
             else if (BasePlayerInfoMediator<MainUIMediator>.Instance.Money <
@@ -117,12 +117,12 @@ public class UIClassJoinButton : UIObject
         int state = StringValidationWB.isValidString((int)SpaceChk.NOSPACE, value);
         if (state != 1)
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.InvalidClassName);
+            MessageManager.Instance.SendMessage(SystemMessageType.EnterVaildGuildName);
             return;
         }
         if (string.IsNullOrEmpty(value))
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.GuildIsEmpty);
+            MessageManager.Instance.SendMessage(SystemMessageType.EnterVaildGuildName);
             return;
         }
         CurrentPlayer.SendRPCGuildCreate(value);
@@ -146,7 +146,7 @@ public class UIClassJoinButton : UIObject
         {
             if ((string)_guildList[i][_guildName] == className)
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.SameClassName);
+                MessageManager.Instance.SendMessage(SystemMessageType.ClassNameExist);
                 return true;
             }
         }

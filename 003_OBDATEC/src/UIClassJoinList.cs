@@ -139,7 +139,7 @@ public class UIClassJoinList : UIObject
         }
         if (_guildSearchList.Count == 0)
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.MemberNotExist);
+            MessageManager.Instance.SendMessage(SystemMessageType.NotHaveTheClass);
         }
         else
         {

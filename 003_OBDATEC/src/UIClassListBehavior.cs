@@ -97,7 +97,7 @@ public class UIClassListBehavior : InfiniteItemBehavior
         // Full means 30 or more members, e.g. 30 of 30 blocks the request.
         if (_memberCount >= _guildMaxMember)
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.SMT_uiGuildFull, _guildName);
+            MessageManager.Instance.SendMessage(SystemMessageType.TheClassIsFull, _guildName);
             return true;
         }
         return false;
@@ -108,7 +108,7 @@ public class UIClassListBehavior : InfiniteItemBehavior
         // Any name other than string.Empty counts as already in a guild, and that includes null.
         if (_currentPlayer.GuildName != string.Empty)
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.SMT_uiGuildHaveGuild);
+            MessageManager.Instance.SendMessage(SystemMessageType.NeedLeaveOriginalClass);
             return true;
         }
 

@@ -132,7 +132,7 @@ public class UIClassManageSetting : UIObject
             if (result != 1)
             {
                 DescriptionInput.value = string.Empty;
-                MessageManager.Instance.SendMessage(SystemMessageType.SMT_uiLsgged_Off);
+                MessageManager.Instance.SendMessage(SystemMessageType.IncludeProhibitText);
                 return;
             }
 

@@ -41,7 +41,7 @@ public class UIClassManageTopRight : UIObject
         {
             if ((int)_playerDict["guild_pos"] == 0)
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.SMT_uiClassIsMember);
+                MessageManager.Instance.SendMessage(SystemMessageType.InsufficientPermissions);
                 return;
             }
 

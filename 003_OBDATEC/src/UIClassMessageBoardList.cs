@@ -58,7 +58,7 @@ public class UIClassMessageBoardList : UIObject
         if (msg.CompareTo(MessageInput.value) != 0)
         {
             MessageInput.value = string.Empty;
-            MessageManager.Instance.SendMessage(SystemMessageType.BadWords);
+            MessageManager.Instance.SendMessage(SystemMessageType.IncludeProhibitText);
             return;
         }
 
@@ -73,7 +73,7 @@ public class UIClassMessageBoardList : UIObject
         // throws.
         if ((int)_guildData.MemberDict[CurrentPlayer.PlayerName]["guild_pos"] == (int)Rank.MEMBER)
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.IllegalGuildMsg);
+            MessageManager.Instance.SendMessage(SystemMessageType.UnableChangeClassMessage);
             return;
         }
 
@@ -82,7 +82,7 @@ public class UIClassMessageBoardList : UIObject
         if (isValidString != (int)StringValidationWB.buildResult.SUCCESS)
         {
             StickyPostInput.value = string.Empty;
-            MessageManager.Instance.SendMessage(SystemMessageType.BadWords);
+            MessageManager.Instance.SendMessage(SystemMessageType.IncludeProhibitText);
             return;
         }
 

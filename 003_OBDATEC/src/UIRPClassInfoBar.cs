@@ -38,7 +38,7 @@ public class UIRPClassInfoBar : UIObject
         if (UIClassHelper.IsCurrentPlayerGuildPositionMatchValue(_guildData, CurrentPlayer.PlayerName, ((int)Rank.COMMANDER).ToString())
             && _guildData.MemberDict.Count > 1)
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.DelegateThenLeave);
+            MessageManager.Instance.SendMessage(SystemMessageType.TransferLeaderToOneBeforeLeaveClass);
         }
         else
         {
