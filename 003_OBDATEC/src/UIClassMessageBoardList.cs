@@ -71,7 +71,7 @@ public class UIClassMessageBoardList : UIObject
     {
         // Members may not edit the notice. The current player must be in MemberDict or the lookup
         // throws.
-        if ((int)_guildData.MemberDict[CurrentPlayer.PlayerName]["guild_pos"] == (int)Rank.MEMBER)
+        if ((int)_guildData.MemberDict[CurrentPlayer.PlayerName]["guild_pos"] == (int)global::Protocol.GuildPosition.Member)
         {
             MessageManager.Instance.SendMessage(SystemMessageType.UnableChangeClassMessage);
             return;
@@ -116,7 +116,7 @@ public class UIClassMessageBoardList : UIObject
         StickyPostInput.value = _guildData.TopMessage;
         // BlockCollider takes the notice's shape and the opposite state, so members who click the
         // notice get _showMessageType instead.
-        StickyPostCollider.enabled = (int)_guildData.MemberDict[CurrentPlayer.PlayerName]["guild_pos"] == (int)Rank.MEMBER ? false : true;
+        StickyPostCollider.enabled = (int)_guildData.MemberDict[CurrentPlayer.PlayerName]["guild_pos"] == (int)global::Protocol.GuildPosition.Member ? false : true;
 
         if (BlockCollider != null)
         {

@@ -35,7 +35,7 @@ public class UIRPClassInfoBar : UIObject
     {
         // A commander with other members must delegate first. A commander alone, or any other
         // rank, gets the leave confirmation.
-        if (UIClassHelper.IsCurrentPlayerGuildPositionMatchValue(_guildData, CurrentPlayer.PlayerName, ((int)Rank.COMMANDER).ToString())
+        if (UIClassHelper.IsCurrentPlayerGuildPositionMatchValue(_guildData, CurrentPlayer.PlayerName, ((int)global::Protocol.GuildPosition.Leader).ToString())
             && _guildData.MemberDict.Count > 1)
         {
             MessageManager.Instance.SendMessage(SystemMessageType.TransferLeaderToOneBeforeLeaveClass);

@@ -43,6 +43,26 @@ namespace OBDATEC
         /// Multiplies the daily RP resource into a weekly total.
         /// </summary>
         public const int WeekDay = 7;
+        /// <summary>
+        /// Days a member counts as new.
+        /// </summary>
+        public const int OneWeek = 7;
+        /// <summary>
+        /// A member's guild_pos values (Protocol.GuildPosition).
+        /// </summary>
+        public const int MemberRank = (int)global::Protocol.GuildPosition.Member;
+        public const int AdvanceMemberRank = (int)global::Protocol.GuildPosition.SubLeader;
+        public const int LeaderRank = (int)global::Protocol.GuildPosition.Leader;
+        /// <summary>
+        /// The join settings' toggles, indexed by their Protocol.GuildApplySetting.
+        /// </summary>
+        public const int FirstJoinSetting = (int)global::Protocol.GuildApplySetting.NeedApply;
+        public const int SecondJoinSetting = (int)global::Protocol.GuildApplySetting.AutoJoin;
+        public const int ThirdJoinSetting = (int)global::Protocol.GuildApplySetting.Deny;
+        /// <summary>
+        /// GuildData.SystemGuild of a class the game runs, which nobody manages.
+        /// </summary>
+        public const int SysGuild = 1;
 
         private const int _billboardTopThreeNameFontSize = 45;
         /// <summary>
@@ -160,7 +180,7 @@ namespace OBDATEC
             if (sprite != null)
             {
                 // Every career other than Warrior gets the mage sprite.
-                sprite.spriteName = career == (int)CareerType.Warrior ? WarriorSpriteName : MageSpriteName;
+                sprite.spriteName = career == (int)PlayerClass.Warrior ? WarriorSpriteName : MageSpriteName;
             }
             else
             {
@@ -308,11 +328,11 @@ namespace OBDATEC
             RpCareerType rpCareerKey;
             if (info.PlayerGender == (byte)OBDATEC.ClientPlugin.PlayerInfo.GenderType.Man)
             {
-                rpCareerKey = info.PlayerClass == (int)CareerType.Warrior ? RpCareerType.MaleLight : RpCareerType.MaleDark;
+                rpCareerKey = info.PlayerClass == (int)PlayerClass.Warrior ? RpCareerType.MaleLight : RpCareerType.MaleDark;
             }
             else
             {
-                rpCareerKey = info.PlayerClass == (int)CareerType.Warrior ? RpCareerType.FemaleLight : RpCareerType.FemaleDark;
+                rpCareerKey = info.PlayerClass == (int)PlayerClass.Warrior ? RpCareerType.FemaleLight : RpCareerType.FemaleDark;
             }
             groupList = BaseData<int, RpPresentGroupData>.Data[OBDATEC.ClientPlugin.CareerRankBillboardManager.RpPresentGroupID].CareerGroupDict[(byte)rpCareerKey].RpCareerList;
         }
