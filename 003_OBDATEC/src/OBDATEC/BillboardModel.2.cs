@@ -19,7 +19,7 @@ namespace OBDATEC
             // training camp set theirs explicitly.
             var initparam =new  BillboardModel.BillboardInitParam
             {
-                BillboardType = (int)BillboardTypeEnum.GuildWar,
+                BillboardType = (int)global::Protocol.BillBoardType.NewBillboardGuildRP,
                 BillboardTopTitle = Localization.Get ("467"),
                 BillboardCronJobKey = "FinalizeNewBillboard",
                 BillboardViewerRightTitle = CurrentPlayer.GuildName,
@@ -35,7 +35,7 @@ namespace OBDATEC
         /// </summary>
         protected override OBDATEC.BillboardModel.BillboardModelCellKey GetBillboardCastKey(){
             var models = new BillboardModel.BillboardModelCellKey(){
-                BillboardType = (int)BillboardTypeEnum.GuildWar,
+                BillboardType = (int)global::Protocol.BillBoardType.NewBillboardGuildRP,
                 RankKey = "rank",
                 NameKey = "guild_name",
                 RemarkKey = "guild_remark",
@@ -79,8 +79,8 @@ namespace OBDATEC
         {
             var initparam =new  BillboardModel.BillboardInitParam
             {
-                BillboardType = (int)BillboardTypeEnum.BossRaidPersonal,
-                BillboardRewardType = (int)BillboardRewardTypeEnum.BossRaid,
+                BillboardType = (int)global::Protocol.BillBoardType.BossRank,
+                BillboardRewardType = (int)RewardModel.RewardUIType.BossRank,
                 BillboardTopTitle = Localization.Get ("951"),
                 BillboardCronJobKey = "FinalizeBossRaid",
                 BillboardViewerRightTitle = CurrentPlayer.PlayerName,
@@ -92,7 +92,7 @@ namespace OBDATEC
 
         protected override OBDATEC.BillboardModel.BillboardModelCellKey GetBillboardCastKey(){
             var models = new BillboardModel.BillboardModelCellKey(){
-                BillboardType = (int)BillboardTypeEnum.BossRaidPersonal,
+                BillboardType = (int)global::Protocol.BillBoardType.BossRank,
                 RankKey = "rank",
                 NameKey = "role_name",
                 RemarkKey = "mood_msg",
@@ -115,8 +115,8 @@ namespace OBDATEC
         {
             var initparam =new BillboardModel.BillboardInitParam
             {
-                BillboardType = (int)BillboardTypeEnum.TrainCampAttack,
-                BillboardRewardType = (int)BillboardRewardTypeEnum.TrainingCamp,
+                BillboardType = (int)global::Protocol.BillBoardType.NewAtkTraining,
+                BillboardRewardType = (int)RewardModel.RewardUIType.TrainAttackRank,
                 BillboardTopTitle = Localization.Get ("644"),
                 BillboardCronJobKey = "FinalizeNewTraining",
                 BillboardViewerRightTitle = CurrentPlayer.PlayerName,
@@ -128,7 +128,7 @@ namespace OBDATEC
 
         protected override OBDATEC.BillboardModel.BillboardModelCellKey GetBillboardCastKey(){
             var models = new BillboardModel.BillboardModelCellKey(){
-                BillboardType = (int)BillboardTypeEnum.TrainCampAttack,
+                BillboardType = (int)global::Protocol.BillBoardType.NewAtkTraining,
                 RankKey = "rank",
                 NameKey = "role_name",
                 RemarkKey = "mood_msg",

@@ -5,6 +5,7 @@ using OBDATEC;
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
+using OBDATEC.Group.Utility;
 
 namespace OBDATEC
 {
