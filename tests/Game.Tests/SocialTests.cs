@@ -4,6 +4,7 @@ using System.IO;
 using GameServerStandIn;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Player;
@@ -151,6 +152,35 @@ namespace Game.Tests
 
             Assert.Equal("sunny", player.Mood);
             Assert.Equal(new List<string> { "moody:sunny", "calm:" }, moods);
+        }
+    }
+
+    /// <summary>
+    /// The client's check of the class texts (J11) against blanks and the bad-word tables.
+    /// </summary>
+    [Collection("Tables")]
+    public class ClassTextTests
+    {
+        [Fact]
+        public void ClassTextsAreCheckedForBlanksAndBadWordsBeforeTheyAreSent()
+        {
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            BaseData<int, DisableWord>.Load();
+            BaseData<int, DisableWordName>.Load();
+            const int success = (int)StringValidationWB.buildResult.SUCCESS;
+
+            // A class name (UIClassJoinButton): no blanks, no word of the tables ("admin" is one).
+            Assert.Equal(success, StringValidationWB.isValidString((int)SpaceChk.NOSPACE, "Knights"));
+            Assert.NotEqual(success, StringValidationWB.isValidString((int)SpaceChk.NOSPACE, "Night Owls"));
+            Assert.NotEqual(success, StringValidationWB.isValidString((int)SpaceChk.NOSPACE, "theadmins"));
+            // The notice (1) may hold spaces but no line break; the description (2) both.
+            Assert.Equal(success, StringValidationWB.isValidString(1, "meet at noon"));
+            Assert.NotEqual(success, StringValidationWB.isValidString(1, "meet\nat noon"));
+            Assert.Equal(success, StringValidationWB.isValidString(2, "meet\nat noon"));
+            Assert.NotEqual(success, StringValidationWB.isValidString(2, "no badword here"));
+            // Empty text is left to the callers' own check.
+            Assert.Equal(success, StringValidationWB.isValidString((int)SpaceChk.NOSPACE, string.Empty));
         }
     }
 }
