@@ -124,6 +124,7 @@ namespace GameServerStandIn
             Town.Register(this);
             Shops = Shops.Register(this);
             Social = Social.Register(this);
+            Guild = Guild.Register(this);
         }
 
         /// <summary>

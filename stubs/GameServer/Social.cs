@@ -17,6 +17,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Social Social;
 
+        /// <summary>
+        /// The classes (Guild.cs).
+        /// </summary>
+        public readonly Guild Guild;
+
         public IEnumerable<Client> Clients
         {
             get { return _clients.Values; }

@@ -153,6 +153,46 @@ namespace Game.Tests
             Assert.Equal("sunny", player.Mood);
             Assert.Equal(new List<string> { "moody:sunny", "calm:" }, moods);
         }
+
+        /// <summary>
+        /// As UIClassJoinButton creates a class: the client's check first, then the server's
+        /// answer and the class's data, read by Protocol.GuildData.
+        /// </summary>
+        private static bool CreateClass(PlayerInfo player, string name)
+        {
+            if (StringValidationWB.isValidString((int)SpaceChk.NOSPACE, name) != (int)StringValidationWB.buildResult.SUCCESS
+                || string.IsNullOrEmpty(name))
+            {
+                return false;
+            }
+            player.SendRPCGuildCreate(name);
+            FrameLoop.RunFrames(15);
+            return true;
+        }
+
+        [Fact]
+        public void ClassIsCreatedWithAValidNameAndLeftByItsLastMember()
+        {
+            PlayerInfo player = EnterTown("founder", "other");
+            List<long> created = new List<long>();
+            string guildData = null;
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildCreate, (args, name) => created.Add(args[0]));
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildDataRetrieveAck, (args, data) => guildData = data);
+
+            Assert.False(CreateClass(player, "Night Owls"));
+            Assert.True(CreateClass(player, "Owls"));
+            Assert.True(CreateClass(player, "Larks"));
+
+            Assert.Equal(new List<long> { (long)global::Protocol.GuildCreateAck.Success, (long)global::Protocol.GuildCreateAck.HAS_GUILD }, created);
+            global::Protocol.GuildData guild = global::Protocol.GuildData.Decode(guildData);
+            Assert.Equal("Owls", guild.GuildName);
+            Assert.Equal((int)global::Protocol.GuildPosition.Leader, (int)guild.MemberDict["founder"]["guild_pos"]);
+            Assert.Equal((int)global::Protocol.GuildApplySetting.NeedApply, guild.GuildApplySetting);
+
+            player.SendRPCGuildLeave();
+            FrameLoop.RunFrames(15);
+            Assert.Empty(global::Protocol.GuildData.Decode(guildData).MemberDict);
+        }
     }
 
     /// <summary>

@@ -1,0 +1,280 @@
+// Stand-in for the game server's classes ("guilds", not part of the game's scripts): creating one,
+// the list of classes to apply to, applying (joined at once or kept for the leader), leaving and
+// kicking, and the class's data as the client decodes it (Protocol.GuildData). Kept in memory by
+// class name; each answer is worked out from the request and the class's state.
+using System.Collections.Generic;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using Protocol;
+using Zenlebex.Framework;
+
+namespace GameServerStandIn
+{
+    public class Guild
+    {
+        /// <summary>
+        /// Members a class takes at most.
+        /// </summary>
+        public const int MaxMembers = 30;
+
+        /// <summary>
+        /// Longest class name, in characters.
+        /// </summary>
+        public const int MaxNameLength = 12;
+
+        private class ClassData
+        {
+            public long UID;
+            public string Name;
+            public string Remark = string.Empty;
+            public string TopMessage = string.Empty;
+            public GuildApplySetting JoinSet = GuildApplySetting.NeedApply;
+            public readonly Dictionary<string, GuildPosition> Members = new Dictionary<string, GuildPosition>();
+            public readonly List<string> Appliers = new List<string>();
+        }
+
+        private readonly GameServer _server;
+        private readonly Dictionary<string, ClassData> _classes = new Dictionary<string, ClassData>();
+        private readonly Dictionary<string, ClassData> _classOf = new Dictionary<string, ClassData>();
+        private long _nextUID = 1;
+
+        private Guild(GameServer server)
+        {
+            _server = server;
+        }
+
+        public static Guild Register(GameServer server)
+        {
+            Guild guild = new Guild(server);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildCreate] = guild.OnCreate;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildDataRetrieve] = (c, a, j) => guild.SendData(c);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildAppliableRetrieve] = guild.OnAppliableRetrieve;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildApply] = guild.OnApply;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildLeave] = guild.OnLeave;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildKick] = guild.OnKick;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditApplySetting] = guild.OnEditApplySetting;
+            return guild;
+        }
+
+        /// <summary>
+        /// The class the role is in, null when none.
+        /// </summary>
+        public string ClassOf(string roleName)
+        {
+            ClassData data;
+            return _classOf.TryGetValue(roleName, out data) ? data.Name : null;
+        }
+
+        private void OnCreate(GameServer.Client client, long[] args, string name)
+        {
+            string role = client.Role.Name;
+            GuildCreateAck result = GuildCreateAck.Success;
+            if (_classOf.ContainsKey(role))
+            {
+                result = GuildCreateAck.HAS_GUILD;
+            }
+            else if (string.IsNullOrEmpty(name) || name.Trim().Length == 0)
+            {
+                result = GuildCreateAck.NAME_NOT_VALID;
+            }
+            else if (name.Length > MaxNameLength)
+            {
+                result = GuildCreateAck.BAD_NAME_LEN;
+            }
+            else if (_classes.ContainsKey(name))
+            {
+                result = GuildCreateAck.GUILD_NAME_EXIST;
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildCreate, new long[] { (long)result }, name);
+            if (result != GuildCreateAck.Success)
+            {
+                return;
+            }
+            ClassData data = new ClassData { UID = _nextUID++, Name = name };
+            _classes[name] = data;
+            Join(data, role, GuildPosition.Leader);
+            SendData(client);
+        }
+
+        private void Join(ClassData data, string role, GuildPosition position)
+        {
+            data.Members[role] = position;
+            data.Appliers.Remove(role);
+            _classOf[role] = data;
+        }
+
+        /// <summary>
+        /// The classes that take members: name, member count, system flag, join setting and remark.
+        /// </summary>
+        private void OnAppliableRetrieve(GameServer.Client client, long[] args, string json)
+        {
+            List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+            foreach (ClassData data in _classes.Values)
+            {
+                if (data.JoinSet == GuildApplySetting.Deny)
+                {
+                    continue;
+                }
+                Dictionary<string, object> entry = new Dictionary<string, object>();
+                entry["guild_name"] = data.Name;
+                entry["member_num"] = data.Members.Count;
+                entry["system_guild"] = 0;
+                entry["join_set"] = (int)data.JoinSet;
+                entry["guild_remark"] = data.Remark;
+                list.Add(entry);
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildAppliableRetrieve, null, JsonList(list));
+        }
+
+        private static string JsonList(List<Dictionary<string, object>> list)
+        {
+            return LitJson.JsonMapper.ToJson(list);
+        }
+
+        /// <summary>
+        /// A class that joins at once takes the applier in; one that needs approval keeps him for
+        /// the leader; a full or closed class, or an applier already in one, is refused.
+        /// </summary>
+        private void OnApply(GameServer.Client client, long[] args, string name)
+        {
+            string role = client.Role.Name;
+            ClassData data;
+            GuildApplyAck result;
+            if (!_classes.TryGetValue(name ?? string.Empty, out data))
+            {
+                result = GuildApplyAck.NOT_HAVE_CLASS;
+            }
+            else if (_classOf.ContainsKey(role))
+            {
+                result = GuildApplyAck.APPLIER_IS_EXTREME;
+            }
+            else if (data.JoinSet == GuildApplySetting.Deny)
+            {
+                result = GuildApplyAck.CLASS_FORBID_TO_JOIN;
+            }
+            else if (data.Members.Count >= MaxMembers)
+            {
+                result = GuildApplyAck.CLASS_IS_FULL;
+            }
+            else if (data.JoinSet == GuildApplySetting.AutoJoin)
+            {
+                result = GuildApplyAck.GetInDirectly;
+                Join(data, role, GuildPosition.Member);
+            }
+            else
+            {
+                result = GuildApplyAck.Pending;
+                if (!data.Appliers.Contains(role))
+                {
+                    data.Appliers.Add(role);
+                }
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildApplyAck, new long[] { (long)result }, name);
+            if (result == GuildApplyAck.GetInDirectly)
+            {
+                SendData(client);
+            }
+        }
+
+        /// <summary>
+        /// A leader leaves only when alone (the class then ends); the others leave freely.
+        /// </summary>
+        private void OnLeave(GameServer.Client client, long[] args, string json)
+        {
+            string role = client.Role.Name;
+            ClassData data;
+            GuildLeaveAck result = GuildLeaveAck.Success;
+            if (!_classOf.TryGetValue(role, out data))
+            {
+                result = GuildLeaveAck.NoGuild;
+            }
+            else if (data.Members[role] == GuildPosition.Leader && data.Members.Count > 1)
+            {
+                result = GuildLeaveAck.NoRole;
+            }
+            else
+            {
+                data.Members.Remove(role);
+                _classOf.Remove(role);
+                if (data.Members.Count == 0)
+                {
+                    _classes.Remove(data.Name);
+                }
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildLeave, new long[] { (long)result }, null);
+            SendData(client);
+        }
+
+        /// <summary>
+        /// The leader or sub-leader puts out a member of lower position.
+        /// </summary>
+        private void OnKick(GameServer.Client client, long[] args, string target)
+        {
+            string role = client.Role.Name;
+            ClassData data;
+            GuildPosition targetPosition;
+            if (!_classOf.TryGetValue(role, out data) || target == null || !data.Members.TryGetValue(target, out targetPosition)
+                || data.Members[role] == GuildPosition.Member || targetPosition >= data.Members[role])
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildKickDone, new long[] { (long)OBDATEC.Common.SystemMessageType.InsufficientPermissions }, target);
+                return;
+            }
+            data.Members.Remove(target);
+            _classOf.Remove(target);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildKickDone, new long[] { (long)GuildGeneralAck.Success }, target);
+            GameServer.Client kicked = _server.FindPlaying(target);
+            if (kicked != null)
+            {
+                kicked.SendMiscAck(PlayerInfoRPC_MiscAck.GuildKicked, null, data.Name);
+                SendData(kicked);
+            }
+            SendData(client);
+        }
+
+        private void OnEditApplySetting(GameServer.Client client, long[] args, string json)
+        {
+            ClassData data;
+            if (_classOf.TryGetValue(client.Role.Name, out data) && data.Members[client.Role.Name] != GuildPosition.Member
+                && args.Length > 0 && args[0] > (long)GuildApplySetting.First && args[0] < (long)GuildApplySetting.Last)
+            {
+                data.JoinSet = (GuildApplySetting)args[0];
+            }
+            SendData(client);
+        }
+
+        /// <summary>
+        /// The role's class as Protocol.GuildData reads it; empty text when he has none.
+        /// </summary>
+        public void SendData(GameServer.Client client)
+        {
+            ClassData data;
+            string text = string.Empty;
+            if (_classOf.TryGetValue(client.Role.Name, out data))
+            {
+                Dictionary<string, object> guild = new Dictionary<string, object>();
+                guild["guild_uid"] = data.UID;
+                guild["guild_name"] = data.Name;
+                guild["guild_remark"] = data.Remark;
+                guild["top_message"] = data.TopMessage;
+                guild["join_set"] = (int)data.JoinSet;
+                guild["system_guild"] = 0;
+                guild["guild_rp"] = 0;
+                Dictionary<string, object> members = new Dictionary<string, object>();
+                foreach (KeyValuePair<string, GuildPosition> member in data.Members)
+                {
+                    WBAvatarData role = _server.FindRole(member.Key);
+                    Dictionary<string, object> entry = new Dictionary<string, object>();
+                    entry["role_name"] = member.Key;
+                    entry["guild_pos"] = (int)member.Value;
+                    entry["role_level"] = role != null ? role.LV : 1;
+                    entry["role_career"] = role != null ? role.Career : 1;
+                    entry["is_online"] = _server.FindPlaying(member.Key) != null ? 1 : 0;
+                    members[member.Key] = entry;
+                }
+                guild["member_data"] = members;
+                text = NormalDictCodec.Encode(guild);
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildDataRetrieveAck, null, text);
+        }
+    }
+}
