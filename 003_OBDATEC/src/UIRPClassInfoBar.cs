@@ -77,7 +77,7 @@ public class UIRPClassInfoBar : UIObject
 
     private void OnGuildLeave(int result)
     {
-        if (result == (int)MessageResult.LeaveSuccess)
+        if (result == (int)global::Protocol.GuildLeaveAck.Success)
         {
             // On success, the community menu switches to the Friend page.
             CommunityMenu.Instance.Open((int)CommunityMenu.GroupPage.Friend, string.Empty);

@@ -327,7 +327,7 @@ namespace OBDATEC
         public static void SetRpPresentCareerGroupList(out List<RpPresentData> groupList, OBDATEC.ClientPlugin.PlayerInfo info)
         {
             RpCareerType rpCareerKey;
-            if (info.PlayerGender == (byte)OBDATEC.ClientPlugin.PlayerInfo.GenderType.Man)
+            if (info.PlayerGender == (byte)PlayerGender.Male)
             {
                 rpCareerKey = info.PlayerClass == (int)PlayerClass.Warrior ? RpCareerType.MaleLight : RpCareerType.MaleDark;
             }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace OBDATEC.Common
 {
     /// <summary>
@@ -9,5 +11,9 @@ namespace OBDATEC.Common
         public int RpStageParams;
         public string RpStageIcon;
         public string RpStageName;
+        /// <summary>
+        /// The stage's rewards: the reward columns in pairs of key and number (key "0": none).
+        /// </summary>
+        public List<OBDATEC.RewardData> RewardList = new List<OBDATEC.RewardData>();
     }
 }

@@ -34,6 +34,13 @@ namespace OBDATEC.Common
             stage.RpStageParams = int.Parse(data[1 + (int)RpPresentType.RpStageParams]);
             stage.RpStageIcon = data[1 + (int)RpPresentType.RpStageIcon];
             stage.RpStageName = data[1 + (int)RpPresentType.RpStageName];
+            for (int i = (int)RpPresentType.RewardStart; i < (int)RpPresentType.RewardEnd; i += 2)
+            {
+                if (data[1 + i] != "0")
+                {
+                    stage.RewardList.Add(new OBDATEC.RewardData(data[1 + i], int.Parse(data[2 + i])));
+                }
+            }
             if (!Data.ContainsKey(id))
             {
                 newData.CareerGroupDict = new Dictionary<byte, CareerGroup>();
