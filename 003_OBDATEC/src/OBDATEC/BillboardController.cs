@@ -62,7 +62,7 @@ namespace OBDATEC
 
             _nowBillboardType = type;
             _stateController = stateController;
-            BaseData<int, CronJobData>.Load((Stream)null);
+            BaseData<int, CronJobData>.Load();
 
             // Blocks input until CheckViewerInstance has shown the viewer.
             Singleton<BlockingPanel>.Instance.TurnOn(BlockingPanel.BlockingType.BillboardController, 50);
@@ -117,7 +117,7 @@ namespace OBDATEC
                 return string.Empty;
             }
 
-            DateTime nextDate = DateTime.Now.AddSeconds(CalendarComponent.Instance.ActivityRunningLeftTime((int)ActivityTag.Nest, sceneMainID));
+            DateTime nextDate = DateTime.Now.AddSeconds(CalendarComponent.Instance.ActivityRunningLeftTime((int)OBDATEC.Common.CalendarType.Raid, sceneMainID));
             return GetNextRefreshTimeText(nextDate - DateTime.Now);
         }
 
