@@ -12,7 +12,11 @@ namespace Zenlebex.Framework
         /// <summary>
         /// No scene controller reports it: the gacha plays inside the town.
         /// </summary>
-        GachaScene
+        GachaScene,
+        /// <summary>
+        /// No scene controller reports it: the party's wait before a battle (EmoCellBehavior).
+        /// </summary>
+        BattlePrepare
     }
 
     public enum SceneControllerType
