@@ -104,6 +104,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Shops Shops;
 
+        /// <summary>
+        /// The roles' skills and slots (Skills.cs).
+        /// </summary>
+        public readonly Skills Skills;
+
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
         private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();
@@ -125,6 +130,8 @@ namespace GameServerStandIn
             Shops = Shops.Register(this);
             Social = Social.Register(this);
             Guild = Guild.Register(this);
+            Skills = Skills.Register(this);
+            Growth.Register(this);
         }
 
         /// <summary>
@@ -141,6 +148,21 @@ namespace GameServerStandIn
         {
             Account account;
             return _accounts.TryGetValue(name, out account) ? account : null;
+        }
+
+        /// <summary>
+        /// The connection playing the role, or null.
+        /// </summary>
+        public Client FindClient(WBAvatarData role)
+        {
+            foreach (Client client in _clients.Values)
+            {
+                if (client.Role == role)
+                {
+                    return client;
+                }
+            }
+            return null;
         }
 
         public override void OnConnected(ServerConnection connection)
