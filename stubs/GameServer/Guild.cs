@@ -31,6 +31,86 @@ namespace GameServerStandIn
             public GuildApplySetting JoinSet = GuildApplySetting.NeedApply;
             public readonly Dictionary<string, GuildPosition> Members = new Dictionary<string, GuildPosition>();
             public readonly List<string> Appliers = new List<string>();
+            public int RP;
+        }
+
+        /// <summary>
+        /// Adds RP to the role's class (what the class's members gather in raids).
+        /// </summary>
+        public void AddRP(string roleName, int rp)
+        {
+            ClassData data;
+            if (_classOf.TryGetValue(roleName, out data))
+            {
+                data.RP += rp;
+            }
+        }
+
+        private static bool IsClassBoard(long[] args)
+        {
+            return args.Length > 0 && (args[0] == (long)BillBoardType.BillboardGuildRP || args[0] == (long)BillBoardType.NewBillboardGuildRP);
+        }
+
+        /// <summary>
+        /// The classes by RP, most first (then by name), each with its rank from 1.
+        /// </summary>
+        private List<Dictionary<string, object>> ClassRanking()
+        {
+            List<ClassData> classes = new List<ClassData>(_classes.Values);
+            classes.Sort((a, b) => a.RP != b.RP ? b.RP.CompareTo(a.RP) : string.CompareOrdinal(a.Name, b.Name));
+            List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+            for (int i = 0; i < classes.Count; i++)
+            {
+                Dictionary<string, object> row = new Dictionary<string, object>();
+                row["rank"] = i + 1;
+                row["guild_name"] = classes[i].Name;
+                row["guild_remark"] = classes[i].Remark;
+                row["guild_rp"] = classes[i].RP;
+                row["percent"] = (i + 1) * 10000 / classes.Count;
+                rows.Add(row);
+            }
+            return rows;
+        }
+
+        /// <summary>
+        /// The class billboard (as BillboardCodec reads a GuildBillboard): Top holds the ranking under
+        /// "content", New the asker's class row (empty without a class), Last stays empty. Other
+        /// boards have no rows here.
+        /// </summary>
+        private void SendBillboard(GameServer.Client client, long[] args, PlayerInfoRPC_MiscAck ack)
+        {
+            Dictionary<string, object> billboard = new Dictionary<string, object>();
+            billboard["Last"] = string.Empty;
+            billboard["New"] = string.Empty;
+            billboard["Top"] = string.Empty;
+            if (IsClassBoard(args))
+            {
+                List<Dictionary<string, object>> rows = ClassRanking();
+                Dictionary<string, object> top = new Dictionary<string, object>();
+                top["content"] = JsonList(rows);
+                billboard["Top"] = NormalDictCodec.Encode(top);
+                string own = ClassOf(client.Role.Name);
+                Dictionary<string, object> row = rows.Find(r => (string)r["guild_name"] == own);
+                billboard["New"] = row != null ? NormalDictCodec.Encode(row) : string.Empty;
+            }
+            client.SendMiscAck(ack, args, NormalDictCodec.Encode(billboard));
+        }
+
+        /// <summary>
+        /// The asker's place: rank, percent in hundredths and points; zeros when he has none.
+        /// </summary>
+        private void OnCurrentRank(GameServer.Client client, long[] args, string json)
+        {
+            long rank = 0, percent = 0, points = 0;
+            string own = ClassOf(client.Role.Name);
+            if (IsClassBoard(args) && own != null)
+            {
+                Dictionary<string, object> row = ClassRanking().Find(r => (string)r["guild_name"] == own);
+                rank = (int)row["rank"];
+                percent = (int)row["percent"];
+                points = (int)row["guild_rp"];
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.CurrentRankForBillboardGet, new long[] { rank, percent, points }, null);
         }
 
         private readonly GameServer _server;
@@ -53,6 +133,9 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildLeave] = guild.OnLeave;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildKick] = guild.OnKick;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditApplySetting] = guild.OnEditApplySetting;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.BillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.BillboardDataGet);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.NewBillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.NewBillboardDataGet);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.CurrentRankForBillboard] = guild.OnCurrentRank;
             return guild;
         }
 

@@ -171,7 +171,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClassIsCreatedWithAValidNameAndLeftByItsLastMember()
+        public void ClassIsCreatedWithAValidNameRankedOnTheBillboardAndLeftByItsLastMember()
         {
             PlayerInfo player = EnterTown("founder", "other");
             List<long> created = new List<long>();
@@ -188,6 +188,19 @@ namespace Game.Tests
             Assert.Equal("Owls", guild.GuildName);
             Assert.Equal((int)global::Protocol.GuildPosition.Leader, (int)guild.MemberDict["founder"]["guild_pos"]);
             Assert.Equal((int)global::Protocol.GuildApplySetting.NeedApply, guild.GuildApplySetting);
+
+            // The class billboard, as BillboardController asks for it and BillboardModel reads it.
+            string board = null;
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.NewBillboardDataGet, (args, data) => board = data);
+            player.SendRPCGetNewBillboardData(global::Protocol.BillBoardType.NewBillboardGuildRP);
+            FrameLoop.RunFrames(15);
+            GuildBillboard billboard = BillboardCodec.DecodeGuildBillboard(board);
+            Dictionary<string, object> top = NormalDictCodec.Decode(billboard.Top);
+            Dictionary<string, object> first = (Dictionary<string, object>)NormalListCodec.Decode((string)top["content"])[0];
+            Assert.Equal("Owls", first["guild_name"]);
+            Assert.Equal(1, first["rank"]);
+            Assert.Equal("Owls", NormalDictCodec.Decode(billboard.New)["guild_name"]);
+            Assert.Equal(string.Empty, billboard.Last);
 
             player.SendRPCGuildLeave();
             FrameLoop.RunFrames(15);

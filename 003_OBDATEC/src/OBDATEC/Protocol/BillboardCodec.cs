@@ -8,15 +8,6 @@ namespace OBDATEC.Protocol
     /// </summary>
     public static class BillboardCodec
     {
-        public static string EncodeGuildBillboard(GuildBillboard billboard)
-        {
-            Dictionary<string, object> data = new Dictionary<string, object>();
-            data["Last"] = billboard.Last ?? string.Empty;
-            data["New"] = billboard.New ?? string.Empty;
-            data["Top"] = billboard.Top ?? string.Empty;
-            return NormalDictCodec.Encode(data);
-        }
-
         /// <summary>
         /// Empty text, or a missing part, gives empty parts.
         /// </summary>
