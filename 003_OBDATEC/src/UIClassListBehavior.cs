@@ -63,10 +63,10 @@ public class UIClassListBehavior : InfiniteItemBehavior
     { 
         switch (joinSetting)
         {
-            case (int)GuildApplySetting.AcceptAll:
+            case (int)GuildApplySetting.AutoJoin:
                 applyLabel.text = Localization.Get("858");
                 break;
-            case (int)GuildApplySetting.RequireApprove:
+            case (int)GuildApplySetting.NeedApply:
                 applyLabel.text = Localization.Get("341");                
                 break;
             // Join settings other than AcceptAll and RequireApprove leave the label text as it
@@ -83,7 +83,7 @@ public class UIClassListBehavior : InfiniteItemBehavior
         if (!IsGuildFull() && !DoesHaveGuild())
         {
             // Only AcceptAll hides the button before any reply. Other settings keep it visible.
-            if (_joinSetting == (int)GuildApplySetting.AcceptAll)
+            if (_joinSetting == (int)GuildApplySetting.AutoJoin)
             {
                 JoinButton.gameObject.SetActive(false);
             }
@@ -97,7 +97,7 @@ public class UIClassListBehavior : InfiniteItemBehavior
         // Full means 30 or more members, e.g. 30 of 30 blocks the request.
         if (_memberCount >= _guildMaxMember)
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.SMT_uiGuildFull, _guildName);
+            MessageManager.Instance.SendMessage(SystemMessageType.TheClassIsFull, _guildName);
             return true;
         }
         return false;
@@ -108,7 +108,7 @@ public class UIClassListBehavior : InfiniteItemBehavior
         // Any name other than string.Empty counts as already in a guild, and that includes null.
         if (_currentPlayer.GuildName != string.Empty)
         {
-            MessageManager.Instance.SendMessage(SystemMessageType.SMT_uiGuildHaveGuild);
+            MessageManager.Instance.SendMessage(SystemMessageType.NeedLeaveOriginalClass);
             return true;
         }
 

@@ -16,7 +16,7 @@ using Zenlebex.Framework;
 
 namespace GameServerStandIn
 {
-    public class GameServer : InProcessServer
+    public partial class GameServer : InProcessServer
     {
         /// <summary>
         /// The town scene the game starts in.
@@ -140,6 +140,8 @@ namespace GameServerStandIn
             Shops = Shops.Register(this);
             Status = Status.Register(this);
             Battle = Battle.Register(this);
+            Social = Social.Register(this);
+            Guild = Guild.Register(this);
             Skills = Skills.Register(this);
             Growth.Register(this);
         }
