@@ -4,7 +4,6 @@ using UnityEngine;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using OBDATEC.Common.Calendar;
-using OBDATEC.Common.Constant.DataResource;
 
 namespace OBDATEC
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using OBDATEC.Common;
-using ClientCommon = OBDATEC.ClientPlugin.ClientCommon;
 using System.Collections;
 
 namespace OBDATEC
@@ -150,7 +149,7 @@ namespace OBDATEC
 
             // Restores the last selected tab from PlayerPrefs. When nothing is stored, the Weekday
             // tab opens.
-            if ((int)_tabType == UnityEngine.PlayerPrefs.GetInt(EventListUIController.Instance.EventUIPrefs, (int)EventListTabData.EventListTabType.Weekday))
+            if ((int)_tabType == UnityEngine.PlayerPrefs.GetInt(EventListUIController.Instance.EventUIPrefs, (int)EventListTabData.EventListTabType.Daily))
             {
                 EventListUIController.Instance.OnTabchange(this);
             }

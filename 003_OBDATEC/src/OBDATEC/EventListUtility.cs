@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using OBDATEC.Common.WBCalendar;
 using OBDATEC.Common;
 using UnityEngine;
-using LANVELIX.App;
-using OBDATEC.PlayerCommon;
 using OBDATEC.Common.Calendar;
-using OBDATEC.Common.UserData;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Protocol;
 

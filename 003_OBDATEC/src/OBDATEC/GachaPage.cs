@@ -4,7 +4,6 @@ using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using Zenlebex.Framework;
-using CustomAssetLoaderExternal.Framework;
 using System;
 using OBDATEC.Protocol;
 

@@ -3,14 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
-using Zenlebex.Snail.RG.Protocol;
 using Zenlebex.WB;
-using Zenlebex.WB.ClientMain;
 using UnityEngine;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
-using WB.FrameworkExtension.CoroutineLibary;
 using OBDATEC.Protocol;
 
 namespace OBDATEC

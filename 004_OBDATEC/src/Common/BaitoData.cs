@@ -9,7 +9,7 @@ namespace OBDATEC.Common
     /// </summary>
     public class BaitoData : BaseData<string, BaitoData>
     {
-        public int ID { get; private set; }
+        public string ID { get; private set; }
         public string Name { get; private set; }
         public string GameSummary { get; private set; }
         public int ActionPoint { get; private set; }
@@ -28,7 +28,7 @@ namespace OBDATEC.Common
         protected void UnitParser(string[] data)
         {
             BaitoData newData = new BaitoData();
-            newData.ID = int.Parse(data[0]);
+            newData.ID = data[0];
             newData.Name = data[1];
             newData.GameSummary = data[2];
             newData.ActionPoint = int.Parse(data[3]);
