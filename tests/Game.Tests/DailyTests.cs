@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using OBDATEC;
+using OBDATEC.Common;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+
+namespace Game.Tests
+{
+    [Collection("Tables")]
+    public class DailyTests
+    {
+        private static void BootToLogin()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "daily-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+            FrameLoop.RunFrames(30);
+            // The data tables, loaded as DataUtility loads them for the game.
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+        }
+
+        [Fact]
+        public void EventsCalendarShowsWhatTheTableOpensAtServerTime()
+        {
+            BootToLogin();
+            CalendarComponent calendar = CalendarComponent.Instance;
+            CalendarType[] weekday = new[] { CalendarType.WeekdayActivity };
+
+            // Calendar row 2 opens mission 40101001 every Monday for a day.
+            calendar.ServerDateTime = new DateTime(2026, 12, 14, 12, 0, 0);
+            Assert.True(calendar.IsActivityRunning(weekday, 40101001));
+            Assert.Equal(new List<int> { 40101001 }, calendar.GetActivityValueOneList((int)CalendarType.WeekdayActivity));
+            Assert.InRange(calendar.ActivityRunningLeftTime(weekday, 40101001), 12 * 3600 - 5, 12 * 3600);
+            Assert.Equal(0, calendar.ActivityRunningWillStartTime(weekday, 40101001));
+
+            calendar.ServerDateTime = new DateTime(2026, 12, 15, 12, 0, 0);
+            Assert.False(calendar.IsActivityRunning(weekday, 40101001));
+            Assert.InRange(calendar.ActivityRunningWillStartTime(weekday, 40101001), 5 * 86400 + 12 * 3600 - 5, 5 * 86400 + 12 * 3600);
+            Assert.True(calendar.ActivityRunningLeftTimeRange(weekday, 40101001, 6 * 86400));
+            Assert.False(calendar.ActivityRunningLeftTimeRange(weekday, 40101001, 86400));
+            OBDATEC.Common.Calendar.CalendarChecker.CalandarDateForClient next = calendar.GetCalanderDataForClient(weekday, 40101001);
+            Assert.Equal(2, next.CalanderID);
+            Assert.Equal(new DateTime(2026, 12, 21), next.NextStartTime);
+        }
+
+        [Fact]
+        public void NoRunIsGivenThatWouldEndAfterTheTerminateDate()
+        {
+            BootToLogin();
+            CalendarComponent calendar = CalendarComponent.Instance;
+            CalendarType[] expUp = new[] { CalendarType.ExpUp };
+
+            // The daily 20:00-22:00 run of row 1 on its last day still counts ...
+            calendar.ServerDateTime = new DateTime(2026, 12, 31, 21, 0, 0);
+            Assert.True(calendar.IsActivityRunning(expUp, 0));
+            // ... but nothing is left once the table's period is over.
+            calendar.ServerDateTime = new DateTime(2027, 1, 1, 21, 0, 0);
+            Assert.False(calendar.IsActivityRunning(expUp, 0));
+            Assert.Equal(0, calendar.ActivityRunningWillStartTime(expUp, 0));
+            Assert.True(calendar.GetCalanderDataForClient(expUp, 0).IsEmpty());
+        }
+
+        [Fact]
+        public void DebugWindowSendsCommandsAndKeepsClientLinesLocal()
+        {
+            GameObject window = new GameObject("DebugCMDWindow");
+            GameObject field = new GameObject("Input");
+            field.transform.parent = window.transform;
+            UIInput input = field.AddComponent<UIInput>();
+            field.AddComponent<UITextList>();
+            DebugCMDWindow cmd = window.AddComponent<DebugCMDWindow>();
+            FrameLoop.RunFrames(1);
+            List<string> sent = new List<string>();
+            cmd.AddSendMessageEvent(sent.Add);
+
+            input.value = "additem 20000001 2";
+            cmd.OnSendMessage();
+            input.value = "Client Constant";
+            cmd.OnSendMessage();
+            input.value = string.Empty;
+            cmd.OnSendMessage();
+
+            Assert.Equal(new[] { "additem 20000001 2" }, sent.ToArray());
+            Assert.Equal(string.Empty, input.value);
+        }
+
+        [Fact]
+        public void BuildTogglesHideTheirObjectsByTheConfigFlags()
+        {
+            // Resources/Config.xml: a debug build that is not a trial build. Each toggle is set
+            // up on an inactive object and checks the flags when the object is shown.
+            GameObject debugHidden = new GameObject("DebugHidden");
+            debugHidden.AddComponent<DebugVersionToggle>();
+            GameObject debugOnly = new GameObject("DebugOnly");
+            debugOnly.SetActive(false);
+            debugOnly.AddComponent<DebugVersionToggle>().DebugOnly = true;
+            debugOnly.SetActive(true);
+            GameObject trialButton = new GameObject("TrialOnlyButton");
+            trialButton.SetActive(false);
+            UIButton button = trialButton.AddComponent<UIButton>();
+            TrialVersionToggle trial = trialButton.AddComponent<TrialVersionToggle>();
+            trial.IsButton = true;
+            trial.TrialOnly = true;
+            trialButton.SetActive(true);
+
+            Assert.False(debugHidden.activeSelf);
+            Assert.True(debugOnly.activeSelf);
+            Assert.False(button.isEnabled);
+            Assert.True(trialButton.activeSelf);
+        }
+    }
+}
