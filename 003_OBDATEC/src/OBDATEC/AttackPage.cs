@@ -135,10 +135,10 @@ namespace OBDATEC
                 Singleton<UserInputManager>.Instance.UIEvent.UIVisiable(5, true, "AttackPage._onAttackTask.3");
 
                 // 開啟Event狀態
-                long[] _keyList = { (int)WBUtility.TutorialState.AttackTask };
+                long[] _keyList = { (int)MissionStateIndex.TutorialAttackTask };
                 JsonData _text = new JsonData();
                 // Tells the server the AttackTask tutorial state is on.
-                MainPlayerInfoComponent.Current.Info.SendRPC((byte)MethodType.ResTutorial, (int)WBUtility.TutorialSwitch.On, _keyList, _text.ToJson());
+                MainPlayerInfoComponent.Current.Info.SendRPC((byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, _keyList, _text.ToJson());
 
                 // 記錄敵人Map物件變動的Event
                 Singleton<UserInputManager>.Instance.UserState.AddSGChangeEvent(_changeSGC);
@@ -170,11 +170,11 @@ namespace OBDATEC
 
         void _onFinish()
         {
-            long[] _keyList = { (int)WBUtility.TutorialState.AttackTask };
+            long[] _keyList = { (int)MissionStateIndex.TutorialAttackTask };
 
             JsonData _text = new JsonData();
 
-            MainPlayerInfoComponent.Current.Info.SendRPC((byte)MethodType.ResTutorial, (int)WBUtility.TutorialSwitch.On, _keyList, _text.ToJson());
+            MainPlayerInfoComponent.Current.Info.SendRPC((byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, _keyList, _text.ToJson());
 
             // 關閉Event
             Singleton<UserInputManager>.Instance.UserState.RemoveSGChangeEvent(_changeSGC);

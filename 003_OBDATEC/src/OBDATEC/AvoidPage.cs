@@ -174,7 +174,7 @@ namespace OBDATEC
                 // This reports progress for task 11 with an empty JSON parameter object. _onFinish
                 // sends the same call again when the step ends.
                 MainPlayerInfoComponent.Current.Info.SendRPC((byte) 12,
-                    (int) TutorialTaskProgressOperateType.StateReset, taskIDs, PassParams.ToJson());
+                    (int) Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, taskIDs, PassParams.ToJson());
                 
                 // The hide button is listened to only after the window is confirmed.
                 // _onFinishDelay and OnDestroy remove the listener.
@@ -262,7 +262,7 @@ namespace OBDATEC
             var taskIDs = new long[]{11};
             var PassParams = new JsonData();
             MainPlayerInfoComponent.Current.Info.SendRPC((byte) 12,
-                (int) TutorialTaskProgressOperateType.StateReset, taskIDs, PassParams.ToJson());
+                (int) Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, taskIDs, PassParams.ToJson());
             PageFinish();
         }
     }

@@ -163,8 +163,8 @@ namespace OBDATEC
 				// set tutorial complete
 				long[] reqEventID = new long[] { 9, 0 };
 				JsonData reqJSON = new JsonData();
-				(MainPlayerInfoComponent.Current.Info as PlayerInfo).SendRPC( (byte)RPCFunction.UpdatePlayerInfo, 
-					(int)EntityBase.UpdatePlayerInfoField.CurFinishFateEvent, reqEventID, reqJSON.ToJson() );
+				(MainPlayerInfoComponent.Current.Info as PlayerInfo).SendRPC( (byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd, 
+					(int)Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, reqEventID, reqJSON.ToJson() );
 			}
 
 			FinishTrigger();
@@ -243,8 +243,8 @@ namespace OBDATEC
 			// rsp - content or ""
 			long[] req = new long[] { 8 };
 			JsonData reqJSON = new JsonData();
-			( MainPlayerInfoComponent.Current.Info as PlayerInfo ).SendRPC( (byte)RPCFunction.UpdatePlayerInfo, 
-				(int)EntityBase.UpdatePlayerInfoField.CurFinishFateEvent, req, reqJSON.ToJson() );
+			( MainPlayerInfoComponent.Current.Info as PlayerInfo ).SendRPC( (byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd, 
+				(int)Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, req, reqJSON.ToJson() );
 
 			Singleton<BlockingPanel>.Instance.TurnOff( BlockingPanel.BlockingType.TutorialPreLoading );
 			Singleton<EventRegister>.Instance.TriggerTitle(true);
@@ -264,7 +264,7 @@ namespace OBDATEC
 		private void _animationLoaded(GameObject downloadedGameObject, List<object> paraObj)
 		{
 			_animation = downloadedGameObject;
-			SetPlayerMovingState(EntityBase.MovingState.MOVING_AI_NONMOVABLE);
+			SetPlayerMovingState(Protocol.EntityBase.MovingState.Ignored);
 			// Invoke looks the method up by name, so renaming _animationEnd silently stops the
 			// tutorial from advancing.
 			Invoke("_animationEnd",AnimationLiveSecond);
@@ -277,7 +277,7 @@ namespace OBDATEC
 				Singleton<UIPrefabManager>.Instance.DestroyPrefabObj(_animation, false);
 				_animation = null;
 			}
-			SetPlayerMovingState(EntityBase.MovingState.MOVING_NONE);
+			SetPlayerMovingState(Protocol.EntityBase.MovingState.Idle);
 
 			Singleton<BlockingPanel>.Instance.TurnOff( BlockingPanel.BlockingType.SuccessAnime );
 			Singleton<EventRegister>.Instance.TriggerTitle(true);
@@ -310,9 +310,9 @@ namespace OBDATEC
 			}
 		}
 
-		private void SetPlayerMovingState(EntityBase.MovingState state)
+		private void SetPlayerMovingState(Protocol.EntityBase.MovingState state)
 		{
-			if(state == EntityBase.MovingState.MOVING_AI_NONMOVABLE)
+			if(state == Protocol.EntityBase.MovingState.Ignored)
 			{
 				// Pending touch movement is cleared even when no player exists yet.
 				Singleton<UserInputManager>.Instance.TouchScriptMediator.Clear(); //clear moving and request of current touch even in the beginning of tutorial
@@ -323,7 +323,7 @@ namespace OBDATEC
 					MainPlayerInfoComponent.Current.MovingStateActive = false;
 				}
 			}
-			else if(state == EntityBase.MovingState.MOVING_NONE)
+			else if(state == Protocol.EntityBase.MovingState.Idle)
 			{
 				if(MainPlayerInfoComponent.Current != null)
 				{

@@ -148,8 +148,8 @@ namespace OBDATEC {
             long[] position = new long[4] { 14, (int)(factTo.x * 10000f), (int)(factTo.y * 10000f), (int)(factTo.z * 10000f) };
             JsonData json = new JsonData();
 
-            MainPlayerInfoComponent.Current.Info.SendRPC((byte)Rpc.RequestPlayerSelfMove,
-                (int)MoveCommand.MoveByPos, position, json.ToJson());
+            MainPlayerInfoComponent.Current.Info.SendRPC((byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd,
+                (int)Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, position, json.ToJson());
         }
         #endregion
         #endregion

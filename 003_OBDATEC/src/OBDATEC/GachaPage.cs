@@ -75,8 +75,8 @@ namespace OBDATEC
 				long[] req = new long[] { 3, MallTable.Version, 
 												TutorialGachaID, 1, 1 };
 				JsonData reqJSON = new JsonData();
-				( MainPlayerInfoComponent.Current.Info as PlayerInfo ).SendRPC( (byte)RPCFunction.UpdatePlayerInfo, 
-					(int)EntityBase.UpdatePlayerInfoField.TutorialGachaReq, req, reqJSON.ToJson()  );
+				( MainPlayerInfoComponent.Current.Info as PlayerInfo ).SendRPC( (byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd, 
+					(int)Protocol.EntityBase.PlayerInfoRPC_MiscCmd.MallKakin, req, reqJSON.ToJson()  );
 				Singleton<BlockingPanel>.Instance.TurnOff( BlockingPanel.BlockingType.TutorialPreLoading );
 
 				// Only the gacha animation end continues the page. Without this callback the page

@@ -162,7 +162,7 @@ namespace OBDATEC
 
                     JsonData condition = new JsonData();
 
-                    ((PlayerInfo)MainPlayerInfoComponent.Current.Info).SendRPC((byte)RequestCode.C2SUseFreeSkillReq, 8, targetInsId, condition.ToJson());
+                    ((PlayerInfo)MainPlayerInfoComponent.Current.Info).SendRPC((byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd, 8, targetInsId, condition.ToJson());
                 }
                 // The first check runs one second after this call.
                 this.StartCoroutine(_onKillCheckFade());

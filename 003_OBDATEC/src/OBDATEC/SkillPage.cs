@@ -320,7 +320,7 @@ namespace OBDATEC
                 // The same drama-show RPC is sent again in _onFinish.
                 long[] sids = { 11 };
                 JsonData json = new JsonData();
-                MainPlayerInfoComponent.Current.Info.SendRPC((byte)ActorInfoEnum.AddDramaShowNoRecord, (int)ActorInfoEnum.DramaShow, sids, json.ToJson());
+                MainPlayerInfoComponent.Current.Info.SendRPC((byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, sids, json.ToJson());
 
             }
         }
@@ -373,7 +373,7 @@ namespace OBDATEC
             UserInputManager.Instance.UIEvent.UIEnable((int)GUIStatus.ActionHUD, true);
             long[] sids = { 11 };
             JsonData json = new JsonData();
-            MainPlayerInfoComponent.Current.Info.SendRPC((byte)ActorInfoEnum.AddDramaShowNoRecord, (int)ActorInfoEnum.DramaShow, sids, json.ToJson());
+            MainPlayerInfoComponent.Current.Info.SendRPC((byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, sids, json.ToJson());
             PageFinish();
         }
     }
