@@ -259,7 +259,7 @@ namespace OBDATEC
             DramaManager.DelayTurnOffTime = 0.01f;
             // _stepInfo runs when this drama group ends. The prompt's confirm then calls
             // _onKillTask.
-            List<Drama> dramaList = DramaManager.Instance.SetGroup(DramaID, _stepInfo, true);
+            DramaManager.Instance.SetGroup(DramaID, _stepInfo, true);
 
             // offset
             Singleton<EventRegister>.Instance.ResetPlayerPosition(TargetOffset);
@@ -288,7 +288,7 @@ namespace OBDATEC
             _animation = Singleton<UIPrefabManager>.Instance.InstancePrefab("ResourcesAB/AnimationUI/AnimationUI_success", "UI Root");
 
             // Movement is locked while the success animation plays. _animationEnd restores it.
-            SetPlayerMovingState(MovingState.None);
+            SetPlayerMovingState(MovingState.Ignored);
 
             // Invoked by method name, so renaming _animationEnd would silently stop the rest of
             // the flow.
@@ -305,7 +305,7 @@ namespace OBDATEC
                 _animation = null;
             }
 
-            SetPlayerMovingState(MovingState.Base);
+            SetPlayerMovingState(MovingState.Idle);
 
             Singleton<BlockingPanel>.Instance.TurnOff(BlockingPanel.BlockingType.SuccessAnime);
             Singleton<EventRegister>.Instance.TriggerTitle.Invoke(true);
@@ -332,7 +332,7 @@ namespace OBDATEC
             DramaManager.DelayTurnOffTime = 0.01f;
             Singleton<UserInputManager>.Instance.UIEvent.UIVisiable(0, false, "KillPage._onDisplayStandPaintingPost");
             // _onFinish runs when the closing drama ends.
-            List<Drama> dramaList = DramaManager.Instance.SetGroup(PostDramaID, _onFinish, true);
+            DramaManager.Instance.SetGroup(PostDramaID, _onFinish, true);
         }
 
         private void _onFinish()
@@ -355,7 +355,7 @@ namespace OBDATEC
         /// </summary>
         private void SetPlayerMovingState(MovingState state)
         {
-            if (state == MovingState.None)
+            if (state == MovingState.Ignored)
             {
                 Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.TouchScriptMediator.Clear();
                 if (MainPlayerInfoComponent.Current != null)
@@ -364,7 +364,7 @@ namespace OBDATEC
                     MainPlayerInfoComponent.Current.MovingStateActive = false;
                 }
             }
-            else if (state == MovingState.Base)
+            else if (state == MovingState.Idle)
             {
                 if (MainPlayerInfoComponent.Current != null)
                 {

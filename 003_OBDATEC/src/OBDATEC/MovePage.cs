@@ -167,7 +167,7 @@ namespace OBDATEC
 
             DramaManager.DelayTurnOffTime = 0.01f;
             // _onMoveTask runs when the drama group ends.
-            List<Drama> dramaList = DramaManager.Instance.SetGroup(DramaID, _onMoveTask, true);
+            DramaManager.Instance.SetGroup(DramaID, _onMoveTask, true);
 
             // Turns toward the same offset that the circle is later placed at.
             Singleton<EventRegister>.Instance.FaceToPos(TargetOffset);
