@@ -177,11 +177,11 @@ namespace OBDATEC
 
             // Only warriors and mages have a tutorial skill. Any other class logs an error and
             // returns, leaving the icon and the matched IDs as they were.
-            if (MainPlayerInfoComponent.Current.Info.PlayerClass == (int)PlayerClassEnum.WARRIOR)
+            if (MainPlayerInfoComponent.Current.Info.PlayerClass == (int)PlayerClass.Warrior)
             {
                 _skillID = warriorSkillID;
             }
-            else if (MainPlayerInfoComponent.Current.Info.PlayerClass == (int)PlayerClassEnum.MAGE)
+            else if (MainPlayerInfoComponent.Current.Info.PlayerClass == (int)PlayerClass.Mage)
             {
                 _skillID = mageSkillID;
             }
