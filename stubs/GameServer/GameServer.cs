@@ -123,6 +123,7 @@ namespace GameServerStandIn
             Items = Inventory.Register(this);
             Town.Register(this);
             Shops = Shops.Register(this);
+            Daily.Register(this);
         }
 
         /// <summary>

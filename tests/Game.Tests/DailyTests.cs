@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using GameServerStandIn;
 using OBDATEC;
+using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
+using OBDATEC.Protocol;
 using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+using Zenlebex.WB;
 
 namespace Game.Tests
 {
@@ -115,6 +120,110 @@ namespace Game.Tests
             Assert.True(debugOnly.activeSelf);
             Assert.False(button.isEnabled);
             Assert.True(trialButton.activeSelf);
+        }
+    }
+
+    /// <summary>
+    /// The daily quests from the town: progress the server counts reaches the player's quest data,
+    /// and a finished task's reward is claimed as the quest page's cell claims it.
+    /// </summary>
+    [Collection("Tables")]
+    public class DailyQuestTests : IDisposable
+    {
+        private readonly string _address;
+        private readonly GameServer _server;
+
+        public DailyQuestTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "daily-quest-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        private PlayerInfo EnterTown(string account)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+
+            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.NotNull(player);
+            return player;
+        }
+
+        [Fact]
+        public void AFinishedDailyTaskGivesItsRewardOnce()
+        {
+            PlayerInfo player = EnterTown("daily");
+            KatuyakuDataAdapter quests = KatuyakuDataAdapter.Instance;
+            List<int> claimed = new List<int>();
+            List<int> refused = new List<int>();
+            quests.OnRewardSucceed = claimed.Add;
+            quests.OnRewardFailed = refused.Add;
+
+            // Task 1 (target type 1) needs 3; a claim before that is refused.
+            player.SendRPCSendGMCommand("dailyquest 1 2");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(2, quests.RewardState[1].FinishedTimes);
+            player.SendRPCTryGetReward(1, DailyQuestData.DailyQuestType.Exploration);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { 1 }, refused.ToArray());
+
+            player.SendRPCSendGMCommand("dailyquest 1 1");
+            FrameLoop.RunFrames(15);
+            Assert.True(quests.ShowInform);
+            player.SendRPCTryGetReward(1, DailyQuestData.DailyQuestType.Exploration);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { 1 }, claimed.ToArray());
+            Assert.True(quests.RewardState[1].IsClaimReward);
+
+            // A second claim of the same task is refused.
+            player.SendRPCTryGetReward(1, DailyQuestData.DailyQuestType.Exploration);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { 1, 1 }, refused.ToArray());
         }
     }
 }

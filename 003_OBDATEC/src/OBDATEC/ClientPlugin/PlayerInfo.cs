@@ -68,6 +68,7 @@ namespace OBDATEC.ClientPlugin
         {
             IsMainPlayer = true;
             SyncView.MainPlayer = this;
+            SetDailyHandlers();
         }
 
         public override void RPC_FromServer_InitDone()

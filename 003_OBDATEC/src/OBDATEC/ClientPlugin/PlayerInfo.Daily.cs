@@ -1,0 +1,44 @@
+using OBDATEC.Protocol.EntityBase;
+using Zenlebex.WB;
+
+namespace OBDATEC.ClientPlugin
+{
+    /// <summary>
+    /// The daily quests' (katuyaku) answers on the main player, handed to KatuyakuDataAdapter, which
+    /// the daily quest page and its launch button read.
+    /// </summary>
+    public partial class PlayerInfo
+    {
+        private void SetDailyHandlers()
+        {
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.DailyQuestSendCounterValue, OnDailyQuestCounter);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.DailyQuestGetRewardAck, OnDailyQuestReward);
+        }
+
+        /// <summary>
+        /// A task's progress: task ID, times done, 1 once its reward is taken, 1 when it has a
+        /// unique reward.
+        /// </summary>
+        private void OnDailyQuestCounter(long[] args, string jsonData)
+        {
+            if (args == null || args.Length < 4)
+            {
+                return;
+            }
+            KatuyakuDataAdapter.Instance.SetRewardStateAndUpdate((int)args[0],
+                new KatuyakuDataAdapter.KatuyakuData((int)args[1], args[2] == 1, args[3] == 1));
+        }
+
+        /// <summary>
+        /// The answer to SendRPCTryGetReward: task ID, 1 when the reward was given.
+        /// </summary>
+        private void OnDailyQuestReward(long[] args, string jsonData)
+        {
+            if (args == null || args.Length < 2)
+            {
+                return;
+            }
+            KatuyakuDataAdapter.Instance.SetReceiveReward((int)args[0], args[1] == 1);
+        }
+    }
+}

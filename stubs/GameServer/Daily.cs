@@ -1,0 +1,127 @@
+// Stand-in for the game server's daily quests (katuyaku), not part of the game's scripts: each
+// role's progress on the tasks of the daily quest table (30000000_Mission_Active), sent to the
+// player as it changes, and the reward of a finished task given once into the backpack. The GM
+// command "dailyquest <target type> <times>" counts progress (what counts in play, a cleared
+// mission, a baito, …, is the game's); other GM commands go on to the items' handler.
+using System;
+using System.Collections.Generic;
+using OBDATEC.Common;
+using OBDATEC.Protocol.EntityBase;
+using Zenlebex.Framework;
+
+namespace GameServerStandIn
+{
+    public class Daily
+    {
+        /// <summary>
+        /// DailyQuestData.RewardType of an item reward (0 and 1 are currencies this stand-in does
+        /// not keep, so such a claim is refused).
+        /// </summary>
+        public const int ItemReward = 2;
+
+        public class Task
+        {
+            public int Times;
+            public bool Claimed;
+        }
+
+        private readonly GameServer _server;
+        private readonly Dictionary<WBAvatarData, Dictionary<int, Task>> _tasks = new Dictionary<WBAvatarData, Dictionary<int, Task>>();
+
+        private Daily(GameServer server)
+        {
+            _server = server;
+        }
+
+        public static Daily Register(GameServer server)
+        {
+            Daily daily = new Daily(server);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire] = daily.OnGetReward;
+            Action<GameServer.Client, object[]> next;
+            server.PlayerRPCs.TryGetValue(PlayerInfoRPC.SendGMCommand, out next);
+            server.PlayerRPCs[PlayerInfoRPC.SendGMCommand] = (client, args) =>
+            {
+                if (!daily.OnGMCommand(client, args) && next != null)
+                {
+                    next(client, args);
+                }
+            };
+            return daily;
+        }
+
+        private Task TaskOf(WBAvatarData role, int taskID)
+        {
+            Dictionary<int, Task> tasks;
+            if (!_tasks.TryGetValue(role, out tasks))
+            {
+                tasks = new Dictionary<int, Task>();
+                _tasks[role] = tasks;
+            }
+            Task task;
+            if (!tasks.TryGetValue(taskID, out task))
+            {
+                task = new Task();
+                tasks[taskID] = task;
+            }
+            return task;
+        }
+
+        private bool OnGMCommand(GameServer.Client client, object[] args)
+        {
+            string[] words = args.Length > 0 && args[0] is string ? ((string)args[0]).Split(' ') : new string[0];
+            int targetType, times;
+            if (words.Length != 3 || words[0] != "dailyquest" || !int.TryParse(words[1], out targetType) || !int.TryParse(words[2], out times))
+            {
+                return false;
+            }
+            AddProgress(client, targetType, times);
+            return true;
+        }
+
+        /// <summary>
+        /// Counts times more done for every task of the target type (DailyQuestData.TartgetType)
+        /// and tells the player.
+        /// </summary>
+        private void AddProgress(GameServer.Client client, int targetType, int times)
+        {
+            foreach (DailyQuestData quest in BaseData<int, DailyQuestData>.Data.Values)
+            {
+                if (quest.TartgetType == targetType)
+                {
+                    Task task = TaskOf(client.Role, quest.ID);
+                    task.Times += times;
+                    SendCounter(client, quest.ID, task);
+                }
+            }
+        }
+
+        private static void SendCounter(GameServer.Client client, int taskID, Task task)
+        {
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.DailyQuestSendCounterValue,
+                new long[] { taskID, task.Times, task.Claimed ? 1 : 0, 0 }, string.Empty);
+        }
+
+        /// <summary>
+        /// (task ID, daily type): the reward is given when the task has been done its target
+        /// number of times, is not claimed yet and fits in the backpack; the answer says whether.
+        /// </summary>
+        private void OnGetReward(GameServer.Client client, long[] args, string jsonData)
+        {
+            int taskID = args.Length > 0 ? (int)args[0] : 0;
+            bool given = false;
+            DailyQuestData quest;
+            if (BaseData<int, DailyQuestData>.Data.TryGetValue(taskID, out quest))
+            {
+                Task task = TaskOf(client.Role, taskID);
+                if (!task.Claimed && task.Times >= quest.TargetValue && quest.RewardType == ItemReward
+                    && _server.Items.AddItem(client, quest.RewardID, quest.RewardNumber))
+                {
+                    task.Claimed = true;
+                    given = true;
+                    SendCounter(client, taskID, task);
+                }
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.DailyQuestGetRewardAck, new long[] { taskID, given ? 1 : 0 }, string.Empty);
+        }
+    }
+}
