@@ -198,6 +198,12 @@ namespace Game.Tests
         public void AFinishedDailyTaskGivesItsRewardOnce()
         {
             PlayerInfo player = EnterTown("daily");
+            // The data tables as the game loads them (QuestUtilityTests points the item table at a
+            // text of its own for the rest of the run).
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
+            BaseData<int, UsableItemData>.Load();
             KatuyakuDataAdapter quests = KatuyakuDataAdapter.Instance;
             List<int> claimed = new List<int>();
             List<int> refused = new List<int>();
