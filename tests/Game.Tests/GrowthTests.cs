@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Skills and equipment growth from the town: the learn call the player sends as
+    /// SkillMediator.SendLearnSkill does and the enhance call ContainerMediator.SendStrengEquip
+    /// sends, answered by the game-server stand-in from the tables, and the learned state the skill
+    /// pages read (SkillLearnInfo).
+    /// </summary>
+    [Collection("Tables")]
+    public class GrowthTests : IDisposable
+    {
+        private const int Slash = 10000101;
+        private const int Slash2 = 10000102;
+        private const int Derived = 10000301;
+
+        private readonly string _address;
+        private readonly GameServer _server;
+        private readonly List<int> _learned = new List<int>();
+
+        public GrowthTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "growth-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// Logs in, makes a class-1 role, enters the town and takes the learned-skill answers as
+        /// SkillMediator.ReceiveAddUsableSkill does (SkillLearnInfo.SetLearned).
+        /// </summary>
+        private PlayerInfo EnterTown(string account)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+
+            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.NotNull(player);
+            SkillLearnInfo.InitLearnInfoMap();
+            SkillLearnInfo.InitSkillDemanders();
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.SkillLearnAdd, (args, data) =>
+            {
+                _learned.Add((int)args[0]);
+                SkillLearnInfo.SetLearned((int)args[0]);
+            });
+            return player;
+        }
+
+        private static void Learn(PlayerInfo player, int skillID)
+        {
+            player.SendRPCLearnSkill(skillID);
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void LearningASkillOpensItsDerivedSkill()
+        {
+            PlayerInfo player = EnterTown("learner");
+            Assert.Equal(new[] { Slash }, SkillLearnInfo.GetLearnableSkill(player));
+
+            Learn(player, Slash);
+            Assert.Equal(new[] { Slash }, _learned);
+            Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
+            // The derived skill needs only the first; the second level needs level 3 as well.
+            Assert.Equal(new[] { Derived }, SkillLearnInfo.GetLearnableSkill(player));
+            Assert.Contains(Slash2, SkillLearnInfo.LearnableSkills);
+        }
+
+        private const int Ring = 20010001;
+        private const int Stone = 20200001;
+
+        /// <summary>
+        /// The enhance call as ContainerMediator.SendStrengEquip sends it: the equip's slot, then
+        /// (slot, count) pairs of materials.
+        /// </summary>
+        private static void Enhance(PlayerInfo player, int equipPos, params int[] materials)
+        {
+            player.SendRPC((byte)PlayerInfoRPC.EnhanceEquip, equipPos, materials);
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void EnhancingTakesMaterialsAndMoneyAndRaisesTheLevel()
+        {
+            PlayerInfo player = EnterTown("smith");
+            player.SendRPCSendGMCommand("additem " + Ring);
+            player.SendRPCSendGMCommand("additem " + Stone + " 3");
+            FrameLoop.RunFrames(15);
+            WBAvatarData role = _server.FindAccount("smith").PlayingRole;
+            Inventory.Bag bag = _server.Items.BagOf(_server.FindClient(role));
+            Shops.Purse purse = _server.Shops.PurseOf(role);
+
+            // Two stones give 100 exp, which costs 100 money: too little money first.
+            _server.Shops.Grant(role, CoinType.GameCoin, 99);
+            Enhance(player, 0, 1, 2);
+            Assert.Equal(0, bag.Items[0].EnhanceLevel);
+            Assert.Equal(3, bag.Items[1].Stack);
+
+            _server.Shops.Grant(role, CoinType.GameCoin, 1);
+            Enhance(player, 0, 1, 2);
+            Assert.Equal(1, bag.Items[0].EnhanceLevel);
+            Assert.Equal(0, bag.Items[0].EnhanceExp);
+            Assert.Equal(1, bag.Items[1].Stack);
+            Assert.Equal(0, purse[CoinType.GameCoin]);
+
+            // Level 1 is the first recast's limit: no more enhancing until the equip is recast.
+            _server.Shops.Grant(role, CoinType.GameCoin, 100);
+            Enhance(player, 0, 1, 1);
+            Assert.Equal(1, bag.Items[0].EnhanceLevel);
+            Assert.Equal(1, bag.Items[1].Stack);
+        }
+
+        [Fact]
+        public void ServerRefusesASkillThePlayerCannotLearnYet()
+        {
+            PlayerInfo player = EnterTown("novice");
+            Learn(player, Derived);
+            Learn(player, Slash2);
+            Learn(player, 10000201);
+            Assert.Empty(_learned);
+
+            Learn(player, Slash);
+            Learn(player, Slash);
+            Assert.Equal(new[] { Slash }, _learned);
+        }
+
+    }
+
+    /// <summary>
+    /// The learned-state rules the skill pages rest on, from the shipped skill-learn table.
+    /// </summary>
+    [Collection("Tables")]
+    public class SkillLearnInfoTests
+    {
+        private const int Slash = 10000101;
+        private const int Slash2 = 10000102;
+        private const int Derived = 10000301;
+
+        [Fact]
+        public void LearningAHigherLevelMarksItsPrerequisitesLearned()
+        {
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            BaseData<int, SkillLearnData>.Load();
+            SkillLearnInfo.InitLearnInfoMap();
+            SkillLearnInfo.InitSkillDemanders();
+
+            SkillLearnInfo.SetLearned(Slash2);
+            Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
+            Assert.False(SkillLearnInfo.LearnableSkills.Contains(Slash));
+            Assert.False(SkillLearnInfo.LearnableSkills.Contains(Slash2));
+            Assert.True(SkillLearnInfo.LearnableSkills.Contains(Derived));
+        }
+    }
+}
