@@ -23,6 +23,10 @@ namespace OBDATEC.Common
         public int Exp { get; private set; }
         public int WairrorExp { get; private set; }
         public int MagicExp { get; private set; }
+        public int BattleExp { get; private set; }
+        public int HeathExp { get; private set; }
+        public int SaviorExp { get; private set; }
+        public int CommonExp { get; private set; }
 
         // * functions----------------------------------------------------------
         protected override void FileParser(Stream streamData)
@@ -45,6 +49,10 @@ namespace OBDATEC.Common
             newData.Exp = int.Parse(data[7]);
             newData.WairrorExp = int.Parse(data[8]);
             newData.MagicExp = int.Parse(data[9]);
+            newData.BattleExp = int.Parse(data[10]);
+            newData.HeathExp = int.Parse(data[11]);
+            newData.SaviorExp = int.Parse(data[12]);
+            newData.CommonExp = int.Parse(data[13]);
             Data[newData.ID] = newData;
             if (!_groups.Contains(newData.GroupID))
             {
