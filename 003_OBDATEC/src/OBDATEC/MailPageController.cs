@@ -165,7 +165,7 @@ namespace OBDATEC
             // and before its reply.
             if ( this._batchMaxAmount == 0 )
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.MAIL_ITEM_FULL);
+                MessageManager.Instance.SendMessage(SystemMessageType.MailBoxIsEmpty);
             }
             else
             {
@@ -199,13 +199,13 @@ namespace OBDATEC
 
         public void OnPersonalBtnClicked()
         {
-            this._mailType = UIMailCenter.MailType.MT_PER;
+            this._mailType = UIMailCenter.MailType.Personal;
             SendUpdateMailRequest(this._mailType);
         }
 
         public void OnAccountBtnClicked()
         {
-            this._mailType = UIMailCenter.MailType.MT_ACC;
+            this._mailType = UIMailCenter.MailType.Account;
             SendUpdateMailRequest(this._mailType);
         }
         #endregion
@@ -264,7 +264,7 @@ namespace OBDATEC
             }
 
             // Every open starts on the personal tab.
-            this._mailType = UIMailCenter.MailType.MT_PER;
+            this._mailType = UIMailCenter.MailType.Personal;
             SendUpdateMailRequest(this._mailType);
         }
 
@@ -319,7 +319,7 @@ namespace OBDATEC
         {
             if ( removeMailGuild.Length == 0 )
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.NO_MAIL_GET);
+                MessageManager.Instance.SendMessage(SystemMessageType.BackPackFullPleaseCleanIt);
             }
             else
             {
@@ -411,7 +411,7 @@ namespace OBDATEC
             }
 
             // With no mail of this type, the scroll bar is reset to full size.
-            if ( ((mailType == UIMailCenter.MailType.MT_PER) ? this._currentPlayerInfo.MailPersonalCount : this._currentPlayerInfo.MailAccountCount) == 0)
+            if ( ((mailType == UIMailCenter.MailType.Personal) ? this._currentPlayerInfo.MailPersonalCount : this._currentPlayerInfo.MailAccountCount) == 0)
             {
                 itemScrollBar.barSize = 1f;
             }
@@ -465,12 +465,12 @@ namespace OBDATEC
                 // the actual count. For example, requesting 10 and removing 7 reports 7.
                 if ( removeLength == mailGetAmountOnce || this._isBatchGetItem == false )
                 {
-                    MessageManager.Instance.SendMessage(SystemMessageType.MAIL_GET_BATCH_ITEM, removeLength);
+                    MessageManager.Instance.SendMessage(SystemMessageType.GetMailItem, removeLength);
                     action();
                 }
                 else
                 {
-                    MessageManager.Instance.SendMessage(SystemMessageType.MAIL_GET_BATCH_ITEM_FULL, removeLength);
+                    MessageManager.Instance.SendMessage(SystemMessageType.BackPackFullOnlyGetSomeItem, removeLength);
                     action();
                 }
             }
@@ -481,7 +481,7 @@ namespace OBDATEC
             this.getItemsButtonText.text = string.Format(Localization.Get("681"), mailGetAmountOnce);
             // The empty-box text appears only when the current tab's counter is zero.
             this.mailBoxEmptyMessage.text =
-                (mailType == UIMailCenter.MailType.MT_PER
+                (mailType == UIMailCenter.MailType.Personal
                     ? this._currentPlayerInfo.MailPersonalCount
                     : this._currentPlayerInfo.MailAccountCount) > 0
                     ? string.Empty

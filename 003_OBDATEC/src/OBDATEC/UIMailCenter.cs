@@ -60,7 +60,7 @@ namespace OBDATEC
         {
             if (_batchMaxAmount == 0)
             {
-                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.M_559);
+                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.MailBoxIsEmpty);
                 return;
             }
             Message2ButtonManager.Instance.Init("SYS000572", "1020", IsGetItemBatch, _batchMaxAmount.ToString());
@@ -259,7 +259,7 @@ namespace OBDATEC
         {
             if (removeMailGuild.Length == 0)
             {
-                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.M_551);
+                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.BackPackFullPleaseCleanIt);
                 return;
             }
 
@@ -348,13 +348,13 @@ namespace OBDATEC
                 // Fewer than requested gives M_558 with the number actually taken.
                 if (removeLength == mailGetAmountOnce || !_isBatchGetItem)
                 {
-                    MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.M_553, removeLength);
+                    MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.GetMailItem, removeLength);
                     resetGetBatchSign();
                 }
                 else
                 {
                     // One Item of Mail was full of backpack
-                    MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.M_558, removeLength);
+                    MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.BackPackFullOnlyGetSomeItem, removeLength);
                     resetGetBatchSign();
 
                 }

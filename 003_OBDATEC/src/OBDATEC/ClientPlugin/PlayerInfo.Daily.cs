@@ -9,10 +9,16 @@ namespace OBDATEC.ClientPlugin
     /// </summary>
     public partial class PlayerInfo
     {
+        /// <summary>
+        /// The mail counts' handlers (PlayerInfo.Mail.cs, which builds with the mail page).
+        /// </summary>
+        partial void SetMailHandlers();
+
         private void SetDailyHandlers()
         {
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.DailyQuestSendCounterValue, OnDailyQuestCounter);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.DailyQuestGetRewardAck, OnDailyQuestReward);
+            SetMailHandlers();
         }
 
         /// <summary>
