@@ -2,7 +2,8 @@
 // role's progress on the tasks of the daily quest table (30000000_Mission_Active), sent to the
 // player as it changes, and the reward of a finished task given once into the backpack. The GM
 // command "dailyquest <target type> <times>" counts progress (what counts in play, a cleared
-// mission, a baito, …, is the game's); other GM commands go on to the items' handler.
+// mission, a baito, …, is the game's) and answers with the tasks' counts; other GM commands go on
+// to the items' handler.
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
@@ -75,6 +76,15 @@ namespace GameServerStandIn
                 return false;
             }
             AddProgress(client, targetType, times);
+            List<string> lines = new List<string>();
+            foreach (DailyQuestData quest in BaseData<int, DailyQuestData>.Data.Values)
+            {
+                if (quest.TartgetType == targetType)
+                {
+                    lines.Add("task " + quest.ID + ": " + TaskOf(client.Role, quest.ID).Times + "/" + quest.TargetValue);
+                }
+            }
+            client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, lines.Count > 0 ? string.Join(", ", lines.ToArray()) : "no task of target type " + targetType);
             return true;
         }
 

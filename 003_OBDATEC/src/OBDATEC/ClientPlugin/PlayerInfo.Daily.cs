@@ -1,3 +1,4 @@
+using System;
 using OBDATEC.Protocol.EntityBase;
 using Zenlebex.WB;
 
@@ -5,10 +6,24 @@ namespace OBDATEC.ClientPlugin
 {
     /// <summary>
     /// The daily quests' (katuyaku) answers on the main player, handed to KatuyakuDataAdapter, which
-    /// the daily quest page and its launch button read.
+    /// the daily quest page and its launch button read, and the answers to GM commands.
     /// </summary>
     public partial class PlayerInfo
     {
+        /// <summary>
+        /// Raised with the server's answer to a GM command (SendRPCSendGMCommand); the GM and
+        /// debug windows show it.
+        /// </summary>
+        public event Action<string> GMCommandFeedback;
+
+        public override void RPC_FromServer_ReceiveGMCommandFeedback(string message)
+        {
+            if (GMCommandFeedback != null)
+            {
+                GMCommandFeedback(message);
+            }
+        }
+
         /// <summary>
         /// The mail counts' handlers (PlayerInfo.Mail.cs, which builds with the mail page).
         /// </summary>
