@@ -144,6 +144,7 @@ namespace GameServerStandIn
             Guild = Guild.Register(this);
             Skills = Skills.Register(this);
             Growth.Register(this);
+            Daily.Register(this);
         }
 
         /// <summary>

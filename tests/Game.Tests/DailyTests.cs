@@ -1,0 +1,261 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+using Zenlebex.WB;
+
+namespace Game.Tests
+{
+    [Collection("Tables")]
+    public class DailyTests
+    {
+        private static void BootToLogin()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "daily-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+            FrameLoop.RunFrames(30);
+            // The data tables, loaded as DataUtility loads them for the game.
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+        }
+
+        [Fact]
+        public void EventsCalendarShowsWhatTheTableOpensAtServerTime()
+        {
+            BootToLogin();
+            CalendarComponent calendar = CalendarComponent.Instance;
+            CalendarType[] weekday = new[] { CalendarType.WeekdayActivity };
+
+            // Calendar row 2 opens mission 40101001 every Monday for a day.
+            calendar.ServerDateTime = new DateTime(2026, 12, 14, 12, 0, 0);
+            Assert.True(calendar.IsActivityRunning(weekday, 40101001));
+            Assert.Equal(new List<int> { 40101001 }, calendar.GetActivityValueOneList((int)CalendarType.WeekdayActivity));
+            Assert.InRange(calendar.ActivityRunningLeftTime(weekday, 40101001), 12 * 3600 - 5, 12 * 3600);
+            Assert.Equal(0, calendar.ActivityRunningWillStartTime(weekday, 40101001));
+
+            calendar.ServerDateTime = new DateTime(2026, 12, 15, 12, 0, 0);
+            Assert.False(calendar.IsActivityRunning(weekday, 40101001));
+            Assert.InRange(calendar.ActivityRunningWillStartTime(weekday, 40101001), 5 * 86400 + 12 * 3600 - 5, 5 * 86400 + 12 * 3600);
+            Assert.True(calendar.ActivityRunningLeftTimeRange(weekday, 40101001, 6 * 86400));
+            Assert.False(calendar.ActivityRunningLeftTimeRange(weekday, 40101001, 86400));
+            OBDATEC.Common.Calendar.CalendarChecker.CalandarDateForClient next = calendar.GetCalanderDataForClient(weekday, 40101001);
+            Assert.Equal(2, next.CalanderID);
+            Assert.Equal(new DateTime(2026, 12, 21), next.NextStartTime);
+        }
+
+        [Fact]
+        public void NoRunIsGivenThatWouldEndAfterTheTerminateDate()
+        {
+            BootToLogin();
+            CalendarComponent calendar = CalendarComponent.Instance;
+            CalendarType[] expUp = new[] { CalendarType.ExpUp };
+
+            // The daily 20:00-22:00 run of row 1 on its last day still counts ...
+            calendar.ServerDateTime = new DateTime(2026, 12, 31, 21, 0, 0);
+            Assert.True(calendar.IsActivityRunning(expUp, 0));
+            // ... but nothing is left once the table's period is over.
+            calendar.ServerDateTime = new DateTime(2027, 1, 1, 21, 0, 0);
+            Assert.False(calendar.IsActivityRunning(expUp, 0));
+            Assert.Equal(0, calendar.ActivityRunningWillStartTime(expUp, 0));
+            Assert.True(calendar.GetCalanderDataForClient(expUp, 0).IsEmpty());
+        }
+
+        [Fact]
+        public void DebugWindowSendsCommandsAndKeepsClientLinesLocal()
+        {
+            GameObject window = new GameObject("DebugCMDWindow");
+            GameObject field = new GameObject("Input");
+            field.transform.parent = window.transform;
+            UIInput input = field.AddComponent<UIInput>();
+            field.AddComponent<UITextList>();
+            DebugCMDWindow cmd = window.AddComponent<DebugCMDWindow>();
+            FrameLoop.RunFrames(1);
+            List<string> sent = new List<string>();
+            cmd.AddSendMessageEvent(sent.Add);
+
+            input.value = "additem 20000001 2";
+            cmd.OnSendMessage();
+            input.value = "Client Constant";
+            cmd.OnSendMessage();
+            input.value = string.Empty;
+            cmd.OnSendMessage();
+
+            Assert.Equal(new[] { "additem 20000001 2" }, sent.ToArray());
+            Assert.Equal(string.Empty, input.value);
+        }
+
+        [Fact]
+        public void BuildTogglesHideTheirObjectsByTheConfigFlags()
+        {
+            // Resources/Config.xml: a debug build that is not a trial build. Each toggle is set
+            // up on an inactive object and checks the flags when the object is shown.
+            GameObject debugHidden = new GameObject("DebugHidden");
+            debugHidden.AddComponent<DebugVersionToggle>();
+            GameObject debugOnly = new GameObject("DebugOnly");
+            debugOnly.SetActive(false);
+            debugOnly.AddComponent<DebugVersionToggle>().DebugOnly = true;
+            debugOnly.SetActive(true);
+            GameObject trialButton = new GameObject("TrialOnlyButton");
+            trialButton.SetActive(false);
+            UIButton button = trialButton.AddComponent<UIButton>();
+            TrialVersionToggle trial = trialButton.AddComponent<TrialVersionToggle>();
+            trial.IsButton = true;
+            trial.TrialOnly = true;
+            trialButton.SetActive(true);
+
+            Assert.False(debugHidden.activeSelf);
+            Assert.True(debugOnly.activeSelf);
+            Assert.False(button.isEnabled);
+            Assert.True(trialButton.activeSelf);
+        }
+    }
+
+    /// <summary>
+    /// The daily quests from the town: progress the server counts reaches the player's quest data,
+    /// and a finished task's reward is claimed as the quest page's cell claims it.
+    /// </summary>
+    [Collection("Tables")]
+    public class DailyQuestTests : IDisposable
+    {
+        private readonly string _address;
+        private readonly GameServer _server;
+
+        public DailyQuestTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "daily-quest-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        private PlayerInfo EnterTown(string account)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+
+            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.NotNull(player);
+            return player;
+        }
+
+        [Fact]
+        public void ADebugWindowCommandReachesTheServerAndItsAnswerIsShown()
+        {
+            PlayerInfo player = EnterTown("gm");
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            GameObject window = new GameObject("DebugCMDWindow");
+            GameObject field = new GameObject("Input");
+            field.transform.parent = window.transform;
+            UIInput input = field.AddComponent<UIInput>();
+            field.AddComponent<UITextList>();
+            DebugCMDWindow cmd = window.AddComponent<DebugCMDWindow>();
+            FrameLoop.RunFrames(1);
+            // As DebugCMDWindowController joins the window to the main player.
+            cmd.AddSendMessageEvent(player.SendRPCSendGMCommand);
+            player.GMCommandFeedback += cmd.DisplayMessage;
+            List<string> shown = new List<string>();
+            player.GMCommandFeedback += shown.Add;
+
+            input.value = "dailyquest 1 2";
+            cmd.OnSendMessage();
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal(new[] { "task 1: 2/3" }, shown.ToArray());
+        }
+
+        [Fact]
+        public void AFinishedDailyTaskGivesItsRewardOnce()
+        {
+            PlayerInfo player = EnterTown("daily");
+            // The data tables as the game loads them (QuestUtilityTests points the item table at a
+            // text of its own for the rest of the run).
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
+            BaseData<int, UsableItemData>.Load();
+            KatuyakuDataAdapter quests = KatuyakuDataAdapter.Instance;
+            List<int> claimed = new List<int>();
+            List<int> refused = new List<int>();
+            quests.OnRewardSucceed = claimed.Add;
+            quests.OnRewardFailed = refused.Add;
+
+            // Task 1 (target type 1) needs 3; a claim before that is refused.
+            player.SendRPCSendGMCommand("dailyquest 1 2");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(2, quests.RewardState[1].FinishedTimes);
+            player.SendRPCTryGetReward(1, DailyQuestData.DailyQuestType.Exploration);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { 1 }, refused.ToArray());
+
+            player.SendRPCSendGMCommand("dailyquest 1 1");
+            FrameLoop.RunFrames(15);
+            Assert.True(quests.ShowInform);
+            player.SendRPCTryGetReward(1, DailyQuestData.DailyQuestType.Exploration);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { 1 }, claimed.ToArray());
+            Assert.True(quests.RewardState[1].IsClaimReward);
+
+            // A second claim of the same task is refused.
+            player.SendRPCTryGetReward(1, DailyQuestData.DailyQuestType.Exploration);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { 1, 1 }, refused.ToArray());
+        }
+    }
+}
