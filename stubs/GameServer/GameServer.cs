@@ -109,6 +109,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Skills Skills;
 
+        /// <summary>
+        /// The quest parties and raids (Battle.cs).
+        /// </summary>
+        public readonly Battle Battle;
+
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
         private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();
@@ -130,6 +135,7 @@ namespace GameServerStandIn
             Shops = Shops.Register(this);
             Skills = Skills.Register(this);
             Growth.Register(this);
+            Battle = Battle.Register(this);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using Engine.Utility;
 using Zenlebex.Framework.Logging;
 using LitJson;
 using Protocol;
@@ -180,7 +179,7 @@ namespace OBDATEC
         /// </summary>
         public void SetUpMatchData(string matchData)
         {
-            if (Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.IndoorScene)
+            if (Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Classroom)
             {
                 _currentMatchDataString = matchData;
 
