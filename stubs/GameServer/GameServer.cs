@@ -114,6 +114,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Battle Battle;
 
+        /// <summary>
+        /// The options menu's GM reports and serial codes (Status.cs).
+        /// </summary>
+        public readonly Status Status;
+
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
         private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();
@@ -136,6 +141,7 @@ namespace GameServerStandIn
             Skills = Skills.Register(this);
             Growth.Register(this);
             Battle = Battle.Register(this);
+            Status = Status.Register(this);
         }
 
         /// <summary>

@@ -1,0 +1,281 @@
+// Stand-in for the game server's answers to the options menu and the awake page (not part of the
+// game's scripts): the customer-service (GM) report form, the serial codes and the opening of inner
+// awake vertices. Reports are kept in memory; a serial code is one the server has been given
+// (AddSerial), taken once per role; a vertex opens after one of the vertices before it, for the
+// fragments the awake table asks, and the answer carries the new counts and open vertices; a
+// sub-avatar slot open at the role's level takes an avatar item of the backpack made for its
+// position, and the answer is the role's sub-avatar slots.
+using System;
+using System.Collections.Generic;
+using OBDATEC;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using Zenlebex.Framework;
+
+namespace GameServerStandIn
+{
+    public class Status
+    {
+        /// <summary>
+        /// One report as the form sent it.
+        /// </summary>
+        public class Report
+        {
+            public string RoleName;
+            public ReportServiceCategory Category;
+            public string EMail;
+            public string Title;
+            public string Content;
+        }
+
+        /// <summary>
+        /// A code's length once encoded (four groups of four characters).
+        /// </summary>
+        public const int SerialLength = 16;
+
+        /// <summary>
+        /// A role's awake fragments by kind and its open inner vertices (group and UID as text).
+        /// </summary>
+        public class Awake
+        {
+            public readonly Dictionary<int, int> Fragments = new Dictionary<int, int>();
+            public readonly HashSet<string> OpenVertices = new HashSet<string>();
+        }
+
+        /// <summary>
+        /// A role's sub-avatar slots: sub-avatar position ("SubAvatarHead", …) to slot to the
+        /// backpack slot worn there (-1 none).
+        /// </summary>
+        private readonly Dictionary<WBAvatarData, Dictionary<string, Dictionary<string, int>>> _subAvatars = new Dictionary<WBAvatarData, Dictionary<string, Dictionary<string, int>>>();
+        private GameServer _server;
+
+        public readonly List<Report> Reports = new List<Report>();
+        private readonly Dictionary<WBAvatarData, Awake> _awakes = new Dictionary<WBAvatarData, Awake>();
+        private readonly Dictionary<string, HashSet<string>> _serials = new Dictionary<string, HashSet<string>>();
+
+        public static Status Register(GameServer server)
+        {
+            Status status = new Status();
+            status._server = server;
+            server.PlayerRPCs[PlayerInfoRPC.SubAvatarOperation] = status.OnSubAvatarOperation;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.CustomerServiceReport] = status.OnCustomerServiceReport;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.SerialNumber] = status.OnSerialNumber;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.AwakeCmd] = status.OnAwakeCmd;
+            return status;
+        }
+
+        /// <summary>
+        /// Makes an encoded code valid. Nothing in the server or the player calls it: a test does,
+        /// as the operator would hand codes out.
+        /// </summary>
+        public void AddSerial(string code)
+        {
+            _serials[code] = new HashSet<string>();
+        }
+
+        public Awake AwakeOf(WBAvatarData role)
+        {
+            Awake awake;
+            if (!_awakes.TryGetValue(role, out awake))
+            {
+                awake = new Awake();
+                _awakes[role] = awake;
+            }
+            return awake;
+        }
+
+        /// <summary>
+        /// Gives a role awake fragments of a kind. Nothing in the server or the player calls it: a
+        /// test does, as the fragments would have been earned in battle.
+        /// </summary>
+        public void GrantFragments(WBAvatarData role, int kind, int amount)
+        {
+            Awake awake = AwakeOf(role);
+            int owned;
+            awake.Fragments.TryGetValue(kind, out owned);
+            awake.Fragments[kind] = owned + amount;
+        }
+
+        /// <summary>
+        /// Opens the inner vertex (group, UID) of the role's career when it is not open yet, one
+        /// vertex before it is open (or none comes before it) and the fragments suffice: the
+        /// fragments are spent and their new counts sent (AwakeUpgradeData: count, fragment key),
+        /// then the open vertices (AwakeOpenVertexData) and the open count of the group
+        /// (AwakeGroupOpenListData). Short of fragments, the answer is MemoryFragmentNotEnough.
+        /// </summary>
+        private void OnAwakeCmd(GameServer.Client client, long[] args, string json)
+        {
+            AwakeUpgradeData upgrade;
+            AwakeData found;
+            if (args == null || args.Length < 2 || !BaseData<int, AwakeUpgradeData>.Data.TryGetValue(client.Role.Career, out upgrade)
+                || !upgrade.GroupPlusUIDToAwakeDataDict.TryGetValue(args[0].ToString() + args[1].ToString(), out found))
+            {
+                return;
+            }
+            AwakeInsideData vertex = (AwakeInsideData)found;
+            Awake awake = AwakeOf(client.Role);
+            string key = vertex.VertexGroup.ToString() + vertex.VertexID.ToString();
+            bool reachable = vertex.LastVertextList.Count == 0
+                || vertex.LastVertextList.Exists(last => awake.OpenVertices.Contains(vertex.VertexGroup.ToString() + last.ToString()));
+            if (awake.OpenVertices.Contains(key) || !reachable)
+            {
+                return;
+            }
+            foreach (AwakeInsideConsumeData consume in vertex.ConsumeList)
+            {
+                int owned;
+                awake.Fragments.TryGetValue(consume.ConsumeType, out owned);
+                if (owned < consume.ConsumeValue)
+                {
+                    client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.MemoryFragmentNotEnough);
+                    return;
+                }
+            }
+            foreach (AwakeInsideConsumeData consume in vertex.ConsumeList)
+            {
+                awake.Fragments[consume.ConsumeType] -= consume.ConsumeValue;
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeUpgradeData, new long[] { awake.Fragments[consume.ConsumeType] },
+                    AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict[consume.ConsumeType]);
+            }
+            awake.OpenVertices.Add(key);
+            Dictionary<string, object> open = new Dictionary<string, object>();
+            int groupCount = 0;
+            foreach (string openKey in awake.OpenVertices)
+            {
+                open[openKey] = 1;
+                AwakeData openVertex;
+                if (upgrade.GroupPlusUIDToAwakeDataDict.TryGetValue(openKey, out openVertex) && openVertex.VertexGroup == vertex.VertexGroup)
+                {
+                    groupCount++;
+                }
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeOpenVertexData, null, NormalDictCodec.Encode(open));
+            Dictionary<string, object> counts = new Dictionary<string, object>();
+            counts[vertex.VertexGroup.ToString()] = groupCount;
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeGroupOpenListData, null, NormalDictCodec.Encode(counts));
+        }
+
+        /// <summary>
+        /// The sub-avatar slots of one position as the client reads them: the backpack slot worn,
+        /// -1 empty, -2 locked (its opening level is above the role's).
+        /// </summary>
+        public Dictionary<string, object> SubAvatarSlotsOf(WBAvatarData role, string subPos)
+        {
+            Dictionary<string, Dictionary<string, int>> positions;
+            Dictionary<string, int> worn;
+            if (!_subAvatars.TryGetValue(role, out positions))
+            {
+                positions = new Dictionary<string, Dictionary<string, int>>();
+                _subAvatars[role] = positions;
+            }
+            if (!positions.TryGetValue(subPos, out worn))
+            {
+                worn = new Dictionary<string, int>();
+                positions[subPos] = worn;
+            }
+            Dictionary<string, object> slots = new Dictionary<string, object>();
+            List<int> levels = SubAvatarUtility.GetSubAvatarLevelData();
+            for (int i = 0; i < levels.Count; i++)
+            {
+                string slot = BackPack.POS_SUB_AVATAR + i;
+                int itemPos;
+                slots[slot] = role.LV < levels[i] ? -2 : worn.TryGetValue(slot, out itemPos) ? itemPos : -1;
+            }
+            return slots;
+        }
+
+        /// <summary>
+        /// Sub-avatar equip (command, sub-avatar position, slot, backpack slot): the slot must be
+        /// open and the item an avatar of that position; the answer is the position's slots
+        /// (SubAvatarDataUpdate). Anything else is left unanswered.
+        /// </summary>
+        private void OnSubAvatarOperation(GameServer.Client client, object[] args)
+        {
+            if (args.Length != 4 || !(args[0] is int) || (int)args[0] != BackPack.CMD_SUB_EQUIP || !(args[3] is int))
+            {
+                return;
+            }
+            string subPos = args[1] as string;
+            string slot = args[2] as string;
+            int itemPos = (int)args[3];
+            int posType;
+            if (subPos == null || !subPos.StartsWith(BackPack.POS_SUB_AVATAR)
+                || !AvatarDataType.MapKeyToPosType.TryGetValue(subPos.Substring(BackPack.POS_SUB_AVATAR.Length), out posType))
+            {
+                return;
+            }
+            Dictionary<string, object> slots = SubAvatarSlotsOf(client.Role, subPos);
+            object state;
+            Inventory.ServerItem item;
+            if (slot == null || !slots.TryGetValue(slot, out state) || (int)state == -2
+                || !_server.Items.BagOf(client).Items.TryGetValue(itemPos, out item) || item.Type != ItemType.Avatar
+                || AvatarGroupData.GetAvatarPosType(item.ItemID) != posType)
+            {
+                return;
+            }
+            _subAvatars[client.Role][subPos][slot] = itemPos;
+            Dictionary<string, object> update = new Dictionary<string, object>();
+            update[subPos] = SubAvatarSlotsOf(client.Role, subPos);
+            client.SendPlayerRPC(PlayerInfoRPC.SubAvatarDataUpdate, NormalDictCodec.Encode(update));
+        }
+
+        /// <summary>
+        /// Keeps a report with a known category, an address and some text; the answer is 1 when
+        /// it is kept, else 0.
+        /// </summary>
+        private void OnCustomerServiceReport(GameServer.Client client, long[] args, string json)
+        {
+            Dictionary<string, object> data = NormalDictCodec.Decode(json ?? string.Empty);
+            object type, mail, title, content;
+            data.TryGetValue("type", out type);
+            data.TryGetValue("e-mail", out mail);
+            data.TryGetValue("title", out title);
+            data.TryGetValue("content", out content);
+            int category;
+            bool kept = type != null && int.TryParse(type.ToString(), out category)
+                && Enum.IsDefined(typeof(ReportServiceCategory), category)
+                && !string.IsNullOrEmpty(mail as string) && ((string)mail).Contains("@")
+                && !string.IsNullOrEmpty(content as string);
+            if (kept)
+            {
+                Reports.Add(new Report
+                {
+                    RoleName = client.Role.Name,
+                    Category = (ReportServiceCategory)int.Parse(type.ToString()),
+                    EMail = (string)mail,
+                    Title = title as string,
+                    Content = (string)content,
+                });
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.CustomerServiceReport, new long[] { kept ? 1 : 0 }, null);
+        }
+
+        /// <summary>
+        /// The serial code's answer is a system message: a wrong length, an unknown code, one this
+        /// role has already taken, or success.
+        /// </summary>
+        private void OnSerialNumber(GameServer.Client client, long[] args, string code)
+        {
+            SystemMessageType result;
+            HashSet<string> takenBy;
+            if (code == null || code.Length != SerialLength)
+            {
+                result = SystemMessageType.SerialErrorLen;
+            }
+            else if (!_serials.TryGetValue(code, out takenBy))
+            {
+                result = SystemMessageType.SerialError;
+            }
+            else if (!takenBy.Add(client.Role.Name))
+            {
+                result = SystemMessageType.SerialErrorUsed;
+            }
+            else
+            {
+                result = SystemMessageType.SerialSuccess;
+            }
+            client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)result);
+        }
+    }
+}

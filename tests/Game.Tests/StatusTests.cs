@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GameServerStandIn;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.Framework.ProtocolContract;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The options menu from the town: the GM report and the serial code as OptionGMReport and
+    /// OptionSerial send them, answered by the game-server stand-in; the news page's web view.
+    /// </summary>
+    [Collection("Tables")]
+    public class StatusTests : IDisposable
+    {
+        private readonly string _address;
+        private readonly GameServer _server;
+        private readonly List<long[]> _reportResults = new List<long[]>();
+        private readonly List<string> _awakeAnswers = new List<string>();
+
+        public StatusTests()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "status-test-" + Guid.NewGuid().ToString("N")));
+            FrameLoop.Reset();
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            _server = GameServer.Start(_address);
+            GameScenes.Register();
+            FrameLoop.LoadFirstScene();
+            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+        }
+
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        private static IServerServices Services
+        {
+            get { return Singleton<NetworkManager>.Instance.Services; }
+        }
+
+        private static void Send(ProtocolContractBase request)
+        {
+            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
+            FrameLoop.RunFrames(15);
+        }
+
+        private PlayerInfo EnterTown(string account)
+        {
+            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
+            accountArgs.Add("device", "pc");
+            accountArgs.Add("account", account);
+            accountArgs.Add("verID", ConfigManager.VersionID);
+            accountArgs.Add("subverID", ConfigManager.FixVersionID);
+            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
+            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
+            SceneManager.Instance.StartResourceManagerLoad = true;
+            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
+            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
+                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            FrameLoop.RunFrames(30);
+
+            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
+            FrameLoop.RunFrames(15);
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.NotNull(player);
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.CustomerServiceReport, (args, data) => _reportResults.Add(args));
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.AwakeUpgradeData, (args, key) => _awakeAnswers.Add(key + "=" + args[0]));
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.AwakeOpenVertexData, (args, data) => _awakeAnswers.Add("open " + data));
+            player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.AwakeGroupOpenListData, (args, data) => _awakeAnswers.Add("groups " + data));
+            return player;
+        }
+
+        /// <summary>
+        /// The report as OptionGMReport.OnClickSend encodes it.
+        /// </summary>
+        private static void SendReport(PlayerInfo player, ReportServiceCategory category, string mail, string content)
+        {
+            Dictionary<string, object> dataDict = new Dictionary<string, object>();
+            dataDict.Add("type", (int)category);
+            dataDict.Add("e-mail", mail);
+            dataDict.Add("title", "Help");
+            dataDict.Add("content", content);
+            player.SendRPCGMReport(NormalDictCodec.Encode(dataDict));
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// The code as OptionSerial.OnClickDecision converts and sends it.
+        /// </summary>
+        private static void SendSerial(PlayerInfo player, string entered)
+        {
+            string code = CodeTable.Instance.Conversion(entered);
+            player.SendRPC((byte)PlayerInfoRPC.MiscCmd, (int)PlayerInfoRPC_MiscCmd.SerialNumber, new long[0], code);
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void GMReportIsKeptAndSerialCodeIsTakenOnceWithItsAnswerShown()
+        {
+            PlayerInfo player = EnterTown("reporter");
+
+            SendReport(player, ReportServiceCategory.Account, "me@example.com", "I cannot log in.");
+            SendReport(player, ReportServiceCategory.Other, "me@example.com", string.Empty);
+            Assert.Equal(new[] { 1L, 0L }, _reportResults.ConvertAll(a => a[0]).ToArray());
+            Assert.Single(_server.Status.Reports);
+            Assert.Equal(ReportServiceCategory.Account, _server.Status.Reports[0].Category);
+            Assert.Equal("reporter", _server.Status.Reports[0].RoleName);
+
+            _server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
+            SendSerial(player, "きゃあいう");
+            Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.True(UIWarningInfo.Instance.gameObject.activeSelf);
+            UIWarningInfo.Instance.OnClicked();
+            SendSerial(player, "きゃあいう");
+            Assert.Equal("This serial code has already been used.", UIWarningInfo.Instance.DialogueLabel.text);
+            SendSerial(player, "あいうえ");
+            Assert.Equal("This serial code is not valid.", UIWarningInfo.Instance.DialogueLabel.text);
+            // Three kana are not converted, so the entered text goes out as it is.
+            SendSerial(player, "あいう");
+            Assert.Equal("A serial code has 16 characters.", UIWarningInfo.Instance.DialogueLabel.text);
+        }
+
+        [Fact]
+        public void AwakeVertexOpensAfterTheOneBeforeItAndSpendsItsFragments()
+        {
+            PlayerInfo player = EnterTown("awaker");
+            WBAvatarData role = _server.FindAccount("awaker").PlayingRole;
+            _server.Status.GrantFragments(role, (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1, 7);
+
+            // Vertex 2 of group 1 follows vertex 1, which is not open yet: no answer.
+            player.SendRPCAwakeUpdate(1, 2);
+            FrameLoop.RunFrames(15);
+            Assert.Empty(_awakeAnswers);
+
+            // Vertex 1 costs 5 of the first fragment (the awake table's consumption columns).
+            player.SendRPCAwakeUpdate(1, 1);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { "AwakeFragment1=2", "open {\"11\":1}", "groups {\"1\":1}" }, _awakeAnswers.ToArray());
+            Assert.Equal(2, _server.Status.AwakeOf(role).Fragments[1]);
+
+            // Vertex 2 is reachable now but 2 fragments are short of its 5: the message says so.
+            player.SendRPCAwakeUpdate(1, 2);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(3, _awakeAnswers.Count);
+            Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+        }
+
+        [Fact]
+        public void SubAvatarIsSetInAnOpenSlotForItsPosition()
+        {
+            PlayerInfo player = EnterTown("dresser");
+            player.SendRPCSendGMCommand("additem 60400001");
+            FrameLoop.RunFrames(15);
+            // The first free backpack slot.
+            const int itemPos = 0;
+
+            // A head piece goes in the first head slot; the slots opening above level 1 stay locked.
+            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHead", "SubAvatar0", itemPos);
+            FrameLoop.RunFrames(15);
+            Dictionary<string, SubAvatarUtility.SubAvatarData> slots = player.NewSubAvaterData["SubAvatarHead"];
+            Assert.Equal(new[] { itemPos, -2, -2, -2 }, new List<SubAvatarUtility.SubAvatarData>(slots.Values).ConvertAll(d => d.ItemPos).ToArray());
+
+            // Not into a locked slot, nor into another position's slots.
+            player.NewSubAvaterData.Clear();
+            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHead", "SubAvatar1", itemPos);
+            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHair", "SubAvatar0", itemPos);
+            FrameLoop.RunFrames(15);
+            Assert.Empty(player.NewSubAvaterData);
+        }
+    }
+
+    [Collection("Tables")]
+    public class StatusRuleTests
+    {
+
+        [Fact]
+        public void ExmemoryLevelsAreReadOverallFirstFromTheServersList()
+        {
+            Assert.Equal(new List<int> { 3, 10, 0 }, global::Protocol.ExmemoryData.Decode("[3,10,0]").MemberList);
+            Assert.Empty(global::Protocol.ExmemoryData.Decode(string.Empty).MemberList);
+        }
+
+        [Fact]
+        public void SerialCodeIsConvertedOnlyWhenEveryKanaMapsToFourGroups()
+        {
+            Assert.Equal("A262A222B222C222", CodeTable.Instance.Conversion("きゃあいう"));
+            Assert.Equal("A322A222B222C222", CodeTable.Instance.Conversion("アあいう"));
+            Assert.Equal("あいう", CodeTable.Instance.Conversion("あいう"));
+            Assert.Equal("あいうX", CodeTable.Instance.Conversion("あいうX"));
+            Assert.Equal("きゃあいうえ", CodeTable.Instance.Conversion("きゃあいうえ"));
+        }
+
+        [Fact]
+        public void ReportNeedsOneWholeEmailAddress()
+        {
+            Assert.True(RegexUtilities.IsValidEmail("player.one@mail.example.com"));
+            Assert.False(RegexUtilities.IsValidEmail(string.Empty));
+            Assert.False(RegexUtilities.IsValidEmail(null));
+            Assert.False(RegexUtilities.IsValidEmail("player@mail"));
+            Assert.False(RegexUtilities.IsValidEmail("a@b.com c@d.com"));
+        }
+
+        [Fact]
+        public void NewsWebViewLoadsNothingOffMobileButStillTurnsOnAndOff()
+        {
+            GameObject news = new GameObject("News");
+            WebViewController controller = news.AddComponent<WebViewController>();
+            controller.ToggleWebView(true);
+            WebViewObject view = news.GetComponent<WebViewObject>();
+            Assert.NotNull(view);
+            Assert.True(view.visibility);
+            controller.ToggleWebView(false);
+            Assert.False(view.visibility);
+        }
+    }
+}
