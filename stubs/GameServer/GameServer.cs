@@ -16,7 +16,7 @@ using Zenlebex.Framework;
 
 namespace GameServerStandIn
 {
-    public class GameServer : InProcessServer
+    public partial class GameServer : InProcessServer
     {
         /// <summary>
         /// The town scene the game starts in.
@@ -142,6 +142,7 @@ namespace GameServerStandIn
             Growth.Register(this);
             Battle = Battle.Register(this);
             Status = Status.Register(this);
+            Social = Social.Register(this);
         }
 
         /// <summary>
