@@ -68,7 +68,7 @@ namespace OBDATEC
                             // teleport is blocked on every entry.
                             if(!_isReachTelePortOnce)
                             {
-                                MessageManager.Instance.SendMessage(Common.SystemMessageType.Match_TeamDisbandUseTeleport);
+                                MessageManager.Instance.SendMessage(Common.SystemMessageType.QuestInReadyCannotTelePort);
                                 _isReachTelePortOnce = true;
                             }
                             return;

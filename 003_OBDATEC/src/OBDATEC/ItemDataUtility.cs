@@ -639,6 +639,11 @@ namespace OBDATEC
             return itemType == (int)(ItemType.Equip) ? "UIicon_Accessory" : "UIicon_01";    //裝備類型、默認
         }
 
+        public static bool HasAvatarAtlas(int itemID)
+        {
+            return _avatarPosToAtlasNameDict.ContainsKey(AvatarGroupData.GetAvatarPosType(itemID));
+        }
+
         public static bool IsEquipping(ItemBase item)
         {
             if (item is IEquipable)

@@ -3,15 +3,12 @@ using LitJson;
 using Zenlebex.Framework.ProtocolContract;
 using Zenlebex.Framework.SyncEntityFramework;
 using OBDATEC.Common;
-using OBDATEC.Common.Const;
+using static OBDATEC.Common.Const;
 using Zenlebex.Framework;
 using UnityEngine;
 using OBDATEC.ClientPlugin;
-using OBDATEC.ClientPlugin.Service;
 using Zenlebex.Framework.Logging;
-using OBDATEC.Logging;
 using OBDATEC.Protocol;
-using OBDATEC.DataReader;
 using GMLocalization = Localization;
 
 namespace OBDATEC{

@@ -330,7 +330,7 @@ namespace OBDATEC
             _nextButton.onClick.Add(new EventDelegate(OnClickNext));
             _previousButton.onClick.Add(new EventDelegate(OnClickPrevious));
 
-            if (Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.FrontScene)
+            if (Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.Login)
             {
                 DisplayDefault();
             }

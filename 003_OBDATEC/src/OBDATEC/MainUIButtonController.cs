@@ -46,7 +46,7 @@ namespace OBDATEC {
         private void Awake() {
             // Only the lobby registers itself. Battle maps destroy this object, and other scenes
             // keep it unregistered.
-            if (Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.Lobby) {
+            if (Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.Classroom) {
                 _instance = this;
             } else if (Singleton<SceneManager>.Instance.IsBattleMap()) {
                 Object.Destroy(gameObject);

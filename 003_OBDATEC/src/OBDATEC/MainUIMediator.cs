@@ -703,7 +703,7 @@ namespace OBDATEC
         {
             if (cmd == 2)
             {
-                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.UI_NOT_ENOUGH_MEMORY_PIECE_3);
+                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.MemoryFragmentNotEnough);
                 return;
             }
             int buycount = list.Length;

@@ -32,7 +32,7 @@ namespace OBDATEC
             }
             else
             {
-                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.NotEnoughSpaceMeetingGive);
+                MessageManager.Instance.SendMessage(OBDATEC.Common.SystemMessageType.BackPackNotEnough);
             }
 
         }

@@ -34,7 +34,7 @@ namespace OBDATEC
                 // get an instance.
                 if (_instance == null)
                 {
-                    if (SceneManager.Instance.CurrentSceneType == SceneType.MAIN)
+                    if (SceneManager.Instance.CurrentSceneType == SceneType.Classroom)
                     {
                         GameObject go = PoolHelper.Spawn("CommonUI", "ResourcesAB/CommonUI/mainUI");
                         _instance = go.GetComponent<UIMgrMainUI>();

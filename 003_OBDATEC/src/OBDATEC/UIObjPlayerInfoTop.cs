@@ -119,7 +119,7 @@ namespace OBDATEC
             if (BasePlayerInfoMediator<ContainerMediator>.Instance.BaggageNum >=
                 BaseData<string, Constant>.Data[_backpackNum].Value02)
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.BAGGAGE_EXPAND_NO_STORAGE);//背包已满
+                MessageManager.Instance.SendMessage(SystemMessageType.BaggageCanNotExpand);//背包已满
                 return;
             }
 

@@ -87,7 +87,7 @@ namespace OBDATEC
         
         private void RefreshInfoString(int itemID, int count)
         {
-            if(BasePlayerInfoMediator<StoreMediator>.Instance.CurrentAct ==  StoreAction.Buy)
+            if(BasePlayerInfoMediator<StoreMediator>.Instance.CurrentAct ==  StoreAct.Buy)
             {	
                 string itemName = ItemDataUtility.GetItemName(itemID);
                 // The BuyFormat text receives {0} as the item name and {1} as the count.
@@ -101,7 +101,7 @@ namespace OBDATEC
     
         private void OnErrorResult()	
         {
-            if(BasePlayerInfoMediator<StoreMediator>.Instance.CurrentAct ==  StoreAction.Buy)
+            if(BasePlayerInfoMediator<StoreMediator>.Instance.CurrentAct ==  StoreAct.Buy)
             {
                 _infoLabel.text = Localization.Get(NoSpace);
                 ShowConfirmPage();

@@ -161,6 +161,11 @@ namespace OBDATEC
             yield return StartCoroutine(InstancePrefabAsync(caller, callBack, new List<object>(), path, parent, interrupt));
         }
 
+        public IEnumerator InstancePrefabAsync(object caller, ResourceManager.GameObjectCallback callBack, List<object> paraObj, string path, bool interrupt = true)
+        {
+            yield return StartCoroutine(InstancePrefabAsync(caller, callBack, paraObj, path, string.Empty, interrupt));
+        }
+
         public void StartInstancePrefabAsync(ResourceManager.GameObjectCallback callBack, List<object> paraObj, string path, string parent, bool interrupt = true)
         {
             // The manager's own gameObject is passed as the caller.

@@ -109,7 +109,7 @@ namespace OBDATEC
 
         private void SetupCallback(out Action callback)
         {
-            if (SceneManager.Instance.CurrentSceneType == SceneType.MainTown)
+            if (SceneManager.Instance.CurrentSceneType == SceneType.Classroom)
             {               
                 callback = _doCheckGuideAcceptQuest;
             }
@@ -225,7 +225,7 @@ namespace OBDATEC
             // On the first login in MainTown the panel is lifted for the reward screen.
             // LoginRewardInit turns it back on.
             if (BasePlayerInfoMediator<MainUIMediator>.Instance.IsFirstTimeLogin &&
-                SceneManager.Instance.CurrentSceneType == SceneType.MainTown)
+                SceneManager.Instance.CurrentSceneType == SceneType.Classroom)
             {
                 // First time In MainTown, First login
                 BlockingPanel.Instance.TurnOff(BlockingPanel.BlockingType.GuidePreLoading);

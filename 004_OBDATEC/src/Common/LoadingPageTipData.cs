@@ -21,7 +21,7 @@ namespace OBDATEC.Common
             LoadingPageTipData newData = new LoadingPageTipData();
             int group = int.Parse(data[(int)LoadingTipDataIndex.Group]);
             LoadingTip tip = new LoadingTip();
-            tip.TextureID = data[(int)LoadingTipDataIndex.TextureID];
+            tip.TextureID = int.Parse(data[(int)LoadingTipDataIndex.TextureID]);
             tip.ShiftX = float.Parse(data[(int)LoadingTipDataIndex.ShiftX]);
             tip.ShiftY = float.Parse(data[(int)LoadingTipDataIndex.ShiftY]);
             tip.TextureMirroring = int.Parse(data[(int)LoadingTipDataIndex.Mirror]) != 0;

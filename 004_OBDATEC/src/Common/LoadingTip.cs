@@ -6,7 +6,7 @@ namespace OBDATEC.Common
     /// </summary>
     public class LoadingTip
     {
-        public string TextureID;
+        public int TextureID;
         public float ShiftX;
         public float ShiftY;
         public bool TextureMirroring;

@@ -16,5 +16,18 @@ namespace OBDATEC.Protocol {
 		AVOID_DIST = 9,
 		CRITICAL = 10,
 		RESILIENCE = 11,
+		// The older attribute names ItemDataAttrInfo keys its labels by.
+		Stamina,
+		Strength,
+		Intellength,
+		Agility,
+		PhyCrit,
+		MagCrit,
+		Block,
+		CritReduction,
+		PhyDef,
+		MagDef,
+		Potency,
+		SpellAccuracy,
 	}
 }
