@@ -188,6 +188,11 @@ namespace Game.Tests
             player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHair", "SubAvatar0", itemPos);
             FrameLoop.RunFrames(15);
             Assert.Empty(player.NewSubAvaterData);
+
+            // Worn as the main head avatar, as AvatarMediator sends it.
+            player.SendRPCAvatarEquipOperation((int)EquipOperation.On, "Head", itemPos);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(itemPos, _server.Status.AvatarsOf(_server.FindAccount("dresser").PlayingRole)["Head"]);
         }
     }
 
@@ -220,6 +225,18 @@ namespace Game.Tests
             Assert.False(RegexUtilities.IsValidEmail(null));
             Assert.False(RegexUtilities.IsValidEmail("player@mail"));
             Assert.False(RegexUtilities.IsValidEmail("a@b.com c@d.com"));
+        }
+
+        [Fact]
+        public void SavedQualityOptionReplacesTheCurrentLevelOnDetect()
+        {
+            int level = QualitySettings.GetQualityLevel();
+            int saved = level == 1 ? 2 : 1;
+            PlayerPrefs.SetInt("USER_QUALITY_OPTION", saved);
+            new GameObject("Quality").AddComponent<QualityManager>().DetectQuality();
+            Assert.Equal(saved, QualitySettings.GetQualityLevel());
+            QualitySettings.SetQualityLevel(level);
+            PlayerPrefs.DeleteKey("USER_QUALITY_OPTION");
         }
 
         [Fact]
