@@ -143,6 +143,7 @@ namespace GameServerStandIn
             Battle = Battle.Register(this);
             Status = Status.Register(this);
             Social = Social.Register(this);
+            Guild = Guild.Register(this);
         }
 
         /// <summary>
