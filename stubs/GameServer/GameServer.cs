@@ -144,6 +144,7 @@ namespace GameServerStandIn
             Status = Status.Register(this);
             Social = Social.Register(this);
             Guild = Guild.Register(this);
+            Daily.Register(this);
         }
 
         /// <summary>
