@@ -11,7 +11,7 @@ namespace OBDATEC
     /// name. As a component it stands on a sprite whose atlas is left out of the prefab, and loads
     /// that atlas when the sprite starts.
     /// </summary>
-    public class UIAtlasLoader : MonoBehaviour
+    public partial class UIAtlasLoader : MonoBehaviour
     {
         private const string AtlasPath = "ResourcesAB/Atlas/";
         private static readonly Dictionary<string, UIAtlas> _atlases = new Dictionary<string, UIAtlas>();
@@ -44,25 +44,6 @@ namespace OBDATEC
         public static void LoadAtlas(string atlasName, UISprite sprite, MonoBehaviour caller)
         {
             caller.StartCoroutine(LoadAndSet(atlasName, sprite, caller));
-        }
-
-        /// <summary>
-        /// Loads the atlas the item's icon is in (by its type, as ItemDataUtility names it) and puts
-        /// it and the item's icon on the sprite.
-        /// </summary>
-        public static void LoadAtlas(int itemID, UISprite sprite, MonoBehaviour caller)
-        {
-            int itemType = (int)ItemDataUtility.GetItemType(itemID);
-            if (itemType == (int)OBDATEC.Protocol.ItemType.Avatar && !ItemDataUtility.HasAvatarAtlas(itemID))
-            {
-                CommonLogger.Error("[UIAtlasLoader.LoadAtlas] No atlas for item " + itemID);
-                return;
-            }
-            if (sprite != null)
-            {
-                sprite.spriteName = ItemDataUtility.GetIconSpriteName(itemID);
-            }
-            LoadAtlas(ItemDataUtility.GetAtlasName(itemType, itemID), sprite, caller);
         }
 
         private static IEnumerator LoadAndSet(string atlasName, UISprite sprite, MonoBehaviour caller)
