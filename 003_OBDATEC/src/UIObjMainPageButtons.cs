@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using OBDATEC;
+using OBDATEC.Common;
+using Zenlebex.Framework.Logging;
 
 //for UI设计
 public class UIObjMainPageButtons : UIObject

@@ -133,10 +133,10 @@ namespace OBDATEC{
 					_discount = _discount * 100;
 					_discount = 100 - _discount;
 					
-					UIUtility.ObjectSetActive(SaleGroup);
+					UIUtility.ObjectSetActive(SaleGroup, true);
 					UIUtility.SetLabelText(DiscountLabel,_discount+"% OFF");
 				}else{
-					UIUtility.ObjectSetActive(SaleGroup,isActive: false);
+					UIUtility.ObjectSetActive(SaleGroup, false);
 				}
 			}
 			

@@ -75,8 +75,8 @@ namespace OBDATEC
         public static void Init(MonoBehaviour mono,
                                 InputInfo inputInfo,
                                 System.Action<string> nextCallback,
-                                System.Action prevCallback,
-                                ControllerType type)
+                                System.Action prevCallback = null,
+                                ControllerType type = ControllerType.InputValue)
         {
             var callback = new ResourceManager.GameObjectCallback(delegate(GameObject frame, List<object> frameListParam)
 			{

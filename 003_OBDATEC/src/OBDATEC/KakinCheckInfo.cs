@@ -354,7 +354,7 @@ namespace OBDATEC{
 						if(DiamondEnoughCheck(needMoney)){
 							long[] KakinDataItem = new long[1];
 							LitJson.JsonData param = new LitJson.JsonData();
-							((PlayerInfo)MainPlayerInfoComponent.Current.Info).SendRPC((byte)Zenlebex.Framework.ProtocolContract.Opcode.Gameplay, (int)OBDATEC.Protocol.GameplayOpcode.ChangeProp, KakinDataItem, param.ToJson());
+							((PlayerInfo)MainPlayerInfoComponent.Current.Info).SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.MallKakin, KakinDataItem, param.ToJson());
 							
 							// The spend is recorded right after the request is sent, at the table
 							// price, without waiting for a server reply.
@@ -415,7 +415,7 @@ namespace OBDATEC{
 					long[] data = new long[]{3, KakinData.ID, 1};
 					PlayerInfo playerInfo = MainPlayerInfoComponent.Current.Info as PlayerInfo;
 					LitJson.JsonData param = new LitJson.JsonData();
-					playerInfo.SendRPC((byte)Zenlebex.Framework.ProtocolContract.Opcode.Gameplay, (int)OBDATEC.Protocol.GameplayOpcode.ChangeProp, data, param.ToJson());
+					playerInfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.MallKakin, data, param.ToJson());
 					Icon1.spriteName = "iconUI_mallcoin";
 					Icon2.spriteName = "iconUI_mallcoin";
 					CloseKakinInfo();
@@ -439,7 +439,7 @@ namespace OBDATEC{
 					}
 					LitJson.JsonData param = new LitJson.JsonData();
 					PlayerInfo playerInfo = MainPlayerInfoComponent.Current.Info as PlayerInfo;
-					playerInfo.SendRPC((byte)Zenlebex.Framework.ProtocolContract.Opcode.Gameplay, (int)OBDATEC.Protocol.GameplayOpcode.ChangeProp, data, param.ToJson());
+					playerInfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.MallKakin, data, param.ToJson());
 					MetapsController.Instance.AddTrackSpend(MetapsController.SpendCategory.Item, data[1].ToString(), (int)_needNum);
 					Icon1.spriteName = "iconUI_mallcoin";
 					Icon2.spriteName = "iconUI_mallcoin";
@@ -463,7 +463,7 @@ namespace OBDATEC{
 					LitJson.JsonData param = new LitJson.JsonData();
 					PlayerInfo playerInfo = MainPlayerInfoComponent.Current.Info as PlayerInfo;
 					// The tracked amount is _needNum, which only the AddFigureSlot screen assigns.
-					playerInfo.SendRPC((byte)Zenlebex.Framework.ProtocolContract.Opcode.Gameplay, (int)OBDATEC.Protocol.GameplayOpcode.ChangeProp, data, param.ToJson());
+					playerInfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd, (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.MallKakin, data, param.ToJson());
 					MetapsController.Instance.AddTrackSpend(MetapsController.SpendCategory.Item, data[1].ToString(), (int)_needNum);
 					Icon1.spriteName = "iconUI_mallcoin";
 					Icon2.spriteName = "iconUI_mallcoin";

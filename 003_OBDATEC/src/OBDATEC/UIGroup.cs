@@ -24,7 +24,7 @@ namespace OBDATEC
         private int _objReadyCount = 0;
         private int _objCount = 0;
 
-        public void TurnOn(bool turnOn)
+        public void TurnOn(bool turnOn = true)
         {
             // A repeated call with the same state is ignored, so no object is turned twice.
             if(turnOn != _turnOn)

@@ -68,7 +68,7 @@ namespace OBDATEC
         public override void Open() 
         {
             //打开背景使底部东西(GUI)看不见
-            UIUtility.ObjectSetActive(BackgroundTweener);
+            UIUtility.ObjectSetActive(BackgroundTweener, true);
 
             //不接收事件射线
             CameraManager.SetCameraCanReceiveEvent(Camera.main, false);
@@ -82,7 +82,7 @@ namespace OBDATEC
                 BackgroundTweener.onFinished.Clear();
                 // One-shot: the callback clears itself so later fades do not repeat it.
                 BackgroundTweener.onFinished.Add(new EventDelegate(()=> {
-                    UIUtility.ObjectSetActive(BackgroundTweener);
+                    UIUtility.ObjectSetActive(BackgroundTweener, true);
                     BackgroundTweener.onFinished.Clear();
                 }));
 

@@ -304,10 +304,10 @@ namespace OBDATEC
                         {
                             if (AvatarHelper.Instance.NextGuideSceneGroupID == _firstQuestID)
                             {
-                                long[] _sendLongArgs = new long[] { (long)SendRpcOpCode.ACCEPT_FIRST_QUEST_SCENE, (long)_firstQuestID };
+                                long[] _sendLongArgs = new long[] { (long)MissionStateIndex.TutorialAcceptQuest, (long)_firstQuestID };
                                 JsonData data = new JsonData();
-                                _player.SendRPC((byte)OBDATEC.Common.RpcOpCode.SEND_BY_PLAYERINFO,
-                                                new object[] { (int)SendRpcOpCode.CHANGE_LANGUAGE, _sendLongArgs, data.ToJson() });
+                                _player.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd,
+                                                new object[] { (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.Quest, _sendLongArgs, data.ToJson() });
                             }
                             else
                             {
@@ -333,7 +333,7 @@ namespace OBDATEC
                                     SceneGroup sgd = BaseData<int, SceneGroup>.Data[sgid];
                                     _missionElementID = sgd.RandomDataSamples[sgd.RandomDataSamples.Count - 1].MissionElementID;
                                 }
-                                long[] longargs = new long[] { (long)OBDATEC.Common.RpcOpCode.QUEST_ACCEPT_READY };
+                                long[] longargs = new long[] { (long)MissionStateIndex.AcceptQuest };
                                 JsonData _questData = new JsonData();
                                 _questData["SceneMainID"] = FirstSceneMain.ID;
                                 _questData["IsAutoParty"] = 1;
@@ -463,8 +463,8 @@ namespace OBDATEC
                 }
             }
 
-            _player.SendRPC((byte)OBDATEC.Common.RpcOpCode.SEND_BY_PLAYERINFO,
-                            new object[] { (int)OBDATEC.Common.SendRpcOpCode.GM_COMMAND, new long[] { },string.Empty });
+            _player.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd,
+                            new object[] { (int)OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.TrialGMCmd, new long[] { },string.Empty });
         }
 
         /// <summary>

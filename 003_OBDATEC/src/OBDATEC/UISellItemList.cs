@@ -62,7 +62,7 @@ namespace OBDATEC
             ItemPopulator.OnItemInit += RefreshItem;
 
 
-            this.ListFilterUIType = FilterUIType.sell;
+            this.ListFilterUIType = FilterUIType.SellItemList;
             CurFilterClickType = FilterClickType.Single;
 
             // Input stays blocked until the opening tween ends. OnTweenerForwardFinished lifts it.
