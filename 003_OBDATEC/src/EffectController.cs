@@ -11,6 +11,15 @@ public class EffectController
     private GameObject _effect;
     private bool _hasObj;
 
+    /// <summary>
+    /// Whether the effect keeps running until it is stopped: an effect here ends only by DeInit,
+    /// so it does while it is running.
+    /// </summary>
+    public bool Loop
+    {
+        get { return _effect != null; }
+    }
+
     public void Init(GameObject parent, EffectListAttributeData data, float scale, bool hasObj)
     {
         _parent = parent;

@@ -59,7 +59,7 @@ public class UIObjMainPageButtons : UIObject
         {
             BlockingPanel.Instance.TurnOff(BlockingPanel.BlockingType.LoadUI);
             UIObjItemList itemList = downloadItem.AddComponent<UIObjItemList>();
-            itemList.ListFilterUIType = FilterUIType.All_Equipment;  
+            itemList.ListFilterUIType = FilterUIType.BegPage;  
             itemList.CurFilterClickType = FilterClickType.Single;
 
             itemList.ListType = ItemFilterType.All;

@@ -78,7 +78,7 @@ public class UIPanel : UIRect
     }
 }
 
-public class UIScrollView : MonoBehaviour
+public partial class UIScrollView : MonoBehaviour
 {
     public enum Movement
     {

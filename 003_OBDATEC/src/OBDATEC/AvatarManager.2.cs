@@ -247,7 +247,7 @@ namespace OBDATEC
         /// <param name="avatarParts">替換骨架的 object</param>
         /// <param name="isUseMediatorData">是否使用 Mediator 的資料</param>
         /// <param name="callback">CallBack</param>
-        public void UpdateSelfAppearance(GameObject[] avatarParts, bool isUseMediatorData, System.Action callback)
+        public void UpdateSelfAppearance(GameObject[] avatarParts, bool isUseMediatorData, System.Action callback = null)
         {
             // _info must already be set by Init, otherwise _info.ActorInfoID throws.
             UnitySpawnContainer spawnContainer = Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance;

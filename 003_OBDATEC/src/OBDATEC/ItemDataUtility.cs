@@ -491,7 +491,7 @@ namespace OBDATEC
             _itemInfo = null;
         }
 
-        public static void TurnOnItemInfoUIAysnc(int itemID, int stackNum, string localizeID, MonoBehaviour mono, Action callback)
+        public static void TurnOnItemInfoUIAysnc(int itemID, int stackNum, string localizeID, MonoBehaviour mono, Action callback = null)
         {
             //wrapper callback by null check
             Action callbackWrapper = () =>

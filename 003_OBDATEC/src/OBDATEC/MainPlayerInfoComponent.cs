@@ -63,6 +63,15 @@ namespace OBDATEC
         }
 
         /// <summary>
+        /// The NPC store's price text for the player. No discount applies to the player: the
+        /// server takes the table price (StoreData.MoneyVal).
+        /// </summary>
+        public string SetPriceTextAfterDiscount(long price)
+        {
+            return price.ToString();
+        }
+
+        /// <summary>
         /// Shows the player's weapon state on the battle HUD's weapon button, when there is one.
         /// </summary>
         public void SetWeaponStateIcon()

@@ -92,11 +92,11 @@ namespace OBDATEC
                 var playerClass = (PlayerClass) playerInfo.PlayerClass;
                 // Only the two saint classes set the sprite. Any other class keeps the sprite
                 // already shown.
-                if (playerClass == PlayerClass.DarkSaint)
+                if (playerClass == PlayerClass.Mage)
                 {
                     CareerSprite.spriteName = _careerIconNameDark;
                 }
-                else if (playerClass == PlayerClass.LightSaint)
+                else if (playerClass == PlayerClass.Warrior)
                 {
                     CareerSprite.spriteName = _careerIconNameLight;
                 }  

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using OBDATEC.Common;
 using OBDATEC.Protocol;
@@ -200,14 +201,14 @@ namespace OBDATEC
 
         protected override void OnFileterChanged()
         {
-            UIObjItemFilter.FilterType curFilterType = this.ItemFilter.CurFilterType;
+            FilterSortType curFilterType = this.ItemFilter.CurFilterType;
             List<ItemBase> filterItemList = this._filterItemList;
             List<ItemBase> itemList = filterItemList;
             // Sorts the items currently shown rather than the full candidate list.
-            List<ItemBase> sortedItemData = ItemSortUtility.GetSortedItemData(curFilterType, itemList, this.CurPageType);
-            List<BaseItemBehavior> behaviorList = this._behaviorList;
+            ArrayList sortedItemData = ItemSortUtility.GetSortedItemData(curFilterType, itemList, this.CurPageType);
+            ArrayList behaviorList = this._behaviorList;
             List<ItemBase> finalItemList = this._filterItemList;
-            List<ItemData> filterItemDataList = this.GetFilterItemDataList(sortedItemData, behaviorList, finalItemList);
+            ArrayList filterItemDataList = this.GetFilterItemDataList(sortedItemData, behaviorList, finalItemList);
             this.RefreshInfiniteList(filterItemDataList);
             this.ItemCellOrderOn();
             base.OnFileterChanged();
@@ -290,7 +291,7 @@ namespace OBDATEC
             this._currentList.Clear();
             // This list is kept for OnFilterButtonClicked, which re-sorts from it.
             this._currentList = itemBaseList;
-            List<ItemData> filterItemDataList = this.GetFilterItemDataList(ItemSortUtility.GetSortedItemData(this.ItemFilter.CurFilterType, itemBaseList, this.CurPageType), this._behaviorList, this._filterItemList);
+            ArrayList filterItemDataList = this.GetFilterItemDataList(ItemSortUtility.GetSortedItemData(this.ItemFilter.CurFilterType, itemBaseList, this.CurPageType), this._behaviorList, this._filterItemList);
             this.RefreshInfiniteList(filterItemDataList);
         }
 

@@ -588,7 +588,7 @@ namespace OBDATEC
 
 		private void turnOffMainUI()
 		{
-			Singleton<UserInputManager>.Instance.UIEvent.UIVisiable(UIID.SHOWSKILLSLOT, false, "UIObjSkillSlotRight.turnOffMainUI");
+			Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)UIType.Normal, false, "UIObjSkillSlotRight.turnOffMainUI");
 		}
 	}
 }

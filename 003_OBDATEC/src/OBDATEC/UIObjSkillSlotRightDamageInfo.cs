@@ -139,7 +139,7 @@ namespace OBDATEC
 							case SkillDamageShowType.MultiSegmentSkillDamage104:
 								// Needs method 104 under TRIGGER_ATTACK with at least four numeric
 								// Params. int.Parse throws on any non-numeric entry.
-								sfd = FindSpecialFunction(SPFuncConditionType.TRIGGER_ATTACK, 104);
+								sfd = FindSpecialFunction(SPFuncConditionType.CommitSuccess, 104);
 								
 								if (sfd != null)
 								{

@@ -30,6 +30,7 @@ namespace OBDATEC.Common
         public int CurrencyValue { get { return Avatars[0].CurrencyValue; } }
         public int Quality { get { return Avatars[0].Quality; } }
         public int IsHairLink { get { return Avatars[0].IsHairLink; } }
+        public int EquipPos { get { return Avatars[0].EquipPos; } }
         public int ActionStyleID { get { return Avatars[0].ActionStyleID; } }
         public int FilterValue { get { return Avatars[0].FilterValue; } }
         /// <summary>
