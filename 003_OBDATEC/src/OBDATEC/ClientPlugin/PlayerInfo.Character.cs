@@ -35,6 +35,14 @@ namespace OBDATEC.ClientPlugin
         public Action UpdateTeamCallback = () => { };
 
         /// <summary>
+        /// Whether the player is on a battle map (a quest or PVP), not in the town.
+        /// </summary>
+        public bool IsBattle
+        {
+            get { return Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.IsBattleMap(); }
+        }
+
+        /// <summary>
         /// Where a bouncing skill still has to fly to, first target first.
         /// </summary>
         public List<Vector3> Characters = new List<Vector3>();
