@@ -195,9 +195,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADebugWindowCommandReachesTheServerAndItsAnswerIsShown()
+        {
+            PlayerInfo player = EnterTown("gm");
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            GameObject window = new GameObject("DebugCMDWindow");
+            GameObject field = new GameObject("Input");
+            field.transform.parent = window.transform;
+            UIInput input = field.AddComponent<UIInput>();
+            field.AddComponent<UITextList>();
+            DebugCMDWindow cmd = window.AddComponent<DebugCMDWindow>();
+            FrameLoop.RunFrames(1);
+            // As DebugCMDWindowController joins the window to the main player.
+            cmd.AddSendMessageEvent(player.SendRPCSendGMCommand);
+            player.GMCommandFeedback += cmd.DisplayMessage;
+            List<string> shown = new List<string>();
+            player.GMCommandFeedback += shown.Add;
+
+            input.value = "dailyquest 1 2";
+            cmd.OnSendMessage();
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal(new[] { "task 1: 2/3" }, shown.ToArray());
+        }
+
+        [Fact]
         public void AFinishedDailyTaskGivesItsRewardOnce()
         {
             PlayerInfo player = EnterTown("daily");
+            // The data tables as the game loads them (QuestUtilityTests points the item table at a
+            // text of its own for the rest of the run).
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
+            BaseData<int, UsableItemData>.Load();
             KatuyakuDataAdapter quests = KatuyakuDataAdapter.Instance;
             List<int> claimed = new List<int>();
             List<int> refused = new List<int>();
