@@ -42,6 +42,14 @@ namespace OBDATEC
             get { return Info as PlayerInfo; }
         }
 
+        /// <summary>
+        /// The main player's character is always its PlayerInfo.
+        /// </summary>
+        public new PlayerInfo Info
+        {
+            get { return base.Info as PlayerInfo; }
+        }
+
         protected override void Awake()
         {
             base.Awake();

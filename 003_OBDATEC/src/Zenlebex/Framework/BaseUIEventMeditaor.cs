@@ -11,6 +11,14 @@ namespace Zenlebex.Framework
     public class BaseUIEventMeditaor : IUIEventMeditaor
     {
         /// <summary>
+        /// The UIVisiable channels under the names the battle pages use (Zenlebex.Framework.UIType).
+        /// </summary>
+        public static class UIType
+        {
+            public const int Battle = (int)Zenlebex.Framework.UIType.Battle;
+        }
+
+        /// <summary>
         /// When false, UIVisiable and UIEnable do nothing at all, including updating
         /// UIVisiableFlags.
         /// </summary>

@@ -10,6 +10,15 @@ namespace Zenlebex.Framework
     /// </summary>
     public class UserInputManager : Singleton<UserInputManager>
     {
+        /// <summary>
+        /// The UIVisiable channels under the names the tutorial uses: the tutorial hides and shows
+        /// the whole interface (UIType.AllView, as UIRootUtility shows it before the tutorial).
+        /// </summary>
+        public static class UIEnum
+        {
+            public const int UI_Tutorial = (int)UIType.AllView;
+        }
+
         ICameraMediator _camera;
         IJoystickMediator _joystick;
         ITouchScriptMediator _touchScript;
