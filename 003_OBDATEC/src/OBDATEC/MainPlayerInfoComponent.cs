@@ -220,5 +220,37 @@ namespace OBDATEC
         {
             PlayerInfo.SendRPCSendGMCommand(command);
         }
+
+        private System.Action<string> _displayMessageEvent;
+
+        /// <summary>
+        /// The GM window hangs here to show what the server answers to GM commands.
+        /// </summary>
+        public void AddDisplayMessageEvent(System.Action<string> action) { _displayMessageEvent += action; }
+        public void RemoveDisplayMessageEvent(System.Action<string> action) { _displayMessageEvent -= action; }
+
+        protected override void OnReceiveGMMessage(string message)
+        {
+            if (_displayMessageEvent != null)
+            {
+                _displayMessageEvent(message);
+            }
+        }
+
+        /// <summary>
+        /// Shows or hides the battle interface (the UIType.Battle channel).
+        /// </summary>
+        public void OnDisplayBattleUI(bool isShow)
+        {
+            UserInputManager.Instance.UIEvent.UIVisiable((int)UIType.Battle, isShow, "MainPlayerInfoComponent.OnDisplayBattleUI");
+        }
+
+        /// <summary>
+        /// Closes the screens opened over the game (those UIStateRecorder keeps).
+        /// </summary>
+        public void OnCloseOtherUI()
+        {
+            UIStateRecorder.Instance.TurnOffAllOpenedUI();
+        }
     }
 }
