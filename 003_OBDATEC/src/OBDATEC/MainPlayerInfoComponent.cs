@@ -16,6 +16,19 @@ namespace OBDATEC
         private static MainPlayerInfoComponent _current;
 
         /// <summary>
+        /// Which stand painting (a drama group) MapViewInfo has asked for last.
+        /// </summary>
+        public PlayerInfo.StandPaintingTypeIndex StandPaintingType;
+
+        /// <summary>
+        /// Plays a stand painting's drama group; the callback runs when it ends.
+        /// </summary>
+        public void DisplayStandPainting(int groupID, System.Action callback)
+        {
+            DramaManager.Instance.SetGroup(groupID, callback);
+        }
+
+        /// <summary>
         /// While false, SetMovingState leaves the moving state as it is.
         /// </summary>
         public bool MovingStateActive = true;

@@ -34,7 +34,7 @@ namespace OBDATEC
                     IconDisplayer.Show (new string[] { Localization.Get("N" + ItemID.ToString ()), ItemCount.ToString() });
 
                 if(UIButton != null)
-                    UIButton.SetButtonIndexAndExecuteType (ItemIndex, ItemID);
+                    UIButton.SetButtonIndexAndExecuteType (ItemIndex, ItemID, -1, PressExecuteType.UseDelegate);
 
                 if(BoxQuantityLabel != null)
                     BoxQuantityLabel.text = BoxCount.ToString ();

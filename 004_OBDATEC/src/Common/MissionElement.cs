@@ -34,6 +34,11 @@ namespace OBDATEC.Common
         public string QuestStartVoice { get; private set; }
         public string QuestClearVoice { get; private set; }
         public List<ExcuteCondition> ExcuteConditions { get; private set; }
+        /// <summary>
+        /// The drama group played as the mission's opening stand painting: StartUIShowPara when it
+        /// is a number, else 0 (none).
+        /// </summary>
+        public int StartStandPainting { get { int id; return int.TryParse(StartUIShowPara, out id) ? id : 0; } }
 
         protected override void FileParser(Stream streamData)
         {

@@ -27,6 +27,17 @@ namespace OBDATEC.Common
             M17E = 11,
             InvestigateAC = 12,
             InvestigateM10F = 13,
+            // The mission menu's tabs (UIMissionElement). Main and common quests are the story
+            // and sub-event tabs; the other tabs have no rows in the scene table yet.
+            MainEvent = MainQuest,
+            SubEvent = Common,
+            Detect = 20,
+            Train = 21,
+            RaidDaily = 22,
+            RadiBoss = 23,
+            Anomaly = 24,
+            BossRush = 25,
+            Total = 26,
         }
 
         /// <summary>
@@ -70,6 +81,16 @@ namespace OBDATEC.Common
         public int FailNextQuestID { get; private set; }
         public int DateCheck { get; private set; }
         public List<int> ShowItems { get; private set; }
+        /// <summary>
+        /// Sort key in the story list (UIMissionElement); the table has no column for it, so all
+        /// are 0 and the list sorts by scene ID.
+        /// </summary>
+        public int Order { get; private set; }
+        /// <summary>
+        /// Unlock conditions (QuestAvailNotify reads the first as the quest ID that opens this
+        /// one); the table has no column for them, so the list is empty.
+        /// </summary>
+        public List<KeyValuePair<int, int>> Conditions = new List<KeyValuePair<int, int>>();
 
         protected override void FileParser(Stream streamData)
         {

@@ -79,7 +79,7 @@ namespace OBDATEC.ClientPlugin
                     if (mapIndex != 0)
                     {
                         Singleton<UserInputManager>.Instance.UIEvent.UIVisiable(0, false, "MapViewInfo.RPC_FromServer_TeleportTo");
-                        MainPlayerInfoComponent.Current.SetMovingState(MovingState.Other);
+                        MainPlayerInfoComponent.Current.SetMovingState(MovingState.Ignored);
 
                         switch (finishUIShowType)
                         {
@@ -325,11 +325,11 @@ namespace OBDATEC.ClientPlugin
 			{
 				var t = delayTearDownTime / 60;
 				var s = delayTearDownTime % 60;
-				MessageManager.Instance.SendMessage(SystemMessageType.PlayLabelArg20, t, s);
+				MessageManager.Instance.SendMessage(SystemMessageType.TearDownMin, t, s);
 			}
 			else
 			{
-				MessageManager.Instance.SendMessage(SystemMessageType.PlayLabelArg21, delayTearDownTime);
+				MessageManager.Instance.SendMessage(SystemMessageType.TearDownSec, delayTearDownTime);
 			}
 		}
 
@@ -442,7 +442,7 @@ namespace OBDATEC.ClientPlugin
         /// </summary>
         void SwitchToBattle(int nextMapID)
         {
-            MainPlayerInfoComponent.Current.SetMovingState(MovingState.Normal);
+            MainPlayerInfoComponent.Current.SetMovingState(MovingState.Idle);
             Singleton<BlockingPanel>.Instance.TurnOff(BlockingPanel.BlockingType.QuestAnimationUI);
             if (Zenlebex.WB.UIMissionInformation.Instance != null)
             {

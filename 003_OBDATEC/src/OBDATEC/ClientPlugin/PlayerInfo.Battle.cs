@@ -1,3 +1,4 @@
+using OBDATEC.Common;
 using OBDATEC.Protocol.EntityBase;
 
 namespace OBDATEC.ClientPlugin
@@ -9,6 +10,66 @@ namespace OBDATEC.ClientPlugin
     /// </summary>
     public partial class PlayerInfo
     {
+        /// <summary>
+        /// The stand paintings MapViewInfo plays around a mission: at its start or its end.
+        /// </summary>
+        public enum StandPaintingTypeIndex
+        {
+            None,
+            Start,
+            Finish,
+        }
+
+        /// <summary>
+        /// Scene main IDs of the quests this player has finished.
+        /// </summary>
+        private readonly System.Collections.Generic.HashSet<int> _finishedQuests = new System.Collections.Generic.HashSet<int>();
+
+        public bool IsQuestFinished(SceneMain quest)
+        {
+            return _finishedQuests.Contains(quest.ID);
+        }
+
+        /// <summary>
+        /// The AP a scene costs: its first-time cost (when it has one) until it is finished, then
+        /// its normal cost; 0 for an unknown scene.
+        /// </summary>
+        public int GetConsumeAP(int sceneID)
+        {
+            SceneMain scene;
+            if (!SceneMain.Data.TryGetValue(sceneID, out scene))
+            {
+                return 0;
+            }
+            return scene.APFirstTime > 0 && !_finishedQuests.Contains(sceneID) ? scene.APFirstTime : scene.AP;
+        }
+
+        /// <summary>
+        /// Whether this player may start a scene: unknown scenes fail, and a finished main-story
+        /// scene cannot be repeated. The raid type is not checked on the client.
+        /// </summary>
+        public CreateQuestResult CanCreateQuest(int sceneID, int raidType)
+        {
+            SceneMain scene;
+            if (!SceneMain.Data.TryGetValue(sceneID, out scene))
+            {
+                return CreateQuestResult.Fail;
+            }
+            if (scene.MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest && _finishedQuests.Contains(sceneID))
+            {
+                return CreateQuestResult.CannotRepeat;
+            }
+            return CreateQuestResult.Success;
+        }
+
+        /// <summary>
+        /// Closes the NPC talk quest's panel (the mission information, OpenTalkQuest) before a
+        /// quest starts.
+        /// </summary>
+        public void CloseTalkQuestUI()
+        {
+            Zenlebex.WB.UIMissionInformation.Instance.OnFinish();
+        }
         /// <summary>
         /// Sets the handlers of the match answers; the main player's setup calls it (after
         /// SetTownHandlers, whose value answers carry the raid boss's HP).

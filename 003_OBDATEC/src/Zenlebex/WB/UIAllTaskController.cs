@@ -194,7 +194,7 @@ namespace Zenlebex.WB
 			{
 				SceneMain m = SceneMain.Data[SceneSwitcher.Instance.NextMapID];
 				// 「不是多人副本」或者「最大人數為1人」則直接出擊。
-				if (m.SceneType == (int)SceneType.Main || m.MaxPlayer == 1)
+				if (m.SceneType == (int)SceneMainType.Main || m.MaxPlayer == 1)
 				{
 					this.NonAutoParty();
 				}
@@ -557,7 +557,7 @@ namespace Zenlebex.WB
                         // result stops the scan: the chapter stays non-playable if a CannotRepeat
                         // came first, and is left out otherwise.
                         var state = playerInfo.CanCreateQuest(q, 0);
-                        if (state == CreateQuestResult.OK)
+                        if (state == CreateQuestResult.Success)
                         {
                             var id = c.Key;
                             chapter.AddButton(this.ChapterPlayableSlot, ClickSlot, id.ToString(), "CH" + id.ToString());
@@ -617,7 +617,7 @@ namespace Zenlebex.WB
                     {
                         var state = playerInfo.CanCreateQuest(q, 0);
                         // Quests with any result other than OK or CannotRepeat are not listed.
-                        if (state == CreateQuestResult.OK)
+                        if (state == CreateQuestResult.Success)
                         {
                             table.AddButton(this.StoryPlayableCarrout, ClickCheckedQuestBtn, q.ToString(), SceneMain.Data[q].Name);
                         }else if (state == CreateQuestResult.CannotRepeat)

@@ -176,7 +176,7 @@ namespace Zenlebex.WB
         {
             this._isOpenTalker = false;
             this.OnClose();
-            BillboardController.TurnOn(BillBoardType.Training, new UIStateController(BillboardEntryPoint.AllTaskMenuController, null, null, UIAllTaskMenuController.Instance, null));
+            BillboardController.TurnOn(BillBoardType.NewAtkTraining, new UIStateController(BillboardEntryPoint.AllTaskMenuController, null, null, UIAllTaskMenuController.Instance, null));
         }
 
         public void ClickRaidDailyBtn()
@@ -197,7 +197,7 @@ namespace Zenlebex.WB
         {
             this._isOpenTalker = false;
             this.OnClose();
-            BillboardController.TurnOn(BillBoardType.RaidDamage, new UIStateController(BillboardEntryPoint.AllTaskMenuController, null, null, UIAllTaskMenuController.Instance, null));
+            BillboardController.TurnOn(BillBoardType.BossRank, new UIStateController(BillboardEntryPoint.AllTaskMenuController, null, null, UIAllTaskMenuController.Instance, null));
         }
 
         public void ClickDailyBtn()
@@ -659,7 +659,7 @@ namespace Zenlebex.WB
             // be started, and the task menu is closed when the screen is visible.
             if (main.ID != AvatarHelper.Instance.NextGuideSceneGroupID && AvatarHelper.Instance.NextGuideSceneGroupID != 0)
             {
-                MessageManager.Instance.SendMessage(SystemMessageType.UI_NextGuideQuestID_Wrong, null);
+                MessageManager.Instance.SendMessage(SystemMessageType.NotAbleToQuest, null);
                 if (isVisible)
                 {
                     this._isOpenTalker = false;

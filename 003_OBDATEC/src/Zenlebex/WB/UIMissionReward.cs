@@ -622,7 +622,7 @@ namespace Zenlebex.WB
                     BasePlayerInfoMediator<MainUIMediator>.Instance.OnPressButtonClicked += new Action<int, int, int, int>(this._longPressOnItemIcon);
                 }
                 // Closing waits 0.1 s in town and 2 s elsewhere; see delayCloseUI.
-                if (Zenlebex.Framework.Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.Town)
+                if (Zenlebex.Framework.Singleton<SceneManager>.Instance.CurrentSceneType == SceneType.Classroom)
                 {
                     this.DelayCloseUITime = 0.1f;
                 }
