@@ -2065,7 +2065,7 @@ namespace Zenlebex.WB
                 RewardUIType = rewardUIType,
                 BillboardType = systemRewardSystemType,
                 RankType = SystemRewardData.RewardSubType.RecommendData,
-                SubCondition = RewardConditionType.InstanceLevel
+                SubCondition = RewardConditionType.GreaterThan
             };
             List<SystemRewardData> currentRewardList = RewardModelHelper.GetCurrentRewardList(param);
             for (int i = 0; i < currentRewardList.Count; i++)
