@@ -96,7 +96,7 @@ public class GeneralSkillButton : CDButton {
     protected override void OnUIVisiable(int type, bool isVisible, string callerName)
     {
         // Only TotalHideType changes _isVisible. Other hide types pass straight to the base class.
-        if (type == (int)OBDATEC.UIActionType.TotalHideType)
+        if (type == (int)OBDATEC.UIVisiableType.Start)
         {
             this._isVisible = isVisible;
             if (CountDownLabel != null && this._isVisible)

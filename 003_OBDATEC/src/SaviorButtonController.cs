@@ -96,7 +96,7 @@ public class SaviorButtonController : MonoBehaviour
 
     public void ActionSet(int actionType, bool enable)
     {
-        if (actionType == (int)ActionType.Savior)
+        if (actionType == (int)UserInput.ActionType.Savior)
             _isEnableAction = enable;
     }
 

@@ -312,7 +312,7 @@ namespace OBDATEC
         /// </summary>
         void OnUIVisiable(int type, bool isVisible, string callerName)
         {
-            if (type == (int)UiVisiableType.HudVisiable)
+            if (type == (int)UIVisiableType.Start)
             {
                 _isVisible = isVisible;
                 UIUtility.TurnAll(this.gameObject, isVisible);
