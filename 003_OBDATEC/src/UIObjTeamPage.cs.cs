@@ -126,8 +126,8 @@ public class UIObjTeamPage : UIObject
 			return;
 		}
 		OnSetupMemberSocial( Info, Member, btn.name );
-		Member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.LeaveCap].SetActive( true );
-		Member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.LeaveCap] = this.OnClickLeaveTeam;
+		Member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.LeaveTeam].SetActive( true );
+		Member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.LeaveTeam] = this.OnClickLeaveTeam;
 	}
 	/// <summary>
 	/// Captain's own row: the same leave slot is wired to disband instead.
@@ -144,8 +144,8 @@ public class UIObjTeamPage : UIObject
 			return;
 		}
 		OnSetupMemberSocial( Info, Member, btn.name );
-		Member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.LeaveCap].SetActive( true );
-		Member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.LeaveCap] = this.OnClickDisposeTeam;
+		Member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.LeaveTeam].SetActive( true );
+		Member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.LeaveTeam] = this.OnClickDisposeTeam;
 	}
 	/// <summary>
 	/// Captain opening another member's row: the kick button is live.
@@ -162,8 +162,8 @@ public class UIObjTeamPage : UIObject
 			return;
 		}
 		OnSetupMemberSocial( Info, Member, btn.name );
-		Member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.Kick].SetActive( true );
-		Member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.Kick] = this.OnClickKickTeam;
+		Member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.KickTeam].SetActive( true );
+		Member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.KickTeam] = this.OnClickKickTeam;
 	}
 	/// <summary>
 	/// Non-captain opening someone else's row: kick is shown but disabled and has no callback.
@@ -180,8 +180,8 @@ public class UIObjTeamPage : UIObject
 			return;
 		}
 		OnSetupMemberSocial( Info, Member, btn.name );
-		Member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.Kick].SetActive( true );
-		Member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.Kick].GetComponent<UIButton>( ).isEnabled = false;
+		Member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.KickTeam].SetActive( true );
+		Member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.KickTeam].GetComponent<UIButton>( ).isEnabled = false;
 	}
 	private PlayerInfo GetMainPlayerInfo( )
 	{
@@ -230,12 +230,12 @@ public class UIObjTeamPage : UIObject
 	{
 		// Hide everything first, so buttons from the row's last setup don't carry over.
 		member.SetInvisableAllBtn( );
-		member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.LevelInfo].SetActive( true );
-		member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.LevelInfo] = this.OnClickCharacterInfo;
-		member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.Privatechat].SetActive( true );
-		member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.Privatechat] = this.OnClickChat;
-		member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.Trade].SetActive( true );
-		member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.Trade] = this.OnClickTrade;
+		member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.CharacterInfo].SetActive( true );
+		member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.CharacterInfo] = this.OnClickCharacterInfo;
+		member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.Chat].SetActive( true );
+		member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.Chat] = this.OnClickChat;
+		member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.Trade].SetActive( true );
+		member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.Trade] = this.OnClickTrade;
 	}
 	private void OnSetupMemberSocial( PlayerInfo info, TeamPlayerInfo member, string memberName )
 	{
@@ -243,34 +243,34 @@ public class UIObjTeamPage : UIObject
 		// and trade are disabled.
 		if( info.PlayerName.CompareTo( memberName ) == 0 )
 		{
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.InviteFriend].SetActive( true );
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.InviteFriend].GetComponent<UIButton>( ).isEnabled = false;
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.AddBlackList].SetActive( true );
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.AddBlackList].GetComponent<UIButton>( ).isEnabled = false;
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.Privatechat].GetComponent<UIButton>( ).isEnabled = false;
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.Trade].GetComponent<UIButton>( ).isEnabled = false;
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.InviteFriend].SetActive( true );
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.InviteFriend].GetComponent<UIButton>( ).isEnabled = false;
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.AddBlackList].SetActive( true );
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.AddBlackList].GetComponent<UIButton>( ).isEnabled = false;
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.Chat].GetComponent<UIButton>( ).isEnabled = false;
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.Trade].GetComponent<UIButton>( ).isEnabled = false;
 			return;
 		}
 		// Only one of add-friend or delete-friend is shown; the same goes for the blacklist pair.
 		if( info.MyFriendList.Contains( memberName ) )
 		{
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.DeleteFriend].SetActive( true );
-			member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.DeleteFriend] = this.OnClickRemoveFriend;
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.RemoveFriend].SetActive( true );
+			member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.RemoveFriend] = this.OnClickRemoveFriend;
 		}
 		else
 		{
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.InviteFriend].SetActive( true );
-			member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.InviteFriend] = this.OnClickInviteFriend;
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.InviteFriend].SetActive( true );
+			member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.InviteFriend] = this.OnClickInviteFriend;
 		}
 		if( info.MyBlcakList.Contains( memberName ) )
 		{
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.DeleteBlackList].SetActive( true );
-			member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.DeleteBlackList] = this.OnClickRemoveBlackList;
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.RemoveBlackList].SetActive( true );
+			member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.RemoveBlackList] = this.OnClickRemoveBlackList;
 		}
 		else
 		{
-			member.OperatorBtn[(int)TeamPlayerInfo.MemberOptionBtns.AddBlackList].SetActive( true );
-			member.ClickBtnCallback[(int)TeamPlayerInfo.MemberOptionBtns.AddBlackList] = this.OnClickAddBlackList;
+			member.OperatorBtn[(int)TeamPlayerInfo.OperatorBtnIndex.AddBlackList].SetActive( true );
+			member.ClickBtnCallback[(int)TeamPlayerInfo.OperatorBtnIndex.AddBlackList] = this.OnClickAddBlackList;
 		}
 	}
 	private void OnUpdateTeam( )
@@ -329,12 +329,12 @@ public class UIObjTeamPage : UIObject
 				Button = MemberInfoList.AddButton( MemberInfoPrefab, OnClickNothing, Info.TeamData.CaptainName, string.Empty ).GetComponent<TeamPlayerInfo>( ) ;
 			}
 			Button.OnStart( );
-			Button.Label[(int)TeamPlayerInfo.InfoLabel.Captain].gameObject.SetActive( true );
-			Button.Label[(int)TeamPlayerInfo.InfoLabel.Captain].text = Localization.Get( "793" );
-			Button.Label[(int)TeamPlayerInfo.InfoLabel.Name].text = Info.TeamData.CaptainName; //set name
-			// Fatigue starts at 0 and is overwritten only if the loop applies an online status to
+			Button.Label[(int)TeamPlayerInfo.LabelIndex.Leader].gameObject.SetActive( true );
+			Button.Label[(int)TeamPlayerInfo.LabelIndex.Leader].text = Localization.Get( "793" );
+			Button.Label[(int)TeamPlayerInfo.LabelIndex.Name].text = Info.TeamData.CaptainName; //set name
+			// Fatigue (shown in the row's Channel label) starts at 0 and is overwritten only if the loop applies an online status to
 			// this row.
-			Button.Label[(int)TeamPlayerInfo.InfoLabel.Fatigue].text = Localization.Get( "333" ) + " 0"; //set fatigue
+			Button.Label[(int)TeamPlayerInfo.LabelIndex.Channel].text = Localization.Get( "333" ) + " 0"; //set fatigue
 			UpdateMemberInfo( Button, MemberData );
 			// OnlineList and FlowList are read in step with MemberList and must follow its order
 			// and length.
@@ -364,20 +364,20 @@ public class UIObjTeamPage : UIObject
 						Button = MemberInfoList.AddButton( MemberInfoPrefab, OnClickNothing, itMember.Current, string.Empty ).GetComponent<TeamPlayerInfo>( );
 					}
 					Button.OnStart( );
-					Button.Label[(int)TeamPlayerInfo.InfoLabel.Captain].gameObject.SetActive( false );
-					Button.Label[(int)TeamPlayerInfo.InfoLabel.Name].text = itMember.Current; //set name
+					Button.Label[(int)TeamPlayerInfo.LabelIndex.Leader].gameObject.SetActive( false );
+					Button.Label[(int)TeamPlayerInfo.LabelIndex.Name].text = itMember.Current; //set name
 				}
 				// Only 1 counts as online. Any other value shows offline and hides fatigue.
 				if( itOnline.Current == 1 )
 				{
-					Button.Label[(int)TeamPlayerInfo.InfoLabel.Online].text = "Online"; //set Status
-					Button.Label[(int)TeamPlayerInfo.InfoLabel.Fatigue].gameObject.SetActive( true );
-					Button.Label[(int)TeamPlayerInfo.InfoLabel.Fatigue].text = Localization.Get( "333" ) + " " + itFlow.Current.ToString( ); //set fatigue
+					Button.Label[(int)TeamPlayerInfo.LabelIndex.Online].text = "Online"; //set Status
+					Button.Label[(int)TeamPlayerInfo.LabelIndex.Channel].gameObject.SetActive( true );
+					Button.Label[(int)TeamPlayerInfo.LabelIndex.Channel].text = Localization.Get( "333" ) + " " + itFlow.Current.ToString( ); //set fatigue
 				}
 				else
 				{
-					Button.Label[(int)TeamPlayerInfo.InfoLabel.Online].text = "Offline"; //set Status
-					Button.Label[(int)TeamPlayerInfo.InfoLabel.Fatigue].gameObject.SetActive( false );
+					Button.Label[(int)TeamPlayerInfo.LabelIndex.Online].text = "Offline"; //set Status
+					Button.Label[(int)TeamPlayerInfo.LabelIndex.Channel].gameObject.SetActive( false );
 				}
 				UpdateMemberInfo( Button, MemberData );
 			}
@@ -394,7 +394,7 @@ public class UIObjTeamPage : UIObject
 		}
 		// "Level" and "Class" must hold ints, or the casts throw.
 		JsonData CharInfo = JsonMapper.ToObject( (string)data[memberInfo.name] );
-		memberInfo.Label[(int)TeamPlayerInfo.InfoLabel.Level].text = ( (int)CharInfo["Level"] ).ToString( ); //set Level
+		memberInfo.Label[(int)TeamPlayerInfo.LabelIndex.LVValue].text = ( (int)CharInfo["Level"] ).ToString( ); //set Level
 		// Class 1 gets the light icon; every other value gets the dark one.
 		if( (int)CharInfo["Class"] == 1 )
 		{

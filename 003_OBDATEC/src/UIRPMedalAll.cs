@@ -13,7 +13,7 @@ public class UIRPMedalAll : UIObject
     public UIOptionAnnounceButton.ButtonSetting ButtonSetting = new UIOptionAnnounceButton.ButtonSetting("309",
                                                                                                 _objectName,
                                                                                                 "OptionAnnouncement",
-                                                                                                "338");  // RP Medal Intro
+                                                                                                new string[] { "338" });  // RP Medal Intro
 
     //---------------Widget Update necessary----------------
     public UISprite RewardIcon;
@@ -35,7 +35,7 @@ public class UIRPMedalAll : UIObject
         GameObject subMenu = new GameObject();
         MenuPage menuPage = subMenu.AddComponent<MenuPage>();
         menuPage.Depth = 10;
-        menuPage.ChangeTo(ButtonSetting.PrefabName, ButtonSetting.ScriptName, ButtonSetting);
+        menuPage.ChangeTo(ButtonSetting.PrefabName, ButtonSetting.ScriptName, new object[] { ButtonSetting });
     }
 
     public void OnPressRewardBK()
@@ -80,7 +80,7 @@ public class UIRPMedalAll : UIObject
                 RewardIcon.spriteName = rewardList[i].RewardIcon;
                 WeekRP.text = MainUIMediator.Instance.RaidPoint + "/" + rewardList[i].RangeStartValue;
                 MyPtLabel.text = string.Format("{0} pt", MainUIMediator.Instance.RaidPoint);
-                int num = rewardList[i].RangeStartValue - MainUIMediator.Instance.RaidPoint;
+                int num = (int)rewardList[i].RangeStartValue - MainUIMediator.Instance.RaidPoint;
                 NeedPtLabel.text = string.Format("{0} {1}", Localization.Get("823"), num);
                 NextRewardName.text = GetRewardName(rewardList[i]);
                 UIUtility.ObjectSetActive(NextRewardName.gameObject, true);

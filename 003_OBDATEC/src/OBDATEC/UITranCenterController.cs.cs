@@ -10,7 +10,7 @@ using Zenlebex.Framework;
 namespace OBDATEC
 {
     /// <summary>
-    /// View state for one side of a trade. DataType holds the UITranCenterList.ListType value (Self
+    /// View state for one side of a trade. DataType holds the UITransactionPlayerDataType value (Self
     /// or Trader).
     /// </summary>
     public class UITransactionPlayerInfo
@@ -202,19 +202,19 @@ namespace OBDATEC
 
             if( isTradeLock )
             {
-                UITransactionPlayerInfo curTraderInfo = ( tradeTargetPlayerIndex == (int)UITranCenterList.ListType.Trader ) ? _curTraderTranInfo : _curSelfTranInfo;
-                UITranCenterList curTraderList = ( tradeTargetPlayerIndex == (int)UITranCenterList.ListType.Trader ) ? TraderList : SelfList;
+                UITransactionPlayerInfo curTraderInfo = ( tradeTargetPlayerIndex == (int)UITransactionPlayerDataType.Trader ) ? _curTraderTranInfo : _curSelfTranInfo;
+                UITranCenterList curTraderList = ( tradeTargetPlayerIndex == (int)UITransactionPlayerDataType.Trader ) ? TraderList : SelfList;
                 curTraderInfo.IsOpenLock = isTradeLock;
                 curTraderInfo.IsOpenLockWindow = isTradeLock;
                 // Only the player's own list is masked when locked; the trader's list never is.
-                curTraderInfo.IsOpenListMask = ( tradeTargetPlayerIndex == (int)UITranCenterList.ListType.Trader ) ? false : isTradeLock;
+                curTraderInfo.IsOpenListMask = ( tradeTargetPlayerIndex == (int)UITransactionPlayerDataType.Trader ) ? false : isTradeLock;
                 curTraderList.TurnOn( curTraderInfo, null );
 
                 // Confirm becomes clickable only when both sides are locked. The colour only ever
                 // switches to EnableColor here.
                 ConfirmBtnCollider.enabled = ( _curSelfTranInfo.IsOpenLock && _curTraderTranInfo.IsOpenLock ) ? true : false;
                 ConfirmWidget.color = ( _curSelfTranInfo.IsOpenLock && _curTraderTranInfo.IsOpenLock ) ? EnableColor : ConfirmWidget.color;
-                if( tradeTargetPlayerIndex == (int)UITranCenterList.ListType.Self )
+                if( tradeTargetPlayerIndex == (int)UITransactionPlayerDataType.Self )
                 {
                     SubmitLabel.text = Localization.Get( isTradeLock ? "958" : "409" );
                 }
@@ -229,7 +229,7 @@ namespace OBDATEC
             // Type 1 means the trader disconnected; any type closes the window.
             if( type == 1 )
             {
-                MessageManager.Instance.SendMessage( SystemMessageType.SM_TRADE_TRADERDISCONNECT );
+                MessageManager.Instance.SendMessage( SystemMessageType.TradeHasBeenCancled );
             }
             TurnOff( );
         }
@@ -239,8 +239,8 @@ namespace OBDATEC
             int tradeMoneyValue = (int)moneyUpdateData[0];
             int tradeTargetPlayerIndex = (int)moneyUpdateData[1];
             int moneyLimit = BaseData<string, Constant>.Data["MaxTradeZeny"].Value01;
-            UITransactionPlayerInfo curTraderInfo = ( tradeTargetPlayerIndex == (int)UITranCenterList.ListType.Trader ) ? _curTraderTranInfo : _curSelfTranInfo;
-            UITranCenterList curTraderList = ( tradeTargetPlayerIndex == (int)UITranCenterList.ListType.Trader ) ? TraderList : SelfList;
+            UITransactionPlayerInfo curTraderInfo = ( tradeTargetPlayerIndex == (int)UITransactionPlayerDataType.Trader ) ? _curTraderTranInfo : _curSelfTranInfo;
+            UITranCenterList curTraderList = ( tradeTargetPlayerIndex == (int)UITransactionPlayerDataType.Trader ) ? TraderList : SelfList;
             // Clamped to MaxTradeZeny: with a limit of 1000, an update of 1500 shows 1000.
             curTraderInfo.Money = tradeMoneyValue > moneyLimit ? moneyLimit : tradeMoneyValue;
             curTraderList.TurnOn( curTraderInfo, null );
@@ -248,7 +248,7 @@ namespace OBDATEC
         private void OnTransactionItemUpdate( int traderType, int[] itemID, int[] itemStackNum )
         {
             //trader's item has updated
-            if( traderType == (int)UITranCenterList.ListType.Trader )
+            if( traderType == (int)UITransactionPlayerDataType.Trader )
             {
                 // itemStackNum must be at least as long as itemID. An empty array empties every
                 // trader cell.
@@ -294,7 +294,7 @@ namespace OBDATEC
             {
                 Singleton<BlockingPanel>.Instance.TurnOn(
                     BlockingPanel.BlockingType.UITranCenterController,
-                    (int)CommonType.PageBlockingLayerBase );
+                    50 );
                 // Kept until the server echo reaches OnTransactionItemUpdate. Input stays blocked
                 // until then.
                 _itemSelectListCache = itemList;
@@ -317,7 +317,7 @@ namespace OBDATEC
 
             Singleton<BlockingPanel>.Instance.TurnOn(
                 BlockingPanel.BlockingType.UITranCenterController,
-                (int)CommonType.PageBlockingLayerBase );
+                50 );
             _itemSelectListCache = itemList;
             _currentPlayer.SendRPCTransactionUpdate( submitListID, _curTraderTranInfo.Name );
         }
@@ -332,11 +332,11 @@ namespace OBDATEC
             // uses it.
             SelectController.SelectList = downloadedGameObject.AddComponent<UITranSelectList>( );
             SelectController.SelectList.ItemPopulator = downloadedGameObject.GetComponentInChildren<InfiniteListPopulator>( );
-            SelectController.SelectList.ListFilterUIType = FilterUIType.All;
+            SelectController.SelectList.ListFilterUIType = FilterUIType.BegPage;
             SelectController.SelectList.ListType = ItemFilterType.All;
             SelectController.SelectList.CurPageType = PageType.BegPage;
             SelectController.SelectList.CurFilterClickType = FilterClickType.Single;
-            SelectController.TurnOn( (int)CommonType.PageListCellCount );
+            SelectController.TurnOn( _transactionItemMax );
 
             SelectItemSet.SetActive( true );
             SelectTop.Init( _tradingOptions );
@@ -401,14 +401,14 @@ namespace OBDATEC
         {
             // TurnOff runs once the result panel has finished closing.
             CenterResult.TurnOff( TurnOff );
-            MessageManager.Instance.SendMessage( SystemMessageType.SM_NONE );
+            MessageManager.Instance.SendMessage( SystemMessageType.TradeSuccess );
         }
         public void TurnOn( string traderName )
         {
             // Needs MainPlayerInfoComponent.Current.Info to be a PlayerInfo, or the name lookup
             // throws.
-            _curSelfTranInfo = new UITransactionPlayerInfo( (int)UITranCenterList.ListType.Self, (int)CommonType.PageListCellCount, ( ( MainPlayerInfoComponent.Current.Info as PlayerInfo ).PlayerName ) );
-            _curTraderTranInfo = new UITransactionPlayerInfo( (int)UITranCenterList.ListType.Trader, (int)CommonType.PageListCellCount, traderName );
+            _curSelfTranInfo = new UITransactionPlayerInfo( (int)UITransactionPlayerDataType.Self, _transactionItemMax, ( ( MainPlayerInfoComponent.Current.Info as PlayerInfo ).PlayerName ) );
+            _curTraderTranInfo = new UITransactionPlayerInfo( (int)UITransactionPlayerDataType.Trader, _transactionItemMax, traderName );
             _currentPlayer = MainPlayerInfoComponent.Current.Info as PlayerInfo;
             //call back action
             SubmitButton.onClick.Clear( );

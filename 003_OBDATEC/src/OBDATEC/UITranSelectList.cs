@@ -80,7 +80,7 @@ namespace OBDATEC
 				{
 					// Material and cost items ask for a quantity first, capped at the amount held.
 					// The selection is recorded only when the input callback fires.
-					if (OBDATEC.ClientPlugin.ItemDataUtility.GetItemType(itemID) == OBDATEC.Protocol.ItemType.Matrial || OBDATEC.ClientPlugin.ItemDataUtility.GetItemType(itemID) == OBDATEC.Protocol.ItemType.Cost)
+					if (ItemDataUtility.GetItemType(itemID) == OBDATEC.Protocol.ItemType.UnUsableItem || ItemDataUtility.GetItemType(itemID) == OBDATEC.Protocol.ItemType.UsableItem)
 					{
 						var info = new InputValueInfo();
 						info.Content = ItemDataUtility.GetItemName(SelectItemID);

@@ -294,7 +294,7 @@ namespace OBDATEC
 			}
 			else
 			{
-				MessageManager.Instance.SendMessage(SystemMessageType.LowLevelTransaction);
+				MessageManager.Instance.SendMessage(SystemMessageType.TransactionActionNeedLevelNotEnough);
 			}
 		}
 

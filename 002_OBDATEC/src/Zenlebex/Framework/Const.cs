@@ -16,7 +16,11 @@ namespace Zenlebex.Framework
         /// <summary>
         /// No scene controller reports it: the party's wait before a battle (EmoCellBehavior).
         /// </summary>
-        BattlePrepare
+        BattlePrepare,
+        /// <summary>
+        /// No scene controller reports it: the game's first scene, where UISkills keeps skills and items disabled.
+        /// </summary>
+        First
     }
 
     public enum SceneControllerType

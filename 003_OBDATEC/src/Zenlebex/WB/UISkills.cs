@@ -333,7 +333,7 @@ namespace Zenlebex.WB
                             long[] uids = new long[1];
                             LitJson.JsonData data = new LitJson.JsonData();
                             data["MobActorEntityID"] = AvatarHelper.Instance.UIInteractiveMobActorEntityID;
-                            player.SendRPC((byte)global::OBDATEC.Protocol.EntityBase.OperateCode.Interact, new object[] { (int)global::OBDATEC.Protocol.EntityBase.NotifyInteractive.StartEvent, uids, data.ToJson() });
+                            player.SendRPC((byte)global::OBDATEC.Protocol.EntityBase.PlayerInfoRPC.MiscCmd, new object[] { (int)global::OBDATEC.Protocol.EntityBase.PlayerInfoRPC_MiscCmd.InterActiveOrder, uids, data.ToJson() });
                         }
                         // Runs even when Info is not a PlayerInfo and no RPC went out.
                         PlayerInfoMecanimeTrigger.MecanimeTrigger(AvatarHelper.Instance.UIInteractiveMobActorEntityID, PlayerInfoMecanimeTrigger.TriggerType.OnInterAct);
