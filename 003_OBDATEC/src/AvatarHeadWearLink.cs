@@ -35,7 +35,7 @@ public class AvatarHeadWearLink : MonoBehaviour
 				{(int)AvatarPosType.Back, BackRootList},
 			};	
 	
-	public void Create(GameObject role, string shader, int itemPrefabID, int roleHair, int roleGender, Action callback)
+	public void Create(GameObject role, string shader, int itemPrefabID, int roleHair, int roleGender, Action callback = null)
 	{
 		// Wraps the caller's callback so it runs at most once, then removes this component; every
 		// exit path, success or failure, ends here.

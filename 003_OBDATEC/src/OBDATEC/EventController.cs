@@ -255,7 +255,7 @@ namespace OBDATEC
 			Singleton<EventRegister>.Instance.TriggerEvent(Progress); // start from the last opened progress
 
 			yield return new WaitForSeconds( 1.0f ); // wait for showing the title
-			( MainPlayerInfoComponent.Current.Info as PlayerInfo ).SendRPC( (byte)RPCFunction.CreateObject, "BackPack" );
+			( MainPlayerInfoComponent.Current.Info as PlayerInfo ).SendRPC( (byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.SendGMCommand, "BackPack" );
 
 			yield break;
 		}

@@ -43,10 +43,10 @@ namespace OBDATEC
 			}
 			
 			
-			// GoodsType 1 uses key 652 for a single item and 653 otherwise. GoodsType 2 uses the
+			// Page 1 (gacha) uses key 652 for a single item and 653 otherwise. Page 2 (item) uses the
 			// goods' own description. Any other type leaves the label text unchanged, but the cost
 			// widgets below are still filled in.
-			if (info.KakinData.GoodsType == 1)
+			if (info.KakinData.Page == 1)
 			{
 	        	if (string.IsNullOrEmpty(info.Context))
 				{
@@ -69,7 +69,7 @@ namespace OBDATEC
 					DetailInfo.SetActive(info.IsNeedDetailIText);
 				}
 	        }
-			else if (info.KakinData.GoodsType == 2)
+			else if (info.KakinData.Page == 2)
 			{
 	        	if (string.IsNullOrEmpty(info.Context))
 				{

@@ -21,6 +21,9 @@ namespace OBDATEC
             set { ValueLabel.text = value; }
         }
 
+        /// <summary>The currency the amount is in.</summary>
+        public OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType Mode { get; set; }
+
         public Color TextColor
         {
             set { ValueLabel.color = value; }

@@ -179,7 +179,7 @@ namespace OBDATEC
         {
             RewardListParam param = new RewardListParam();
             param.RankType = SystemRewardData.RewardSubType.RaidPoint;
-            param.SubCondition = RewardConditionType.Self;
+            param.SubCondition = RewardConditionType.Match;
             param.BillboardType = SystemRewardData.SystemRewardSystemType.Ranking;
 
             // The first reward whose start value is still above the player's raid points is shown

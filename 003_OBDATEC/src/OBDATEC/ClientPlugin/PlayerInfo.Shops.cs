@@ -37,6 +37,25 @@ namespace OBDATEC.ClientPlugin
         }
 
         /// <summary>
+        /// The mall goods open now (KakinMediator.IsOpen), as MallTableList rows.
+        /// </summary>
+        public System.Collections.ArrayList MyKaKinList
+        {
+            get
+            {
+                System.Collections.ArrayList list = new System.Collections.ArrayList();
+                foreach (OBDATEC.Common.MallTable record in OBDATEC.Common.BaseData<int, OBDATEC.Common.MallTable>.Data.Values)
+                {
+                    if (BasePlayerInfoMediator<KakinMediator>.Instance.IsOpen(record.ID))
+                    {
+                        list.Add(new MallTableList(record));
+                    }
+                }
+                return list;
+            }
+        }
+
+        /// <summary>
         /// The diamond shop's age gate: true once the player has said 20 or over
         /// (UIObjKaKinAgeFlow01/02; the server confirms it with Egg Above20).
         /// </summary>

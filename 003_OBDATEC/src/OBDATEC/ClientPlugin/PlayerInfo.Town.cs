@@ -13,12 +13,48 @@ namespace OBDATEC.ClientPlugin
         private void SetTownHandlers()
         {
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.PlayerGetValue, OnPlayerGetValue);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.CurrentAllBillboardScore, OnAllBillboardScore);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.QuestComplete, (args, data) => { if (args != null && args.Length > 0) _finishedQuests.Add((int)args[0]); });
+        }
+
+        /// <summary>
+        /// The quests the server has reported complete (QuestComplete: quest ID first).
+        /// </summary>
+        private System.Collections.Generic.HashSet<int> _finishedQuests = new System.Collections.Generic.HashSet<int>();
+
+        public bool IsFinishedNormal(int questID)
+        {
+            return _finishedQuests.Contains(questID);
+        }
+
+        /// <summary>
+        /// The player's rank on each billboard type (CurrentAllBillboardScore: type and rank pairs).
+        /// </summary>
+        private System.Collections.Generic.Dictionary<int, int> _billboardRanks = new System.Collections.Generic.Dictionary<int, int>();
+
+        private void OnAllBillboardScore(long[] args, string data)
+        {
+            _billboardRanks.Clear();
+            for (int i = 0; args != null && i + 1 < args.Length; i += 2)
+            {
+                _billboardRanks[(int)args[i]] = (int)args[i + 1];
+            }
+            MainUIMediator.Instance.OnAllBillboardDataReceived();
+        }
+
+        /// <summary>
+        /// The rank on the billboard type, or -1 while the player has none there.
+        /// </summary>
+        public int GetCurrentRank(int type)
+        {
+            int rank;
+            return _billboardRanks.TryGetValue(type, out rank) ? rank : -1;
         }
 
         /// <summary>
         /// A value the client asked for (SendRPCGetValue) or a check's result (SendRPCVersionCheck):
         /// the key in the text, the value first in the numbers. UIRootUtility polls AvatarHelper for
-        /// them; an unknown key is left alone.
+        /// them; any other key is a named value (GetCurPropVal).
         /// </summary>
         private void OnPlayerGetValue(long[] args, string key)
         {
@@ -38,6 +74,9 @@ namespace OBDATEC.ClientPlugin
                     AvatarHelper.Instance.RaidBossHp = (int)args[0];
                     AvatarHelper.Instance.RaidBossHpMax = args.Length > 1 ? (int)args[1] : 0;
                     BasePlayerInfoMediator<MainUIMediator>.Instance.OnRaidBossHPUpdate(AvatarHelper.Instance.RaidBossHp, AvatarHelper.Instance.RaidBossHpMax);
+                    break;
+                default:
+                    _curPropVals[key] = args[0];
                     break;
             }
         }

@@ -39,7 +39,7 @@ namespace OBDATEC.ClientPlugin
         public string PlayerName { get { return _syncPlayerName; } }
         public int PlayerClass { get { return _syncPlayerClass; } }
         public int PlayerGender { get { return _syncPlayerGender; } }
-        public int PlayerLevel { get { return _syncPlayerLevel; } }
+        public int PlayerLevel { get { return _syncPlayerLevel; } set { _syncPlayerLevel = value; } }
         public int PlayerWeapon { get { return _syncPlayerWeapon; } }
         public int PlayerFaceStyle { get { return _syncPlayerFaceStyle; } }
         public int PlayerSkinColor { get { return _syncPlayerSkinColor; } }

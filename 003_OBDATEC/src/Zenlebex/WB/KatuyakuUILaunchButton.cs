@@ -72,7 +72,7 @@ public class KatuyakuUILaunchButton : MonoBehaviour
 				// The flag is cleared before sending, so the message appears once, on the next
 				// show.
 				KatuyakuDataAdapter.Instance.ShowInform = false;
-				MessageManager.Instance.SendMessage(2, "SYS000573", new object[] { string.Empty });
+				MessageManager.Instance.SendMessage((SystemMessageType)573, string.Empty);
 			}
 		}
 	}

@@ -220,7 +220,7 @@ namespace Zenlebex.WB
         /// </summary>
         private void OnUIVisible(int type, bool isVisible, string callerName)
         {
-            if ((int)UILayerType.UI == type)
+            if ((int)DisappearBtnType.ALL == type)
             {
                 this.gameObject.SetActive(isVisible);
             }

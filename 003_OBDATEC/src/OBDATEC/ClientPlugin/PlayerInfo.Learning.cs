@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using LitJson;
+using OBDATEC.Common;
+
+namespace OBDATEC.ClientPlugin
+{
+    /// <summary>
+    /// The learning state the learning pages read (UILearningController, UILearningAssigning).
+    /// </summary>
+    public partial class PlayerInfo
+    {
+        /// <summary>
+        /// Named values (Exp, the *Exp pools, "Class_" + family ID) as the value answers
+        /// (PlayerGetValue) give them.
+        /// </summary>
+        private Dictionary<string, long> _curPropVals = new Dictionary<string, long>();
+
+        /// <summary>
+        /// The running or finished course (Course, CourseID, TotalSeconds, Exp and the *Exp gains);
+        /// null until one is known.
+        /// </summary>
+        public JsonData CurrentLearningData { get; set; }
+
+        public bool IsPausing { get; set; }
+
+        /// <summary>
+        /// The named value, or 0 while none has come.
+        /// </summary>
+        public long GetCurPropVal(string key)
+        {
+            long value;
+            return _curPropVals.TryGetValue(key, out value) ? value : 0;
+        }
+
+        /// <summary>
+        /// A course is open once the player's level reaches its CourseLV.
+        /// </summary>
+        public bool CanLearning(CourseData data)
+        {
+            return data != null && PlayerLevel >= data.CourseLV;
+        }
+
+        /// <summary>
+        /// 0 when every exp pool holds what the mastery level needs, else ExpNotEnough's code.
+        /// </summary>
+        public int CheckAsiginningExp(CharacterMastery data)
+        {
+            if (GetCurPropVal("BattleExp") < data.BattleExp || GetCurPropVal("CommonExp") < data.CommonExp ||
+                GetCurPropVal("HeathExp") < data.HeathExp || GetCurPropVal("SaviorExp") < data.SaviorExp)
+            {
+                return (int)SystemMessageType.ExpNotEnough;
+            }
+            return 0;
+        }
+    }
+}
