@@ -18,10 +18,8 @@ namespace OBDATEC.ClientPlugin
         }
 
         /// <summary>
-        /// The quests the server has reported complete (QuestComplete: quest ID first).
+        /// Whether the server has reported the quest complete (QuestComplete: quest ID first).
         /// </summary>
-        private System.Collections.Generic.HashSet<int> _finishedQuests = new System.Collections.Generic.HashSet<int>();
-
         public bool IsFinishedNormal(int questID)
         {
             return _finishedQuests.Contains(questID);
