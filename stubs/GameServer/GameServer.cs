@@ -16,7 +16,7 @@ using Zenlebex.Framework;
 
 namespace GameServerStandIn
 {
-    public class GameServer : InProcessServer
+    public partial class GameServer : InProcessServer
     {
         /// <summary>
         /// The town scene the game starts in.
@@ -105,14 +105,19 @@ namespace GameServerStandIn
         public readonly Shops Shops;
 
         /// <summary>
-        /// The options menu's GM reports and serial codes (Status.cs).
-        /// </summary>
-        public readonly Status Status;
-
-        /// <summary>
         /// The roles' skills and slots (Skills.cs).
         /// </summary>
         public readonly Skills Skills;
+
+        /// <summary>
+        /// The quest parties and raids (Battle.cs).
+        /// </summary>
+        public readonly Battle Battle;
+
+        /// <summary>
+        /// The options menu's GM reports and serial codes (Status.cs).
+        /// </summary>
+        public readonly Status Status;
 
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
@@ -133,9 +138,11 @@ namespace GameServerStandIn
             Items = Inventory.Register(this);
             Town.Register(this);
             Shops = Shops.Register(this);
-            Status = Status.Register(this);
             Skills = Skills.Register(this);
             Growth.Register(this);
+            Battle = Battle.Register(this);
+            Status = Status.Register(this);
+            Social = Social.Register(this);
         }
 
         /// <summary>

@@ -2,10 +2,10 @@ using Zenlebex.Framework;
 using Zenlebex.Framework.Logging;
 using UnityEngine;
 using OBDATEC;
-using OBDATEC.Group.Utility;
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
+using OBDATEC.Group.Utility;
 
 namespace OBDATEC
 {
@@ -44,6 +44,26 @@ namespace OBDATEC
         /// Multiplies the daily RP resource into a weekly total.
         /// </summary>
         public const int WeekDay = 7;
+        /// <summary>
+        /// Days a member counts as new.
+        /// </summary>
+        public const int OneWeek = 7;
+        /// <summary>
+        /// A member's guild_pos values (Protocol.GuildPosition).
+        /// </summary>
+        public const int MemberRank = (int)global::Protocol.GuildPosition.Member;
+        public const int AdvanceMemberRank = (int)global::Protocol.GuildPosition.SubLeader;
+        public const int LeaderRank = (int)global::Protocol.GuildPosition.Leader;
+        /// <summary>
+        /// The join settings' toggles, indexed by their Protocol.GuildApplySetting.
+        /// </summary>
+        public const int FirstJoinSetting = (int)global::Protocol.GuildApplySetting.NeedApply;
+        public const int SecondJoinSetting = (int)global::Protocol.GuildApplySetting.AutoJoin;
+        public const int ThirdJoinSetting = (int)global::Protocol.GuildApplySetting.Deny;
+        /// <summary>
+        /// GuildData.SystemGuild of a class the game runs, which nobody manages.
+        /// </summary>
+        public const int SysGuild = 1;
 
         private const int _billboardTopThreeNameFontSize = 45;
         /// <summary>
@@ -114,9 +134,9 @@ namespace OBDATEC
         };
         private static Dictionary<global::Protocol.GuildPosition, string> _guildPosToRankWordDict = new Dictionary<global::Protocol.GuildPosition, string>()
         {
-            {global::Protocol.GuildPosition.NONE, Localization.Get("346")},
-            {global::Protocol.GuildPosition.VICE_LEADER, Localization.Get("345")},
-            {global::Protocol.GuildPosition.LEADER, Localization.Get("344")},
+            {global::Protocol.GuildPosition.First, Localization.Get("346")},
+            {global::Protocol.GuildPosition.SubLeader, Localization.Get("345")},
+            {global::Protocol.GuildPosition.Leader, Localization.Get("344")},
         };
         private const string _killCount = "kill_count";
         private const string _hitTimes = "hit_times";
@@ -134,7 +154,7 @@ namespace OBDATEC
             global::Protocol.GuildPosition rankKey = (global::Protocol.GuildPosition)memberRank;
             if (_guildPosToRankWordDict.ContainsKey(rankKey))
             {
-                if (memberRank != (int)global::Protocol.GuildPosition.NONE)
+                if (memberRank != (int)global::Protocol.GuildPosition.First)
                 {
                     label.gameObject.SetActive(true);
                     SetLabelText(label, _guildPosToRankWordDict[rankKey]);
@@ -161,7 +181,7 @@ namespace OBDATEC
             if (sprite != null)
             {
                 // Every career other than Warrior gets the mage sprite.
-                sprite.spriteName = career == (int)CareerType.Warrior ? WarriorSpriteName : MageSpriteName;
+                sprite.spriteName = career == (int)PlayerClass.Warrior ? WarriorSpriteName : MageSpriteName;
             }
             else
             {
@@ -309,11 +329,11 @@ namespace OBDATEC
             RpCareerType rpCareerKey;
             if (info.PlayerGender == (byte)OBDATEC.ClientPlugin.PlayerInfo.GenderType.Man)
             {
-                rpCareerKey = info.PlayerClass == (int)CareerType.Warrior ? RpCareerType.WarriorM : RpCareerType.MageM;
+                rpCareerKey = info.PlayerClass == (int)PlayerClass.Warrior ? RpCareerType.MaleLight : RpCareerType.MaleDark;
             }
             else
             {
-                rpCareerKey = info.PlayerClass == (int)CareerType.Warrior ? RpCareerType.WarriorF : RpCareerType.MageF;
+                rpCareerKey = info.PlayerClass == (int)PlayerClass.Warrior ? RpCareerType.FemaleLight : RpCareerType.FemaleDark;
             }
             groupList = BaseData<int, RpPresentGroupData>.Data[OBDATEC.ClientPlugin.CareerRankBillboardManager.RpPresentGroupID].CareerGroupDict[(byte)rpCareerKey].RpCareerList;
         }

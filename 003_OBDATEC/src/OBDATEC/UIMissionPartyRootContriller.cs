@@ -5,11 +5,11 @@ using TouchScript.Layers;
 using UnityEngine;
 using System.Runtime.InteropServices;
 
-using Dependence;
 using Protocol;
 using Zenlebex.WB;
 using OBDATEC.Protocol;
 using OBDATEC.Common;
+using OBDATEC.Protocol.EntityBase;
 
 namespace OBDATEC
 {
@@ -327,7 +327,7 @@ namespace OBDATEC
                 {
                     // Reads the player info fresh instead of relying on _curInfo.
                     _curInfo = MainPlayerInfoComponent.Current.Info as OBDATEC.ClientPlugin.PlayerInfo;
-                    _curInfo.SendRPCQuest(new long[1] { (long)QuestUpdateAction.QU_QuestPreFinished }, rewardData);
+                    _curInfo.SendRPCQuest(new long[1] { (long)MissionStateIndex.AssignBonus }, rewardData);
                     return;
                 }
             }
@@ -651,7 +651,7 @@ namespace OBDATEC
         {
             // Rebuilds the party from the match data saved in PlayerPrefs. This happens only in
             // the Game scene and only if the saved string is not empty; isVisible is not read.
-            if(Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Game
+            if(Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Classroom
                 && PlayerPrefs.HasKey(_curInfo.PlayerName + "MatchData"))
             {
                 string data = PlayerPrefs.GetString(_curInfo.PlayerName + "MatchData");
@@ -773,7 +773,7 @@ namespace OBDATEC
                     if(CheckAndSetCurrentPlayerInfoInstance())
                     {
                         QuestFinishedLabel.gameObject.SetActive(false);
-                        _curInfo.SendRPCQuest(new long[1] { (long)QuestUpdateAction.QU_QuestPreFinished }, _curQuestRewardData);
+                        _curInfo.SendRPCQuest(new long[1] { (long)MissionStateIndex.AssignBonus }, _curQuestRewardData);
                     }
                 }
             }
@@ -824,7 +824,7 @@ namespace OBDATEC
                     // start.
                     IfClientHasQuestDataThenShowQuestMemberUI(isVisible);
                 }
-                else if(Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Game
+                else if(Zenlebex.Framework.Singleton<Zenlebex.Framework.SceneManager>.Instance.CurrentSceneType == Zenlebex.Framework.SceneType.Classroom
                     && isVisible
                     && !_isOnMatchStart)
                 {
@@ -927,7 +927,7 @@ namespace OBDATEC
             // Requires player info. When it is missing, an error is logged and nothing is sent.
             if(result && CheckAndSetCurrentPlayerInfoInstance(true))
             {
-                _curInfo.SendRPCQuest(new long[1] { (long)QuestUpdateAction.QU_QuestPreFinished }, _curQuestRewardData);
+                _curInfo.SendRPCQuest(new long[1] { (long)MissionStateIndex.AssignBonus }, _curQuestRewardData);
             }
         }
 
@@ -959,7 +959,7 @@ namespace OBDATEC
                 // Sends {"PlayerName": name}; captains and members use the same request.
                 var json = new LitJson.JsonData();
                 json["PlayerName"] = _curInfo.PlayerName;
-                _curInfo.SendRPCTeam(new long[] { (long)TeamUpdateAction.TU_AskForLeaveTeam }, json.ToJson());
+                _curInfo.SendRPCTeam(new long[] { (long)TeamCmdIndex.LeaveTeam }, json.ToJson());
             }
         }
 
