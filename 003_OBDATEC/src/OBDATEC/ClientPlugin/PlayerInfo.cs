@@ -69,6 +69,7 @@ namespace OBDATEC.ClientPlugin
             IsMainPlayer = true;
             SyncView.MainPlayer = this;
             SetMatchHandlers();
+            SetDailyHandlers();
         }
 
         public override void RPC_FromServer_InitDone()
