@@ -11,6 +11,8 @@ public class EffectController
     private GameObject _effect;
     private bool _hasObj;
 
+    public Transform transform { get { return _effect != null ? _effect.transform : null; } }
+
     public void Init(GameObject parent, EffectListAttributeData data, float scale, bool hasObj)
     {
         _parent = parent;

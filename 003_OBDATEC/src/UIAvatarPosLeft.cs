@@ -308,7 +308,7 @@ public class UIAvatarPosLeft : OBDATEC.UIObject
         // is logged and leaves CurBinaryType unset.
         var contentListInstance = downloadedGameObject.AddComponent<OBDATEC.UIObjItemList>();
 
-        contentListInstance.ListFilterUIType = OBDATEC.Common.FilterUIType.SingleFilter;
+        contentListInstance.ListFilterUIType = OBDATEC.Common.FilterUIType.AvatarPage;
 
         contentListInstance.ListType = OBDATEC.ItemFilterType.Avatar;
 

@@ -70,7 +70,7 @@ namespace OBDATEC
         private static AnimationSpecialGet _instance = null;
 		// charid と bagnum は AnimationSpecialGet に扱うのは適当でないので、
 		// アニメーションの終了は start時に 渡されるコールバックに任せる！
-        public static void ShowAnimation(RewardType type, int itemID, int amount, System.Action callback)
+        public static void ShowAnimation(RewardType type, int itemID, int amount, System.Action callback = null)
         {
 			// Each call replaces the callback. A callback still pending from an earlier call is
 			// dropped without being invoked.

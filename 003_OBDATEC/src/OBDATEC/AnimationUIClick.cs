@@ -79,7 +79,7 @@ namespace OBDATEC
 
         private void _playAnimationLoopEffect()
         {
-            EffectPlayer obj = EffectManager.Instance.StartEffect(Vector3.zero, Quaternion.identity, LoopEffectName);
+            EffectController obj = EffectManager.StartEffect(Vector3.zero, Quaternion.identity, LoopEffectName);
             if (obj != null && _uiCamera != null)
             {
                 obj.transform.parent = _instance.transform;
@@ -90,7 +90,7 @@ namespace OBDATEC
 
         private void _playAnimationOnceEffect()
         {
-            EffectPlayer obj = EffectManager.Instance.StartEffect(Vector3.zero, Quaternion.identity, OnceEffectName);
+            EffectController obj = EffectManager.StartEffect(Vector3.zero, Quaternion.identity, OnceEffectName);
             if (obj != null && _uiCamera != null)
             {
                 // The one-shot effect is parented to the camera, not to the instance, so it stays

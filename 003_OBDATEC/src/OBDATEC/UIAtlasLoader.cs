@@ -11,7 +11,7 @@ namespace OBDATEC
     /// name. As a component it stands on a sprite whose atlas is left out of the prefab, and loads
     /// that atlas when the sprite starts.
     /// </summary>
-    public class UIAtlasLoader : MonoBehaviour
+    public partial class UIAtlasLoader : MonoBehaviour
     {
         private const string AtlasPath = "ResourcesAB/Atlas/";
         private static readonly Dictionary<string, UIAtlas> _atlases = new Dictionary<string, UIAtlas>();

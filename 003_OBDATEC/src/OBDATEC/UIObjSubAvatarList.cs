@@ -46,7 +46,7 @@ namespace OBDATEC
         {
             Protocol.ItemBase item = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(_backPackName, itemPos);
             // Only plain clicks open the compare screen. Other press types are ignored.
-            if (curPressType == OBDATEC.Common.UITypes.BUTTON_CLICK)
+            if (curPressType == (int)UIPressButton.ActionType.Short)
             {
                 if(BasePlayerInfoMediator<MainUIMediator>.Instance.SelectedSlotSubAvatarItemPos.ItemPos != -1)
                 {

@@ -74,7 +74,7 @@ namespace OBDATEC
             if (_isPressed == false && _islongAction == false && _timeCounter < 1)
             {
                 _timeCounter = 0;
-                if (_curExecuteType == PressExecuteType.SLOT_EXECUTE)
+                if (_curExecuteType == PressExecuteType.UseSelfAction)
                 {
                     ExecuteAction(0);
                 }
@@ -111,7 +111,7 @@ namespace OBDATEC
                     _timeCounter = 0;
                     _isPressed = false;
                     _islongAction = true;
-                    if (_curExecuteType == PressExecuteType.SLOT_EXECUTE)
+                    if (_curExecuteType == PressExecuteType.UseSelfAction)
                     {
                         ExecuteAction(1);
                     }

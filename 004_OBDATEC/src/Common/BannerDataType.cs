@@ -11,6 +11,8 @@ namespace OBDATEC.Common
 	}
 	public enum BannerAcitivtyType
 	{
+		// A slider's default; no calendar activity has it, so no banner group is listed for it.
+		FbShare			= 0,
 		MainBanner		= 5,
 		GachaAD			= 6,
 		Kakinpage		= 7,

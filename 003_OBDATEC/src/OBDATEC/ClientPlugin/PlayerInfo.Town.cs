@@ -18,7 +18,7 @@ namespace OBDATEC.ClientPlugin
         /// <summary>
         /// A value the client asked for (SendRPCGetValue) or a check's result (SendRPCVersionCheck):
         /// the key in the text, the value first in the numbers. UIRootUtility polls AvatarHelper for
-        /// them; an unknown key is left alone.
+        /// them; every value is kept by its key (GetCurPropVal).
         /// </summary>
         private void OnPlayerGetValue(long[] args, string key)
         {
@@ -26,6 +26,7 @@ namespace OBDATEC.ClientPlugin
             {
                 return;
             }
+            SetCurPropVal(key, args[0]);
             switch (key)
             {
                 case "NextGuideQuestID":
