@@ -13,6 +13,15 @@ public class EffectController
 
     public Transform transform { get { return _effect != null ? _effect.transform : null; } }
 
+    /// <summary>
+    /// Whether the effect keeps running until it is stopped: an effect here ends only by DeInit,
+    /// so it does while it is running.
+    /// </summary>
+    public bool Loop
+    {
+        get { return _effect != null; }
+    }
+
     public void Init(GameObject parent, EffectListAttributeData data, float scale, bool hasObj)
     {
         _parent = parent;

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using OBDATEC;
+using OBDATEC.Common;
+using Zenlebex.Framework.Logging;
 
 //for UI设计
 public class UIObjMainPageButtons : UIObject
@@ -57,7 +59,7 @@ public class UIObjMainPageButtons : UIObject
         {
             BlockingPanel.Instance.TurnOff(BlockingPanel.BlockingType.LoadUI);
             UIObjItemList itemList = downloadItem.AddComponent<UIObjItemList>();
-            itemList.ListFilterUIType = FilterUIType.All_Equipment;  
+            itemList.ListFilterUIType = FilterUIType.BegPage;  
             itemList.CurFilterClickType = FilterClickType.Single;
 
             itemList.ListType = ItemFilterType.All;

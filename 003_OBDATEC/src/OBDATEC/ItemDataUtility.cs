@@ -491,7 +491,7 @@ namespace OBDATEC
             _itemInfo = null;
         }
 
-        public static void TurnOnItemInfoUIAysnc(int itemID, int stackNum, string localizeID, MonoBehaviour mono, Action callback)
+        public static void TurnOnItemInfoUIAysnc(int itemID, int stackNum, string localizeID, MonoBehaviour mono, Action callback = null)
         {
             //wrapper callback by null check
             Action callbackWrapper = () =>
@@ -637,6 +637,11 @@ namespace OBDATEC
                 return _avatarPosToAtlasNameDict[AvatarGroupData.GetAvatarPosType(itemID)];
             }
             return itemType == (int)(ItemType.Equip) ? "UIicon_Accessory" : "UIicon_01";    //裝備類型、默認
+        }
+
+        public static bool HasAvatarAtlas(int itemID)
+        {
+            return _avatarPosToAtlasNameDict.ContainsKey(AvatarGroupData.GetAvatarPosType(itemID));
         }
 
         public static bool IsEquipping(ItemBase item)
