@@ -42,6 +42,14 @@ namespace OBDATEC
             get { return Info as PlayerInfo; }
         }
 
+        /// <summary>
+        /// The main player's character is always its PlayerInfo.
+        /// </summary>
+        public new PlayerInfo Info
+        {
+            get { return base.Info as PlayerInfo; }
+        }
+
         protected override void Awake()
         {
             base.Awake();
@@ -211,6 +219,38 @@ namespace OBDATEC
         public void SendGMMessage(string command)
         {
             PlayerInfo.SendRPCSendGMCommand(command);
+        }
+
+        private System.Action<string> _displayMessageEvent;
+
+        /// <summary>
+        /// The GM window hangs here to show what the server answers to GM commands.
+        /// </summary>
+        public void AddDisplayMessageEvent(System.Action<string> action) { _displayMessageEvent += action; }
+        public void RemoveDisplayMessageEvent(System.Action<string> action) { _displayMessageEvent -= action; }
+
+        protected override void OnReceiveGMMessage(string message)
+        {
+            if (_displayMessageEvent != null)
+            {
+                _displayMessageEvent(message);
+            }
+        }
+
+        /// <summary>
+        /// Shows or hides the battle interface (the UIType.Battle channel).
+        /// </summary>
+        public void OnDisplayBattleUI(bool isShow)
+        {
+            UserInputManager.Instance.UIEvent.UIVisiable((int)UIType.Battle, isShow, "MainPlayerInfoComponent.OnDisplayBattleUI");
+        }
+
+        /// <summary>
+        /// Closes the screens opened over the game (those UIStateRecorder keeps).
+        /// </summary>
+        public void OnCloseOtherUI()
+        {
+            UIStateRecorder.Instance.TurnOffAllOpenedUI();
         }
     }
 }
