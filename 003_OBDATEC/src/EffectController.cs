@@ -11,6 +11,8 @@ public class EffectController
     private GameObject _effect;
     private bool _hasObj;
 
+    public Transform transform { get { return _effect != null ? _effect.transform : null; } }
+
     /// <summary>
     /// Whether the effect keeps running until it is stopped: an effect here ends only by DeInit,
     /// so it does while it is running.

@@ -10,27 +10,12 @@ namespace OBDATEC.ClientPlugin
     public partial class PlayerInfo
     {
         /// <summary>
-        /// Named values (Exp, the *Exp pools, "Class_" + family ID) as the value answers
-        /// (PlayerGetValue) give them.
-        /// </summary>
-        private Dictionary<string, long> _curPropVals = new Dictionary<string, long>();
-
-        /// <summary>
         /// The running or finished course (Course, CourseID, TotalSeconds, Exp and the *Exp gains);
         /// null until one is known.
         /// </summary>
         public JsonData CurrentLearningData { get; set; }
 
         public bool IsPausing { get; set; }
-
-        /// <summary>
-        /// The named value, or 0 while none has come.
-        /// </summary>
-        public long GetCurPropVal(string key)
-        {
-            long value;
-            return _curPropVals.TryGetValue(key, out value) ? value : 0;
-        }
 
         /// <summary>
         /// A course is open once the player's level reaches its CourseLV.

@@ -52,7 +52,7 @@ namespace OBDATEC.ClientPlugin
         /// <summary>
         /// A value the client asked for (SendRPCGetValue) or a check's result (SendRPCVersionCheck):
         /// the key in the text, the value first in the numbers. UIRootUtility polls AvatarHelper for
-        /// them; any other key is a named value (GetCurPropVal).
+        /// them; every value is kept by its key (GetCurPropVal).
         /// </summary>
         private void OnPlayerGetValue(long[] args, string key)
         {
@@ -60,6 +60,7 @@ namespace OBDATEC.ClientPlugin
             {
                 return;
             }
+            SetCurPropVal(key, args[0]);
             switch (key)
             {
                 case "NextGuideQuestID":
@@ -72,9 +73,6 @@ namespace OBDATEC.ClientPlugin
                     AvatarHelper.Instance.RaidBossHp = (int)args[0];
                     AvatarHelper.Instance.RaidBossHpMax = args.Length > 1 ? (int)args[1] : 0;
                     BasePlayerInfoMediator<MainUIMediator>.Instance.OnRaidBossHPUpdate(AvatarHelper.Instance.RaidBossHp, AvatarHelper.Instance.RaidBossHpMax);
-                    break;
-                default:
-                    _curPropVals[key] = args[0];
                     break;
             }
         }
