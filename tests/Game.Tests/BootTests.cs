@@ -32,6 +32,7 @@ namespace Game.Tests
             Assert.Equal(GameScenes.Login, SceneManager.Instance.CurrentSceneName);
             Assert.Equal(SceneControllerState.InGame, SceneManager.State);
             Assert.NotNull(GameObject.Find("UI Root/LoginUI/Center/InputBox"));
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<LoginUIController>());
             Assert.NotNull(GameObject.Find("GameSystem"));
         }
     }
