@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using GameServerStandIn;
 using LitJson;
 using OBDATEC;
@@ -12,7 +11,6 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
-using Zenlebex.Framework.ProtocolContract;
 
 namespace Game.Tests
 {
@@ -24,75 +22,26 @@ namespace Game.Tests
     public class BattleTests : IDisposable
     {
         private const int PartyQuest = 40101001;
-        private readonly string _address;
+        private readonly TownSession _town;
         private readonly GameServer _server;
 
         public BattleTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N")));
-            FrameLoop.Reset();
-            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
-            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
-            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
-            // QuestUtilityTests points the scene table at its own file and leaves it so.
-            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
-            BaseData<int, SceneMain>.Load();
-            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
-            _server = GameServer.Start(_address);
-            GameScenes.Register();
-            FrameLoop.LoadFirstScene();
-            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+            _town = new TownSession("battle-test", () =>
+            {
+                DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+                BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+                DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+                // QuestUtilityTests points the scene table at its own file and leaves it so.
+                BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
+                BaseData<int, SceneMain>.Load();
+            });
+            _server = _town.Server;
         }
 
         public void Dispose()
         {
-            ExitGames.Client.Photon.InProcessServer.Close(_address);
-        }
-
-        private static IServerServices Services
-        {
-            get { return Singleton<NetworkManager>.Instance.Services; }
-        }
-
-        private static void Send(ProtocolContractBase request)
-        {
-            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
-            FrameLoop.RunFrames(15);
-        }
-
-        /// <summary>
-        /// Logs in, makes a role and enters the town as the login and role screens do.
-        /// </summary>
-        private static PlayerInfo EnterTown(string account)
-        {
-            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
-            accountArgs.Add("device", "pc");
-            accountArgs.Add("account", account);
-            accountArgs.Add("verID", ConfigManager.VersionID);
-            accountArgs.Add("subverID", ConfigManager.FixVersionID);
-            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
-            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
-            SceneManager.Instance.StartResourceManagerLoad = true;
-            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
-            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
-                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
-            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
-                && SceneManager.State == SceneControllerState.InGame, 900);
-            FrameLoop.RunFrames(30);
-            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
-            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
-            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
-            create.NewRoleSlotStr = "0";
-            Send(create);
-            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
-            toGame.RoleIndex = 0;
-            toGame.FlowIndex = 0;
-            toGame.TutorialIndex = 0;
-            Send(toGame);
-            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
-            FrameLoop.RunFrames(15);
-            Assert.NotNull(Services.View.MainPlayer);
-            return Services.View.MainPlayer;
+            _town.Dispose();
         }
 
         /// <summary>
@@ -121,7 +70,7 @@ namespace Game.Tests
         [Fact]
         public void PartyQuestMakesAMatchTheListShowsAndLeavingClearsIt()
         {
-            PlayerInfo player = EnterTown("captain");
+            PlayerInfo player = TownSession.EnterTown("captain");
             // UIMissionElement.AcceptQuest marks the quest played for the main player, then sends.
             PlayedListUtility.AddSceneToPlayedList(PartyQuest, string.Empty);
             Assert.Equal(PartyQuest + ",", PlayerPrefs.GetString("captain_PlayedList"));

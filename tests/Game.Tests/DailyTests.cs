@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using GameServerStandIn;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
@@ -10,7 +9,6 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
-using Zenlebex.Framework.ProtocolContract;
 using Zenlebex.WB;
 
 namespace Game.Tests
@@ -130,74 +128,22 @@ namespace Game.Tests
     [Collection("Tables")]
     public class DailyQuestTests : IDisposable
     {
-        private readonly string _address;
-        private readonly GameServer _server;
+        private readonly TownSession _town;
 
         public DailyQuestTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "daily-quest-test-" + Guid.NewGuid().ToString("N")));
-            FrameLoop.Reset();
-            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
-            _server = GameServer.Start(_address);
-            GameScenes.Register();
-            FrameLoop.LoadFirstScene();
-            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+            _town = new TownSession("daily-quest-test");
         }
 
         public void Dispose()
         {
-            ExitGames.Client.Photon.InProcessServer.Close(_address);
-        }
-
-        private static IServerServices Services
-        {
-            get { return Singleton<NetworkManager>.Instance.Services; }
-        }
-
-        private static void Send(ProtocolContractBase request)
-        {
-            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
-            FrameLoop.RunFrames(15);
-        }
-
-        private PlayerInfo EnterTown(string account)
-        {
-            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
-            accountArgs.Add("device", "pc");
-            accountArgs.Add("account", account);
-            accountArgs.Add("verID", ConfigManager.VersionID);
-            accountArgs.Add("subverID", ConfigManager.FixVersionID);
-            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
-            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
-            SceneManager.Instance.StartResourceManagerLoad = true;
-            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
-            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
-                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
-            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
-                && SceneManager.State == SceneControllerState.InGame, 900);
-            FrameLoop.RunFrames(30);
-
-            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
-            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
-            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
-            create.NewRoleSlotStr = "0";
-            Send(create);
-            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
-            toGame.RoleIndex = 0;
-            toGame.FlowIndex = 0;
-            toGame.TutorialIndex = 0;
-            Send(toGame);
-            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
-            FrameLoop.RunFrames(15);
-            PlayerInfo player = Services.View.MainPlayer;
-            Assert.NotNull(player);
-            return player;
+            _town.Dispose();
         }
 
         [Fact]
         public void ADebugWindowCommandReachesTheServerAndItsAnswerIsShown()
         {
-            PlayerInfo player = EnterTown("gm");
+            PlayerInfo player = TownSession.EnterTown("gm");
             BaseData.RegisterLoader(new ClientFileLoaderFromResource());
             DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
             GameObject window = new GameObject("DebugCMDWindow");
@@ -223,7 +169,7 @@ namespace Game.Tests
         [Fact]
         public void AFinishedDailyTaskGivesItsRewardOnce()
         {
-            PlayerInfo player = EnterTown("daily");
+            PlayerInfo player = TownSession.EnterTown("daily");
             // The data tables as the game loads them (QuestUtilityTests points the item table at a
             // text of its own for the rest of the run).
             BaseData.RegisterLoader(new ClientFileLoaderFromResource());

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using GameServerStandIn;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
@@ -11,7 +10,6 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
-using Zenlebex.Framework.ProtocolContract;
 using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 
 namespace Game.Tests
@@ -29,35 +27,19 @@ namespace Game.Tests
         private const int Slash2 = 10000102;
         private const int Derived = 10000301;
 
-        private readonly string _address;
+        private readonly TownSession _town;
         private readonly GameServer _server;
         private readonly List<int> _learned = new List<int>();
 
         public GrowthTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "growth-test-" + Guid.NewGuid().ToString("N")));
-            FrameLoop.Reset();
-            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
-            _server = GameServer.Start(_address);
-            GameScenes.Register();
-            FrameLoop.LoadFirstScene();
-            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+            _town = new TownSession("growth-test");
+            _server = _town.Server;
         }
 
         public void Dispose()
         {
-            ExitGames.Client.Photon.InProcessServer.Close(_address);
-        }
-
-        private static IServerServices Services
-        {
-            get { return Singleton<NetworkManager>.Instance.Services; }
-        }
-
-        private static void Send(ProtocolContractBase request)
-        {
-            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
-            FrameLoop.RunFrames(15);
+            _town.Dispose();
         }
 
         /// <summary>
@@ -66,35 +48,7 @@ namespace Game.Tests
         /// </summary>
         private PlayerInfo EnterTown(string account)
         {
-            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
-            accountArgs.Add("device", "pc");
-            accountArgs.Add("account", account);
-            accountArgs.Add("verID", ConfigManager.VersionID);
-            accountArgs.Add("subverID", ConfigManager.FixVersionID);
-            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
-            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
-            SceneManager.Instance.StartResourceManagerLoad = true;
-            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
-            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
-                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
-            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
-                && SceneManager.State == SceneControllerState.InGame, 900);
-            FrameLoop.RunFrames(30);
-
-            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
-            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
-            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
-            create.NewRoleSlotStr = "0";
-            Send(create);
-            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
-            toGame.RoleIndex = 0;
-            toGame.FlowIndex = 0;
-            toGame.TutorialIndex = 0;
-            Send(toGame);
-            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
-            FrameLoop.RunFrames(15);
-            PlayerInfo player = Services.View.MainPlayer;
-            Assert.NotNull(player);
+            PlayerInfo player = TownSession.EnterTown(account);
             SkillLearnInfo.InitLearnInfoMap();
             SkillLearnInfo.InitSkillDemanders();
             player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.SkillLearnAdd, (args, data) =>

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using GameServerStandIn;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
@@ -11,7 +9,6 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
-using Zenlebex.Framework.ProtocolContract;
 
 namespace Game.Tests
 {
@@ -22,18 +19,11 @@ namespace Game.Tests
     [Collection("Tables")]
     public class SocialTests : IDisposable
     {
-        private readonly string _address;
-        private readonly GameServer _server;
+        private readonly TownSession _town;
 
         public SocialTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "social-test-" + Guid.NewGuid().ToString("N")));
-            FrameLoop.Reset();
-            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
-            _server = GameServer.Start(_address);
-            GameScenes.Register();
-            FrameLoop.LoadFirstScene();
-            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+            _town = new TownSession("social-test");
         }
 
         public void Dispose()
@@ -44,67 +34,13 @@ namespace Game.Tests
             {
                 UnityEngine.Object.DestroyImmediate(BasePlayerInfoMediator<ChatMediator>.Instance);
             }
-            ExitGames.Client.Photon.InProcessServer.Close(_address);
-        }
-
-        private static IServerServices Services
-        {
-            get { return Singleton<NetworkManager>.Instance.Services; }
-        }
-
-        private static void Send(ProtocolContractBase request)
-        {
-            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
-            FrameLoop.RunFrames(15);
-        }
-
-        private static void CreateRole(string name)
-        {
-            WBAvatarData role = new WBAvatarData { Name = name, Gender = 1, Career = 2, Weapon = 60090001, SkinIntensity = 0.5 };
-            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
-            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
-            create.NewRoleSlotStr = "0";
-            Send(create);
-        }
-
-        /// <summary>
-        /// Logs in, makes the player's role and a second, offline one in the next slot, and enters
-        /// the town with the first.
-        /// </summary>
-        private static PlayerInfo EnterTown(string account, string otherRole)
-        {
-            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
-            accountArgs.Add("device", "pc");
-            accountArgs.Add("account", account);
-            accountArgs.Add("verID", ConfigManager.VersionID);
-            accountArgs.Add("subverID", ConfigManager.FixVersionID);
-            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
-            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
-            SceneManager.Instance.StartResourceManagerLoad = true;
-            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
-            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
-                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
-            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
-                && SceneManager.State == SceneControllerState.InGame, 900);
-            FrameLoop.RunFrames(30);
-
-            CreateRole(account);
-            CreateRole(otherRole);
-            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
-            toGame.RoleIndex = 0;
-            toGame.FlowIndex = 0;
-            toGame.TutorialIndex = 0;
-            Send(toGame);
-            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
-            FrameLoop.RunFrames(15);
-            Assert.NotNull(Services.View.MainPlayer);
-            return Services.View.MainPlayer;
+            _town.Dispose();
         }
 
         [Fact]
         public void ChatLineComesBackThroughTheChatMediator()
         {
-            PlayerInfo player = EnterTown("talker", "listener");
+            PlayerInfo player = TownSession.EnterTown("talker", 2, "listener");
             List<string> lines = new List<string>();
             BasePlayerInfoMediator<ChatMediator>.Instance.NewChatCallback += (channel, talker, target, text) =>
                 lines.Add(channel + "|" + talker + "|" + target + "|" + text);
@@ -121,7 +57,7 @@ namespace Game.Tests
         [Fact]
         public void SearchFindsARoleByNameButNotTheAskerOrAnUnknownName()
         {
-            PlayerInfo player = EnterTown("seeker", "hidden");
+            PlayerInfo player = TownSession.EnterTown("seeker", 2, "hidden");
             List<FriendData> found = new List<FriendData>();
             player.SearchCallBack += found.Add;
 
@@ -142,7 +78,7 @@ namespace Game.Tests
         [Fact]
         public void EditedMoodBecomesTheOwnMoodAndOthersAskForIt()
         {
-            PlayerInfo player = EnterTown("moody", "calm");
+            PlayerInfo player = TownSession.EnterTown("moody", 2, "calm");
             List<string> moods = new List<string>();
             player.SearchGetMood += data => moods.Add(data.Name + ":" + data.Mood);
 
@@ -173,7 +109,7 @@ namespace Game.Tests
         [Fact]
         public void ClassIsCreatedWithAValidNameRankedOnTheBillboardAndLeftByItsLastMember()
         {
-            PlayerInfo player = EnterTown("founder", "other");
+            PlayerInfo player = TownSession.EnterTown("founder", 2, "other");
             List<long> created = new List<long>();
             string guildData = null;
             player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildCreate, (args, name) => created.Add(args[0]));

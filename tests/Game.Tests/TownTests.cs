@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using System.IO;
-using GameServerStandIn;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
@@ -12,7 +10,6 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
-using Zenlebex.Framework.ProtocolContract;
 
 namespace Game.Tests
 {
@@ -23,77 +20,22 @@ namespace Game.Tests
     [Collection("Tables")]
     public class TownTests : IDisposable
     {
-        private readonly string _address;
-        private readonly GameServer _server;
+        private readonly TownSession _town;
 
         public TownTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "town-test-" + Guid.NewGuid().ToString("N")));
-            FrameLoop.Reset();
-            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
-            _server = GameServer.Start(_address);
-            GameScenes.Register();
-            FrameLoop.LoadFirstScene();
-            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+            _town = new TownSession("town-test");
         }
 
         public void Dispose()
         {
-            ExitGames.Client.Photon.InProcessServer.Close(_address);
-        }
-
-        private static IServerServices Services
-        {
-            get { return Singleton<NetworkManager>.Instance.Services; }
-        }
-
-        private static void Send(ProtocolContractBase request)
-        {
-            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
-            FrameLoop.RunFrames(15);
-        }
-
-        /// <summary>
-        /// Logs in, makes a role and enters the town as the login and role screens do, and
-        /// returns the player once the town's map is loaded.
-        /// </summary>
-        private static PlayerInfo EnterTown(string account)
-        {
-            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
-            accountArgs.Add("device", "pc");
-            accountArgs.Add("account", account);
-            accountArgs.Add("verID", ConfigManager.VersionID);
-            accountArgs.Add("subverID", ConfigManager.FixVersionID);
-            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
-            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
-            SceneManager.Instance.StartResourceManagerLoad = true;
-            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
-            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
-                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
-            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
-                && SceneManager.State == SceneControllerState.InGame, 900);
-            FrameLoop.RunFrames(30);
-
-            WBAvatarData role = new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
-            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
-            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
-            create.NewRoleSlotStr = "0";
-            Send(create);
-            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
-            toGame.RoleIndex = 0;
-            toGame.FlowIndex = 0;
-            toGame.TutorialIndex = 0;
-            Send(toGame);
-            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
-            FrameLoop.RunFrames(15);
-            Assert.NotNull(Services.View.MainPlayer);
-            return Services.View.MainPlayer;
+            _town.Dispose();
         }
 
         [Fact]
         public void TeleportPointSendsThePlayerToTheMapItLeadsTo()
         {
-            PlayerInfo player = EnterTown("walker");
+            PlayerInfo player = TownSession.EnterTown("walker");
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
 
             // What CityTeleportPoint sends when the player steps on a point leading to the battle map.
@@ -106,7 +48,7 @@ namespace Game.Tests
         [Fact]
         public void TeleportPointToAnUnknownMapLeavesThePlayerWhereHeIs()
         {
-            PlayerInfo player = EnterTown("lost");
+            PlayerInfo player = TownSession.EnterTown("lost");
             player.SendRPCCreateInstance(40099999);
             FrameLoop.RunFrames(15);
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
