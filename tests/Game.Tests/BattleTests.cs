@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameServerStandIn;
 using LitJson;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
@@ -19,15 +18,12 @@ namespace Game.Tests
     /// game-server stand-in and kept by the player's CurMatchData.
     /// </summary>
     [Collection("Tables")]
-    public class BattleTests : IDisposable
+    public class BattleTests : TownSession
     {
         private const int PartyQuest = 40101001;
-        private readonly TownSession _town;
-        private readonly GameServer _server;
 
         public BattleTests()
-        {
-            _town = new TownSession("battle-test", () =>
+            : base("battle-test", () =>
             {
                 DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
                 BaseData.RegisterLoader(new ClientFileLoaderFromResource());
@@ -35,13 +31,8 @@ namespace Game.Tests
                 // QuestUtilityTests points the scene table at its own file and leaves it so.
                 BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
                 BaseData<int, SceneMain>.Load();
-            });
-            _server = _town.Server;
-        }
-
-        public void Dispose()
+            })
         {
-            _town.Dispose();
         }
 
         /// <summary>
@@ -98,7 +89,7 @@ namespace Game.Tests
             player.SendRPCTeam(new long[] { (long)TeamCmdIndex.LeaveTeam }, string.Empty);
             FrameLoop.RunFrames(15);
             Assert.Null(player.CurMatchData);
-            Assert.Empty(_server.Battle.Matches);
+            Assert.Empty(Server.Battle.Matches);
             Assert.Equal(string.Empty, PlayerPrefs.GetString("captainMatchData"));
         }
     }

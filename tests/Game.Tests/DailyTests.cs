@@ -126,18 +126,11 @@ namespace Game.Tests
     /// and a finished task's reward is claimed as the quest page's cell claims it.
     /// </summary>
     [Collection("Tables")]
-    public class DailyQuestTests : IDisposable
+    public class DailyQuestTests : TownSession
     {
-        private readonly TownSession _town;
-
         public DailyQuestTests()
+            : base("daily-quest-test")
         {
-            _town = new TownSession("daily-quest-test");
-        }
-
-        public void Dispose()
-        {
-            _town.Dispose();
         }
 
         [Fact]

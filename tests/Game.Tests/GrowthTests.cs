@@ -21,25 +21,17 @@ namespace Game.Tests
     /// pages read (SkillLearnInfo).
     /// </summary>
     [Collection("Tables")]
-    public class GrowthTests : IDisposable
+    public class GrowthTests : TownSession
     {
         private const int Slash = 10000101;
         private const int Slash2 = 10000102;
         private const int Derived = 10000301;
 
-        private readonly TownSession _town;
-        private readonly GameServer _server;
         private readonly List<int> _learned = new List<int>();
 
         public GrowthTests()
+            : base("growth-test")
         {
-            _town = new TownSession("growth-test");
-            _server = _town.Server;
-        }
-
-        public void Dispose()
-        {
-            _town.Dispose();
         }
 
         /// <summary>
@@ -99,17 +91,17 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("additem " + Ring);
             player.SendRPCSendGMCommand("additem " + Stone + " 3");
             FrameLoop.RunFrames(15);
-            WBAvatarData role = _server.FindAccount("smith").PlayingRole;
-            Inventory.Bag bag = _server.Items.BagOf(_server.FindClient(role));
-            Shops.Purse purse = _server.Shops.PurseOf(role);
+            WBAvatarData role = Server.FindAccount("smith").PlayingRole;
+            Inventory.Bag bag = Server.Items.BagOf(Server.FindClient(role));
+            Shops.Purse purse = Server.Shops.PurseOf(role);
 
             // Two stones give 100 exp, which costs 100 money: too little money first.
-            _server.Shops.Grant(role, CoinType.GameCoin, 99);
+            Server.Shops.Grant(role, CoinType.GameCoin, 99);
             Enhance(player, 0, 1, 2);
             Assert.Equal(0, bag.Items[0].EnhanceLevel);
             Assert.Equal(3, bag.Items[1].Stack);
 
-            _server.Shops.Grant(role, CoinType.GameCoin, 1);
+            Server.Shops.Grant(role, CoinType.GameCoin, 1);
             Enhance(player, 0, 1, 2);
             Assert.Equal(1, bag.Items[0].EnhanceLevel);
             Assert.Equal(0, bag.Items[0].EnhanceExp);
@@ -117,7 +109,7 @@ namespace Game.Tests
             Assert.Equal(0, purse[CoinType.GameCoin]);
 
             // Level 1 is the first recast's limit: no more enhancing until the equip is recast.
-            _server.Shops.Grant(role, CoinType.GameCoin, 100);
+            Server.Shops.Grant(role, CoinType.GameCoin, 100);
             Enhance(player, 0, 1, 1);
             Assert.Equal(1, bag.Items[0].EnhanceLevel);
             Assert.Equal(1, bag.Items[1].Stack);

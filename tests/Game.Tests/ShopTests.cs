@@ -19,25 +19,17 @@ namespace Game.Tests
     /// pages do, answered by the game-server stand-in from the purse and the shipped tables.
     /// </summary>
     [Collection("Tables")]
-    public class ShopTests : IDisposable
+    public class ShopTests : TownSession
     {
         private const int Gacha = 20900403;
         private const int GiftBox = 20900404;
         private const int Potion = 20100001;
 
-        private readonly TownSession _town;
-        private readonly GameServer _server;
         private readonly List<long[]> _storeResults = new List<long[]>();
 
         public ShopTests()
+            : base("shop-test")
         {
-            _town = new TownSession("shop-test");
-            _server = _town.Server;
-        }
-
-        public void Dispose()
-        {
-            _town.Dispose();
         }
 
         /// <summary>
@@ -52,7 +44,7 @@ namespace Game.Tests
 
         private Shops.Purse PurseOf(string account)
         {
-            return _server.Shops.PurseOf(_server.FindAccount(account).PlayingRole);
+            return Server.Shops.PurseOf(Server.FindAccount(account).PlayingRole);
         }
 
         /// <summary>
@@ -70,7 +62,7 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterTown("shopper");
             Shops.Purse purse = PurseOf("shopper");
-            _server.Shops.Grant(_server.FindAccount("shopper").PlayingRole, CoinType.Diamond, 3800);
+            Server.Shops.Grant(Server.FindAccount("shopper").PlayingRole, CoinType.Diamond, 3800);
 
             // The premium page lists the mall table's goods, ordered as the page sorts them.
             List<MallTableList> goods = new List<MallTableList>();
@@ -96,7 +88,7 @@ namespace Game.Tests
             Assert.Equal(new long[] { Shops.StoreSell, 1 }, _storeResults[0]);
             Assert.Contains(purse[CoinType.GameCoin], new[] { 10, 20 });
 
-            _server.Shops.Grant(_server.FindAccount("shopper").PlayingRole, CoinType.GameCoin, 20);
+            Server.Shops.Grant(Server.FindAccount("shopper").PlayingRole, CoinType.GameCoin, 20);
             int money = purse[CoinType.GameCoin];
             player.SendRPCStoreShop(1, Potion, 1);
             FrameLoop.RunFrames(15);
@@ -109,7 +101,7 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterTown("short");
             Shops.Purse purse = PurseOf("short");
-            _server.Shops.Grant(_server.FindAccount("short").PlayingRole, CoinType.Diamond, 799);
+            Server.Shops.Grant(Server.FindAccount("short").PlayingRole, CoinType.Diamond, 799);
 
             BuyInMall(player, (int)CoinType.Diamond, Gacha, 10);
             Assert.Equal(799, purse[CoinType.Diamond]);

@@ -17,16 +17,14 @@ namespace Game.Tests
     /// stand-in and back through PlayerInfo's handlers and ChatMediator.
     /// </summary>
     [Collection("Tables")]
-    public class SocialTests : IDisposable
+    public class SocialTests : TownSession
     {
-        private readonly TownSession _town;
-
         public SocialTests()
+            : base("social-test")
         {
-            _town = new TownSession("social-test");
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             // ChatMediator lets go of the ResourceManager in OnDestroy; it goes first, while that
             // one is still there (else the teardown would make a new, unready one for the next test).
@@ -34,7 +32,7 @@ namespace Game.Tests
             {
                 UnityEngine.Object.DestroyImmediate(BasePlayerInfoMediator<ChatMediator>.Instance);
             }
-            _town.Dispose();
+            base.Dispose();
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameServerStandIn;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
@@ -18,22 +17,14 @@ namespace Game.Tests
     /// OptionSerial send them, answered by the game-server stand-in; the news page's web view.
     /// </summary>
     [Collection("Tables")]
-    public class StatusTests : IDisposable
+    public class StatusTests : TownSession
     {
-        private readonly TownSession _town;
-        private readonly GameServer _server;
         private readonly List<long[]> _reportResults = new List<long[]>();
         private readonly List<string> _awakeAnswers = new List<string>();
 
         public StatusTests()
+            : base("status-test")
         {
-            _town = new TownSession("status-test");
-            _server = _town.Server;
-        }
-
-        public void Dispose()
-        {
-            _town.Dispose();
         }
 
         private PlayerInfo EnterTown(string account)
@@ -78,11 +69,11 @@ namespace Game.Tests
             SendReport(player, ReportServiceCategory.Account, "me@example.com", "I cannot log in.");
             SendReport(player, ReportServiceCategory.Other, "me@example.com", string.Empty);
             Assert.Equal(new[] { 1L, 0L }, _reportResults.ConvertAll(a => a[0]).ToArray());
-            Assert.Single(_server.Status.Reports);
-            Assert.Equal(ReportServiceCategory.Account, _server.Status.Reports[0].Category);
-            Assert.Equal("reporter", _server.Status.Reports[0].RoleName);
+            Assert.Single(Server.Status.Reports);
+            Assert.Equal(ReportServiceCategory.Account, Server.Status.Reports[0].Category);
+            Assert.Equal("reporter", Server.Status.Reports[0].RoleName);
 
-            _server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
+            Server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
             SendSerial(player, "きゃあいう");
             Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.True(UIWarningInfo.Instance.gameObject.activeSelf);
@@ -100,8 +91,8 @@ namespace Game.Tests
         public void AwakeVertexOpensAfterTheOneBeforeItAndSpendsItsFragments()
         {
             PlayerInfo player = EnterTown("awaker");
-            WBAvatarData role = _server.FindAccount("awaker").PlayingRole;
-            _server.Status.GrantFragments(role, (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1, 7);
+            WBAvatarData role = Server.FindAccount("awaker").PlayingRole;
+            Server.Status.GrantFragments(role, (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1, 7);
 
             // Vertex 2 of group 1 follows vertex 1, which is not open yet: no answer.
             player.SendRPCAwakeUpdate(1, 2);
@@ -112,7 +103,7 @@ namespace Game.Tests
             player.SendRPCAwakeUpdate(1, 1);
             FrameLoop.RunFrames(15);
             Assert.Equal(new[] { "AwakeFragment1=2", "open {\"11\":1}", "groups {\"1\":1}" }, _awakeAnswers.ToArray());
-            Assert.Equal(2, _server.Status.AwakeOf(role).Fragments[1]);
+            Assert.Equal(2, Server.Status.AwakeOf(role).Fragments[1]);
 
             // Vertex 2 is reachable now but 2 fragments are short of its 5: the message says so.
             player.SendRPCAwakeUpdate(1, 2);
@@ -146,7 +137,7 @@ namespace Game.Tests
             // Worn as the main head avatar, as AvatarMediator sends it.
             player.SendRPCAvatarEquipOperation((int)EquipOperation.On, "Head", itemPos);
             FrameLoop.RunFrames(15);
-            Assert.Equal(itemPos, _server.Status.AvatarsOf(_server.FindAccount("dresser").PlayingRole)["Head"]);
+            Assert.Equal(itemPos, Server.Status.AvatarsOf(Server.FindAccount("dresser").PlayingRole)["Head"]);
         }
     }
 

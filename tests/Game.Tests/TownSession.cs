@@ -16,18 +16,18 @@ using Zenlebex.Framework.ProtocolContract;
 namespace Game.Tests
 {
     /// <summary>
-    /// The game-server stand-in started in process and the client booted to the login scene, as the
-    /// town tests share it; EnterTown logs in, makes a role and enters the town as the login and role
-    /// screens do. Dispose closes the in-process server.
+    /// Base of the town tests: each test gets the game-server stand-in started in process and the
+    /// client booted to the login scene; EnterTown logs in, makes a role and enters the town as the
+    /// login and role screens do. Dispose closes the in-process server.
     /// </summary>
-    public sealed class TownSession : IDisposable
+    public abstract class TownSession : IDisposable
     {
-        public readonly string Address;
-        public readonly GameServer Server;
+        private readonly string _address;
+        protected readonly GameServer Server;
 
         /// <param name="dataName">Prefix of the fresh persistent-data folder.</param>
         /// <param name="beforeServer">Run after the frame loop is reset, before the server starts.</param>
-        public TownSession(string dataName, Action beforeServer = null)
+        protected TownSession(string dataName, Action beforeServer = null)
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), dataName + "-" + Guid.NewGuid().ToString("N")));
             FrameLoop.Reset();
@@ -35,16 +35,16 @@ namespace Game.Tests
             {
                 beforeServer();
             }
-            Address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
-            Server = GameServer.Start(Address);
+            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
+            Server = GameServer.Start(_address);
             GameScenes.Register();
             FrameLoop.LoadFirstScene();
             Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
-            ExitGames.Client.Photon.InProcessServer.Close(Address);
+            ExitGames.Client.Photon.InProcessServer.Close(_address);
         }
 
         public static IServerServices Services

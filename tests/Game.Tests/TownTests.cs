@@ -18,18 +18,11 @@ namespace Game.Tests
     /// its answers come back through the game's own handlers.
     /// </summary>
     [Collection("Tables")]
-    public class TownTests : IDisposable
+    public class TownTests : TownSession
     {
-        private readonly TownSession _town;
-
         public TownTests()
+            : base("town-test")
         {
-            _town = new TownSession("town-test");
-        }
-
-        public void Dispose()
-        {
-            _town.Dispose();
         }
 
         [Fact]
