@@ -51,25 +51,42 @@ public class LoginController : BaseSceneController
     public event Action OnReconnectedEvent;
 
     /// <summary>
-    /// The role list of the account (JSON array of WBAvatarData) as the server last sent it.
+    /// The role list of the account (JSON array of WBAvatarData) as the server last sent it; kept in
+    /// AvatarHelper, where the role screen reads it.
     /// </summary>
-    public string RoleList { get; private set; }
+    public string RoleList
+    {
+        get { return AvatarHelper.Instance.AvatarData; }
+        private set { AvatarHelper.Instance.AvatarData = value; }
+    }
 
     /// <summary>
     /// The role slots bought on top of the free ones.
     /// </summary>
-    public int RolesColumn { get; private set; }
+    public int RolesColumn
+    {
+        get { return AvatarHelper.Instance.RolesColumn; }
+        private set { AvatarHelper.Instance.RolesColumn = value; }
+    }
 
     /// <summary>
     /// Account data sent with the role list (e.g. IsDoneTutorial).
     /// </summary>
-    public Dictionary<string, object> AccountMiscData { get; private set; }
+    public Dictionary<string, object> AccountMiscData
+    {
+        get { return AvatarHelper.Instance.AccountMiscData; }
+        private set { AvatarHelper.Instance.AccountMiscData = value; }
+    }
 
     /// <summary>
     /// The last answer to a name check, role creation and role deletion (null: none yet).
     /// </summary>
     public bool? IsNameFree { get; private set; }
-    public bool? IsCreateRoleSuccess { get; private set; }
+    public bool? IsCreateRoleSuccess
+    {
+        get { return AvatarHelper.Instance.IsCreateRoleSuccess; }
+        private set { AvatarHelper.Instance.IsCreateRoleSuccess = value; }
+    }
     public bool? IsDeleteRoleSuccess { get; private set; }
 
     /// <summary>
@@ -89,9 +106,13 @@ public class LoginController : BaseSceneController
     private void Awake()
     {
         Instance = this;
-        RoleList = "[]";
-        AccountMiscData = new Dictionary<string, object>();
         OnFinishInit += OnSceneInit;
+        LoginUIController.OnLoginInput += SetLoginData;
+    }
+
+    private void OnDestroy()
+    {
+        LoginUIController.OnLoginInput -= SetLoginData;
     }
 
     public void SetLoginData(string accountInfo, string password)
@@ -245,8 +266,8 @@ public class LoginController : BaseSceneController
                 break;
             case EventCode.LoginFailed:
             case EventCode.GameLoginFailed:
-                Disconnect();
-                IsReConnect = false;
+                // Back to the login scene, where the ID and password can be given again.
+                ManualDisconected();
                 ShowLoginFailedMsg(GetParam<int>(parameters, LoginEventParam.Code));
                 break;
             case EventCode.LoginRoleList:

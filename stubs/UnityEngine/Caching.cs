@@ -61,6 +61,8 @@ namespace UnityEngine
                         return 0;
                     }
                 });
+                // The echo of this machine answers at once; the game's frames need not wait for it.
+                _task.Wait(1000);
             }
         }
 

@@ -14,9 +14,9 @@ using Zenlebex.Framework.ProtocolContract;
 namespace Game.Tests
 {
     /// <summary>
-    /// The login from the start: the game boots to the login scene, the login data goes to
-    /// LoginController as the login UI hands it over, the role-select scene logs in over the
-    /// network to the game-server stand-in, and the role screen's requests follow.
+    /// The login from the start: the game boots to the login scene, the login button hands the ID
+    /// and password to LoginController, the role-select scene logs in over the network to the
+    /// game-server stand-in, and the role screen's requests follow.
     /// </summary>
     [Collection("Tables")]
     public class LoginTests : IDisposable
@@ -46,22 +46,18 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// What LoginUIController does on the login button in the market build (LoginByTypeID, then
-        /// the switch to SceneSwitcher's next scene once resources are ready).
+        /// Fills the login scene's ID and password boxes and clicks its login button (the button's
+        /// onClick runs LoginUIController.OnLoginBtnClick), then runs the frames until the
+        /// role-select scene has logged in.
         /// </summary>
         private static void LogIn(string account, string password)
         {
-            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
-            accountArgs.Add("device", "pc");
-            accountArgs.Add("account", account);
-            accountArgs.Add("verID", ConfigManager.VersionID);
-            accountArgs.Add("subverID", ConfigManager.FixVersionID);
-            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
-            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), password);
-            SceneManager.Instance.StartResourceManagerLoad = true;
-            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
-            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
-                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Login
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            LoginUIController loginUI = UnityEngine.Object.FindObjectOfType<LoginUIController>();
+            loginUI.InputID.value = account;
+            loginUI.InputPassword.value = password;
+            loginUI.StartButton.SendMessage("OnClick");
             FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
                 && SceneManager.State == SceneControllerState.InGame, 900);
             FrameLoop.RunFrames(30);
@@ -97,7 +93,7 @@ namespace Game.Tests
         private static string[] RoleNames()
         {
             List<string> names = new List<string>();
-            LitJson.JsonData list = LitJson.JsonMapper.ToObject(LoginController.Instance.RoleList);
+            LitJson.JsonData list = LitJson.JsonMapper.ToObject(AvatarHelper.Instance.AvatarData);
             for (int i = 0; i < list.Count; i++)
             {
                 names.Add(WBAvatarData.ToObject(list[i]).Name);
@@ -111,10 +107,13 @@ namespace Game.Tests
             LogIn("alice", "secret");
             Assert.True(Services.IsConnected());
             Assert.Empty(RoleNames());
+            Assert.Equal(0, AvatarHelper.Instance.RolesColumn);
+            Assert.Equal(0, (int)AvatarHelper.Instance.AccountMiscData["IsDoneTutorial"]);
 
             CreateRole("Hero");
             CreateRole("Spare");
             Assert.Equal(new[] { "Hero", "Spare" }, RoleNames());
+            Assert.True(AvatarHelper.Instance.IsCreateRoleSuccess);
 
             RequestLoginDeleteRole delete = new RequestLoginDeleteRole((byte)OpCode.LoginDeleteRole);
             delete.RoleIndex = 1;
