@@ -1,6 +1,8 @@
 // The start: does the engine's part and no more. It builds the first scene, then runs frames
 // (30 a second) until the game quits or the user stops it with Ctrl+C, printing each scene change;
-// the game's log goes to the console through the engine stand-in's Debug.
+// the game's log goes to the console through the engine stand-in's Debug. Given an ID and a
+// password (dotnet run --project player -- ID PASSWORD) it types them into the login scene's boxes
+// and clicks its login button, as a player's touch would.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -15,6 +17,7 @@ namespace Player
         public static int Main(string[] args)
         {
             bool stop = false;
+            string[] login = args.Length >= 2 ? args : null;
             Console.CancelKeyPress += (sender, e) =>
             {
                 e.Cancel = true;
@@ -36,6 +39,15 @@ namespace Player
                 }
                 FrameLoop.Tick(FrameTime);
                 frame++;
+                if (login != null && Application.loadedLevelName == GameScenes.Login
+                    && Zenlebex.Framework.SceneManager.State == Zenlebex.Framework.SceneControllerState.InGame)
+                {
+                    LoginUIController loginUI = UnityEngine.Object.FindObjectOfType<LoginUIController>();
+                    loginUI.InputID.value = login[0];
+                    loginUI.InputPassword.value = login[1];
+                    loginUI.StartButton.SendMessage("OnClick");
+                    login = null;
+                }
                 int wait = (int)(frame * FrameTime * 1000 - clock.ElapsedMilliseconds);
                 if (wait > 0)
                 {
