@@ -28,6 +28,8 @@ namespace Player
             FrameLoop.AddScene(Logo, () => Build(BuildLogo));
             FrameLoop.AddScene(Loading, () => Build(BuildLoading));
             FrameLoop.AddScene(Login, () => Build(BuildLogin));
+            // The role-select scene: its role screen (UICreateController's widgets) is not built yet.
+            FrameLoop.AddScene(RoleSelect, () => Build(() => UIRootWithCamera()));
             GamePrefabs.Register();
         }
 
@@ -90,6 +92,10 @@ namespace Player
             loading.ProgressBar = Child(uiRoot, "ProgressBar").AddComponent<UISlider>();
             loading.LoadingState = Child(uiRoot, "LoadingState").AddComponent<UILabel>();
             LoadingAniPlayer ani = Child(uiRoot, "NowLoading").AddComponent<LoadingAniPlayer>();
+            GameObject dot = Child(ani.gameObject, "Dot");
+            dot.AddComponent<UISprite>();
+            dot.AddComponent<TweenAlpha>();
+            dot.AddComponent<TweenScale>();
             ani.NextSceneLabel = ani.gameObject.AddComponent<UILabel>();
         }
 
