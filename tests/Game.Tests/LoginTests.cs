@@ -130,18 +130,16 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Enters the game with the role in the slot (AvatarHelper.OnRequestLogin's request): the
-        /// server sends the player to the town, SceneSwitcher asks for the town scene under the
-        /// town controller, and the town's controller reports the map loaded
+        /// Enters the game with the role in the slot (AvatarHelper.OnRequestLogin, the slot as
+        /// Order): the server sends the player to the town, SceneSwitcher asks for the town scene
+        /// under the town controller, and the town's controller reports the map loaded
         /// (ClassroomController.OnInit's request).
         /// </summary>
         private static void EnterGame(byte slot)
         {
-            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
-            toGame.RoleIndex = slot;
-            toGame.FlowIndex = 0;
-            toGame.TutorialIndex = 0;
-            Send(toGame);
+            AvatarHelper.Instance.Order = slot;
+            AvatarHelper.Instance.OnRequestLogin();
+            FrameLoop.RunFrames(15);
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
             Assert.True(SceneManager.NextSceneName == "40000007" || SceneManager.Instance.CurrentSceneName == "40000007");
 
