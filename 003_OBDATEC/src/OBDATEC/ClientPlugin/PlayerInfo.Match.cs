@@ -16,13 +16,6 @@ namespace OBDATEC.ClientPlugin
         /// </summary>
         public global::Protocol.MatchData CurMatchData { get; set; }
 
-        private void SetMatchHandlers()
-        {
-            SetMiscAckHandler(PlayerInfoRPC_MiscAck.GetMatchedMembers, OnMatchedMembers);
-            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MatchedMemberSetReady, OnMatchedMemberSetReady);
-            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MatchDataClear, OnMatchDataClear);
-        }
-
         /// <summary>
         /// The party's members, captain first.
         /// </summary>

@@ -68,7 +68,12 @@ namespace OBDATEC.ClientPlugin
         {
             IsMainPlayer = true;
             SyncView.MainPlayer = this;
-            SetMatchHandlers();
+            SetTownHandlers();
+            SetBattleHandlers();
+            SetShopHandlers();
+            SetSkillHandlers();
+            SetGuildHandlers();
+            SetStatusHandlers();
             SetDailyHandlers();
         }
 
