@@ -55,6 +55,7 @@ namespace Player
             Child(root, "SceneManager").AddComponent<SceneManager>();
             Child(root, "ResourceManager").AddComponent<OBDATEC.ResourceManager>();
             Script(Child(root, "NetworkManager"), "Zenlebex.Framework.NetworkManager");
+            Script(Child(root, "UnitySpawner"), "OBDATEC.UnitySpawner");
 
             SceneSwitcher switcher = Child(root, "SceneSwitcher").AddComponent<SceneSwitcher>();
             switcher.NextSceneController = "LoginController";
@@ -65,7 +66,7 @@ namespace Player
             Script(Child(root, "AvatarHelper"), "AvatarHelper",
                 "FemaleHair", none, "FemaleHead", none, "FemaleBodyUpper", none, "FemaleBodyLower", none,
                 "MaleHair", none, "MaleHead", none, "MaleBodyUpper", none, "MaleBodyLower", none,
-                "Bones", new GameObject[0], "SkinColors", new Color[0]);
+                "Bones", new[] { Child(root, "Bones_F"), Child(root, "Bones_M") }, "SkinColors", new Color[0]);
             Script(Child(root, "AudioPrefabController"), "AudioPrefabController");
         }
 

@@ -132,4 +132,22 @@ namespace Game.Tests
             Assert.Equal("WB_Model/Standard", renderer.materials[0].shader.name);
         }
     }
+
+    public class ActorTownTests : TownSession
+    {
+        public ActorTownTests()
+            : base("actor-town-test")
+        {
+        }
+
+        [Fact]
+        public void EnteringTheTownSpawnsTheOwnPlayer()
+        {
+            PlayerInfo player = EnterTown("spawner");
+
+            Assert.NotNull(MainPlayerInfoComponent.Current);
+            Assert.Same(player, MainPlayerInfoComponent.Current.Info);
+            Assert.NotNull(player.ActorInfo);
+        }
+    }
 }

@@ -81,11 +81,24 @@ namespace OBDATEC.ClientPlugin
         {
             switch ((EntityType)entityType)
             {
+                case EntityType.MapInfo:
+                    return ViewInfo = new MapViewInfo(entityID, entityType, serializedProps);
                 case EntityType.PlayerInfo:
                     return new PlayerInfo(entityID, entityType, serializedProps);
+                case EntityType.MobInfo:
+                    return new MobInfo(entityID, entityType, serializedProps);
+                case EntityType.FieldInfo:
+                    return new FieldInfo(entityID, entityType, serializedProps);
+                case EntityType.ActorInfo:
+                    // The actor is its source entity's (SrcEntityID) body; the source is made first.
+                    ActorInfo actor = new ActorInfo(entityID, entityType, serializedProps);
+                    object src;
+                    if (EntityTable.TryGetValue(actor.SrcEntityID, out src) && src is ICharacterBase)
+                    {
+                        ((ICharacterBase)src).SetActorInfo(new Dictionary<int, ActorInfo> { { (int)EntityType.ActorInfo, actor } });
+                    }
+                    return actor;
                 default:
-                    // MapInfo (MapViewInfo), MobInfo, ActorInfo and FieldInfo (Json.cs, MobInfo.cs)
-                    // join here once their files build.
                     CommonLogger.Warn("[MapView.OnCreateEntityFromPeer] no client class for " + (EntityType)entityType + " " + entityID);
                     return null;
             }

@@ -75,6 +75,7 @@ namespace OBDATEC.ClientPlugin
             SetGuildHandlers();
             SetStatusHandlers();
             SetDailyHandlers();
+            SpawnerManager.Instance.CreateMainPlayer(this);
         }
 
         public override void RPC_FromServer_InitDone()
