@@ -66,7 +66,7 @@ namespace Player
             Script(Child(root, "AvatarHelper"), "AvatarHelper",
                 "FemaleHair", none, "FemaleHead", none, "FemaleBodyUpper", none, "FemaleBodyLower", none,
                 "MaleHair", none, "MaleHead", none, "MaleBodyUpper", none, "MaleBodyLower", none,
-                "Bones", new[] { Child(root, "Bones_F"), Child(root, "Bones_M") }, "SkinColors", new Color[0]);
+                "Bones", new[] { Skeleton(root, "Bones_F"), Skeleton(root, "Bones_M") }, "SkinColors", new Color[0]);
             Script(Child(root, "AudioPrefabController"), "AudioPrefabController");
         }
 
@@ -148,6 +148,15 @@ namespace Player
             GameObject go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
             return go;
+        }
+
+        /// <summary>An avatar skeleton as the spawner reads it: the model first, then Root with the weapon mount.</summary>
+        private static GameObject Skeleton(GameObject parent, string name)
+        {
+            GameObject bones = Child(parent, name);
+            Child(bones, "Model");
+            Child(Child(bones, "Root"), "A_Weapon");
+            return bones;
         }
 
         private static GameObject UIRootWithCamera()
