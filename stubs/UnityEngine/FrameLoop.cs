@@ -105,7 +105,12 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the loop, time and the static scene state.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.s_all.ToArray()) { if (go.transform.parent == null) { DestroyNow(go); } }
+            // Objects made by OnDestroy while tearing down are torn down too.
+            List<GameObject> roots;
+            while ((roots = GameObject.s_all.FindAll(go => !go._destroyed && go.transform.parent == null)).Count > 0)
+            {
+                foreach (GameObject go in roots) { DestroyNow(go); }
+            }
             GameObject.s_all.Clear();
             s_coroutines.Clear();
             s_invokes.Clear();

@@ -99,6 +99,8 @@ namespace Game.Tests
             toGame.FlowIndex = 0;
             toGame.TutorialIndex = 0;
             Send(toGame);
+            // The town scene's ClassroomController.OnInit: the mediators are reset, then LoadMapDone.
+            PlayerInfoMediatorManager.Init();
             Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
             FrameLoop.RunFrames(15);
             PlayerInfo player = Services.View.MainPlayer;
