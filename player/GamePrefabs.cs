@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Player
 {
-    public static class GamePrefabs
+    public static partial class GamePrefabs
     {
         public const string WarningInfo = "ResourcesAB/CommonUINew/UIWarningInfo";
         public const string DoubleButtonInfo = "ResourcesAB/CommonUINew/DoubleButtonInfo";

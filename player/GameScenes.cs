@@ -11,7 +11,7 @@ using Zenlebex.Framework;
 
 namespace Player
 {
-    public static class GameScenes
+    public static partial class GameScenes
     {
         public const string Boot = "Boot";
         public const string Logo = "LogoPlayer";
