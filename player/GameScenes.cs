@@ -28,8 +28,7 @@ namespace Player
             FrameLoop.AddScene(Logo, () => Build(BuildLogo));
             FrameLoop.AddScene(Loading, () => Build(BuildLoading));
             FrameLoop.AddScene(Login, () => Build(BuildLogin));
-            // The role-select scene: its role screen (UICreateController's widgets) is not built yet.
-            FrameLoop.AddScene(RoleSelect, () => Build(() => UIRootWithCamera()));
+            FrameLoop.AddScene(RoleSelect, () => Build(BuildRoleSelect));
             GamePrefabs.Register();
         }
 
@@ -62,11 +61,7 @@ namespace Player
             switcher.NextSceneName = RoleSelect;
             switcher.LoadingScene = Loading;
 
-            string[] none = new string[0];
-            Script(Child(root, "AvatarHelper"), "AvatarHelper",
-                "FemaleHair", none, "FemaleHead", none, "FemaleBodyUpper", none, "FemaleBodyLower", none,
-                "MaleHair", none, "MaleHead", none, "MaleBodyUpper", none, "MaleBodyLower", none,
-                "Bones", new[] { Skeleton(root, "Bones_F"), Skeleton(root, "Bones_M") }, "SkinColors", new Color[0]);
+            Script(Child(root, "AvatarHelper"), "AvatarHelper", AvatarHelperFields(root));
             Script(Child(root, "AudioPrefabController"), "AudioPrefabController");
         }
 

@@ -2,7 +2,10 @@
 // (30 a second) until the game quits or the user stops it with Ctrl+C, printing each scene change;
 // the game's log goes to the console through the engine stand-in's Debug. Given an ID and a
 // password (dotnet run --project player -- ID PASSWORD) it types them into the login scene's boxes
-// and clicks its login button, as a player's touch would.
+// and clicks its login button, as a player's touch would. Given a role name as well
+// (dotnet run --project player -- ID PASSWORD ROLE) it then taps the role screen as a player would:
+// the role's slot and the start button, or, when the list lacks it, through the create steps with
+// that name; either way the game goes on with that role into the town.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -18,6 +21,7 @@ namespace Player
         {
             bool stop = false;
             string[] login = args.Length >= 2 ? args : null;
+            RoleTaps role = args.Length >= 3 ? new RoleTaps(args[2]) : null;
             Console.CancelKeyPress += (sender, e) =>
             {
                 e.Cancel = true;
@@ -47,6 +51,10 @@ namespace Player
                     loginUI.InputPassword.value = login[1];
                     loginUI.StartButton.SendMessage("OnClick");
                     login = null;
+                }
+                if (role != null && Application.loadedLevelName == GameScenes.RoleSelect)
+                {
+                    role.Step();
                 }
                 int wait = (int)(frame * FrameTime * 1000 - clock.ElapsedMilliseconds);
                 if (wait > 0)

@@ -124,9 +124,9 @@ public class LoginController : BaseSceneController
     /// <summary>
     /// Shows why a login (or the version check) failed: the system message of that number.
     /// </summary>
-    public static void ShowLoginFailedMsg(int result)
+    public static void ShowLoginFailedMsg(int result, Action onOk = null)
     {
-        UIWarningInfo.Instance.Show(MessageManager.Instance.GetSysMsgID(result), _okButtonMsgID, null);
+        UIWarningInfo.Instance.Show(MessageManager.Instance.GetSysMsgID(result), _okButtonMsgID, onOk);
     }
 
     /// <summary>
@@ -274,12 +274,19 @@ public class LoginController : BaseSceneController
                 SetRoleList(GetParam<string>(parameters, LoginEventParam.Data));
                 RolesColumn = GetParam<int>(parameters, LoginEventParam.Code);
                 AccountMiscData = NormalDictCodec.Decode(GetParam<string>(parameters, LoginEventParam.Extra) ?? string.Empty);
+                ShowRoleScreen();
                 break;
             case EventCode.LoginName:
                 IsNameFree = GetParam<int>(parameters, LoginEventParam.Code) == 0;
-                if (IsNameFree == false)
+                if (IsNameFree == true)
                 {
-                    ShowLoginFailedMsg(GetParam<int>(parameters, LoginEventParam.Code));
+                    // The role screen goes on to the confirm step.
+                    AvatarHelper.Instance.OnConfirmCreate();
+                }
+                else
+                {
+                    // Once the player has read why, the role screen is back at the name step.
+                    ShowLoginFailedMsg(GetParam<int>(parameters, LoginEventParam.Code), AvatarHelper.Instance.OnCloseFadeOut);
                 }
                 break;
             case EventCode.CreateRoleResponse:
@@ -298,6 +305,11 @@ public class LoginController : BaseSceneController
                 if (IsDeleteRoleSuccess == true)
                 {
                     SetRoleList(GetParam<string>(parameters, LoginEventParam.Data));
+                    AvatarHelper.Instance.OnDeleteRoleSuccess();
+                }
+                else
+                {
+                    AvatarHelper.Instance.OnDeleteRoleFailed();
                 }
                 break;
             case EventCode.LoginTicket:
@@ -330,6 +342,20 @@ public class LoginController : BaseSceneController
         }
         IsReConnect = false;
         SceneSwitcher.Instance.SwitchBySceneMainID(sceneID);
+    }
+
+    /// <summary>
+    /// The role-select scene's role screen waits for the account's role list: its character stage
+    /// takes the list and the screen starts.
+    /// </summary>
+    private static void ShowRoleScreen()
+    {
+        UICreateController roleScreen = FindObjectOfType<UICreateController>();
+        if (roleScreen != null && !roleScreen.enabled)
+        {
+            roleScreen.Container.PlayerSlotUpDate();
+            roleScreen.enabled = true;
+        }
     }
 
     private void SetRoleList(string roleList)
