@@ -1,84 +1,48 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using GameServerStandIn;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
 using OBDATEC.Protocol;
 using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
-using Zenlebex.Framework.ProtocolContract;
 
 namespace Game.Tests
 {
     /// <summary>
     /// The login from the start: the game boots to the login scene, the login button hands the ID
     /// and password to LoginController, the role-select scene logs in over the network to the
-    /// game-server stand-in, and the role screen's requests follow.
+    /// game-server stand-in, and the role screen (UICreateController) makes, deletes and enters
+    /// roles through its buttons.
     /// </summary>
     [Collection("Tables")]
-    public class LoginTests : IDisposable
+    public class LoginTests : TownSession
     {
-        private readonly string _address;
-        private readonly GameServer _server;
-
-        public LoginTests()
+        public LoginTests() : base("login-test")
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "login-test-" + Guid.NewGuid().ToString("N")));
-            FrameLoop.Reset();
-            _address = ConfigManager.ServerIP + ":" + ConfigManager.Port;
-            _server = GameServer.Start(_address);
-            GameScenes.Register();
-            FrameLoop.LoadFirstScene();
-            Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
         }
 
-        public void Dispose()
+        private static UICreateController Screen
         {
-            ExitGames.Client.Photon.InProcessServer.Close(_address);
+            get { return AvatarHelper.Instance.UICreate; }
         }
 
-        private static IServerServices Services
+        private static void Tap(GameObject button)
         {
-            get { return Singleton<NetworkManager>.Instance.Services; }
+            button.SendMessage("OnClick");
+            FrameLoop.RunFrames(1);
         }
 
-        /// <summary>
-        /// Fills the login scene's ID and password boxes and clicks its login button (the button's
-        /// onClick runs LoginUIController.OnLoginBtnClick), then runs the frames until the
-        /// role-select scene has logged in.
-        /// </summary>
-        private static void LogIn(string account, string password)
+        private static void Tap(GameObject parent, string button)
         {
-            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Login
-                && SceneManager.State == SceneControllerState.InGame, 900);
-            LoginUIController loginUI = UnityEngine.Object.FindObjectOfType<LoginUIController>();
-            loginUI.InputID.value = account;
-            loginUI.InputPassword.value = password;
-            loginUI.StartButton.SendMessage("OnClick");
-            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
-                && SceneManager.State == SceneControllerState.InGame, 900);
-            FrameLoop.RunFrames(30);
+            Tap(parent.transform.FindChild(button).gameObject);
         }
 
-        /// <summary>
-        /// Sends a role-screen request as UICreateController and AvatarHelper send it.
-        /// </summary>
-        private static void Send(ProtocolContractBase request)
+        private static GameObject DeleteButton
         {
-            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
-            FrameLoop.RunFrames(15);
-        }
-
-        private static void CreateRole(string name)
-        {
-            WBAvatarData role = new WBAvatarData { Name = name, Gender = 1, Career = 1, Weapon = 60090001, SkinIntensity = 0.5 };
-            RequestLoginCreateRole request = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
-            request.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
-            request.NewRoleSlotStr = "0";
-            Send(request);
+            get { return Screen.AllUIComponent[(int)UICreateController.UIIndex.DeleteWindow].transform.FindChild("DeleteButton").gameObject; }
         }
 
         private static void LeaveToLoginScene()
@@ -101,6 +65,16 @@ namespace Game.Tests
             return names.ToArray();
         }
 
+        private static string WarningText
+        {
+            get { return UIWarningInfo.Instance.gameObject.activeSelf ? UIWarningInfo.Instance.DialogueLabel.text : null; }
+        }
+
+        private static string Message(SystemMessageType type)
+        {
+            return Localization.Get(MessageManager.Instance.GetSysMsgID((int)type));
+        }
+
         [Fact]
         public void LogInCreateDeleteAndEnterTheTown()
         {
@@ -110,50 +84,107 @@ namespace Game.Tests
             Assert.Equal(0, AvatarHelper.Instance.RolesColumn);
             Assert.Equal(0, (int)AvatarHelper.Instance.AccountMiscData["IsDoneTutorial"]);
 
-            CreateRole("Hero");
-            CreateRole("Spare");
-            Assert.Equal(new[] { "Hero", "Spare" }, RoleNames());
-            Assert.True(AvatarHelper.Instance.IsCreateRoleSuccess);
+            // An account without roles starts in the create steps; the made role goes into the game.
+            Assert.Equal((int)UICreateController.UIIndex.Gender, Screen.CurrentState);
+            EnterWithRole("Spare");
+            Assert.Equal(new[] { "Spare" }, RoleNames());
 
-            RequestLoginDeleteRole delete = new RequestLoginDeleteRole((byte)OpCode.LoginDeleteRole);
-            delete.RoleIndex = 1;
-            Send(delete);
+            // Back on the role screen the role is listed in its slot and chosen; deleting it takes
+            // two confirmations, a countdown and a last confirmation.
+            ReturnToRoleScreen();
+            UILabel slotName = Screen.CharacterGrid.transform.FindChild("0").FindChild("Name").GetComponent<UILabel>();
+            Assert.Equal("Spare", slotName.text);
+            Tap(DeleteButton);
+            Tap(Screen.DeleteCheckedWindow, "OKButton");
+            Tap(Screen.DeleteCheckedWindow, "OKButton");
+            Assert.Equal(UICreateController.DeleteStateIndex.CountDown, Screen.DeleteState);
+            Screen.DeleteTime = DateTime.Now;
+            FrameLoop.RunFrames(1);
+            Assert.True(Screen.DeleteCheckedWindow.activeSelf);
+            Tap(Screen.DeleteCheckedWindow, "OKButton");
+            FrameLoop.RunFrames(15);
             Assert.True(LoginController.Instance.IsDeleteRoleSuccess);
-            Assert.Equal(new[] { "Hero" }, RoleNames());
+            Assert.Empty(RoleNames());
+            Assert.Equal(UICreateController.DeleteStateIndex.ShowDelete, Screen.DeleteState);
+            Tap(Screen.DeleteNotifyWindow, "OKButton");
+            Assert.Equal((int)UICreateController.UIIndex.Gender, Screen.CurrentState);
 
-            EnterGame(0);
-            PlayerInfo player = Services.View.MainPlayer;
-            Assert.NotNull(player);
+            EnterWithRole("Hero");
+            Assert.Equal(new[] { "Hero" }, RoleNames());
+            PlayerInfo player = LoadTownMap();
             Assert.Equal("Hero", player.PlayerName);
             Assert.Equal(1, player.PlayerLevel);
             Assert.True(player.IsInitDone);
         }
 
-        /// <summary>
-        /// Enters the game with the role in the slot (AvatarHelper.OnRequestLogin, the slot as
-        /// Order): the server sends the player to the town, SceneSwitcher asks for the town scene
-        /// under the town controller, and the town's controller reports the map loaded
-        /// (ClassroomController.OnInit's request).
-        /// </summary>
-        private static void EnterGame(byte slot)
+        [Fact]
+        public void TapDuringTheDeleteCountdownKeepsTheRole()
         {
-            AvatarHelper.Instance.Order = slot;
-            AvatarHelper.Instance.OnRequestLogin();
-            FrameLoop.RunFrames(15);
-            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
-            Assert.True(SceneManager.NextSceneName == "40000007" || SceneManager.Instance.CurrentSceneName == "40000007");
+            LogIn("erin", "pw");
+            EnterWithRole("Erin");
+            ReturnToRoleScreen();
+            Tap(DeleteButton);
+            Tap(Screen.DeleteCheckedWindow, "OKButton");
+            Tap(Screen.DeleteCheckedWindow, "OKButton");
+            FrameLoop.RunFrames(30);
+            Assert.Equal(UICreateController.DeleteStateIndex.CountDown, Screen.DeleteState);
 
-            Services.Peer.SendPeerOperationRequest((byte)OpCode.LoadMapDone, null, true, 0, true);
+            Tap(Screen.DeleteNotifyWindow, "OKButton");
             FrameLoop.RunFrames(15);
+            Assert.Equal(UICreateController.DeleteStateIndex.None, Screen.DeleteState);
+            Assert.False(Screen.DeleteNotifyWindow.activeSelf);
+            Assert.Null(LoginController.Instance.IsDeleteRoleSuccess);
+            Assert.Equal(new[] { "Erin" }, RoleNames());
+        }
+
+        [Fact]
+        public void NameStepRefusesAnEmptyNameAndATakenOne()
+        {
+            LogIn("carol", "pw");
+            EnterWithRole("Carol");
+            ReturnToRoleScreen();
+            RoleTaps taps = new RoleTaps("Dave");
+            Assert.True(FrameLoop.RunUntil(() =>
+            {
+                if (Screen && Screen.CurrentState == (int)UICreateController.UIIndex.Name && Screen.MoveButton[0].isEnabled)
+                {
+                    return true;
+                }
+                taps.Step();
+                return false;
+            }, 900));
+
+            // No name typed: the screen says so and asks the server nothing (its last answer is still
+            // the one for Carol's name).
+            Tap(Screen.MoveButton[0].gameObject);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(Message(SystemMessageType.EnterYourFigureName), WarningText);
+            Assert.True(LoginController.Instance.IsNameFree);
+            Assert.Equal((int)UICreateController.UIIndex.Name, Screen.CurrentState);
+            UIWarningInfo.Instance.OnClicked();
+
+            // A name another role has: the server refuses it, and once read the screen is back at
+            // the name step.
+            Screen.InputName.value = "Carol";
+            Tap(Screen.MoveButton[0].gameObject);
+            FrameLoop.RunFrames(15);
+            Assert.False(LoginController.Instance.IsNameFree);
+            Assert.NotNull(WarningText);
+            UIWarningInfo.Instance.OnClicked();
+            Assert.True(FrameLoop.RunUntil(() => Screen.MoveButton[0].isEnabled, 300));
+            Assert.Equal((int)UICreateController.UIIndex.Name, Screen.CurrentState);
+
+            Screen.InputName.value = "Dave";
+            Tap(Screen.MoveButton[0].gameObject);
+            Assert.True(FrameLoop.RunUntil(() => Screen.CurrentState == (int)UICreateController.UIIndex.Confirm, 300));
+            Assert.True(LoginController.Instance.IsNameFree);
+            Assert.Equal("Dave", Screen.ConfirmLabel[(int)UICreateController.UIConfrimIndex.Name].text);
         }
 
         [Fact]
         public void LostConnectionLogsInAgainIntoTheGame()
         {
-            LogIn("dan", "pw");
-            CreateRole("Dan");
-            EnterGame(0);
-            Assert.NotNull(Services.View.MainPlayer);
+            EnterTown("dan");
 
             // The connection drops (not the game's own disconnect): the game logs in again and the
             // server takes the player straight back to the town with the same role.
@@ -163,14 +194,14 @@ namespace Game.Tests
             Assert.False(LoginController.Instance.IsReConnect);
             Services.Peer.SendPeerOperationRequest((byte)OpCode.LoadMapDone, null, true, 0, true);
             FrameLoop.RunFrames(15);
-            Assert.Equal("Dan", Services.View.MainPlayer.PlayerName);
+            Assert.Equal("dan", Services.View.MainPlayer.PlayerName);
         }
 
         [Fact]
         public void WrongPasswordIsRefused()
         {
             LogIn("bob", "right");
-            CreateRole("Bobby");
+            EnterWithRole("Bobby");
             LeaveToLoginScene();
 
             LogIn("bob", "wrong");
@@ -179,41 +210,6 @@ namespace Game.Tests
 
             LogIn("bob", "right");
             Assert.Equal(new[] { "Bobby" }, RoleNames());
-        }
-
-        [Fact]
-        public void RoleNamesAreUniqueAndNotEmpty()
-        {
-            LogIn("carol", "pw");
-            CreateRole("Carol");
-            CreateRole("Carol");
-            Assert.False(LoginController.Instance.IsCreateRoleSuccess);
-            CreateRole(string.Empty);
-            Assert.False(LoginController.Instance.IsCreateRoleSuccess);
-            Assert.Equal(new[] { "Carol" }, RoleNames());
-
-            RequestLoginName check = new RequestLoginName((byte)OpCode.LoginName);
-            check.Name = "Carol";
-            Send(check);
-            Assert.False(LoginController.Instance.IsNameFree);
-            check.Name = "Dave";
-            Send(check);
-            Assert.True(LoginController.Instance.IsNameFree);
-        }
-
-        [Fact]
-        public void DeletedRoleIsGoneFromTheNextList()
-        {
-            LogIn("erin", "pw");
-            CreateRole("Erin");
-            RequestLoginDeleteRole delete = new RequestLoginDeleteRole((byte)OpCode.LoginDeleteRole);
-            delete.RoleIndex = 0;
-            Send(delete);
-            LeaveToLoginScene();
-
-            LogIn("erin", "pw");
-            Assert.True(Services.IsConnected());
-            Assert.Empty(RoleNames());
         }
     }
 }

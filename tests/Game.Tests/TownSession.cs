@@ -17,8 +17,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// Base of the town tests: each test gets the game-server stand-in started in process and the
-    /// client booted to the login scene; EnterTown logs in, makes a role and enters the town as the
-    /// login and role screens do. Dispose closes the in-process server.
+    /// client booted to the login scene; EnterTown logs in, makes a role and enters the town through
+    /// the login and role screens. Dispose closes the in-process server.
     /// </summary>
     public abstract class TownSession : IDisposable
     {
@@ -47,6 +47,8 @@ namespace Game.Tests
             ExitGames.Client.Photon.InProcessServer.Close(_address);
         }
 
+        private const string TownScene = "40000007";
+
         public static IServerServices Services
         {
             get { return Singleton<NetworkManager>.Instance.Services; }
@@ -58,48 +60,76 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
         }
 
-        private static void CreateRole(string name, int career)
-        {
-            WBAvatarData role = new WBAvatarData { Name = name, Gender = 1, Career = career, Weapon = 60090001, SkinIntensity = 0.5 };
-            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
-            create.CreateRoleStr = WBAvatarData.ToJson(role).ToJson();
-            create.NewRoleSlotStr = "0";
-            Send(create);
-        }
-
         /// <summary>
-        /// Logs in to <paramref name="account"/>, makes a role of that name (and, if given, a second,
-        /// offline one named <paramref name="otherRole"/> in the next slot) of the given class, enters
-        /// the town with the first and returns the player once the town's map is loaded.
+        /// Fills the login scene's ID and password boxes and clicks its login button (the button's
+        /// onClick runs LoginUIController.OnLoginBtnClick), then runs the frames until the
+        /// role-select scene has logged in.
         /// </summary>
-        public static PlayerInfo EnterTown(string account, int career = 1, string otherRole = null)
+        public static void LogIn(string account, string password)
         {
-            Dictionary<string, object> accountArgs = new Dictionary<string, object>();
-            accountArgs.Add("device", "pc");
-            accountArgs.Add("account", account);
-            accountArgs.Add("verID", ConfigManager.VersionID);
-            accountArgs.Add("subverID", ConfigManager.FixVersionID);
-            accountArgs.Add("isreconnect", LoginController.Instance.IsReConnect.ToString());
-            LoginController.Instance.SetLoginData(NormalDictCodec.Encode(accountArgs), "pw");
-            SceneManager.Instance.StartResourceManagerLoad = true;
-            Assert.True(FrameLoop.RunUntil(() => ResourceManager.Instance.Ready, 900));
-            SceneSwitcher.CheckPreloadedAndChangeScene(SceneSwitcher.Instance.NextSceneController,
-                SceneSwitcher.Instance.NextSceneName, SceneSwitcher.Instance.LoadingScene);
+            FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Login
+                && SceneManager.State == SceneControllerState.InGame, 900);
+            LoginUIController loginUI = UnityEngine.Object.FindObjectOfType<LoginUIController>();
+            loginUI.InputID.value = account;
+            loginUI.InputPassword.value = password;
+            loginUI.StartButton.SendMessage("OnClick");
             FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
                 && SceneManager.State == SceneControllerState.InGame, 900);
             FrameLoop.RunFrames(30);
+        }
 
-            CreateRole(account, career);
+        /// <summary>
+        /// Taps the role screen to the role of that name (made through the create steps if the list
+        /// lacks it) and into the game, until the server has sent the player to the town.
+        /// </summary>
+        public static void EnterWithRole(string name, int career = 1)
+        {
+            RoleTaps taps = new RoleTaps(name, career);
+            Assert.True(FrameLoop.RunUntil(() =>
+            {
+                taps.Step();
+                return SceneManager.NextSceneName == TownScene || SceneManager.Instance.CurrentSceneName == TownScene;
+            }, 3000));
+        }
+
+        /// <summary>
+        /// Leaves the game for the role screen as the town's menu does (LoginController.OnReturnCreateAvatar):
+        /// the role-select scene logs in again and lists the roles.
+        /// </summary>
+        public static void ReturnToRoleScreen()
+        {
+            UICreateController screen = AvatarHelper.Instance.UICreate;
+            LoginController.Instance.OnReturnCreateAvatar();
+            Assert.True(FrameLoop.RunUntil(() => !screen && AvatarHelper.Instance.UICreate, 900));
+            FrameLoop.RunFrames(30);
+        }
+
+        /// <summary>
+        /// Logs in to <paramref name="account"/> with the login scene's boxes and button, makes a role
+        /// of that name (and, if given, first a second one named <paramref name="otherRole"/>, entered
+        /// with once and left offline) of the given class on the role screen, enters the town with it
+        /// and returns the player once the town's map is loaded.
+        /// </summary>
+        public static PlayerInfo EnterTown(string account, int career = 1, string otherRole = null)
+        {
+            LogIn(account, "pw");
             if (otherRole != null)
             {
-                CreateRole(otherRole, career);
+                // A role made on the role screen goes into the game: the other one is made first,
+                // then the player comes back to the role screen for the account's own.
+                EnterWithRole(otherRole, career);
+                ReturnToRoleScreen();
             }
-            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
-            toGame.RoleIndex = 0;
-            toGame.FlowIndex = 0;
-            toGame.TutorialIndex = 0;
-            Send(toGame);
-            // The town scene's ClassroomController.OnInit: the mediators are reset, then LoadMapDone.
+            EnterWithRole(account, career);
+            return LoadTownMap();
+        }
+
+        /// <summary>
+        /// The town scene's ClassroomController.OnInit: the mediators are reset, then LoadMapDone;
+        /// returns the player once the server has made the map and the player.
+        /// </summary>
+        public static PlayerInfo LoadTownMap()
+        {
             PlayerInfoMediatorManager.Init();
             Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
             FrameLoop.RunFrames(15);
