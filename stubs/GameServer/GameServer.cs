@@ -274,8 +274,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// NewRoleSlotStr "0" creates the role in the first free slot; "1" would buy a slot with
-        /// diamonds, which no account here has.
+        /// NewRoleSlotStr "0" creates the role in its slot (the first free one if that is taken); "1"
+        /// would buy a slot with diamonds, which no account here has.
         /// </summary>
         private void OnCreateRole(Client client, Dictionary<byte, object> parameters)
         {
@@ -300,7 +300,8 @@ namespace GameServerStandIn
                 return;
             }
             int result = CheckName(role.Name);
-            int slot = client.Account.FreeSlot();
+            // The role goes into the slot the role screen made it in, when that slot is free.
+            int slot = role.Order >= 0 && role.Order < client.Account.SlotCount && client.Account.RoleInSlot(role.Order) == null ? role.Order : client.Account.FreeSlot();
             if (result == 0 && slot < 0)
             {
                 result = (int)SystemMessageType.FigureSlotLimited;

@@ -198,7 +198,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WrongPasswordIsRefused()
+        public void WrongPasswordIsRefusedAndTheRightOneGetsTheRoleBack()
         {
             LogIn("bob", "right");
             EnterWithRole("Bobby");
@@ -208,8 +208,11 @@ namespace Game.Tests
             Assert.False(Services.IsConnected());
             Assert.Empty(RoleNames());
 
+            // The listed role is chosen in its slot and the start button takes it into the game.
             LogIn("bob", "right");
             Assert.Equal(new[] { "Bobby" }, RoleNames());
+            EnterWithRole("Bobby");
+            Assert.Equal("Bobby", LoadTownMap().PlayerName);
         }
     }
 }
