@@ -30,6 +30,7 @@ namespace Player
             FrameLoop.AddScene(Login, () => Build(BuildLogin));
             // The role-select scene: its role screen (UICreateController's widgets) is not built yet.
             FrameLoop.AddScene(RoleSelect, () => Build(() => UIRootWithCamera()));
+            FrameLoop.AddScene(Town, () => Build(BuildTown));
             GamePrefabs.Register();
         }
 
@@ -40,17 +41,19 @@ namespace Player
         private static void BuildBoot()
         {
             GameObject root = Root("GameSystem");
+            BootInputAndAudio(root);
 
             GameObject controllers = Child(root, "SceneControllers");
             LogoPlayer_Controller logoController = controllers.AddComponent<LogoPlayer_Controller>();
             LoginController loginController = controllers.AddComponent<LoginController>();
+            ClassroomController classroomController = controllers.AddComponent<ClassroomController>();
 
             GameSystem gameSystem = root.AddComponent<GameSystem>();
             gameSystem.NextSceneController = "LogoPlayer_Controller";
             gameSystem.NextSceneName = Logo;
             gameSystem.LoadingScene = string.Empty;
             gameSystem.PreloadData = new string[0];
-            gameSystem.SceneControllers = new BaseSceneController[] { logoController, loginController };
+            gameSystem.SceneControllers = new BaseSceneController[] { logoController, loginController, classroomController };
 
             Child(root, "SceneManager").AddComponent<SceneManager>();
             Child(root, "ResourceManager").AddComponent<OBDATEC.ResourceManager>();
@@ -67,7 +70,6 @@ namespace Player
                 "FemaleHair", none, "FemaleHead", none, "FemaleBodyUpper", none, "FemaleBodyLower", none,
                 "MaleHair", none, "MaleHead", none, "MaleBodyUpper", none, "MaleBodyLower", none,
                 "Bones", new[] { Skeleton(root, "Bones_F"), Skeleton(root, "Bones_M") }, "SkinColors", new Color[0]);
-            Script(Child(root, "AudioPrefabController"), "AudioPrefabController");
         }
 
         /// <summary>The logo scene: one blank logo that fades in and out, then the login scene.</summary>
@@ -150,12 +152,13 @@ namespace Player
             return go;
         }
 
-        /// <summary>An avatar skeleton as the spawner reads it: the model first, then Root with the weapon mount.</summary>
+        /// <summary>An avatar skeleton as the spawner reads it: the model first, then Root with the weapon mount, and its shadow.</summary>
         private static GameObject Skeleton(GameObject parent, string name)
         {
             GameObject bones = Child(parent, name);
-            Child(bones, "Model");
+            Child(bones, "Model").AddComponent<SkinnedMeshRenderer>();
             Child(Child(bones, "Root"), "A_Weapon");
+            Child(bones, "Shadow").AddComponent<ShadowCreator>();
             return bones;
         }
 

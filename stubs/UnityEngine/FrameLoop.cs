@@ -38,10 +38,10 @@ namespace UnityEngine
 
         internal static int SceneIndex(string name) { return Scenes.FindIndex(s => s.Key == name); }
 
-        /// <summary>Builds level 0 as the player's first scene.</summary>
+        /// <summary>Builds level 0 as the player's first scene (no OnLevelWasLoaded for it, as in the engine).</summary>
         public static void LoadFirstScene()
         {
-            ApplyLevel(Scenes[0].Key);
+            ApplyLevel(Scenes[0].Key, false);
         }
 
         /// <summary>Runs one frame of dt seconds (scaled by Time.timeScale).</summary>
@@ -148,7 +148,7 @@ namespace UnityEngine
             s_pendingOp = op;
         }
 
-        private static void ApplyLevel(string name)
+        private static void ApplyLevel(string name, bool loaded = true)
         {
             foreach (GameObject go in GameObject.s_all.ToArray())
             {
@@ -159,7 +159,7 @@ namespace UnityEngine
             Application.s_loadedLevel = index;
             Time.LevelLoaded();
             if (index >= 0 && Scenes[index].Value != null) { Scenes[index].Value(); }
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            foreach (MonoBehaviour mb in loaded ? LiveBehaviours() : new List<MonoBehaviour>())
             {
                 if (mb.isActiveAndEnabled) { CallMethod(mb, "OnLevelWasLoaded", index); }
             }

@@ -2,6 +2,7 @@ using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using UnityEngine;
+using Player;
 using Xunit;
 using Zenlebex.Framework;
 
@@ -140,14 +141,33 @@ namespace Game.Tests
         {
         }
 
-        [Fact]
-        public void EnteringTheTownSpawnsTheOwnPlayer()
+        /// <summary>
+        /// Enters the game as EnterTown does and waits until the town scene's controller has
+        /// initialized it (ClassroomController.OnInit: mediators reset, LoadMapDone).
+        /// </summary>
+        public static PlayerInfo EnterTownScene(string account)
         {
-            PlayerInfo player = EnterTown("spawner");
+            EnterTown(account);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
+                && SceneManager.State == SceneControllerState.InGame && !MainPlayerInfoComponent.IsCurrentNull(), 300));
+            FrameLoop.RunFrames(5);
+            return MainPlayerInfoComponent.Current.PlayerInfo;
+        }
 
-            Assert.NotNull(MainPlayerInfoComponent.Current);
-            Assert.Same(player, MainPlayerInfoComponent.Current.Info);
+        [Fact]
+        public void EnteringTheTownSpawnsTheOwnPlayerAndItsCameraFollowsItsWalk()
+        {
+            PlayerInfo player = EnterTownScene("spawner");
+            MainPlayerInfoComponent own = MainPlayerInfoComponent.Current;
             Assert.NotNull(player.ActorInfo);
+            // PlayerInfoComponent.Start ran through: the name and HP bar hangs under the HUD.
+            Assert.Same(UIRootUISkillController.Instance.transform, own.BloodBar.transform.parent.parent);
+
+            Vector3 camera = Camera.main.transform.position;
+            player.SendRPCUpdateTargetPosition(own.transform.position, new Vector3(10f, 0f, 0f), Vector3.right);
+            FrameLoop.RunFrames(90);
+            Assert.Equal(10f, own.transform.position.x, 1);
+            Assert.Equal(camera.x + 10f, Camera.main.transform.position.x, 1);
         }
     }
 }

@@ -69,6 +69,27 @@ namespace OBDATEC
             _current = this;
         }
 
+        /// <summary>
+        /// The own player's actor is linked before it spawns, so its setup handlers (position,
+        /// target, facing and the rest) are run at once, as the spawner does for other players.
+        /// </summary>
+        public override void Init(ICharacterBase info)
+        {
+            base.Init(info);
+            info.Setup();
+        }
+
+        /// <summary>
+        /// The own player carries the camera that follows it and the touch input that turns that
+        /// camera (ChatList and BattleChatList look the touch controller up on "MainPlayerInfo").
+        /// </summary>
+        protected override void Start()
+        {
+            base.Start();
+            gameObject.AddComponent<ThreePersonCameraController>();
+            gameObject.AddComponent<TouchScriptController>();
+        }
+
         protected override void OnDestroy()
         {
             base.OnDestroy();

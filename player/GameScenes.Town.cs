@@ -1,0 +1,69 @@
+// The town scene 40000007 as its scene file would hold it: the world camera, and under the UI root
+// the HUD (UIRootUISkillController with the skill and item bars, the weapon button and the main
+// page's buttons). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
+// the input hub and the audio objects (WB_Audio) sit in the boot scene too, kept across scenes.
+using Fabric;
+using OBDATEC;
+using UnityEngine;
+using Zenlebex.Framework;
+using Zenlebex.WB;
+using Zenlebex.WB.ClientMain;
+
+namespace Player
+{
+    public static partial class GameScenes
+    {
+        public const string Town = "40000007";
+
+        /// <summary>
+        /// What the boot scene holds for the scenes after login: the input hub, and WB_Audio
+        /// (Fabric's managers, the Music/Sound/Voice groups, AudioPrefabController and BGMScript),
+        /// made before the scene controllers so that their Start finds the audio controller.
+        /// </summary>
+        private static void BootInputAndAudio(GameObject root)
+        {
+            Child(root, "UserInputManager").AddComponent<UserInputManager>();
+            GameObject audio = Child(root, "WB_Audio");
+            audio.AddComponent<FabricManager>();
+            audio.AddComponent<EventManager>();
+            foreach (AudioPrefabController.AudioType group in new[] { AudioPrefabController.AudioType.Music, AudioPrefabController.AudioType.Sound, AudioPrefabController.AudioType.Voice })
+            {
+                Child(audio, group.ToString()).AddComponent<Fabric.Component>();
+            }
+            audio.AddComponent<AudioPrefabController>();
+            audio.AddComponent<BGMScript>();
+        }
+
+        private static void BuildTown()
+        {
+            GameObject world = Root("Main Camera");
+            world.tag = "MainCamera";
+            world.AddComponent<Camera>();
+
+            GameObject uiRoot = Root("UI Root");
+            uiRoot.AddComponent<UIRoot>();
+            Child(uiRoot, "Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
+
+            GameObject weapon = Child(uiRoot, "BtnWeapon");
+            WeaponStateController weaponState = weapon.AddComponent<WeaponStateController>();
+            weaponState.Icon = weapon.AddComponent<UISprite>();
+            Script(uiRoot, "OBDATEC.UIRootUISkillController",
+                "_actionUI", SkillBar(uiRoot, "ActionUI"),
+                "_itemUI", SkillBar(uiRoot, "ItemUI"),
+                "_uirootMainPageButtons", Child(uiRoot, "MainPageButtons").AddComponent<UIObjMainPageButtons>(),
+                "_weaponState", weaponState);
+        }
+
+        /// <summary>A bar of the HUD: UISkills finds its buttons by name.</summary>
+        private static UISkills SkillBar(GameObject uiRoot, string name)
+        {
+            GameObject bar = Child(uiRoot, name);
+            bar.AddComponent<UIWidget>();
+            foreach (string button in new[] { "BtnAttack", "BtnInteractive", "BtnItem0", "BtnItem1", "BtnItem2", "BtnMainUI" })
+            {
+                Child(bar, button).AddComponent<BoxCollider>();
+            }
+            return bar.AddComponent<UISkills>();
+        }
+    }
+}
