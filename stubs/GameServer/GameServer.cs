@@ -36,6 +36,8 @@ namespace GameServerStandIn
             public int MapEntityID;
             public int PlayerEntityID;
             public int ActorEntityID;
+            /// <summary>The scene the client was last sent to (EventCode.Teleport).</summary>
+            public int SceneID;
 
             public void SendEvent(EventCode code, Dictionary<byte, object> parameters)
             {
@@ -54,6 +56,7 @@ namespace GameServerStandIn
                 {
                     parameters[(byte)LoginEventParam.Extra] = extra;
                 }
+                SceneID = code == EventCode.Teleport ? result : SceneID;
                 SendEvent(code, parameters);
             }
 
@@ -414,6 +417,7 @@ namespace GameServerStandIn
             });
             client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
+            Town.ShowPlayersAround(this, client);
         }
 
         private void OnEntityRPC(Client client, Dictionary<byte, object> parameters)
@@ -480,7 +484,7 @@ namespace GameServerStandIn
             return NormalDictCodec.Encode(misc);
         }
 
-        private static Dictionary<byte, object> PlayerProps(WBAvatarData role)
+        public static Dictionary<byte, object> PlayerProps(WBAvatarData role)
         {
             return new Dictionary<byte, object>
             {

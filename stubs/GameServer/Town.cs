@@ -1,6 +1,7 @@
 // Stand-in for the game server's answers in the town (not part of the game's scripts): the post-load
-// version check and value look-ups, moving the player's actor toward the point it walks to, and
-// the teleport points that send the player to another map. Each answer is worked out from the
+// version check and value look-ups, moving the player's actor toward the point it walks to (for
+// its own client and those who see it), the players of a scene shown to each other, and the
+// teleport points that send the player to another map. Each answer is worked out from the
 // request and the player's state here.
 using System;
 using System.Collections.Generic;
@@ -100,7 +101,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The player's actor heads for the target point: its position, target and facing are
-        /// updated for the client.
+        /// updated for the client and for those it is shown to.
         /// </summary>
         private static void OnUpdateTargetPosition(GameServer.Client client, object[] args)
         {
@@ -108,7 +109,8 @@ namespace GameServerStandIn
             {
                 return;
             }
-            client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object>
+            _positions[client] = (Vector3)args[1];
+            Dictionary<byte, object> update = new Dictionary<byte, object>
             {
                 { 0, (int)ViewType.Game }, { 1, client.ActorEntityID }, { 2, new Dictionary<byte, object>
                 {
@@ -116,7 +118,86 @@ namespace GameServerStandIn
                     { (byte)ActorInfoProp.TargetPosition, (Vector3)args[1] },
                     { (byte)ActorInfoProp.FaceTo, (Vector3)args[2] },
                 } },
+            };
+            client.SendEvent(EventCode.SyncUpdateEntity, update);
+            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in _shown)
+            {
+                if (viewer.Value.ContainsKey(client))
+                {
+                    viewer.Key.SendEvent(EventCode.SyncUpdateEntity, update);
+                }
+            }
+        }
+
+        /// <summary>
+        /// What each client has been shown of the other players: their player and actor entities.
+        /// </summary>
+        private static readonly Dictionary<GameServer.Client, Dictionary<GameServer.Client, int[]>> _shown = new Dictionary<GameServer.Client, Dictionary<GameServer.Client, int[]>>();
+
+        /// <summary>
+        /// Where each player last headed (its actor's position for those who see it arrive).
+        /// </summary>
+        private static readonly Dictionary<GameServer.Client, Vector3> _positions = new Dictionary<GameServer.Client, Vector3>();
+
+        /// <summary>
+        /// A player has (re)loaded its map: what it was shown before and what others were shown of
+        /// it go; then it and every other player in the same scene are shown to each other.
+        /// </summary>
+        public static void ShowPlayersAround(GameServer server, GameServer.Client client)
+        {
+            _positions.Remove(client);
+            Dictionary<GameServer.Client, int[]> seen;
+            if (_shown.TryGetValue(client, out seen))
+            {
+                foreach (int[] ids in seen.Values)
+                {
+                    Remove(client, ids);
+                }
+            }
+            _shown[client] = new Dictionary<GameServer.Client, int[]>();
+            foreach (GameServer.Client other in server.Clients)
+            {
+                if (other == client || !_shown.TryGetValue(other, out seen))
+                {
+                    continue;
+                }
+                int[] ids;
+                if (seen.TryGetValue(client, out ids))
+                {
+                    Remove(other, ids);
+                    seen.Remove(client);
+                }
+                if (other.PlayerEntityID != 0 && other.SceneID == client.SceneID)
+                {
+                    Show(other, client);
+                    Show(client, other);
+                }
+            }
+        }
+
+        private static void Show(GameServer.Client viewer, GameServer.Client player)
+        {
+            Vector3 position;
+            _positions.TryGetValue(player, out position);
+            viewer.SendCreateEntity(player.PlayerEntityID, EntityType.PlayerInfo, GameServer.PlayerProps(player.Role));
+            viewer.SendCreateEntity(player.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
+            {
+                { (byte)ActorInfoProp.SrcEntityID, player.PlayerEntityID },
+                { (byte)ActorInfoProp.TargetPosition, position },
+                { (byte)ActorInfoProp.MoveType, (byte)0 },
+                { (byte)ActorInfoProp.MoveSpeed, 5f },
+                { (byte)ActorInfoProp.FaceTo, Vector3.forward },
+                { (byte)ActorInfoProp.AliveType, (byte)0 },
+                { (byte)ActorInfoProp.Position, position },
+                { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
+                { (byte)ActorInfoProp.BuffEffectList, string.Empty },
             });
+            _shown[viewer][player] = new[] { player.PlayerEntityID, player.ActorEntityID };
+        }
+
+        private static void Remove(GameServer.Client viewer, int[] ids)
+        {
+            viewer.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object> { { 0, (int)ViewType.Game }, { 1, ids } });
         }
 
         /// <summary>

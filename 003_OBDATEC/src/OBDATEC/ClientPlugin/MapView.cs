@@ -96,6 +96,14 @@ namespace OBDATEC.ClientPlugin
                     if (EntityTable.TryGetValue(actor.SrcEntityID, out src) && src is ICharacterBase)
                     {
                         ((ICharacterBase)src).SetActorInfo(new Dictionary<int, ActorInfo> { { (int)EntityType.ActorInfo, actor } });
+                        // Another player (another role than the own) is spawned once its body
+                        // is there; the own player when the server names it (AssurePlayerEntity),
+                        // which comes before the others.
+                        PlayerInfo player = src as PlayerInfo;
+                        if (player != null && MainPlayer != null && player.PlayerName != MainPlayer.PlayerName)
+                        {
+                            SpawnerManager.Instance.CreatePlayer(player);
+                        }
                     }
                     return actor;
                 default:

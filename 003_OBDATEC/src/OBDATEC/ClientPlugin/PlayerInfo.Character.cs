@@ -143,6 +143,19 @@ namespace OBDATEC.ClientPlugin
                 _removedEvent();
         }
 
+        /// <summary>
+        /// The server removed the player (it left the map, or the map was left): the view no longer
+        /// has it as its own, and its listeners, the spawned component among them, are told.
+        /// </summary>
+        protected override void OnDestroyed()
+        {
+            if (SyncView != null && SyncView.MainPlayer == this)
+            {
+                SyncView.MainPlayer = null;
+            }
+            OnRemovedEvent();
+        }
+
         public void AddActorInfoPropertyChangeHandler(byte property, Action<byte, object> handler) { _actorInfo.AddPropertyChangeHandler(property, handler); }
         public void UpdateCombatInfo(CombatAttr combatInfo) { Combat.UpdateCombatInfo(combatInfo); }
 
