@@ -29,6 +29,7 @@ namespace Player
             FrameLoop.AddScene(Loading, () => Build(BuildLoading));
             FrameLoop.AddScene(Login, () => Build(BuildLogin));
             FrameLoop.AddScene(RoleSelect, () => Build(BuildRoleSelect));
+            FrameLoop.AddScene(Town, () => Build(BuildTown));
             GamePrefabs.Register();
         }
 
@@ -39,17 +40,19 @@ namespace Player
         private static void BuildBoot()
         {
             GameObject root = Root("GameSystem");
+            BootInputAndAudio(root);
 
             GameObject controllers = Child(root, "SceneControllers");
             LogoPlayer_Controller logoController = controllers.AddComponent<LogoPlayer_Controller>();
             LoginController loginController = controllers.AddComponent<LoginController>();
+            ClassroomController classroomController = controllers.AddComponent<ClassroomController>();
 
             GameSystem gameSystem = root.AddComponent<GameSystem>();
             gameSystem.NextSceneController = "LogoPlayer_Controller";
             gameSystem.NextSceneName = Logo;
             gameSystem.LoadingScene = string.Empty;
             gameSystem.PreloadData = new string[0];
-            gameSystem.SceneControllers = new BaseSceneController[] { logoController, loginController };
+            gameSystem.SceneControllers = new BaseSceneController[] { logoController, loginController, classroomController };
 
             Child(root, "SceneManager").AddComponent<SceneManager>();
             Child(root, "ResourceManager").AddComponent<OBDATEC.ResourceManager>();
@@ -62,7 +65,6 @@ namespace Player
             switcher.LoadingScene = Loading;
 
             Script(Child(root, "AvatarHelper"), "AvatarHelper", AvatarHelperFields(root));
-            Script(Child(root, "AudioPrefabController"), "AudioPrefabController");
         }
 
         /// <summary>The logo scene: one blank logo that fades in and out, then the login scene.</summary>
@@ -145,12 +147,13 @@ namespace Player
             return go;
         }
 
-        /// <summary>An avatar skeleton as the spawner reads it: the model first, then Root with the weapon mount.</summary>
+        /// <summary>An avatar skeleton as the spawner reads it: the model first, then Root with the weapon mount, and its shadow.</summary>
         private static GameObject Skeleton(GameObject parent, string name)
         {
             GameObject bones = Child(parent, name);
-            Child(bones, "Model");
+            Child(bones, "Model").AddComponent<SkinnedMeshRenderer>();
             Child(Child(bones, "Root"), "A_Weapon");
+            Child(bones, "Shadow").AddComponent<ShadowCreator>();
             return bones;
         }
 
