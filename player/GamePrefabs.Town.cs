@@ -1,5 +1,6 @@
-// The town's prefabs as their prefab files would hold them: the intro camera, and the name and HP
-// bar over a player (PlayerInfoComponent spawns it from the CommonUI pool under the HUD).
+// The town's prefabs as their prefab files would hold them: the intro camera, the main menu, and
+// the name and HP bar over a player (PlayerInfoComponent spawns it from the CommonUI pool under
+// the HUD).
 using OBDATEC;
 using UnityEngine;
 
@@ -9,6 +10,13 @@ namespace Player
     {
         public const string PlayerTargetHPBar = "ResourcesAB/CommonUI/UIPlayerTargetHPBar";
         public const string IntroCamera = "ResourcesAB/Camera/IntroCamera";
+        public const string MainUI = "ResourcesAB/CommonUI/mainUI";
+
+        /// <summary>
+        /// The main menu's groups: the main page, and the pages its buttons switch to (each job's
+        /// page puts its UIObjects in its group), and the empty group.
+        /// </summary>
+        public static readonly string[] MainUIGroups = { "MainPage", "PlayerInfoPage", "BagPage", "JewelryPage", "CommunityPage", "Empty" };
 
         private static void RegisterTown()
         {
@@ -17,6 +25,36 @@ namespace Player
             {
                 root.AddComponent<Camera>();
                 root.AddComponent<IntroCameraController>();
+            });
+
+            // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its
+            // main page holds the top info (name, level) and the buttons to the other pages.
+            Resources.AddPrefab(MainUI, root =>
+            {
+                UIMgrMainUI menu = root.AddComponent<UIMgrMainUI>();
+                menu.Name = "MainUI";
+                menu.StartGroup = MainUIGroups[0];
+                menu.EmptyGroup = "Empty";
+                GameObject background = Child(root, "Background");
+                background.AddComponent<UISprite>();
+                menu.BackgroundTweener = background.AddComponent<TweenAlpha>();
+                foreach (string name in MainUIGroups)
+                {
+                    UIGroup group = root.AddComponent<UIGroup>();
+                    group.GroupName = name;
+                    group.UIObjects = new UIObject[0];
+                    group.NeedTweenerForwardCallbackObjects = new UIObject[0];
+                    group.NeedTweenerReverseCallbackObjects = new UIObject[0];
+                }
+                GameObject page = Child(root, "MainPage");
+                UIObjMainPageTopInfo top = Page<UIObjMainPageTopInfo>(page, "TopInfo");
+                top.NameLabel = Child(top.gameObject, "Name").AddComponent<UILabel>();
+                top.ClassLabel = Child(top.gameObject, "Class").AddComponent<UILabel>();
+                top.LevelLabel = Child(top.gameObject, "Level").AddComponent<UILabel>();
+                top.CareerSprite = Child(top.gameObject, "Career").AddComponent<UISprite>();
+                UIObjMainPageButtons buttons = Page<UIObjMainPageButtons>(page, "Buttons");
+                buttons.ObjMainPageTopInfo = top;
+                root.GetComponent<UIGroup>().UIObjects = new UIObject[] { top, buttons };
             });
 
             Resources.AddPrefab(PlayerTargetHPBar, root =>
@@ -33,6 +71,14 @@ namespace Player
                 bar.GuildName = Child(bar.NameGroup.gameObject, "GuildName").AddComponent<UILabel>();
                 bar.NPCName = Child(bar.NameGroup.gameObject, "NPCName").AddComponent<UILabel>();
             });
+        }
+
+        /// <summary>A piece of a page: a UIObject that fades in and out.</summary>
+        private static T Page<T>(GameObject parent, string name) where T : UIObject
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<TweenAlpha>();
+            return go.AddComponent<T>();
         }
     }
 }

@@ -54,16 +54,20 @@ namespace Player
                 "_weaponState", weaponState);
         }
 
-        /// <summary>A bar of the HUD: UISkills finds its buttons by name.</summary>
+        /// <summary>A bar of the HUD: UISkills finds its buttons by name; each click calls its handler.</summary>
         private static UISkills SkillBar(GameObject uiRoot, string name)
         {
             GameObject bar = Child(uiRoot, name);
             bar.AddComponent<UIWidget>();
-            foreach (string button in new[] { "BtnAttack", "BtnInteractive", "BtnItem0", "BtnItem1", "BtnItem2", "BtnMainUI" })
+            UISkills skills = bar.AddComponent<UISkills>();
+            string[] buttons = { "BtnAttack", "ClickAttackButton", "BtnInteractive", "ClickInteractiveBtn", "BtnHide", "ClickHideButton", "BtnMainUI", "ClickOpenMainUI" };
+            for (int i = 0; i < buttons.Length; i += 2)
             {
-                Child(bar, button).AddComponent<BoxCollider>();
+                GameObject go = Child(bar, buttons[i]);
+                go.AddComponent<BoxCollider>();
+                go.AddComponent<UIButton>().onClick.Add(new EventDelegate(skills, buttons[i + 1]));
             }
-            return bar.AddComponent<UISkills>();
+            return skills;
         }
     }
 }

@@ -10,6 +10,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
+using Zenlebex.WB;
 
 namespace Game.Tests
 {
@@ -36,6 +37,25 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(40000101, LoginController.Instance.TeleportSceneID);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == "40000101", 300));
+        }
+
+        [Fact]
+        public void HudMenuButtonOpensTheMainPageAndItsButtonsSwitchThePage()
+        {
+            ActorTownTests.EnterTownScene("hub");
+            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnMainUI").SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+
+            UIMgrMainUI menu = UIMgrMainUI.Instance;
+            Assert.Same(menu, BasePlayerInfoMediator<MainUIMediator>.Instance.GroupManager);
+            Assert.Equal("MainPage", menu.NowGroup);
+            UIObjMainPageButtons buttons = menu.GetComponentInChildren<UIObjMainPageButtons>();
+            Assert.Equal("hub", buttons.ObjMainPageTopInfo.NameLabel.text);
+
+            buttons.OnPlayerInfoPressed();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("PlayerInfoPage", menu.NowGroup);
+            Assert.False(buttons.gameObject.activeSelf);
         }
 
         [Fact]
