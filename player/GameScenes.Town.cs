@@ -1,6 +1,6 @@
 // The town scene 40000007 as its scene file would hold it: the world camera, and under the UI root
-// the HUD (UIRootUISkillController with the skill and item bars, the weapon button and the main
-// page's buttons). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
+// the keyboard input and the HUD (UIRootUISkillController with the skill and item bars, the weapon
+// button and the main page's buttons). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
 // the input hub and the audio objects (WB_Audio) sit in the boot scene too, kept across scenes.
 using Fabric;
 using OBDATEC;
@@ -44,6 +44,7 @@ namespace Player
             uiRoot.AddComponent<UIRoot>();
             Child(uiRoot, "Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
 
+            uiRoot.AddComponent<KeybroadController>();
             GameObject weapon = Child(uiRoot, "BtnWeapon");
             WeaponStateController weaponState = weapon.AddComponent<WeaponStateController>();
             weaponState.Icon = weapon.AddComponent<UISprite>();

@@ -76,4 +76,30 @@ namespace Game.Tests
             Assert.False(cd.IsGlobalCD(RelationType.Mob));
         }
     }
+
+    public class CameraInputTownTests : TownSession
+    {
+        public CameraInputTownTests()
+            : base("camera-town-test")
+        {
+        }
+
+        [Fact]
+        public void ZoomKeyBringsTheTownCameraToThePlayerNoCloserThanItsLimit()
+        {
+            ActorTownTests.EnterTownScene("zoomer");
+            ThreePersonCameraController follow = MainPlayerInfoComponent.Current.GetComponent<ThreePersonCameraController>();
+            System.Func<float> distance = () => Vector3.Distance(follow.CameraPosition, follow.transform.position + follow.LookAtPositionOffset);
+            float before = distance();
+
+            Input.PressKey(KeyCode.KeypadPlus);
+            FrameLoop.RunFrames(10);
+            float closer = distance();
+            FrameLoop.RunFrames(300);
+            Input.ReleaseKey(KeyCode.KeypadPlus);
+
+            Assert.True(closer < before);
+            Assert.Equal(follow.MinDistance, distance(), 1);
+        }
+    }
 }
