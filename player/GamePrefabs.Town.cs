@@ -1,6 +1,6 @@
-// The town's prefabs as their prefab files would hold them: the intro camera, the main menu, and
-// the name and HP bar over a player (PlayerInfoComponent spawns it from the CommonUI pool under
-// the HUD).
+// The town's prefabs as their prefab files would hold them: the audio events, the intro camera,
+// the main menu, and the name and HP bar over a player (PlayerInfoComponent spawns it from the
+// CommonUI pool under the HUD).
 using OBDATEC;
 using UnityEngine;
 
@@ -16,6 +16,12 @@ namespace Player
         /// The main menu's groups: the main page, and the pages its buttons switch to (each job's
         /// page puts its UIObjects in its group), and the empty group.
         /// </summary>
+        /// <summary>
+        /// The audio events BGMScript plays: each scene's music (named as the scene) and the
+        /// login scene's logo voices. AudioResourcePathList names their prefabs.
+        /// </summary>
+        public static readonly string[] AudioEvents = { "40000000", "40000001", "40000007", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice" };
+
         public static readonly string[] MainUIGroups = { "MainPage", "PlayerInfoPage", "BagPage", "JewelryPage", "CommunityPage", "Empty" };
 
         private static void RegisterTown()
@@ -26,6 +32,12 @@ namespace Player
                 root.AddComponent<Camera>();
                 root.AddComponent<IntroCameraController>();
             });
+
+            // An audio event's prefab: one Fabric audio component (silent here).
+            foreach (string audio in AudioEvents)
+            {
+                Resources.AddPrefab("ResourcesAB/Audio/" + (char.IsDigit(audio[0]) ? "Music/" : "Voice/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
+            }
 
             // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its
             // main page holds the top info (name, level) and the buttons to the other pages.

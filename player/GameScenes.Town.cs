@@ -17,15 +17,16 @@ namespace Player
 
         /// <summary>
         /// What the boot scene holds for the scenes after login: the input hub, and WB_Audio
-        /// (Fabric's managers, the Music/Sound/Voice groups, AudioPrefabController and BGMScript),
-        /// made before the scene controllers so that their Start finds the audio controller.
+        /// (Fabric's managers with the audio events, the Music/Sound/Voice groups,
+        /// AudioPrefabController and BGMScript), made before the scene controllers so that their
+        /// Start finds the audio controller.
         /// </summary>
         private static void BootInputAndAudio(GameObject root)
         {
             Child(root, "UserInputManager").AddComponent<UserInputManager>();
             GameObject audio = Child(root, "WB_Audio");
             audio.AddComponent<FabricManager>();
-            audio.AddComponent<EventManager>();
+            audio.AddComponent<EventManager>()._eventList.AddRange(GamePrefabs.AudioEvents);
             foreach (AudioPrefabController.AudioType group in new[] { AudioPrefabController.AudioType.Music, AudioPrefabController.AudioType.Sound, AudioPrefabController.AudioType.Voice })
             {
                 Child(audio, group.ToString()).AddComponent<Fabric.Component>();

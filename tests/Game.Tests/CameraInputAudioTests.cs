@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using OBDATEC;
+using Player;
 using Xunit;
 using Zenlebex.Framework;
 
@@ -100,6 +101,16 @@ namespace Game.Tests
 
             Assert.True(closer < before);
             Assert.Equal(follow.MinDistance, distance(), 1);
+        }
+
+        [Fact]
+        public void EachSceneLoadPlaysThatScenesMusicInsteadOfTheLastOne()
+        {
+            ActorTownTests.EnterTownScene("listener");
+
+            Assert.Equal(GameScenes.Town, AvatarHelper.Instance.NowBgmName);
+            Assert.Equal(GameScenes.RoleSelect, AvatarHelper.Instance.LastBgmName);
+            Assert.True(Fabric.EventManager.Instance.PostEvent(GameScenes.Town));
         }
     }
 }
