@@ -188,6 +188,7 @@ namespace GameServerStandIn
 
         public override void OnDisconnected(ServerConnection connection)
         {
+            Town.OnLeft(this, connection);
             _clients.Remove(connection);
         }
 

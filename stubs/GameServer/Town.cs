@@ -13,6 +13,19 @@ using Zenlebex.Framework;
 
 namespace GameServerStandIn
 {
+    public partial class GameServer
+    {
+        /// <summary>
+        /// What each client has been shown of the other players: their player and actor entities.
+        /// </summary>
+        internal readonly Dictionary<Client, Dictionary<Client, int[]>> Shown = new Dictionary<Client, Dictionary<Client, int[]>>();
+
+        /// <summary>
+        /// Where each player last headed (its actor's position for those who see it arrive).
+        /// </summary>
+        internal readonly Dictionary<Client, Vector3> Positions = new Dictionary<Client, Vector3>();
+    }
+
     public static class Town
     {
         /// <summary>
@@ -109,7 +122,8 @@ namespace GameServerStandIn
             {
                 return;
             }
-            _positions[client] = (Vector3)args[1];
+            GameServer server = (GameServer)client.Connection.Server;
+            server.Positions[client] = (Vector3)args[1];
             Dictionary<byte, object> update = new Dictionary<byte, object>
             {
                 { 0, (int)ViewType.Game }, { 1, client.ActorEntityID }, { 2, new Dictionary<byte, object>
@@ -120,7 +134,7 @@ namespace GameServerStandIn
                 } },
             };
             client.SendEvent(EventCode.SyncUpdateEntity, update);
-            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in _shown)
+            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in server.Shown)
             {
                 if (viewer.Value.ContainsKey(client))
                 {
@@ -130,55 +144,68 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// What each client has been shown of the other players: their player and actor entities.
-        /// </summary>
-        private static readonly Dictionary<GameServer.Client, Dictionary<GameServer.Client, int[]>> _shown = new Dictionary<GameServer.Client, Dictionary<GameServer.Client, int[]>>();
-
-        /// <summary>
-        /// Where each player last headed (its actor's position for those who see it arrive).
-        /// </summary>
-        private static readonly Dictionary<GameServer.Client, Vector3> _positions = new Dictionary<GameServer.Client, Vector3>();
-
-        /// <summary>
         /// A player has (re)loaded its map: what it was shown before and what others were shown of
         /// it go; then it and every other player in the same scene are shown to each other.
         /// </summary>
         public static void ShowPlayersAround(GameServer server, GameServer.Client client)
         {
-            _positions.Remove(client);
+            server.Positions.Remove(client);
             Dictionary<GameServer.Client, int[]> seen;
-            if (_shown.TryGetValue(client, out seen))
+            if (server.Shown.TryGetValue(client, out seen))
             {
                 foreach (int[] ids in seen.Values)
                 {
                     Remove(client, ids);
                 }
             }
-            _shown[client] = new Dictionary<GameServer.Client, int[]>();
+            server.Shown[client] = new Dictionary<GameServer.Client, int[]>();
+            HideFromOthers(server, client);
             foreach (GameServer.Client other in server.Clients)
             {
-                if (other == client || !_shown.TryGetValue(other, out seen))
+                if (other != client && other.PlayerEntityID != 0 && other.SceneID == client.SceneID && server.Shown.ContainsKey(other))
                 {
-                    continue;
-                }
-                int[] ids;
-                if (seen.TryGetValue(client, out ids))
-                {
-                    Remove(other, ids);
-                    seen.Remove(client);
-                }
-                if (other.PlayerEntityID != 0 && other.SceneID == client.SceneID)
-                {
-                    Show(other, client);
-                    Show(client, other);
+                    Show(server, other, client);
+                    Show(server, client, other);
                 }
             }
         }
 
-        private static void Show(GameServer.Client viewer, GameServer.Client player)
+        /// <summary>
+        /// A player's client left the game: those it was shown to drop it.
+        /// </summary>
+        public static void OnLeft(GameServer server, ExitGames.Client.Photon.ServerConnection connection)
+        {
+            GameServer.Client client = null;
+            foreach (GameServer.Client each in server.Clients)
+            {
+                client = each.Connection == connection ? each : client;
+            }
+            if (client == null)
+            {
+                return;
+            }
+            HideFromOthers(server, client);
+            server.Shown.Remove(client);
+            server.Positions.Remove(client);
+        }
+
+        private static void HideFromOthers(GameServer server, GameServer.Client client)
+        {
+            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in server.Shown)
+            {
+                int[] ids;
+                if (viewer.Key != client && viewer.Value.TryGetValue(client, out ids))
+                {
+                    Remove(viewer.Key, ids);
+                    viewer.Value.Remove(client);
+                }
+            }
+        }
+
+        private static void Show(GameServer server, GameServer.Client viewer, GameServer.Client player)
         {
             Vector3 position;
-            _positions.TryGetValue(player, out position);
+            server.Positions.TryGetValue(player, out position);
             viewer.SendCreateEntity(player.PlayerEntityID, EntityType.PlayerInfo, GameServer.PlayerProps(player.Role));
             viewer.SendCreateEntity(player.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
             {
@@ -192,7 +219,7 @@ namespace GameServerStandIn
                 { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
                 { (byte)ActorInfoProp.BuffEffectList, string.Empty },
             });
-            _shown[viewer][player] = new[] { player.PlayerEntityID, player.ActorEntityID };
+            server.Shown[viewer][player] = new[] { player.PlayerEntityID, player.ActorEntityID };
         }
 
         private static void Remove(GameServer.Client viewer, int[] ids)

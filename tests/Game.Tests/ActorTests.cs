@@ -176,7 +176,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnotherPlayerEnteringTheTownIsSpawnedAndWalksWhereItsClientSendsIt()
+        public void AnotherPlayerEnteringTheTownIsSpawnedWalksWhereItsClientSendsItAndGoesWhenItLeaves()
         {
             EnterTownScene("first");
             OtherClient other = new OtherClient("second");
@@ -186,6 +186,9 @@ namespace Game.Tests
             other.Walk(new Vector3(0f, 0f, 6f));
             FrameLoop.RunUntil(() => !other.Pump(), 90);
             Assert.Equal(6f, shown.transform.position.z, 1);
+
+            other.Leave();
+            Assert.True(FrameLoop.RunUntil(() => shown == null && Spawned("second") == null, 150));
         }
 
         private static PlayerInfoComponent Spawned(string playerName)
@@ -235,6 +238,11 @@ namespace Game.Tests
                     { 0, (int)ViewType.Game }, { 1, PlayerEntityID }, { 2, (byte)PlayerInfoRPC.UpdateTargetPosition },
                     { 3, new object[] { Vector3.zero, target, target.normalized } },
                 }, true);
+            }
+
+            public void Leave()
+            {
+                _peer.Disconnect();
             }
 
             /// <summary>Sends and takes what is queued; always true, to run inside RunUntil.</summary>
