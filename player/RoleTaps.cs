@@ -38,7 +38,6 @@ namespace Player
             {
                 return;
             }
-            Console.WriteLine("DBG " + (UICreateController.UIIndex)ui.CurrentState + " car=" + ui.Container.GetCareer() + " w=" + ui.Container.GetWeapon() + " en=" + ui.Container.enabled + " cur=" + ui.Container.CurrentAvatar);
             switch ((UICreateController.UIIndex)ui.CurrentState)
             {
                 case UICreateController.UIIndex.Role:

@@ -192,9 +192,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.True(Services.IsConnected());
             Assert.False(LoginController.Instance.IsReConnect);
-            Services.Peer.SendPeerOperationRequest((byte)OpCode.LoadMapDone, null, true, 0, true);
-            FrameLoop.RunFrames(15);
-            Assert.Equal("dan", Services.View.MainPlayer.PlayerName);
+            Assert.Equal("dan", LoadTownMap().PlayerName);
         }
 
         [Fact]
@@ -202,6 +200,7 @@ namespace Game.Tests
         {
             LogIn("bob", "right");
             EnterWithRole("Bobby");
+            LoadTownMap();
             LeaveToLoginScene();
 
             LogIn("bob", "wrong");

@@ -84,23 +84,28 @@ namespace Game.Tests
         /// </summary>
         public static void EnterWithRole(string name, int career = 1)
         {
+            // The taps wait as a player does between slot and career taps; a screen that does not
+            // move on fails the test within seconds rather than after thousands of such waits.
             RoleTaps taps = new RoleTaps(name, career);
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
             Assert.True(FrameLoop.RunUntil(() =>
             {
                 taps.Step();
-                return SceneManager.NextSceneName == TownScene || SceneManager.Instance.CurrentSceneName == TownScene;
-            }, 3000));
+                return SceneManager.NextSceneName == TownScene || SceneManager.Instance.CurrentSceneName == TownScene
+                    || clock.Elapsed.TotalSeconds > 20;
+            }, 3000) && clock.Elapsed.TotalSeconds <= 20);
         }
 
         /// <summary>
-        /// Leaves the game for the role screen as the town's menu does (LoginController.OnReturnCreateAvatar):
-        /// the role-select scene logs in again and lists the roles.
+        /// Once in the town, leaves the game for the role screen as the town's menu does
+        /// (LoginController.OnReturnCreateAvatar): the role-select scene logs in again and lists the
+        /// roles.
         /// </summary>
         public static void ReturnToRoleScreen()
         {
-            UICreateController screen = AvatarHelper.Instance.UICreate;
+            LoadTownMap();
             LoginController.Instance.OnReturnCreateAvatar();
-            Assert.True(FrameLoop.RunUntil(() => !screen && AvatarHelper.Instance.UICreate, 900));
+            Assert.True(FrameLoop.RunUntil(() => AvatarHelper.Instance.UICreate, 900));
             FrameLoop.RunFrames(30);
         }
 
@@ -125,14 +130,14 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The town scene's ClassroomController.OnInit: the mediators are reset, then LoadMapDone;
-        /// returns the player once the server has made the map and the player.
+        /// Runs the frames until the town scene is in and its controller has initialized it
+        /// (ClassroomController.OnInit: the mediators reset, LoadMapDone) and the server has made the
+        /// map and the player; returns the player.
         /// </summary>
         public static PlayerInfo LoadTownMap()
         {
-            PlayerInfoMediatorManager.Init();
-            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
-            FrameLoop.RunFrames(15);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == TownScene
+                && SceneManager.State == SceneControllerState.InGame && Services.View.MainPlayer != null, 900));
             PlayerInfo player = Services.View.MainPlayer;
             Assert.NotNull(player);
             return player;
