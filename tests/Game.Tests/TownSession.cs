@@ -47,8 +47,6 @@ namespace Game.Tests
             ExitGames.Client.Photon.InProcessServer.Close(_address);
         }
 
-        private const string TownScene = "40000007";
-
         public static IServerServices Services
         {
             get { return Singleton<NetworkManager>.Instance.Services; }
@@ -91,7 +89,7 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() =>
             {
                 taps.Step();
-                return SceneManager.NextSceneName == TownScene || SceneManager.Instance.CurrentSceneName == TownScene
+                return SceneManager.NextSceneName == GameScenes.Town || SceneManager.Instance.CurrentSceneName == GameScenes.Town
                     || clock.Elapsed.TotalSeconds > 20;
             }, 3000) && clock.Elapsed.TotalSeconds <= 20);
         }
@@ -136,7 +134,7 @@ namespace Game.Tests
         /// </summary>
         public static PlayerInfo LoadTownMap()
         {
-            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == TownScene
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
                 && SceneManager.State == SceneControllerState.InGame && Services.View.MainPlayer != null, 900));
             PlayerInfo player = Services.View.MainPlayer;
             Assert.NotNull(player);
