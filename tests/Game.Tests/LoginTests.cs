@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
@@ -98,6 +99,7 @@ namespace Game.Tests
             Tap(Screen.DeleteCheckedWindow, "OKButton");
             Tap(Screen.DeleteCheckedWindow, "OKButton");
             Assert.Equal(UICreateController.DeleteStateIndex.CountDown, Screen.DeleteState);
+            // The countdown's minute has run out.
             Screen.DeleteTime = DateTime.Now;
             FrameLoop.RunFrames(1);
             Assert.True(Screen.DeleteCheckedWindow.activeSelf);
@@ -109,8 +111,20 @@ namespace Game.Tests
             Tap(Screen.DeleteNotifyWindow, "OKButton");
             Assert.Equal((int)UICreateController.UIIndex.Gender, Screen.CurrentState);
 
+            // Hero is made female, a warrior with the long sword (the screen takes a gender, career
+            // or weapon tap only half a second after the last one).
+            Tap(Screen.AllUIComponent[(int)UICreateController.UIIndex.Gender], "FemaleButton");
+            Tap(Screen.MoveButton[0].gameObject);
+            Assert.True(FrameLoop.RunUntil(() => Screen.CurrentState == (int)UICreateController.UIIndex.Career
+                && Screen.MoveButton[0].isEnabled, 300));
+            Thread.Sleep(550);
+            Tap(Screen.WarriorBtn.gameObject);
+            Thread.Sleep(550);
+            Tap(Screen.WarriorBtn.gameObject, "LongSword");
             EnterWithRole("Hero");
             Assert.Equal(new[] { "Hero" }, RoleNames());
+            WBAvatarData hero = WBAvatarData.ToObject(LitJson.JsonMapper.ToObject(AvatarHelper.Instance.AvatarData)[0]);
+            Assert.Equal(new[] { (int)PlayerGender.Female, (int)PlayerClass.Warrior, 60091001 }, new[] { hero.Gender, hero.Career, hero.Weapon });
             PlayerInfo player = LoadTownMap();
             Assert.Equal("Hero", player.PlayerName);
             Assert.Equal(1, player.PlayerLevel);
