@@ -30,7 +30,10 @@ namespace Player
             _career = (PlayerClass)career;
         }
 
-        /// <summary>Makes the tap the role screen calls for now; none while it is busy or not up.</summary>
+        /// <summary>
+        /// Makes the tap the role screen calls for now; none while it is not up or busy (between
+        /// steps it disables its step buttons and blocks the screen).
+        /// </summary>
         public void Step()
         {
             UICreateController ui = AvatarHelper.Instance != null ? AvatarHelper.Instance.UICreate : null;
