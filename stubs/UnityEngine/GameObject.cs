@@ -270,6 +270,20 @@ namespace UnityEngine
                         f.SetValue(target, array);
                         continue;
                     }
+                    System.Collections.IList list = f.GetValue(target) as System.Collections.IList;
+                    if (list != null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)
+                        && typeof(Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+                    {
+                        list = (System.Collections.IList)Activator.CreateInstance(f.FieldType, list);
+                        for (int i = 0; i < list.Count; i++)
+                        {
+                            Object item = list[i] as Object;
+                            Object mappedItem;
+                            if (!ReferenceEquals(item, null) && map.TryGetValue(item, out mappedItem)) { list[i] = mappedItem; }
+                        }
+                        f.SetValue(target, list);
+                        continue;
+                    }
                     if (!typeof(Object).IsAssignableFrom(f.FieldType)) { continue; }
                     Object v = f.GetValue(target) as Object;
                     Object mapped;

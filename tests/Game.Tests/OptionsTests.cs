@@ -1,0 +1,109 @@
+using OBDATEC;
+using OBDATEC.Common;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The option menu from the town's main page: settings saved, the serial code and the GM report
+    /// sent from their pages and answered by the game-server stand-in, the news page's web view.
+    /// </summary>
+    [Collection("Tables")]
+    public class OptionsTests : TownSession
+    {
+        public OptionsTests()
+            : base("options-test")
+        {
+        }
+
+        private static void Click(Component button)
+        {
+            button.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+        }
+
+        private static T Page<T>(string prefab) where T : Component
+        {
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/" + prefab + "(Clone)") != null
+                && GameObject.Find("UI Root/" + prefab + "(Clone)").activeSelf, 300));
+            FrameLoop.RunFrames(2);
+            return GameObject.Find("UI Root/" + prefab + "(Clone)").GetComponent<T>();
+        }
+
+        private static OptionMainMenu OpenOptions()
+        {
+            TownMainPage main = new TownMainPage();
+            main.Manager.Open();
+            FrameLoop.RunFrames(15);
+            main.TopInfo.OnClickOptionBtn();
+            return Page<OptionMainMenu>("OptionMainMenu");
+        }
+
+        [Fact]
+        public void OptionMenuSavesSettingsAndSendsTheSerialCodeAndTheReport()
+        {
+            EnterTown("optioner");
+            OptionMainMenu menu = OpenOptions();
+
+            // Camera assist switched and saved; the volume saved when the slider is let go.
+            bool autoTarget = AvatarHelper.Instance.IsLookNextMob;
+            Click(menu.CameraAutoTargetBtn);
+            Assert.Equal(!autoTarget, AvatarHelper.Instance.IsLookNextMob);
+            Assert.Equal(autoTarget ? 0 : 1, PlayerPrefs.GetInt("IsCameraAutoTarget"));
+            Assert.Equal(!autoTarget, menu.CameraAutoTargetBtn.transform.Find("ON").gameObject.activeSelf);
+            UISlider bgm = menu.BGM.GetComponentInChildren<UISlider>();
+            bgm.value = 0.25f;
+            bgm.gameObject.SendMessage("OnPress", false);
+            Assert.Equal(0.25f, PlayerPrefs.GetFloat("BGMVolumn"));
+
+            // The serial code page converts the typed kana and sends them; the answer is shown.
+            Server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
+            Click(menu.SerialCodeBtn);
+            OptionSerial serial = Page<OptionSerial>("SerialNumber");
+            serial.transform.Find("Label625").GetComponent<UILabel>().text = "きゃあいう";
+            Click(serial.transform.Find("DecisionButton"));
+            Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+            Click(serial.transform.Find("PrePageButton"));
+
+            // Others -> FAQ -> GM report: an invalid address is refused by the form, a whole one sent.
+            Click(menu.OthersBtn);
+            Assert.True(menu.OthersPage.activeSelf);
+            Click(menu.OthersPageBtns[0]);
+            OptionFAQ faq = Page<OptionFAQ>("FAQ");
+            Click(faq.transform.Find("DecisionButton"));
+            OptionGMReport report = Page<OptionGMReport>("GMReport");
+            Assert.Equal("optioner", report.transform.Find("PlayerName").GetComponent<UILabel>().text);
+            report.transform.Find("Popup List").GetComponent<UIPopupList>().value = "743";
+            report.transform.Find("Input1").GetComponent<UIInput>().value = "me@example";
+            report.transform.Find("Input3").GetComponent<UIInput>().value = "I cannot log in.";
+            Click(report.transform.Find("Checkbutton"));
+            Click(report.transform.Find("Sendbutton"));
+            Assert.Equal("The e-mail address is not valid.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Empty(Server.Status.Reports);
+            UIWarningInfo.Instance.OnClicked();
+            report.transform.Find("Input1").GetComponent<UIInput>().value = "me@example.com";
+            Click(report.transform.Find("Sendbutton"));
+            Assert.Equal("Thank you for your report.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal(ReportServiceCategory.Account, Server.Status.Reports[0].Category);
+            Assert.Equal(string.Empty, report.transform.Find("Input3").GetComponent<UIInput>().value);
+        }
+
+        [Fact]
+        public void NewsOpensItsWebViewAndClosesWithTheOtherScreens()
+        {
+            EnterTown("reader");
+            // The HUD adds the toggle to itself on first use (UIRootUISkillController.WebView).
+            WebViewToggle news = GameObject.Find("UI Root").AddComponent<WebViewToggle>();
+            news.TurnOnWebView();
+            WebViewController view = Page<WebViewController>("WebViewController");
+            WebViewObject web = view.GetComponent<WebViewObject>();
+            Assert.True(web.visibility);
+
+            UIStateRecorder.Instance.TurnOffAllOpenedUI();
+            Assert.False(web.visibility);
+        }
+    }
+}
