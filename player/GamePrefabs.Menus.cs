@@ -15,6 +15,7 @@ namespace Player
 
         private static void RegisterMenus()
         {
+            RegisterShops();
             // The option menu (OptionMainMenu): volume sliders, the two camera switches with their
             // ON/OFF marks, the buttons, and the "others" page whose buttons open the FAQ and an
             // announcement.
@@ -108,6 +109,157 @@ namespace Player
                 view.InfoBK = Child(root, "InfoBK").AddComponent<UISprite>();
                 view.Title = Child(root, "Title").AddComponent<UILabel>();
             });
+        }
+
+        private static void RegisterShops()
+        {
+            // A row of the premium page's list (InfiniteKaKinBehavior finds its parts by name).
+            GameObject kakinCell = Resources.AddPrefab(CommonUINew + "KakinListItem", root =>
+            {
+                root.tag = "ListItem";
+                InfiniteKaKinBehavior cell = root.AddComponent<InfiniteKaKinBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                root.AddComponent<BoxCollider>();
+                Child(root, "KaKinName").AddComponent<UILabel>();
+                Child(root, "Description").AddComponent<UILabel>();
+                foreach (string name in new[] { "IsNew", "IsHot", "IsTime", "Icon", "Toggle" })
+                {
+                    Child(root, name).AddComponent<UISprite>();
+                }
+                cell.SaleGroup = Child(root, "Sale");
+                cell.DiscountLabel = Child(cell.SaleGroup, "Discount").AddComponent<UILabel>();
+            });
+
+            // The premium page: the return and close corners with the purse, the list of goods
+            // (machine and item filters) and the right side with the selected good's buy buttons.
+            Resources.AddPrefab(CommonUINew + "KakinPageRoot", root =>
+            {
+                UIObjKakinPageUnite page = root.AddComponent<UIObjKakinPageUnite>();
+                page.TopLeftObj = Child(root, "TopLeft").AddComponent<UIObjKakinTopLeft>();
+                page.TopLeftObj.Owner = page;
+                page.TopLeftObj.ReturnbtnObj = MenusButton(page.TopLeftObj.gameObject, "Return").gameObject;
+                page.TopRightObj = Child(root, "TopRight").AddComponent<UIObjKakinTopRight>();
+                page.TopRightObj.Owner = page;
+                page.TopRightObj.CloseObj = MenusButton(page.TopRightObj.gameObject, "Close").gameObject;
+                page.TopRightObj.CPLabel = Child(page.TopRightObj.gameObject, "CP").AddComponent<UILabel>();
+                page.TopRightObj.DiamondLabel = Child(page.TopRightObj.gameObject, "Diamond").AddComponent<UILabel>();
+                page.TopRightObj.DiamondPlusButtom = MenusButton(page.TopRightObj.gameObject, "DiamondPlus").gameObject;
+
+                page.LeftObj = Child(root, "Left").AddComponent<UIObjKakinLeft>();
+                page.LeftObj.Owner = page;
+                page.LeftObj.GachaPopUpList = Child(page.LeftObj.gameObject, "GachaFilter").AddComponent<UIPopupList>();
+                page.LeftObj.ItemPopUpList = Child(page.LeftObj.gameObject, "ItemFilter").AddComponent<UIPopupList>();
+                GameObject list = Child(page.LeftObj.gameObject, "List");
+                list.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 600);
+                page.LeftObj.ScrollView = list.AddComponent<InfiniteScrollView>();
+                InfiniteListPopulator populator = list.AddComponent<InfiniteListPopulator>();
+                populator.Table = Child(list, "Table").AddComponent<UITable>();
+                populator.Table.columns = 1;
+                populator.DraggablePanel = page.LeftObj.ScrollView;
+                populator.ItemPrefab = kakinCell.transform;
+                populator.CellHeight = 120;
+                page.LeftObj.ItemPopulator = populator;
+
+                page.RightObj = Child(root, "Right").AddComponent<UIObjKakinRight>();
+                page.RightObj.Owner = page;
+                page.RightObj.GachaPay = MenusGachaPay(page.RightObj);
+                page.RightObj.GachaFree = Child(page.RightObj.gameObject, "GachaFree").AddComponent<UIGachaFree>();
+                page.RightObj.GachaGift = Child(page.RightObj.gameObject, "GachaGift").AddComponent<UIGachaGift>();
+            });
+
+            // The banner slider on a machine's page.
+            Resources.AddPrefab(CommonUINew + "KakinpageFreeAD", root =>
+            {
+                UISliderShow slider = root.AddComponent<UISliderShow>();
+                slider.CurGridStartType = SliderGridStartType.Kakinpage;
+                slider.CurrentBannerGroupList = new List<int>();
+            });
+
+            // The confirm dialog's frame (InputBaseController) and its purchase centre: what the
+            // good costs and what the player has.
+            Resources.AddPrefab(CommonUINew + "InputValueInfo", root =>
+            {
+                InputBaseController frame = root.AddComponent<InputBaseController>();
+                frame.PlayTween = root.AddComponent<UIPlayTween>();
+                frame.Title = Child(root, "Title").AddComponent<UILabel>();
+                frame.NextButton = MenusButton(root, "NextButton");
+                Child(frame.NextButton.gameObject, "Label").AddComponent<UILabel>();
+                frame.PrevButton = MenusButton(root, "PrevButton");
+                Child(frame.PrevButton.gameObject, "Label").AddComponent<UILabel>();
+                frame.CenterSetParent = Child(root, "Center").transform;
+            });
+            Resources.AddPrefab(CommonUINew + "KakinCheckInfo", root =>
+            {
+                InputKakinController center = root.AddComponent<InputKakinController>();
+                center.ContentLabel = Child(root, "Content").AddComponent<UILabel>();
+                center.DetailInfo = Child(root, "Detail");
+                center.CostWidget = MenusMoney(root, "Cost");
+                center.OwnWidget = MenusMoney(root, "Own");
+            });
+
+            // The gift box opening: the box's text and the prize icons, each popping in.
+            Resources.AddPrefab(CommonUINew + "GiftboxUI", root =>
+            {
+                GiftBoxRoot box = root.AddComponent<GiftBoxRoot>();
+                box.BoxText = Child(root, "BoxText").AddComponent<UILabel>();
+                box.ItemIconBase = Child(root, "Items");
+                box.ItemIconBase.SetActive(false);
+                box.Items = new UIMissionRewardIconController[3];
+                for (int i = 0; i < box.Items.Length; i++)
+                {
+                    GameObject item = Child(box.ItemIconBase, "Item" + i);
+                    item.AddComponent<TweenAlpha>();
+                    item.AddComponent<TweenScale>();
+                    box.Items[i] = item.AddComponent<UIMissionRewardIconController>();
+                    box.Items[i].IconSprite = Child(item, "Icon").AddComponent<UISprite>();
+                    item.SetActive(false);
+                }
+                MenusButton(root, "Background");
+            });
+        }
+
+        /// <summary>A machine's buy side: title, rules, one/ten buttons with price, sale and remaining marks.</summary>
+        private static UIGachaPay MenusGachaPay(UIObjKakinRight right)
+        {
+            GameObject go = Child(right.gameObject, "GachaPay");
+            UIGachaPay pay = go.AddComponent<UIGachaPay>();
+            pay.Owner = right;
+            Child(go, "AD");
+            pay.TitleLabel = Child(go, "Title").AddComponent<UILabel>();
+            pay.InfoLabel = Child(go, "Info").AddComponent<UILabel>();
+            pay.CampainBanner = Child(go, "Banner").AddComponent<UITexture>();
+            pay.ContentBtn = MenusButton(go, "Content").gameObject;
+            pay.TwoButtonGroup = Child(go, "TwoButtons");
+            pay.OneRoundBtn = MenusButton(pay.TwoButtonGroup, "OneRound").gameObject;
+            pay.OneRoundSprite = Child(pay.OneRoundBtn, "Icon").AddComponent<UISprite>();
+            pay.OneRoundLabel = Child(pay.OneRoundBtn, "Price").AddComponent<UILabel>();
+            pay.OneRoundSaleGroup = Child(pay.OneRoundBtn, "Sale");
+            pay.OneRoundSaleLabel = Child(pay.OneRoundSaleGroup, "Label").AddComponent<UILabel>();
+            pay.TenRoundBtn = MenusButton(pay.TwoButtonGroup, "TenRound").gameObject;
+            pay.TenRoundSprite = Child(pay.TenRoundBtn, "Icon").AddComponent<UISprite>();
+            pay.TenRoundLabel = Child(pay.TenRoundBtn, "Price").AddComponent<UILabel>();
+            pay.TenRoundSaleGroup = Child(pay.TenRoundBtn, "Sale");
+            pay.TenRoundSaleLabel = Child(pay.TenRoundSaleGroup, "Label").AddComponent<UILabel>();
+            pay.OneButtonGroup = Child(go, "OneButton");
+            MenusButton(pay.OneButtonGroup, "Buy");
+            pay.BigButtonPriceLabel = Child(pay.OneButtonGroup, "Price").AddComponent<UILabel>();
+            pay.BigButtonSaleGroup = Child(pay.OneButtonGroup, "Sale");
+            pay.BigButtonSaleLabel = Child(pay.BigButtonSaleGroup, "Label").AddComponent<UILabel>();
+            pay.BigButtonRemainGroup = Child(pay.OneButtonGroup, "Remain");
+            pay.BigButtonRemainLabel = Child(pay.BigButtonRemainGroup, "Label").AddComponent<UILabel>();
+            go.SetActive(false);
+            return pay;
+        }
+
+        /// <summary>An amount with its caption and currency icon.</summary>
+        private static MoneyWidget MenusMoney(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            MoneyWidget money = go.AddComponent<MoneyWidget>();
+            money.CaptionLabel = Child(go, "Caption").AddComponent<UILabel>();
+            money.ValueLabel = Child(go, "Value").AddComponent<UILabel>();
+            money.IconSprite = Child(go, "Icon").AddComponent<UISprite>();
+            return money;
         }
 
         /// <summary>A named child with a button and its collider.</summary>

@@ -68,6 +68,7 @@ namespace Player
                 "MaleHair", none, "MaleHead", none, "MaleBodyUpper", none, "MaleBodyLower", none,
                 "Bones", new[] { Skeleton(root, "Bones_F"), Skeleton(root, "Bones_M") }, "SkinColors", new Color[0]);
             Script(Child(root, "AudioPrefabController"), "AudioPrefabController");
+            Script(Child(root, "MetapsController"), "OBDATEC.MetapsController", "_metapsNameList", new string[0]);
         }
 
         /// <summary>The logo scene: one blank logo that fades in and out, then the login scene.</summary>

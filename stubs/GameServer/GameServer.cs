@@ -95,6 +95,12 @@ namespace GameServerStandIn
         public readonly Dictionary<PlayerInfoRPC_MiscCmd, Action<Client, long[], string>> MiscCmds = new Dictionary<PlayerInfoRPC_MiscCmd, Action<Client, long[], string>>();
 
         /// <summary>
+        /// Raised once the client's player is assured as its own, before InitDone: the parts send
+        /// what the player starts with.
+        /// </summary>
+        public event Action<Client> PlayerAssured = delegate { };
+
+        /// <summary>
         /// The players' items (Inventory.cs).
         /// </summary>
         public readonly Inventory Items;
@@ -145,6 +151,7 @@ namespace GameServerStandIn
             Skills = Skills.Register(this);
             Growth.Register(this);
             Daily.Register(this);
+            Menus.Register(this);
         }
 
         /// <summary>
@@ -413,6 +420,7 @@ namespace GameServerStandIn
                 { (byte)ActorInfoProp.BuffEffectList, string.Empty },
             });
             client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
+            PlayerAssured(client);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
         }
 

@@ -53,6 +53,7 @@ namespace GameServerStandIn
             server.PlayerRPCs[PlayerInfoRPC.EquipOperation] = inventory.OnEquipOperation;
             server.PlayerRPCs[PlayerInfoRPC.DropItem] = inventory.OnDropItem;
             server.PlayerRPCs[PlayerInfoRPC.UseItem] = inventory.OnUseItem;
+            server.PlayerAssured += client => client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, BaggageNum);
             return inventory;
         }
 

@@ -64,6 +64,7 @@ namespace GameServerStandIn
         {
             Shops shops = new Shops(server);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.ShopMallStatus] = shops.OnShopMallStatus;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.MallVersionCheck] = shops.OnMallVersionCheck;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.MallKakin] = shops.OnMallKakin;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreShop] = shops.OnStoreShop;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreSell] = shops.OnStoreSell;
@@ -90,6 +91,35 @@ namespace GameServerStandIn
         public void Grant(WBAvatarData role, CoinType coin, int amount)
         {
             PurseOf(role)[coin] += amount;
+            GameServer.Client client = _server.FindClient(role);
+            if (client != null)
+            {
+                SendCoin(client, PurseOf(role), coin);
+            }
+        }
+
+        /// <summary>
+        /// The premium page's check of its mall table (version): with the server's version, the
+        /// goods the page may list with the player's buy record of each (MallListRefresh: mall ID
+        /// to AccountBuyRecordData), then MallVersionCheckEnd; another version gets neither.
+        /// </summary>
+        private void OnMallVersionCheck(GameServer.Client client, long[] args, string json)
+        {
+            if (args == null || args.Length != 1 || args[0] != MallTable.Version)
+            {
+                Debug.LogWarning("[GameServer] MallVersionCheck: the client's mall table is not version " + MallTable.Version);
+                return;
+            }
+            Purse purse = PurseOf(client.Role);
+            Dictionary<string, object> goods = new Dictionary<string, object>();
+            foreach (MallTable good in BaseData<int, MallTable>.Data.Values)
+            {
+                int bought;
+                purse.Bought.TryGetValue(good.ID, out bought);
+                goods[good.ID.ToString()] = new AccountBuyRecordData(bought, DateTime.MinValue).ToString();
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.MallListRefresh, null, NormalDictCodec.Encode(goods));
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.MallVersionCheckEnd, null, string.Empty);
         }
 
         /// <summary>
@@ -115,7 +145,8 @@ namespace GameServerStandIn
         /// page and currency give, a ten-draw only where the good allows it, within the good's
         /// buy limit, and the purse must hold the price (the sale price when there is one). Then
         /// the price is taken and the good given: a gacha machine (GroupNum) draws count prizes
-        /// (Egg AnimationOne/AnimationTen), a gift box gives all it holds (Egg GiftBox), an item of
+        /// (Egg AnimationOne/AnimationTen: the item IDs), a gift box gives all it holds (Egg
+        /// GiftBox: item ID and count pairs, as GiftBoxRoot reads them), an item of
         /// the item page goes to the backpack.
         /// </summary>
         private void OnMallKakin(GameServer.Client client, long[] args, string json)
@@ -160,6 +191,7 @@ namespace GameServerStandIn
             }
 
             List<long> given = new List<long>();
+            List<long> shown = new List<long>();
             if (isGacha)
             {
                 for (int i = 0; i < count; i++)
@@ -187,6 +219,11 @@ namespace GameServerStandIn
             int goodsCount = isEgg ? 1 : good.GoodsCount * count;
             foreach (long itemID in given)
             {
+                shown.Add(itemID);
+                if (isEgg && !isGacha)
+                {
+                    shown.Add(goodsCount);
+                }
                 if (!_server.Items.AddItem(client, (int)itemID, goodsCount))
                 {
                     Debug.LogWarning("[GameServer] MallKakin: item " + itemID + " could not be given");
@@ -198,7 +235,7 @@ namespace GameServerStandIn
             if (isEgg)
             {
                 PlayerInfoRPC_Egg cmd = isGacha ? (count == 10 ? PlayerInfoRPC_Egg.AnimationTen : PlayerInfoRPC_Egg.AnimationOne) : PlayerInfoRPC_Egg.GiftBox;
-                client.SendPlayerRPC(PlayerInfoRPC.Egg, (int)cmd, given.ToArray());
+                client.SendPlayerRPC(PlayerInfoRPC.Egg, (int)cmd, shown.ToArray());
             }
         }
 

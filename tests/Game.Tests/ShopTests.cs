@@ -57,6 +57,67 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
         }
 
+        private static T Shown<T>() where T : Component
+        {
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 300));
+            FrameLoop.RunFrames(15);
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        private static InfiniteKaKinBehavior Row(UIObjKakinPageUnite page, int mallID)
+        {
+            return (InfiniteKaKinBehavior)page.LeftObj.ItemPopulator.ItemBehaviorPool.Find(
+                c => c.gameObject.activeSelf && ((InfiniteKaKinBehavior)c).KakinDataID == mallID);
+        }
+
+        [Fact]
+        public void PremiumPageFromTheMainPageListsTheMallAndBuysAGiftBox()
+        {
+            EnterTown("mallgoer");
+            Server.Shops.Grant(Server.FindAccount("mallgoer").PlayingRole, CoinType.Diamond, 600);
+            TownMainPage main = new TownMainPage();
+            main.Manager.Open();
+            FrameLoop.RunFrames(15);
+
+            // The premium button opens the page over the main page's empty group; the list holds
+            // the goods the server lists on the machine page, in the page's order.
+            main.Buttons.OnKaKinInfoPressed();
+            UIObjKakinPageUnite page = Shown<UIObjKakinPageUnite>();
+            Assert.Equal("Empty", main.Manager.NowGroup);
+            Assert.Equal("600", page.TopRightObj.DiamondLabel.text);
+            Assert.NotNull(Row(page, Gacha));
+            Assert.Equal("MALL_20900404", Row(page, GiftBox).transform.Find("KaKinName").GetComponent<UILabel>().text);
+            Assert.Null(Row(page, Potion));
+
+            // The gift box's side shows its price and the one buy left; buying asks first.
+            Row(page, GiftBox).OnClickKaKinBottom();
+            UIGachaPay pay = page.RightObj.GachaPay;
+            Assert.True(pay.gameObject.activeSelf);
+            Assert.Equal("500", pay.BigButtonPriceLabel.text);
+            Assert.True(pay.BigButtonRemainGroup.activeSelf);
+            pay.OnOneRoundClick();
+            InputKakinController check = Shown<InputKakinController>();
+            Assert.Equal("500", check.CostWidget.ValueLabel.text);
+            Assert.Equal("600", check.OwnWidget.ValueLabel.text);
+            check.GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+
+            // The server takes the price and opens the box: its prizes pop up one by one.
+            GiftBoxRoot box = Shown<GiftBoxRoot>();
+            Assert.True(FrameLoop.RunUntil(() => box.Items[0].gameObject.activeSelf, 900));
+            Assert.Equal(Potion, box.Items[0].ItemID);
+            Assert.Equal(1, box.Items[0].ItemCount);
+            Assert.Equal("100", page.TopRightObj.DiamondLabel.text);
+            Assert.Equal(100, PurseOf("mallgoer")[CoinType.Diamond]);
+
+            // Ten draws cost more than the 100 left: the dialog offers diamonds instead of the draw.
+            Row(page, Gacha).OnClickKaKinBottom();
+            pay.OnOTenRoundClick();
+            FrameLoop.RunFrames(30);
+            check = UnityEngine.Object.FindObjectOfType<InputKakinController>();
+            Assert.Equal(Localization.Get("657"), check.ContentLabel.text);
+            Assert.Equal(Color.red, check.CostWidget.ValueLabel.color);
+        }
+
         [Fact]
         public void MallAndStoreTakeThePriceAndGiveTheGoods()
         {

@@ -22,6 +22,11 @@ namespace OBDATEC.ClientPlugin
             {
                 GMCommandFeedback(message);
             }
+            // The player's components show it too (PlayerInfoComponent.OnReceiveGMMessage).
+            if (_gmMessageEvent != null)
+            {
+                _gmMessageEvent(message);
+            }
         }
 
         /// <summary>

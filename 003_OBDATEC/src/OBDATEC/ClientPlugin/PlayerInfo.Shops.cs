@@ -34,6 +34,8 @@ namespace OBDATEC.ClientPlugin
         {
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.StoreResult, BasePlayerInfoMediator<StoreMediator>.Instance.ReceiveStoreResult);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.ShopMallStatus, (args, data) => BasePlayerInfoMediator<KakinMediator>.Instance.OnReceiveMallShopStatus(data));
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MallListRefresh, (args, data) => BasePlayerInfoMediator<KakinMediator>.Instance.OnReciveMallNormalList(NormalDictCodec.Decode(data)));
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MallVersionCheckEnd, (args, data) => BasePlayerInfoMediator<KakinMediator>.Instance.OnReciveMallCheck());
         }
 
         /// <summary>

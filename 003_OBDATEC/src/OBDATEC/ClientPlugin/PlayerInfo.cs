@@ -75,6 +75,7 @@ namespace OBDATEC.ClientPlugin
             SetGuildHandlers();
             SetStatusHandlers();
             SetDailyHandlers();
+            SetMenuHandlers();
             SpawnerManager.Instance.CreateMainPlayer(this);
         }
 
