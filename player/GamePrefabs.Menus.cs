@@ -102,6 +102,18 @@ namespace Player
                 MenusButton(root, "PrePageButton");
             });
 
+            // The debug command window (DebugCMDWindowController's CMDWindowPrefab): the command
+            // line with the lines sent and received.
+            Resources.AddPrefab("ResourcesAB/CommonUI/DebugCMDWindow", root =>
+            {
+                root.AddComponent<DebugCMDWindow>();
+                root.AddComponent<UIWidget>();
+                GameObject input = Child(root, "Input");
+                input.AddComponent<UIInput>();
+                input.AddComponent<UITextList>();
+                input.AddComponent<BoxCollider>();
+            });
+
             // The news page's web view, with its frame.
             Resources.AddPrefab(CommonUINew + "WebViewController", root =>
             {

@@ -16,11 +16,6 @@ namespace GameServerStandIn
         public string Password;
         public int RolesColumn;
         public bool IsDoneTutorial;
-
-        /// <summary>
-        /// The account's GM level (0: none), as the server's operators set it.
-        /// </summary>
-        public int GmLevel;
         public List<WBAvatarData> Roles = new List<WBAvatarData>();
 
         /// <summary>

@@ -106,6 +106,11 @@ namespace GameServerStandIn
         public readonly Inventory Items;
 
         /// <summary>
+        /// The GM levels (Menus.cs).
+        /// </summary>
+        public readonly Menus Menus;
+
+        /// <summary>
         /// The roles' purses and the shops' answers (Shops.cs).
         /// </summary>
         public readonly Shops Shops;
@@ -151,7 +156,7 @@ namespace GameServerStandIn
             Skills = Skills.Register(this);
             Growth.Register(this);
             Daily.Register(this);
-            Menus.Register(this);
+            Menus = Menus.Register(this);
         }
 
         /// <summary>

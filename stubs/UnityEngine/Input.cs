@@ -42,14 +42,17 @@ namespace UnityEngine
         public static Vector3 mousePosition;
         public static bool multiTouchEnabled = true;
 
-        /// <summary>Down/Up hold only for the frame in which a test pressed or released the key.</summary>
+        /// <summary>
+        /// Down/Up hold only for the next frame after a test pressed or released the key (as a key
+        /// pressed between frames is seen by the next frame's Update).
+        /// </summary>
         private static void Expire()
         {
-            if (s_frame != Time.frameCount) { s_down.Clear(); s_up.Clear(); s_frame = Time.frameCount; }
+            if (Time.frameCount > s_frame || Time.frameCount < s_frame - 1) { s_down.Clear(); s_up.Clear(); s_frame = Time.frameCount; }
         }
 
-        public static void PressKey(KeyCode key) { Expire(); s_held.Add(key); s_down.Add(key); }
-        public static void ReleaseKey(KeyCode key) { Expire(); s_held.Remove(key); s_up.Add(key); }
+        public static void PressKey(KeyCode key) { Expire(); s_frame = Time.frameCount + 1; s_held.Add(key); s_down.Add(key); }
+        public static void ReleaseKey(KeyCode key) { Expire(); s_frame = Time.frameCount + 1; s_held.Remove(key); s_up.Add(key); }
         public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
         public static void SetTouches(params Touch[] touches) { s_touches.Clear(); s_touches.AddRange(touches); }
 

@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using OBDATEC;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The GM button and the debug command window as the town's HUD holds them: shown to a GM
+    /// account, a command typed in the window goes to the game-server stand-in and its answer
+    /// comes back to the window.
+    /// </summary>
+    [Collection("Tables")]
+    public class GmWindowTests : TownSession
+    {
+        public GmWindowTests()
+            : base("gm-window-test")
+        {
+        }
+
+        /// <summary>The HUD's GM button with its (empty) command window.</summary>
+        private static GmCMDBtnController GmButton()
+        {
+            GameObject hud = GameObject.Find("UI Root");
+            GmCMDWindowController window = new GameObject("GmCMDWindow").AddComponent<GmCMDWindowController>();
+            window.transform.SetParent(hud.transform, false);
+            window.Btn = new GameObject("CmdButton");
+            window.Btn.transform.SetParent(window.transform, false);
+            window.Grid = window.gameObject.AddComponent<UIGrid>();
+            window.gameObject.SetActive(false);
+            GameObject go = new GameObject("GmCMDBtn");
+            go.SetActive(false);
+            go.transform.SetParent(hud.transform, false);
+            GmCMDBtnController button = go.AddComponent<GmCMDBtnController>();
+            button.CMDWindowController = window;
+            go.SetActive(true);
+            FrameLoop.RunFrames(2);
+            return button;
+        }
+
+        [Fact]
+        public void AGmOpensTheDebugWindowAndItsCommandIsAnswered()
+        {
+            Server.Menus.GmLevels["operator"] = 1;
+            EnterTown("operator");
+            GmCMDBtnController gmButton = GmButton();
+            Assert.True(gmButton.gameObject.activeSelf);
+            gmButton.OnBtnClick();
+            Assert.True(gmButton.CMDWindowController.gameObject.activeSelf);
+
+            // F12 opens the debug window the controller made from its prefab and joins it to the
+            // main player.
+            DebugCMDWindowController debug = GameObject.Find("UI Root").AddComponent<DebugCMDWindowController>();
+            debug.CMDWindowPrefab = Resources.Load<GameObject>("ResourcesAB/CommonUI/DebugCMDWindow");
+            FrameLoop.RunFrames(2);
+            Assert.False(debug.Debug.activeSelf);
+            Input.PressKey(KeyCode.F12);
+            Input.ReleaseKey(KeyCode.F12);
+            FrameLoop.RunFrames(2);
+            Assert.True(debug.Debug.activeSelf);
+            List<string> shown = new List<string>();
+            MainPlayerInfoComponent.Current.AddDisplayMessageEvent(shown.Add);
+
+            debug.Debug.GetComponentInChildren<UIInput>().value = "dailyquest 1 2";
+            debug.DebugInfo.OnSendMessage();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { "task 1: 2/3" }, shown.ToArray());
+        }
+
+        [Fact]
+        public void APlayerWithoutAGmLevelHasNoGmButton()
+        {
+            EnterTown("player");
+            Assert.False(AvatarHelper.Instance.GmLevel);
+            Assert.False(GmButton().gameObject.activeSelf);
+        }
+    }
+}
