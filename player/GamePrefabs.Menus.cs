@@ -209,6 +209,44 @@ namespace Player
                 center.OwnWidget = MenusMoney(root, "Own");
             });
 
+            // The gacha's draw: the ring the player turns, the full-screen tap button, skip, and the
+            // result board with a cell (icon, name, count) for each of up to ten prizes.
+            Resources.AddPrefab("ResourcesAB/GachaUI/GachaAnimation", root =>
+            {
+                GachaAnimationScript gacha = root.AddComponent<GachaAnimationScript>();
+                gacha.ControlRing = Child(root, "ControlRing");
+                gacha.InvisableBtn = MenusButton(root, "InvisableBtn").gameObject;
+                gacha.SkipObj = MenusButton(root, "Skip").gameObject;
+                GachaResultControl result = root.AddComponent<GachaResultControl>();
+                result.GachaUIRewardObj = Child(root, "Reward");
+                GachaUIRewardScript reward = result.GachaUIRewardObj.AddComponent<GachaUIRewardScript>();
+                reward.GachaItemList = new GameObject[10];
+                for (int i = 0; i < reward.GachaItemList.Length; i++)
+                {
+                    GameObject cell = Child(result.GachaUIRewardObj, "Item" + i);
+                    Child(cell, "Item_Sprite").AddComponent<UISprite>();
+                    Child(cell, "Item_Label").AddComponent<UILabel>();
+                    Child(cell, "Quantity_Label").AddComponent<UILabel>();
+                    Child(cell, "Light_Sprite").AddComponent<UISprite>();
+                    cell.SetActive(false);
+                    reward.GachaItemList[i] = cell;
+                }
+                MenusButton(result.GachaUIRewardObj, "Decision");
+                result.GachaUIRewardObj.SetActive(false);
+            });
+
+            // The draw's animation clips the gacha play table names (its empty slots name "0"),
+            // each with the prize's two icons (GachaIntroScript shows them on the last two).
+            foreach (string clip in new[] { "Open", "Spin", "Shine", "0" })
+            {
+                Resources.AddPrefab("ResourcesAB/GachaUI/" + clip, root =>
+                {
+                    root.AddComponent<Animator>();
+                    Child(root, "Icon_00").AddComponent<UISprite>();
+                    Child(root, "Icon_01").AddComponent<UISprite>();
+                });
+            }
+
             // The gift box opening: the box's text and the prize icons, each popping in.
             Resources.AddPrefab(CommonUINew + "GiftboxUI", root =>
             {

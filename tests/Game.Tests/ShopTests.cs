@@ -71,10 +71,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PremiumPageFromTheMainPageListsTheMallAndBuysAGiftBox()
+        public void PremiumPageFromTheMainPageListsTheMallAndBuysAGiftBoxAndTenDraws()
         {
             EnterTown("mallgoer");
-            Server.Shops.Grant(Server.FindAccount("mallgoer").PlayingRole, CoinType.Diamond, 600);
+            Server.Shops.Grant(Server.FindAccount("mallgoer").PlayingRole, CoinType.Diamond, 3600);
             TownMainPage main = new TownMainPage();
             main.Manager.Open();
             FrameLoop.RunFrames(15);
@@ -84,7 +84,7 @@ namespace Game.Tests
             main.Buttons.OnKaKinInfoPressed();
             UIObjKakinPageUnite page = Shown<UIObjKakinPageUnite>();
             Assert.Equal("Empty", main.Manager.NowGroup);
-            Assert.Equal("600", page.TopRightObj.DiamondLabel.text);
+            Assert.Equal("3600", page.TopRightObj.DiamondLabel.text);
             Assert.NotNull(Row(page, Gacha));
             Assert.Equal("MALL_20900404", Row(page, GiftBox).transform.Find("KaKinName").GetComponent<UILabel>().text);
             Assert.Null(Row(page, Potion));
@@ -98,7 +98,7 @@ namespace Game.Tests
             pay.OnOneRoundClick();
             InputKakinController check = Shown<InputKakinController>();
             Assert.Equal("500", check.CostWidget.ValueLabel.text);
-            Assert.Equal("600", check.OwnWidget.ValueLabel.text);
+            Assert.Equal("3600", check.OwnWidget.ValueLabel.text);
             check.GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
 
             // The server takes the price and opens the box: its prizes pop up one by one.
@@ -106,11 +106,24 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => box.Items[0].gameObject.activeSelf, 900));
             Assert.Equal(Potion, box.Items[0].ItemID);
             Assert.Equal(1, box.Items[0].ItemCount);
+            Assert.Equal("3100", page.TopRightObj.DiamondLabel.text);
+
+            // Ten draws: the gacha plays, skipping shows the ten prizes drawn from the capsule.
+            Row(page, Gacha).OnClickKaKinBottom();
+            pay.OnOTenRoundClick();
+            Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            Shown<GachaAnimationScript>().OnClickSkip();
+            GachaUIRewardScript reward = Shown<GachaUIRewardScript>();
+            Assert.True(reward.gameObject.activeInHierarchy);
+            foreach (GameObject prize in reward.GachaItemList)
+            {
+                Assert.True(prize.activeSelf);
+                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { "N20100001", "N20200001" });
+            }
             Assert.Equal("100", page.TopRightObj.DiamondLabel.text);
             Assert.Equal(100, PurseOf("mallgoer")[CoinType.Diamond]);
 
-            // Ten draws cost more than the 100 left: the dialog offers diamonds instead of the draw.
-            Row(page, Gacha).OnClickKaKinBottom();
+            // Ten more cost more than the 100 left: the dialog offers diamonds instead of the draw.
             pay.OnOTenRoundClick();
             FrameLoop.RunFrames(30);
             check = UnityEngine.Object.FindObjectOfType<InputKakinController>();
