@@ -129,6 +129,17 @@ namespace Game.Tests
             check = UnityEngine.Object.FindObjectOfType<InputKakinController>();
             Assert.Equal(Localization.Get("657"), check.ContentLabel.text);
             Assert.Equal(Color.red, check.CostWidget.ValueLabel.color);
+            check.GetComponentInParent<InputBaseController>().PrevButton.gameObject.SendMessage("OnClick");
+
+            // Back to the main page; opened again, the page no longer lists the gift box bought.
+            page.TopLeftObj.OnReturnClick();
+            FrameLoop.RunFrames(15);
+            Assert.Equal("MainPage", main.Manager.NowGroup);
+            Assert.True(main.Shows(main.Buttons));
+            main.Buttons.OnKaKinInfoPressed();
+            page = Shown<UIObjKakinPageUnite>();
+            Assert.NotNull(Row(page, Gacha));
+            Assert.Null(Row(page, GiftBox));
         }
 
         [Fact]
