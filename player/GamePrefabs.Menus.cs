@@ -1,6 +1,7 @@
 // The menus' prefabs as their prefab files would hold them: the option menu and its pages (serial
-// code, FAQ, GM report, announcements), the news web view, the premium shop page and the debug
-// command window. Objects are named as the pages' code finds them.
+// code, FAQ, GM report, announcements), the news web view, the debug command window, and the
+// premium shop (page, list row, confirm dialog, gacha draw and its clips, gift box). Objects are
+// named as the pages' code finds them.
 using System.Collections.Generic;
 using System.Reflection;
 using OBDATEC;
