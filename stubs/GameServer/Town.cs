@@ -1,6 +1,7 @@
 // Stand-in for the game server's answers in the town (not part of the game's scripts): the post-load
-// version check and value look-ups, moving the player's actor toward the point it walks to, and
-// the teleport points that send the player to another map. Each answer is worked out from the
+// version check and value look-ups, moving the player's actor toward the point it walks to (for
+// its own client and those who see it), the players of a scene shown to each other, and the
+// teleport points that send the player to another map. Each answer is worked out from the
 // request and the player's state here.
 using System;
 using System.Collections.Generic;
@@ -12,6 +13,19 @@ using Zenlebex.Framework;
 
 namespace GameServerStandIn
 {
+    public partial class GameServer
+    {
+        /// <summary>
+        /// What each client has been shown of the other players: their player and actor entities.
+        /// </summary>
+        internal readonly Dictionary<Client, Dictionary<Client, int[]>> Shown = new Dictionary<Client, Dictionary<Client, int[]>>();
+
+        /// <summary>
+        /// Where each player last headed (its actor's position for those who see it arrive).
+        /// </summary>
+        internal readonly Dictionary<Client, Vector3> Positions = new Dictionary<Client, Vector3>();
+    }
+
     public static class Town
     {
         /// <summary>
@@ -100,7 +114,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The player's actor heads for the target point: its position, target and facing are
-        /// updated for the client.
+        /// updated for the client and for those it is shown to.
         /// </summary>
         private static void OnUpdateTargetPosition(GameServer.Client client, object[] args)
         {
@@ -108,7 +122,9 @@ namespace GameServerStandIn
             {
                 return;
             }
-            client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object>
+            GameServer server = (GameServer)client.Connection.Server;
+            server.Positions[client] = (Vector3)args[1];
+            Dictionary<byte, object> update = new Dictionary<byte, object>
             {
                 { 0, (int)ViewType.Game }, { 1, client.ActorEntityID }, { 2, new Dictionary<byte, object>
                 {
@@ -116,7 +132,99 @@ namespace GameServerStandIn
                     { (byte)ActorInfoProp.TargetPosition, (Vector3)args[1] },
                     { (byte)ActorInfoProp.FaceTo, (Vector3)args[2] },
                 } },
+            };
+            client.SendEvent(EventCode.SyncUpdateEntity, update);
+            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in server.Shown)
+            {
+                if (viewer.Value.ContainsKey(client))
+                {
+                    viewer.Key.SendEvent(EventCode.SyncUpdateEntity, update);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A player has (re)loaded its map: what it was shown before and what others were shown of
+        /// it go; then it and every other player in the same scene are shown to each other.
+        /// </summary>
+        public static void ShowPlayersAround(GameServer server, GameServer.Client client)
+        {
+            server.Positions.Remove(client);
+            Dictionary<GameServer.Client, int[]> seen;
+            if (server.Shown.TryGetValue(client, out seen))
+            {
+                foreach (int[] ids in seen.Values)
+                {
+                    Remove(client, ids);
+                }
+            }
+            server.Shown[client] = new Dictionary<GameServer.Client, int[]>();
+            HideFromOthers(server, client);
+            foreach (GameServer.Client other in server.Clients)
+            {
+                if (other != client && other.PlayerEntityID != 0 && other.SceneID == client.SceneID && server.Shown.ContainsKey(other))
+                {
+                    Show(server, other, client);
+                    Show(server, client, other);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A player's client left the game: those it was shown to drop it.
+        /// </summary>
+        public static void OnLeft(GameServer server, ExitGames.Client.Photon.ServerConnection connection)
+        {
+            GameServer.Client client = null;
+            foreach (GameServer.Client each in server.Clients)
+            {
+                client = each.Connection == connection ? each : client;
+            }
+            if (client == null)
+            {
+                return;
+            }
+            HideFromOthers(server, client);
+            server.Shown.Remove(client);
+            server.Positions.Remove(client);
+        }
+
+        private static void HideFromOthers(GameServer server, GameServer.Client client)
+        {
+            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in server.Shown)
+            {
+                int[] ids;
+                if (viewer.Key != client && viewer.Value.TryGetValue(client, out ids))
+                {
+                    Remove(viewer.Key, ids);
+                    viewer.Value.Remove(client);
+                }
+            }
+        }
+
+        private static void Show(GameServer server, GameServer.Client viewer, GameServer.Client player)
+        {
+            Vector3 position;
+            server.Positions.TryGetValue(player, out position);
+            viewer.SendCreateEntity(player.PlayerEntityID, EntityType.PlayerInfo, GameServer.PlayerProps(player.Role));
+            viewer.SendCreateEntity(player.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
+            {
+                { (byte)ActorInfoProp.SrcEntityID, player.PlayerEntityID },
+                { (byte)ActorInfoProp.TargetPosition, position },
+                { (byte)ActorInfoProp.MoveType, (byte)0 },
+                { (byte)ActorInfoProp.MoveSpeed, 5f },
+                { (byte)ActorInfoProp.FaceTo, Vector3.forward },
+                { (byte)ActorInfoProp.AliveType, (byte)0 },
+                { (byte)ActorInfoProp.Position, position },
+                { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
+                { (byte)ActorInfoProp.BuffEffectList, string.Empty },
             });
+            server.Shown[viewer][player] = new[] { player.PlayerEntityID, player.ActorEntityID };
+        }
+
+        private static void Remove(GameServer.Client viewer, int[] ids)
+        {
+            viewer.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object> { { 0, (int)ViewType.Game }, { 1, ids } });
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using OBDATEC;
+using Player;
 using Xunit;
 using Zenlebex.Framework;
 
@@ -74,6 +75,42 @@ namespace Game.Tests
 
             FrameLoop.RunFrames(33);
             Assert.False(cd.IsGlobalCD(RelationType.Mob));
+        }
+    }
+
+    public class CameraInputTownTests : TownSession
+    {
+        public CameraInputTownTests()
+            : base("camera-town-test")
+        {
+        }
+
+        [Fact]
+        public void ZoomKeyBringsTheTownCameraToThePlayerNoCloserThanItsLimit()
+        {
+            ActorTownTests.EnterTownScene("zoomer");
+            ThreePersonCameraController follow = MainPlayerInfoComponent.Current.GetComponent<ThreePersonCameraController>();
+            System.Func<float> distance = () => Vector3.Distance(follow.CameraPosition, follow.transform.position + follow.LookAtPositionOffset);
+            float before = distance();
+
+            Input.PressKey(KeyCode.KeypadPlus);
+            FrameLoop.RunFrames(10);
+            float closer = distance();
+            FrameLoop.RunFrames(300);
+            Input.ReleaseKey(KeyCode.KeypadPlus);
+
+            Assert.True(closer < before);
+            Assert.Equal(follow.MinDistance, distance(), 1);
+        }
+
+        [Fact]
+        public void EachSceneLoadPlaysThatScenesMusicInsteadOfTheLastOne()
+        {
+            ActorTownTests.EnterTownScene("listener");
+
+            Assert.Equal(GameScenes.Town, AvatarHelper.Instance.NowBgmName);
+            Assert.Equal(GameScenes.RoleSelect, AvatarHelper.Instance.LastBgmName);
+            Assert.True(Fabric.EventManager.Instance.PostEvent(GameScenes.Town));
         }
     }
 }
