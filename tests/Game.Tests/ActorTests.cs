@@ -146,23 +146,10 @@ namespace Game.Tests
         {
         }
 
-        /// <summary>
-        /// Enters the game as EnterTown does and waits until the town scene's controller has
-        /// initialized it (ClassroomController.OnInit: mediators reset, LoadMapDone).
-        /// </summary>
-        public static PlayerInfo EnterTownScene(string account)
-        {
-            EnterTown(account);
-            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
-                && SceneManager.State == SceneControllerState.InGame && !MainPlayerInfoComponent.IsCurrentNull(), 300));
-            FrameLoop.RunFrames(5);
-            return MainPlayerInfoComponent.Current.PlayerInfo;
-        }
-
         [Fact]
         public void EnteringTheTownSpawnsTheOwnPlayerAndItsCameraFollowsItsWalk()
         {
-            PlayerInfo player = EnterTownScene("spawner");
+            PlayerInfo player = EnterTown("spawner");
             MainPlayerInfoComponent own = MainPlayerInfoComponent.Current;
             Assert.NotNull(player.ActorInfo);
             // PlayerInfoComponent.Start ran through: the name and HP bar hangs under the HUD.
@@ -178,7 +165,7 @@ namespace Game.Tests
         [Fact]
         public void AnotherPlayerEnteringTheTownIsSpawnedWalksWhereItsClientSendsItAndGoesWhenItLeaves()
         {
-            EnterTownScene("first");
+            EnterTown("first");
             OtherClient other = new OtherClient("second");
             PlayerInfoComponent shown = null;
             Assert.True(FrameLoop.RunUntil(() => other.Pump() && (shown = Spawned("second")) != null, 100));

@@ -88,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void ZoomKeyBringsTheTownCameraToThePlayerNoCloserThanItsLimit()
         {
-            ActorTownTests.EnterTownScene("zoomer");
+            TownSession.EnterTown("zoomer");
             ThreePersonCameraController follow = MainPlayerInfoComponent.Current.GetComponent<ThreePersonCameraController>();
             System.Func<float> distance = () => Vector3.Distance(follow.CameraPosition, follow.transform.position + follow.LookAtPositionOffset);
             float before = distance();
@@ -106,7 +106,7 @@ namespace Game.Tests
         [Fact]
         public void EachSceneLoadPlaysThatScenesMusicInsteadOfTheLastOne()
         {
-            ActorTownTests.EnterTownScene("listener");
+            TownSession.EnterTown("listener");
 
             Assert.Equal(GameScenes.Town, AvatarHelper.Instance.NowBgmName);
             Assert.Equal(GameScenes.RoleSelect, AvatarHelper.Instance.LastBgmName);

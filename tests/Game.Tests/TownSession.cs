@@ -99,10 +99,10 @@ namespace Game.Tests
             toGame.FlowIndex = 0;
             toGame.TutorialIndex = 0;
             Send(toGame);
-            // The town scene's ClassroomController.OnInit: the mediators are reset, then LoadMapDone.
-            PlayerInfoMediatorManager.Init();
-            Services.Peer.SendPeerOperationRequest(17, null, true, 0, true);
-            FrameLoop.RunFrames(15);
+            // The town scene loads; its ClassroomController.OnInit resets the mediators and reports LoadMapDone.
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
+                && SceneManager.State == SceneControllerState.InGame && !MainPlayerInfoComponent.IsCurrentNull(), 300));
+            FrameLoop.RunFrames(5);
             PlayerInfo player = Services.View.MainPlayer;
             Assert.NotNull(player);
             return player;

@@ -42,7 +42,7 @@ namespace Game.Tests
         [Fact]
         public void HudMenuButtonOpensTheMainPageAndItsButtonsSwitchThePage()
         {
-            ActorTownTests.EnterTownScene("hub");
+            TownSession.EnterTown("hub");
             UIRootUISkillController.Instance.ActionUI.transform.Find("BtnMainUI").SendMessage("OnClick");
             FrameLoop.RunFrames(30);
 
