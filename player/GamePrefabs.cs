@@ -13,6 +13,8 @@ namespace Player
 
         public static void Register()
         {
+            RegisterGrowth();
+
             // The one-button dialog: the text under "Info", the button caption under
             // "DecisionButton/Label" (UIWarningInfo finds both by name).
             Resources.AddPrefab(WarningInfo, root =>

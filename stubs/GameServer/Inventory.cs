@@ -32,6 +32,7 @@ namespace GameServerStandIn
             public int EnhanceLevel;
             public int EnhanceExp;
             public int ReforgeNum;
+            public List<int[]> Enchants = new List<int[]>();
         }
 
         public class Bag
@@ -257,6 +258,7 @@ namespace GameServerStandIn
                 json["EnhanceLevel"] = item.EnhanceLevel;
                 json["EnhanceExp"] = item.EnhanceExp;
                 json["ReforgeNum"] = item.ReforgeNum;
+                json["Enchants"] = JsonMapper.ToObject(JsonMapper.ToJson(item.Enchants));
             }
             else
             {

@@ -5,7 +5,9 @@
 // fragments the awake table asks, and the answer carries the new counts and open vertices; a
 // sub-avatar slot open at the role's level takes an avatar item of the backpack made for its
 // position, and the answer is the role's sub-avatar slots; an avatar item is worn at (or taken off)
-// its own position, answered with the slot now worn there.
+// its own position, answered with the slot now worn there; an exmemory piece goes up a level for
+// the memory fragments its row asks (ExmemoryGroupData of the role's class, the row of the overall
+// level), and the overall level follows once every piece of that row is up.
 using System;
 using System.Collections.Generic;
 using OBDATEC;
@@ -65,6 +67,7 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CustomerServiceReport] = status.OnCustomerServiceReport;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SerialNumber] = status.OnSerialNumber;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.AwakeCmd] = status.OnAwakeCmd;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.Exmemory] = status.OnExmemory;
             return status;
         }
 
@@ -334,6 +337,92 @@ namespace GameServerStandIn
                 result = SystemMessageType.SerialSuccess;
             }
             client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)result);
+        }
+    
+        /// <summary>
+        /// The pieces an exmemory level list holds after the overall level (the page's nine).
+        /// </summary>
+        public const int ExmemoryPieces = 9;
+
+        /// <summary>
+        /// A role's exmemory: the overall level, then each piece's level; and its memory fragments.
+        /// </summary>
+        public class Exmemory
+        {
+            public readonly List<int> Levels = new List<int>(new int[ExmemoryPieces + 1]);
+            public int Fragments;
+        }
+
+        private readonly Dictionary<WBAvatarData, Exmemory> _exmemories = new Dictionary<WBAvatarData, Exmemory>();
+
+        public Exmemory ExmemoryOf(WBAvatarData role)
+        {
+            Exmemory exmemory;
+            if (!_exmemories.TryGetValue(role, out exmemory))
+            {
+                exmemory = new Exmemory();
+                _exmemories[role] = exmemory;
+            }
+            return exmemory;
+        }
+
+        /// <summary>
+        /// Gives a role memory fragments and tells its client the new count (PlayerGetValue
+        /// "Fragment"). Nothing in the server or the player calls it: a test does, as the fragments
+        /// would have been earned in battle.
+        /// </summary>
+        public void GrantMemoryFragments(WBAvatarData role, int amount)
+        {
+            ExmemoryOf(role).Fragments += amount;
+            GameServer.Client client = _server.FindClient(role);
+            if (client != null)
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { ExmemoryOf(role).Fragments }, "Fragment");
+            }
+        }
+
+        /// <summary>
+        /// (piece, from 1): the piece must be in the row of the overall level and not yet raised at
+        /// it; it costs that row's ConsumeMaterial fragments. The piece goes up a level, and the
+        /// overall level once every piece of the row is above it. The answer is the fragments left
+        /// and the levels (ExmemoryLevelUpdate, a JSON list, overall first); short of fragments,
+        /// MemoryFragmentNotEnough.
+        /// </summary>
+        private void OnExmemory(GameServer.Client client, long[] args, string json)
+        {
+            ExmemoryGroupData group;
+            if (client.Role == null || args == null || args.Length != 1 || !BaseData<int, ExmemoryGroupData>.Data.TryGetValue(client.Role.Career, out group))
+            {
+                return;
+            }
+            Exmemory exmemory = ExmemoryOf(client.Role);
+            int level = exmemory.Levels[0];
+            int piece = (int)args[0];
+            if (level >= group.MemoryList.Count || piece < 1 || piece > group.MemoryList[level].AbilityList.Count
+                || exmemory.Levels[piece] > level)
+            {
+                return;
+            }
+            List<ExmemoryGroupData.AbilityData> row = group.MemoryList[level].AbilityList;
+            int cost = row[piece - 1].ConsumeMaterial;
+            if (exmemory.Fragments < cost)
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.MemoryFragmentNotEnough);
+                return;
+            }
+            exmemory.Fragments -= cost;
+            exmemory.Levels[piece]++;
+            bool allUp = true;
+            for (int i = 1; i <= row.Count; i++)
+            {
+                allUp &= exmemory.Levels[i] > level;
+            }
+            if (allUp)
+            {
+                exmemory.Levels[0]++;
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { exmemory.Fragments }, "Fragment");
+            client.SendPlayerRPC(PlayerInfoRPC.ExmemoryLevelUpdate, LitJson.JsonMapper.ToJson(exmemory.Levels));
         }
     }
 }

@@ -115,6 +115,99 @@ namespace Game.Tests
             Assert.Equal(1, bag.Items[1].Stack);
         }
 
+        /// <summary>
+        /// Gives the role money and tells its client (PropMiscUpdate), as a reward would.
+        /// </summary>
+        private void GiveMoney(string account, int amount)
+        {
+            WBAvatarData role = Server.FindAccount(account).PlayingRole;
+            Server.Shops.Grant(role, CoinType.GameCoin, amount);
+            Server.FindClient(role).SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)CoinType.GameCoin, Server.Shops.PurseOf(role)[CoinType.GameCoin]);
+            FrameLoop.RunFrames(15);
+        }
+
+        private static void GiveItems(PlayerInfo player, params string[] commands)
+        {
+            foreach (string command in commands)
+            {
+                player.SendRPCSendGMCommand("additem " + command);
+            }
+            FrameLoop.RunFrames(15);
+        }
+
+        private static Equip ClientItem(int pos)
+        {
+            return BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, pos) as Equip;
+        }
+
+        /// <summary>
+        /// Opens the smith's menu as a town NPC's menu does (UIAllTaskMenuController loads the
+        /// option's prefab under the UI root and sends it the option's message, "Open").
+        /// </summary>
+        private static UIGroupManager OpenSmith()
+        {
+            GameObject menu = null;
+            GameObject uiRoot = GameObject.Find("UI Root");
+            uiRoot.GetComponent<MonoBehaviour>().StartCoroutine(UIPrefabManager.Instance.InstancePrefabAsync(uiRoot,
+                (loaded, args) => menu = loaded, GamePrefabs.SmithMenu, "UI Root", true));
+            Assert.True(FrameLoop.RunUntil(() => menu != null, 300));
+            menu.SendMessage("Open");
+            FrameLoop.RunFrames(30);
+            return menu.GetComponent<UIGroupManager>();
+        }
+
+        /// <summary>
+        /// Answers the open two-button dialog with OK, as its button does.
+        /// </summary>
+        private static void Confirm()
+        {
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
+                && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void RecastFromTheSmithMenuUsesTheStoneAndRaisesTheRecastCount()
+        {
+            PlayerInfo player = EnterTown("recaster");
+            GiveItems(player, Ring.ToString(), Stone + " 2");
+            UIGroupManager smith = OpenSmith();
+            UIObjEnhaneTop top = smith.GetComponentInChildren<UIObjEnhaneTop>();
+            UIObjStrengBottom bottom = top.StrengBottomSC;
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+
+            // The recast page: pick the ring, go on, pick a stone as the material.
+            top.ClickRecast();
+            FrameLoop.RunFrames(30);
+            hub.SelectItem = ClientItem(0);
+            bottom.OnClickNextPage();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("RecastingMenu", smith.NowGroup);
+            bottom.OnClickSelectMaterial2();
+            hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
+            bottom.OnClickNextPage();
+            FrameLoop.RunFrames(30);
+
+            // No money: this page checks none (it reads a price no recast page sets), the server
+            // refuses and the page shows its message; the stone stays.
+            bottom.OnClickNextPage();
+            Confirm();
+            Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal(0, ClientItem(0).ReforgeNum);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveMoney("recaster", 150);
+            hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
+            bottom.OnClickNextPage();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 600));
+            Assert.Equal("Recast done.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal(1, ClientItem(0).ReforgeNum);
+            Assert.Equal(50, hub.Money);
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
+        }
+
         [Fact]
         public void ServerRefusesASkillThePlayerCannotLearnYet()
         {

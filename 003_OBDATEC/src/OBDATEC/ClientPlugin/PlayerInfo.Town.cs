@@ -52,7 +52,8 @@ namespace OBDATEC.ClientPlugin
         /// <summary>
         /// A value the client asked for (SendRPCGetValue) or a check's result (SendRPCVersionCheck):
         /// the key in the text, the value first in the numbers. UIRootUtility polls AvatarHelper for
-        /// them; every value is kept by its key (GetCurPropVal).
+        /// them; every value is kept by its key (GetCurPropVal); "Fragment" (the memory fragments) also
+        /// goes to the hub.
         /// </summary>
         private void OnPlayerGetValue(long[] args, string key)
         {
@@ -65,6 +66,9 @@ namespace OBDATEC.ClientPlugin
             {
                 case "NextGuideQuestID":
                     AvatarHelper.Instance.NextGuideSceneGroupID = (int)args[0];
+                    break;
+                case "Fragment":
+                    BasePlayerInfoMediator<MainUIMediator>.Instance.ReceiveUpdateFragment((int)args[0]);
                     break;
                 case "VersionResult":
                     AvatarHelper.Instance.VersionResult = (int)args[0];

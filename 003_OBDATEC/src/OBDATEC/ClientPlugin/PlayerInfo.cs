@@ -74,6 +74,7 @@ namespace OBDATEC.ClientPlugin
             SetSkillHandlers();
             SetGuildHandlers();
             SetStatusHandlers();
+            SetGrowthHandlers();
             SetDailyHandlers();
             SpawnerManager.Instance.CreateMainPlayer(this);
         }

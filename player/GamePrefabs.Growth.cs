@@ -1,0 +1,146 @@
+// The equipment-growth pages' prefabs (J07) and the exmemory page's animations (J09), as their
+// prefab files would hold them: the smith's menu (enhance/recast, max-up and enchant tops, the
+// manufacture pages), the max-up and enchant roots their tops load, the work animation and the
+// exmemory animations. Labels, sprites and plain objects a page names are its children.
+using System;
+using System.Reflection;
+using OBDATEC;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        public const string WorkAnimation = "ResourcesAB/AnimationUI/WorkAnimation";
+        public const string MaxUpUI = "ResourcesAB/CommonUINew/MaxUpUI";
+        public const string EnchantUI = "ResourcesAB/CommonUINew/EnchantUI";
+
+        /// <summary>
+        /// The smith's menu a town NPC opens (its menu option names this path): the enhance top
+        /// with its recast pages, the max-up group, the enchant top and the manufacture pages, one
+        /// UIGroupManager.
+        /// </summary>
+        public const string SmithMenu = "ResourcesAB/CommonUINew/SmithMenu";
+
+        private static void RegisterGrowth()
+        {
+            Resources.AddPrefab(WorkAnimation, root => root.AddComponent<WorkScript>());
+            foreach (string animation in new[] { "Exmemory_bt_LvUp", "Exmemory_MagicRing", "ExmemoryLevelUp", "WeaponChange" })
+            {
+                Resources.AddPrefab("ResourcesAB/AnimationUI/" + animation, root =>
+                {
+                    root.AddComponent<UIAnchor>();
+                    Wire(Child(root, "Info").AddComponent<UIExmemoryAniInfo>());
+                    Wire(Child(root, "Weapon").AddComponent<UIExmemoryWeaponAniInfo>());
+                });
+            }
+
+            Resources.AddPrefab(SmithMenu, root =>
+            {
+                UIGroupManager manager = root.AddComponent<UIGroupManager>();
+                manager.StartGroup = "EnhaneMenu";
+                manager.EmptyGroup = "Empty";
+                UIObjStrengBottom bottom = Page<UIObjStrengBottom>(root, "StrengBottom");
+                UIObjEnhaneTop enhance = Page<UIObjEnhaneTop>(root, "EnhanceTop");
+                enhance.StrengBottomSC = bottom;
+                UIObjEnchenTop enchant = Page<UIObjEnchenTop>(root, "EnchantTop");
+                Group(root, "EnhaneMenu", enhance, enchant);
+                Group(root, "Empty");
+                foreach (string page in new[] { "RecastSelectItem", "RecastingMenu", "RecastSelectMaterial" })
+                {
+                    Group(root, page, enhance, bottom);
+                }
+                Group(root, "MaxUpTopNew", enhance);
+            });
+
+            Resources.AddPrefab(MaxUpUI, root =>
+            {
+                MaxUpRoot maxUp = root.AddComponent<MaxUpRoot>();
+                maxUp.SourceConfrim = Wired<MaxUpSourceConfrim>(root, "SourceConfrim");
+                maxUp.SourceConfrim.Root = maxUp;
+                maxUp.Result = Wired<MaxUpResult>(root, "Result");
+                maxUp.Result.Root = maxUp;
+            });
+
+            Resources.AddPrefab(EnchantUI, root =>
+            {
+                EnchantRoot enchant = root.AddComponent<EnchantRoot>();
+                enchant.Confrim = Wired<EnchantConfrim>(root, "Confrim");
+                enchant.Confrim.Root = enchant;
+                enchant.Confrim.EnchantCells = new EnchantCell[4];
+                for (int i = 0; i < 4; i++)
+                {
+                    enchant.Confrim.EnchantCells[i] = Wired<EnchantCell>(enchant.Confrim.gameObject, "Cell" + i);
+                    enchant.Confrim.EnchantCells[i].Parent = enchant.Confrim;
+                }
+                enchant.Check = Wired<EnchantCheck>(root, "Check");
+            });
+        }
+
+        /// <summary>
+        /// A page object of a group: the component on its own child, turned on and off by a tween.
+        /// </summary>
+        private static T Page<T>(GameObject parent, string name) where T : Component
+        {
+            T page = Wired<T>(parent, name);
+            page.gameObject.AddComponent<TweenAlpha>();
+            return page;
+        }
+
+        private static T Wired<T>(GameObject parent, string name) where T : Component
+        {
+            T component = Child(parent, name).AddComponent<T>();
+            Wire(component);
+            return component;
+        }
+
+        private static void Group(GameObject root, string name, params UIObject[] pages)
+        {
+            UIGroup group = root.AddComponent<UIGroup>();
+            group.GroupName = name;
+            group.UIObjects = pages;
+            group.NeedTweenerForwardCallbackObjects = new UIObject[0];
+            group.NeedTweenerReverseCallbackObjects = new UIObject[0];
+        }
+
+        /// <summary>
+        /// Gives each widget, object and widget array the component names and leaves empty a child
+        /// of that name holding it (arrays ten children), as the prefab's inspector links them.
+        /// </summary>
+        public static void Wire(Component page)
+        {
+            foreach (FieldInfo field in page.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Type type = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+                if (type != typeof(GameObject) && !typeof(UIRect).IsAssignableFrom(type) && type != typeof(UIButton)
+                    && type != typeof(UIToggle) && type != typeof(UIGrid) && type != typeof(UIInput))
+                {
+                    continue;
+                }
+                if (!field.FieldType.IsArray)
+                {
+                    if ((UnityEngine.Object)field.GetValue(page) == null)
+                    {
+                        field.SetValue(page, Widget(page.gameObject, field.Name, type));
+                    }
+                    continue;
+                }
+                Array items = (Array)field.GetValue(page) ?? Array.CreateInstance(type, 10);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    if ((UnityEngine.Object)items.GetValue(i) == null)
+                    {
+                        items.SetValue(Widget(page.gameObject, field.Name + i, type), i);
+                    }
+                }
+                field.SetValue(page, items);
+            }
+        }
+
+        private static UnityEngine.Object Widget(GameObject parent, string name, Type type)
+        {
+            GameObject child = Child(parent, name);
+            return type == typeof(GameObject) ? (UnityEngine.Object)child : child.AddComponent(type);
+        }
+    }
+}
