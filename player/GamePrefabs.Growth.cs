@@ -73,8 +73,39 @@ namespace Player
                     enchant.Confrim.EnchantCells[i] = Wired<EnchantCell>(enchant.Confrim.gameObject, "Cell" + i);
                     enchant.Confrim.EnchantCells[i].Parent = enchant.Confrim;
                 }
+                enchant.Change = Wired<EnchantChange>(root, "Change");
+                enchant.Change.Root = enchant;
+                enchant.Change.OriginalEnchant = new EnchantChangeCell[4];
+                for (int i = 0; i < 4; i++)
+                {
+                    enchant.Change.OriginalEnchant[i] = Wired<EnchantChangeCell>(enchant.Change.gameObject, "Cell" + i);
+                }
+                enchant.Change.NewEnchant = Wired<EnchantChangeCell>(enchant.Change.gameObject, "NewCell");
+                enchant.Change.SelectEnchant = Wired<EnchantChangeCell>(enchant.Change.gameObject, "SelectCell");
                 enchant.Check = Wired<EnchantCheck>(root, "Check");
+                enchant.SourceSelect = Wired<EnchantSourceSelect>(root, "SourceSelect");
+                enchant.SourceSelect.Root = enchant;
             });
+        }
+
+        /// <summary>
+        /// The exmemory group of the main UI (the skill page's tab opens it): the memory panel with
+        /// its nine pieces (buttons named by their number), the confirm box and the magic circle's
+        /// place, and the status panel beside it.
+        /// </summary>
+        public static void AddExmemoryGroup(GameObject mainUI)
+        {
+            UIExmemoryLeft left = Page<UIExmemoryLeft>(mainUI, "ExmemoryLeft");
+            left.StatusPiece = new GameObject[9];
+            for (int i = 0; i < left.StatusPiece.Length; i++)
+            {
+                left.StatusPiece[i] = Child(left.gameObject, (i + 1).ToString());
+                left.StatusPiece[i].AddComponent<UIExmemoryButton>();
+            }
+            Wire(left);
+            Child(left.gameObject, "MagicCircle").AddComponent<Spin>();
+            UIExmemoryRight right = Page<UIExmemoryRight>(mainUI, "ExmemoryRight");
+            Group(mainUI, "Exmemory", left, right);
         }
 
         /// <summary>

@@ -209,6 +209,69 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MaxUpUsesASecondCopyAndShowsTheNewLevelCap()
+        {
+            PlayerInfo player = EnterTown("raiser");
+            GiveItems(player, Ring + " 2");
+            UIGroupManager smith = OpenSmith();
+            smith.GetComponentInChildren<UIObjEnhaneTop>().ClickRecastNew();
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
+            MaxUpRoot maxUp = UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
+            Assert.Equal("MaxUpTopNew", smith.NowGroup);
+
+            // The source list's choice, then the material list's (MaxUpSourceList, MaxUpMaterialList).
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+            hub.SelectItem = ClientItem(0);
+            maxUp.SetUpMaxUpConfrim(ClientItem(0));
+            Assert.Equal("Lv.5", maxUp.SourceConfrim.NewLevel.text);
+            maxUp.SetUpCellSet(ClientItem(1));
+            hub.MaterialItemList.Add(ClientItem(1));
+
+            // The page's own check: its price (Recast_Money of quality 1) is more than the purse.
+            maxUp.SourceConfrim.OnMaxUpClick();
+            Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveMoney("raiser", 100);
+            maxUp.SourceConfrim.OnMaxUpClick();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => maxUp.Result.gameObject.activeSelf && maxUp.Result.NewLevel.text == "Lv.5", 600));
+            Assert.Equal(1, ClientItem(0).ReforgeNum);
+            Assert.Null(ClientItem(1));
+            Assert.Equal(0, hub.Money);
+        }
+
+        [Fact]
+        public void EnchantFromTheSmithMenuAddsAnAbilityForTheTicketAndMoney()
+        {
+            PlayerInfo player = EnterTown("enchanter");
+            GiveItems(player, Ring.ToString(), Stone.ToString());
+            UIGroupManager smith = OpenSmith();
+            smith.GetComponentInChildren<UIObjEnchenTop>().ClickEnchantNew();
+            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
+            EnchantRoot enchant = EnchantRoot.Instance;
+
+            // The check page's choice (EnchantCheck): the ring goes to the confirm page.
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+            hub.SelectItem = ClientItem(0);
+            enchant.SetUpConfrim(ClientItem(0));
+            Assert.Equal("1/1", enchant.Confrim.TicketLabel.text);
+
+            enchant.Confrim.OnClickEnchantButtom();
+            Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveMoney("enchanter", 100);
+            enchant.Confrim.OnClickEnchantButtom();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => enchant.IsEnchantEnd, 600));
+            Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
+            Assert.Equal("New ability: N1.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal("1/0", enchant.Confrim.TicketLabel.text);
+            Assert.Equal(0, hub.Money);
+        }
+
+        [Fact]
         public void ServerRefusesASkillThePlayerCannotLearnYet()
         {
             PlayerInfo player = EnterTown("novice");

@@ -112,6 +112,74 @@ namespace Game.Tests
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
         }
 
+        /// <summary>
+        /// The main UI's page groups as the town's main UI holds them, with its camera: the skill
+        /// page's tab bar (PlayerInfoPage, where it starts) and the exmemory group.
+        /// </summary>
+        private static UIGroupManager MainPages()
+        {
+            GameObject root = new GameObject("MainPages");
+            root.transform.SetParent(GameObject.Find("UI Root").transform, false);
+            if (NGUITools.FindCameraForLayer(root.layer) == null)
+            {
+                GameObject camera = new GameObject("Camera");
+                camera.transform.SetParent(root.transform, false);
+                camera.AddComponent<Camera>().cullingMask = -1;
+                camera.AddComponent<UICamera>();
+            }
+            UIGroupManager manager = root.AddComponent<UIGroupManager>();
+            manager.StartGroup = "PlayerInfoPage";
+            GameObject tabs = new GameObject("SkillPageButtons");
+            tabs.transform.SetParent(root.transform, false);
+            tabs.AddComponent<TweenAlpha>();
+            UIGroup tabGroup = root.AddComponent<UIGroup>();
+            tabGroup.GroupName = "PlayerInfoPage";
+            tabGroup.UIObjects = new UIObject[] { tabs.AddComponent<UIObjSkillPageButtons>() };
+            tabGroup.NeedTweenerForwardCallbackObjects = tabGroup.NeedTweenerReverseCallbackObjects = new UIObject[0];
+            GamePrefabs.AddExmemoryGroup(root);
+            manager.Open();
+            FrameLoop.RunFrames(30);
+            return manager;
+        }
+
+        [Fact]
+        public void ExmemoryPieceSpendsFragmentsAndTheLevelFollowsItsRow()
+        {
+            PlayerInfo player = EnterTown("rememberer");
+            WBAvatarData role = Server.FindAccount("rememberer").PlayingRole;
+            Server.Status.GrantMemoryFragments(role, 11);
+            FrameLoop.RunFrames(15);
+            UIGroupManager pages = MainPages();
+            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnExmemoryBtnClicked();
+            FrameLoop.RunFrames(30);
+            UIExmemoryLeft left = pages.GetComponentInChildren<UIExmemoryLeft>();
+            Assert.Equal("0", left.StatusLevel[1].text);
+
+            // Piece 1 of level 0's row: 5 fragments, confirmed in the box, then its animation plays.
+            left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
+            Assert.True(left.CheckBox.activeSelf);
+            left.OnCheckBoxClickYes();
+            Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[1].text == "1", 600));
+            Assert.Equal("0", left.StatusLevel[0].text);
+            Assert.Equal(6, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
+
+            // The server takes a piece once a level: piece 1 again changes nothing.
+            player.SendRPCExmemory(1);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new List<int> { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 }, Server.Status.ExmemoryOf(role).Levels);
+
+            // Piece 2 completes the row: the overall level goes up.
+            left.StatusPiece[1].GetComponent<UIExmemoryButton>().OuterOnClick();
+            left.OnCheckBoxClickYes();
+            Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[0].text == "1", 600));
+            Assert.Equal(1, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
+
+            // Level 1's row asks 8: the page itself refuses.
+            left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
+            left.OnCheckBoxClickYes();
+            Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+        }
+
         [Fact]
         public void SubAvatarIsSetInAnOpenSlotForItsPosition()
         {
