@@ -21,6 +21,7 @@ namespace Player
         /// UIGroupManager.
         /// </summary>
         public const string SmithMenu = "ResourcesAB/CommonUINew/SmithMenu";
+        public const string AccessoryInfo = "ResourcesAB/CommonUINew/ItemInfo_accessory";
 
         private static void RegisterGrowth()
         {
@@ -44,6 +45,22 @@ namespace Player
                 UIObjEnhaneTop enhance = Page<UIObjEnhaneTop>(root, "EnhanceTop");
                 enhance.StrengBottomSC = bottom;
                 UIObjEnchenTop enchant = Page<UIObjEnchenTop>(root, "EnchantTop");
+                UIObjManufactureTop manufacture = Page<UIObjManufactureTop>(root, "ManufactureTop");
+                UIManufactureInfoController make = Wired<UIManufactureInfoController>(root, "ManufactureInfo");
+                make.AccessoryInfo = Wired<AccessoryItemInfo>(make.gameObject, "AccessoryInfo");
+                make.CashExpenseInfo = Wired<UIManufactureCashInfo>(make.gameObject, "CashExpense");
+                make.CashSelfInfo = Wired<UIManufactureCashInfo>(make.gameObject, "CashSelf");
+                make.MaterialInfo = new UIManufactureMaterialInfo[4];
+                make.ItemStarTweeners = new TweenAlpha[5];
+                make.PlayTweeners = new UIPlayTween[0];
+                for (int i = 0; i < 5; i++)
+                {
+                    make.ItemStarTweeners[i] = Child(make.gameObject, "Star" + i).AddComponent<TweenAlpha>();
+                    if (i < 4)
+                    {
+                        make.MaterialInfo[i] = Wired<UIManufactureMaterialInfo>(make.gameObject, "Material" + i);
+                    }
+                }
                 Group(root, "EnhaneMenu", enhance, enchant);
                 Group(root, "Empty");
                 foreach (string page in new[] { "RecastSelectItem", "RecastingMenu", "RecastSelectMaterial" })
@@ -51,7 +68,11 @@ namespace Player
                     Group(root, page, enhance, bottom);
                 }
                 Group(root, "MaxUpTopNew", enhance);
+                Group(root, "ManufactureMenu", manufacture);
             });
+
+            // The equip's detail panel (J06), as the manufacture page shows what it made.
+            Resources.AddPrefab(AccessoryInfo, root => Wire(root.AddComponent<AccessoryItemInfo>()));
 
             Resources.AddPrefab(MaxUpUI, root =>
             {

@@ -414,6 +414,7 @@ namespace GameServerStandIn
             });
             client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
+            client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, Inventory.BaggageNum);
         }
 
         private void OnEntityRPC(Client client, Dictionary<byte, object> parameters)

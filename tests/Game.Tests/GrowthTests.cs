@@ -272,6 +272,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ManufactureMakesTheRecipesProductFromItsMaterials()
+        {
+            PlayerInfo player = EnterTown("maker");
+            GiveItems(player, Stone.ToString());
+            GiveMoney("maker", 100);
+            UIGroupManager smith = OpenSmith();
+            smith.Change("ManufactureMenu");
+            FrameLoop.RunFrames(30);
+
+            // The make list's cell (UIManufactureItemList): recipe group of the ring, no source.
+            UIManufactureInfoController make = smith.GetComponentInChildren<UIManufactureInfoController>();
+            make.Init((int)ManufactureMethod.Clone, Ring, null, smith);
+            Assert.Equal("100", make.CashExpenseInfo.CashText.text);
+            make.OnConfirmButtonClicked();
+            Assert.Equal("Not enough materials.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveItems(player, Stone.ToString());
+            make.OnConfirmButtonClicked();
+            Confirm();
+            AccessoryItemInfo made = null;
+            Assert.True(FrameLoop.RunUntil(() => (made = UnityEngine.Object.FindObjectOfType<AccessoryItemInfo>()) != null
+                && made.ItemName.text == ItemDataUtility.GetItemName(Ring), 600));
+            Assert.Equal(Ring, ClientItem(0).ItemID);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
+            Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
+        }
+
+        [Fact]
         public void ServerRefusesASkillThePlayerCannotLearnYet()
         {
             PlayerInfo player = EnterTown("novice");

@@ -14,6 +14,8 @@ namespace OBDATEC.Protocol.EntityBase
         public abstract void RPC_FromServer_ItemRemove(string containerName, int itemPos);
         [EntityRPC(ID = (byte)PlayerInfoRPC.EquipSlotUpdate)]
         public abstract void RPC_FromServer_EquipSlotUpdate(string equipPos, int itemPos);
+        [EntityRPC(ID = (byte)PlayerInfoRPC.BaggageNum)]
+        public abstract void RPC_FromServer_BaggageNum(int baggageNum);
     }
 }
 
@@ -37,6 +39,17 @@ namespace OBDATEC.ClientPlugin
         public override void RPC_FromServer_EquipSlotUpdate(string equipPos, int itemPos)
         {
             BasePlayerInfoMediator<EquipMediator>.Instance.ReceiveEquipSlotUpdate(equipPos, itemPos);
+        }
+
+        /// <summary>
+        /// The backpack's number of slots: kept by ContainerMediator and as the backpack's size.
+        /// </summary>
+        public override void RPC_FromServer_BaggageNum(int baggageNum)
+        {
+            ContainerMediator container = BasePlayerInfoMediator<ContainerMediator>.Instance;
+            container.BaggageNum = baggageNum;
+            container.GetContainer<BaseContainer>(ContainerMediator.BackPack).MaxSize = baggageNum;
+            container.OnExpandBaggageCallback();
         }
     }
 }
