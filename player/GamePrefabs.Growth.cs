@@ -26,6 +26,7 @@ namespace Player
         private static void RegisterGrowth()
         {
             Resources.AddPrefab(WorkAnimation, root => root.AddComponent<WorkScript>());
+            Resources.AddPrefab("ResourcesAB/AnimationUI/AnimationUI_LearnSkill", root => Wire(root.AddComponent<AbilityDisplayer>()));
             foreach (string animation in new[] { "Exmemory_bt_LvUp", "Exmemory_MagicRing", "ExmemoryLevelUp", "WeaponChange" })
             {
                 Resources.AddPrefab("ResourcesAB/AnimationUI/" + animation, root =>
@@ -127,6 +128,49 @@ namespace Player
             Child(left.gameObject, "MagicCircle").AddComponent<Spin>();
             UIExmemoryRight right = Page<UIExmemoryRight>(mainUI, "ExmemoryRight");
             Group(mainUI, "Exmemory", left, right);
+        }
+
+        /// <summary>
+        /// The skill-info group of the main UI (the skill page's tab opens it, a skill list's cell
+        /// fills it): the skill's text, the learn button and the learn pages it opens: the
+        /// confirm page (what the skill needs), the check page (whose OK sends the learn call) and
+        /// the fail page.
+        /// </summary>
+        public static void AddSkillInfoGroup(GameObject mainUI)
+        {
+            UIObjSkillLearnInfo info = Page<UIObjSkillLearnInfo>(mainUI, "SkillLearnInfo");
+            info.LearnBtnController = Wired<LearnBtnController>(info.gameObject, "LearnButton");
+            ConfirmInfoPage confirm = Wired<ConfirmInfoPage>(info.gameObject, "ConfirmInfoPage");
+            confirm.OkBtnController = Wired<OkBtnController>(confirm.gameObject, "OK");
+            confirm.CancelBtnController = Wired<CancelBtnController>(confirm.gameObject, "Cancel");
+            confirm.RequestController = Wired<SkillNeedController>(confirm.gameObject, "Needs");
+            confirm.RequestController.Needs = new SkillNeed[4];
+            for (int i = 0; i < 4; i++)
+            {
+                SkillNeed need = Wired<SkillNeed>(confirm.RequestController.gameObject, "Need" + i);
+                need.ColorTweener1 = Child(need.gameObject, "Color1").AddComponent<TweenColor>();
+                need.ColorTweener2 = Child(need.gameObject, "Color2").AddComponent<TweenColor>();
+                confirm.RequestController.Needs[i] = need;
+            }
+            confirm.InfoDisplayer = Wired<SkillLearnInfoDisplayer>(confirm.gameObject, "Info");
+            confirm.ExpRequest = Wired<SkillExpRequest>(confirm.gameObject, "Exp");
+            CheckPage check = Wired<CheckPage>(info.gameObject, "CheckPage");
+            check.CheckOKBtnController = Wired<CheckOKBtnController>(check.gameObject, "OK");
+            check.CheckCancelBtnController = Wired<CheckCancelBtnController>(check.gameObject, "Cancel");
+            check.FadeForPage = check.gameObject.AddComponent<FadeForPage>();
+            check.FadeForPage.TweenAlpha = check.gameObject.AddComponent<TweenAlpha>();
+            FailPage fail = Wired<FailPage>(info.gameObject, "FailPage");
+            fail.FailBtnController = Wired<FailBtnController>(fail.gameObject, "OK");
+            BaseSkillPage[] pages = { confirm, check, fail };
+            info.LearnBtnController.LearnPages = pages;
+            confirm.OkBtnController.LearnPages = new BaseSkillPage[] { confirm };
+            confirm.OkBtnController.CheckPage = check;
+            confirm.OkBtnController.FailPage = fail;
+            confirm.CancelBtnController.LearnPages = pages;
+            check.CheckOKBtnController.LearnPages = pages;
+            check.CheckCancelBtnController.LearnPages = pages;
+            fail.FailBtnController.LearnPages = pages;
+            Group(mainUI, "SkillInfoPage", info);
         }
 
         /// <summary>

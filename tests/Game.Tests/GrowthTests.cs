@@ -301,6 +301,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SkillInfoPageLearnsThroughItsPagesAndSendsTheNextLevelToTheFailPage()
+        {
+            TownSession.EnterTown("scholar");
+            UIGroupManager pages = StatusTests.MainPages();
+            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnSkillInfoBtnClicked();
+            FrameLoop.RunFrames(30);
+            UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>();
+            BaseSkillPage[] learnPages = info.LearnBtnController.LearnPages;
+            ConfirmInfoPage confirm = (ConfirmInfoPage)learnPages[0];
+
+            // The skill list (UIObjSkillLearnList) fills from the showable skills; its cell shows
+            // the skill; then learn, OK on what it needs, OK on the check.
+            SkillMediator skills = BasePlayerInfoMediator<SkillMediator>.Instance;
+            Assert.Contains(Slash, skills.GetShowableSkills().ToArray());
+            info.RefreshSkillLearnInfo(Slash);
+            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            Assert.True(confirm.gameObject.activeSelf);
+            EventDelegate.Execute(confirm.OkBtnController.Button.onClick);
+            Assert.True(learnPages[1].gameObject.activeSelf);
+            EventDelegate.Execute(((CheckPage)learnPages[1]).CheckOKBtnController.Button.onClick);
+            FrameLoop.RunFrames(30);
+            Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
+            Assert.Contains(Slash, skills.GetUsableSkills().ToArray());
+
+            // Its next level needs player level 3: the confirm page's OK opens the fail page.
+            skills.GetShowableSkills();
+            info.RefreshSkillLearnInfo(Slash);
+            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            EventDelegate.Execute(confirm.OkBtnController.Button.onClick);
+            Assert.True(learnPages[2].gameObject.activeSelf);
+            Assert.False(SkillLearnInfo.LearnInfoMap[Slash2].Learned);
+        }
+
+        [Fact]
         public void ServerRefusesASkillThePlayerCannotLearnYet()
         {
             PlayerInfo player = EnterTown("novice");

@@ -114,9 +114,9 @@ namespace Game.Tests
 
         /// <summary>
         /// The main UI's page groups as the town's main UI holds them, with its camera: the skill
-        /// page's tab bar (PlayerInfoPage, where it starts) and the exmemory group.
+        /// page's tab bar (PlayerInfoPage, where it starts), the skill-info and exmemory groups.
         /// </summary>
-        private static UIGroupManager MainPages()
+        internal static UIGroupManager MainPages()
         {
             GameObject root = new GameObject("MainPages");
             root.transform.SetParent(GameObject.Find("UI Root").transform, false);
@@ -137,6 +137,7 @@ namespace Game.Tests
             tabGroup.UIObjects = new UIObject[] { tabs.AddComponent<UIObjSkillPageButtons>() };
             tabGroup.NeedTweenerForwardCallbackObjects = tabGroup.NeedTweenerReverseCallbackObjects = new UIObject[0];
             GamePrefabs.AddExmemoryGroup(root);
+            GamePrefabs.AddSkillInfoGroup(root);
             manager.Open();
             FrameLoop.RunFrames(30);
             return manager;
