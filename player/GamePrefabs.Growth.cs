@@ -22,6 +22,7 @@ namespace Player
         /// </summary>
         public const string SmithMenu = "ResourcesAB/CommonUINew/SmithMenu";
         public const string AccessoryInfo = "ResourcesAB/CommonUINew/ItemInfo_accessory";
+        public const string AwakePage = "ResourcesAB/CommonUINew/AwakePage";
 
         private static void RegisterGrowth()
         {
@@ -74,6 +75,24 @@ namespace Player
 
             // The equip's detail panel (J06), as the manufacture page shows what it made.
             Resources.AddPrefab(AccessoryInfo, root => Wire(root.AddComponent<AccessoryItemInfo>()));
+
+            // The awake page (J09): its controller and the vertex info panel the vertex list opens,
+            // with the fragment cells a vertex asks and its damage text.
+            Resources.AddPrefab(AwakePage, root =>
+            {
+                UIAwakeController awake = root.AddComponent<UIAwakeController>();
+                UIAwakeInfo info = Wired<UIAwakeInfo>(root, "AwakeInfo");
+                info.TweenController = info.gameObject.AddComponent<PlayTweenController>();
+                info.TweenController.TweenGroup = new UIPlayTween[0];
+                info.WeaponRoot = Wired<UIExmemoryWeaponAniInfo>(info.gameObject, "WeaponRoot");
+                info.DamageInfo = Wired<UIObjSkillSlotRightDamageInfo>(info.gameObject, "DamageInfo");
+                info.AwakePieces = new UIAwakePieceCell[3];
+                for (int i = 0; i < info.AwakePieces.Length; i++)
+                {
+                    info.AwakePieces[i] = Wired<UIAwakePieceCell>(info.gameObject, "Piece" + i);
+                }
+                awake.AwakeInfo = info;
+            });
 
             Resources.AddPrefab(MaxUpUI, root =>
             {

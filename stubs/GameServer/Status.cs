@@ -92,8 +92,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Gives a role awake fragments of a kind. Nothing in the server or the player calls it: a
-        /// test does, as the fragments would have been earned in battle.
+        /// Gives a role awake fragments of a kind and tells its client the new count
+        /// (AwakeUpgradeData). Nothing in the server or the player calls it: a test does, as the
+        /// fragments would have been earned in battle.
         /// </summary>
         public void GrantFragments(WBAvatarData role, int kind, int amount)
         {
@@ -101,6 +102,12 @@ namespace GameServerStandIn
             int owned;
             awake.Fragments.TryGetValue(kind, out owned);
             awake.Fragments[kind] = owned + amount;
+            GameServer.Client client = _server.FindClient(role);
+            if (client != null)
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeUpgradeData, new long[] { awake.Fragments[kind] },
+                    AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict[kind]);
+            }
         }
 
         /// <summary>

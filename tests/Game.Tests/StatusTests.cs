@@ -93,6 +93,8 @@ namespace Game.Tests
             PlayerInfo player = EnterTown("awaker");
             WBAvatarData role = Server.FindAccount("awaker").PlayingRole;
             Server.Status.GrantFragments(role, (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1, 7);
+            FrameLoop.RunFrames(15);
+            _awakeAnswers.Clear();
 
             // Vertex 2 of group 1 follows vertex 1, which is not open yet: no answer.
             player.SendRPCAwakeUpdate(1, 2);
@@ -179,6 +181,43 @@ namespace Game.Tests
             left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
             left.OnCheckBoxClickYes();
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+        }
+
+        [Fact]
+        public void AwakePageOpensAVertexOnceItsFragmentsAreThere()
+        {
+            TownSession.EnterTown("awakener");
+            WBAvatarData role = Server.FindAccount("awakener").PlayingRole;
+            int fragment1 = (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1;
+            Server.Status.GrantFragments(role, fragment1, 4);
+            FrameLoop.RunFrames(15);
+
+            // The main page's awake button loads the page (UIObjMainPageButtons.OnAwakePagePressed);
+            // its vertex list opens the info of the first vertex.
+            GameObject page = null;
+            GameObject uiRoot = GameObject.Find("UI Root");
+            uiRoot.GetComponent<MonoBehaviour>().StartCoroutine(UIPrefabManager.Instance.InstancePrefabAsync(uiRoot,
+                (loaded, args) => page = loaded, GamePrefabs.AwakePage, "UI Root", true));
+            Assert.True(FrameLoop.RunUntil(() => page != null, 300));
+            UIAwakeInfo info = page.GetComponent<UIAwakeController>().AwakeInfo;
+            info.TurnOn(1, () => { });
+            Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
+            info.OnAwakeButtonClicked();
+            Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            Server.Status.GrantFragments(role, fragment1, 1);
+            FrameLoop.RunFrames(15);
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnAwakeIconClicked(1, 1);
+            Assert.True(info.AwakeButton.gameObject.activeSelf);
+            info.OnAwakeButtonClicked();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
+                && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(60);
+            Assert.True(BasePlayerInfoMediator<MainUIMediator>.Instance.AwakeOpenVertexDict.ContainsKey("11"));
+            Assert.Equal("0", info.AwakePieces[0].OwnQuantity.text);
+            Assert.False(info.AwakeButton.gameObject.activeSelf);
         }
 
         [Fact]
