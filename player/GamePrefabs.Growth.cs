@@ -150,6 +150,23 @@ namespace Player
         }
 
         /// <summary>
+        /// The status panel of the main UI's PlayerInfoPage group (J09): one ability row (name and
+        /// value) for each attribute it shows.
+        /// </summary>
+        public static UIObject StatusPanel(GameObject mainUI)
+        {
+            UIObjAbliltyInfo status = Page<UIObjAbliltyInfo>(mainUI, "AbilityInfo");
+            foreach (FieldInfo field in typeof(UIObjAbliltyInfo).GetFields())
+            {
+                if (field.FieldType == typeof(AbilityDisplayer))
+                {
+                    field.SetValue(status, Wired<AbilityDisplayer>(status.gameObject, field.Name));
+                }
+            }
+            return status;
+        }
+
+        /// <summary>
         /// The skill-info group of the main UI (the skill page's tab opens it, a skill list's cell
         /// fills it): the skill's text, the learn button and the learn pages it opens: the
         /// confirm page (what the skill needs), the check page (whose OK sends the learn call) and

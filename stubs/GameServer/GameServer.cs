@@ -415,6 +415,7 @@ namespace GameServerStandIn
             client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
             client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, Inventory.BaggageNum);
+            Status.SendCombatInfo(client);
         }
 
         private void OnEntityRPC(Client client, Dictionary<byte, object> parameters)

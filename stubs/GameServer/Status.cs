@@ -7,7 +7,9 @@
 // position, and the answer is the role's sub-avatar slots; an avatar item is worn at (or taken off)
 // its own position, answered with the slot now worn there; an exmemory piece goes up a level for
 // the memory fragments its row asks (ExmemoryGroupData of the role's class, the row of the overall
-// level), and the overall level follows once every piece of that row is up.
+// level), and the overall level follows once every piece of that row is up; the role's combat
+// attributes (its class's row at its level plus its worn equips' own attributes) go to its actor at
+// entry and after each equip change.
 using System;
 using System.Collections.Generic;
 using OBDATEC;
@@ -68,6 +70,12 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SerialNumber] = status.OnSerialNumber;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.AwakeCmd] = status.OnAwakeCmd;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.Exmemory] = status.OnExmemory;
+            Action<GameServer.Client, object[]> equip = server.PlayerRPCs[PlayerInfoRPC.EquipOperation];
+            server.PlayerRPCs[PlayerInfoRPC.EquipOperation] = (client, args) =>
+            {
+                equip(client, args);
+                status.SendCombatInfo(client);
+            };
             return status;
         }
 
@@ -430,6 +438,47 @@ namespace GameServerStandIn
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { exmemory.Fragments }, "Fragment");
             client.SendPlayerRPC(PlayerInfoRPC.ExmemoryLevelUpdate, LitJson.JsonMapper.ToJson(exmemory.Levels));
+        }
+    
+        /// <summary>
+        /// The role's combat attributes: its class's row of the character table at its level, plus
+        /// the own attributes of each equip it wears.
+        /// </summary>
+        public Dictionary<string, int> CombatOf(GameServer.Client client)
+        {
+            Dictionary<string, int> attrs = new Dictionary<string, int>();
+            Dictionary<int, CharAttrMainData> byLevel;
+            CharAttrMainData row;
+            if (CharAttrMainData.DataDict.TryGetValue(client.Role.Career, out byLevel) && byLevel.TryGetValue(client.Role.LV, out row))
+            {
+                foreach (KeyValuePair<string, int> attr in row.CombatAttrData)
+                {
+                    attrs[attr.Key] = attr.Value;
+                }
+            }
+            Inventory.Bag bag = _server.Items.BagOf(client);
+            foreach (int itemPos in bag.Worn.Values)
+            {
+                foreach (KeyValuePair<string, int> attr in EquipData.Data[bag.Items[itemPos].ItemID].CombatAttrData)
+                {
+                    int value;
+                    attrs.TryGetValue(attr.Key, out value);
+                    attrs[attr.Key] = value + attr.Value;
+                }
+            }
+            return attrs;
+        }
+
+        /// <summary>
+        /// Sends the role's combat attributes to its actor (ActorInfoRPC UpdateCombatInfo, a JSON
+        /// object of attribute to value); the entry (LoadMapDone) and each equip change call it.
+        /// </summary>
+        public void SendCombatInfo(GameServer.Client client)
+        {
+            if (client.Role != null && client.ActorEntityID != 0)
+            {
+                client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo, LitJson.JsonMapper.ToJson(CombatOf(client)));
+            }
         }
     }
 }

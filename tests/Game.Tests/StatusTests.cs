@@ -116,7 +116,8 @@ namespace Game.Tests
 
         /// <summary>
         /// The main UI's page groups as the town's main UI holds them, with its camera: the skill
-        /// page's tab bar (PlayerInfoPage, where it starts), the skill-info and exmemory groups.
+        /// page's tab bar with the status panel (PlayerInfoPage, where it starts), the skill-info
+        /// and exmemory groups.
         /// </summary>
         internal static UIGroupManager MainPages()
         {
@@ -136,7 +137,7 @@ namespace Game.Tests
             tabs.AddComponent<TweenAlpha>();
             UIGroup tabGroup = root.AddComponent<UIGroup>();
             tabGroup.GroupName = "PlayerInfoPage";
-            tabGroup.UIObjects = new UIObject[] { tabs.AddComponent<UIObjSkillPageButtons>() };
+            tabGroup.UIObjects = new UIObject[] { tabs.AddComponent<UIObjSkillPageButtons>(), GamePrefabs.StatusPanel(root) };
             tabGroup.NeedTweenerForwardCallbackObjects = tabGroup.NeedTweenerReverseCallbackObjects = new UIObject[0];
             GamePrefabs.AddExmemoryGroup(root);
             GamePrefabs.AddSkillInfoGroup(root);
@@ -181,6 +182,32 @@ namespace Game.Tests
             left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
             left.OnCheckBoxClickYes();
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+        }
+
+        [Fact]
+        public void StatusPageShowsTheClassAttributesAndWhatAWornEquipAdds()
+        {
+            PlayerInfo player = TownSession.EnterTown("stats");
+            player.SendRPCSendGMCommand("additem 20010001");
+            FrameLoop.RunFrames(15);
+            UIGroupManager pages = MainPages();
+            UIObjAbliltyInfo status = pages.GetComponentInChildren<UIObjAbliltyInfo>();
+            // Class 1 at level 1 (the character table).
+            Assert.Equal("10", status.LightAtk.ValueLabel.text);
+            Assert.Equal("5", status.LightDef.ValueLabel.text);
+
+            // The ring worn as the equip page sends it (ATK_LIGHT 20, DEF_LIGHT 5), then the tab
+            // shown again.
+            Equip ring = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0) as Equip;
+            BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(EquipOperation.On, ring);
+            FrameLoop.RunFrames(15);
+            UIObjSkillPageButtons tabs = pages.GetComponentInChildren<UIObjSkillPageButtons>();
+            tabs.OnSkillInfoBtnClicked();
+            FrameLoop.RunFrames(30);
+            tabs.OnPlayerAttrBtnClicked();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("30", status.LightAtk.ValueLabel.text);
+            Assert.Equal("10", status.LightDef.ValueLabel.text);
         }
 
         [Fact]
