@@ -23,6 +23,7 @@ namespace Player
         public const string SmithMenu = "ResourcesAB/CommonUINew/SmithMenu";
         public const string AccessoryInfo = "ResourcesAB/CommonUINew/ItemInfo_accessory";
         public const string AwakePage = "ResourcesAB/CommonUINew/AwakePage";
+        public const string SubAvatarCompare = "ResourcesAB/CommonUINew/SubAvatarCompareController";
 
         private static void RegisterGrowth()
         {
@@ -92,6 +93,18 @@ namespace Player
                     info.AwakePieces[i] = Wired<UIAwakePieceCell>(info.gameObject, "Piece" + i);
                 }
                 awake.AwakeInfo = info;
+            });
+
+            // The sub-avatar compare screen (J09): the worn, the chosen and the single item pages.
+            Resources.AddPrefab(SubAvatarCompare, root =>
+            {
+                SubAvatarCompareController compare = root.AddComponent<SubAvatarCompareController>();
+                Wire(compare);
+                foreach (string page in new[] { "_currentEquipPage", "_selectPage", "_singlePage" })
+                {
+                    typeof(SubAvatarCompareController).GetField(page, BindingFlags.NonPublic | BindingFlags.Instance)
+                        .SetValue(compare, Wired<SubAvatarItemInfo>(root, page));
+                }
             });
 
             Resources.AddPrefab(MaxUpUI, root =>
@@ -236,13 +249,18 @@ namespace Player
         }
 
         /// <summary>
-        /// Gives each widget, object and widget array the component names and leaves empty a child
-        /// of that name holding it (arrays ten children), as the prefab's inspector links them.
+        /// Gives each widget, object and widget array the component names (public or serialized)
+        /// and leaves empty a child of that name holding it (arrays ten children), as the prefab's
+        /// inspector links them.
         /// </summary>
         public static void Wire(Component page)
         {
-            foreach (FieldInfo field in page.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            foreach (FieldInfo field in page.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             {
+                if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))
+                {
+                    continue;
+                }
                 Type type = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
                 if (type != typeof(GameObject) && !typeof(UIRect).IsAssignableFrom(type) && type != typeof(UIButton)
                     && type != typeof(UIToggle) && type != typeof(UIGrid) && type != typeof(UIInput))

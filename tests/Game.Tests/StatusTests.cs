@@ -248,6 +248,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SubAvatarCompareScreenSetsThePieceIntoTheChosenSlot()
+        {
+            PlayerInfo player = TownSession.EnterTown("costumer");
+            player.SendRPCSendGMCommand("additem 60400001");
+            FrameLoop.RunFrames(15);
+
+            // The sub-avatar list's slot (SubAvatarCell): the first head slot, empty; then the
+            // piece chosen in the costume list opens the compare screen.
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+            hub.SelectedSlotSubAvatarItemPos = new SubAvatarMediator.SubAvatarCellData();
+            hub.SelectedSlotSubAvatarItemPos.EquipPos = "SubAvatarHead";
+            hub.SelectedSlotSubAvatarItemPos.SubPos = "SubAvatar0";
+            hub.SelectedSlotSubAvatarItemPos.ItemPos = -1;
+            SubAvatarCompareController.Instance.Init(0);
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SubAvatarCompareController(Clone)") != null, 300));
+            SubAvatarCompareController compare = SubAvatarCompareController.Instance;
+
+            compare.OnClickEquipButton();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, player.NewSubAvaterData["SubAvatarHead"]["SubAvatar0"].ItemPos);
+            // The screen follows the answer: the slot now holds the piece, so its button takes it off.
+            Assert.Equal(0, hub.SelectedSlotSubAvatarItemPos.ItemPos);
+        }
+
+        [Fact]
         public void SubAvatarIsSetInAnOpenSlotForItsPosition()
         {
             PlayerInfo player = EnterTown("dresser");

@@ -23,7 +23,7 @@ namespace OBDATEC.ClientPlugin
 {
     /// <summary>
     /// Shows the server's system message in the one-button dialog; keeps the sub-avatar slots the
-    /// costume pages read.
+    /// costume pages read and tells the hub they changed (OnSubAvatarUpdate).
     /// </summary>
     public partial class PlayerInfo
     {
@@ -48,6 +48,7 @@ namespace OBDATEC.ClientPlugin
                 }
                 NewSubAvaterData[pos.Key] = slots;
             }
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnSubAvatarUpdate();
         }
     }
 }
