@@ -183,7 +183,7 @@ namespace Player
         /// The skill-info group of the main UI (the skill page's tab opens it, a skill list's cell
         /// fills it): the skill's text, the learn button and the learn pages it opens: the
         /// confirm page (what the skill needs), the check page (whose OK sends the learn call) and
-        /// the fail page.
+        /// the fail page; and the skill slot groups.
         /// </summary>
         public static void AddSkillInfoGroup(GameObject mainUI)
         {
@@ -220,6 +220,12 @@ namespace Player
             check.CheckCancelBtnController.LearnPages = pages;
             fail.FailBtnController.LearnPages = pages;
             Group(mainUI, "SkillInfoPage", info);
+
+            // The slot pages: the nine slots (SkillSlotPage1), then the skill chosen for the
+            // selected slot (SkillSlotPage2).
+            info.Deploy = Page<UIObjDeploy>(mainUI, "Deploy");
+            Group(mainUI, "SkillSlotPage1", info.Deploy);
+            Group(mainUI, "SkillSlotPage2", info);
         }
 
         /// <summary>

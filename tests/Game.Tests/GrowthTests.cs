@@ -335,6 +335,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SlotPageSetsALearnedSkillIntoTheChosenSlot()
+        {
+            PlayerInfo player = TownSession.EnterTown("deployer");
+            player.SendRPCLearnSkill(Slash);
+            FrameLoop.RunFrames(15);
+            UIGroupManager pages = StatusTests.MainPages();
+            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnSkillSlotBtnClicked();
+            FrameLoop.RunFrames(30);
+            UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>(true);
+
+            // The third slot, then the skill list's cell, then the equip button.
+            info.Deploy.OnClickbtn2();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("SkillSlotPage2", pages.NowGroup);
+            info.RefreshSkillLearnInfo(Slash);
+            info.EquipSkill();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("SkillSlotPage1", pages.NowGroup);
+            Assert.Equal(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetSkillBySlot(2));
+            Assert.Equal("N" + Slash, info.Deploy.SkillName[2].text);
+        }
+
+        [Fact]
         public void ServerRefusesASkillThePlayerCannotLearnYet()
         {
             PlayerInfo player = EnterTown("novice");
