@@ -70,7 +70,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Gives the player num of the item: a stackable item joins its stack, an equip takes a
-        /// free slot each. The slot is sent with ItemAdd. False when the ID is in no item table or
+        /// free slot each (with its table's initial enchant, if any). The slot is sent with ItemAdd. False when the ID is in no item table or
         /// the backpack is full.
         /// </summary>
         public bool AddItem(GameServer.Client client, int itemID, int num)
@@ -105,6 +105,10 @@ namespace GameServerStandIn
                         return false;
                     }
                     bag.Items[pos] = new ServerItem { ItemID = itemID, Type = type, Stack = count == 1 ? num : 1, GetTime = DateTime.Now.ToBinary() };
+                    if (type == ItemType.Equip && EquipData.Data[itemID].EnchantInitID != 0)
+                    {
+                        bag.Items[pos].Enchants.Add(new[] { EquipData.Data[itemID].EnchantInitID, EquipData.Data[itemID].EnchantInitLV });
+                    }
                 }
                 SendItem(client, bag, pos);
             }

@@ -358,6 +358,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EnchantDrawnForAFullEquipReplacesTheSlotThePlayerPicks()
+        {
+            // This ring comes with enchant 2 in its only slot; its group draws enchant 1.
+            const int initRing = 20010003;
+            PlayerInfo player = EnterTown("picker");
+            GiveItems(player, initRing.ToString(), Stone.ToString());
+            GiveMoney("picker", 100);
+            UIGroupManager smith = OpenSmith();
+            smith.GetComponentInChildren<UIObjEnchenTop>().ClickEnchantNew();
+            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
+            EnchantRoot enchant = EnchantRoot.Instance;
+            BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem = ClientItem(0);
+            enchant.SetUpConfrim(ClientItem(0));
+            Assert.Equal("1/1", enchant.Confrim.TotalEnchantLabel.text);
+
+            enchant.Confrim.OnClickEnchantButtom();
+            Confirm();
+            // The change page opens with the new enchant; the player picks the slot and accepts.
+            Assert.True(FrameLoop.RunUntil(() => enchant.Change.gameObject.activeSelf && enchant.IsEnchantEnd, 600));
+            Assert.Equal(2, ClientItem(0).EnchantOnEquipData[0].EnchantID);
+            enchant.Change.OnSelectEnchantSlot(0, 2);
+            enchant.Change.OnAcceptChange();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 300));
+            Assert.Equal("The ability became N1.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
+            Assert.Single(ClientItem(0).EnchantOnEquipData);
+        }
+
+        [Fact]
         public void ServerRefusesASkillThePlayerCannotLearnYet()
         {
             PlayerInfo player = EnterTown("novice");
