@@ -292,9 +292,10 @@ namespace Game.Tests
             GiveItems(player, Stone.ToString());
             make.OnConfirmButtonClicked();
             Confirm();
-            AccessoryItemInfo made = null;
-            Assert.True(FrameLoop.RunUntil(() => (made = UnityEngine.Object.FindObjectOfType<AccessoryItemInfo>()) != null
-                && made.ItemName.text == ItemDataUtility.GetItemName(Ring), 600));
+            // The work animation, then the made item's detail panel.
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/ItemInfo_accessory(Clone)") != null, 600));
+            AccessoryItemInfo made = GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>();
+            Assert.Equal(ItemDataUtility.GetItemName(Ring), made.ItemName.text);
             Assert.Equal(Ring, ClientItem(0).ItemID);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
             Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
@@ -385,6 +386,65 @@ namespace Game.Tests
             Assert.Equal("The ability became N1.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
             Assert.Single(ClientItem(0).EnchantOnEquipData);
+        }
+
+        [Fact]
+        public void MaxUpStopsAtTheEquipsRecastLimit()
+        {
+            PlayerInfo player = EnterTown("capper");
+            GiveItems(player, Ring + " 4");
+            GiveMoney("capper", 300);
+            ContainerMediator container = BasePlayerInfoMediator<ContainerMediator>.Instance;
+            // Two max-ups as the max-up page sends them: the ring's table allows two recasts.
+            container.SendRecastingEquip(new long[] { 0, 1 });
+            FrameLoop.RunFrames(15);
+            container.SendRecastingEquip(new long[] { 0, 2 });
+            FrameLoop.RunFrames(15);
+            Assert.Equal(2, ClientItem(0).ReforgeNum);
+
+            // The page refuses a third; the server too, and keeps the copy and the money.
+            UIGroupManager smith = OpenSmith();
+            smith.GetComponentInChildren<UIObjEnhaneTop>().ClickRecastNew();
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
+            MaxUpRoot maxUp = UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
+            maxUp.SetUpMaxUpConfrim(ClientItem(0));
+            BasePlayerInfoMediator<MainUIMediator>.Instance.MaterialItemList.Add(ClientItem(3));
+            maxUp.SourceConfrim.OnMaxUpClick();
+            Assert.Equal("The equip cannot be raised any further.", UIWarningInfo.Instance.DialogueLabel.text);
+            container.SendRecastingEquip(new long[] { 0, 3 });
+            FrameLoop.RunFrames(15);
+            Assert.Equal("Recast done: the equip has reached its recast limit.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.NotNull(ClientItem(3));
+            Assert.Equal(100, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
+        }
+
+        [Fact]
+        public void EvolutionNeedsTheSourcesLevelAndReplacesTheSource()
+        {
+            PlayerInfo player = EnterTown("evolver");
+            GiveItems(player, Ring.ToString(), Stone + " 3");
+            GiveMoney("evolver", 300);
+            UIGroupManager smith = OpenSmith();
+            smith.Change("ManufactureMenu");
+            FrameLoop.RunFrames(30);
+            UIManufactureInfoController make = smith.GetComponentInChildren<UIManufactureInfoController>();
+
+            // The evolve list's cell: the ring, at level 0 of the recipe's 1.
+            make.Init((int)ManufactureMethod.Evolution, Ring, ClientItem(0), smith);
+            Assert.Equal("Lv.0/1", make.ItemEnhanceLevel.text);
+            make.OnConfirmButtonClicked();
+            Assert.Equal("The equip's level is too low.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            // Two stones' experience (100) raise it to level 1, as the enhance page sends them.
+            BasePlayerInfoMediator<ContainerMediator>.Instance.SendStrengEquip(0, new[] { 1, 2 });
+            FrameLoop.RunFrames(15);
+            make.Init((int)ManufactureMethod.Evolution, Ring, ClientItem(0), smith);
+            make.OnConfirmButtonClicked();
+            Confirm();
+            Assert.Equal(20010002, ClientItem(0).ItemID);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
+            Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
         }
 
         [Fact]
