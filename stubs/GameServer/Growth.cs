@@ -210,10 +210,11 @@ namespace GameServerStandIn
 
         /// <summary>
         /// (equip slot, second): when the second names a slot holding another, unworn copy of the
-        /// equip, a max-up: the copy is used up and the equip's recast count goes up by one. Else a
-        /// recast with that many chance stones (at most the recast row's ProbItemNumAllowed): the
-        /// row's ItemNum of its ItemID are used up and the count goes up with the chance Rate/100 %
-        /// plus one point a stone. Both cost the quality's Recast_Money and stop at the equip
+        /// equip, a max-up (MaxUpSourceConfrim): the copy is used up and the equip's recast count
+        /// goes up by one. Else a recast: the row's ItemNum of its ItemID are used up and the count
+        /// goes up with the chance Rate/100 %; when the second names a slot holding that item (the
+        /// material UIObjStrengBottom sends) that is all, else it is the number of chance stones
+        /// (UIObjRecastingBottom, at most the row's ProbItemNumAllowed), one point each. Both cost the quality's Recast_Money and stop at the equip
         /// table's ReforgeNum. The answer is the changed items (the equip last for a recast, the
         /// copy's removal last for a max-up: the max-up page waits for a removal).
         /// </summary>
@@ -254,14 +255,16 @@ namespace GameServerStandIn
                 Inventory.Take(client, bag, (int)args[1], 1);
                 return;
             }
-            if (args[1] < 0 || args[1] > row.ProbItemNumAllowed || CountOf(bag, row.ItemID) < row.ItemNum)
+            Inventory.ServerItem material;
+            long stones = bag.Items.TryGetValue((int)args[1], out material) && material.ItemID == row.ItemID ? 0 : args[1];
+            if (stones < 0 || stones > row.ProbItemNumAllowed || CountOf(bag, row.ItemID) < row.ItemNum)
             {
                 Refuse(client, SystemMessageType.MeterialNotenough, "recast");
                 return;
             }
             TakeMoney(client, money);
             TakeByID(client, bag, row.ItemID, row.ItemNum);
-            if (_random.Next(10000) < row.Rate + args[1] * 100)
+            if (_random.Next(10000) < row.Rate + stones * 100)
             {
                 equip.ReforgeNum++;
             }
