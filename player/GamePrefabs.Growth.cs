@@ -66,7 +66,14 @@ namespace Player
                 }
                 Group(root, "EnhaneMenu", enhance, enchant);
                 Group(root, "Empty");
-                foreach (string page in new[] { "RecastSelectItem", "RecastingMenu", "RecastSelectMaterial" })
+                UIObjStrengM strengMain = Page<UIObjStrengM>(root, "StrengMain");
+                strengMain.StrengBottomSC = bottom;
+                strengMain.LevelUpMoneyDisplayer = Wired<ItemLevelUpMoneyInfo>(strengMain.gameObject, "Money");
+                UIOStrengCount count = Page<UIOStrengCount>(root, "StrengCount");
+                count.StrengBottomSC = bottom;
+                Group(root, "StrengMain", enhance, bottom, strengMain);
+                Group(root, "SelectMaterialCount", enhance, bottom, count);
+                foreach (string page in new[] { "StrengSelectItem", "SelectMaterial", "StrengSuccess", "RecastSelectItem", "RecastingMenu", "RecastSelectMaterial" })
                 {
                     Group(root, page, enhance, bottom);
                 }

@@ -6,8 +6,8 @@
 // table's need, up to the cap the client's ContainerMediator.CanEquipLevelUp also checks. The answer
 // is the changed items (ItemAdd/ItemRemove), the money (PropMiscUpdate) and EnhanceEquipResult
 // (1 done, 0 refused).
-// Recast and max-up (MiscCmd Reforge: the equip's slot, then the chance stones added or, for a
-// max-up, the slot of a second copy of the equip), enchant (MiscCmd Enchant: the equip's slot),
+// Recast and max-up (MiscCmd Reforge: the equip's slot, then the slot of the stone or of a second
+// copy of the equip, or the chance stones added), enchant (MiscCmd Enchant: the equip's slot),
 // the choice after an enchant drawn for a full equip (MiscCmd EnchantPick: the enchant slot to
 // replace, 10 none) and manufacture (MiscCmd Manufacture: the recipe, then the source equip's slot
 // or -1) take their money and materials from the tables the pages show them from and answer with the

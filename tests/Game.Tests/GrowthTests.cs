@@ -168,6 +168,47 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EnhanceFromTheSmithMenuPricesTheMaterialsAndRaisesTheLevel()
+        {
+            PlayerInfo player = EnterTown("enhancer");
+            GiveItems(player, Ring.ToString(), Stone + " 2");
+            UIGroupManager smith = OpenSmith();
+            UIObjEnhaneTop top = smith.GetComponentInChildren<UIObjEnhaneTop>();
+            UIObjStrengBottom bottom = top.StrengBottomSC;
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+
+            // The ring, then two stones: the material list hands a stack to the count page.
+            top.ClickStreng();
+            FrameLoop.RunFrames(30);
+            hub.SelectItem = ClientItem(0);
+            bottom.OnClickNextPage();
+            bottom.OnClickSelectMaterial();
+            FrameLoop.RunFrames(30);
+            hub.MaterialItemList.Add(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
+            bottom.OnSelectCount();
+            FrameLoop.RunFrames(30);
+            UIOStrengCount count = smith.GetComponentInChildren<UIOStrengCount>();
+            count.OnClickInc();
+            count.OnClickOK();
+            bottom.OnClickNextPage();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("StrengMain", smith.NowGroup);
+            Assert.Equal(100, hub.StrengNeedMoney);
+
+            bottom.OnClickNextPage();
+            Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveMoney("enhancer", 100);
+            bottom.OnClickNextPage();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => smith.NowGroup == "StrengSuccess", 600));
+            Assert.Equal(1, ClientItem(0).EnhanceLevel);
+            Assert.Equal(0, hub.Money);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
+        }
+
+        [Fact]
         public void RecastFromTheSmithMenuUsesTheStoneAndRaisesTheRecastCount()
         {
             PlayerInfo player = EnterTown("recaster");
