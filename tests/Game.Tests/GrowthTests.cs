@@ -15,9 +15,10 @@ using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 namespace Game.Tests
 {
     /// <summary>
-    /// Skills and equipment growth from the town: the learn call the player sends as
-    /// SkillMediator.SendLearnSkill does and the enhance call ContainerMediator.SendStrengEquip
-    /// sends, answered by the game-server stand-in from the tables, and the learned state the skill
+    /// Skills and equipment growth from the town: the smith's menu (enhance, recast, max-up,
+    /// enchant, manufacture) and the skill page's learn and slot pages, driven through their own
+    /// buttons and answered by the game-server stand-in from the tables; the rules under them (the
+    /// recast limit, evolution's level, the server's refusals) and the learned state the skill
     /// pages read (SkillLearnInfo).
     /// </summary>
     [Collection("Tables")]

@@ -13,8 +13,9 @@ using Zenlebex.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// The options menu from the town: the GM report and the serial code as OptionGMReport and
-    /// OptionSerial send them, answered by the game-server stand-in; the news page's web view.
+    /// The status, exmemory, awake and costume pages from the town's main UI, and the options menu:
+    /// the GM report and the serial code as OptionGMReport and OptionSerial send them, answered by
+    /// the game-server stand-in; the news page's web view.
     /// </summary>
     [Collection("Tables")]
     public class StatusTests : TownSession
