@@ -70,8 +70,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Gives the player num of the item: a stackable item joins its stack, an equip takes a
-        /// free slot each (with its table's initial enchant, if any). The slot is sent with ItemAdd. False when the ID is in no item table or
-        /// the backpack is full.
+        /// free slot each (with its table's initial enchant, if any). The slot is sent with ItemAdd.
+        /// False when the ID is in no item table or the backpack is full.
         /// </summary>
         public bool AddItem(GameServer.Client client, int itemID, int num)
         {
