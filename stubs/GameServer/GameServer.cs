@@ -432,6 +432,8 @@ namespace GameServerStandIn
             PlayerAssured(client);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
             Town.ShowPlayersAround(this, client);
+            client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, Inventory.BaggageNum);
+            Status.SendCombatInfo(client);
         }
 
         private void OnEntityRPC(Client client, Dictionary<byte, object> parameters)
