@@ -59,12 +59,12 @@ namespace Player
                     group.NeedTweenerReverseCallbackObjects = new UIObject[0];
                 }
                 GameObject page = Child(root, "MainPage");
-                UIObjMainPageTopInfo top = Page<UIObjMainPageTopInfo>(page, "TopInfo");
+                UIObjMainPageTopInfo top = Piece<UIObjMainPageTopInfo>(page, "TopInfo");
                 top.NameLabel = Child(top.gameObject, "Name").AddComponent<UILabel>();
                 top.ClassLabel = Child(top.gameObject, "Class").AddComponent<UILabel>();
                 top.LevelLabel = Child(top.gameObject, "Level").AddComponent<UILabel>();
                 top.CareerSprite = Child(top.gameObject, "Career").AddComponent<UISprite>();
-                UIObjMainPageButtons buttons = Page<UIObjMainPageButtons>(page, "Buttons");
+                UIObjMainPageButtons buttons = Piece<UIObjMainPageButtons>(page, "Buttons");
                 buttons.ObjMainPageTopInfo = top;
                 root.GetComponent<UIGroup>().UIObjects = new UIObject[] { top, buttons };
             });
@@ -86,7 +86,7 @@ namespace Player
         }
 
         /// <summary>A piece of a page: a UIObject that fades in and out.</summary>
-        private static T Page<T>(GameObject parent, string name) where T : UIObject
+        private static T Piece<T>(GameObject parent, string name) where T : UIObject
         {
             GameObject go = Child(parent, name);
             go.AddComponent<TweenAlpha>();

@@ -39,11 +39,15 @@ namespace Player
         {
             GameObject world = Root("Main Camera");
             world.tag = "MainCamera";
-            world.AddComponent<Camera>();
+            int uiLayer = LayerMask.NameToLayer("UI");
+            world.AddComponent<Camera>().cullingMask = ~(1 << uiLayer);
 
             GameObject uiRoot = Root("UI Root");
+            uiRoot.layer = uiLayer;
             uiRoot.AddComponent<UIRoot>();
-            Child(uiRoot, "Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
+            Camera uiCamera = Child(uiRoot, "Camera").AddComponent<Camera>();
+            uiCamera.cullingMask = 1 << uiLayer;
+            uiCamera.gameObject.AddComponent<UICamera>();
 
             uiRoot.AddComponent<KeybroadController>();
             GameObject weapon = Child(uiRoot, "BtnWeapon");

@@ -150,6 +150,7 @@ namespace Player
         private static GameObject Child(GameObject parent, string name)
         {
             GameObject go = new GameObject(name);
+            go.layer = parent.layer;
             go.transform.SetParent(parent.transform, false);
             return go;
         }

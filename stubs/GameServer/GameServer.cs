@@ -432,7 +432,6 @@ namespace GameServerStandIn
             PlayerAssured(client);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
             Town.ShowPlayersAround(this, client);
-            client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, Inventory.BaggageNum);
             Status.SendCombatInfo(client);
         }
 

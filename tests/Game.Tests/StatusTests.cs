@@ -124,6 +124,7 @@ namespace Game.Tests
         {
             GameObject root = new GameObject("MainPages");
             root.transform.SetParent(GameObject.Find("UI Root").transform, false);
+            root.layer = root.transform.parent.gameObject.layer;
             if (NGUITools.FindCameraForLayer(root.layer) == null)
             {
                 GameObject camera = new GameObject("Camera");

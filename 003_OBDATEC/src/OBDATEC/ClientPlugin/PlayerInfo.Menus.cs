@@ -1,24 +1,9 @@
-using Zenlebex.Framework.SyncEntityFramework;
-
-namespace OBDATEC.Protocol.EntityBase
-{
-    /// <summary>
-    /// The server's call with the backpack's size (BaggageNum: the number of slots).
-    /// </summary>
-    public abstract partial class PlayerInfoBase<TPeer, TView>
-    {
-        [EntityRPC(ID = (byte)PlayerInfoRPC.BaggageNum)]
-        public abstract void RPC_FromServer_BaggageNum(int num);
-    }
-}
-
 namespace OBDATEC.ClientPlugin
 {
     using OBDATEC.Protocol.EntityBase;
 
     /// <summary>
-    /// What the player starts with for the menus: the GM level (the GM button shows for a GM) and
-    /// the backpack's size (the shops check the free slots against it).
+    /// What the player starts with for the menus: the GM level (the GM button shows for a GM).
     /// </summary>
     public partial class PlayerInfo
     {
@@ -29,11 +14,6 @@ namespace OBDATEC.ClientPlugin
         private void SetMenuHandlers()
         {
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.PlayerGetGmLevel, (args, data) => AvatarHelper.Instance.GmLevel = args != null && args.Length > 0 && args[0] > 0);
-        }
-
-        public override void RPC_FromServer_BaggageNum(int num)
-        {
-            BasePlayerInfoMediator<ContainerMediator>.Instance.BaggageNum = num;
         }
     }
 }
