@@ -13,6 +13,7 @@ namespace Player
 
         public static void Register()
         {
+            RegisterSocial();
             // The one-button dialog: the text under "Info", the button caption under
             // "DecisionButton/Label" (UIWarningInfo finds both by name).
             Resources.AddPrefab(WarningInfo, root =>

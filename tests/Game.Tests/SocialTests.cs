@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ExitGames.Client.Photon;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
@@ -9,6 +10,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
+using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 
 namespace Game.Tests
 {
@@ -139,6 +141,186 @@ namespace Game.Tests
             player.SendRPCGuildLeave();
             FrameLoop.RunFrames(15);
             Assert.Empty(global::Protocol.GuildData.Decode(guildData).MemberDict);
+        }
+    }
+
+    /// <summary>
+    /// Another player's client in the same town, speaking the protocol raw as a game client does:
+    /// it logs in, makes its role, enters the town and calls on its player.
+    /// </summary>
+    internal class OtherClient : IPhotonPeerListener
+    {
+        private readonly PhotonPeer _peer;
+        private string _ticket;
+        public int PlayerEntityID;
+
+        public OtherClient(string name)
+        {
+            _peer = new PhotonPeer(this, ConnectionProtocol.Tcp);
+            _peer.Connect(ConfigManager.ServerIP + ":" + ConfigManager.Port, ConfigManager.AppName);
+            Pump();
+            Dictionary<string, object> account = new Dictionary<string, object>();
+            account["account"] = name;
+            RequestLogin login = new RequestLogin((byte)OpCode.Login);
+            login.AccountInfo = NormalDictCodec.Encode(account);
+            login.Password = "pw";
+            Send(login);
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(new WBAvatarData { Name = name, Gender = 1, Career = 1, Weapon = 60090001 }).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            RequestGameLogin gameLogin = new RequestGameLogin((byte)OpCode.GameLogin);
+            gameLogin.Ticket = _ticket;
+            Send(gameLogin);
+            _peer.OpCustom((byte)OpCode.LoadMapDone, null, true);
+            Pump();
+            Assert.NotEqual(0, PlayerEntityID);
+        }
+
+        private void Send(Zenlebex.Framework.ProtocolContract.ProtocolContractBase request)
+        {
+            _peer.OpCustom(request.Code, request.Parameters, true);
+            Pump();
+        }
+
+        private void Pump()
+        {
+            _peer.Service();
+            FrameLoop.RunFrames(15);
+            _peer.Service();
+        }
+
+        public void Call(PlayerInfoRPC funcID, params object[] args)
+        {
+            _peer.OpCustom((byte)OpCode.SyncEntityRPC, new Dictionary<byte, object>
+            {
+                { 0, (int)ViewType.Game }, { 1, PlayerEntityID }, { 2, (byte)funcID }, { 3, args },
+            }, true);
+            Pump();
+        }
+
+        public void MiscCmd(PlayerInfoRPC_MiscCmd subCode, long[] args, string jsonData)
+        {
+            Call(PlayerInfoRPC.MiscCmd, (int)subCode, args, jsonData);
+        }
+
+        public void OnEvent(EventData eventData)
+        {
+            if (eventData.Code == (byte)EventCode.LoginTicket)
+            {
+                _ticket = (string)eventData.Parameters[(byte)LoginEventParam.Data];
+            }
+            else if (eventData.Code == (byte)EventCode.SyncEntityRPC && (byte)eventData.Parameters[2] == (byte)PlayerInfoRPC.AssurePlayerEntity)
+            {
+                PlayerEntityID = (int)eventData.Parameters[1];
+            }
+        }
+
+        public void DebugReturn(DebugLevel level, string message)
+        {
+        }
+
+        public void OnOperationResponse(OperationResponse operationResponse)
+        {
+        }
+
+        public void OnStatusChanged(StatusCode statusCode)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A trade between the town's player and another player (J10): the other invites, the
+    /// player says yes in the two-button dialog, the trade page opens and both sides go through
+    /// it to the exchange.
+    /// </summary>
+    [Collection("Tables")]
+    public class TradeTests : TownSession
+    {
+        public TradeTests()
+            : base("trade-test")
+        {
+        }
+
+        private PlayerInfo EnterBoth(out OtherClient seller)
+        {
+            PlayerInfo player = TownSession.EnterTown("buyer", 1);
+            // The item table as the game loads it (QuestUtilityTests points it at a text of its own).
+            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
+            BaseData<int, UsableItemData>.Load();
+            Server.FindRole("buyer").LV = GameServerStandIn.Trade.NeedLevel;
+            seller = new OtherClient("seller");
+            Server.FindRole("seller").LV = GameServerStandIn.Trade.NeedLevel;
+            return player;
+        }
+
+        private static void Answer(bool yes)
+        {
+            Message2ButtonManager dialog = GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>();
+            if (yes)
+            {
+                dialog.OnClickOK();
+            }
+            else
+            {
+                dialog.OnClickCancel();
+            }
+            FrameLoop.RunFrames(15);
+        }
+
+        private static void Click(Component button)
+        {
+            button.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void AnInvitedTradeOpensThePageAndBothConfirmedOffersChangeHands()
+        {
+            OtherClient seller;
+            PlayerInfo player = EnterBoth(out seller);
+            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20100001 3");
+            Server.Shops.Grant(Server.FindRole("seller"), CoinType.GameCoin, 300);
+
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(60);
+            UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+            Assert.Equal("buyer", page.SelfList.PlayerName.text);
+            Assert.Equal("seller", page.TraderList.PlayerName.text);
+
+            // The seller offers two of his three items and 300; the buyer's box is cut to what he has.
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 2 }, "buyer");
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeMoneyUpdate, new long[] { 300 }, "buyer");
+            page.InputMoney.value = "50";
+            EventDelegate.Execute(page.InputMoney.onSubmit);
+            FrameLoop.RunFrames(15);
+            Assert.Equal("0", page.InputMoney.value);
+            Assert.Equal("2", page.TraderList.ItemCells[0].ItemStackNum.text);
+            Assert.Equal("300", page.TraderList.PlayerMoney.text);
+
+            // Confirm opens once both have locked; both confirm.
+            Click(page.SubmitButton);
+            Assert.True(page.SelfList.Lock.activeSelf);
+            Assert.False(page.ConfirmBtnCollider.enabled);
+            seller.Call(PlayerInfoRPC.TradeSubmit, true, "buyer");
+            Assert.True(page.TraderList.Lock.activeSelf);
+            Assert.True(page.ConfirmBtnCollider.enabled);
+            Click(page.ConfirmButton);
+            seller.Call(PlayerInfoRPC.TradeConfirm, "buyer");
+
+            Assert.Equal("300", page.CenterResult.CPLabel.text);
+            Assert.Equal(300, MainUIMediator.Instance.Money);
+            BackpackContainer backpack = ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack");
+            Assert.Equal(2, backpack.GetItem(0).GetItemNum());
+            Assert.Equal(1, Server.Items.BagOf(Server.FindPlaying("seller")).Items[0].Stack);
+            Assert.Equal(0, Server.Shops.PurseOf(Server.FindRole("seller"))[CoinType.GameCoin]);
         }
     }
 

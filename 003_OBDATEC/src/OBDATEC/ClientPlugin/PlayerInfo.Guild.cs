@@ -18,7 +18,8 @@ namespace OBDATEC.ClientPlugin
         public long BillboardPoint;
 
         /// <summary>
-        /// The RP the player has gathered in all (GuildGetSelfRaidPoint).
+        /// The RP the player has gathered in all (GuildGetSelfRaidPoint); his RP of the week
+        /// (GuildAddRaidPoint) is MainUIMediator.RaidPoint, which the reward pages read.
         /// </summary>
         public int CurrentTotalRP;
 
@@ -42,6 +43,7 @@ namespace OBDATEC.ClientPlugin
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.NewBillboardDataGet, (args, data) => MainUIMediator.Instance.OnBillboardListUpdate(data));
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.CurrentRankForBillboardGet, OnCurrentRank);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildGetSelfRaidPoint, (args, data) => CurrentTotalRP = args.Length > 0 ? (int)args[0] : 0);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildAddRaidPoint, (args, data) => MainUIMediator.Instance.RaidPoint = args.Length > 0 ? (int)args[0] : 0);
         }
 
         /// <summary>

@@ -75,6 +75,7 @@ namespace OBDATEC.ClientPlugin
             SetGuildHandlers();
             SetStatusHandlers();
             SetDailyHandlers();
+            SetTradeHandlers();
             SpawnerManager.Instance.CreateMainPlayer(this);
         }
 

@@ -1,0 +1,110 @@
+// The community, class and daily pages' prefabs (J10, J11, J12) as their prefab files would hold
+// them: the objects, their components and the inspector values the pages' code reads.
+using OBDATEC;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        public const string TransactionPage = "ResourcesAB/CommonUINew/TransactionPage";
+
+        private static void RegisterSocial()
+        {
+            // The trade page (UITransactionHelper loads it): both sides' lists, lock and confirm,
+            // the money box, the result panel.
+            Resources.AddPrefab(TransactionPage, root =>
+            {
+                root.AddComponent<UITransactionHelper>();
+                GameObject center = Child(root, "TranCenter");
+                UITranCenterController page = center.AddComponent<UITranCenterController>();
+                page.BackgroundTweenController = Tweens(Child(center, "Background"));
+                page.TweenController = Tweens(Child(center, "TradeList"));
+                GameObject select = Child(center, "Select");
+                page.SelectController = select.AddComponent<UITranSelectController>();
+                page.SelectController.TweenController = Tweens(select);
+                page.SelectController.ClearButton = Child(select, "ClearButton").AddComponent<UIButton>();
+                page.SelectController.NextButton = Child(select, "NextButton").AddComponent<UIButton>();
+                page.SelectController.CurrentSelectItemCount = Child(select, "Count").AddComponent<UILabel>();
+                page.SelectTop = Child(center, "Top").AddComponent<UITranSelectTop>();
+                page.SelectTop.Title = Child(page.SelectTop.gameObject, "Title").AddComponent<UILabel>();
+                page.SelectTop.BackPackStackNum = Child(page.SelectTop.gameObject, "BackPackNum").AddComponent<UILabel>();
+                page.CenterResult = TradeResult(Child(center, "Result"));
+                page.SelfList = TradeList(Child(center, "SelfList"));
+                page.TraderList = TradeList(Child(center, "TraderList"));
+                page.SubmitButton = Child(center, "SubmitButton").AddComponent<UIButton>();
+                page.SubmitLabel = Child(page.SubmitButton.gameObject, "Label").AddComponent<UILabel>();
+                GameObject confirm = Child(center, "ConfirmButton");
+                page.ConfirmButton = confirm.AddComponent<UIButton>();
+                page.ConfirmWidget = confirm.AddComponent<UISprite>();
+                page.ConfirmBtnCollider = confirm.AddComponent<BoxCollider>();
+                page.EnableColor = Color.white;
+                page.DisableColor = Color.gray;
+                GameObject money = Child(center, "InputMoney");
+                money.AddComponent<BoxCollider>();
+                page.InputMoney = money.AddComponent<UIInput>();
+                page.SelectItemSet = Child(center, "SelectItemSet");
+                page.SelectItemSet.SetActive(false);
+            });
+        }
+
+        /// <summary>
+        /// A tween group on the object: its one UIPlayTween has no tweens, so it finishes at once.
+        /// </summary>
+        private static PlayTweenController Tweens(GameObject go)
+        {
+            PlayTweenController tweens = go.AddComponent<PlayTweenController>();
+            tweens.TweenGroup = new[] { go.AddComponent<UIPlayTween>() };
+            return tweens;
+        }
+
+        private static UITranCenterList TradeList(GameObject go)
+        {
+            UITranCenterList list = go.AddComponent<UITranCenterList>();
+            list.ListMask = Child(go, "ListMask");
+            list.UnLock = Child(go, "UnLock");
+            list.Lock = Child(go, "Lock");
+            list.LockWindow = Child(go, "LockWindow");
+            list.PlayerName = Child(go, "PlayerName").AddComponent<UILabel>();
+            list.PlayerMoney = Child(go, "PlayerMoney").AddComponent<UILabel>();
+            list.ItemCells = new UITranCenterListCell[6];
+            for (int i = 0; i < list.ItemCells.Length; i++)
+            {
+                GameObject cellObject = Child(go, "Cell" + i);
+                UITranCenterListCell cell = cellObject.AddComponent<UITranCenterListCell>();
+                cell.Magnifier = Child(cellObject, "Magnifier");
+                cell.EmptyField = Child(cellObject, "EmptyField");
+                cell.ItemButton = cellObject.AddComponent<UIButton>();
+                cell.ItemDetailButton = Child(cellObject, "Detail").AddComponent<UIButton>();
+                cell.ItemIcon = Child(cellObject, "Icon").AddComponent<UISprite>();
+                cell.ItemQuality = new UISprite[6];
+                for (int q = 0; q < cell.ItemQuality.Length; q++)
+                {
+                    cell.ItemQuality[q] = Child(cellObject, "Quality" + (q + 1)).AddComponent<UISprite>();
+                }
+                cell.ItemStackNum = Child(cellObject, "StackNum").AddComponent<UILabel>();
+                list.ItemCells[i] = cell;
+            }
+            return list;
+        }
+
+        private static UITranCenterResult TradeResult(GameObject go)
+        {
+            UITranCenterResult result = go.AddComponent<UITranCenterResult>();
+            result.TweenController = Tweens(go);
+            result.StepTweenController = go.AddComponent<PlayTweenStepController>();
+            result.StepTweenController.CurrentInitType = PlayTweenStepController.InitType.Inspector;
+            result.StepTweenController.Tweeners = new UITweener[0];
+            result.StepTweenController.PlayTweens = new[] { Child(go, "Step").AddComponent<UIPlayTween>() };
+            result.CloseTween = Child(go, "Close").AddComponent<UIPlayTween>();
+            result.CPLabel = Child(go, "Money").AddComponent<UILabel>();
+            result.ItemLabels = new UILabel[6];
+            for (int i = 0; i < result.ItemLabels.Length; i++)
+            {
+                result.ItemLabels[i] = Child(go, "Item" + i).AddComponent<UILabel>();
+            }
+            result.CloseButton = Child(go, "CloseButton").AddComponent<UIButton>();
+            return result;
+        }
+    }
+}
