@@ -49,6 +49,52 @@ namespace Player
         }
 
         /// <summary>
+        /// The class pages' groups of the main UI (its UIGroupManager on mainUI, whose buttons
+        /// change to them by name): "RewardThisWeek", the weekly RP reward track.
+        /// </summary>
+        public static void AddClassGroups(GameObject mainUI)
+        {
+            GameObject go = Child(mainUI, "RewardThisWeek");
+            UIRewardThisWeek week = go.AddComponent<UIRewardThisWeek>();
+            go.AddComponent<TweenAlpha>().duration = 0.1f;
+            week.WeekRPTitle = Child(go, "Title").AddComponent<UILabel>();
+            week.CollectDsc = Child(go, "CollectDsc").AddComponent<UILabel>();
+            week.CollectDay = Child(go, "CollectDay").AddComponent<UILabel>();
+            week.RPIntroButton = Child(go, "IntroButton").AddComponent<UILabel>();
+            week.StageRp = Child(go, "StageRp").AddComponent<UILabel>();
+            week.StageRpInfo = Child(go, "StageRpInfo").AddComponent<UILabel>();
+            week.StageRewardName = Child(go, "StageRewardName").AddComponent<UILabel>();
+            week.StageRewardIntro = Child(go, "StageRewardIntro").AddComponent<UILabel>();
+            week.RpSelectIcon = Child(go, "SelectIcon").AddComponent<UISprite>();
+            week.ProgressBar = Child(go, "ProgressBar").AddComponent<UISlider>();
+            week.RpIcon = new UISprite[5];
+            week.RewardTakeObject = new GameObject[5];
+            week.RewardSelect = new GameObject[5];
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject stage = Child(go, i.ToString());
+                stage.AddComponent<UIClassRpStageButton>();
+                week.RpIcon[i] = Child(stage, "Icon").AddComponent<UISprite>();
+                week.RewardTakeObject[i] = Child(stage, "Taken");
+                Child(week.RewardTakeObject[i], "Label").AddComponent<UILabel>();
+                week.RewardTakeObject[i].SetActive(false);
+                week.RewardSelect[i] = Child(stage, "Select");
+                week.RewardSelect[i].SetActive(false);
+            }
+            Group(mainUI, "RewardThisWeek", week);
+        }
+
+        private static UIGroup Group(GameObject mainUI, string name, params UIObject[] objects)
+        {
+            UIGroup group = mainUI.AddComponent<UIGroup>();
+            group.GroupName = name;
+            group.UIObjects = objects;
+            group.NeedTweenerForwardCallbackObjects = new UIObject[0];
+            group.NeedTweenerReverseCallbackObjects = new UIObject[0];
+            return group;
+        }
+
+        /// <summary>
         /// A tween group on the object: its one UIPlayTween has no tweens, so it finishes at once.
         /// </summary>
         private static PlayTweenController Tweens(GameObject go)

@@ -325,6 +325,61 @@ namespace Game.Tests
     }
 
     /// <summary>
+    /// The weekly RP reward track (J11) as the class page's button opens it in the main UI.
+    /// </summary>
+    [Collection("Tables")]
+    public class RaidPointRewardTests : TownSession
+    {
+        public RaidPointRewardTests()
+            : base("rp-reward-test")
+        {
+        }
+
+        [Fact]
+        public void TheWeekPageClaimsTheStagesReachedOnce()
+        {
+            PlayerInfo player = TownSession.EnterTown("raider", 1);
+            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
+            BaseData<int, UsableItemData>.Load();
+            // What two raids would give this week (the debug window's GM command).
+            player.SendRPCSendGMCommand("raidpoint 120");
+            player.SendRPCSendGMCommand("raidpoint 200");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
+
+            // The main UI with its class groups; the class page's button changes to the track.
+            GameObject mainUI = new GameObject("MainUI");
+            mainUI.transform.SetParent(GameObject.Find("UI Root").transform, false);
+            UIGroupManager manager = mainUI.AddComponent<UIGroupManager>();
+            mainUI.AddComponent<UIGroup>().GroupName = "MainPage";
+            mainUI.GetComponent<UIGroup>().UIObjects = new UIObject[0];
+            GamePrefabs.AddClassGroups(mainUI);
+            manager.StartGroup = "MainPage";
+            manager.Open();
+            manager.Change("RewardThisWeek");
+            FrameLoop.RunFrames(15);
+            UIRewardThisWeek week = mainUI.GetComponentInChildren<UIRewardThisWeek>();
+            Assert.True(week.RewardTakeObject[0].activeSelf);
+            Assert.True(week.RewardTakeObject[1].activeSelf);
+            week.transform.Find("1").SendMessage("OnClick");
+            Assert.Equal(" 320/300", week.StageRpInfo.text);
+
+            // Both stages (100: 500 money; 300: 1000 money and two of item 20100001) are given ...
+            week.OnRewardIconClicked();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(1500, MainUIMediator.Instance.Money);
+            Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
+            Assert.Equal("SYS000567", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+
+            // ... and not again.
+            week.OnRewardIconClicked();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(1500, MainUIMediator.Instance.Money);
+            Assert.Equal(1500, Server.Shops.PurseOf(Server.FindRole("raider"))[CoinType.GameCoin]);
+        }
+    }
+
+    /// <summary>
     /// The client's check of the class texts (J11) against blanks and the bad-word tables.
     /// </summary>
     [Collection("Tables")]
