@@ -1,5 +1,6 @@
 // The community, class and daily pages' prefabs (J10, J11, J12) as their prefab files would hold
 // them: the objects, their components and the inspector values the pages' code reads.
+using System.Reflection;
 using OBDATEC;
 using UnityEngine;
 
@@ -8,9 +9,78 @@ namespace Player
     public static partial class GamePrefabs
     {
         public const string TransactionPage = "ResourcesAB/CommonUINew/TransactionPage";
+        public const string CommunityPage = "ResourcesAB/CommonUINew/CommunityPage";
+        public const string PlayerCell = "ResourcesAB/CommonUINew/PlayerCell";
 
         private static void RegisterSocial()
         {
+            // A player's row in the community lists, with his action buttons.
+            GameObject playerCell = Resources.AddPrefab(PlayerCell, root =>
+            {
+                root.tag = "ListItem";
+                PlayerCellBehavior cell = root.AddComponent<PlayerCellBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.PlayerName = Child(root, "Name").AddComponent<UILabel>();
+                cell.Mood = Child(root, "Mood").AddComponent<UILabel>();
+                cell.IsOnLine = Child(root, "IsOnLine").AddComponent<UILabel>();
+                cell.LV = Child(root, "LV").AddComponent<UILabel>();
+                cell.Flow = Child(root, "Flow").AddComponent<UILabel>();
+                cell.ClassSprite = Child(root, "Class").AddComponent<UISprite>();
+                cell.ButtonDetail = Child(root, "Detail").AddComponent<UIButton>();
+                root.AddComponent<BoxCollider>();
+                GameObject buttons = Child(root, "Buttons");
+                PlayerInfoCellButton actions = buttons.AddComponent<PlayerInfoCellButton>();
+                actions.PlayerInfoBtn = Child(buttons, "PlayerInfo").AddComponent<UILabel>();
+                actions.TalkBtn = Child(buttons, "Talk").AddComponent<UILabel>();
+                actions.TradBtn = Child(buttons, "Trade").AddComponent<UILabel>();
+                actions.InviteFriendBtn = Child(buttons, "InviteFriend").AddComponent<UILabel>();
+                actions.RemoveFriendBtn = Child(buttons, "RemoveFriend").AddComponent<UILabel>();
+                actions.BlackBtn = Child(buttons, "Black").AddComponent<UILabel>();
+                actions.BlackDelBtn = Child(buttons, "BlackDel").AddComponent<UILabel>();
+                actions.TeamInviteBtn = Child(buttons, "TeamInvite").AddComponent<UILabel>();
+                actions.TeamKickBtn = Child(buttons, "TeamKick").AddComponent<UILabel>();
+                actions.TeamJoinBtn = Child(buttons, "TeamJoin").AddComponent<UILabel>();
+                actions.TeamLeaveBtn = Child(buttons, "TeamLeave").AddComponent<UILabel>();
+            });
+
+            // The community page (the top bar's social button loads it): its menu's pages by
+            // CommunityType; search (by name or nearby) and the friend/block lists.
+            Resources.AddPrefab(CommunityPage, root =>
+            {
+                CommunityPageController page = root.AddComponent<CommunityPageController>();
+                Set(page, "_tweenController", Tweens(root));
+                Set(page, "_topLabel", Child(root, "Top").AddComponent<UILabel>());
+                CommunityMenu menu = Child(root, "Menu").AddComponent<CommunityMenu>();
+                menu.Pages = new GameObject[5];
+
+                GameObject search = Child(menu.gameObject, "Search");
+                search.AddComponent<TweenAlpha>().duration = 0.1f;
+                UIObjPlayerInfoList searchList = search.AddComponent<UIObjPlayerInfoList>();
+                searchList.ItemPopulator = List(search, playerCell);
+                searchList.Input = Child(search, "Input").AddComponent<UIInput>();
+                searchList.AreaButton = Child(search, "AreaButton").AddComponent<UIButton>();
+                searchList.FriendButton = Child(search, "FriendButton").AddComponent<UIButton>();
+                menu.Pages[(int)CommunityType.Search] = search;
+
+                GameObject friends = Child(menu.gameObject, "Friend");
+                friends.AddComponent<TweenAlpha>().duration = 0.1f;
+                UIObjFriendList friendList = friends.AddComponent<UIObjFriendList>();
+                friendList.ItemPopulator = List(friends, playerCell);
+                friendList.MyInput = Child(friends, "Input").AddComponent<UIInput>();
+                friendList.FriendBtn = Child(friends, "FriendButton").AddComponent<UIButton>();
+                friendList.BlackBtn = Child(friends, "BlackButton").AddComponent<UIButton>();
+                friendList.Inputlabel = Child(friends, "Mood").AddComponent<UILabel>();
+                friendList.Label = Child(friends, "Label").AddComponent<UILabel>();
+                menu.Pages[(int)CommunityType.Friend] = friends;
+                foreach (GameObject tab in menu.Pages)
+                {
+                    if (tab != null)
+                    {
+                        tab.SetActive(false);
+                    }
+                }
+            });
+
             // The trade page (UITransactionHelper loads it): both sides' lists, lock and confirm,
             // the money box, the result panel.
             Resources.AddPrefab(TransactionPage, root =>
@@ -92,6 +162,33 @@ namespace Player
             group.NeedTweenerForwardCallbackObjects = new UIObject[0];
             group.NeedTweenerReverseCallbackObjects = new UIObject[0];
             return group;
+        }
+
+        /// <summary>
+        /// An infinite list of the cell prefab (as UiFrameworkTests builds one: a clipped panel,
+        /// its scroll view and table).
+        /// </summary>
+        private static InfiniteListPopulator List(GameObject parent, GameObject cellPrefab)
+        {
+            GameObject list = Child(parent, "List");
+            list.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 300);
+            InfiniteScrollView view = list.AddComponent<InfiniteScrollView>();
+            UITable table = Child(list, "Table").AddComponent<UITable>();
+            table.columns = 1;
+            InfiniteListPopulator populator = list.AddComponent<InfiniteListPopulator>();
+            populator.ItemPrefab = cellPrefab.transform;
+            populator.Table = table;
+            populator.DraggablePanel = view;
+            populator.CellHeight = 100;
+            return populator;
+        }
+
+        /// <summary>
+        /// A serialized field the inspector sets (private ones too).
+        /// </summary>
+        private static void Set(Component component, string field, object value)
+        {
+            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
         }
 
         /// <summary>

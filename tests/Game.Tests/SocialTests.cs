@@ -235,6 +235,62 @@ namespace Game.Tests
     }
 
     /// <summary>
+    /// The community page from the town's top bar (J10): a player is found by name, asked to be
+    /// a friend from his row's action button, says yes, and shows on the friend list.
+    /// </summary>
+    [Collection("Tables")]
+    public class CommunityPageTests : TownSession
+    {
+        public CommunityPageTests()
+            : base("community-test")
+        {
+        }
+
+        private static List<string> Shown(InfiniteListPopulator list)
+        {
+            return list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => ((PlayerCellBehavior)c).PlayerName.text);
+        }
+
+        [Fact]
+        public void AFoundPlayerAskedToBeAFriendShowsOnTheFriendList()
+        {
+            PlayerInfo player = TownSession.EnterTown("finder", 1);
+            OtherClient pal = new OtherClient("pal");
+
+            // The top bar's social button opens the page and asks for the lists.
+            UIRootTopInfomation topBar = new GameObject("TopInfomation").AddComponent<UIRootTopInfomation>();
+            topBar.OnClickSocialButton();
+            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
+            FrameLoop.RunFrames(15);
+            CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
+
+            // Search by name.
+            page.OnSearchPressed();
+            FrameLoop.RunFrames(15);
+            UIObjPlayerInfoList search = CommunityMenu.Instance.Pages[(int)CommunityType.Search].GetComponent<UIObjPlayerInfoList>();
+            search.OnClickArea();
+            search.Input.value = "pal";
+            search.OnClickSearch();
+            FrameLoop.RunFrames(30);
+            Assert.Equal(new List<string> { "pal" }, Shown(search.ItemPopulator));
+
+            // The row's friend button asks, after the player's yes in the dialog.
+            PlayerInfoCellButton actions = search.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).GetComponentInChildren<PlayerInfoCellButton>();
+            actions.OnClickInviteFriend();
+            FrameLoop.RunFrames(15);
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(15);
+            pal.Call(PlayerInfoRPC.ReplyCmd, (int)InviteType.Friend, "finder", (int)InviteReplyType.Yes);
+
+            page.OnFriendPressed();
+            FrameLoop.RunFrames(30);
+            UIObjFriendList friends = CommunityMenu.Instance.Pages[(int)CommunityType.Friend].GetComponent<UIObjFriendList>();
+            Assert.Equal(new List<string> { "pal" }, Shown(friends.ItemPopulator));
+            Assert.Equal("Online", ((PlayerCellBehavior)friends.ItemPopulator.ItemBehaviorPool[0]).IsOnLine.text);
+        }
+    }
+
+    /// <summary>
     /// A trade between the town's player and another player (J10): the other invites, the
     /// player says yes in the two-button dialog, the trade page opens and both sides go through
     /// it to the exchange.

@@ -47,21 +47,28 @@ namespace OBDATEC
             }
         }
 
+        /// <summary>
+        /// Shows the page and hides the others; the UIObjects of the page left and of the page
+        /// opened are turned off and on (so their OnTurnOff/OnTurnOn run).
+        /// </summary>
         public void Open(int page, string parameter)
         {
+            Turn(CurrentPage, false);
             CurrentPage = page;
             Parameter = parameter;
             for (int i = 0; i < Pages.Length; i++)
             {
-                if (Pages[i] != null)
+                if (Pages[i] != null && i != page)
                 {
-                    Pages[i].SetActive(i == page);
+                    Pages[i].SetActive(false);
                 }
             }
+            Turn(page, true);
         }
 
         public void Close()
         {
+            Turn(CurrentPage, false);
             CurrentPage = -1;
             for (int i = 0; i < Pages.Length; i++)
             {
@@ -69,6 +76,19 @@ namespace OBDATEC
                 {
                     Pages[i].SetActive(false);
                 }
+            }
+        }
+
+        private void Turn(int page, bool turnOn)
+        {
+            if (page < 0 || page >= Pages.Length || Pages[page] == null)
+            {
+                return;
+            }
+            Pages[page].SetActive(true);
+            foreach (UIObject uiObject in Pages[page].GetComponents<UIObject>())
+            {
+                uiObject.Turn(turnOn);
             }
         }
     }
