@@ -11,6 +11,8 @@ namespace Player
         public const string TransactionPage = "ResourcesAB/CommonUINew/TransactionPage";
         public const string CommunityPage = "ResourcesAB/CommonUINew/CommunityPage";
         public const string PlayerCell = "ResourcesAB/CommonUINew/PlayerCell";
+        public const string MailPage = "ResourcesAB/CommonUINew/MailPage";
+        public const string MailCell = "ResourcesAB/CommonUINew/MailCell";
 
         private static void RegisterSocial()
         {
@@ -79,6 +81,37 @@ namespace Player
                         tab.SetActive(false);
                     }
                 }
+            });
+
+            // The mail page (the top bar's mail button loads it): the box's list, the two boxes'
+            // buttons, the take-all button's text.
+            GameObject mailCell = Resources.AddPrefab(MailCell, root =>
+            {
+                root.tag = "ListItem";
+                UIMailBehavior cell = root.AddComponent<UIMailBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.Tweener = root.AddComponent<TweenPosition>();
+                cell.Tweener.duration = 0.1f;
+                cell.PlayTween = root.AddComponent<UIPlayTween>();
+                cell.MailContents = Child(root, "Contents").AddComponent<UILabel>();
+                cell.MailTitle = Child(root, "Title").AddComponent<UILabel>();
+                cell.MailPostTime = Child(root, "PostTime").AddComponent<UILabel>();
+                cell.MailGetItemButtonText = Child(root, "GetItemLabel").AddComponent<UILabel>();
+                cell.MailItemIcon = Child(root, "Icon").AddComponent<UISprite>();
+                root.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab(MailPage, root =>
+            {
+                MailPageController page = root.AddComponent<MailPageController>();
+                Set(page, "_tweenController", Tweens(root));
+                Set(page, "itemPopulator", List(root, mailCell));
+                Set(page, "itemScrollBar", Child(root, "ScrollBar").AddComponent<UIScrollBar>());
+                Set(page, "personalButton", Child(root, "PersonalButton").AddComponent<UIButton>());
+                Set(page, "accountButton", Child(root, "AccountButton").AddComponent<UIButton>());
+                Set(page, "personalBtnLabel", Child(root, "PersonalLabel").AddComponent<UILabel>());
+                Set(page, "accountBtnLabel", Child(root, "AccountLabel").AddComponent<UILabel>());
+                Set(page, "getItemsButtonText", Child(root, "GetItemsLabel").AddComponent<UILabel>());
+                Set(page, "mailBoxEmptyMessage", Child(root, "EmptyMessage").AddComponent<UILabel>());
             });
 
             // The trade page (UITransactionHelper loads it): both sides' lists, lock and confirm,

@@ -5,10 +5,12 @@
 // mission, a baito, …, is the game's) and answers with the tasks' counts; other GM commands go on
 // to the items' handler. Also the weekly RP reward track (RP stages of 00000000_RpPresent): each
 // role's RP of the week ("raidpoint <points>" adds what a raid would) and the rewards of the stages
-// it has reached, given once when the player claims them (CheckRaidPointReward).
+// it has reached, given once when the player claims them (CheckRaidPointReward). And the mail boxes
+// (Mailbox below).
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
+using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Zenlebex.Framework;
 using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
@@ -33,6 +35,7 @@ namespace GameServerStandIn
         private readonly Dictionary<WBAvatarData, Dictionary<int, Task>> _tasks = new Dictionary<WBAvatarData, Dictionary<int, Task>>();
         private readonly Dictionary<WBAvatarData, int> _weekRP = new Dictionary<WBAvatarData, int>();
         private readonly Dictionary<WBAvatarData, int> _stagesClaimed = new Dictionary<WBAvatarData, int>();
+        private Mailbox _mailbox;
 
         private Daily(GameServer server)
         {
@@ -44,6 +47,7 @@ namespace GameServerStandIn
             Daily daily = new Daily(server);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire] = daily.OnGetReward;
             server.PlayerRPCs[PlayerInfoRPC.CheckRaidPointReward] = (client, args) => daily.OnCheckRaidPointReward(client);
+            daily._mailbox = new Mailbox(server);
             Action<GameServer.Client, object[]> next;
             server.PlayerRPCs.TryGetValue(PlayerInfoRPC.SendGMCommand, out next);
             server.PlayerRPCs[PlayerInfoRPC.SendGMCommand] = (client, args) =>
@@ -77,6 +81,10 @@ namespace GameServerStandIn
         {
             string[] words = args.Length > 0 && args[0] is string ? ((string)args[0]).Split(' ') : new string[0];
             int targetType, times;
+            if (_mailbox.OnGMCommand(client, words))
+            {
+                return true;
+            }
             if (words.Length == 2 && words[0] == "raidpoint" && int.TryParse(words[1], out times) && times > 0)
             {
                 AddRaidPoint(client, times);
@@ -224,6 +232,136 @@ namespace GameServerStandIn
                 }
             }
             return true;
+        }
+    }
+    /// <summary>
+    /// The mail boxes (J12): each role's own box and its account's box, oldest mail first. A mail
+    /// holds one item stack or an amount of a currency; "mail <item ID|Money|Diamond> <number>
+    /// [account]" posts one (what the game's rewards and notices would post). The list is sent on
+    /// request with the box's count (MailCount/AccountMailCount); taking mails gives their
+    /// contents, up to the first that does not fit in the backpack, and answers with the mails
+    /// taken (MailReceived/AccountMailReceived; none: the backpack is full).
+    /// </summary>
+    public class Mailbox
+    {
+        private class Mail
+        {
+            public int Guid;
+            public long TimeStamp;
+            public int ItemID;
+            public string MoneyType;
+            public int Number;
+        }
+
+        private readonly GameServer _server;
+        private readonly Dictionary<object, List<Mail>> _boxes = new Dictionary<object, List<Mail>>();
+        private int _nextGuid = 1;
+
+        public Mailbox(GameServer server)
+        {
+            _server = server;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.MailListRequire] = (c, a, j) => SendList(c, false, a);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.AccountMailListRequire] = (c, a, j) => SendList(c, true, a);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.MailItemTake] = (c, a, j) => Take(c, false, a);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.AccountMailItemTake] = (c, a, j) => Take(c, true, a);
+        }
+
+        private List<Mail> BoxOf(GameServer.Client client, bool account)
+        {
+            object owner = account ? (object)client.Account : client.Role;
+            List<Mail> box;
+            if (!_boxes.TryGetValue(owner, out box))
+            {
+                box = new List<Mail>();
+                _boxes[owner] = box;
+            }
+            return box;
+        }
+
+        public bool OnGMCommand(GameServer.Client client, string[] words)
+        {
+            int number, itemID = 0;
+            if (words.Length < 3 || words.Length > 4 || words[0] != "mail" || !int.TryParse(words[2], out number) || number < 1
+                || (words[1] != "Money" && words[1] != "Diamond" && (!int.TryParse(words[1], out itemID) || !BaseData<string, Icontable>.Data.ContainsKey(words[1]))))
+            {
+                return false;
+            }
+            bool account = words.Length == 4 && words[3] == "account";
+            List<Mail> box = BoxOf(client, account);
+            box.Add(new Mail { Guid = _nextGuid++, TimeStamp = DateTime.Now.Ticks, ItemID = itemID, MoneyType = itemID == 0 ? words[1] : null, Number = number });
+            SendCount(client, account);
+            client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "mail: " + box.Count);
+            return true;
+        }
+
+        private void SendCount(GameServer.Client client, bool account)
+        {
+            client.SendMiscAck(account ? PlayerInfoRPC_MiscAck.AccountMailCount : PlayerInfoRPC_MiscAck.MailCount, new long[] { BoxOf(client, account).Count }, string.Empty);
+        }
+
+        /// <summary>
+        /// (start, count): that part of the box, as UIMailBehavior reads a mail.
+        /// </summary>
+        private void SendList(GameServer.Client client, bool account, long[] args)
+        {
+            List<Mail> box = BoxOf(client, account);
+            int start = args.Length > 0 ? (int)Math.Max(0, args[0]) : 0;
+            int count = args.Length > 1 ? (int)Math.Max(0, args[1]) : box.Count;
+            List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+            for (int i = start; i < box.Count && list.Count < count; i++)
+            {
+                Dictionary<string, object> contents = new Dictionary<string, object>();
+                if (box[i].MoneyType == null)
+                {
+                    contents["stack"] = box[i].Number;
+                }
+                else
+                {
+                    contents["money_type"] = box[i].MoneyType;
+                    contents["money_value"] = box[i].Number;
+                }
+                Dictionary<string, object> mail = new Dictionary<string, object>();
+                mail["mail_guid"] = box[i].Guid;
+                mail["time_stamp"] = box[i].TimeStamp;
+                mail["item_id"] = box[i].ItemID;
+                mail["item_data"] = NormalDictCodec.Encode(contents);
+                mail["title"] = box[i].MoneyType ?? "N" + box[i].ItemID;
+                mail["message"] = string.Empty;
+                list.Add(mail);
+            }
+            SendCount(client, account);
+            client.SendMiscAck(account ? PlayerInfoRPC_MiscAck.AccountMailList : PlayerInfoRPC_MiscAck.MailList, null, ListOfDictCodec.Encode(list));
+        }
+
+        private void Take(GameServer.Client client, bool account, long[] guids)
+        {
+            List<Mail> box = BoxOf(client, account);
+            List<long> taken = new List<long>();
+            foreach (long guid in guids ?? new long[0])
+            {
+                Mail mail = box.Find(m => m.Guid == guid);
+                if (mail == null)
+                {
+                    continue;
+                }
+                if (mail.MoneyType == null)
+                {
+                    if (!_server.Items.AddItem(client, mail.ItemID, mail.Number))
+                    {
+                        break;
+                    }
+                }
+                else
+                {
+                    CoinType coin = mail.MoneyType == "Diamond" ? CoinType.Diamond : CoinType.GameCoin;
+                    Shops.Purse purse = _server.Shops.PurseOf(client.Role);
+                    purse[coin] += mail.Number;
+                    client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)coin, purse[coin]);
+                }
+                box.Remove(mail);
+                taken.Add(guid);
+            }
+            client.SendMiscAck(account ? PlayerInfoRPC_MiscAck.AccountMailReceived : PlayerInfoRPC_MiscAck.MailReceived, taken.ToArray(), string.Empty);
         }
     }
 }

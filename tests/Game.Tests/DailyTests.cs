@@ -197,4 +197,54 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 1 }, refused.ToArray());
         }
     }
+    /// <summary>
+    /// The mail page from the town's top bar (J12): the box is listed, one mail's item is taken
+    /// from its row, the rest with the take-all button.
+    /// </summary>
+    [Collection("Tables")]
+    public class MailTests : TownSession
+    {
+        public MailTests()
+            : base("mail-test")
+        {
+        }
+
+        [Fact]
+        public void TheMailBoxIsListedAndItsContentsTaken()
+        {
+            PlayerInfo player = TownSession.EnterTown("mailer", 1);
+            GameTables.Reload();
+            // What the game's rewards would post.
+            player.SendRPCSendGMCommand("mail 20100001 2");
+            player.SendRPCSendGMCommand("mail Money 300");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(2, player.MailPersonalCount);
+
+            TopBar.Create().OnClickMailButton();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            MailPageController page = MailPageController.Instance;
+            InfiniteListPopulator list = page.GetComponentInChildren<InfiniteListPopulator>();
+            List<UIMailBehavior> rows = list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (UIMailBehavior)c);
+            Assert.Equal(2, rows.Count);
+
+            rows[0].GetMailItem();
+            FrameLoop.RunFrames(30);
+            Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
+            Assert.Equal(1, player.MailPersonalCount);
+            Assert.Equal(1, list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).Count);
+
+            page.BatchGetItem();
+            FrameLoop.RunFrames(15);
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(30);
+            Assert.Equal(300, MainUIMediator.Instance.Money);
+            Assert.Equal(0, player.MailPersonalCount);
+
+            // An empty box has nothing to take.
+            page.BatchGetItem();
+            FrameLoop.RunFrames(15);
+            Assert.Equal("SYS000" + (int)SystemMessageType.MailBoxIsEmpty, GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+        }
+    }
 }

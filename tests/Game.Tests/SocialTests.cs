@@ -145,6 +145,38 @@ namespace Game.Tests
     }
 
     /// <summary>
+    /// The data tables as the game loads them (other tests point some at texts of their own for
+    /// the rest of the run).
+    /// </summary>
+    internal static class GameTables
+    {
+        public static void Reload()
+        {
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
+            BaseData<int, UsableItemData>.Load();
+        }
+    }
+
+    /// <summary>
+    /// The town HUD's top bar, with the mail badge it updates (the town scene's HUD holds it).
+    /// </summary>
+    internal static class TopBar
+    {
+        public static UIRootTopInfomation Create()
+        {
+            GameObject bar = new GameObject("TopInfomation");
+            UIRootTopInfomation top = bar.AddComponent<UIRootTopInfomation>();
+            GameObject mailNew = new GameObject("MailNew");
+            mailNew.transform.SetParent(bar.transform, false);
+            typeof(UIRootTopInfomation).GetField("_mailNewObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(top, mailNew);
+            typeof(UIRootTopInfomation).GetField("_mailNewLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(top, mailNew.AddComponent<UILabel>());
+            return top;
+        }
+    }
+
+    /// <summary>
     /// Another player's client in the same town, speaking the protocol raw as a game client does:
     /// it logs in, makes its role, enters the town and calls on its player.
     /// </summary>
@@ -255,10 +287,11 @@ namespace Game.Tests
         public void AFoundPlayerAskedToBeAFriendShowsOnTheFriendList()
         {
             PlayerInfo player = TownSession.EnterTown("finder", 1);
+            GameTables.Reload();
             OtherClient pal = new OtherClient("pal");
 
             // The top bar's social button opens the page and asks for the lists.
-            UIRootTopInfomation topBar = new GameObject("TopInfomation").AddComponent<UIRootTopInfomation>();
+            UIRootTopInfomation topBar = TopBar.Create();
             topBar.OnClickSocialButton();
             Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
             FrameLoop.RunFrames(15);
@@ -306,9 +339,7 @@ namespace Game.Tests
         private PlayerInfo EnterBoth(out OtherClient seller)
         {
             PlayerInfo player = TownSession.EnterTown("buyer", 1);
-            // The item table as the game loads it (QuestUtilityTests points it at a text of its own).
-            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
-            BaseData<int, UsableItemData>.Load();
+            GameTables.Reload();
             Server.FindRole("buyer").LV = GameServerStandIn.Trade.NeedLevel;
             seller = new OtherClient("seller");
             Server.FindRole("seller").LV = GameServerStandIn.Trade.NeedLevel;
@@ -395,8 +426,7 @@ namespace Game.Tests
         public void TheWeekPageClaimsTheStagesReachedOnce()
         {
             PlayerInfo player = TownSession.EnterTown("raider", 1);
-            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
-            BaseData<int, UsableItemData>.Load();
+            GameTables.Reload();
             // What two raids would give this week (the debug window's GM command).
             player.SendRPCSendGMCommand("raidpoint 120");
             player.SendRPCSendGMCommand("raidpoint 200");

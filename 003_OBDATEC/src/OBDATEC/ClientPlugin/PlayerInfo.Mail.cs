@@ -14,10 +14,26 @@ namespace OBDATEC.ClientPlugin
         public int MailPersonalCount { get; private set; }
         public int MailAccountCount { get; private set; }
 
+        /// <summary>
+        /// The counts (the top bar's badge is told), the box's list (ListOfDictCodec text) and the
+        /// guids of the mails taken go to MainUIMediator, where the mail page listens.
+        /// </summary>
         partial void SetMailHandlers()
         {
-            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MailCount, (args, data) => MailPersonalCount = args != null && args.Length > 0 ? (int)args[0] : 0);
-            SetMiscAckHandler(PlayerInfoRPC_MiscAck.AccountMailCount, (args, data) => MailAccountCount = args != null && args.Length > 0 ? (int)args[0] : 0);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MailCount, (args, data) =>
+            {
+                MailPersonalCount = args != null && args.Length > 0 ? (int)args[0] : 0;
+                MainUIMediator.Instance.OnMailUpdated();
+            });
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.AccountMailCount, (args, data) =>
+            {
+                MailAccountCount = args != null && args.Length > 0 ? (int)args[0] : 0;
+                MainUIMediator.Instance.OnMailUpdated();
+            });
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MailList, (args, data) => MainUIMediator.Instance.OnMailListUpdate(data));
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.AccountMailList, (args, data) => MainUIMediator.Instance.OnMailListUpdate(data));
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.MailReceived, (args, data) => MainUIMediator.Instance.OnMailRemoveUpdate(args));
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.AccountMailReceived, (args, data) => MainUIMediator.Instance.OnMailRemoveUpdate(args));
         }
 
         /// <summary>
