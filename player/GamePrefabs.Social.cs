@@ -12,6 +12,7 @@ namespace Player
         public const string CommunityPage = "ResourcesAB/CommonUINew/CommunityPage";
         public const string PlayerCell = "ResourcesAB/CommonUINew/PlayerCell";
         public const string MailPage = "ResourcesAB/CommonUINew/MailPage";
+        public const string KatuyakuUI = "ResourcesAB/CommonUINew/KatuyakuUI";
         public const string MailCell = "ResourcesAB/CommonUINew/MailCell";
 
         private static void RegisterSocial()
@@ -112,6 +113,51 @@ namespace Player
                 Set(page, "accountBtnLabel", Child(root, "AccountLabel").AddComponent<UILabel>());
                 Set(page, "getItemsButtonText", Child(root, "GetItemsLabel").AddComponent<UILabel>());
                 Set(page, "mailBoxEmptyMessage", Child(root, "EmptyMessage").AddComponent<UILabel>());
+            });
+
+            // The daily quest page (KatuyakuUIMain loads it): one cell a task line, copied from
+            // the page's cell template; the page's own warning dialog.
+            Resources.AddPrefab(KatuyakuUI, root =>
+            {
+                Zenlebex.WB.KatuyakuUIMain main = root.AddComponent<Zenlebex.WB.KatuyakuUIMain>();
+                GameObject pageObject = Child(root, "Page");
+                Zenlebex.WB.KatuyakuUIPage page = pageObject.AddComponent<Zenlebex.WB.KatuyakuUIPage>();
+                page.TitleLabel = Child(pageObject, "Title").AddComponent<UILabel>();
+                page.AchieveRate = new Zenlebex.WB.KatuyakuUIPage.KatuyakuAchieveRate();
+                page.AchieveRate.CurrentValue = Child(pageObject, "AchieveCurrent").AddComponent<UILabel>();
+                page.AchieveRate.MaxValue = Child(pageObject, "AchieveMax").AddComponent<UILabel>();
+                GameObject scroll = Child(pageObject, "Scroll");
+                page.CellScrollView = scroll.AddComponent<UIScrollView>();
+                page.TypeCellGrid = Child(scroll, "Grid").AddComponent<UIGrid>();
+                page.ResetNotice = Child(pageObject, "ResetNotice").AddComponent<UILabel>();
+                GameObject cellObject = Child(pageObject, "TypeCell");
+                Zenlebex.WB.KatuyakuUITypeCell cell = cellObject.AddComponent<Zenlebex.WB.KatuyakuUITypeCell>();
+                cell.CellAditionalFrame = Child(cellObject, "Frame").AddComponent<UISprite>();
+                cell.CellTypeMark = Child(cellObject, "TypeMark").AddComponent<UISprite>();
+                cell.CellContent = Child(cellObject, "Content").AddComponent<UILabel>();
+                GameObject bar = Child(cellObject, "Progress");
+                cell.CellProgressBar = bar.AddComponent<Zenlebex.WB.KatuyakuProgressBar>();
+                cell.CellProgressBar.ProgressSlider = bar.AddComponent<UISlider>();
+                cell.CellProgressBar.ProgressRatioLabel = Child(bar, "Ratio");
+                cell.CellProgressBar.CurrentProgress = Child(bar, "Current").AddComponent<UILabel>();
+                cell.CellProgressBar.CompleteValue = Child(bar, "Complete").AddComponent<UILabel>();
+                cell.CellItem = new Zenlebex.WB.KatuyakuUITypeCell.KatuyakuItem();
+                GameObject icon = Child(cellObject, "ItemIcon");
+                cell.CellItem.Icon = icon.AddComponent<UISprite>();
+                icon.AddComponent<UIButton>();
+                cell.CellItem.Name = Child(cellObject, "ItemName").AddComponent<UILabel>();
+                cell.CellItem.Amount = Child(cellObject, "ItemAmount").AddComponent<UILabel>();
+                GameObject button = Child(cellObject, "ActiveButton");
+                cell.ActiveButton = button.AddComponent<UIButton>();
+                cell.ActiveButtonBack = button.AddComponent<UISprite>();
+                cell.ActiveButtonLabel = Child(button, "Label").AddComponent<UILabel>();
+                cell.FinishedMask = Child(cellObject, "FinishedMask");
+                page.KatuyakuTypeCell = cell;
+                main.KatuyakuPage = page;
+                GameObject warning = Child(root, "Warning");
+                main.KatuyakuWarning = warning.AddComponent<UIWarningInfo>();
+                Child(warning, "Info").AddComponent<UILabel>();
+                Child(Child(warning, "DecisionButton"), "Label").AddComponent<UILabel>();
             });
 
             // The trade page (UITransactionHelper loads it): both sides' lists, lock and confirm,

@@ -247,4 +247,49 @@ namespace Game.Tests
             Assert.Equal("SYS000" + (int)SystemMessageType.MailBoxIsEmpty, GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
         }
     }
+    /// <summary>
+    /// The daily quest page from the town HUD's launch button (J12): a finished task's cell
+    /// offers its reward and claims it.
+    /// </summary>
+    [Collection("Tables")]
+    public class DailyQuestPageTests : TownSession
+    {
+        public DailyQuestPageTests()
+            : base("daily-page-test")
+        {
+        }
+
+        [Fact]
+        public void AFinishedTaskIsClaimedFromItsCell()
+        {
+            PlayerInfo player = TownSession.EnterTown("diligent", 1);
+            GameTables.Reload();
+            // Task 1 done its 3 times (what counts in play, through the debug window).
+            player.SendRPCSendGMCommand("dailyquest 1 3");
+            FrameLoop.RunFrames(15);
+
+            GameObject launch = new GameObject("KatuyakuButton");
+            launch.SetActive(false);
+            KatuyakuUILaunchButton button = launch.AddComponent<KatuyakuUILaunchButton>();
+            button.IncomingNotice = new GameObject("IncomingNotice");
+            button.IncomingNotice.transform.SetParent(launch.transform, false);
+            button.EnableKatuyakuOperation = true;
+            launch.SetActive(true);
+            button.ShowKatuyakuPage();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/KatuyakuUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(15);
+            KatuyakuUIMain page = GameObject.Find("UI Root/KatuyakuUI(Clone)").GetComponent<KatuyakuUIMain>();
+            KatuyakuUITypeCell cell = page.KatuyakuPage.TypeCellGrid.GetComponentInChildren<KatuyakuUITypeCell>();
+            Assert.Equal(1, cell.TaskID);
+            Assert.True(cell.IsComplete);
+            Assert.Equal("680", cell.ActiveButtonLabel.text);
+
+            cell.OnClickObtain();
+            FrameLoop.RunFrames(15);
+            Assert.Equal("806", cell.ActiveButtonLabel.text);
+            Assert.True(cell.FinishedMask.activeSelf);
+            Assert.Equal(20100001, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).ItemID);
+            Assert.False(button.IncomingNotice.activeSelf);
+        }
+    }
 }
