@@ -346,17 +346,9 @@ namespace Game.Tests
             return player;
         }
 
-        private static void Answer(bool yes)
+        private static void AnswerYes()
         {
-            Message2ButtonManager dialog = GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>();
-            if (yes)
-            {
-                dialog.OnClickOK();
-            }
-            else
-            {
-                dialog.OnClickCancel();
-            }
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
             FrameLoop.RunFrames(15);
         }
 
@@ -375,7 +367,7 @@ namespace Game.Tests
             Server.Shops.Grant(Server.FindRole("seller"), CoinType.GameCoin, 300);
 
             seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
-            Answer(true);
+            AnswerYes();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
             FrameLoop.RunFrames(60);
             UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
@@ -408,6 +400,31 @@ namespace Game.Tests
             Assert.Equal(2, backpack.GetItem(0).GetItemNum());
             Assert.Equal(1, Server.Items.BagOf(Server.FindPlaying("seller")).Items[0].Stack);
             Assert.Equal(0, Server.Shops.PurseOf(Server.FindRole("seller"))[CoinType.GameCoin]);
+        }
+
+        [Fact]
+        public void ATraderBelowLevelTenIsRefusedAndACancelClosesTheOthersPage()
+        {
+            OtherClient seller;
+            PlayerInfo player = EnterBoth(out seller);
+            Server.FindRole("buyer").LV = GameServerStandIn.Trade.NeedLevel - 1;
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            Assert.Null(GameObject.Find("UI Root/DoubleButtonInfo(Clone)"));
+
+            Server.FindRole("buyer").LV = GameServerStandIn.Trade.NeedLevel;
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            AnswerYes();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(60);
+            // An item the seller does not have is not offered.
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 1 }, "buyer");
+            UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+            Assert.False(page.TraderList.ItemCells[0].ItemStackNum.gameObject.activeSelf);
+
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeCancel, null, "buyer");
+            FrameLoop.RunFrames(15);
+            Assert.True(page == null);
+            Assert.Equal("SYS000" + (int)SystemMessageType.TradeHasBeenCancled, GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
         }
     }
 
