@@ -13,6 +13,8 @@ namespace Player
         public const string PlayerCell = "ResourcesAB/CommonUINew/PlayerCell";
         public const string MailPage = "ResourcesAB/CommonUINew/MailPage";
         public const string KatuyakuUI = "ResourcesAB/CommonUINew/KatuyakuUI";
+        public const string InputValueInfo = "ResourcesAB/CommonUINew/InputValueInfo";
+        public const string InputValueStringSet = "ResourcesAB/CommonUINew/InputValueStringSet";
         public const string MailCell = "ResourcesAB/CommonUINew/MailCell";
 
         private static void RegisterSocial()
@@ -115,6 +117,27 @@ namespace Player
                 Set(page, "mailBoxEmptyMessage", Child(root, "EmptyMessage").AddComponent<UILabel>());
             });
 
+            // The input dialog (InputBaseController loads it, then its centre: here the text box
+            // of InputValueStringSet, as the class name is asked).
+            Resources.AddPrefab(InputValueInfo, root =>
+            {
+                InputBaseController dialog = root.AddComponent<InputBaseController>();
+                dialog.Title = Child(root, "Title").AddComponent<UILabel>();
+                dialog.NextButton = Child(root, "NextButton").AddComponent<UIButton>();
+                Child(dialog.NextButton.gameObject, "Label").AddComponent<UILabel>();
+                dialog.PrevButton = Child(root, "PrevButton").AddComponent<UIButton>();
+                Child(dialog.PrevButton.gameObject, "Label").AddComponent<UILabel>();
+                dialog.CenterSetParent = Child(root, "Center").transform;
+                dialog.PlayTween = root.AddComponent<UIPlayTween>();
+            });
+            Resources.AddPrefab(InputValueStringSet, root =>
+            {
+                InputValueStringController center = root.AddComponent<InputValueStringController>();
+                center.InputController = Child(root, "Input").AddComponent<UIInput>();
+                center.InputResult = Child(root, "Result").AddComponent<UILabel>();
+                center.InputCenterText = Child(root, "Text").AddComponent<UILabel>();
+            });
+
             // The daily quest page (KatuyakuUIMain loads it): one cell a task line, copied from
             // the page's cell template; the page's own warning dialog.
             Resources.AddPrefab(KatuyakuUI, root =>
@@ -199,10 +222,17 @@ namespace Player
 
         /// <summary>
         /// The class pages' groups of the main UI (its UIGroupManager on mainUI, whose buttons
-        /// change to them by name): "RewardThisWeek", the weekly RP reward track.
+        /// change to them by name): "ClassJoinList", creating or finding a class;
+        /// "RewardThisWeek", the weekly RP reward track.
         /// </summary>
         public static void AddClassGroups(GameObject mainUI)
         {
+            GameObject joinObject = Child(mainUI, "ClassJoinButton");
+            joinObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassJoinButton join = joinObject.AddComponent<UIClassJoinButton>();
+            join.SearchInput = Child(joinObject, "SearchInput").AddComponent<UIInput>();
+            Group(mainUI, "ClassJoinList", join);
+
             GameObject go = Child(mainUI, "RewardThisWeek");
             UIRewardThisWeek week = go.AddComponent<UIRewardThisWeek>();
             go.AddComponent<TweenAlpha>().duration = 0.1f;

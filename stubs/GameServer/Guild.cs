@@ -1,12 +1,14 @@
-// Stand-in for the game server's classes ("guilds", not part of the game's scripts): creating one,
-// the list of classes to apply to, applying (joined at once or kept for the leader), leaving and
-// kicking, and the class's data as the client decodes it (Protocol.GuildData). Kept in memory by
-// class name; each answer is worked out from the request and the class's state.
+// Stand-in for the game server's classes ("guilds", not part of the game's scripts): creating one
+// (for the table's SquardCost in money), the list of classes to apply to, applying (joined at once
+// or kept for the leader), leaving and kicking, and the class's data as the client decodes it
+// (Protocol.GuildData). Kept in memory by class name; each answer is worked out from the request
+// and the class's state.
 using System.Collections.Generic;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Protocol;
 using Zenlebex.Framework;
+using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 
 namespace GameServerStandIn
 {
@@ -168,11 +170,19 @@ namespace GameServerStandIn
             {
                 result = GuildCreateAck.GUILD_NAME_EXIST;
             }
+            else if (_server.Shops.PurseOf(client.Role)[CoinType.GameCoin] < OBDATEC.Common.BaseData<string, OBDATEC.Common.Constant>.Data["SquardCost"].Value01)
+            {
+                result = GuildCreateAck.NO_MONEY;
+            }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildCreate, new long[] { (long)result }, name);
             if (result != GuildCreateAck.Success)
             {
                 return;
             }
+            // A class costs the table's SquardCost in money (UIClassJoinButton checks it first).
+            Shops.Purse purse = _server.Shops.PurseOf(client.Role);
+            purse[CoinType.GameCoin] -= OBDATEC.Common.BaseData<string, OBDATEC.Common.Constant>.Data["SquardCost"].Value01;
+            client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)CoinType.GameCoin, purse[CoinType.GameCoin]);
             ClassData data = new ClassData { UID = _nextUID++, Name = name };
             _classes[name] = data;
             Join(data, role, GuildPosition.Leader);

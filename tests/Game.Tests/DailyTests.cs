@@ -244,7 +244,7 @@ namespace Game.Tests
             // An empty box has nothing to take.
             page.BatchGetItem();
             FrameLoop.RunFrames(15);
-            Assert.Equal("SYS000" + (int)SystemMessageType.MailBoxIsEmpty, GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The mail box is empty.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
         }
     }
     /// <summary>

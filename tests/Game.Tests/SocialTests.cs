@@ -110,6 +110,7 @@ namespace Game.Tests
         public void ClassIsCreatedWithAValidNameRankedOnTheBillboardAndLeftByItsLastMember()
         {
             PlayerInfo player = TownSession.EnterTown("founder", 2, "other");
+            Server.Shops.Grant(Server.FindRole("founder"), CoinType.GameCoin, 100);
             List<long> created = new List<long>();
             string guildData = null;
             player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildCreate, (args, name) => created.Add(args[0]));
@@ -424,7 +425,7 @@ namespace Game.Tests
             seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeCancel, null, "buyer");
             FrameLoop.RunFrames(15);
             Assert.True(page == null);
-            Assert.Equal("SYS000" + (int)SystemMessageType.TradeHasBeenCancled, GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The trade has been cancelled.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
         }
     }
 
@@ -472,13 +473,75 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
-            Assert.Equal("SYS000567", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("You got it.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
 
             // ... and not again.
             week.OnRewardIconClicked();
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(1500, Server.Shops.PurseOf(Server.FindRole("raider"))[CoinType.GameCoin]);
+        }
+    }
+
+    /// <summary>
+    /// A class created from the class page's button (J11): the cost asked, the name typed in the
+    /// input dialog, checked by the client, then made by the server.
+    /// </summary>
+    [Collection("Tables")]
+    public class ClassPageTests : TownSession
+    {
+        public ClassPageTests()
+            : base("class-page-test")
+        {
+        }
+
+        private static void TypeClassName(UIClassJoinButton join, string name)
+        {
+            join.OnSetupClicked();
+            FrameLoop.RunFrames(15);
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(30);
+            InputValueStringController box = UnityEngine.Object.FindObjectOfType<InputValueStringController>();
+            box.InputController.value = name;
+            EventDelegate.Execute(box.InputController.onSubmit);
+            InputBaseController dialog = GameObject.Find("UI Root/InputValueInfo(Clone)").GetComponent<InputBaseController>();
+            dialog.NextButton.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+        }
+
+        [Fact]
+        public void AClassIsCreatedFromTheClassPageForItsCost()
+        {
+            PlayerInfo player = TownSession.EnterTown("founder", 1);
+            GameTables.Reload();
+            // The money for it comes by mail.
+            player.SendRPCSendGMCommand("mail Money 10");
+            player.SendRPCGetMailItem(UIMailCenter.MailType.Personal, new long[] { 1 });
+            FrameLoop.RunFrames(15);
+            Assert.Equal(10, MainUIMediator.Instance.Money);
+
+            GameObject mainUI = new GameObject("MainUI");
+            mainUI.transform.SetParent(GameObject.Find("UI Root").transform, false);
+            UIGroupManager manager = mainUI.AddComponent<UIGroupManager>();
+            UIGroup mainPage = mainUI.AddComponent<UIGroup>();
+            mainPage.GroupName = "MainPage";
+            mainPage.UIObjects = new UIObject[0];
+            GamePrefabs.AddClassGroups(mainUI);
+            manager.StartGroup = "MainPage";
+            manager.Open();
+            manager.Change("ClassJoinList");
+            FrameLoop.RunFrames(15);
+            UIClassJoinButton join = mainUI.GetComponentInChildren<UIClassJoinButton>();
+
+            // A name with a blank is refused by the client; a valid one makes the class.
+            TypeClassName(join, "Night Owls");
+            Assert.Equal("Enter a valid class name.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal(string.Empty, MainUIMediator.Instance.PlayerGuildData ?? string.Empty);
+            TypeClassName(join, "Owls");
+            global::Protocol.GuildData guild = global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData);
+            Assert.Equal("Owls", guild.GuildName);
+            Assert.Equal((int)global::Protocol.GuildPosition.Leader, (int)guild.MemberDict["founder"]["guild_pos"]);
+            Assert.Equal(0, MainUIMediator.Instance.Money);
         }
     }
 

@@ -79,6 +79,9 @@ namespace OBDATEC.ClientPlugin
                 case global::Protocol.GuildCreateAck.HAS_GUILD:
                     MessageManager.Instance.SendMessage(SystemMessageType.NeedLeaveOriginalClass);
                     break;
+                case global::Protocol.GuildCreateAck.NO_MONEY:
+                    MessageManager.Instance.SendMessage(SystemMessageType.MoneyNotEnough);
+                    break;
                 default:
                     MessageManager.Instance.SendMessage(SystemMessageType.EnterVaildGuildName);
                     break;
