@@ -263,6 +263,44 @@ namespace Player
             Group(mainUI, "RewardThisWeek", week);
         }
 
+        /// <summary>
+        /// The town HUD's chat box (ChatList): the input, the list of lines and its parts the
+        /// size buttons lay out.
+        /// </summary>
+        public static ChatList AddChatList(GameObject hud)
+        {
+            GameObject go = Child(hud, "ChatList");
+            go.SetActive(false);
+            ChatList chat = go.AddComponent<ChatList>();
+            chat.SizeText = Child(go, "SizeText").AddComponent<UIWidget>();
+            chat.SizeTextBorder = Child(go, "SizeTextBorder").AddComponent<UIWidget>();
+            chat.InputRange = Child(go, "InputRange").AddComponent<UIWidget>();
+            chat.ScrollBarF = Child(go, "ScrollBar").AddComponent<UIWidget>();
+            chat.Collider = Child(go, "Collider").AddComponent<BoxCollider>();
+            chat.InputText = Child(go, "Input").AddComponent<UIInput>();
+            GameObject list = Child(go, "List");
+            chat.Chatlist = list.AddComponent<UITextList>();
+            chat.Chatlist.textLabel = list.AddComponent<UILabel>();
+            chat.Slide = Child(go, "Slide");
+            for (int i = 0; i < chat.Widgets.Length; i++)
+            {
+                chat.Widgets[i] = Child(go, "Widget" + i).AddComponent<UIWidget>();
+                chat.Labels[i] = Child(go, "Label" + i).AddComponent<UILabel>();
+            }
+            for (int i = 0; i < chat.TalkFilterObj.Length; i++)
+            {
+                chat.TalkFilterObj[i] = Child(go, "Filter" + i);
+            }
+            chat.ResidentLogRoot = Child(go, "ResidentLog");
+            chat.ResidentLog = new UILabel[3];
+            for (int i = 0; i < chat.ResidentLog.Length; i++)
+            {
+                chat.ResidentLog[i] = Child(chat.ResidentLogRoot, "Line" + i).AddComponent<UILabel>();
+            }
+            go.SetActive(true);
+            return chat;
+        }
+
         private static UIGroup Group(GameObject mainUI, string name, params UIObject[] objects)
         {
             UIGroup group = mainUI.AddComponent<UIGroup>();

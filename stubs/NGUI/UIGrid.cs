@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UIGrid, UITable and UITextList. Layout is not computed: Reposition only reports
 // through onReposition that it ran (at Start, when repositionNow is set, or when called). The text
-// list keeps its lines.
+// list keeps its lines and shows them in its textLabel.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -75,6 +75,8 @@ public class UITable : UIWidgetContainer
 public class UITextList : MonoBehaviour
 {
     public int paragraphHistory = 100;
+    /// <summary>The label that shows the paragraphs, one a line, oldest first.</summary>
+    public UILabel textLabel;
 
     private readonly List<string> mParagraphs = new List<string>();
 
@@ -85,10 +87,20 @@ public class UITextList : MonoBehaviour
         {
             mParagraphs.RemoveAt(0);
         }
+        UpdateVisibleText();
     }
 
     public void Clear()
     {
         mParagraphs.Clear();
+        UpdateVisibleText();
+    }
+
+    private void UpdateVisibleText()
+    {
+        if (textLabel != null)
+        {
+            textLabel.text = string.Join("\n", mParagraphs);
+        }
     }
 }

@@ -325,6 +325,53 @@ namespace Game.Tests
     }
 
     /// <summary>
+    /// The town's chat box (J10): a line typed on the chosen channel goes to the server, which
+    /// echoes it to everyone in the town; bad words are masked, a blocked player's lines dropped.
+    /// </summary>
+    [Collection("Tables")]
+    public class ChatBoxTests : TownSession
+    {
+        public ChatBoxTests()
+            : base("chat-box-test")
+        {
+        }
+
+        public override void Dispose()
+        {
+            if (BasePlayerInfoMediator<ChatMediator>.IsExistInstance)
+            {
+                UnityEngine.Object.DestroyImmediate(BasePlayerInfoMediator<ChatMediator>.Instance);
+            }
+            base.Dispose();
+        }
+
+        [Fact]
+        public void ATypedLineComesBackMaskedAndABlockedTalkerIsNotShown()
+        {
+            PlayerInfo player = TownSession.EnterTown("talker", 1);
+            GameTables.Reload();
+            OtherClient pest = new OtherClient("pest");
+            ChatList chat = GamePrefabs.AddChatList(GameObject.Find("UI Root"));
+            FrameLoop.RunFrames(2);
+
+            chat.OnClickNormal();
+            chat.InputText.value = "hello badword";
+            chat.MyChat();
+            FrameLoop.RunFrames(15);
+            pest.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "hi", string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.Equal("[00ff00]talker:hello ****[-]\n[00ff00]pest:hi[-]", chat.Chatlist.textLabel.text);
+
+            // Once blocked, his lines are dropped.
+            player.SendSocialCommand("pest", PlayerInfo.SocialConfirmType.BlackConfirm);
+            FrameLoop.RunFrames(15);
+            pest.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "still here", string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.DoesNotContain("still here", chat.Chatlist.textLabel.text);
+        }
+    }
+
+    /// <summary>
     /// A trade between the town's player and another player (J10): the other invites, the
     /// player says yes in the two-button dialog, the trade page opens and both sides go through
     /// it to the exchange.
