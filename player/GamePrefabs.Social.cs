@@ -13,6 +13,7 @@ namespace Player
         public const string PlayerCell = "ResourcesAB/CommonUINew/PlayerCell";
         public const string MailPage = "ResourcesAB/CommonUINew/MailPage";
         public const string KatuyakuUI = "ResourcesAB/CommonUINew/KatuyakuUI";
+        public const string EmoCell = "ResourcesAB/CommonUINew/EmoCell";
         public const string InputValueInfo = "ResourcesAB/CommonUINew/InputValueInfo";
         public const string InputValueStringSet = "ResourcesAB/CommonUINew/InputValueStringSet";
         public const string MailCell = "ResourcesAB/CommonUINew/MailCell";
@@ -299,6 +300,28 @@ namespace Player
             }
             go.SetActive(true);
             return chat;
+        }
+
+        /// <summary>
+        /// The town HUD's emote panel (EmoInfinite): a cell an emote of the emotion table.
+        /// </summary>
+        public static EmoInfinite AddEmotePanel(GameObject hud)
+        {
+            GameObject cellPrefab = Resources.AddPrefab(EmoCell, root =>
+            {
+                root.tag = "ListItem";
+                EmoCellBehavior cell = root.AddComponent<EmoCellBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.Text = Child(root, "Text").AddComponent<UILabel>();
+                cell.Icon = Child(root, "Icon").AddComponent<UISprite>();
+                root.AddComponent<BoxCollider>();
+            });
+            GameObject go = Child(hud, "Emotion");
+            go.SetActive(false);
+            EmoInfinite panel = go.AddComponent<EmoInfinite>();
+            panel.ItemPopulator = List(go, cellPrefab);
+            go.SetActive(true);
+            return panel;
         }
 
         private static UIGroup Group(GameObject mainUI, string name, params UIObject[] objects)

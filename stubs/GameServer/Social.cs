@@ -216,7 +216,8 @@ namespace GameServerStandIn
         /// A whisper (the SecretFrom channel, with a target) goes to the target on SecretTo and back
         /// to the talker on SecretFrom; a target who is offline or blocks the talker gets nothing,
         /// nor does the talker. Any other line goes to everyone in the game who does
-        /// not block the talker, the talker included.
+        /// not block the talker, the talker included; an emote (the Face channel, the emote's ID as
+        /// text) also plays on the talker's actor (ActorInfoRPC.Emotion).
         /// </summary>
         private void OnChat(GameServer.Client client, object[] args)
         {
@@ -240,6 +241,10 @@ namespace GameServerStandIn
                 if (other.Role != null && other.PlayerEntityID != 0 && !BlocksOf(other.Role.Name).Contains(talker))
                 {
                     other.SendPlayerRPC(PlayerInfoRPC.ChatRecv, channel, talker, target ?? string.Empty, text);
+                    if (channel == (byte)ChatChannel.Face)
+                    {
+                        other.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Emotion, text);
+                    }
                 }
             }
         }

@@ -369,6 +369,27 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.DoesNotContain("still here", chat.Chatlist.textLabel.text);
         }
+
+        [Fact]
+        public void AnEmoteTappedPlaysOnThePlayersActorAndShowsInTheChat()
+        {
+            PlayerInfo player = TownSession.EnterTown("waver", 1);
+            GameTables.Reload();
+            GameObject hud = GameObject.Find("UI Root");
+            ChatList chat = GamePrefabs.AddChatList(hud);
+            EmoInfinite emotes = GamePrefabs.AddEmotePanel(hud);
+            List<string> played = new List<string>();
+            player.AddEmotionEvent(played.Add);
+            FrameLoop.RunFrames(30);
+
+            EmoCellBehavior wave = (EmoCellBehavior)emotes.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            Assert.Equal("EMO_WAVE", wave.Text.text);
+            wave.OnClick();
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal(new List<string> { "1" }, played);
+            Assert.Equal("[ffd700]EMO_WAVE_TARGET[-]", chat.Chatlist.textLabel.text);
+        }
     }
 
     /// <summary>
