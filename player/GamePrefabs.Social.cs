@@ -14,6 +14,8 @@ namespace Player
         public const string MailPage = "ResourcesAB/CommonUINew/MailPage";
         public const string KatuyakuUI = "ResourcesAB/CommonUINew/KatuyakuUI";
         public const string EmoCell = "ResourcesAB/CommonUINew/EmoCell";
+        public const string RankUI = "ResourcesAB/CommonUINew/RankUI";
+        public const string RankCell = "ResourcesAB/CommonUINew/RankCell";
         public const string InputValueInfo = "ResourcesAB/CommonUINew/InputValueInfo";
         public const string InputValueStringSet = "ResourcesAB/CommonUINew/InputValueStringSet";
         public const string MailCell = "ResourcesAB/CommonUINew/MailCell";
@@ -116,6 +118,52 @@ namespace Player
                 Set(page, "accountBtnLabel", Child(root, "AccountLabel").AddComponent<UILabel>());
                 Set(page, "getItemsButtonText", Child(root, "GetItemsLabel").AddComponent<UILabel>());
                 Set(page, "mailBoxEmptyMessage", Child(root, "EmptyMessage").AddComponent<UILabel>());
+            });
+
+            // The billboards (BillboardController loads RankUI): the ranking on the left, one
+            // RankCell a row; the player's place now and before on the right.
+            GameObject rankCell = Resources.AddPrefab(RankCell, root =>
+            {
+                root.tag = "ListItem";
+                BillboardViewerBehavior cell = root.AddComponent<BillboardViewerBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.Background = Child(root, "Background").AddComponent<UISprite>();
+                cell.RankIcon = Child(root, "RankIcon").AddComponent<UISprite>();
+                cell.TheThreeFirstIcon = Child(root, "TopIcon").AddComponent<UISprite>();
+                cell.Rank = Child(root, "Rank").AddComponent<UILabel>();
+                cell.CellName = Child(root, "Name").AddComponent<UILabel>();
+                cell.PointName = Child(root, "PointName").AddComponent<UILabel>();
+                cell.Point = Child(root, "Point").AddComponent<UILabel>();
+                cell.Message = Child(root, "Message").AddComponent<UILabel>();
+                root.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab(RankUI, root =>
+            {
+                BillboardViewer viewer = root.AddComponent<BillboardViewer>();
+                viewer.TweenController = Tweens(root);
+                viewer.BillboardTitle = Child(root, "Title").AddComponent<UILabel>();
+                viewer.NextRefreshTime = Child(root, "NextRefreshTime").AddComponent<UILabel>();
+                viewer.ReturnButton = Child(root, "ReturnButton").AddComponent<UIButton>();
+                viewer.CloseButton = Child(root, "CloseButton").AddComponent<UIButton>();
+                viewer.RuleButton = Child(root, "RuleButton").AddComponent<UIButton>();
+                viewer.RewardButton = Child(root, "RewardButton").AddComponent<UIButton>();
+                viewer.TopSet = Child(root, "Top");
+                viewer.BackgroundSet = Child(root, "Background");
+                GameObject left = Child(root, "Left");
+                viewer.ViewerLeft = left.AddComponent<BillboardViewerLeft>();
+                viewer.ViewerLeft.ItemPopulator = List(left, rankCell);
+                viewer.ViewerLeft.ItemTable = viewer.ViewerLeft.ItemPopulator.Table;
+                viewer.ViewerLeft.ItemScrollBar = Child(left, "ScrollBar").AddComponent<UIScrollBar>();
+                viewer.ViewerLeft.ItemEmptySet = Child(left, "Empty");
+                GameObject right = Child(root, "Right");
+                viewer.VierwerRight = right.AddComponent<BillboardViewerRight>();
+                viewer.VierwerRight.Title = Child(right, "Title").AddComponent<UILabel>();
+                viewer.VierwerRight.PreviosRank = Child(right, "PreviosRank").AddComponent<UILabel>();
+                viewer.VierwerRight.CurrentRank = Child(right, "CurrentRank").AddComponent<UILabel>();
+                viewer.VierwerRight.PreviosRoint = Child(right, "PreviosPoint").AddComponent<UILabel>();
+                viewer.VierwerRight.CurrentRoint = Child(right, "CurrentPoint").AddComponent<UILabel>();
+                viewer.VierwerRight.PreviosPointTitle = Child(right, "PreviosPointTitle").AddComponent<UILabel>();
+                viewer.VierwerRight.CurrentPointTitle = Child(right, "CurrentPointTitle").AddComponent<UILabel>();
             });
 
             // The input dialog (InputBaseController loads it, then its centre: here the text box
@@ -223,11 +271,22 @@ namespace Player
 
         /// <summary>
         /// The class pages' groups of the main UI (its UIGroupManager on mainUI, whose buttons
-        /// change to them by name): "ClassJoinList", creating or finding a class;
-        /// "RewardThisWeek", the weekly RP reward track.
+        /// change to them by name): "ClassMain", the class page's top right buttons (class list,
+        /// rankings, management); "ClassJoinList", creating or finding a class; "RewardThisWeek",
+        /// the weekly RP reward track.
         /// </summary>
         public static void AddClassGroups(GameObject mainUI)
         {
+            GameObject topRightObject = Child(mainUI, "ClassTopRight");
+            topRightObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassManageTopRight topRight = topRightObject.AddComponent<UIClassManageTopRight>();
+            topRight.TopRightTitle = Child(topRightObject, "Title").AddComponent<UILabel>();
+            topRight.TopRightButtonGrid = Child(topRightObject, "Buttons").AddComponent<UIGrid>();
+            topRight.ClassListButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassList").AddComponent<UILabel>();
+            topRight.ClassRankButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassRank").AddComponent<UILabel>();
+            topRight.ClassManagerButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassManage").AddComponent<UIButton>();
+            Group(mainUI, "ClassMain", topRight);
+
             GameObject joinObject = Child(mainUI, "ClassJoinButton");
             joinObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassJoinButton join = joinObject.AddComponent<UIClassJoinButton>();

@@ -54,7 +54,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The classes by RP, most first (then by name), each with its rank from 1.
+        /// The classes by RP, most first (then by name), each with its rank from 1 and the share of
+        /// classes up to it (percent, 0 to 1, as BillboardModel reads it).
         /// </summary>
         private List<Dictionary<string, object>> ClassRanking()
         {
@@ -68,7 +69,7 @@ namespace GameServerStandIn
                 row["guild_name"] = classes[i].Name;
                 row["guild_remark"] = classes[i].Remark;
                 row["guild_rp"] = classes[i].RP;
-                row["percent"] = (i + 1) * 10000 / classes.Count;
+                row["percent"] = (double)(i + 1) / classes.Count;
                 rows.Add(row);
             }
             return rows;
@@ -109,7 +110,7 @@ namespace GameServerStandIn
             {
                 Dictionary<string, object> row = ClassRanking().Find(r => (string)r["guild_name"] == own);
                 rank = (int)row["rank"];
-                percent = (int)row["percent"];
+                percent = (long)((double)row["percent"] * 10000);
                 points = (int)row["guild_rp"];
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.CurrentRankForBillboardGet, new long[] { rank, percent, points }, null);

@@ -520,17 +520,10 @@ namespace Game.Tests
             Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
 
             // The main UI with its class groups; the class page's button changes to the track.
-            GameObject mainUI = new GameObject("MainUI");
-            mainUI.transform.SetParent(GameObject.Find("UI Root").transform, false);
-            UIGroupManager manager = mainUI.AddComponent<UIGroupManager>();
-            mainUI.AddComponent<UIGroup>().GroupName = "MainPage";
-            mainUI.GetComponent<UIGroup>().UIObjects = new UIObject[0];
-            GamePrefabs.AddClassGroups(mainUI);
-            manager.StartGroup = "MainPage";
-            manager.Open();
+            UIGroupManager manager = ClassPageTests.MainUI();
             manager.Change("RewardThisWeek");
             FrameLoop.RunFrames(15);
-            UIRewardThisWeek week = mainUI.GetComponentInChildren<UIRewardThisWeek>();
+            UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
             Assert.True(week.RewardTakeObject[0].activeSelf);
             Assert.True(week.RewardTakeObject[1].activeSelf);
             week.transform.Find("1").SendMessage("OnClick");
@@ -563,6 +556,23 @@ namespace Game.Tests
         {
         }
 
+        /// <summary>
+        /// The main UI with the class groups, on its main page (the town HUD holds it).
+        /// </summary>
+        internal static UIGroupManager MainUI()
+        {
+            GameObject mainUI = new GameObject("MainUI");
+            mainUI.transform.SetParent(GameObject.Find("UI Root").transform, false);
+            UIGroupManager manager = mainUI.AddComponent<UIGroupManager>();
+            UIGroup mainPage = mainUI.AddComponent<UIGroup>();
+            mainPage.GroupName = "MainPage";
+            mainPage.UIObjects = new UIObject[0];
+            GamePrefabs.AddClassGroups(mainUI);
+            manager.StartGroup = "MainPage";
+            manager.Open();
+            return manager;
+        }
+
         private static void TypeClassName(UIClassJoinButton join, string name)
         {
             join.OnSetupClicked();
@@ -588,18 +598,10 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(10, MainUIMediator.Instance.Money);
 
-            GameObject mainUI = new GameObject("MainUI");
-            mainUI.transform.SetParent(GameObject.Find("UI Root").transform, false);
-            UIGroupManager manager = mainUI.AddComponent<UIGroupManager>();
-            UIGroup mainPage = mainUI.AddComponent<UIGroup>();
-            mainPage.GroupName = "MainPage";
-            mainPage.UIObjects = new UIObject[0];
-            GamePrefabs.AddClassGroups(mainUI);
-            manager.StartGroup = "MainPage";
-            manager.Open();
+            UIGroupManager manager = MainUI();
             manager.Change("ClassJoinList");
             FrameLoop.RunFrames(15);
-            UIClassJoinButton join = mainUI.GetComponentInChildren<UIClassJoinButton>();
+            UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
 
             // A name with a blank is refused by the client; a valid one makes the class.
             TypeClassName(join, "Night Owls");
@@ -610,6 +612,30 @@ namespace Game.Tests
             Assert.Equal("Owls", guild.GuildName);
             Assert.Equal((int)global::Protocol.GuildPosition.Leader, (int)guild.MemberDict["founder"]["guild_pos"]);
             Assert.Equal(0, MainUIMediator.Instance.Money);
+        }
+
+        [Fact]
+        public void TheClassRankingShowsTheClassesByRP()
+        {
+            PlayerInfo player = TownSession.EnterTown("ranker", 1);
+            GameTables.Reload();
+            Server.Shops.Grant(Server.FindRole("ranker"), CoinType.GameCoin, 10);
+            player.SendRPCGuildCreate("Larks");
+            // RP the class's member gathers (what a raid would give).
+            player.SendRPCSendGMCommand("raidpoint 40");
+            FrameLoop.RunFrames(15);
+
+            UIGroupManager manager = MainUI();
+            manager.Change("ClassMain");
+            FrameLoop.RunFrames(15);
+            manager.GetComponentInChildren<UIClassManageTopRight>().ClassRankButtonClicked();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RankUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            BillboardViewer viewer = GameObject.Find("UI Root/RankUI(Clone)").GetComponent<BillboardViewer>();
+            BillboardViewerBehavior row = (BillboardViewerBehavior)viewer.ViewerLeft.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            Assert.Equal("Larks", row.CellName.text);
+            Assert.Equal("40", row.Point.text);
+            Assert.Equal("40", viewer.VierwerRight.CurrentRoint.text);
         }
     }
 
