@@ -16,6 +16,7 @@ namespace Player
         public const string EmoCell = "ResourcesAB/CommonUINew/EmoCell";
         public const string RankUI = "ResourcesAB/CommonUINew/RankUI";
         public const string RankCell = "ResourcesAB/CommonUINew/RankCell";
+        public const string LoginBonusUI = "ResourcesAB/CommonUINew/LoginBonusUI";
         public const string InputValueInfo = "ResourcesAB/CommonUINew/InputValueInfo";
         public const string InputValueStringSet = "ResourcesAB/CommonUINew/InputValueStringSet";
         public const string MailCell = "ResourcesAB/CommonUINew/MailCell";
@@ -164,6 +165,40 @@ namespace Player
                 viewer.VierwerRight.CurrentRoint = Child(right, "CurrentPoint").AddComponent<UILabel>();
                 viewer.VierwerRight.PreviosPointTitle = Child(right, "PreviosPointTitle").AddComponent<UILabel>();
                 viewer.VierwerRight.CurrentPointTitle = Child(right, "CurrentPointTitle").AddComponent<UILabel>();
+            });
+
+            // The login bonus (LoginBounsRoot loads it): the board of 14 days' cells (icon, stamp,
+            // count), the dialogue and its faces.
+            Resources.AddPrefab(LoginBonusUI, root =>
+            {
+                LoginBounsRoot bonus = root.AddComponent<LoginBounsRoot>();
+                GameObject panelObject = Child(root, "Panel");
+                panelObject.AddComponent<UIPanel>();
+                bonus.BounsPanel = panelObject.AddComponent<LoginBounsPanel>();
+                bonus.BounsPanel.LoginAnimator = panelObject.AddComponent<Animator>();
+                bonus.BounsPanel.LoginBounsCells = new LoginBounsCell[14];
+                for (int i = 0; i < 14; i++)
+                {
+                    GameObject cell = Child(panelObject, "Cell" + i);
+                    Child(cell, "Sprite_Icon").AddComponent<UISprite>();
+                    Child(cell, "Sprite_Stamp").SetActive(false);
+                    Child(cell, "Check");
+                    Child(cell, "Label").AddComponent<UILabel>();
+                    bonus.BounsPanel.LoginBounsCells[i] = cell.AddComponent<LoginBounsCell>();
+                }
+                bonus.OpenTweenController = Tweens(root);
+                bonus.DialogueObj = Child(root, "Dialogue");
+                bonus.DialogueTweenController = bonus.DialogueObj.AddComponent<UIPlayTween>();
+                bonus.DialogueTweenController.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
+                bonus.TextLabel = Child(bonus.DialogueObj, "Text").AddComponent<UILabel>();
+                bonus.RoundObject = Child(root, "Round");
+                bonus.RoundText = Child(bonus.RoundObject, "Text").AddComponent<UILabel>();
+                LoginBounsRoot.NameFaceGroup noFace = new LoginBounsRoot.NameFaceGroup { Name = "0" };
+                LoginBounsRoot.NameFaceGroup first = new LoginBounsRoot.NameFaceGroup { Name = "Drama_Login1", Object = Child(root, "Face1") };
+                LoginBounsRoot.NameFaceGroup second = new LoginBounsRoot.NameFaceGroup { Name = "Drama_Login2", Object = Child(root, "Face2") };
+                first.Object.SetActive(false);
+                second.Object.SetActive(false);
+                Set(bonus, "_nameFaceGroups", new[] { noFace, first, second });
             });
 
             // The input dialog (InputBaseController loads it, then its centre: here the text box

@@ -5,8 +5,9 @@
 // mission, a baito, …, is the game's) and answers with the tasks' counts; other GM commands go on
 // to the items' handler. Also the weekly RP reward track (RP stages of 00000000_RpPresent): each
 // role's RP of the week ("raidpoint <points>" adds what a raid would) and the rewards of the stages
-// it has reached, given once when the player claims them (CheckRaidPointReward). And the mail boxes
-// (Mailbox below).
+// it has reached, given once when the player claims them (CheckRaidPointReward). The login bonus:
+// the day's reward of 70000000_Login_Rewarsd, once a day, given with the answer to the town's
+// version check (the first call the town makes once entered). And the mail boxes (Mailbox below).
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
@@ -36,6 +37,8 @@ namespace GameServerStandIn
         private readonly Dictionary<WBAvatarData, int> _weekRP = new Dictionary<WBAvatarData, int>();
         private readonly Dictionary<WBAvatarData, int> _stagesClaimed = new Dictionary<WBAvatarData, int>();
         private Mailbox _mailbox;
+        private readonly Dictionary<WBAvatarData, int> _loginDays = new Dictionary<WBAvatarData, int>();
+        private readonly Dictionary<WBAvatarData, DateTime> _lastLoginBonus = new Dictionary<WBAvatarData, DateTime>();
 
         private Daily(GameServer server)
         {
@@ -48,6 +51,16 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire] = daily.OnGetReward;
             server.PlayerRPCs[PlayerInfoRPC.CheckRaidPointReward] = (client, args) => daily.OnCheckRaidPointReward(client);
             daily._mailbox = new Mailbox(server);
+            Action<GameServer.Client, long[], string> versionCheck;
+            server.MiscCmds.TryGetValue(PlayerInfoRPC_MiscCmd.VersionCheck, out versionCheck);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.VersionCheck] = (client, args, json) =>
+            {
+                daily.GiveLoginBonus(client);
+                if (versionCheck != null)
+                {
+                    versionCheck(client, args, json);
+                }
+            };
             Action<GameServer.Client, object[]> next;
             server.PlayerRPCs.TryGetValue(PlayerInfoRPC.SendGMCommand, out next);
             server.PlayerRPCs[PlayerInfoRPC.SendGMCommand] = (client, args) =>
@@ -152,6 +165,42 @@ namespace GameServerStandIn
                 }
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.DailyQuestGetRewardAck, new long[] { taskID, given ? 1 : 0 }, string.Empty);
+        }
+
+        /// <summary>
+        /// The first entry of a day gives the next day's reward of the login bonus table (coins by
+        /// PlayerAccumulatePropBase.CoinType into the purse, items into the backpack) and tells the
+        /// player (MiscAck LoginReward: days taken before today, rounds of 14 days, the login play's
+        /// ID). Later entries that day give nothing.
+        /// </summary>
+        private void GiveLoginBonus(GameServer.Client client)
+        {
+            DateTime last;
+            if (_lastLoginBonus.TryGetValue(client.Role, out last) && last == DateTime.Today)
+            {
+                return;
+            }
+            int days;
+            _loginDays.TryGetValue(client.Role, out days);
+            LoginRewardData reward;
+            if (LoginRewardData.Data.TryGetValue(days + 1, out reward))
+            {
+                foreach (LoginRewardData.Reward coin in reward.RewardCoins)
+                {
+                    Shops.Purse purse = _server.Shops.PurseOf(client.Role);
+                    purse[(CoinType)coin.ID] += coin.Count;
+                    client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, coin.ID, purse[(CoinType)coin.ID]);
+                }
+                foreach (LoginRewardData.Reward item in reward.RewardItems)
+                {
+                    _server.Items.AddItem(client, item.ID, item.Count);
+                }
+            }
+            List<int> plays = new List<int>(LoginPlay.Data.Keys);
+            long play = plays.Count > 0 ? plays[days % plays.Count] : 0;
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.LoginReward, new long[] { days, days / 14, play }, string.Empty);
+            _loginDays[client.Role] = days + 1;
+            _lastLoginBonus[client.Role] = DateTime.Today;
         }
 
         /// <summary>

@@ -292,4 +292,44 @@ namespace Game.Tests
             Assert.False(button.IncomingNotice.activeSelf);
         }
     }
+    /// <summary>
+    /// The login bonus (J12): the town's version check after entering brings the day's reward
+    /// from the table once a day, and the board shows the days' rewards with the day's stamp.
+    /// </summary>
+    [Collection("Tables")]
+    public class LoginBonusTests : TownSession
+    {
+        public LoginBonusTests()
+            : base("login-bonus-test")
+        {
+        }
+
+        [Fact]
+        public void TheFirstEntryOfTheDayGivesAndShowsItsRewardOnce()
+        {
+            PlayerInfo player = TownSession.EnterTown("regular", 1);
+            GameTables.Reload();
+            // What the town (UIRootUtility) asks once the map is loaded.
+            player.SendRPCVersionCheck(ConfigManager.VersionID, ConfigManager.FixVersionID);
+            FrameLoop.RunFrames(15);
+            Assert.True(MainUIMediator.Instance.IsFirstTimeLogin);
+            Assert.Equal(100, MainUIMediator.Instance.Money);
+
+            // ... and then opens the board for it.
+            LoginBounsRoot.Instance.Init();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/LoginBonusUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(15);
+            LoginBounsPanel board = GameObject.Find("UI Root/LoginBonusUI(Clone)").GetComponentInChildren<LoginBounsPanel>();
+            Assert.Equal(2, board.GetItemID);
+            Assert.Equal(100, board.GetItemCount);
+            Assert.Equal("2", board.LoginBounsCells[1].transform.Find("Label").GetComponent<UILabel>().text);
+
+            // A second entry the same day gives nothing.
+            MainUIMediator.Instance.IsFirstTimeLogin = false;
+            player.SendRPCVersionCheck(ConfigManager.VersionID, ConfigManager.FixVersionID);
+            FrameLoop.RunFrames(15);
+            Assert.False(MainUIMediator.Instance.IsFirstTimeLogin);
+            Assert.Equal(100, MainUIMediator.Instance.Money);
+        }
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using OBDATEC.Common;
 using OBDATEC.Protocol.EntityBase;
 using Zenlebex.WB;
 
@@ -33,6 +34,7 @@ namespace OBDATEC.ClientPlugin
         {
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.DailyQuestSendCounterValue, OnDailyQuestCounter);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.DailyQuestGetRewardAck, OnDailyQuestReward);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.LoginReward, OnLoginReward);
             SetMailHandlers();
         }
 
@@ -60,6 +62,22 @@ namespace OBDATEC.ClientPlugin
                 return;
             }
             KatuyakuDataAdapter.Instance.SetReceiveReward((int)args[0], args[1] == 1);
+        }
+
+        /// <summary>
+        /// The day's login bonus was given: days taken before today, rounds of 14 days and the
+        /// login play; the town shows LoginBounsRoot for it (UIRootUtility, IsFirstTimeLogin).
+        /// </summary>
+        private void OnLoginReward(long[] args, string jsonData)
+        {
+            if (args == null || args.Length < 3)
+            {
+                return;
+            }
+            MainUIMediator.Instance.IsFirstTimeLogin = true;
+            MainUIMediator.Instance.LoginCountNumber = (int)args[0];
+            MainUIMediator.Instance.LoginRewardRound = (int)args[1];
+            MainUIMediator.Instance.CurrentLoginPlayType = (LoginPlay.LoginPlayType)args[2];
         }
     }
 }
