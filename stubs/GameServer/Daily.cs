@@ -5,9 +5,10 @@
 // mission, a baito, …, is the game's) and answers with the tasks' counts; other GM commands go on
 // to the items' handler. Also the weekly RP reward track (RP stages of 00000000_RpPresent): each
 // role's RP of the week ("raidpoint <points>" adds what a raid would) and the rewards of the stages
-// it has reached, given once when the player claims them (CheckRaidPointReward). The login bonus:
-// the day's reward of 70000000_Login_Rewarsd, once a day, given with the answer to the town's
-// version check (the first call the town makes once entered). And the mail boxes (Mailbox below).
+// it has reached, given once when the player claims them (CheckRaidPointReward). With the answer to
+// the town's version check (the first call the town makes once entered) the server tells its clock
+// (MiscAck ServerTime, for the events calendar) and gives the login bonus: the day's reward of
+// 70000000_Login_Rewarsd, once a day. And the mail boxes (Mailbox below).
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
@@ -55,6 +56,7 @@ namespace GameServerStandIn
             server.MiscCmds.TryGetValue(PlayerInfoRPC_MiscCmd.VersionCheck, out versionCheck);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.VersionCheck] = (client, args, json) =>
             {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.ServerTime, new long[] { DateTime.Now.Ticks }, string.Empty);
                 daily.GiveLoginBonus(client);
                 if (versionCheck != null)
                 {

@@ -293,8 +293,9 @@ namespace Game.Tests
         }
     }
     /// <summary>
-    /// The login bonus (J12): the town's version check after entering brings the day's reward
-    /// from the table once a day, and the board shows the days' rewards with the day's stamp.
+    /// The login bonus (J12): the town's version check after entering brings the server's clock
+    /// (for the events calendar) and the day's reward from the table once a day, and the board
+    /// shows the days' rewards.
     /// </summary>
     [Collection("Tables")]
     public class LoginBonusTests : TownSession
@@ -309,9 +310,12 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("regular", 1);
             GameTables.Reload();
+            CalendarComponent.Instance.ServerDateTime = new DateTime(2020, 1, 1);
             // What the town (UIRootUtility) asks once the map is loaded.
             player.SendRPCVersionCheck(ConfigManager.VersionID, ConfigManager.FixVersionID);
             FrameLoop.RunFrames(15);
+            // The events calendar now goes by the server's clock.
+            Assert.InRange(CalendarComponent.Instance.ServerDateTimeDiff.TotalSeconds, -5, 5);
             Assert.True(MainUIMediator.Instance.IsFirstTimeLogin);
             Assert.Equal(100, MainUIMediator.Instance.Money);
 

@@ -35,6 +35,8 @@ namespace OBDATEC.ClientPlugin
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.DailyQuestSendCounterValue, OnDailyQuestCounter);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.DailyQuestGetRewardAck, OnDailyQuestReward);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.LoginReward, OnLoginReward);
+            // The server's clock (ticks), at which the events calendar is read.
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.ServerTime, (args, data) => CalendarComponent.Instance.ServerDateTime = new DateTime(args[0]));
             SetMailHandlers();
         }
 
