@@ -16,6 +16,7 @@ namespace Player
         public const string EmoCell = "ResourcesAB/CommonUINew/EmoCell";
         public const string RankUI = "ResourcesAB/CommonUINew/RankUI";
         public const string RankCell = "ResourcesAB/CommonUINew/RankCell";
+        public const string ClassMemberCell = "ResourcesAB/CommonUINew/ClassMemberCell";
         public const string LoginBonusUI = "ResourcesAB/CommonUINew/LoginBonusUI";
         public const string InputValueInfo = "ResourcesAB/CommonUINew/InputValueInfo";
         public const string InputValueStringSet = "ResourcesAB/CommonUINew/InputValueStringSet";
@@ -307,11 +308,40 @@ namespace Player
         /// <summary>
         /// The class pages' groups of the main UI (its UIGroupManager on mainUI, whose buttons
         /// change to them by name): "ClassMain", the class page's top right buttons (class list,
-        /// rankings, management); "ClassJoinList", creating or finding a class; "RewardThisWeek",
-        /// the weekly RP reward track.
+        /// rankings, management); "ClassJoinList", creating or finding a class; "ClassManage",
+        /// the members and appliers; "RewardThisWeek", the weekly RP reward track.
         /// </summary>
         public static void AddClassGroups(GameObject mainUI)
         {
+            GameObject memberCell = Resources.AddPrefab(ClassMemberCell, root =>
+            {
+                root.tag = "ListItem";
+                UIClassManageMemeberListBehavior cell = root.AddComponent<UIClassManageMemeberListBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.NewMember = Child(root, "NewMember");
+                cell.MemberSubMenu = Child(root, "MemberSubMenu");
+                cell.ApplierSubMenu = Child(root, "ApplierSubMenu");
+                cell.MemberName = Child(root, "Name").AddComponent<UILabel>();
+                cell.MemberLevel = Child(root, "Level").AddComponent<UILabel>();
+                cell.MemberRank = Child(root, "Rank").AddComponent<UILabel>();
+                cell.MemberOnline = Child(root, "Online").AddComponent<UILabel>();
+                cell.MemberReroute = Child(root, "Reroute").AddComponent<UILabel>();
+                cell.MemberCareer = Child(root, "Career").AddComponent<UISprite>();
+                cell.CellPlayTween = root.AddComponent<UIPlayTween>();
+                cell.CellPlayTween.tweenTarget = cell.MemberSubMenu;
+                cell.Toggle = new UIToggle[3];
+                for (int i = 0; i < cell.Toggle.Length; i++)
+                {
+                    cell.Toggle[i] = Child(cell.MemberSubMenu, "Toggle" + i).AddComponent<UIToggle>();
+                }
+                root.AddComponent<BoxCollider>();
+            });
+            GameObject membersObject = Child(mainUI, "ClassManageMemberList");
+            membersObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassManageMemberList members = membersObject.AddComponent<UIClassManageMemberList>();
+            members.ItemPopulator = List(membersObject, memberCell);
+            Group(mainUI, "ClassManage", members);
+
             GameObject topRightObject = Child(mainUI, "ClassTopRight");
             topRightObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassManageTopRight topRight = topRightObject.AddComponent<UIClassManageTopRight>();

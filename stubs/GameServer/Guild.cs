@@ -33,6 +33,10 @@ namespace GameServerStandIn
             public GuildApplySetting JoinSet = GuildApplySetting.NeedApply;
             public readonly Dictionary<string, GuildPosition> Members = new Dictionary<string, GuildPosition>();
             public readonly List<string> Appliers = new List<string>();
+            /// <summary>
+            /// When each member joined (DateTime binary).
+            /// </summary>
+            public readonly Dictionary<string, long> JoinTimes = new Dictionary<string, long>();
             public int RP;
         }
 
@@ -136,6 +140,8 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildLeave] = guild.OnLeave;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildKick] = guild.OnKick;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditApplySetting] = guild.OnEditApplySetting;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetApplier] = guild.OnGetApplier;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildReplyApply] = guild.OnReplyApply;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.BillboardDataGet);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.NewBillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.NewBillboardDataGet);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CurrentRankForBillboard] = guild.OnCurrentRank;
@@ -193,8 +199,60 @@ namespace GameServerStandIn
         private void Join(ClassData data, string role, GuildPosition position)
         {
             data.Members[role] = position;
+            data.JoinTimes[role] = System.DateTime.Now.ToBinary();
             data.Appliers.Remove(role);
             _classOf[role] = data;
+        }
+
+        /// <summary>
+        /// The leader or sub-leader gets those who wait to join (role_name, role_level,
+        /// role_career); anyone else an empty list.
+        /// </summary>
+        private void OnGetApplier(GameServer.Client client, long[] args, string json)
+        {
+            List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+            ClassData data;
+            if (_classOf.TryGetValue(client.Role.Name, out data) && data.Members[client.Role.Name] != GuildPosition.Member)
+            {
+                foreach (string name in data.Appliers)
+                {
+                    WBAvatarData role = _server.FindRole(name);
+                    Dictionary<string, object> entry = new Dictionary<string, object>();
+                    entry["role_name"] = name;
+                    entry["role_level"] = role != null ? role.LV : 1;
+                    entry["role_career"] = role != null ? role.Career : 1;
+                    list.Add(entry);
+                }
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetApplier, null, JsonList(list));
+        }
+
+        /// <summary>
+        /// (1 yes / 0 no, applier): the leader or sub-leader takes a waiting applier in (unless the
+        /// class is full or he has joined another meanwhile) or turns him away; either way he
+        /// waits no more. The asker gets the class's data; an applier taken in and in the game
+        /// hears it (GuildApplyAck GetInDirectly) with his class's data.
+        /// </summary>
+        private void OnReplyApply(GameServer.Client client, long[] args, string applier)
+        {
+            ClassData data;
+            if (!_classOf.TryGetValue(client.Role.Name, out data) || data.Members[client.Role.Name] == GuildPosition.Member
+                || applier == null || !data.Appliers.Remove(applier))
+            {
+                SendData(client);
+                return;
+            }
+            if (args.Length > 0 && args[0] == 1 && !_classOf.ContainsKey(applier) && data.Members.Count < MaxMembers)
+            {
+                Join(data, applier, GuildPosition.Member);
+                GameServer.Client joined = _server.FindPlaying(applier);
+                if (joined != null)
+                {
+                    joined.SendMiscAck(PlayerInfoRPC_MiscAck.GuildApplyAck, new long[] { (long)GuildApplyAck.GetInDirectly }, data.Name);
+                    SendData(joined);
+                }
+            }
+            SendData(client);
         }
 
         /// <summary>
@@ -363,6 +421,9 @@ namespace GameServerStandIn
                     entry["role_level"] = role != null ? role.LV : 1;
                     entry["role_career"] = role != null ? role.Career : 1;
                     entry["is_online"] = _server.FindPlaying(member.Key) != null ? 1 : 0;
+                    entry["map_serial"] = 1;
+                    entry["last_quit"] = System.DateTime.Now.ToBinary();
+                    entry["guild_join_time"] = data.JoinTimes[member.Key];
                     members[member.Key] = entry;
                 }
                 guild["member_data"] = members;

@@ -614,6 +614,50 @@ namespace Game.Tests
             Assert.Equal(0, MainUIMediator.Instance.Money);
         }
 
+        private static List<string> Rows(UIClassManageMemberList page)
+        {
+            return page.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf)
+                .ConvertAll(c => ((UIClassManageMemeberListBehavior)c).MemberName.text);
+        }
+
+        private static void Confirm()
+        {
+            FrameLoop.RunFrames(15);
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(60);
+        }
+
+        [Fact]
+        public void TheLeaderTakesAnApplierInAndPutsHimOutFromTheMemberList()
+        {
+            PlayerInfo player = TownSession.EnterTown("boss", 1);
+            GameTables.Reload();
+            Server.Shops.Grant(Server.FindRole("boss"), CoinType.GameCoin, 10);
+            player.SendRPCGuildCreate("Owls");
+            OtherClient newbie = new OtherClient("newbie");
+            newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
+
+            UIGroupManager manager = MainUI();
+            manager.Change("ClassManage");
+            FrameLoop.RunFrames(60);
+            UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
+            Assert.Equal(new List<string> { "newbie", "boss" }, Rows(page));
+
+            // The applier's row: taken in.
+            page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
+                .Find(c => c.MemberName.text == "newbie").SendApplierPermit();
+            Confirm();
+            Assert.Equal(new List<string> { "boss", "newbie" }, Rows(page));
+            Assert.Equal("Owls", Server.Guild.ClassOf("newbie"));
+
+            // The member's row: put out.
+            page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
+                .Find(c => c.MemberName.text == "newbie").OnKickOutClicked();
+            Confirm();
+            Assert.Equal(new List<string> { "boss" }, Rows(page));
+            Assert.Null(Server.Guild.ClassOf("newbie"));
+        }
+
         [Fact]
         public void TheClassRankingShowsTheClassesByRP()
         {
