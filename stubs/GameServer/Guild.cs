@@ -38,7 +38,16 @@ namespace GameServerStandIn
             /// </summary>
             public readonly Dictionary<string, long> JoinTimes = new Dictionary<string, long>();
             public int RP;
+            /// <summary>
+            /// The message board, oldest first (role_name, message).
+            /// </summary>
+            public readonly List<Dictionary<string, object>> Board = new List<Dictionary<string, object>>();
         }
+
+        /// <summary>
+        /// Posts a class's board keeps (the oldest go first).
+        /// </summary>
+        public const int MaxBoardPosts = 50;
 
         /// <summary>
         /// Adds RP to the role's class (what the class's members gather in raids).
@@ -142,6 +151,9 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditApplySetting] = guild.OnEditApplySetting;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetApplier] = guild.OnGetApplier;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildReplyApply] = guild.OnReplyApply;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetMsg] = (c, a, j) => guild.SendBoard(c);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildSendMsg] = guild.OnSendMsg;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditTopMessage] = guild.OnEditTopMessage;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.BillboardDataGet);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.NewBillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.NewBillboardDataGet);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CurrentRankForBillboard] = guild.OnCurrentRank;
@@ -381,6 +393,68 @@ namespace GameServerStandIn
                 SendData(kicked);
             }
             SendData(client);
+        }
+
+        /// <summary>
+        /// The board of the asker's class (ListOfDictCodec text; empty without a class).
+        /// </summary>
+        private void SendBoard(GameServer.Client client)
+        {
+            ClassData data;
+            List<Dictionary<string, object>> board = _classOf.TryGetValue(client.Role.Name, out data) ? data.Board : new List<Dictionary<string, object>>();
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetMsg, null, JsonList(board));
+        }
+
+        /// <summary>
+        /// A member's post joins his class's board; every member in the game gets the board
+        /// again.
+        /// </summary>
+        private void OnSendMsg(GameServer.Client client, long[] args, string message)
+        {
+            ClassData data;
+            if (!_classOf.TryGetValue(client.Role.Name, out data) || string.IsNullOrEmpty(message))
+            {
+                return;
+            }
+            Dictionary<string, object> post = new Dictionary<string, object>();
+            post["role_name"] = client.Role.Name;
+            post["message"] = message;
+            data.Board.Add(post);
+            if (data.Board.Count > MaxBoardPosts)
+            {
+                data.Board.RemoveAt(0);
+            }
+            foreach (string member in data.Members.Keys)
+            {
+                GameServer.Client playing = _server.FindPlaying(member);
+                if (playing != null)
+                {
+                    SendBoard(playing);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The leader or sub-leader sets the class's top message; every member in the game gets
+        /// the class's data again.
+        /// </summary>
+        private void OnEditTopMessage(GameServer.Client client, long[] args, string message)
+        {
+            ClassData data;
+            if (!_classOf.TryGetValue(client.Role.Name, out data) || data.Members[client.Role.Name] == GuildPosition.Member)
+            {
+                SendData(client);
+                return;
+            }
+            data.TopMessage = message ?? string.Empty;
+            foreach (string member in data.Members.Keys)
+            {
+                GameServer.Client playing = _server.FindPlaying(member);
+                if (playing != null)
+                {
+                    SendData(playing);
+                }
+            }
         }
 
         private void OnEditApplySetting(GameServer.Client client, long[] args, string json)

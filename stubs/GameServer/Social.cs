@@ -216,7 +216,8 @@ namespace GameServerStandIn
         /// A whisper (the SecretFrom channel, with a target) goes to the target on SecretTo and back
         /// to the talker on SecretFrom; a target who is offline or blocks the talker gets nothing,
         /// nor does the talker. Any other line goes to everyone in the game who does
-        /// not block the talker, the talker included; an emote (the Face channel, the emote's ID as
+        /// not block the talker, the talker included (a class line, Clan or the class notice on
+        /// GM4, only to the talker's class); an emote (the Face channel, the emote's ID as
         /// text) also plays on the talker's actor (ActorInfoRPC.Emotion).
         /// </summary>
         private void OnChat(GameServer.Client client, object[] args)
@@ -236,9 +237,12 @@ namespace GameServerStandIn
                 client.SendPlayerRPC(PlayerInfoRPC.ChatRecv, (byte)ChatChannel.SecretFrom, talker, target, text);
                 return;
             }
+            string talkersClass = _server.Guild.ClassOf(talker);
+            bool toClass = channel == (byte)ChatChannel.Clan || channel == (byte)ChatChannel.GM4;
             foreach (GameServer.Client other in new List<GameServer.Client>(_server.Clients))
             {
-                if (other.Role != null && other.PlayerEntityID != 0 && !BlocksOf(other.Role.Name).Contains(talker))
+                if (other.Role != null && other.PlayerEntityID != 0 && !BlocksOf(other.Role.Name).Contains(talker)
+                    && (!toClass || (talkersClass != null && _server.Guild.ClassOf(other.Role.Name) == talkersClass)))
                 {
                     other.SendPlayerRPC(PlayerInfoRPC.ChatRecv, channel, talker, target ?? string.Empty, text);
                     if (channel == (byte)ChatChannel.Face)

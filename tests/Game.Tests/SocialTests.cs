@@ -371,6 +371,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AClassLineReachesOnlyTheTalkersClass()
+        {
+            PlayerInfo player = TownSession.EnterTown("outsider", 1);
+            GameTables.Reload();
+            OtherClient founder = new OtherClient("founder");
+            Server.Shops.Grant(Server.FindRole("founder"), CoinType.GameCoin, 10);
+            founder.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
+            ChatList chat = GamePrefabs.AddChatList(GameObject.Find("UI Root"));
+            FrameLoop.RunFrames(2);
+
+            founder.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.Clan, "owls only", string.Empty);
+            founder.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "everyone", string.Empty);
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal("[00ff00]founder:everyone[-]", chat.Chatlist.textLabel.text);
+        }
+
+        [Fact]
         public void AnEmoteTappedPlaysOnThePlayersActorAndShowsInTheChat()
         {
             PlayerInfo player = TownSession.EnterTown("waver", 1);
