@@ -17,6 +17,8 @@ namespace Player
         public const string RankUI = "ResourcesAB/CommonUINew/RankUI";
         public const string RankCell = "ResourcesAB/CommonUINew/RankCell";
         public const string ClassMemberCell = "ResourcesAB/CommonUINew/ClassMemberCell";
+        public const string RewardUI = "ResourcesAB/CommonUINew/RewardUI";
+        public const string RewardCell = "ResourcesAB/CommonUINew/RewardCell";
         public const string LoginBonusUI = "ResourcesAB/CommonUINew/LoginBonusUI";
         public const string InputValueInfo = "ResourcesAB/CommonUINew/InputValueInfo";
         public const string InputValueStringSet = "ResourcesAB/CommonUINew/InputValueStringSet";
@@ -202,6 +204,47 @@ namespace Player
                 Set(bonus, "_nameFaceGroups", new[] { noFace, first, second });
             });
 
+            // The reward boards (RewardController loads RewardUI): a board's rewards, one
+            // RewardCell a row, and the buttons to the other boards.
+            GameObject rewardCell = Resources.AddPrefab(RewardCell, root =>
+            {
+                root.tag = "ListItem";
+                RewardViewerBehavior cell = root.AddComponent<RewardViewerBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.RewardIcon = Child(root, "Icon").AddComponent<UISprite>();
+                cell.RewardFinishedIcon = Child(root, "FinishedIcon").AddComponent<UISprite>();
+                cell.RewardFinishedBackgroundLeft = Child(root, "FinishedLeft").AddComponent<UISprite>();
+                cell.RewardFinishedBackgroundRight = Child(root, "FinishedRight").AddComponent<UISprite>();
+                cell.RewardSubIcon = Child(root, "SubIcon").AddComponent<UISprite>();
+                cell.RewardTitle = Child(root, "Title").AddComponent<UILabel>();
+                cell.RewardContent = Child(root, "Content").AddComponent<UILabel>();
+                cell.RewardSubTitle = Child(root, "SubTitle").AddComponent<UILabel>();
+                cell.RewardSubContent = Child(root, "SubContent").AddComponent<UILabel>();
+                root.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab(RewardUI, root =>
+            {
+                RewardViewer viewer = root.AddComponent<RewardViewer>();
+                viewer.TweenController = Tweens(root);
+                viewer.ItemPopulator = List(root, rewardCell);
+                viewer.ScrollViewTweener = viewer.ItemPopulator.gameObject.AddComponent<UIPlayTween>();
+                viewer.Title = Child(root, "Title").AddComponent<UILabel>();
+                viewer.Content = Child(root, "Content").AddComponent<UILabel>();
+                viewer.NextRefresTime = Child(root, "NextRefreshTime").AddComponent<UILabel>();
+                viewer.ReturnButton = Child(root, "ReturnButton").AddComponent<UIButton>();
+                viewer.CloseButton = Child(root, "CloseButton").AddComponent<UIButton>();
+                viewer.BottomLabel = new UILabel[3];
+                viewer.BottomButtons = new UIButton[3];
+                viewer.BottomToggles = new UIToggle[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    GameObject button = Child(root, "Bottom" + i);
+                    viewer.BottomButtons[i] = button.AddComponent<UIButton>();
+                    viewer.BottomToggles[i] = button.AddComponent<UIToggle>();
+                    viewer.BottomLabel[i] = Child(button, "Label").AddComponent<UILabel>();
+                }
+            });
+
             // The input dialog (InputBaseController loads it, then its centre: here the text box
             // of InputValueStringSet, as the class name is asked).
             Resources.AddPrefab(InputValueInfo, root =>
@@ -308,7 +351,7 @@ namespace Player
         /// <summary>
         /// The class pages' groups of the main UI (its UIGroupManager on mainUI, whose buttons
         /// change to them by name): "ClassMain", the class page's top right buttons (class list,
-        /// rankings, management); "ClassJoinList", creating or finding a class; "ClassManage",
+        /// rankings, management) and the RP medal (the week's RP, the reward boards); "ClassJoinList", creating or finding a class; "ClassManage",
         /// the members and appliers; "RewardThisWeek", the weekly RP reward track.
         /// </summary>
         public static void AddClassGroups(GameObject mainUI)
@@ -350,7 +393,18 @@ namespace Player
             topRight.ClassListButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassList").AddComponent<UILabel>();
             topRight.ClassRankButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassRank").AddComponent<UILabel>();
             topRight.ClassManagerButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassManage").AddComponent<UIButton>();
-            Group(mainUI, "ClassMain", topRight);
+            GameObject medalObject = Child(mainUI, "RPMedal");
+            medalObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIRPMedalAll medal = medalObject.AddComponent<UIRPMedalAll>();
+            medal.RewardIcon = Child(medalObject, "Icon").AddComponent<UISprite>();
+            medal.RPTitle = Child(medalObject, "Title").AddComponent<UILabel>();
+            medal.WeekRP = Child(medalObject, "WeekRP").AddComponent<UILabel>();
+            medal.NextRewardName = Child(medalObject, "NextReward").AddComponent<UILabel>();
+            medal.MyPtLabel = Child(medalObject, "MyPt").AddComponent<UILabel>();
+            medal.NeedPtLabel = Child(medalObject, "NeedPt").AddComponent<UILabel>();
+            medal.TakeAllObject = Child(medalObject, "TakeAll");
+            medal.RPButtonCollider = medalObject.AddComponent<BoxCollider>();
+            Group(mainUI, "ClassMain", topRight, medal);
 
             GameObject joinObject = Child(mainUI, "ClassJoinButton");
             joinObject.AddComponent<TweenAlpha>().duration = 0.1f;

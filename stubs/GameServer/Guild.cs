@@ -152,6 +152,8 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetApplier] = guild.OnGetApplier;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildReplyApply] = guild.OnReplyApply;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetMsg] = (c, a, j) => guild.SendBoard(c);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetTotalRP] = (c, a, j) => c.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetTotalRaidPoint,
+                new long[] { guild._classOf.ContainsKey(c.Role.Name) ? guild._classOf[c.Role.Name].RP : 0 }, string.Empty);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildSendMsg] = guild.OnSendMsg;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditTopMessage] = guild.OnEditTopMessage;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.BillboardDataGet);
@@ -484,7 +486,7 @@ namespace GameServerStandIn
                 guild["top_message"] = data.TopMessage;
                 guild["join_set"] = (int)data.JoinSet;
                 guild["system_guild"] = 0;
-                guild["guild_rp"] = 0;
+                guild["guild_rp"] = data.RP;
                 Dictionary<string, object> members = new Dictionary<string, object>();
                 foreach (KeyValuePair<string, GuildPosition> member in data.Members)
                 {

@@ -560,6 +560,28 @@ namespace Game.Tests
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(1500, Server.Shops.PurseOf(Server.FindRole("raider"))[CoinType.GameCoin]);
         }
+
+        [Fact]
+        public void TheRPMedalShowsTheWeekAndItsRewardBoardMarksTheRewardsReached()
+        {
+            PlayerInfo player = TownSession.EnterTown("medalist", 1);
+            GameTables.Reload();
+            player.SendRPCSendGMCommand("raidpoint 120");
+            FrameLoop.RunFrames(15);
+
+            UIGroupManager manager = ClassPageTests.MainUI();
+            manager.Change("ClassMain");
+            FrameLoop.RunFrames(15);
+            UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
+            Assert.Equal("120/300", medal.WeekRP.text);
+
+            medal.OnPressRewardBK();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RewardUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            RewardViewer board = GameObject.Find("UI Root/RewardUI(Clone)").GetComponent<RewardViewer>();
+            RewardViewerBehavior row = (RewardViewerBehavior)board.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            Assert.True(row.RewardFinishedIcon.gameObject.activeSelf);
+        }
     }
 
     /// <summary>
@@ -582,11 +604,15 @@ namespace Game.Tests
             GameObject mainUI = new GameObject("MainUI");
             mainUI.transform.SetParent(GameObject.Find("UI Root").transform, false);
             UIGroupManager manager = mainUI.AddComponent<UIGroupManager>();
-            UIGroup mainPage = mainUI.AddComponent<UIGroup>();
-            mainPage.GroupName = "MainPage";
-            mainPage.UIObjects = new UIObject[0];
+            foreach (string name in new[] { "MainPage", "Empty" })
+            {
+                UIGroup group = mainUI.AddComponent<UIGroup>();
+                group.GroupName = name;
+                group.UIObjects = new UIObject[0];
+            }
             GamePrefabs.AddClassGroups(mainUI);
             manager.StartGroup = "MainPage";
+            manager.EmptyGroup = "Empty";
             manager.Open();
             return manager;
         }

@@ -43,6 +43,7 @@ namespace OBDATEC.ClientPlugin
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.NewBillboardDataGet, (args, data) => MainUIMediator.Instance.OnBillboardListUpdate(data));
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.CurrentRankForBillboardGet, OnCurrentRank);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildGetSelfRaidPoint, (args, data) => CurrentTotalRP = args.Length > 0 ? (int)args[0] : 0);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildGetTotalRaidPoint, (args, data) => MainUIMediator.Instance.OnTodayRPUpdate(args.Length > 0 ? (int)args[0] : 0));
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildAddRaidPoint, (args, data) => MainUIMediator.Instance.RaidPoint = args.Length > 0 ? (int)args[0] : 0);
         }
 
