@@ -10,6 +10,7 @@ namespace Player
     {
         public const string TransactionPage = "ResourcesAB/CommonUINew/TransactionPage";
         public const string CommunityPage = "ResourcesAB/CommonUINew/CommunityPage";
+        public const string CharacterInfo = "ResourcesAB/CommonUINew/CharacterInfo";
         public const string PlayerCell = "ResourcesAB/CommonUINew/PlayerCell";
         public const string MailPage = "ResourcesAB/CommonUINew/MailPage";
         public const string KatuyakuUI = "ResourcesAB/CommonUINew/KatuyakuUI";
@@ -53,6 +54,18 @@ namespace Player
                 actions.TeamKickBtn = Child(buttons, "TeamKick").AddComponent<UILabel>();
                 actions.TeamJoinBtn = Child(buttons, "TeamJoin").AddComponent<UILabel>();
                 actions.TeamLeaveBtn = Child(buttons, "TeamLeave").AddComponent<UILabel>();
+            });
+
+            // A player's profile (CharacterInfoScript loads it from a row's profile button).
+            Resources.AddPrefab(CharacterInfo, root =>
+            {
+                CharacterInfoScript profile = root.AddComponent<CharacterInfoScript>();
+                profile.Name = Child(root, "Name").AddComponent<UILabel>();
+                profile.Message = Child(root, "Message").AddComponent<UILabel>();
+                profile.Level = Child(root, "Level").AddComponent<UILabel>();
+                profile.Class = Child(root, "Class").AddComponent<UILabel>();
+                profile.Mood = Child(root, "Mood").AddComponent<UILabel>();
+                profile.Career = Child(root, "Career").AddComponent<UISprite>();
             });
 
             // The community page (the top bar's social button loads it): its menu's pages by

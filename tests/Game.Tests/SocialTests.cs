@@ -308,8 +308,15 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.Equal(new List<string> { "pal" }, Shown(search.ItemPopulator));
 
-            // The row's friend button asks, after the player's yes in the dialog.
+            // The row's profile button shows him as the server knows him.
             PlayerInfoCellButton actions = search.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).GetComponentInChildren<PlayerInfoCellButton>();
+            actions.OnClickPlayerInfo();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("pal", CharacterInfoScript.Instance.Name.text);
+            Assert.Equal("1", CharacterInfoScript.Instance.Level.text);
+            CharacterInfoScript.Instance.OnClickReturn();
+
+            // The row's friend button asks, after the player's yes in the dialog.
             actions.OnClickInviteFriend();
             FrameLoop.RunFrames(15);
             GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
