@@ -343,13 +343,14 @@ namespace GameServerStandIn
             SendLists(client);
         }
     }
+
     /// <summary>
     /// Trades between two players in the game (J10), kept by role name. Each side offers up to
     /// MaxItems backpack items and an amount of money; any change to an offer lifts both locks.
     /// When both have locked (TradeSubmit) and both confirmed (TradeConfirm), the offers change
     /// hands if the items and the money are still there and each backpack has room; else both are
-    /// told why and their locks are lifted. Sides are as the receiver sees them (UITransactionPlayerDataType:
-    /// 0 the receiver himself, 1 his trader).
+    /// told why and their locks are lifted. Sides are as the receiver sees them
+    /// (UITransactionPlayerDataType: 0 the receiver himself, 1 his trader).
     /// </summary>
     public class Trade
     {
