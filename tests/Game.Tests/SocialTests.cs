@@ -497,6 +497,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnOfferThatIsNoLongerHeldFailsTheExchangeAndUnlocksBothSides()
+        {
+            OtherClient seller;
+            PlayerInfo player = EnterBoth(out seller);
+            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20100001 1");
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            AnswerYes();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(60);
+            UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 1 }, "buyer");
+            Click(page.SubmitButton);
+            seller.Call(PlayerInfoRPC.TradeSubmit, true, "buyer");
+            Click(page.ConfirmButton);
+
+            // The seller drops the item before he confirms.
+            seller.Call(PlayerInfoRPC.DropItem, "BackPack", 0, 0);
+            seller.Call(PlayerInfoRPC.TradeConfirm, "buyer");
+
+            Assert.Equal("The other player no longer has an item of the trade.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.False(page.SelfList.Lock.activeSelf);
+            Assert.False(page.ConfirmBtnCollider.enabled);
+            Assert.Null(ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0));
+        }
+
+        [Fact]
         public void ATraderBelowLevelTenIsRefusedAndACancelClosesTheOthersPage()
         {
             OtherClient seller;
