@@ -246,6 +246,27 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal("The mail box is empty.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
         }
+
+        [Fact]
+        public void AMailWhoseItemDoesNotFitStaysInTheBox()
+        {
+            PlayerInfo player = TownSession.EnterTown("hoarder", 1);
+            GameTables.Reload();
+            // A full backpack: one equip a slot.
+            player.SendRPCSendGMCommand("additem 20010001 " + GameServerStandIn.Inventory.BaggageNum);
+            player.SendRPCSendGMCommand("mail 20100001 1");
+            FrameLoop.RunFrames(15);
+
+            TopBar.Create().OnClickMailButton();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            UIMailBehavior row = (UIMailBehavior)MailPageController.Instance.GetComponentInChildren<InfiniteListPopulator>().ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            row.GetMailItem();
+            FrameLoop.RunFrames(30);
+
+            Assert.Equal("The backpack is full.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal(1, player.MailPersonalCount);
+        }
     }
     /// <summary>
     /// The daily quest page from the town HUD's launch button (J12): a finished task's cell
