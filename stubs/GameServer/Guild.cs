@@ -151,6 +151,7 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditApplySetting] = guild.OnEditApplySetting;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetApplier] = guild.OnGetApplier;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildReplyApply] = guild.OnReplyApply;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildSetPosition] = guild.OnSetPosition;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetMsg] = (c, a, j) => guild.SendBoard(c);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetTotalRP] = (c, a, j) => c.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetTotalRaidPoint,
                 new long[] { guild._classOf.ContainsKey(c.Role.Name) ? guild._classOf[c.Role.Name].RP : 0 }, string.Empty);
@@ -395,6 +396,36 @@ namespace GameServerStandIn
                 SendData(kicked);
             }
             SendData(client);
+        }
+
+        /// <summary>
+        /// (position, member): the leader sets another member's position; making him leader hands
+        /// the class over (the old leader becomes sub-leader). The asker, and the member when in
+        /// the game, get the class's data and GuildMemberDataUpdate with the member's name.
+        /// </summary>
+        private void OnSetPosition(GameServer.Client client, long[] args, string target)
+        {
+            string role = client.Role.Name;
+            ClassData data;
+            if (!_classOf.TryGetValue(role, out data) || data.Members[role] != GuildPosition.Leader || target == null || target == role
+                || !data.Members.ContainsKey(target) || args.Length < 1 || args[0] <= (long)GuildPosition.First || args[0] >= (long)GuildPosition.Last)
+            {
+                SendData(client);
+                return;
+            }
+            data.Members[target] = (GuildPosition)args[0];
+            if (data.Members[target] == GuildPosition.Leader)
+            {
+                data.Members[role] = GuildPosition.SubLeader;
+            }
+            foreach (GameServer.Client told in new[] { client, _server.FindPlaying(target) })
+            {
+                if (told != null)
+                {
+                    SendData(told);
+                    told.SendMiscAck(PlayerInfoRPC_MiscAck.GuildMemberDataUpdate, null, target);
+                }
+            }
         }
 
         /// <summary>

@@ -705,7 +705,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLeaderTakesAnApplierInAndPutsHimOutFromTheMemberList()
+        public void TheLeaderTakesAnApplierInPromotesAndPutsHimOutFromTheMemberList()
         {
             PlayerInfo player = TownSession.EnterTown("boss", 1);
             GameTables.Reload();
@@ -726,6 +726,15 @@ namespace Game.Tests
             Confirm();
             Assert.Equal(new List<string> { "boss", "newbie" }, Rows(page));
             Assert.Equal("Owls", Server.Guild.ClassOf("newbie"));
+
+            // The member's row: made sub-leader.
+            UIClassManageMemeberListBehavior row = page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
+                .Find(c => c.MemberName.text == "newbie");
+            row.Toggle[(int)global::Protocol.GuildPosition.SubLeader].value = true;
+            row.ToggleValueChangeSubLeader();
+            Confirm();
+            global::Protocol.GuildData guild = global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData);
+            Assert.Equal((int)global::Protocol.GuildPosition.SubLeader, (int)guild.MemberDict["newbie"]["guild_pos"]);
 
             // The member's row: put out.
             page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
