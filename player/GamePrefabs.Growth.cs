@@ -252,15 +252,6 @@ namespace Player
             return component;
         }
 
-        private static void Group(GameObject root, string name, params UIObject[] pages)
-        {
-            UIGroup group = root.AddComponent<UIGroup>();
-            group.GroupName = name;
-            group.UIObjects = pages;
-            group.NeedTweenerForwardCallbackObjects = new UIObject[0];
-            group.NeedTweenerReverseCallbackObjects = new UIObject[0];
-        }
-
         /// <summary>
         /// Gives each widget, object and widget array the component names (public or serialized)
         /// and leaves empty a child of that name holding it (arrays ten children), as the prefab's

@@ -15,6 +15,7 @@ namespace Player
         {
             RegisterGrowth();
 
+            RegisterSocial();
             // The one-button dialog: the text under "Info", the button caption under
             // "DecisionButton/Label" (UIWarningInfo finds both by name).
             Resources.AddPrefab(WarningInfo, root =>

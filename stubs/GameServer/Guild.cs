@@ -1,12 +1,14 @@
-// Stand-in for the game server's classes ("guilds", not part of the game's scripts): creating one,
-// the list of classes to apply to, applying (joined at once or kept for the leader), leaving and
-// kicking, and the class's data as the client decodes it (Protocol.GuildData). Kept in memory by
-// class name; each answer is worked out from the request and the class's state.
+// Stand-in for the game server's classes ("guilds", not part of the game's scripts): creating one
+// (for the table's SquardCost in money), the list of classes to apply to, applying (joined at once
+// or kept for the leader), leaving and kicking, and the class's data as the client decodes it
+// (Protocol.GuildData). Kept in memory by class name; each answer is worked out from the request
+// and the class's state.
 using System.Collections.Generic;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Protocol;
 using Zenlebex.Framework;
+using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 
 namespace GameServerStandIn
 {
@@ -31,8 +33,21 @@ namespace GameServerStandIn
             public GuildApplySetting JoinSet = GuildApplySetting.NeedApply;
             public readonly Dictionary<string, GuildPosition> Members = new Dictionary<string, GuildPosition>();
             public readonly List<string> Appliers = new List<string>();
+            /// <summary>
+            /// When each member joined (DateTime binary).
+            /// </summary>
+            public readonly Dictionary<string, long> JoinTimes = new Dictionary<string, long>();
             public int RP;
+            /// <summary>
+            /// The message board, oldest first (role_name, message).
+            /// </summary>
+            public readonly List<Dictionary<string, object>> Board = new List<Dictionary<string, object>>();
         }
+
+        /// <summary>
+        /// Posts a class's board keeps (the oldest go first).
+        /// </summary>
+        public const int MaxBoardPosts = 50;
 
         /// <summary>
         /// Adds RP to the role's class (what the class's members gather in raids).
@@ -52,7 +67,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The classes by RP, most first (then by name), each with its rank from 1.
+        /// The classes by RP, most first (then by name), each with its rank from 1 and the share of
+        /// classes up to it (percent, 0 to 1, as BillboardModel reads it).
         /// </summary>
         private List<Dictionary<string, object>> ClassRanking()
         {
@@ -66,7 +82,7 @@ namespace GameServerStandIn
                 row["guild_name"] = classes[i].Name;
                 row["guild_remark"] = classes[i].Remark;
                 row["guild_rp"] = classes[i].RP;
-                row["percent"] = (i + 1) * 10000 / classes.Count;
+                row["percent"] = (double)(i + 1) / classes.Count;
                 rows.Add(row);
             }
             return rows;
@@ -107,7 +123,7 @@ namespace GameServerStandIn
             {
                 Dictionary<string, object> row = ClassRanking().Find(r => (string)r["guild_name"] == own);
                 rank = (int)row["rank"];
-                percent = (int)row["percent"];
+                percent = (long)((double)row["percent"] * 10000);
                 points = (int)row["guild_rp"];
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.CurrentRankForBillboardGet, new long[] { rank, percent, points }, null);
@@ -133,6 +149,14 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildLeave] = guild.OnLeave;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildKick] = guild.OnKick;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditApplySetting] = guild.OnEditApplySetting;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetApplier] = guild.OnGetApplier;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildReplyApply] = guild.OnReplyApply;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildSetPosition] = guild.OnSetPosition;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetMsg] = (c, a, j) => guild.SendBoard(c);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetTotalRP] = (c, a, j) => c.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetTotalRaidPoint,
+                new long[] { guild._classOf.ContainsKey(c.Role.Name) ? guild._classOf[c.Role.Name].RP : 0 }, string.Empty);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildSendMsg] = guild.OnSendMsg;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditTopMessage] = guild.OnEditTopMessage;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.BillboardDataGet);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.NewBillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.NewBillboardDataGet);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CurrentRankForBillboard] = guild.OnCurrentRank;
@@ -168,11 +192,19 @@ namespace GameServerStandIn
             {
                 result = GuildCreateAck.GUILD_NAME_EXIST;
             }
+            else if (_server.Shops.PurseOf(client.Role)[CoinType.GameCoin] < OBDATEC.Common.BaseData<string, OBDATEC.Common.Constant>.Data["SquardCost"].Value01)
+            {
+                result = GuildCreateAck.NO_MONEY;
+            }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildCreate, new long[] { (long)result }, name);
             if (result != GuildCreateAck.Success)
             {
                 return;
             }
+            // A class costs the table's SquardCost in money (UIClassJoinButton checks it first).
+            Shops.Purse purse = _server.Shops.PurseOf(client.Role);
+            purse[CoinType.GameCoin] -= OBDATEC.Common.BaseData<string, OBDATEC.Common.Constant>.Data["SquardCost"].Value01;
+            client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)CoinType.GameCoin, purse[CoinType.GameCoin]);
             ClassData data = new ClassData { UID = _nextUID++, Name = name };
             _classes[name] = data;
             Join(data, role, GuildPosition.Leader);
@@ -182,8 +214,60 @@ namespace GameServerStandIn
         private void Join(ClassData data, string role, GuildPosition position)
         {
             data.Members[role] = position;
+            data.JoinTimes[role] = System.DateTime.Now.ToBinary();
             data.Appliers.Remove(role);
             _classOf[role] = data;
+        }
+
+        /// <summary>
+        /// The leader or sub-leader gets those who wait to join (role_name, role_level,
+        /// role_career); anyone else an empty list.
+        /// </summary>
+        private void OnGetApplier(GameServer.Client client, long[] args, string json)
+        {
+            List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+            ClassData data;
+            if (_classOf.TryGetValue(client.Role.Name, out data) && data.Members[client.Role.Name] != GuildPosition.Member)
+            {
+                foreach (string name in data.Appliers)
+                {
+                    WBAvatarData role = _server.FindRole(name);
+                    Dictionary<string, object> entry = new Dictionary<string, object>();
+                    entry["role_name"] = name;
+                    entry["role_level"] = role != null ? role.LV : 1;
+                    entry["role_career"] = role != null ? role.Career : 1;
+                    list.Add(entry);
+                }
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetApplier, null, JsonList(list));
+        }
+
+        /// <summary>
+        /// (1 yes / 0 no, applier): the leader or sub-leader takes a waiting applier in (unless the
+        /// class is full or he has joined another meanwhile) or turns him away; either way he
+        /// waits no more. The asker gets the class's data; an applier taken in and in the game
+        /// hears it (GuildApplyAck GetInDirectly) with his class's data.
+        /// </summary>
+        private void OnReplyApply(GameServer.Client client, long[] args, string applier)
+        {
+            ClassData data;
+            if (!_classOf.TryGetValue(client.Role.Name, out data) || data.Members[client.Role.Name] == GuildPosition.Member
+                || applier == null || !data.Appliers.Remove(applier))
+            {
+                SendData(client);
+                return;
+            }
+            if (args.Length > 0 && args[0] == 1 && !_classOf.ContainsKey(applier) && data.Members.Count < MaxMembers)
+            {
+                Join(data, applier, GuildPosition.Member);
+                GameServer.Client joined = _server.FindPlaying(applier);
+                if (joined != null)
+                {
+                    joined.SendMiscAck(PlayerInfoRPC_MiscAck.GuildApplyAck, new long[] { (long)GuildApplyAck.GetInDirectly }, data.Name);
+                    SendData(joined);
+                }
+            }
+            SendData(client);
         }
 
         /// <summary>
@@ -314,6 +398,98 @@ namespace GameServerStandIn
             SendData(client);
         }
 
+        /// <summary>
+        /// (position, member): the leader sets another member's position; making him leader hands
+        /// the class over (the old leader becomes sub-leader). The asker, and the member when in
+        /// the game, get the class's data and GuildMemberDataUpdate with the member's name.
+        /// </summary>
+        private void OnSetPosition(GameServer.Client client, long[] args, string target)
+        {
+            string role = client.Role.Name;
+            ClassData data;
+            if (!_classOf.TryGetValue(role, out data) || data.Members[role] != GuildPosition.Leader || target == null || target == role
+                || !data.Members.ContainsKey(target) || args.Length < 1 || args[0] <= (long)GuildPosition.First || args[0] >= (long)GuildPosition.Last)
+            {
+                SendData(client);
+                return;
+            }
+            data.Members[target] = (GuildPosition)args[0];
+            if (data.Members[target] == GuildPosition.Leader)
+            {
+                data.Members[role] = GuildPosition.SubLeader;
+            }
+            foreach (GameServer.Client told in new[] { client, _server.FindPlaying(target) })
+            {
+                if (told != null)
+                {
+                    SendData(told);
+                    told.SendMiscAck(PlayerInfoRPC_MiscAck.GuildMemberDataUpdate, null, target);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The board of the asker's class (ListOfDictCodec text; empty without a class).
+        /// </summary>
+        private void SendBoard(GameServer.Client client)
+        {
+            ClassData data;
+            List<Dictionary<string, object>> board = _classOf.TryGetValue(client.Role.Name, out data) ? data.Board : new List<Dictionary<string, object>>();
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetMsg, null, JsonList(board));
+        }
+
+        /// <summary>
+        /// A member's post joins his class's board; every member in the game gets the board
+        /// again.
+        /// </summary>
+        private void OnSendMsg(GameServer.Client client, long[] args, string message)
+        {
+            ClassData data;
+            if (!_classOf.TryGetValue(client.Role.Name, out data) || string.IsNullOrEmpty(message))
+            {
+                return;
+            }
+            Dictionary<string, object> post = new Dictionary<string, object>();
+            post["role_name"] = client.Role.Name;
+            post["message"] = message;
+            data.Board.Add(post);
+            if (data.Board.Count > MaxBoardPosts)
+            {
+                data.Board.RemoveAt(0);
+            }
+            foreach (string member in data.Members.Keys)
+            {
+                GameServer.Client playing = _server.FindPlaying(member);
+                if (playing != null)
+                {
+                    SendBoard(playing);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The leader or sub-leader sets the class's top message; every member in the game gets
+        /// the class's data again.
+        /// </summary>
+        private void OnEditTopMessage(GameServer.Client client, long[] args, string message)
+        {
+            ClassData data;
+            if (!_classOf.TryGetValue(client.Role.Name, out data) || data.Members[client.Role.Name] == GuildPosition.Member)
+            {
+                SendData(client);
+                return;
+            }
+            data.TopMessage = message ?? string.Empty;
+            foreach (string member in data.Members.Keys)
+            {
+                GameServer.Client playing = _server.FindPlaying(member);
+                if (playing != null)
+                {
+                    SendData(playing);
+                }
+            }
+        }
+
         private void OnEditApplySetting(GameServer.Client client, long[] args, string json)
         {
             ClassData data;
@@ -341,7 +517,7 @@ namespace GameServerStandIn
                 guild["top_message"] = data.TopMessage;
                 guild["join_set"] = (int)data.JoinSet;
                 guild["system_guild"] = 0;
-                guild["guild_rp"] = 0;
+                guild["guild_rp"] = data.RP;
                 Dictionary<string, object> members = new Dictionary<string, object>();
                 foreach (KeyValuePair<string, GuildPosition> member in data.Members)
                 {
@@ -352,6 +528,9 @@ namespace GameServerStandIn
                     entry["role_level"] = role != null ? role.LV : 1;
                     entry["role_career"] = role != null ? role.Career : 1;
                     entry["is_online"] = _server.FindPlaying(member.Key) != null ? 1 : 0;
+                    entry["map_serial"] = 1;
+                    entry["last_quit"] = System.DateTime.Now.ToBinary();
+                    entry["guild_join_time"] = data.JoinTimes[member.Key];
                     members[member.Key] = entry;
                 }
                 guild["member_data"] = members;

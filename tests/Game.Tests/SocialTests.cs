@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ExitGames.Client.Photon;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
@@ -9,6 +10,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
+using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 
 namespace Game.Tests
 {
@@ -108,6 +110,7 @@ namespace Game.Tests
         public void ClassIsCreatedWithAValidNameRankedOnTheBillboardAndLeftByItsLastMember()
         {
             PlayerInfo player = TownSession.EnterTown("founder", 2, "other");
+            Server.Shops.Grant(Server.FindRole("founder"), CoinType.GameCoin, 100);
             List<long> created = new List<long>();
             string guildData = null;
             player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.GuildCreate, (args, name) => created.Add(args[0]));
@@ -139,6 +142,630 @@ namespace Game.Tests
             player.SendRPCGuildLeave();
             FrameLoop.RunFrames(15);
             Assert.Empty(global::Protocol.GuildData.Decode(guildData).MemberDict);
+        }
+    }
+
+    /// <summary>
+    /// The data tables as the game loads them (other tests point some at texts of their own for
+    /// the rest of the run).
+    /// </summary>
+    internal static class GameTables
+    {
+        public static void Reload()
+        {
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
+            BaseData<int, UsableItemData>.Load();
+        }
+    }
+
+    /// <summary>
+    /// The town HUD's top bar, with the mail badge it updates (the town scene's HUD holds it).
+    /// </summary>
+    internal static class TopBar
+    {
+        public static UIRootTopInfomation Create()
+        {
+            GameObject bar = new GameObject("TopInfomation");
+            UIRootTopInfomation top = bar.AddComponent<UIRootTopInfomation>();
+            GameObject mailNew = new GameObject("MailNew");
+            mailNew.transform.SetParent(bar.transform, false);
+            typeof(UIRootTopInfomation).GetField("_mailNewObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(top, mailNew);
+            typeof(UIRootTopInfomation).GetField("_mailNewLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(top, mailNew.AddComponent<UILabel>());
+            return top;
+        }
+    }
+
+    /// <summary>
+    /// Another player's client in the same town, speaking the protocol raw as a game client does:
+    /// it logs in, makes its role, enters the town and calls on its player.
+    /// </summary>
+    internal class OtherClient : IPhotonPeerListener
+    {
+        private readonly PhotonPeer _peer;
+        private string _ticket;
+        public int PlayerEntityID;
+
+        public OtherClient(string name)
+        {
+            _peer = new PhotonPeer(this, ConnectionProtocol.Tcp);
+            _peer.Connect(ConfigManager.ServerIP + ":" + ConfigManager.Port, ConfigManager.AppName);
+            Pump();
+            Dictionary<string, object> account = new Dictionary<string, object>();
+            account["account"] = name;
+            RequestLogin login = new RequestLogin((byte)OpCode.Login);
+            login.AccountInfo = NormalDictCodec.Encode(account);
+            login.Password = "pw";
+            Send(login);
+            RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
+            create.CreateRoleStr = WBAvatarData.ToJson(new WBAvatarData { Name = name, Gender = 1, Career = 1, Weapon = 60090001 }).ToJson();
+            create.NewRoleSlotStr = "0";
+            Send(create);
+            RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
+            toGame.RoleIndex = 0;
+            toGame.FlowIndex = 0;
+            toGame.TutorialIndex = 0;
+            Send(toGame);
+            RequestGameLogin gameLogin = new RequestGameLogin((byte)OpCode.GameLogin);
+            gameLogin.Ticket = _ticket;
+            Send(gameLogin);
+            _peer.OpCustom((byte)OpCode.LoadMapDone, null, true);
+            Pump();
+            Assert.NotEqual(0, PlayerEntityID);
+        }
+
+        private void Send(Zenlebex.Framework.ProtocolContract.ProtocolContractBase request)
+        {
+            _peer.OpCustom(request.Code, request.Parameters, true);
+            Pump();
+        }
+
+        private void Pump()
+        {
+            _peer.Service();
+            FrameLoop.RunFrames(15);
+            _peer.Service();
+        }
+
+        public void Call(PlayerInfoRPC funcID, params object[] args)
+        {
+            _peer.OpCustom((byte)OpCode.SyncEntityRPC, new Dictionary<byte, object>
+            {
+                { 0, (int)ViewType.Game }, { 1, PlayerEntityID }, { 2, (byte)funcID }, { 3, args },
+            }, true);
+            Pump();
+        }
+
+        public void MiscCmd(PlayerInfoRPC_MiscCmd subCode, long[] args, string jsonData)
+        {
+            Call(PlayerInfoRPC.MiscCmd, (int)subCode, args, jsonData);
+        }
+
+        public void OnEvent(EventData eventData)
+        {
+            if (eventData.Code == (byte)EventCode.LoginTicket)
+            {
+                _ticket = (string)eventData.Parameters[(byte)LoginEventParam.Data];
+            }
+            else if (eventData.Code == (byte)EventCode.SyncEntityRPC && (byte)eventData.Parameters[2] == (byte)PlayerInfoRPC.AssurePlayerEntity)
+            {
+                PlayerEntityID = (int)eventData.Parameters[1];
+            }
+        }
+
+        public void DebugReturn(DebugLevel level, string message)
+        {
+        }
+
+        public void OnOperationResponse(OperationResponse operationResponse)
+        {
+        }
+
+        public void OnStatusChanged(StatusCode statusCode)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The community page from the town's top bar (J10): a player is found by name, asked to be
+    /// a friend from his row's action button, says yes, and shows on the friend list.
+    /// </summary>
+    [Collection("Tables")]
+    public class CommunityPageTests : TownSession
+    {
+        public CommunityPageTests()
+            : base("community-test")
+        {
+        }
+
+        private static List<string> Shown(InfiniteListPopulator list)
+        {
+            return list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => ((PlayerCellBehavior)c).PlayerName.text);
+        }
+
+        [Fact]
+        public void AFoundPlayerAskedToBeAFriendShowsOnTheFriendList()
+        {
+            PlayerInfo player = TownSession.EnterTown("finder", 1);
+            GameTables.Reload();
+            OtherClient pal = new OtherClient("pal");
+
+            // The top bar's social button opens the page and asks for the lists.
+            UIRootTopInfomation topBar = TopBar.Create();
+            topBar.OnClickSocialButton();
+            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
+            FrameLoop.RunFrames(15);
+            CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
+
+            // Search by name.
+            page.OnSearchPressed();
+            FrameLoop.RunFrames(15);
+            UIObjPlayerInfoList search = CommunityMenu.Instance.Pages[(int)CommunityType.Search].GetComponent<UIObjPlayerInfoList>();
+            search.OnClickArea();
+            search.Input.value = "pal";
+            search.OnClickSearch();
+            FrameLoop.RunFrames(30);
+            Assert.Equal(new List<string> { "pal" }, Shown(search.ItemPopulator));
+
+            // The row's profile button shows him as the server knows him.
+            PlayerInfoCellButton actions = search.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).GetComponentInChildren<PlayerInfoCellButton>();
+            actions.OnClickPlayerInfo();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("pal", CharacterInfoScript.Instance.Name.text);
+            Assert.Equal("1", CharacterInfoScript.Instance.Level.text);
+            CharacterInfoScript.Instance.OnClickReturn();
+
+            // The row's friend button asks, after the player's yes in the dialog.
+            actions.OnClickInviteFriend();
+            FrameLoop.RunFrames(15);
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(15);
+            pal.Call(PlayerInfoRPC.ReplyCmd, (int)InviteType.Friend, "finder", (int)InviteReplyType.Yes);
+
+            page.OnFriendPressed();
+            FrameLoop.RunFrames(30);
+            UIObjFriendList friends = CommunityMenu.Instance.Pages[(int)CommunityType.Friend].GetComponent<UIObjFriendList>();
+            Assert.Equal(new List<string> { "pal" }, Shown(friends.ItemPopulator));
+            Assert.Equal("Online", ((PlayerCellBehavior)friends.ItemPopulator.ItemBehaviorPool[0]).IsOnLine.text);
+        }
+    }
+
+    /// <summary>
+    /// The town's chat box (J10): a line typed on the chosen channel goes to the server, which
+    /// echoes it to everyone in the town; bad words are masked, a blocked player's lines dropped.
+    /// </summary>
+    [Collection("Tables")]
+    public class ChatBoxTests : TownSession
+    {
+        public ChatBoxTests()
+            : base("chat-box-test")
+        {
+        }
+
+        public override void Dispose()
+        {
+            if (BasePlayerInfoMediator<ChatMediator>.IsExistInstance)
+            {
+                UnityEngine.Object.DestroyImmediate(BasePlayerInfoMediator<ChatMediator>.Instance);
+            }
+            base.Dispose();
+        }
+
+        [Fact]
+        public void ATypedLineComesBackMaskedAndABlockedTalkerIsNotShown()
+        {
+            PlayerInfo player = TownSession.EnterTown("talker", 1);
+            GameTables.Reload();
+            OtherClient pest = new OtherClient("pest");
+            ChatList chat = GamePrefabs.AddChatList(GameObject.Find("UI Root"));
+            FrameLoop.RunFrames(2);
+
+            chat.OnClickNormal();
+            chat.InputText.value = "hello badword";
+            chat.MyChat();
+            FrameLoop.RunFrames(15);
+            pest.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "hi", string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.Equal("[00ff00]talker:hello ****[-]\n[00ff00]pest:hi[-]", chat.Chatlist.textLabel.text);
+
+            // Once blocked, his lines are dropped.
+            player.SendSocialCommand("pest", PlayerInfo.SocialConfirmType.BlackConfirm);
+            FrameLoop.RunFrames(15);
+            pest.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "still here", string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.DoesNotContain("still here", chat.Chatlist.textLabel.text);
+        }
+
+        [Fact]
+        public void AClassLineReachesOnlyTheTalkersClass()
+        {
+            PlayerInfo player = TownSession.EnterTown("outsider", 1);
+            GameTables.Reload();
+            OtherClient founder = new OtherClient("founder");
+            Server.Shops.Grant(Server.FindRole("founder"), CoinType.GameCoin, 10);
+            founder.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
+            ChatList chat = GamePrefabs.AddChatList(GameObject.Find("UI Root"));
+            FrameLoop.RunFrames(2);
+
+            founder.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.Clan, "owls only", string.Empty);
+            founder.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "everyone", string.Empty);
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal("[00ff00]founder:everyone[-]", chat.Chatlist.textLabel.text);
+        }
+
+        [Fact]
+        public void AnEmoteTappedPlaysOnThePlayersActorAndShowsInTheChat()
+        {
+            PlayerInfo player = TownSession.EnterTown("waver", 1);
+            GameTables.Reload();
+            GameObject hud = GameObject.Find("UI Root");
+            ChatList chat = GamePrefabs.AddChatList(hud);
+            EmoInfinite emotes = GamePrefabs.AddEmotePanel(hud);
+            List<string> played = new List<string>();
+            player.AddEmotionEvent(played.Add);
+            FrameLoop.RunFrames(30);
+
+            EmoCellBehavior wave = (EmoCellBehavior)emotes.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            Assert.Equal("EMO_WAVE", wave.Text.text);
+            wave.OnClick();
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal(new List<string> { "1" }, played);
+            Assert.Equal("[ffd700]EMO_WAVE_TARGET[-]", chat.Chatlist.textLabel.text);
+        }
+    }
+
+    /// <summary>
+    /// A trade between the town's player and another player (J10): the other invites, the
+    /// player says yes in the two-button dialog, the trade page opens and both sides go through
+    /// it to the exchange.
+    /// </summary>
+    [Collection("Tables")]
+    public class TradeTests : TownSession
+    {
+        public TradeTests()
+            : base("trade-test")
+        {
+        }
+
+        private PlayerInfo EnterBoth(out OtherClient seller)
+        {
+            PlayerInfo player = TownSession.EnterTown("buyer", 1);
+            GameTables.Reload();
+            Server.FindRole("buyer").LV = GameServerStandIn.Trade.NeedLevel;
+            seller = new OtherClient("seller");
+            Server.FindRole("seller").LV = GameServerStandIn.Trade.NeedLevel;
+            return player;
+        }
+
+        private static void AnswerYes()
+        {
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(15);
+        }
+
+        private static void Click(Component button)
+        {
+            button.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void AnInvitedTradeOpensThePageAndBothConfirmedOffersChangeHands()
+        {
+            OtherClient seller;
+            PlayerInfo player = EnterBoth(out seller);
+            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20100001 3");
+            Server.Shops.Grant(Server.FindRole("seller"), CoinType.GameCoin, 300);
+
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            AnswerYes();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(60);
+            UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+            Assert.Equal("buyer", page.SelfList.PlayerName.text);
+            Assert.Equal("seller", page.TraderList.PlayerName.text);
+
+            // The seller offers two of his three items and 300; the buyer's box is cut to what he has.
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 2 }, "buyer");
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeMoneyUpdate, new long[] { 300 }, "buyer");
+            page.InputMoney.value = "50";
+            EventDelegate.Execute(page.InputMoney.onSubmit);
+            FrameLoop.RunFrames(15);
+            Assert.Equal("0", page.InputMoney.value);
+            Assert.Equal("2", page.TraderList.ItemCells[0].ItemStackNum.text);
+            Assert.Equal("300", page.TraderList.PlayerMoney.text);
+
+            // Confirm opens once both have locked; both confirm.
+            Click(page.SubmitButton);
+            Assert.True(page.SelfList.Lock.activeSelf);
+            Assert.False(page.ConfirmBtnCollider.enabled);
+            seller.Call(PlayerInfoRPC.TradeSubmit, true, "buyer");
+            Assert.True(page.TraderList.Lock.activeSelf);
+            Assert.True(page.ConfirmBtnCollider.enabled);
+            Click(page.ConfirmButton);
+            seller.Call(PlayerInfoRPC.TradeConfirm, "buyer");
+
+            Assert.Equal("300", page.CenterResult.CPLabel.text);
+            Assert.Equal(300, MainUIMediator.Instance.Money);
+            BackpackContainer backpack = ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack");
+            Assert.Equal(2, backpack.GetItem(0).GetItemNum());
+            Assert.Equal(1, Server.Items.BagOf(Server.FindPlaying("seller")).Items[0].Stack);
+            Assert.Equal(0, Server.Shops.PurseOf(Server.FindRole("seller"))[CoinType.GameCoin]);
+        }
+
+        [Fact]
+        public void AnOfferThatIsNoLongerHeldFailsTheExchangeAndUnlocksBothSides()
+        {
+            OtherClient seller;
+            PlayerInfo player = EnterBoth(out seller);
+            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20100001 1");
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            AnswerYes();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(60);
+            UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 1 }, "buyer");
+            Click(page.SubmitButton);
+            seller.Call(PlayerInfoRPC.TradeSubmit, true, "buyer");
+            Click(page.ConfirmButton);
+
+            // The seller drops the item before he confirms.
+            seller.Call(PlayerInfoRPC.DropItem, "BackPack", 0, 0);
+            seller.Call(PlayerInfoRPC.TradeConfirm, "buyer");
+
+            Assert.Equal("The other player no longer has an item of the trade.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.False(page.SelfList.Lock.activeSelf);
+            Assert.False(page.ConfirmBtnCollider.enabled);
+            Assert.Null(ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0));
+        }
+
+        [Fact]
+        public void ATraderBelowLevelTenIsRefusedAndACancelClosesTheOthersPage()
+        {
+            OtherClient seller;
+            PlayerInfo player = EnterBoth(out seller);
+            Server.FindRole("buyer").LV = GameServerStandIn.Trade.NeedLevel - 1;
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            Assert.Null(GameObject.Find("UI Root/DoubleButtonInfo(Clone)"));
+
+            Server.FindRole("buyer").LV = GameServerStandIn.Trade.NeedLevel;
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            AnswerYes();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(60);
+            // An item the seller does not have is not offered.
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 1 }, "buyer");
+            UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+            Assert.False(page.TraderList.ItemCells[0].ItemStackNum.gameObject.activeSelf);
+
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeCancel, null, "buyer");
+            FrameLoop.RunFrames(15);
+            Assert.True(page == null);
+            Assert.Equal("The trade has been cancelled.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+        }
+    }
+
+    /// <summary>
+    /// The weekly RP reward track (J11) as the class page's button opens it in the main UI.
+    /// </summary>
+    [Collection("Tables")]
+    public class RaidPointRewardTests : TownSession
+    {
+        public RaidPointRewardTests()
+            : base("rp-reward-test")
+        {
+        }
+
+        [Fact]
+        public void TheWeekPageClaimsTheStagesReachedOnce()
+        {
+            PlayerInfo player = TownSession.EnterTown("raider", 1);
+            GameTables.Reload();
+            // What two raids would give this week (the debug window's GM command).
+            player.SendRPCSendGMCommand("raidpoint 120");
+            player.SendRPCSendGMCommand("raidpoint 200");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
+
+            // The main UI with its class groups; the class page's button changes to the track.
+            UIGroupManager manager = ClassPageTests.MainUI();
+            manager.Change("RewardThisWeek");
+            FrameLoop.RunFrames(15);
+            UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
+            Assert.True(week.RewardTakeObject[0].activeSelf);
+            Assert.True(week.RewardTakeObject[1].activeSelf);
+            week.transform.Find("1").SendMessage("OnClick");
+            Assert.Equal(" 320/300", week.StageRpInfo.text);
+
+            // Both stages (100: 500 money; 300: 1000 money and two of item 20100001) are given ...
+            week.OnRewardIconClicked();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(1500, MainUIMediator.Instance.Money);
+            Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
+            Assert.Equal("You got it.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+
+            // ... and not again.
+            week.OnRewardIconClicked();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(1500, MainUIMediator.Instance.Money);
+            Assert.Equal(1500, Server.Shops.PurseOf(Server.FindRole("raider"))[CoinType.GameCoin]);
+        }
+
+        [Fact]
+        public void TheRPMedalShowsTheWeekAndItsRewardBoardMarksTheRewardsReached()
+        {
+            PlayerInfo player = TownSession.EnterTown("medalist", 1);
+            GameTables.Reload();
+            player.SendRPCSendGMCommand("raidpoint 120");
+            FrameLoop.RunFrames(15);
+
+            UIGroupManager manager = ClassPageTests.MainUI();
+            manager.Change("ClassMain");
+            FrameLoop.RunFrames(15);
+            UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
+            Assert.Equal("120/300", medal.WeekRP.text);
+
+            medal.OnPressRewardBK();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RewardUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            RewardViewer board = GameObject.Find("UI Root/RewardUI(Clone)").GetComponent<RewardViewer>();
+            RewardViewerBehavior row = (RewardViewerBehavior)board.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            Assert.True(row.RewardFinishedIcon.gameObject.activeSelf);
+        }
+    }
+
+    /// <summary>
+    /// A class created from the class page's button (J11): the cost asked, the name typed in the
+    /// input dialog, checked by the client, then made by the server.
+    /// </summary>
+    [Collection("Tables")]
+    public class ClassPageTests : TownSession
+    {
+        public ClassPageTests()
+            : base("class-page-test")
+        {
+        }
+
+        /// <summary>
+        /// The main UI with the class groups, on its main page (the town HUD holds it).
+        /// </summary>
+        internal static UIGroupManager MainUI()
+        {
+            GameObject mainUI = new GameObject("MainUI");
+            mainUI.transform.SetParent(GameObject.Find("UI Root").transform, false);
+            UIGroupManager manager = mainUI.AddComponent<UIGroupManager>();
+            foreach (string name in new[] { "MainPage", "Empty" })
+            {
+                UIGroup group = mainUI.AddComponent<UIGroup>();
+                group.GroupName = name;
+                group.UIObjects = new UIObject[0];
+            }
+            GamePrefabs.AddClassGroups(mainUI);
+            manager.StartGroup = "MainPage";
+            manager.EmptyGroup = "Empty";
+            manager.Open();
+            return manager;
+        }
+
+        private static void TypeClassName(UIClassJoinButton join, string name)
+        {
+            join.OnSetupClicked();
+            FrameLoop.RunFrames(15);
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(30);
+            InputValueStringController box = UnityEngine.Object.FindObjectOfType<InputValueStringController>();
+            box.InputController.value = name;
+            EventDelegate.Execute(box.InputController.onSubmit);
+            InputBaseController dialog = GameObject.Find("UI Root/InputValueInfo(Clone)").GetComponent<InputBaseController>();
+            dialog.NextButton.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+        }
+
+        [Fact]
+        public void AClassIsCreatedFromTheClassPageForItsCost()
+        {
+            PlayerInfo player = TownSession.EnterTown("founder", 1);
+            GameTables.Reload();
+            // The money for it comes by mail.
+            player.SendRPCSendGMCommand("mail Money 10");
+            player.SendRPCGetMailItem(UIMailCenter.MailType.Personal, new long[] { 1 });
+            FrameLoop.RunFrames(15);
+            Assert.Equal(10, MainUIMediator.Instance.Money);
+
+            UIGroupManager manager = MainUI();
+            manager.Change("ClassJoinList");
+            FrameLoop.RunFrames(15);
+            UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
+
+            // A name with a blank is refused by the client; a valid one makes the class.
+            TypeClassName(join, "Night Owls");
+            Assert.Equal("Enter a valid class name.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal(string.Empty, MainUIMediator.Instance.PlayerGuildData ?? string.Empty);
+            TypeClassName(join, "Owls");
+            global::Protocol.GuildData guild = global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData);
+            Assert.Equal("Owls", guild.GuildName);
+            Assert.Equal((int)global::Protocol.GuildPosition.Leader, (int)guild.MemberDict["founder"]["guild_pos"]);
+            Assert.Equal(0, MainUIMediator.Instance.Money);
+        }
+
+        private static List<string> Rows(UIClassManageMemberList page)
+        {
+            return page.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf)
+                .ConvertAll(c => ((UIClassManageMemeberListBehavior)c).MemberName.text);
+        }
+
+        private static void Confirm()
+        {
+            FrameLoop.RunFrames(15);
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(60);
+        }
+
+        [Fact]
+        public void TheLeaderTakesAnApplierInPromotesAndPutsHimOutFromTheMemberList()
+        {
+            PlayerInfo player = TownSession.EnterTown("boss", 1);
+            GameTables.Reload();
+            Server.Shops.Grant(Server.FindRole("boss"), CoinType.GameCoin, 10);
+            player.SendRPCGuildCreate("Owls");
+            OtherClient newbie = new OtherClient("newbie");
+            newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
+
+            UIGroupManager manager = MainUI();
+            manager.Change("ClassManage");
+            FrameLoop.RunFrames(60);
+            UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
+            Assert.Equal(new List<string> { "newbie", "boss" }, Rows(page));
+
+            // The applier's row: taken in.
+            page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
+                .Find(c => c.MemberName.text == "newbie").SendApplierPermit();
+            Confirm();
+            Assert.Equal(new List<string> { "boss", "newbie" }, Rows(page));
+            Assert.Equal("Owls", Server.Guild.ClassOf("newbie"));
+
+            // The member's row: made sub-leader.
+            UIClassManageMemeberListBehavior row = page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
+                .Find(c => c.MemberName.text == "newbie");
+            row.Toggle[(int)global::Protocol.GuildPosition.SubLeader].value = true;
+            row.ToggleValueChangeSubLeader();
+            Confirm();
+            global::Protocol.GuildData guild = global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData);
+            Assert.Equal((int)global::Protocol.GuildPosition.SubLeader, (int)guild.MemberDict["newbie"]["guild_pos"]);
+
+            // The member's row: put out.
+            page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
+                .Find(c => c.MemberName.text == "newbie").OnKickOutClicked();
+            Confirm();
+            Assert.Equal(new List<string> { "boss" }, Rows(page));
+            Assert.Null(Server.Guild.ClassOf("newbie"));
+        }
+
+        [Fact]
+        public void TheClassRankingShowsTheClassesByRP()
+        {
+            PlayerInfo player = TownSession.EnterTown("ranker", 1);
+            GameTables.Reload();
+            Server.Shops.Grant(Server.FindRole("ranker"), CoinType.GameCoin, 10);
+            player.SendRPCGuildCreate("Larks");
+            // RP the class's member gathers (what a raid would give).
+            player.SendRPCSendGMCommand("raidpoint 40");
+            FrameLoop.RunFrames(15);
+
+            UIGroupManager manager = MainUI();
+            manager.Change("ClassMain");
+            FrameLoop.RunFrames(15);
+            manager.GetComponentInChildren<UIClassManageTopRight>().ClassRankButtonClicked();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RankUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            BillboardViewer viewer = GameObject.Find("UI Root/RankUI(Clone)").GetComponent<BillboardViewer>();
+            BillboardViewerBehavior row = (BillboardViewerBehavior)viewer.ViewerLeft.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            Assert.Equal("Larks", row.CellName.text);
+            Assert.Equal("40", row.Point.text);
+            Assert.Equal("40", viewer.VierwerRight.CurrentRoint.text);
         }
     }
 

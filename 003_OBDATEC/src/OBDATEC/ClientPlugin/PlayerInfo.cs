@@ -77,6 +77,7 @@ namespace OBDATEC.ClientPlugin
             SetGrowthHandlers();
             SetDailyHandlers();
             SetMenuHandlers();
+            SetTradeHandlers();
             SpawnerManager.Instance.CreateMainPlayer(this);
         }
 

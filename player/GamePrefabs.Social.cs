@@ -1,0 +1,614 @@
+// The community, class and daily pages' prefabs (J10, J11, J12) as their prefab files would hold
+// them: the objects, their components and the inspector values the pages' code reads.
+using System.Reflection;
+using OBDATEC;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        public const string TransactionPage = "ResourcesAB/CommonUINew/TransactionPage";
+        public const string CommunityPage = "ResourcesAB/CommonUINew/CommunityPage";
+        public const string CharacterInfo = "ResourcesAB/CommonUINew/CharacterInfo";
+        public const string PlayerCell = "ResourcesAB/CommonUINew/PlayerCell";
+        public const string MailPage = "ResourcesAB/CommonUINew/MailPage";
+        public const string KatuyakuUI = "ResourcesAB/CommonUINew/KatuyakuUI";
+        public const string EmoCell = "ResourcesAB/CommonUINew/EmoCell";
+        public const string RankUI = "ResourcesAB/CommonUINew/RankUI";
+        public const string RankCell = "ResourcesAB/CommonUINew/RankCell";
+        public const string ClassMemberCell = "ResourcesAB/CommonUINew/ClassMemberCell";
+        public const string RewardUI = "ResourcesAB/CommonUINew/RewardUI";
+        public const string RewardCell = "ResourcesAB/CommonUINew/RewardCell";
+        public const string LoginBonusUI = "ResourcesAB/CommonUINew/LoginBonusUI";
+        public const string InputValueInfo = "ResourcesAB/CommonUINew/InputValueInfo";
+        public const string InputValueStringSet = "ResourcesAB/CommonUINew/InputValueStringSet";
+        public const string MailCell = "ResourcesAB/CommonUINew/MailCell";
+
+        private static void RegisterSocial()
+        {
+            // A player's row in the community lists, with his action buttons.
+            GameObject playerCell = Resources.AddPrefab(PlayerCell, root =>
+            {
+                root.tag = "ListItem";
+                PlayerCellBehavior cell = root.AddComponent<PlayerCellBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.PlayerName = Child(root, "Name").AddComponent<UILabel>();
+                cell.Mood = Child(root, "Mood").AddComponent<UILabel>();
+                cell.IsOnLine = Child(root, "IsOnLine").AddComponent<UILabel>();
+                cell.LV = Child(root, "LV").AddComponent<UILabel>();
+                cell.Flow = Child(root, "Flow").AddComponent<UILabel>();
+                cell.ClassSprite = Child(root, "Class").AddComponent<UISprite>();
+                cell.ButtonDetail = Child(root, "Detail").AddComponent<UIButton>();
+                root.AddComponent<BoxCollider>();
+                GameObject buttons = Child(root, "Buttons");
+                PlayerInfoCellButton actions = buttons.AddComponent<PlayerInfoCellButton>();
+                actions.PlayerInfoBtn = Child(buttons, "PlayerInfo").AddComponent<UILabel>();
+                actions.TalkBtn = Child(buttons, "Talk").AddComponent<UILabel>();
+                actions.TradBtn = Child(buttons, "Trade").AddComponent<UILabel>();
+                actions.InviteFriendBtn = Child(buttons, "InviteFriend").AddComponent<UILabel>();
+                actions.RemoveFriendBtn = Child(buttons, "RemoveFriend").AddComponent<UILabel>();
+                actions.BlackBtn = Child(buttons, "Black").AddComponent<UILabel>();
+                actions.BlackDelBtn = Child(buttons, "BlackDel").AddComponent<UILabel>();
+                actions.TeamInviteBtn = Child(buttons, "TeamInvite").AddComponent<UILabel>();
+                actions.TeamKickBtn = Child(buttons, "TeamKick").AddComponent<UILabel>();
+                actions.TeamJoinBtn = Child(buttons, "TeamJoin").AddComponent<UILabel>();
+                actions.TeamLeaveBtn = Child(buttons, "TeamLeave").AddComponent<UILabel>();
+            });
+
+            // A player's profile (CharacterInfoScript loads it from a row's profile button).
+            Resources.AddPrefab(CharacterInfo, root =>
+            {
+                CharacterInfoScript profile = root.AddComponent<CharacterInfoScript>();
+                profile.Name = Child(root, "Name").AddComponent<UILabel>();
+                profile.Message = Child(root, "Message").AddComponent<UILabel>();
+                profile.Level = Child(root, "Level").AddComponent<UILabel>();
+                profile.Class = Child(root, "Class").AddComponent<UILabel>();
+                profile.Mood = Child(root, "Mood").AddComponent<UILabel>();
+                profile.Career = Child(root, "Career").AddComponent<UISprite>();
+            });
+
+            // The community page (the top bar's social button loads it): its menu's pages by
+            // CommunityType; search (by name or nearby) and the friend/block lists.
+            Resources.AddPrefab(CommunityPage, root =>
+            {
+                CommunityPageController page = root.AddComponent<CommunityPageController>();
+                Set(page, "_tweenController", Tweens(root));
+                Set(page, "_topLabel", Child(root, "Top").AddComponent<UILabel>());
+                CommunityMenu menu = Child(root, "Menu").AddComponent<CommunityMenu>();
+                menu.Pages = new GameObject[5];
+
+                GameObject search = Child(menu.gameObject, "Search");
+                search.AddComponent<TweenAlpha>().duration = 0.1f;
+                UIObjPlayerInfoList searchList = search.AddComponent<UIObjPlayerInfoList>();
+                searchList.ItemPopulator = List(search, playerCell);
+                searchList.Input = Child(search, "Input").AddComponent<UIInput>();
+                searchList.AreaButton = Child(search, "AreaButton").AddComponent<UIButton>();
+                searchList.FriendButton = Child(search, "FriendButton").AddComponent<UIButton>();
+                menu.Pages[(int)CommunityType.Search] = search;
+
+                GameObject friends = Child(menu.gameObject, "Friend");
+                friends.AddComponent<TweenAlpha>().duration = 0.1f;
+                UIObjFriendList friendList = friends.AddComponent<UIObjFriendList>();
+                friendList.ItemPopulator = List(friends, playerCell);
+                friendList.MyInput = Child(friends, "Input").AddComponent<UIInput>();
+                friendList.FriendBtn = Child(friends, "FriendButton").AddComponent<UIButton>();
+                friendList.BlackBtn = Child(friends, "BlackButton").AddComponent<UIButton>();
+                friendList.Inputlabel = Child(friends, "Mood").AddComponent<UILabel>();
+                friendList.Label = Child(friends, "Label").AddComponent<UILabel>();
+                menu.Pages[(int)CommunityType.Friend] = friends;
+                foreach (GameObject tab in menu.Pages)
+                {
+                    if (tab != null)
+                    {
+                        tab.SetActive(false);
+                    }
+                }
+            });
+
+            // The mail page (the top bar's mail button loads it): the box's list, the two boxes'
+            // buttons, the take-all button's text.
+            GameObject mailCell = Resources.AddPrefab(MailCell, root =>
+            {
+                root.tag = "ListItem";
+                UIMailBehavior cell = root.AddComponent<UIMailBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.Tweener = root.AddComponent<TweenPosition>();
+                cell.Tweener.duration = 0.1f;
+                cell.PlayTween = root.AddComponent<UIPlayTween>();
+                cell.MailContents = Child(root, "Contents").AddComponent<UILabel>();
+                cell.MailTitle = Child(root, "Title").AddComponent<UILabel>();
+                cell.MailPostTime = Child(root, "PostTime").AddComponent<UILabel>();
+                cell.MailGetItemButtonText = Child(root, "GetItemLabel").AddComponent<UILabel>();
+                cell.MailItemIcon = Child(root, "Icon").AddComponent<UISprite>();
+                root.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab(MailPage, root =>
+            {
+                MailPageController page = root.AddComponent<MailPageController>();
+                Set(page, "_tweenController", Tweens(root));
+                Set(page, "itemPopulator", List(root, mailCell));
+                Set(page, "itemScrollBar", Child(root, "ScrollBar").AddComponent<UIScrollBar>());
+                Set(page, "personalButton", Child(root, "PersonalButton").AddComponent<UIButton>());
+                Set(page, "accountButton", Child(root, "AccountButton").AddComponent<UIButton>());
+                Set(page, "personalBtnLabel", Child(root, "PersonalLabel").AddComponent<UILabel>());
+                Set(page, "accountBtnLabel", Child(root, "AccountLabel").AddComponent<UILabel>());
+                Set(page, "getItemsButtonText", Child(root, "GetItemsLabel").AddComponent<UILabel>());
+                Set(page, "mailBoxEmptyMessage", Child(root, "EmptyMessage").AddComponent<UILabel>());
+            });
+
+            // The billboards (BillboardController loads RankUI): the ranking on the left, one
+            // RankCell a row; the player's place now and before on the right.
+            GameObject rankCell = Resources.AddPrefab(RankCell, root =>
+            {
+                root.tag = "ListItem";
+                BillboardViewerBehavior cell = root.AddComponent<BillboardViewerBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.Background = Child(root, "Background").AddComponent<UISprite>();
+                cell.RankIcon = Child(root, "RankIcon").AddComponent<UISprite>();
+                cell.TheThreeFirstIcon = Child(root, "TopIcon").AddComponent<UISprite>();
+                cell.Rank = Child(root, "Rank").AddComponent<UILabel>();
+                cell.CellName = Child(root, "Name").AddComponent<UILabel>();
+                cell.PointName = Child(root, "PointName").AddComponent<UILabel>();
+                cell.Point = Child(root, "Point").AddComponent<UILabel>();
+                cell.Message = Child(root, "Message").AddComponent<UILabel>();
+                root.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab(RankUI, root =>
+            {
+                BillboardViewer viewer = root.AddComponent<BillboardViewer>();
+                viewer.TweenController = Tweens(root);
+                viewer.BillboardTitle = Child(root, "Title").AddComponent<UILabel>();
+                viewer.NextRefreshTime = Child(root, "NextRefreshTime").AddComponent<UILabel>();
+                viewer.ReturnButton = Child(root, "ReturnButton").AddComponent<UIButton>();
+                viewer.CloseButton = Child(root, "CloseButton").AddComponent<UIButton>();
+                viewer.RuleButton = Child(root, "RuleButton").AddComponent<UIButton>();
+                viewer.RewardButton = Child(root, "RewardButton").AddComponent<UIButton>();
+                viewer.TopSet = Child(root, "Top");
+                viewer.BackgroundSet = Child(root, "Background");
+                GameObject left = Child(root, "Left");
+                viewer.ViewerLeft = left.AddComponent<BillboardViewerLeft>();
+                viewer.ViewerLeft.ItemPopulator = List(left, rankCell);
+                viewer.ViewerLeft.ItemTable = viewer.ViewerLeft.ItemPopulator.Table;
+                viewer.ViewerLeft.ItemScrollBar = Child(left, "ScrollBar").AddComponent<UIScrollBar>();
+                viewer.ViewerLeft.ItemEmptySet = Child(left, "Empty");
+                GameObject right = Child(root, "Right");
+                viewer.VierwerRight = right.AddComponent<BillboardViewerRight>();
+                viewer.VierwerRight.Title = Child(right, "Title").AddComponent<UILabel>();
+                viewer.VierwerRight.PreviosRank = Child(right, "PreviosRank").AddComponent<UILabel>();
+                viewer.VierwerRight.CurrentRank = Child(right, "CurrentRank").AddComponent<UILabel>();
+                viewer.VierwerRight.PreviosRoint = Child(right, "PreviosPoint").AddComponent<UILabel>();
+                viewer.VierwerRight.CurrentRoint = Child(right, "CurrentPoint").AddComponent<UILabel>();
+                viewer.VierwerRight.PreviosPointTitle = Child(right, "PreviosPointTitle").AddComponent<UILabel>();
+                viewer.VierwerRight.CurrentPointTitle = Child(right, "CurrentPointTitle").AddComponent<UILabel>();
+            });
+
+            // The login bonus (LoginBounsRoot loads it): the board of 14 days' cells (icon, stamp,
+            // count), the dialogue and its faces.
+            Resources.AddPrefab(LoginBonusUI, root =>
+            {
+                LoginBounsRoot bonus = root.AddComponent<LoginBounsRoot>();
+                GameObject panelObject = Child(root, "Panel");
+                panelObject.AddComponent<UIPanel>();
+                bonus.BounsPanel = panelObject.AddComponent<LoginBounsPanel>();
+                bonus.BounsPanel.LoginAnimator = panelObject.AddComponent<Animator>();
+                bonus.BounsPanel.LoginBounsCells = new LoginBounsCell[14];
+                for (int i = 0; i < 14; i++)
+                {
+                    GameObject cell = Child(panelObject, "Cell" + i);
+                    Child(cell, "Sprite_Icon").AddComponent<UISprite>();
+                    Child(cell, "Sprite_Stamp").SetActive(false);
+                    Child(cell, "Check");
+                    Child(cell, "Label").AddComponent<UILabel>();
+                    bonus.BounsPanel.LoginBounsCells[i] = cell.AddComponent<LoginBounsCell>();
+                }
+                bonus.OpenTweenController = Tweens(root);
+                bonus.DialogueObj = Child(root, "Dialogue");
+                bonus.DialogueTweenController = bonus.DialogueObj.AddComponent<UIPlayTween>();
+                bonus.DialogueTweenController.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
+                bonus.TextLabel = Child(bonus.DialogueObj, "Text").AddComponent<UILabel>();
+                bonus.RoundObject = Child(root, "Round");
+                bonus.RoundText = Child(bonus.RoundObject, "Text").AddComponent<UILabel>();
+                LoginBounsRoot.NameFaceGroup noFace = new LoginBounsRoot.NameFaceGroup { Name = "0" };
+                LoginBounsRoot.NameFaceGroup first = new LoginBounsRoot.NameFaceGroup { Name = "Drama_Login1", Object = Child(root, "Face1") };
+                LoginBounsRoot.NameFaceGroup second = new LoginBounsRoot.NameFaceGroup { Name = "Drama_Login2", Object = Child(root, "Face2") };
+                first.Object.SetActive(false);
+                second.Object.SetActive(false);
+                Set(bonus, "_nameFaceGroups", new[] { noFace, first, second });
+            });
+
+            // The reward boards (RewardController loads RewardUI): a board's rewards, one
+            // RewardCell a row, and the buttons to the other boards.
+            GameObject rewardCell = Resources.AddPrefab(RewardCell, root =>
+            {
+                root.tag = "ListItem";
+                RewardViewerBehavior cell = root.AddComponent<RewardViewerBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.RewardIcon = Child(root, "Icon").AddComponent<UISprite>();
+                cell.RewardFinishedIcon = Child(root, "FinishedIcon").AddComponent<UISprite>();
+                cell.RewardFinishedBackgroundLeft = Child(root, "FinishedLeft").AddComponent<UISprite>();
+                cell.RewardFinishedBackgroundRight = Child(root, "FinishedRight").AddComponent<UISprite>();
+                cell.RewardSubIcon = Child(root, "SubIcon").AddComponent<UISprite>();
+                cell.RewardTitle = Child(root, "Title").AddComponent<UILabel>();
+                cell.RewardContent = Child(root, "Content").AddComponent<UILabel>();
+                cell.RewardSubTitle = Child(root, "SubTitle").AddComponent<UILabel>();
+                cell.RewardSubContent = Child(root, "SubContent").AddComponent<UILabel>();
+                root.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab(RewardUI, root =>
+            {
+                RewardViewer viewer = root.AddComponent<RewardViewer>();
+                viewer.TweenController = Tweens(root);
+                viewer.ItemPopulator = List(root, rewardCell);
+                viewer.ScrollViewTweener = viewer.ItemPopulator.gameObject.AddComponent<UIPlayTween>();
+                viewer.Title = Child(root, "Title").AddComponent<UILabel>();
+                viewer.Content = Child(root, "Content").AddComponent<UILabel>();
+                viewer.NextRefresTime = Child(root, "NextRefreshTime").AddComponent<UILabel>();
+                viewer.ReturnButton = Child(root, "ReturnButton").AddComponent<UIButton>();
+                viewer.CloseButton = Child(root, "CloseButton").AddComponent<UIButton>();
+                viewer.BottomLabel = new UILabel[3];
+                viewer.BottomButtons = new UIButton[3];
+                viewer.BottomToggles = new UIToggle[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    GameObject button = Child(root, "Bottom" + i);
+                    viewer.BottomButtons[i] = button.AddComponent<UIButton>();
+                    viewer.BottomToggles[i] = button.AddComponent<UIToggle>();
+                    viewer.BottomLabel[i] = Child(button, "Label").AddComponent<UILabel>();
+                }
+            });
+
+            // The input dialog (InputBaseController loads it, then its centre: here the text box
+            // of InputValueStringSet, as the class name is asked).
+            Resources.AddPrefab(InputValueInfo, root =>
+            {
+                InputBaseController dialog = root.AddComponent<InputBaseController>();
+                dialog.Title = Child(root, "Title").AddComponent<UILabel>();
+                dialog.NextButton = Child(root, "NextButton").AddComponent<UIButton>();
+                Child(dialog.NextButton.gameObject, "Label").AddComponent<UILabel>();
+                dialog.PrevButton = Child(root, "PrevButton").AddComponent<UIButton>();
+                Child(dialog.PrevButton.gameObject, "Label").AddComponent<UILabel>();
+                dialog.CenterSetParent = Child(root, "Center").transform;
+                dialog.PlayTween = root.AddComponent<UIPlayTween>();
+            });
+            Resources.AddPrefab(InputValueStringSet, root =>
+            {
+                InputValueStringController center = root.AddComponent<InputValueStringController>();
+                center.InputController = Child(root, "Input").AddComponent<UIInput>();
+                center.InputResult = Child(root, "Result").AddComponent<UILabel>();
+                center.InputCenterText = Child(root, "Text").AddComponent<UILabel>();
+            });
+
+            // The daily quest page (KatuyakuUIMain loads it): one cell a task line, copied from
+            // the page's cell template; the page's own warning dialog.
+            Resources.AddPrefab(KatuyakuUI, root =>
+            {
+                Zenlebex.WB.KatuyakuUIMain main = root.AddComponent<Zenlebex.WB.KatuyakuUIMain>();
+                GameObject pageObject = Child(root, "Page");
+                Zenlebex.WB.KatuyakuUIPage page = pageObject.AddComponent<Zenlebex.WB.KatuyakuUIPage>();
+                page.TitleLabel = Child(pageObject, "Title").AddComponent<UILabel>();
+                page.AchieveRate = new Zenlebex.WB.KatuyakuUIPage.KatuyakuAchieveRate();
+                page.AchieveRate.CurrentValue = Child(pageObject, "AchieveCurrent").AddComponent<UILabel>();
+                page.AchieveRate.MaxValue = Child(pageObject, "AchieveMax").AddComponent<UILabel>();
+                GameObject scroll = Child(pageObject, "Scroll");
+                page.CellScrollView = scroll.AddComponent<UIScrollView>();
+                page.TypeCellGrid = Child(scroll, "Grid").AddComponent<UIGrid>();
+                page.ResetNotice = Child(pageObject, "ResetNotice").AddComponent<UILabel>();
+                GameObject cellObject = Child(pageObject, "TypeCell");
+                Zenlebex.WB.KatuyakuUITypeCell cell = cellObject.AddComponent<Zenlebex.WB.KatuyakuUITypeCell>();
+                cell.CellAditionalFrame = Child(cellObject, "Frame").AddComponent<UISprite>();
+                cell.CellTypeMark = Child(cellObject, "TypeMark").AddComponent<UISprite>();
+                cell.CellContent = Child(cellObject, "Content").AddComponent<UILabel>();
+                GameObject bar = Child(cellObject, "Progress");
+                cell.CellProgressBar = bar.AddComponent<Zenlebex.WB.KatuyakuProgressBar>();
+                cell.CellProgressBar.ProgressSlider = bar.AddComponent<UISlider>();
+                cell.CellProgressBar.ProgressRatioLabel = Child(bar, "Ratio");
+                cell.CellProgressBar.CurrentProgress = Child(bar, "Current").AddComponent<UILabel>();
+                cell.CellProgressBar.CompleteValue = Child(bar, "Complete").AddComponent<UILabel>();
+                cell.CellItem = new Zenlebex.WB.KatuyakuUITypeCell.KatuyakuItem();
+                GameObject icon = Child(cellObject, "ItemIcon");
+                cell.CellItem.Icon = icon.AddComponent<UISprite>();
+                icon.AddComponent<UIButton>();
+                cell.CellItem.Name = Child(cellObject, "ItemName").AddComponent<UILabel>();
+                cell.CellItem.Amount = Child(cellObject, "ItemAmount").AddComponent<UILabel>();
+                GameObject button = Child(cellObject, "ActiveButton");
+                cell.ActiveButton = button.AddComponent<UIButton>();
+                cell.ActiveButtonBack = button.AddComponent<UISprite>();
+                cell.ActiveButtonLabel = Child(button, "Label").AddComponent<UILabel>();
+                cell.FinishedMask = Child(cellObject, "FinishedMask");
+                page.KatuyakuTypeCell = cell;
+                main.KatuyakuPage = page;
+                GameObject warning = Child(root, "Warning");
+                main.KatuyakuWarning = warning.AddComponent<UIWarningInfo>();
+                Child(warning, "Info").AddComponent<UILabel>();
+                Child(Child(warning, "DecisionButton"), "Label").AddComponent<UILabel>();
+            });
+
+            // The trade page (UITransactionHelper loads it): both sides' lists, lock and confirm,
+            // the money box, the result panel.
+            Resources.AddPrefab(TransactionPage, root =>
+            {
+                root.AddComponent<UITransactionHelper>();
+                GameObject center = Child(root, "TranCenter");
+                UITranCenterController page = center.AddComponent<UITranCenterController>();
+                page.BackgroundTweenController = Tweens(Child(center, "Background"));
+                page.TweenController = Tweens(Child(center, "TradeList"));
+                GameObject select = Child(center, "Select");
+                page.SelectController = select.AddComponent<UITranSelectController>();
+                page.SelectController.TweenController = Tweens(select);
+                page.SelectController.ClearButton = Child(select, "ClearButton").AddComponent<UIButton>();
+                page.SelectController.NextButton = Child(select, "NextButton").AddComponent<UIButton>();
+                page.SelectController.CurrentSelectItemCount = Child(select, "Count").AddComponent<UILabel>();
+                page.SelectTop = Child(center, "Top").AddComponent<UITranSelectTop>();
+                page.SelectTop.Title = Child(page.SelectTop.gameObject, "Title").AddComponent<UILabel>();
+                page.SelectTop.BackPackStackNum = Child(page.SelectTop.gameObject, "BackPackNum").AddComponent<UILabel>();
+                page.CenterResult = TradeResult(Child(center, "Result"));
+                page.SelfList = TradeList(Child(center, "SelfList"));
+                page.TraderList = TradeList(Child(center, "TraderList"));
+                page.SubmitButton = Child(center, "SubmitButton").AddComponent<UIButton>();
+                page.SubmitLabel = Child(page.SubmitButton.gameObject, "Label").AddComponent<UILabel>();
+                GameObject confirm = Child(center, "ConfirmButton");
+                page.ConfirmButton = confirm.AddComponent<UIButton>();
+                page.ConfirmWidget = confirm.AddComponent<UISprite>();
+                page.ConfirmBtnCollider = confirm.AddComponent<BoxCollider>();
+                page.EnableColor = Color.white;
+                page.DisableColor = Color.gray;
+                GameObject money = Child(center, "InputMoney");
+                money.AddComponent<BoxCollider>();
+                page.InputMoney = money.AddComponent<UIInput>();
+                page.SelectItemSet = Child(center, "SelectItemSet");
+                page.SelectItemSet.SetActive(false);
+            });
+        }
+
+        /// <summary>
+        /// The class pages' groups of the main UI (its UIGroupManager on mainUI, whose buttons
+        /// change to them by name): "ClassMain", the class page's top right buttons (class list,
+        /// rankings, management) and the RP medal (the week's RP, the reward boards); "ClassJoinList", creating or finding a class; "ClassManage",
+        /// the members and appliers; "RewardThisWeek", the weekly RP reward track.
+        /// </summary>
+        public static void AddClassGroups(GameObject mainUI)
+        {
+            GameObject memberCell = Resources.AddPrefab(ClassMemberCell, root =>
+            {
+                root.tag = "ListItem";
+                UIClassManageMemeberListBehavior cell = root.AddComponent<UIClassManageMemeberListBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.NewMember = Child(root, "NewMember");
+                cell.MemberSubMenu = Child(root, "MemberSubMenu");
+                cell.ApplierSubMenu = Child(root, "ApplierSubMenu");
+                cell.MemberName = Child(root, "Name").AddComponent<UILabel>();
+                cell.MemberLevel = Child(root, "Level").AddComponent<UILabel>();
+                cell.MemberRank = Child(root, "Rank").AddComponent<UILabel>();
+                cell.MemberOnline = Child(root, "Online").AddComponent<UILabel>();
+                cell.MemberReroute = Child(root, "Reroute").AddComponent<UILabel>();
+                cell.MemberCareer = Child(root, "Career").AddComponent<UISprite>();
+                cell.CellPlayTween = root.AddComponent<UIPlayTween>();
+                cell.CellPlayTween.tweenTarget = cell.MemberSubMenu;
+                cell.Toggle = new UIToggle[3];
+                for (int i = 0; i < cell.Toggle.Length; i++)
+                {
+                    cell.Toggle[i] = Child(cell.MemberSubMenu, "Toggle" + i).AddComponent<UIToggle>();
+                }
+                root.AddComponent<BoxCollider>();
+            });
+            GameObject membersObject = Child(mainUI, "ClassManageMemberList");
+            membersObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassManageMemberList members = membersObject.AddComponent<UIClassManageMemberList>();
+            members.ItemPopulator = List(membersObject, memberCell);
+            Group(mainUI, "ClassManage", members);
+
+            GameObject topRightObject = Child(mainUI, "ClassTopRight");
+            topRightObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassManageTopRight topRight = topRightObject.AddComponent<UIClassManageTopRight>();
+            topRight.TopRightTitle = Child(topRightObject, "Title").AddComponent<UILabel>();
+            topRight.TopRightButtonGrid = Child(topRightObject, "Buttons").AddComponent<UIGrid>();
+            topRight.ClassListButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassList").AddComponent<UILabel>();
+            topRight.ClassRankButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassRank").AddComponent<UILabel>();
+            topRight.ClassManagerButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassManage").AddComponent<UIButton>();
+            GameObject medalObject = Child(mainUI, "RPMedal");
+            medalObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIRPMedalAll medal = medalObject.AddComponent<UIRPMedalAll>();
+            medal.RewardIcon = Child(medalObject, "Icon").AddComponent<UISprite>();
+            medal.RPTitle = Child(medalObject, "Title").AddComponent<UILabel>();
+            medal.WeekRP = Child(medalObject, "WeekRP").AddComponent<UILabel>();
+            medal.NextRewardName = Child(medalObject, "NextReward").AddComponent<UILabel>();
+            medal.MyPtLabel = Child(medalObject, "MyPt").AddComponent<UILabel>();
+            medal.NeedPtLabel = Child(medalObject, "NeedPt").AddComponent<UILabel>();
+            medal.TakeAllObject = Child(medalObject, "TakeAll");
+            medal.RPButtonCollider = medalObject.AddComponent<BoxCollider>();
+            Group(mainUI, "ClassMain", topRight, medal);
+
+            GameObject joinObject = Child(mainUI, "ClassJoinButton");
+            joinObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassJoinButton join = joinObject.AddComponent<UIClassJoinButton>();
+            join.SearchInput = Child(joinObject, "SearchInput").AddComponent<UIInput>();
+            Group(mainUI, "ClassJoinList", join);
+
+            GameObject go = Child(mainUI, "RewardThisWeek");
+            UIRewardThisWeek week = go.AddComponent<UIRewardThisWeek>();
+            go.AddComponent<TweenAlpha>().duration = 0.1f;
+            week.WeekRPTitle = Child(go, "Title").AddComponent<UILabel>();
+            week.CollectDsc = Child(go, "CollectDsc").AddComponent<UILabel>();
+            week.CollectDay = Child(go, "CollectDay").AddComponent<UILabel>();
+            week.RPIntroButton = Child(go, "IntroButton").AddComponent<UILabel>();
+            week.StageRp = Child(go, "StageRp").AddComponent<UILabel>();
+            week.StageRpInfo = Child(go, "StageRpInfo").AddComponent<UILabel>();
+            week.StageRewardName = Child(go, "StageRewardName").AddComponent<UILabel>();
+            week.StageRewardIntro = Child(go, "StageRewardIntro").AddComponent<UILabel>();
+            week.RpSelectIcon = Child(go, "SelectIcon").AddComponent<UISprite>();
+            week.ProgressBar = Child(go, "ProgressBar").AddComponent<UISlider>();
+            week.RpIcon = new UISprite[5];
+            week.RewardTakeObject = new GameObject[5];
+            week.RewardSelect = new GameObject[5];
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject stage = Child(go, i.ToString());
+                stage.AddComponent<UIClassRpStageButton>();
+                week.RpIcon[i] = Child(stage, "Icon").AddComponent<UISprite>();
+                week.RewardTakeObject[i] = Child(stage, "Taken");
+                Child(week.RewardTakeObject[i], "Label").AddComponent<UILabel>();
+                week.RewardTakeObject[i].SetActive(false);
+                week.RewardSelect[i] = Child(stage, "Select");
+                week.RewardSelect[i].SetActive(false);
+            }
+            Group(mainUI, "RewardThisWeek", week);
+        }
+
+        /// <summary>
+        /// The town HUD's chat box (ChatList): the input, the list of lines and its parts the
+        /// size buttons lay out.
+        /// </summary>
+        public static ChatList AddChatList(GameObject hud)
+        {
+            GameObject go = Child(hud, "ChatList");
+            go.SetActive(false);
+            ChatList chat = go.AddComponent<ChatList>();
+            chat.SizeText = Child(go, "SizeText").AddComponent<UIWidget>();
+            chat.SizeTextBorder = Child(go, "SizeTextBorder").AddComponent<UIWidget>();
+            chat.InputRange = Child(go, "InputRange").AddComponent<UIWidget>();
+            chat.ScrollBarF = Child(go, "ScrollBar").AddComponent<UIWidget>();
+            chat.Collider = Child(go, "Collider").AddComponent<BoxCollider>();
+            chat.InputText = Child(go, "Input").AddComponent<UIInput>();
+            GameObject list = Child(go, "List");
+            chat.Chatlist = list.AddComponent<UITextList>();
+            chat.Chatlist.textLabel = list.AddComponent<UILabel>();
+            chat.Slide = Child(go, "Slide");
+            for (int i = 0; i < chat.Widgets.Length; i++)
+            {
+                chat.Widgets[i] = Child(go, "Widget" + i).AddComponent<UIWidget>();
+                chat.Labels[i] = Child(go, "Label" + i).AddComponent<UILabel>();
+            }
+            for (int i = 0; i < chat.TalkFilterObj.Length; i++)
+            {
+                chat.TalkFilterObj[i] = Child(go, "Filter" + i);
+            }
+            chat.ResidentLogRoot = Child(go, "ResidentLog");
+            chat.ResidentLog = new UILabel[3];
+            for (int i = 0; i < chat.ResidentLog.Length; i++)
+            {
+                chat.ResidentLog[i] = Child(chat.ResidentLogRoot, "Line" + i).AddComponent<UILabel>();
+            }
+            go.SetActive(true);
+            return chat;
+        }
+
+        /// <summary>
+        /// The town HUD's emote panel (EmoInfinite): a cell an emote of the emotion table.
+        /// </summary>
+        public static EmoInfinite AddEmotePanel(GameObject hud)
+        {
+            GameObject cellPrefab = Resources.AddPrefab(EmoCell, root =>
+            {
+                root.tag = "ListItem";
+                EmoCellBehavior cell = root.AddComponent<EmoCellBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.Text = Child(root, "Text").AddComponent<UILabel>();
+                cell.Icon = Child(root, "Icon").AddComponent<UISprite>();
+                root.AddComponent<BoxCollider>();
+            });
+            GameObject go = Child(hud, "Emotion");
+            go.SetActive(false);
+            EmoInfinite panel = go.AddComponent<EmoInfinite>();
+            panel.ItemPopulator = List(go, cellPrefab);
+            go.SetActive(true);
+            return panel;
+        }
+
+        private static UIGroup Group(GameObject mainUI, string name, params UIObject[] objects)
+        {
+            UIGroup group = mainUI.AddComponent<UIGroup>();
+            group.GroupName = name;
+            group.UIObjects = objects;
+            group.NeedTweenerForwardCallbackObjects = new UIObject[0];
+            group.NeedTweenerReverseCallbackObjects = new UIObject[0];
+            return group;
+        }
+
+        /// <summary>
+        /// An infinite list of the cell prefab (as UiFrameworkTests builds one: a clipped panel,
+        /// its scroll view and table).
+        /// </summary>
+        private static InfiniteListPopulator List(GameObject parent, GameObject cellPrefab)
+        {
+            GameObject list = Child(parent, "List");
+            list.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 300);
+            InfiniteScrollView view = list.AddComponent<InfiniteScrollView>();
+            UITable table = Child(list, "Table").AddComponent<UITable>();
+            table.columns = 1;
+            InfiniteListPopulator populator = list.AddComponent<InfiniteListPopulator>();
+            populator.ItemPrefab = cellPrefab.transform;
+            populator.Table = table;
+            populator.DraggablePanel = view;
+            populator.CellHeight = 100;
+            return populator;
+        }
+
+        /// <summary>
+        /// A serialized field the inspector sets (private ones too).
+        /// </summary>
+        private static void Set(Component component, string field, object value)
+        {
+            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
+        }
+
+        /// <summary>
+        /// A tween group on the object: its one UIPlayTween has no tweens, so it finishes at once.
+        /// </summary>
+        private static PlayTweenController Tweens(GameObject go)
+        {
+            PlayTweenController tweens = go.AddComponent<PlayTweenController>();
+            tweens.TweenGroup = new[] { go.AddComponent<UIPlayTween>() };
+            return tweens;
+        }
+
+        private static UITranCenterList TradeList(GameObject go)
+        {
+            UITranCenterList list = go.AddComponent<UITranCenterList>();
+            list.ListMask = Child(go, "ListMask");
+            list.UnLock = Child(go, "UnLock");
+            list.Lock = Child(go, "Lock");
+            list.LockWindow = Child(go, "LockWindow");
+            list.PlayerName = Child(go, "PlayerName").AddComponent<UILabel>();
+            list.PlayerMoney = Child(go, "PlayerMoney").AddComponent<UILabel>();
+            list.ItemCells = new UITranCenterListCell[6];
+            for (int i = 0; i < list.ItemCells.Length; i++)
+            {
+                GameObject cellObject = Child(go, "Cell" + i);
+                UITranCenterListCell cell = cellObject.AddComponent<UITranCenterListCell>();
+                cell.Magnifier = Child(cellObject, "Magnifier");
+                cell.EmptyField = Child(cellObject, "EmptyField");
+                cell.ItemButton = cellObject.AddComponent<UIButton>();
+                cell.ItemDetailButton = Child(cellObject, "Detail").AddComponent<UIButton>();
+                cell.ItemIcon = Child(cellObject, "Icon").AddComponent<UISprite>();
+                cell.ItemQuality = new UISprite[6];
+                for (int q = 0; q < cell.ItemQuality.Length; q++)
+                {
+                    cell.ItemQuality[q] = Child(cellObject, "Quality" + (q + 1)).AddComponent<UISprite>();
+                }
+                cell.ItemStackNum = Child(cellObject, "StackNum").AddComponent<UILabel>();
+                list.ItemCells[i] = cell;
+            }
+            return list;
+        }
+
+        private static UITranCenterResult TradeResult(GameObject go)
+        {
+            UITranCenterResult result = go.AddComponent<UITranCenterResult>();
+            result.TweenController = Tweens(go);
+            result.StepTweenController = go.AddComponent<PlayTweenStepController>();
+            result.StepTweenController.CurrentInitType = PlayTweenStepController.InitType.Inspector;
+            result.StepTweenController.Tweeners = new UITweener[0];
+            result.StepTweenController.PlayTweens = new[] { Child(go, "Step").AddComponent<UIPlayTween>() };
+            result.CloseTween = Child(go, "Close").AddComponent<UIPlayTween>();
+            result.CPLabel = Child(go, "Money").AddComponent<UILabel>();
+            result.ItemLabels = new UILabel[6];
+            for (int i = 0; i < result.ItemLabels.Length; i++)
+            {
+                result.ItemLabels[i] = Child(go, "Item" + i).AddComponent<UILabel>();
+            }
+            result.CloseButton = Child(go, "CloseButton").AddComponent<UIButton>();
+            return result;
+        }
+    }
+}
