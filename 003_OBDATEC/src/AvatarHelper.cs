@@ -101,6 +101,8 @@ public class AvatarHelper : MonoBehaviour
 
     [HideInInspector]
     public bool GmLevel;
+    [HideInInspector]
+    public List<string> GmCommandList = new List<string>();
 
     [HideInInspector]
     public bool IsFollowCameraBattle = true;

@@ -29,6 +29,7 @@ public class GmCMDBtnController : MonoBehaviour {
 		{
 			gameObject.SetActive(false);
 		}
+		CMDWindowController.SetUpGmdList(AvatarHelper.Instance.GmCommandList);
 	}
 	
 	void OnDestroy () 

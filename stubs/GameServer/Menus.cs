@@ -1,7 +1,10 @@
 // Stand-in for the game server's part of the menus (not part of the game's scripts): the GM level
 // the player starts with, as the server's operators have given it to the account (MiscAck
-// PlayerGetGmLevel: the level, 0 for none).
+// PlayerGetGmLevel: the level, 0 for none; for a GM the names of the command sets the GM window
+// offers, as a list), and the command sets the window's buttons run ("cmd_set <name>").
+using System;
 using System.Collections.Generic;
+using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 
 namespace GameServerStandIn
@@ -14,6 +17,12 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Dictionary<string, int> GmLevels = new Dictionary<string, int>();
 
+        /// <summary>
+        /// Command sets by name: the GM command lines "cmd_set <name>" runs in turn. Only the
+        /// operators (a test) make them.
+        /// </summary>
+        public readonly Dictionary<string, string[]> CommandSets = new Dictionary<string, string[]>();
+
         public static Menus Register(GameServer server)
         {
             Menus menus = new Menus();
@@ -21,7 +30,29 @@ namespace GameServerStandIn
             {
                 int level;
                 menus.GmLevels.TryGetValue(client.Account.Name, out level);
-                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetGmLevel, new long[] { level }, string.Empty);
+                List<object> sets = level > 0 ? new List<object>(menus.CommandSets.Keys) : new List<object>();
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetGmLevel, new long[] { level }, NormalListCodec.Encode(sets));
+            };
+            Action<GameServer.Client, object[]> next;
+            server.PlayerRPCs.TryGetValue(PlayerInfoRPC.SendGMCommand, out next);
+            server.PlayerRPCs[PlayerInfoRPC.SendGMCommand] = (client, args) =>
+            {
+                string line = args.Length > 0 ? args[0] as string : null;
+                string[] set;
+                if (line == null || !line.StartsWith("cmd_set ") || !menus.CommandSets.TryGetValue(line.Substring(8), out set))
+                {
+                    next(client, args);
+                    return;
+                }
+                // A set runs only for a GM.
+                int level;
+                if (menus.GmLevels.TryGetValue(client.Account.Name, out level) && level > 0)
+                {
+                    foreach (string command in set)
+                    {
+                        next(client, new object[] { command });
+                    }
+                }
             };
             return menus;
         }

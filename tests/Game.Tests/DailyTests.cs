@@ -134,32 +134,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADebugWindowCommandReachesTheServerAndItsAnswerIsShown()
-        {
-            PlayerInfo player = TownSession.EnterTown("gm");
-            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
-            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
-            GameObject window = new GameObject("DebugCMDWindow");
-            GameObject field = new GameObject("Input");
-            field.transform.parent = window.transform;
-            UIInput input = field.AddComponent<UIInput>();
-            field.AddComponent<UITextList>();
-            DebugCMDWindow cmd = window.AddComponent<DebugCMDWindow>();
-            FrameLoop.RunFrames(1);
-            // As DebugCMDWindowController joins the window to the main player.
-            cmd.AddSendMessageEvent(player.SendRPCSendGMCommand);
-            player.GMCommandFeedback += cmd.DisplayMessage;
-            List<string> shown = new List<string>();
-            player.GMCommandFeedback += shown.Add;
-
-            input.value = "dailyquest 1 2";
-            cmd.OnSendMessage();
-            FrameLoop.RunFrames(15);
-
-            Assert.Equal(new[] { "task 1: 2/3" }, shown.ToArray());
-        }
-
-        [Fact]
         public void AFinishedDailyTaskGivesItsRewardOnce()
         {
             PlayerInfo player = TownSession.EnterTown("daily");

@@ -19,7 +19,7 @@ namespace Game.Tests
         {
         }
 
-        /// <summary>The HUD's GM button with its (empty) command window.</summary>
+        /// <summary>The HUD's GM button with its command window (a button made for each command set).</summary>
         private static GmCMDBtnController GmButton()
         {
             GameObject hud = GameObject.Find("UI Root");
@@ -27,6 +27,8 @@ namespace Game.Tests
             window.transform.SetParent(hud.transform, false);
             window.Btn = new GameObject("CmdButton");
             window.Btn.transform.SetParent(window.transform, false);
+            window.Btn.SetActive(false);
+            window.Btn.AddComponent<GmCMDWindowBtnController>().NameLabel = window.Btn.AddComponent<UILabel>();
             window.Grid = window.gameObject.AddComponent<UIGrid>();
             window.gameObject.SetActive(false);
             GameObject go = new GameObject("GmCMDBtn");
@@ -40,14 +42,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AGmOpensTheDebugWindowAndItsCommandIsAnswered()
+        public void AGmRunsACommandSetFromTheGmWindowAndACommandFromTheDebugWindow()
         {
             Server.Menus.GmLevels["operator"] = 1;
+            Server.Menus.CommandSets["daily"] = new[] { "dailyquest 1 2" };
             EnterTown("operator");
+            List<string> shown = new List<string>();
+            MainPlayerInfoComponent.Current.AddDisplayMessageEvent(shown.Add);
+
+            // The GM button opens its window, which lists the command sets the server offers the
+            // GM; a set's button runs it on the server, whose answer is shown, and closes the window.
             GmCMDBtnController gmButton = GmButton();
             Assert.True(gmButton.gameObject.activeSelf);
             gmButton.OnBtnClick();
             Assert.True(gmButton.CMDWindowController.gameObject.activeSelf);
+            GmCMDWindowBtnController[] sets = gmButton.CMDWindowController.Grid.GetComponentsInChildren<GmCMDWindowBtnController>();
+            Assert.Equal(new[] { "daily" }, System.Array.ConvertAll(sets, set => set.NameLabel.text));
+            sets[0].OnBtnClick();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { "task 1: 2/3" }, shown.ToArray());
+            Assert.False(gmButton.CMDWindowController.gameObject.activeSelf);
 
             // F12 opens the debug window the controller made from its prefab and joins it to the
             // main player.
@@ -59,13 +73,11 @@ namespace Game.Tests
             Input.ReleaseKey(KeyCode.F12);
             FrameLoop.RunFrames(2);
             Assert.True(debug.Debug.activeSelf);
-            List<string> shown = new List<string>();
-            MainPlayerInfoComponent.Current.AddDisplayMessageEvent(shown.Add);
 
-            debug.Debug.GetComponentInChildren<UIInput>().value = "dailyquest 1 2";
+            debug.Debug.GetComponentInChildren<UIInput>().value = "dailyquest 1 1";
             debug.DebugInfo.OnSendMessage();
             FrameLoop.RunFrames(15);
-            Assert.Equal(new[] { "task 1: 2/3" }, shown.ToArray());
+            Assert.Equal("task 1: 3/3", shown[1]);
         }
 
         [Fact]

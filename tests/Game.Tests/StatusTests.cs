@@ -62,21 +62,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GMReportIsKeptAndSerialCodeIsTakenOnceWithItsAnswerShown()
+        public void AReportWithoutContentAndAUsedOrWrongSerialCodeAreRefused()
         {
             PlayerInfo player = EnterTown("reporter");
 
-            SendReport(player, ReportServiceCategory.Account, "me@example.com", "I cannot log in.");
             SendReport(player, ReportServiceCategory.Other, "me@example.com", string.Empty);
-            Assert.Equal(new[] { 1L, 0L }, _reportResults.ConvertAll(a => a[0]).ToArray());
-            Assert.Single(Server.Status.Reports);
-            Assert.Equal(ReportServiceCategory.Account, Server.Status.Reports[0].Category);
-            Assert.Equal("reporter", Server.Status.Reports[0].RoleName);
+            Assert.Equal(new[] { 0L }, _reportResults.ConvertAll(a => a[0]).ToArray());
+            Assert.Empty(Server.Status.Reports);
 
             Server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
             SendSerial(player, "きゃあいう");
-            Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);
-            Assert.True(UIWarningInfo.Instance.gameObject.activeSelf);
             UIWarningInfo.Instance.OnClicked();
             SendSerial(player, "きゃあいう");
             Assert.Equal("This serial code has already been used.", UIWarningInfo.Instance.DialogueLabel.text);

@@ -14,6 +14,7 @@ namespace OBDATEC.Protocol.EntityBase
 
 namespace OBDATEC.ClientPlugin
 {
+    using OBDATEC.Protocol;
     using OBDATEC.Protocol.EntityBase;
 
     /// <summary>
@@ -24,11 +25,15 @@ namespace OBDATEC.ClientPlugin
     {
         /// <summary>
         /// Sets the handler of the GM level answer (MiscAck PlayerGetGmLevel: the level first, 0 for
-        /// none); the main player's setup calls it.
+        /// none; the data the command sets the GM window lists); the main player's setup calls it.
         /// </summary>
         private void SetMenuHandlers()
         {
-            SetMiscAckHandler(PlayerInfoRPC_MiscAck.PlayerGetGmLevel, (args, data) => AvatarHelper.Instance.GmLevel = args != null && args.Length > 0 && args[0] > 0);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.PlayerGetGmLevel, (args, data) =>
+            {
+                AvatarHelper.Instance.GmLevel = args != null && args.Length > 0 && args[0] > 0;
+                AvatarHelper.Instance.GmCommandList = NormalListCodec.Decode(data).ConvertAll(name => (string)name);
+            });
         }
 
         public override void RPC_FromServer_BaggageNum(int num)
