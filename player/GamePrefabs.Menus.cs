@@ -1,7 +1,8 @@
 // The menus' prefabs as their prefab files would hold them: the option menu and its pages (serial
 // code, FAQ, GM report, announcements), the news web view, the debug command window, and the
-// premium shop (page, list row, confirm dialog, gacha draw and its clips, gift box). Objects are
-// named as the pages' code finds them.
+// premium shop (page, list row, confirm dialog, gacha draw and its clips, gift box), and an NPC's
+// store (talker, goods list, item page, count dialog, result). Objects are named as the pages' code
+// finds them.
 using System.Collections.Generic;
 using System.Reflection;
 using OBDATEC;
@@ -17,6 +18,7 @@ namespace Player
         private static void RegisterMenus()
         {
             RegisterShops();
+            RegisterStore();
             // The option menu (OptionMainMenu): volume sliders, the two camera switches with their
             // ON/OFF marks, the buttons, and the "others" page whose buttons open the FAQ and an
             // announcement.
@@ -267,6 +269,159 @@ namespace Player
                 }
                 MenusButton(root, "Background");
             });
+        }
+
+        /// <summary>The store page an NPC's store toggle names (MenuToggle.PrefabName).</summary>
+        public const string Store = "Store";
+
+        private static void RegisterStore()
+        {
+            // An NPC's store (UIMgrStore): the talker (the store's NPC, name and greeting; buy,
+            // sell, leave) and the buy group (header, six goods a page with page dots, the purse),
+            // the item page over it and the result page after a buy.
+            Resources.AddPrefab(CommonUINew + Store, root =>
+            {
+                UIMgrStore manager = root.AddComponent<UIMgrStore>();
+                manager.StartGroup = "Talker";
+
+                UIObjStoreTalker talker = StorePage<UIObjStoreTalker>(root, "Talker");
+                talker.StoreName = Child(talker.gameObject, "StoreName").AddComponent<UILabel>();
+                talker.NPCNameLabel = Child(talker.gameObject, "NPCName").AddComponent<UILabel>();
+                talker.DialogueContentLabel = Child(talker.gameObject, "Dialogue").AddComponent<UILabel>();
+                talker.Stores = new[]
+                {
+                    new StoreInfo { StoreID = 70000011, DialogueKey = "STORE_70000011_TALK", NPCNameKey = "NPC_50000001", StoreNameKey = "STORE_70000011", NPCSprite = Child(talker.gameObject, "NPC_50000001") },
+                };
+                foreach (string name in new[] { "Buy", "Sell", "Cancel" })
+                {
+                    MenusButton(talker.gameObject, name);
+                }
+
+                UIObjStoreTopInfo top = StorePage<UIObjStoreTopInfo>(root, "TopInfo");
+                top.InfoLabel = Child(top.gameObject, "Info").AddComponent<UILabel>();
+                MenusButton(top.gameObject, "Close");
+                UIObjStoreList list = StorePage<UIObjStoreList>(root, "List");
+                top.StoreList = list;
+                list.FilterGrid = Child(list.gameObject, "Filters").AddComponent<UIGrid>();
+                list.DotGrid = Child(list.gameObject, "Dots").AddComponent<UIGrid>();
+                GameObject filter = Child(list.gameObject, "Filter");
+                filter.SetActive(false);
+                UIObjStoreFilterIcon filterIcon = filter.AddComponent<UIObjStoreFilterIcon>();
+                MenusField(filterIcon, "_button", filter.AddComponent<UIButton>());
+                MenusField(filterIcon, "_iconSprite", Child(filter, "Icon").AddComponent<UISprite>());
+                MenusField(filterIcon, "_all", Child(filter, "All").AddComponent<UILabel>());
+                MenusField(filterIcon, "_glow", Child(filter, "Glow").AddComponent<UISprite>());
+                MenusField(list, "_filterPrefab", filterIcon);
+                GameObject dot = Child(list.gameObject, "Dot");
+                dot.SetActive(false);
+                dot.AddComponent<UISprite>().width = 20;
+                PageDot pageDot = dot.AddComponent<PageDot>();
+                MenusField(pageDot, "_glow", Child(dot, "Glow").AddComponent<UISprite>());
+                MenusField(pageDot, "_storeList", list);
+                MenusField(list, "_dotPrefab", pageDot);
+                List<UIObjStoreItemCell> cells = new List<UIObjStoreItemCell>();
+                for (int i = 0; i < 6; i++)
+                {
+                    GameObject go = Child(list.gameObject, "Cell" + i);
+                    go.AddComponent<BoxCollider>();
+                    UIObjStoreItemCell cell = go.AddComponent<UIObjStoreItemCell>();
+                    cell.NewlyMark = Child(go, "New").AddComponent<UISprite>();
+                    cell.QualityInfo = Child(go, "Quality").AddComponent<UILabel>();
+                    cell.ItemName = Child(go, "Name").AddComponent<UILabel>();
+                    cell.ItemCount = Child(go, "Count").AddComponent<UILabel>();
+                    cell.ItemIcon = Child(go, "Icon").AddComponent<UISprite>();
+                    cell.CoinMark = Child(go, "Coin").AddComponent<UISprite>();
+                    cell.Price = Child(go, "Price").AddComponent<UILabel>();
+                    cells.Add(cell);
+                }
+                MenusField(list, "_itemList", cells);
+                UIObjStoreBottomInfo bottom = StorePage<UIObjStoreBottomInfo>(root, "Bottom");
+                MenusField(bottom, "_moneyTitle", Child(bottom.gameObject, "MoneyTitle").AddComponent<UILabel>());
+                MenusField(bottom, "_currentMoneyLabel", Child(bottom.gameObject, "Money").AddComponent<UILabel>());
+
+                // The item page: the item's info (StackableItemInfo, as the bag shows it), the
+                // buy and leave buttons and the store's vendor; the result page with its text.
+                GameObject itemGo = Child(root, "ItemPage");
+                itemGo.SetActive(false);
+                UIObjStoreItemPage itemPage = StoreGroup<UIObjStoreItemPage>(itemGo, StorePage<UIObject>(itemGo, "Panel"));
+                list.ItemInfoPage = itemPage;
+                GameObject infoGo = Child(itemGo, "ItemInfo");
+                StackableItemInfo info = infoGo.AddComponent<StackableItemInfo>();
+                info.ItemName = Child(infoGo, "Name").AddComponent<UILabel>();
+                info.ItemIcon = Child(infoGo, "Icon").AddComponent<UISprite>();
+                info.ItemTypeIcon = Child(infoGo, "TypeIcon").AddComponent<UISprite>();
+                info.ItemStars = new UISprite[5];
+                for (int i = 0; i < info.ItemStars.Length; i++)
+                {
+                    info.ItemStars[i] = Child(infoGo, "Star" + i).AddComponent<UISprite>();
+                }
+                info.ItemStack = Child(infoGo, "Stack").AddComponent<UILabel>();
+                info.ItemDescription = Child(infoGo, "Description").AddComponent<UILabel>();
+                info.ItemTransacation = Child(infoGo, "Transaction").AddComponent<UILabel>();
+                info.ItemInShortCut = Child(infoGo, "ShortCut").AddComponent<UILabel>();
+                info.BGSprite = Child(infoGo, "CoolDown").AddComponent<UISprite>();
+                info.ButtonUse = MenusButton(infoGo, "Confirm");
+                info.ButtonDrop = MenusButton(infoGo, "Abandon");
+                MenusField(itemPage, "_info", info);
+                GameObject confirmGo = Child(root, "ConfirmPage");
+                confirmGo.SetActive(false);
+                UIObjStoreConfirmPage confirm = StoreGroup<UIObjStoreConfirmPage>(confirmGo, StorePage<UIObject>(confirmGo, "Panel"));
+                MenusField(itemPage, "_confirmPage", confirm);
+                MenusField(confirm, "_backGround", StorePage<UIObject>(confirmGo, "Background"));
+                GameObject area = Child(confirmGo, "Info");
+                MenusField(confirm, "_infoArea", area);
+                MenusField(confirm, "_infoLabel", Child(area, "Label").AddComponent<UILabel>());
+                GameObject bottomArea = Child(confirmGo, "Bottom");
+                MenusField(confirm, "_bottomArea", bottomArea);
+                MenusField(confirm, "_confirmButton", MenusButton(bottomArea, "OK"));
+                MenusField(confirm, "_buttonLabel", Child(bottomArea, "Label").AddComponent<UILabel>());
+                foreach (UIGroup group in new UIGroup[] { itemPage, confirm })
+                {
+                    foreach (string name in new[] { "_vender1", "_vender2", "_preVender1", "_preVender2" })
+                    {
+                        MenusField(group, name, Child(group.gameObject, name.Substring(1)).AddComponent<UITexture>());
+                    }
+                }
+
+                StoreGroup<UIGroup>(root, talker).GroupName = "Talker";
+                StoreGroup<UIGroup>(root, top, list, bottom).GroupName = "Buy";
+            });
+
+            // The count dialog's centre for a buy: the count with its steppers, the cost and the
+            // player's money.
+            Resources.AddPrefab(CommonUINew + "InputValueSet", root =>
+            {
+                InputValueController center = root.AddComponent<InputValueController>();
+                center.ItemSet = Child(root, "Item").AddComponent<UIWidget>();
+                center.CenterContent = Child(center.ItemSet.gameObject, "Content").AddComponent<UILabel>();
+                center.InputController = Child(center.ItemSet.gameObject, "Input").AddComponent<UIInput>();
+                center.InputController.label = Child(center.InputController.gameObject, "Label").AddComponent<UILabel>();
+                center.AddUnitButton = MenusButton(center.ItemSet.gameObject, "Add1");
+                center.AddMutiButton = MenusButton(center.ItemSet.gameObject, "Add10");
+                center.SubUnitButton = MenusButton(center.ItemSet.gameObject, "Sub1");
+                center.SubMutiButton = MenusButton(center.ItemSet.gameObject, "Sub10");
+                center.CPSet = Child(root, "CP").AddComponent<UIWidget>();
+                center.CostSet = MenusMoney(center.CPSet.gameObject, "Cost");
+                center.MoneySet = MenusMoney(center.CPSet.gameObject, "Money");
+            });
+        }
+
+        /// <summary>A store page (a UIObject that tweens in and out) under the store.</summary>
+        private static T StorePage<T>(GameObject parent, string name) where T : UIObject
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<TweenAlpha>().duration = 0.1f;
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>A group of the given pages on the object.</summary>
+        private static T StoreGroup<T>(GameObject go, params UIObject[] objects) where T : UIGroup
+        {
+            T group = go.AddComponent<T>();
+            group.UIObjects = objects;
+            group.NeedTweenerForwardCallbackObjects = new UIObject[0];
+            group.NeedTweenerReverseCallbackObjects = new UIObject[0];
+            return group;
         }
 
         /// <summary>A machine's buy side: title, rules, one/ten buttons with price, sale and remaining marks.</summary>

@@ -37,7 +37,8 @@ public partial class BusinessMenu
 
     /// <summary>
     /// An all-task NPC opens its task menu; a store or a direct screen loads the toggle's first
-    /// prefab as the menu; an NPC with no menu opens nothing.
+    /// prefab as the menu (a store NPC's first value names its store in the store table, which the
+    /// store's pages then show); an NPC with no menu opens nothing.
     /// </summary>
     public void Open(MenuToggle toggle)
     {
@@ -49,6 +50,9 @@ public partial class BusinessMenu
             case MenuToggle.UIType.AllTaskMenu:
                 UIAllTaskMenuController.Instance.Open(toggle);
                 break;
+            case MenuToggle.UIType.StoreUI:
+                BasePlayerInfoMediator<StoreMediator>.Instance.GetStoreData(int.Parse(toggle.TagValue[0]), ItemFilterType.All);
+                goto default;
             default:
                 if (toggle.PrefabName.Count > 0)
                 {

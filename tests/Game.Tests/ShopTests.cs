@@ -143,7 +143,46 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MallAndStoreTakeThePriceAndGiveTheGoods()
+        public void AStoreNpcOpensItsStoreAndABuyTheServerAnswersIsShown()
+        {
+            TownSession.EnterTown("customer");
+            Server.Shops.Grant(Server.FindAccount("customer").PlayingRole, CoinType.GameCoin, 50);
+            FrameLoop.RunFrames(15);
+
+            // The NPC's store: its talker, then the buy group listing the store's goods.
+            TownMainPage.StoreNpc(70000011).OnInterActiveBtn();
+            UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
+            Assert.True(BusinessMenu.IsOpen);
+            Assert.Equal("NPC_50000001", talker.NPCNameLabel.text);
+            talker.OnBuyBtnClicked();
+            FrameLoop.RunFrames(15);
+            UIObjStoreItemCell[] cells = talker.Manager.GetComponentsInChildren<UIObjStoreItemCell>();
+            Assert.Equal(new[] { Potion }, Array.ConvertAll(cells, c => c.ItemID));
+            Assert.Equal("20", cells[0].Price.text);
+            UILabel money = talker.Manager.transform.Find("Bottom/Money").GetComponent<UILabel>();
+            Assert.Equal("50", money.text);
+
+            // The item's page, its count dialog, and the server's answer on the result page.
+            cells[0].gameObject.SendMessage("OnClick");
+            UIObjStoreItemPage item = Shown<UIObjStoreItemPage>();
+            item.Confirm();
+            Shown<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+            UIObjStoreConfirmPage result = talker.Manager.GetComponentInChildren<UIObjStoreConfirmPage>();
+            Assert.Equal(string.Format("Bought {0} x1.", ItemDataUtility.GetItemName(Potion)), result.transform.Find("Info/Label").GetComponent<UILabel>().text);
+            Assert.Equal("30", money.text);
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+
+            // Back to the talker, and leaving closes the store.
+            talker.Manager.GetComponentInChildren<UIObjStoreTopInfo>().OnCloseBtnClicked();
+            FrameLoop.RunFrames(15);
+            talker.OnCancelBtnClicked();
+            FrameLoop.RunFrames(15);
+            Assert.False(BusinessMenu.IsOpen);
+        }
+
+        [Fact]
+        public void MallTakesThePriceAndGivesTheGoodsAndTheStoreBuysThemBack()
         {
             PlayerInfo player = EnterTown("shopper");
             Shops.Purse purse = PurseOf("shopper");
@@ -172,13 +211,6 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(new long[] { Shops.StoreSell, 1 }, _storeResults[0]);
             Assert.Contains(purse[CoinType.GameCoin], new[] { 10, 20 });
-
-            Server.Shops.Grant(Server.FindAccount("shopper").PlayingRole, CoinType.GameCoin, 20);
-            int money = purse[CoinType.GameCoin];
-            player.SendRPCStoreShop(1, Potion, 1);
-            FrameLoop.RunFrames(15);
-            Assert.Equal(new long[] { Shops.StoreBuy, 1, Potion, 1 }, _storeResults[1]);
-            Assert.Equal(money - 20, purse[CoinType.GameCoin]);
         }
 
         [Fact]
@@ -212,7 +244,7 @@ namespace Game.Tests
         public void StoreRefusesABuyThePlayerCannotPay()
         {
             PlayerInfo player = EnterTown("poor");
-            player.SendRPCStoreShop(1, Potion, 1);
+            player.SendRPCStoreShop(70000011, Potion, 1);
             FrameLoop.RunFrames(15);
             Assert.Equal(new long[] { Shops.StoreBuy, 0, Potion, 1 }, _storeResults[0]);
         }

@@ -33,6 +33,20 @@ namespace Game.Tests
             Group(root, "PlayerInfoPage", PlayerInfoPage);
         }
 
+        /// <summary>
+        /// A store NPC as the town holds it: its toggle opens the store page with the store it
+        /// names (the interact button's tap calls its OnInterActiveBtn).
+        /// </summary>
+        public static MenuToggle StoreNpc(int storeID)
+        {
+            MenuToggle npc = new GameObject("NPC_50000001").AddComponent<MenuToggle>();
+            npc.MenuName = "StoreSmall";
+            npc.Type = MenuToggle.UIType.StoreUI;
+            npc.PrefabName.Add(Player.GamePrefabs.Store);
+            npc.TagValue.Add(storeID.ToString());
+            return npc;
+        }
+
         public bool Shows(UIObject page)
         {
             return page.gameObject.activeSelf;
