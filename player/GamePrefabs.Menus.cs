@@ -274,8 +274,38 @@ namespace Player
         /// <summary>The store page an NPC's store toggle names (MenuToggle.PrefabName).</summary>
         public const string Store = "Store";
 
+        /// <summary>A backpack row of a list of the bag's items (BackPackItemBehaviorNew).</summary>
+        public const string BagCell = "BackPackItem";
+
         private static void RegisterStore()
         {
+            // A backpack row: name, state, icon, marks, the pick's order and amount, and the
+            // press button that reports the row.
+            Resources.AddPrefab(CommonUINew + BagCell, root =>
+            {
+                root.tag = "ListItem";
+                BackPackItemBehaviorNew cell = root.AddComponent<BackPackItemBehaviorNew>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.ItemName = Child(root, "Name").AddComponent<UILabel>();
+                cell.ItemDescription = Child(root, "Status").AddComponent<UILabel>();
+                cell.ItemIcon = Child(root, "Icon").AddComponent<UISprite>();
+                cell.TypeIcon = Child(root, "Type").AddComponent<UISprite>();
+                cell.ItemStars = new UISprite[5];
+                for (int i = 0; i < cell.ItemStars.Length; i++)
+                {
+                    cell.ItemStars[i] = Child(root, "Star" + i).AddComponent<UISprite>();
+                }
+                cell.NewIcon = Child(root, "New");
+                cell.AvailableIcon = Child(root, "Available");
+                cell.ItemEquipObject = Child(root, "Equip");
+                cell.ItemSelectObject = Child(root, "Select");
+                cell.OrderNumber = Child(cell.ItemSelectObject, "Order").AddComponent<UILabel>();
+                cell.ItemQuantity = Child(cell.ItemSelectObject, "Quantity").AddComponent<UILabel>();
+                GameObject button = Child(root, "Button");
+                button.AddComponent<BoxCollider>();
+                cell.ItemButton = button.AddComponent<UIPressButton>();
+            });
+
             // An NPC's store (UIMgrStore): the talker (the store's NPC, name and greeting; buy,
             // sell, leave) and the buy group (header, six goods a page with page dots, the purse),
             // the item page over it and the result page after a buy.
@@ -383,8 +413,66 @@ namespace Player
                     }
                 }
 
+                // The sell group: the backpack's stacks to pick (UISellItemList, as the bag lists
+                // them), the purse and the picks, and the page that sums the picks up and sells.
+                UIObject sellObject = StorePage<UIObject>(root, "SellList");
+                UISellItemList sellList = sellObject.gameObject.AddComponent<UISellItemList>();
+                top.SellList = sellList;
+                sellList.ItemTweener = sellObject.gameObject.AddComponent<UIPlayTween>();
+                sellList.ItemTweener.tweenGroup = 1;
+                GameObject filterGo = Child(sellObject.gameObject, "ItemFilter");
+                sellList.ItemFilter = filterGo.AddComponent<UIItemFilterNew>();
+                sellList.ItemFilter.PopList = Child(filterGo, "PopList").AddComponent<UIPopupList>();
+                sellList.ItemFilter.FilterBtnGrid = Child(filterGo, "Buttons").AddComponent<UIGrid>();
+                GameObject bag = Child(sellObject.gameObject, "List");
+                bag.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 600);
+                InfiniteScrollView bagView = bag.AddComponent<InfiniteScrollView>();
+                bagView.movement = UIScrollView.Movement.Vertical;
+                bagView.verticalScrollBar = Child(bag, "ScrollBar").AddComponent<UIScrollBar>();
+                sellList.ItemPopulator = bag.AddComponent<InfiniteListPopulator>();
+                sellList.ItemPopulator.Table = Child(bag, "Table").AddComponent<UITable>();
+                sellList.ItemPopulator.Table.columns = 1;
+                sellList.ItemPopulator.DraggablePanel = bagView;
+                sellList.ItemPopulator.ItemPrefab = Resources.Load<GameObject>(CommonUINew + BagCell).transform;
+                sellList.ItemPopulator.CellHeight = 120;
+                UIObjSellBottomInfo sellBottom = StorePage<UIObjSellBottomInfo>(root, "SellBottom");
+                foreach (string name in new[] { "_soldTitle", "_moneyTitle", "_alreadySelectTitle", "_soldLabel", "_currentMoneyLabel", "_alreadySelectLabel", "_clearButtonLabel", "_sellButtonLabel" })
+                {
+                    MenusField(sellBottom, name, Child(sellBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());
+                }
+                MenusField(sellBottom, "_clearButton", MenusButton(sellBottom.gameObject, "Clear"));
+                MenusField(sellBottom, "_sellButton", MenusButton(sellBottom.gameObject, "Sell"));
+
+                GameObject sellPageGo = Child(root, "SellPage");
+                sellPageGo.SetActive(false);
+                UISellItemPageCenter center = StorePage<UISellItemPageCenter>(sellPageGo, "Center");
+                UISellItemPageBottom sellPageBottom = StorePage<UISellItemPageBottom>(sellPageGo, "Bottom");
+                UISellItemPage sellPage = StoreGroup<UISellItemPage>(sellPageGo, center, sellPageBottom);
+                MenusField(sellList, "_sellPage", sellPage);
+                MenusField(sellPage, "_centerArea", center);
+                MenusField(sellPage, "_bottomArea", sellPageBottom);
+                MenusField(sellPage, "_confirmPage", confirm);
+                MenusField(center, "_closeBtn", MenusButton(center.gameObject, "Close"));
+                MenusField(center, "_title", Child(center.gameObject, "Title").AddComponent<UILabel>());
+                MenusField(center, "_warningInfo", Child(center.gameObject, "Warning").AddComponent<UILabel>());
+                MenusField(center, "_grid", Child(center.gameObject, "Grid").AddComponent<UIGrid>());
+                GameObject picked = Child(center.gameObject, "Cell");
+                picked.SetActive(false);
+                UISellItemSimpleCell pickedCell = picked.AddComponent<UISellItemSimpleCell>();
+                MenusField(pickedCell, "_icon", Child(picked, "Icon").AddComponent<UISprite>());
+                MenusField(pickedCell, "_itemName", Child(picked, "Name").AddComponent<UILabel>());
+                MenusField(pickedCell, "_itemCount", Child(picked, "Count").AddComponent<UILabel>());
+                MenusField(center, "_itemPrefab", pickedCell);
+                MenusField(sellPageBottom, "_confirmBtn", MenusButton(sellPageBottom.gameObject, "Confirm"));
+                MenusField(sellPageBottom, "_cancelBtn", MenusButton(sellPageBottom.gameObject, "Cancel"));
+                foreach (string name in new[] { "_confirmBtnLabel", "_cancelBtnLabel", "_sellingTitle", "_sellingValue" })
+                {
+                    MenusField(sellPageBottom, name, Child(sellPageBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());
+                }
+
                 StoreGroup<UIGroup>(root, talker).GroupName = "Talker";
                 StoreGroup<UIGroup>(root, top, list, bottom).GroupName = "Buy";
+                StoreGroup<UIGroup>(root, top, sellObject, sellBottom).GroupName = "Sell";
             });
 
             // The count dialog's centre for a buy: the count with its steppers, the cost and the

@@ -143,7 +143,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AStoreNpcOpensItsStoreAndABuyTheServerAnswersIsShown()
+        public void AStoreNpcOpensItsStoreWhereABuyAndASellAreAnsweredByTheServer()
         {
             TownSession.EnterTown("customer");
             Server.Shops.Grant(Server.FindAccount("customer").PlayingRole, CoinType.GameCoin, 50);
@@ -173,8 +173,31 @@ namespace Game.Tests
             Assert.Equal("30", money.text);
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
 
+            // Selling it back: the backpack's stacks, the pick, the page summing it up, the answer.
+            result.CloseConfirmPage();
+            UIObjStoreTopInfo top = talker.Manager.GetComponentInChildren<UIObjStoreTopInfo>();
+            top.OnCloseBtnClicked();
+            FrameLoop.RunFrames(15);
+            talker.OnSellBtnClicked();
+            FrameLoop.RunFrames(15);
+            BackPackItemBehaviorNew row = talker.Manager.GetComponentInChildren<BackPackItemBehaviorNew>();
+            Assert.Equal(Potion.ToString(), row.ItemID);
+            row.ItemButton.gameObject.SendMessage("OnPress", true);
+            row.ItemButton.gameObject.SendMessage("OnPress", false);
+            Assert.True(row.ItemSelectObject.activeSelf);
+            Assert.Equal("20", talker.Manager.transform.Find("SellBottom/soldLabel").GetComponent<UILabel>().text);
+            top.SellList.ClickSelling();
+            UISellItemPage sell = Shown<UISellItemPage>();
+            Assert.Equal("20", sell.transform.Find("Bottom/sellingValue").GetComponent<UILabel>().text);
+            sell.OnClickConfirm();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("Sold.", result.transform.Find("Info/Label").GetComponent<UILabel>().text);
+            Assert.Equal("50", talker.Manager.transform.Find("SellBottom/currentMoneyLabel").GetComponent<UILabel>().text);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+
             // Back to the talker, and leaving closes the store.
-            talker.Manager.GetComponentInChildren<UIObjStoreTopInfo>().OnCloseBtnClicked();
+            result.CloseConfirmPage();
+            top.OnCloseBtnClicked();
             FrameLoop.RunFrames(15);
             talker.OnCancelBtnClicked();
             FrameLoop.RunFrames(15);
@@ -182,7 +205,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MallTakesThePriceAndGivesTheGoodsAndTheStoreBuysThemBack()
+        public void MallTakesThePriceAndGivesTheGoods()
         {
             PlayerInfo player = EnterTown("shopper");
             Shops.Purse purse = PurseOf("shopper");
@@ -205,12 +228,6 @@ namespace Game.Tests
             BuyInMall(player, (int)CoinType.Diamond, GiftBox, 1);
             Assert.Equal(0, purse[CoinType.Diamond]);
             Assert.Equal(11, purse.Bought[Gacha]);
-
-            // Slot 0 holds the first prize drawn; selling one pays its table price (potion 20, stone 10).
-            player.SendRPCStoreSell(new long[] { 0, 1 });
-            FrameLoop.RunFrames(15);
-            Assert.Equal(new long[] { Shops.StoreSell, 1 }, _storeResults[0]);
-            Assert.Contains(purse[CoinType.GameCoin], new[] { 10, 20 });
         }
 
         [Fact]
