@@ -13,6 +13,8 @@ namespace Player
 
         public static void Register()
         {
+            RegisterGrowth();
+
             // The one-button dialog: the text under "Info", the button caption under
             // "DecisionButton/Label" (UIWarningInfo finds both by name).
             Resources.AddPrefab(WarningInfo, root =>
@@ -30,6 +32,7 @@ namespace Player
                 dialog.Type = Child(Child(root, "OKButton"), "Label").AddComponent<UILabel>();
             });
             RegisterMenus();
+            RegisterTown();
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -32,6 +32,7 @@ namespace GameServerStandIn
             public int EnhanceLevel;
             public int EnhanceExp;
             public int ReforgeNum;
+            public List<int[]> Enchants = new List<int[]>();
         }
 
         public class Bag
@@ -70,8 +71,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Gives the player num of the item: a stackable item joins its stack, an equip takes a
-        /// free slot each. The slot is sent with ItemAdd. False when the ID is in no item table or
-        /// the backpack is full.
+        /// free slot each (with its table's initial enchant, if any). The slot is sent with ItemAdd.
+        /// False when the ID is in no item table or the backpack is full.
         /// </summary>
         public bool AddItem(GameServer.Client client, int itemID, int num)
         {
@@ -105,6 +106,10 @@ namespace GameServerStandIn
                         return false;
                     }
                     bag.Items[pos] = new ServerItem { ItemID = itemID, Type = type, Stack = count == 1 ? num : 1, GetTime = DateTime.Now.ToBinary() };
+                    if (type == ItemType.Equip && EquipData.Data[itemID].EnchantInitID != 0)
+                    {
+                        bag.Items[pos].Enchants.Add(new[] { EquipData.Data[itemID].EnchantInitID, EquipData.Data[itemID].EnchantInitLV });
+                    }
                 }
                 SendItem(client, bag, pos);
             }
@@ -258,6 +263,7 @@ namespace GameServerStandIn
                 json["EnhanceLevel"] = item.EnhanceLevel;
                 json["EnhanceExp"] = item.EnhanceExp;
                 json["ReforgeNum"] = item.ReforgeNum;
+                json["Enchants"] = JsonMapper.ToObject(JsonMapper.ToJson(item.Enchants));
             }
             else
             {

@@ -5,7 +5,11 @@
 // fragments the awake table asks, and the answer carries the new counts and open vertices; a
 // sub-avatar slot open at the role's level takes an avatar item of the backpack made for its
 // position, and the answer is the role's sub-avatar slots; an avatar item is worn at (or taken off)
-// its own position, answered with the slot now worn there.
+// its own position, answered with the slot now worn there; an exmemory piece goes up a level for
+// the memory fragments its row asks (ExmemoryGroupData of the role's class, the row of the overall
+// level), and the overall level follows once every piece of that row is up; the role's combat
+// attributes (its class's row at its level plus its worn equips' own attributes) go to its actor at
+// entry and after each equip change.
 using System;
 using System.Collections.Generic;
 using OBDATEC;
@@ -65,6 +69,13 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CustomerServiceReport] = status.OnCustomerServiceReport;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SerialNumber] = status.OnSerialNumber;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.AwakeCmd] = status.OnAwakeCmd;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.Exmemory] = status.OnExmemory;
+            Action<GameServer.Client, object[]> equip = server.PlayerRPCs[PlayerInfoRPC.EquipOperation];
+            server.PlayerRPCs[PlayerInfoRPC.EquipOperation] = (client, args) =>
+            {
+                equip(client, args);
+                status.SendCombatInfo(client);
+            };
             return status;
         }
 
@@ -89,8 +100,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Gives a role awake fragments of a kind. Nothing in the server or the player calls it: a
-        /// test does, as the fragments would have been earned in battle.
+        /// Gives a role awake fragments of a kind and tells its client the new count
+        /// (AwakeUpgradeData). Nothing in the server or the player calls it: a test does, as the
+        /// fragments would have been earned in battle.
         /// </summary>
         public void GrantFragments(WBAvatarData role, int kind, int amount)
         {
@@ -98,6 +110,12 @@ namespace GameServerStandIn
             int owned;
             awake.Fragments.TryGetValue(kind, out owned);
             awake.Fragments[kind] = owned + amount;
+            GameServer.Client client = _server.FindClient(role);
+            if (client != null)
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeUpgradeData, new long[] { awake.Fragments[kind] },
+                    AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict[kind]);
+            }
         }
 
         /// <summary>
@@ -334,6 +352,133 @@ namespace GameServerStandIn
                 result = SystemMessageType.SerialSuccess;
             }
             client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)result);
+        }
+    
+        /// <summary>
+        /// The pieces an exmemory level list holds after the overall level (the page's nine).
+        /// </summary>
+        public const int ExmemoryPieces = 9;
+
+        /// <summary>
+        /// A role's exmemory: the overall level, then each piece's level; and its memory fragments.
+        /// </summary>
+        public class Exmemory
+        {
+            public readonly List<int> Levels = new List<int>(new int[ExmemoryPieces + 1]);
+            public int Fragments;
+        }
+
+        private readonly Dictionary<WBAvatarData, Exmemory> _exmemories = new Dictionary<WBAvatarData, Exmemory>();
+
+        public Exmemory ExmemoryOf(WBAvatarData role)
+        {
+            Exmemory exmemory;
+            if (!_exmemories.TryGetValue(role, out exmemory))
+            {
+                exmemory = new Exmemory();
+                _exmemories[role] = exmemory;
+            }
+            return exmemory;
+        }
+
+        /// <summary>
+        /// Gives a role memory fragments and tells its client the new count (PlayerGetValue
+        /// "Fragment"). Nothing in the server or the player calls it: a test does, as the fragments
+        /// would have been earned in battle.
+        /// </summary>
+        public void GrantMemoryFragments(WBAvatarData role, int amount)
+        {
+            ExmemoryOf(role).Fragments += amount;
+            GameServer.Client client = _server.FindClient(role);
+            if (client != null)
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { ExmemoryOf(role).Fragments }, "Fragment");
+            }
+        }
+
+        /// <summary>
+        /// (piece, from 1): the piece must be in the row of the overall level and not yet raised at
+        /// it; it costs that row's ConsumeMaterial fragments. The piece goes up a level, and the
+        /// overall level once every piece of the row is above it. The answer is the fragments left
+        /// and the levels (ExmemoryLevelUpdate, a JSON list, overall first); short of fragments,
+        /// MemoryFragmentNotEnough.
+        /// </summary>
+        private void OnExmemory(GameServer.Client client, long[] args, string json)
+        {
+            ExmemoryGroupData group;
+            if (client.Role == null || args == null || args.Length != 1 || !BaseData<int, ExmemoryGroupData>.Data.TryGetValue(client.Role.Career, out group))
+            {
+                return;
+            }
+            Exmemory exmemory = ExmemoryOf(client.Role);
+            int level = exmemory.Levels[0];
+            int piece = (int)args[0];
+            if (level >= group.MemoryList.Count || piece < 1 || piece > group.MemoryList[level].AbilityList.Count
+                || exmemory.Levels[piece] > level)
+            {
+                return;
+            }
+            List<ExmemoryGroupData.AbilityData> row = group.MemoryList[level].AbilityList;
+            int cost = row[piece - 1].ConsumeMaterial;
+            if (exmemory.Fragments < cost)
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.MemoryFragmentNotEnough);
+                return;
+            }
+            exmemory.Fragments -= cost;
+            exmemory.Levels[piece]++;
+            bool allUp = true;
+            for (int i = 1; i <= row.Count; i++)
+            {
+                allUp &= exmemory.Levels[i] > level;
+            }
+            if (allUp)
+            {
+                exmemory.Levels[0]++;
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { exmemory.Fragments }, "Fragment");
+            client.SendPlayerRPC(PlayerInfoRPC.ExmemoryLevelUpdate, LitJson.JsonMapper.ToJson(exmemory.Levels));
+        }
+    
+        /// <summary>
+        /// The role's combat attributes: its class's row of the character table at its level, plus
+        /// the own attributes of each equip it wears.
+        /// </summary>
+        public Dictionary<string, int> CombatOf(GameServer.Client client)
+        {
+            Dictionary<string, int> attrs = new Dictionary<string, int>();
+            Dictionary<int, CharAttrMainData> byLevel;
+            CharAttrMainData row;
+            if (CharAttrMainData.DataDict.TryGetValue(client.Role.Career, out byLevel) && byLevel.TryGetValue(client.Role.LV, out row))
+            {
+                foreach (KeyValuePair<string, int> attr in row.CombatAttrData)
+                {
+                    attrs[attr.Key] = attr.Value;
+                }
+            }
+            Inventory.Bag bag = _server.Items.BagOf(client);
+            foreach (int itemPos in bag.Worn.Values)
+            {
+                foreach (KeyValuePair<string, int> attr in EquipData.Data[bag.Items[itemPos].ItemID].CombatAttrData)
+                {
+                    int value;
+                    attrs.TryGetValue(attr.Key, out value);
+                    attrs[attr.Key] = value + attr.Value;
+                }
+            }
+            return attrs;
+        }
+
+        /// <summary>
+        /// Sends the role's combat attributes to its actor (ActorInfoRPC UpdateCombatInfo, a JSON
+        /// object of attribute to value); the entry (LoadMapDone) and each equip change call it.
+        /// </summary>
+        public void SendCombatInfo(GameServer.Client client)
+        {
+            if (client.Role != null && client.ActorEntityID != 0)
+            {
+                client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo, LitJson.JsonMapper.ToJson(CombatOf(client)));
+            }
         }
     }
 }

@@ -15,9 +15,10 @@ using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 namespace Game.Tests
 {
     /// <summary>
-    /// Skills and equipment growth from the town: the learn call the player sends as
-    /// SkillMediator.SendLearnSkill does and the enhance call ContainerMediator.SendStrengEquip
-    /// sends, answered by the game-server stand-in from the tables, and the learned state the skill
+    /// Skills and equipment growth from the town: the smith's menu (enhance, recast, max-up,
+    /// enchant, manufacture) and the skill page's learn and slot pages, driven through their own
+    /// buttons and answered by the game-server stand-in from the tables; the rules under them (the
+    /// recast limit, evolution's level, the server's refusals) and the learned state the skill
     /// pages read (SkillLearnInfo).
     /// </summary>
     [Collection("Tables")]
@@ -113,6 +114,379 @@ namespace Game.Tests
             Enhance(player, 0, 1, 1);
             Assert.Equal(1, bag.Items[0].EnhanceLevel);
             Assert.Equal(1, bag.Items[1].Stack);
+        }
+
+        /// <summary>
+        /// Gives the role money and tells its client (PropMiscUpdate), as a reward would.
+        /// </summary>
+        private void GiveMoney(string account, int amount)
+        {
+            WBAvatarData role = Server.FindAccount(account).PlayingRole;
+            Server.Shops.Grant(role, CoinType.GameCoin, amount);
+            Server.FindClient(role).SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)CoinType.GameCoin, Server.Shops.PurseOf(role)[CoinType.GameCoin]);
+            FrameLoop.RunFrames(15);
+        }
+
+        private static void GiveItems(PlayerInfo player, params string[] commands)
+        {
+            foreach (string command in commands)
+            {
+                player.SendRPCSendGMCommand("additem " + command);
+            }
+            FrameLoop.RunFrames(15);
+        }
+
+        private static Equip ClientItem(int pos)
+        {
+            return BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, pos) as Equip;
+        }
+
+        /// <summary>
+        /// Opens the smith's menu as a town NPC's menu does (UIAllTaskMenuController loads the
+        /// option's prefab under the UI root and sends it the option's message, "Open").
+        /// </summary>
+        private static UIGroupManager OpenSmith()
+        {
+            GameObject menu = null;
+            GameObject uiRoot = GameObject.Find("UI Root");
+            uiRoot.GetComponent<MonoBehaviour>().StartCoroutine(UIPrefabManager.Instance.InstancePrefabAsync(uiRoot,
+                (loaded, args) => menu = loaded, GamePrefabs.SmithMenu, "UI Root", true));
+            Assert.True(FrameLoop.RunUntil(() => menu != null, 300));
+            menu.SendMessage("Open");
+            FrameLoop.RunFrames(30);
+            return menu.GetComponent<UIGroupManager>();
+        }
+
+        /// <summary>
+        /// Answers the open two-button dialog with OK, as its button does.
+        /// </summary>
+        private static void Confirm()
+        {
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
+                && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void EnhanceFromTheSmithMenuPricesTheMaterialsAndRaisesTheLevel()
+        {
+            PlayerInfo player = EnterTown("enhancer");
+            GiveItems(player, Ring.ToString(), Stone + " 2");
+            UIGroupManager smith = OpenSmith();
+            UIObjEnhaneTop top = smith.GetComponentInChildren<UIObjEnhaneTop>();
+            UIObjStrengBottom bottom = top.StrengBottomSC;
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+
+            // The ring, then two stones: the material list hands a stack to the count page.
+            top.ClickStreng();
+            FrameLoop.RunFrames(30);
+            hub.SelectItem = ClientItem(0);
+            bottom.OnClickNextPage();
+            bottom.OnClickSelectMaterial();
+            FrameLoop.RunFrames(30);
+            hub.MaterialItemList.Add(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
+            bottom.OnSelectCount();
+            FrameLoop.RunFrames(30);
+            UIOStrengCount count = smith.GetComponentInChildren<UIOStrengCount>();
+            count.OnClickInc();
+            count.OnClickOK();
+            bottom.OnClickNextPage();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("StrengMain", smith.NowGroup);
+            Assert.Equal(100, hub.StrengNeedMoney);
+
+            bottom.OnClickNextPage();
+            Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveMoney("enhancer", 100);
+            bottom.OnClickNextPage();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => smith.NowGroup == "StrengSuccess", 600));
+            Assert.Equal(1, ClientItem(0).EnhanceLevel);
+            Assert.Equal(0, hub.Money);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
+        }
+
+        [Fact]
+        public void RecastFromTheSmithMenuUsesTheStoneAndRaisesTheRecastCount()
+        {
+            PlayerInfo player = EnterTown("recaster");
+            GiveItems(player, Ring.ToString(), Stone + " 2");
+            UIGroupManager smith = OpenSmith();
+            UIObjEnhaneTop top = smith.GetComponentInChildren<UIObjEnhaneTop>();
+            UIObjStrengBottom bottom = top.StrengBottomSC;
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+
+            // The recast page: pick the ring, go on, pick a stone as the material.
+            top.ClickRecast();
+            FrameLoop.RunFrames(30);
+            hub.SelectItem = ClientItem(0);
+            bottom.OnClickNextPage();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("RecastingMenu", smith.NowGroup);
+            bottom.OnClickSelectMaterial2();
+            hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
+            bottom.OnClickNextPage();
+            FrameLoop.RunFrames(30);
+
+            // No money: this page checks none (it reads a price no recast page sets), the server
+            // refuses and the page shows its message; the stone stays.
+            bottom.OnClickNextPage();
+            Confirm();
+            Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal(0, ClientItem(0).ReforgeNum);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveMoney("recaster", 150);
+            hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
+            bottom.OnClickNextPage();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 600));
+            Assert.Equal("Recast done.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal(1, ClientItem(0).ReforgeNum);
+            Assert.Equal(50, hub.Money);
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
+        }
+
+        [Fact]
+        public void MaxUpUsesASecondCopyAndShowsTheNewLevelCap()
+        {
+            PlayerInfo player = EnterTown("raiser");
+            GiveItems(player, Ring + " 2");
+            UIGroupManager smith = OpenSmith();
+            smith.GetComponentInChildren<UIObjEnhaneTop>().ClickRecastNew();
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
+            MaxUpRoot maxUp = UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
+            Assert.Equal("MaxUpTopNew", smith.NowGroup);
+
+            // The source list's choice, then the material list's (MaxUpSourceList, MaxUpMaterialList).
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+            hub.SelectItem = ClientItem(0);
+            maxUp.SetUpMaxUpConfrim(ClientItem(0));
+            Assert.Equal("Lv.5", maxUp.SourceConfrim.NewLevel.text);
+            maxUp.SetUpCellSet(ClientItem(1));
+            hub.MaterialItemList.Add(ClientItem(1));
+
+            // The page's own check: its price (Recast_Money of quality 1) is more than the purse.
+            maxUp.SourceConfrim.OnMaxUpClick();
+            Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveMoney("raiser", 100);
+            maxUp.SourceConfrim.OnMaxUpClick();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => maxUp.Result.gameObject.activeSelf && maxUp.Result.NewLevel.text == "Lv.5", 600));
+            Assert.Equal(1, ClientItem(0).ReforgeNum);
+            Assert.Null(ClientItem(1));
+            Assert.Equal(0, hub.Money);
+        }
+
+        [Fact]
+        public void EnchantFromTheSmithMenuAddsAnAbilityForTheTicketAndMoney()
+        {
+            PlayerInfo player = EnterTown("enchanter");
+            GiveItems(player, Ring.ToString(), Stone.ToString());
+            UIGroupManager smith = OpenSmith();
+            smith.GetComponentInChildren<UIObjEnchenTop>().ClickEnchantNew();
+            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
+            EnchantRoot enchant = EnchantRoot.Instance;
+
+            // The check page's choice (EnchantCheck): the ring goes to the confirm page.
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+            hub.SelectItem = ClientItem(0);
+            enchant.SetUpConfrim(ClientItem(0));
+            Assert.Equal("1/1", enchant.Confrim.TicketLabel.text);
+
+            enchant.Confrim.OnClickEnchantButtom();
+            Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveMoney("enchanter", 100);
+            enchant.Confrim.OnClickEnchantButtom();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => enchant.IsEnchantEnd, 600));
+            Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
+            Assert.Equal("New ability: N1.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal("1/0", enchant.Confrim.TicketLabel.text);
+            Assert.Equal(0, hub.Money);
+        }
+
+        [Fact]
+        public void ManufactureMakesTheRecipesProductFromItsMaterials()
+        {
+            PlayerInfo player = EnterTown("maker");
+            GiveItems(player, Stone.ToString());
+            GiveMoney("maker", 100);
+            UIGroupManager smith = OpenSmith();
+            smith.Change("ManufactureMenu");
+            FrameLoop.RunFrames(30);
+
+            // The make list's cell (UIManufactureItemList): recipe group of the ring, no source.
+            UIManufactureInfoController make = smith.GetComponentInChildren<UIManufactureInfoController>();
+            make.Init((int)ManufactureMethod.Clone, Ring, null, smith);
+            Assert.Equal("100", make.CashExpenseInfo.CashText.text);
+            make.OnConfirmButtonClicked();
+            Assert.Equal("Not enough materials.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            GiveItems(player, Stone.ToString());
+            make.OnConfirmButtonClicked();
+            Confirm();
+            // The work animation, then the made item's detail panel.
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/ItemInfo_accessory(Clone)") != null, 600));
+            AccessoryItemInfo made = GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>();
+            Assert.Equal(ItemDataUtility.GetItemName(Ring), made.ItemName.text);
+            Assert.Equal(Ring, ClientItem(0).ItemID);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
+            Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
+        }
+
+        [Fact]
+        public void SkillInfoPageLearnsThroughItsPagesAndSendsTheNextLevelToTheFailPage()
+        {
+            TownSession.EnterTown("scholar");
+            UIGroupManager pages = StatusTests.MainPages();
+            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnSkillInfoBtnClicked();
+            FrameLoop.RunFrames(30);
+            UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>();
+            BaseSkillPage[] learnPages = info.LearnBtnController.LearnPages;
+            ConfirmInfoPage confirm = (ConfirmInfoPage)learnPages[0];
+
+            // The skill list (UIObjSkillLearnList) fills from the showable skills; its cell shows
+            // the skill; then learn, OK on what it needs, OK on the check.
+            SkillMediator skills = BasePlayerInfoMediator<SkillMediator>.Instance;
+            Assert.Contains(Slash, skills.GetShowableSkills().ToArray());
+            info.RefreshSkillLearnInfo(Slash);
+            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            Assert.True(confirm.gameObject.activeSelf);
+            EventDelegate.Execute(confirm.OkBtnController.Button.onClick);
+            Assert.True(learnPages[1].gameObject.activeSelf);
+            EventDelegate.Execute(((CheckPage)learnPages[1]).CheckOKBtnController.Button.onClick);
+            FrameLoop.RunFrames(30);
+            Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
+            Assert.Contains(Slash, skills.GetUsableSkills().ToArray());
+
+            // Its next level needs player level 3: the confirm page's OK opens the fail page.
+            skills.GetShowableSkills();
+            info.RefreshSkillLearnInfo(Slash);
+            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            EventDelegate.Execute(confirm.OkBtnController.Button.onClick);
+            Assert.True(learnPages[2].gameObject.activeSelf);
+            Assert.False(SkillLearnInfo.LearnInfoMap[Slash2].Learned);
+        }
+
+        [Fact]
+        public void SlotPageSetsALearnedSkillIntoTheChosenSlot()
+        {
+            PlayerInfo player = TownSession.EnterTown("deployer");
+            player.SendRPCLearnSkill(Slash);
+            FrameLoop.RunFrames(15);
+            UIGroupManager pages = StatusTests.MainPages();
+            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnSkillSlotBtnClicked();
+            FrameLoop.RunFrames(30);
+            UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>(true);
+
+            // The third slot, then the skill list's cell, then the equip button.
+            info.Deploy.OnClickbtn2();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("SkillSlotPage2", pages.NowGroup);
+            info.RefreshSkillLearnInfo(Slash);
+            info.EquipSkill();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("SkillSlotPage1", pages.NowGroup);
+            Assert.Equal(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetSkillBySlot(2));
+            Assert.Equal("N" + Slash, info.Deploy.SkillName[2].text);
+        }
+
+        [Fact]
+        public void EnchantDrawnForAFullEquipReplacesTheSlotThePlayerPicks()
+        {
+            // This ring comes with enchant 2 in its only slot; its group draws enchant 1.
+            const int initRing = 20010003;
+            PlayerInfo player = EnterTown("picker");
+            GiveItems(player, initRing.ToString(), Stone.ToString());
+            GiveMoney("picker", 100);
+            UIGroupManager smith = OpenSmith();
+            smith.GetComponentInChildren<UIObjEnchenTop>().ClickEnchantNew();
+            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
+            EnchantRoot enchant = EnchantRoot.Instance;
+            BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem = ClientItem(0);
+            enchant.SetUpConfrim(ClientItem(0));
+            Assert.Equal("1/1", enchant.Confrim.TotalEnchantLabel.text);
+
+            enchant.Confrim.OnClickEnchantButtom();
+            Confirm();
+            // The change page opens with the new enchant; the player picks the slot and accepts.
+            Assert.True(FrameLoop.RunUntil(() => enchant.Change.gameObject.activeSelf && enchant.IsEnchantEnd, 600));
+            Assert.Equal(2, ClientItem(0).EnchantOnEquipData[0].EnchantID);
+            enchant.Change.OnSelectEnchantSlot(0, 2);
+            enchant.Change.OnAcceptChange();
+            Confirm();
+            Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 300));
+            Assert.Equal("The ability became N1.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
+            Assert.Single(ClientItem(0).EnchantOnEquipData);
+        }
+
+        [Fact]
+        public void MaxUpStopsAtTheEquipsRecastLimit()
+        {
+            PlayerInfo player = EnterTown("capper");
+            GiveItems(player, Ring + " 4");
+            GiveMoney("capper", 300);
+            ContainerMediator container = BasePlayerInfoMediator<ContainerMediator>.Instance;
+            // Two max-ups as the max-up page sends them: the ring's table allows two recasts.
+            container.SendRecastingEquip(new long[] { 0, 1 });
+            FrameLoop.RunFrames(15);
+            container.SendRecastingEquip(new long[] { 0, 2 });
+            FrameLoop.RunFrames(15);
+            Assert.Equal(2, ClientItem(0).ReforgeNum);
+
+            // The page refuses a third; the server too, and keeps the copy and the money.
+            UIGroupManager smith = OpenSmith();
+            smith.GetComponentInChildren<UIObjEnhaneTop>().ClickRecastNew();
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
+            MaxUpRoot maxUp = UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
+            maxUp.SetUpMaxUpConfrim(ClientItem(0));
+            BasePlayerInfoMediator<MainUIMediator>.Instance.MaterialItemList.Add(ClientItem(3));
+            maxUp.SourceConfrim.OnMaxUpClick();
+            Assert.Equal("The equip cannot be raised any further.", UIWarningInfo.Instance.DialogueLabel.text);
+            container.SendRecastingEquip(new long[] { 0, 3 });
+            FrameLoop.RunFrames(15);
+            Assert.Equal("Recast done: the equip has reached its recast limit.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.NotNull(ClientItem(3));
+            Assert.Equal(100, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
+        }
+
+        [Fact]
+        public void EvolutionNeedsTheSourcesLevelAndReplacesTheSource()
+        {
+            PlayerInfo player = EnterTown("evolver");
+            GiveItems(player, Ring.ToString(), Stone + " 3");
+            GiveMoney("evolver", 300);
+            UIGroupManager smith = OpenSmith();
+            smith.Change("ManufactureMenu");
+            FrameLoop.RunFrames(30);
+            UIManufactureInfoController make = smith.GetComponentInChildren<UIManufactureInfoController>();
+
+            // The evolve list's cell: the ring, at level 0 of the recipe's 1.
+            make.Init((int)ManufactureMethod.Evolution, Ring, ClientItem(0), smith);
+            Assert.Equal("Lv.0/1", make.ItemEnhanceLevel.text);
+            make.OnConfirmButtonClicked();
+            Assert.Equal("The equip's level is too low.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            // Two stones' experience (100) raise it to level 1, as the enhance page sends them.
+            BasePlayerInfoMediator<ContainerMediator>.Instance.SendStrengEquip(0, new[] { 1, 2 });
+            FrameLoop.RunFrames(15);
+            make.Init((int)ManufactureMethod.Evolution, Ring, ClientItem(0), smith);
+            make.OnConfirmButtonClicked();
+            Confirm();
+            Assert.Equal(20010002, ClientItem(0).ItemID);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
+            Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
         }
 
         [Fact]

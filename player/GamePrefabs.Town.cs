@@ -1,0 +1,96 @@
+// The town's prefabs as their prefab files would hold them: the audio events, the intro camera,
+// the main menu, and the name and HP bar over a player (PlayerInfoComponent spawns it from the
+// CommonUI pool under the HUD).
+using OBDATEC;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        public const string PlayerTargetHPBar = "ResourcesAB/CommonUI/UIPlayerTargetHPBar";
+        public const string IntroCamera = "ResourcesAB/Camera/IntroCamera";
+        public const string MainUI = "ResourcesAB/CommonUI/mainUI";
+
+        /// <summary>
+        /// The main menu's groups: the main page, and the pages its buttons switch to (each job's
+        /// page puts its UIObjects in its group), and the empty group.
+        /// </summary>
+        /// <summary>
+        /// The audio events BGMScript plays: each scene's music (named as the scene) and the
+        /// login scene's logo voices. AudioResourcePathList names their prefabs.
+        /// </summary>
+        public static readonly string[] AudioEvents = { "40000000", "40000001", "40000007", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice" };
+
+        public static readonly string[] MainUIGroups = { "MainPage", "PlayerInfoPage", "BagPage", "JewelryPage", "CommunityPage", "Empty" };
+
+        private static void RegisterTown()
+        {
+            // The camera the scene intros fly; it stands switched off until a path plays.
+            Resources.AddPrefab(IntroCamera, root =>
+            {
+                root.AddComponent<Camera>();
+                root.AddComponent<IntroCameraController>();
+            });
+
+            // An audio event's prefab: one Fabric audio component (silent here).
+            foreach (string audio in AudioEvents)
+            {
+                Resources.AddPrefab("ResourcesAB/Audio/" + (char.IsDigit(audio[0]) ? "Music/" : "Voice/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
+            }
+
+            // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its
+            // main page holds the top info (name, level) and the buttons to the other pages.
+            Resources.AddPrefab(MainUI, root =>
+            {
+                UIMgrMainUI menu = root.AddComponent<UIMgrMainUI>();
+                menu.Name = "MainUI";
+                menu.StartGroup = MainUIGroups[0];
+                menu.EmptyGroup = "Empty";
+                GameObject background = Child(root, "Background");
+                background.AddComponent<UISprite>();
+                menu.BackgroundTweener = background.AddComponent<TweenAlpha>();
+                foreach (string name in MainUIGroups)
+                {
+                    UIGroup group = root.AddComponent<UIGroup>();
+                    group.GroupName = name;
+                    group.UIObjects = new UIObject[0];
+                    group.NeedTweenerForwardCallbackObjects = new UIObject[0];
+                    group.NeedTweenerReverseCallbackObjects = new UIObject[0];
+                }
+                GameObject page = Child(root, "MainPage");
+                UIObjMainPageTopInfo top = Piece<UIObjMainPageTopInfo>(page, "TopInfo");
+                top.NameLabel = Child(top.gameObject, "Name").AddComponent<UILabel>();
+                top.ClassLabel = Child(top.gameObject, "Class").AddComponent<UILabel>();
+                top.LevelLabel = Child(top.gameObject, "Level").AddComponent<UILabel>();
+                top.CareerSprite = Child(top.gameObject, "Career").AddComponent<UISprite>();
+                UIObjMainPageButtons buttons = Piece<UIObjMainPageButtons>(page, "Buttons");
+                buttons.ObjMainPageTopInfo = top;
+                root.GetComponent<UIGroup>().UIObjects = new UIObject[] { top, buttons };
+            });
+
+            Resources.AddPrefab(PlayerTargetHPBar, root =>
+            {
+                root.AddComponent<UIPanel>();
+                UITargetPlayerBar bar = root.AddComponent<UITargetPlayerBar>();
+                bar.BloodScale = Vector3.one;
+                bar.CurBloodBar = Child(root, "HPBar").AddComponent<UISlider>();
+                bar.Slider = bar.CurBloodBar;
+                bar.NearDeathEffectBar = Child(root, "NearDeathBar").AddComponent<UISlider>();
+                bar.NearDeathObject = Child(root, "NearDeath");
+                bar.NameGroup = Child(root, "NameGroup").transform;
+                bar.PlayerName = Child(bar.NameGroup.gameObject, "PlayerName").AddComponent<UILabel>();
+                bar.GuildName = Child(bar.NameGroup.gameObject, "GuildName").AddComponent<UILabel>();
+                bar.NPCName = Child(bar.NameGroup.gameObject, "NPCName").AddComponent<UILabel>();
+            });
+        }
+
+        /// <summary>A piece of a page: a UIObject that fades in and out.</summary>
+        private static T Piece<T>(GameObject parent, string name) where T : UIObject
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<TweenAlpha>();
+            return go.AddComponent<T>();
+        }
+    }
+}
