@@ -35,8 +35,6 @@ namespace Game.Tests
         private static OptionMainMenu OpenOptions()
         {
             TownMainPage main = new TownMainPage();
-            main.Manager.Open();
-            FrameLoop.RunFrames(15);
             main.TopInfo.OnClickOptionBtn();
             return Page<OptionMainMenu>("OptionMainMenu");
         }

@@ -76,8 +76,6 @@ namespace Game.Tests
             EnterTown("mallgoer");
             Server.Shops.Grant(Server.FindAccount("mallgoer").PlayingRole, CoinType.Diamond, 3600);
             TownMainPage main = new TownMainPage();
-            main.Manager.Open();
-            FrameLoop.RunFrames(15);
 
             // The premium button opens the page over the main page's empty group; the list holds
             // the goods the server lists on the machine page, in the page's order.

@@ -4,33 +4,22 @@ using UnityEngine;
 namespace Game.Tests
 {
     /// <summary>
-    /// The town's main page as the main UI holds it: a group manager under UI Root whose start group
-    /// "MainPage" shows the top info (option button) and the page buttons, an empty group the pages
-    /// switch to while they are open, and the player-info group. Open shows the start group.
+    /// The town's main menu as the HUD's menu button opens it (UIMgrMainUI from the CommonUI pool):
+    /// its main page's top info (option button) and page buttons.
     /// </summary>
     internal class TownMainPage
     {
-        public readonly UIGroupManager Manager;
+        public readonly UIMgrMainUI Manager;
         public readonly UIObjMainPageButtons Buttons;
         public readonly UIObjMainPageTopInfo TopInfo;
-        public readonly UIObject PlayerInfoPage;
 
         public TownMainPage()
         {
-            GameObject root = new GameObject("mainUI");
-            root.transform.SetParent(GameObject.Find("UI Root").transform, false);
-            Manager = root.AddComponent<UIGroupManager>();
-            Manager.StartGroup = "MainPage";
-            Manager.EmptyGroup = "Empty";
-            TopInfo = Page<UIObjMainPageTopInfo>(root, "TopInfo");
-            TopInfo.NameLabel = new GameObject("Name").AddComponent<UILabel>();
-            TopInfo.NameLabel.transform.SetParent(TopInfo.transform, false);
-            Buttons = Page<UIObjMainPageButtons>(root, "Buttons");
-            Buttons.ObjMainPageTopInfo = TopInfo;
-            PlayerInfoPage = Page<UIObject>(root, "PlayerInfo");
-            Group(root, "MainPage", TopInfo, Buttons);
-            Group(root, "Empty");
-            Group(root, "PlayerInfoPage", PlayerInfoPage);
+            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnMainUI").SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+            Manager = UIMgrMainUI.Instance;
+            Buttons = Manager.GetComponentInChildren<UIObjMainPageButtons>();
+            TopInfo = Buttons.ObjMainPageTopInfo;
         }
 
         /// <summary>
@@ -50,23 +39,6 @@ namespace Game.Tests
         public bool Shows(UIObject page)
         {
             return page.gameObject.activeSelf;
-        }
-
-        private static T Page<T>(GameObject root, string name) where T : UIObject
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(root.transform, false);
-            go.AddComponent<TweenAlpha>().duration = 0.1f;
-            return go.AddComponent<T>();
-        }
-
-        private static void Group(GameObject root, string name, params UIObject[] objects)
-        {
-            UIGroup group = root.AddComponent<UIGroup>();
-            group.GroupName = name;
-            group.UIObjects = objects;
-            group.NeedTweenerForwardCallbackObjects = new UIObject[0];
-            group.NeedTweenerReverseCallbackObjects = new UIObject[0];
         }
     }
 }

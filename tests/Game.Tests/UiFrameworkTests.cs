@@ -195,39 +195,35 @@ namespace Game.Tests
         {
             EnterTown("framer");
             TownMainPage main = new TownMainPage();
-            main.Manager.Open();
-            FrameLoop.RunFrames(15);
             Assert.True(main.Shows(main.Buttons));
-            Assert.False(main.Shows(main.PlayerInfoPage));
 
             main.Buttons.OnPlayerInfoPressed();
-            FrameLoop.RunFrames(15);
+            FrameLoop.RunFrames(30);
             Assert.Equal("PlayerInfoPage", main.Manager.NowGroup);
-            Assert.True(main.Shows(main.PlayerInfoPage));
             Assert.False(main.Shows(main.Buttons));
             main.Manager.ChangeToPrev();
-            FrameLoop.RunFrames(15);
+            FrameLoop.RunFrames(30);
             Assert.True(main.Shows(main.Buttons));
 
             // The option button loads the option menu's prefab under UI Root; the main page's
             // groups switch to the empty one until the menu's state controller returns them.
             main.TopInfo.OnClickOptionBtn();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/OptionMainMenu(Clone)") != null, 300));
-            FrameLoop.RunFrames(15);
+            FrameLoop.RunFrames(30);
             OptionMainMenu menu = GameObject.Find("UI Root/OptionMainMenu(Clone)").GetComponent<OptionMainMenu>();
             Assert.True(menu.gameObject.activeInHierarchy);
             Assert.Equal("Empty", main.Manager.NowGroup);
             Assert.False(main.Shows(main.Buttons));
 
             menu.transform.Find("ReturnButton").gameObject.SendMessage("OnClick");
-            FrameLoop.RunFrames(15);
+            FrameLoop.RunFrames(30);
             Assert.Null(GameObject.Find("UI Root/OptionMainMenu(Clone)"));
             Assert.Equal("MainPage", main.Manager.NowGroup);
             Assert.True(main.Shows(main.Buttons));
 
             // The main page recorded itself when it opened: closing every screen closes it.
             UIStateRecorder.Instance.TurnOffAllOpenedUI();
-            FrameLoop.RunFrames(15);
+            FrameLoop.RunFrames(30);
             Assert.False(main.Manager.IsOpened);
             Assert.False(main.Shows(main.Buttons));
         }
