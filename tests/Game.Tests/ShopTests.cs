@@ -148,7 +148,9 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             // The NPC's store: its talker, then the buy group listing the store's goods.
-            TownMainPage.StoreNpc(70000011).OnInterActiveBtn();
+            TownMainPage.StoreNpc(70000011);
+            Assert.NotNull(AvatarHelper.Instance.UIInteractiveMenuToggle);
+            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
             UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
             Assert.True(BusinessMenu.IsOpen);
             Assert.Equal("NPC_50000001", talker.NPCNameLabel.text);

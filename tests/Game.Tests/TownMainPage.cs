@@ -23,16 +23,25 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A store NPC as the town holds it: its toggle opens the store page with the store it
-        /// names (the interact button's tap calls its OnInterActiveBtn).
+        /// A store NPC as the town holds it, where the main player stands: its toggle opens the
+        /// store page with the store it names; its interaction sensor, told (as the engine tells
+        /// it) that the player's sensor is there, offers the HUD's interact button to the toggle.
         /// </summary>
         public static MenuToggle StoreNpc(int storeID)
         {
             MenuToggle npc = new GameObject("NPC_50000001").AddComponent<MenuToggle>();
+            npc.transform.position = MainPlayerInfoComponent.Current.transform.position;
             npc.MenuName = "StoreSmall";
             npc.Type = MenuToggle.UIType.StoreUI;
             npc.PrefabName.Add(Player.GamePrefabs.Store);
             npc.TagValue.Add(storeID.ToString());
+            GameObject sensor = new GameObject("Interactive");
+            sensor.transform.SetParent(npc.transform, false);
+            sensor.AddComponent<SphereCollider>().isTrigger = true;
+            sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = npc;
+            FrameLoop.RunFrames(2);
+            Collider player = MainPlayerInfoComponent.Current.GetComponent<Collider>() ?? MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
+            sensor.SendMessage("OnTriggerStay", player);
             return npc;
         }
 
