@@ -30,6 +30,7 @@ namespace Player
             FrameLoop.AddScene(Login, () => Build(BuildLogin));
             // The role-select scene: its role screen (UICreateController's widgets) is not built yet.
             FrameLoop.AddScene(RoleSelect, () => Build(() => UIRootWithCamera()));
+            FrameLoop.AddScene(BattleMap, () => Build(BuildBattleMap));
             GamePrefabs.Register();
         }
 
@@ -68,6 +69,7 @@ namespace Player
                 "MaleHair", none, "MaleHead", none, "MaleBodyUpper", none, "MaleBodyLower", none,
                 "Bones", new[] { Skeleton(root, "Bones_F"), Skeleton(root, "Bones_M") }, "SkinColors", new Color[0]);
             Script(Child(root, "AudioPrefabController"), "AudioPrefabController");
+            AddSceneController(gameSystem, Child(root, "BattleSceneController").AddComponent<BattleSceneController>());
         }
 
         /// <summary>The logo scene: one blank logo that fades in and out, then the login scene.</summary>

@@ -36,22 +36,47 @@ public class SceneSwitcher : Singleton<SceneSwitcher>
     }
 
     /// <summary>
-    /// A SceneMain ID names its scene. Quest maps (rows of SceneMain) run under the battle
-    /// controller, any other scene under the town controller.
+    /// A scene ID names its map (the scene loaded, kept as AvatarHelper.SceneElementID): a quest
+    /// (row of SceneMain) its first map, any other ID is a map itself. The maps of a quest played
+    /// outside the town (SceneType not 1) run under the battle controller, any other under the town
+    /// controller.
     /// </summary>
     public void SwitchBySceneMainID(int sceneMainID)
     {
-        if (BaseData<int, SceneMain>.Data != null && BaseData<int, SceneMain>.Data.ContainsKey(sceneMainID))
+        int mapID = MapOf(sceneMainID);
+        SceneElement map;
+        SceneMain quest;
+        if (BaseData<int, SceneElement>.Data.TryGetValue(mapID, out map)
+            && BaseData<int, SceneMain>.Data.TryGetValue(map.SceneMainID, out quest) && quest.SceneType != 1)
         {
-            SwitchToBattle(sceneMainID);
+            SwitchToBattle(mapID);
             return;
         }
-        CheckPreloadedAndChangeScene(TownSceneController, sceneMainID.ToString(), LoadingScene);
+        AvatarHelper.Instance.SceneElementID = mapID;
+        CheckPreloadedAndChangeScene(TownSceneController, mapID.ToString(), LoadingScene);
     }
 
     public void SwitchToBattle(int sceneMainID)
     {
-        CheckPreloadedAndChangeScene(BattleSceneController, sceneMainID.ToString(), LoadingScene);
+        int mapID = MapOf(sceneMainID);
+        AvatarHelper.Instance.SceneElementID = mapID;
+        CheckPreloadedAndChangeScene(BattleSceneController, mapID.ToString(), LoadingScene);
+    }
+
+    /// <summary>
+    /// The first map of a quest: the first sample of its first level group (SceneOrderSet,
+    /// SceneGroup); an ID that is no quest with a map is taken as a map.
+    /// </summary>
+    public static int MapOf(int sceneID)
+    {
+        SceneOrderSet order;
+        SceneGroup group;
+        if (BaseData<int, SceneOrderSet>.Data.TryGetValue(sceneID, out order) && order.LevelGroups.Count > 0
+            && BaseData<int, SceneGroup>.Data.TryGetValue(order.LevelGroups[0], out group) && group.RandomDataSamples.Count > 0)
+        {
+            return group.RandomDataSamples[0].SceneElementID;
+        }
+        return sceneID;
     }
 
     private IEnumerator ChangeSceneWhenIdle(string controller, string sceneName, string loadingScene)

@@ -1,6 +1,10 @@
-// Stand-in for the game server's quest parties (matches) and raids (not part of the game's
+// Stand-in for the game server's quests, quest parties (matches) and raids (not part of the game's
 // scripts): accepting a party quest makes or joins a match, the match list per quest, members
 // setting ready, the captain starting the quest, kicking and leaving, and the raid boss's HP.
+// A quest played alone (or a teleport point into a quest's map) makes an instance: the player is
+// sent to the quest's map, whose mobs (MapPreloadData, NPC_Main) are made there once the map is
+// loaded, with the quest's start; skills hit the mobs (Skill_Damage), and the mission element's
+// kill condition met completes the quest (BattleInstance.cs).
 // Each answer is worked out from the request and the matches kept here.
 using System;
 using System.Collections.Generic;
@@ -13,7 +17,7 @@ using UnityEngine;
 
 namespace GameServerStandIn
 {
-    public class Battle
+    public partial class Battle
     {
         public class Match
         {
@@ -46,6 +50,7 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SetMatchStartQuest] = battle.OnStartQuest;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.TeamCmd] = battle.OnTeam;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GetRaidBossHp] = battle.OnGetRaidBossHp;
+            battle.RegisterInstances(server);
             return battle;
         }
 
@@ -96,6 +101,7 @@ namespace GameServerStandIn
                     break;
                 case MissionStateIndex.GiveUpQuest:
                     Leave(client);
+                    GiveUp(client);
                     break;
                 default:
                     Debug.LogWarning("[Battle] no answer to quest action " + args[0]);
@@ -118,6 +124,7 @@ namespace GameServerStandIn
             }
             if (Convert.ToInt32(request["IsAutoParty"]) == 0)
             {
+                Start(client, scene, SceneSwitcher.MapOf(questID));
                 return;
             }
             object matchID;

@@ -397,7 +397,7 @@ namespace GameServerStandIn
 
             client.SendCreateEntity(client.MapEntityID, EntityType.MapInfo, new Dictionary<byte, object>
             {
-                { (byte)MapInfoProp.MapGroupId, TownMapGroupID },
+                { (byte)MapInfoProp.MapGroupId, Battle.MapGroupOf(client) },
             });
             client.SendCreateEntity(client.PlayerEntityID, EntityType.PlayerInfo, PlayerProps(client.Role));
             client.SendCreateEntity(client.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
@@ -414,6 +414,7 @@ namespace GameServerStandIn
             });
             client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
+            Battle.OnMapLoaded(client);
         }
 
         private void OnEntityRPC(Client client, Dictionary<byte, object> parameters)

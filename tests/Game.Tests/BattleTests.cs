@@ -10,6 +10,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
+using Zenlebex.WB;
 
 namespace Game.Tests
 {
@@ -21,18 +22,21 @@ namespace Game.Tests
     public class BattleTests : TownSession
     {
         private const int PartyQuest = 40101001;
+        private const int Slash = 10000101;
 
         public BattleTests()
-            : base("battle-test", () =>
-            {
-                DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
-                BaseData.RegisterLoader(new ClientFileLoaderFromResource());
-                DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
-                // QuestUtilityTests points the scene table at its own file and leaves it so.
-                BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
-                BaseData<int, SceneMain>.Load();
-            })
+            : base("battle-test", LoadTables)
         {
+        }
+
+        internal static void LoadTables()
+        {
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            // QuestUtilityTests points the scene table at its own file and leaves it so.
+            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
+            BaseData<int, SceneMain>.Load();
         }
 
         /// <summary>
@@ -91,6 +95,66 @@ namespace Game.Tests
             Assert.Null(player.CurMatchData);
             Assert.Empty(Server.Battle.Matches);
             Assert.Equal(string.Empty, PlayerPrefs.GetString("captainMatchData"));
+        }
+    }
+
+    /// <summary>
+    /// The quest map from the town: a teleport point starts the quest, the battle map loads under
+    /// BattleSceneController and its mobs spawn; the HUD's skill slot casts until the kill
+    /// condition is met, and the cleared quest sends the player back to the town.
+    /// </summary>
+    [Collection("Tables")]
+    public class BattleMapTests : TownSession
+    {
+        private const int Quest = 40101001;
+        private const int Slash = 10000101;
+
+        public BattleMapTests()
+            : base("battle-map-test", BattleTests.LoadTables)
+        {
+        }
+
+        /// <summary>
+        /// Enters the town, learns Slash and sets it in the first skill slot (as the skill pages
+        /// do), then steps on a town teleport point leading to the quest's map.
+        /// </summary>
+        private static PlayerInfo EnterBattleMap(string account)
+        {
+            PlayerInfo player = TownSession.EnterTown(account);
+            player.SendRPCLearnSkill(Slash);
+            FrameLoop.RunFrames(5);
+            BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, Slash);
+            FrameLoop.RunFrames(5);
+            CityTeleportPoint point = new GameObject("TeleportPoint").AddComponent<CityTeleportPoint>();
+            point.NextID = int.Parse(GameScenes.BattleMap);
+            FrameLoop.RunFrames(1);
+            Collider body = MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
+            point.SendMessage("OnTriggerEnter", body);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            FrameLoop.RunFrames(30);
+            return Services.View.MainPlayer;
+        }
+
+        [Fact]
+        public void TeleportPointLeadsToTheQuestMapWhereTheSkillSlotKillsItsMobs()
+        {
+            PlayerInfo player = EnterBattleMap("hero");
+            Assert.Equal(3, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
+            Assert.Equal(30000001, UIMissionInformation.Instance.Option.MissionElementIndex);
+
+            // A skill button acts when pressed down (GeneralSkillButton.OnPress).
+            GameObject slot = GameObject.Find("BtnSkillSlot1");
+            for (int i = 0; i < 60 && !player.IsFinishedNormal(Quest); i++)
+            {
+                slot.SendMessage("OnPress", true);
+                slot.SendMessage("OnPress", false);
+                FrameLoop.RunFrames(4, 1f);
+            }
+            Assert.True(player.IsFinishedNormal(Quest));
+            Assert.Equal(0, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
+            // The cleared quest sends the player back to the town.
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
         }
     }
 

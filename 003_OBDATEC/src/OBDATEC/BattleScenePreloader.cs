@@ -14,7 +14,7 @@ namespace OBDATEC
     {
         private List<string> _preloadList = new List<string>();
 
-        private const string _mobRootPath = "ResoucesAB/Mob/";
+        private const string _mobRootPath = "ResourcesAB/Mob/";
         private const string _decorationRootPath = "ResourcesAB/Decoration/";
 
         private float _total;

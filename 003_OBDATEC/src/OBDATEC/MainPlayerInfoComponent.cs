@@ -67,11 +67,14 @@ namespace OBDATEC
         {
             base.Awake();
             _current = this;
+            Singleton<UserInputManager>.Instance.UIEvent.AddClickSkillSlotEvent(OnClickSkillSlot);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (UserInputManager.IsExistInstance)
+                UserInputManager.Instance.UIEvent.RemoveClickSkillSlotEvent(OnClickSkillSlot);
             if (_current == this)
                 _current = null;
         }
@@ -227,6 +230,17 @@ namespace OBDATEC
                 to.y = transform.position.y;
                 transform.LookAt(to);
             }
+        }
+
+        /// <summary>
+        /// A skill slot tapped (1 to 9, as UISkills numbers them) while the player may act casts
+        /// the slot's skill at the current target.
+        /// </summary>
+        private void OnClickSkillSlot(int slot)
+        {
+            int skillID = BasePlayerInfoMediator<SkillMediator>.Instance.GetSkillBySlot(slot - 1);
+            if (skillID != 0 && IsCanUseCDButton)
+                PlayerInfo.SendRPCCastSkill(skillID, _targetID);
         }
 
         public void SendGMMessage(string command)

@@ -11,6 +11,8 @@ namespace OBDATEC.Common
         public int Faction { get; private set; }
         public int ModelId { get; private set; }
         public float Size { get; private set; }
+        public int HPMax { get; private set; }
+        public int AttackLight { get; private set; }
         public int ObjCtrl { get; private set; }
         public string MobTargetID { get; private set; }
         public float Scale { get; private set; }
@@ -32,6 +34,8 @@ namespace OBDATEC.Common
             newData.Faction = int.Parse(data[(int)MobMainDataIndex.Faction]);
             newData.ModelId = int.Parse(data[(int)MobMainDataIndex.ModelId]);
             newData.Size = float.Parse(data[(int)MobMainDataIndex.Size]);
+            newData.HPMax = int.Parse(data[(int)MobMainDataIndex.HP_MAX_P]);
+            newData.AttackLight = int.Parse(data[(int)MobMainDataIndex.ATK_LIGHT_P]);
             newData.ObjCtrl = int.Parse(data[(int)MobMainDataIndex.ObjCtrl]);
             newData.MobTargetID = data[(int)MobMainDataIndex.MobTargetLocalizeID];
             newData.Scale = float.Parse(data[(int)MobMainDataIndex.Scale]);

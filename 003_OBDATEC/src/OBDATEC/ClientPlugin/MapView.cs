@@ -97,6 +97,10 @@ namespace OBDATEC.ClientPlugin
                     {
                         ((ICharacterBase)src).SetActorInfo(new Dictionary<int, ActorInfo> { { (int)EntityType.ActorInfo, actor } });
                     }
+                    if (src is MobInfo)
+                    {
+                        SpawnerManager.Instance.CreateMob((MobInfo)src);
+                    }
                     return actor;
                 default:
                     CommonLogger.Warn("[MapView.OnCreateEntityFromPeer] no client class for " + (EntityType)entityType + " " + entityID);

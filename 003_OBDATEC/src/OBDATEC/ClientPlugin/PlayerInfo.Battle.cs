@@ -1,5 +1,20 @@
 using OBDATEC.Common;
 using OBDATEC.Protocol.EntityBase;
+using Zenlebex.Framework.SyncEntityFramework;
+
+namespace OBDATEC.Protocol.EntityBase
+{
+    /// <summary>
+    /// The player's skill cast in a quest map: the skill and the target actor.
+    /// </summary>
+    public abstract partial class PlayerInfoBase<TPeer, TView>
+    {
+        [EntityRPC(ID = (byte)PlayerInfoRPC.CastSkill)]
+        protected void RPC_ToServer_CastSkill(int skillID, int targetActorID)
+        {
+        }
+    }
+}
 
 namespace OBDATEC.ClientPlugin
 {
@@ -60,6 +75,15 @@ namespace OBDATEC.ClientPlugin
                 return CreateQuestResult.CannotRepeat;
             }
             return CreateQuestResult.Success;
+        }
+
+        /// <summary>
+        /// Casts the skill at the target (an actor's entity ID; the server picks one when it names
+        /// none).
+        /// </summary>
+        public void SendRPCCastSkill(int skillID, int targetActorID)
+        {
+            SendRPC((byte)PlayerInfoRPC.CastSkill, skillID, targetActorID);
         }
 
         /// <summary>

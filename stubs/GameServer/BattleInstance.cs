@@ -1,0 +1,386 @@
+// Stand-in for the game server's quest instances (not part of the game's scripts): a quest played
+// alone, or a teleport point into a quest's map, sends the player to the quest's map; once the
+// client has loaded it (LoadMapDone) the map's mobs (MapPreloadData's "Mob" group, HP from
+// NPC_Main) are made there and the quest starts (MapInfoRPC.QuestEvent 5) with the mission
+// element's kill condition. Skills (Skill_Damage) hit the mobs; the condition met completes the
+// quest (QuestEvent 7, MiscAck.QuestComplete with the result worked out from the scene table and
+// the time taken) and the player goes back to the town. Giving up fails the quest (QuestEvent 8).
+using System;
+using System.Collections.Generic;
+using LitJson;
+using OBDATEC;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using UnityEngine;
+using Zenlebex.Framework;
+
+namespace GameServerStandIn
+{
+    public partial class Battle
+    {
+        public class Mob
+        {
+            public int EntityID;
+            public int ActorEntityID;
+            public int MobID;
+            public int HP;
+        }
+
+        public class Instance
+        {
+            public int QuestID;
+            public int MapID;
+            public int MissionElementID;
+            /// <summary>
+            /// The kill condition (MissionType_KILL_MOB: mob, count); 0 for none.
+            /// </summary>
+            public int TargetMobID;
+            public int TargetCount;
+            public int Kills;
+            /// <summary>
+            /// Times on the engine's clock (Time.time), which the server shares in process.
+            /// </summary>
+            public float StartTime;
+            public readonly List<Mob> Mobs = new List<Mob>();
+            /// <summary>
+            /// When each skill may be cast again.
+            /// </summary>
+            public readonly Dictionary<int, float> ReadyAt = new Dictionary<int, float>();
+        }
+
+        /// <summary>
+        /// The quest component the start and progress messages carry (UIMissionInformation's key).
+        /// </summary>
+        public const string KillComponent = "QuestComponentKillMobCount";
+
+        public readonly Dictionary<GameServer.Client, Instance> Instances = new Dictionary<GameServer.Client, Instance>();
+
+        /// <summary>
+        /// The quests each role (by name) has completed.
+        /// </summary>
+        public readonly Dictionary<string, HashSet<int>> Completed = new Dictionary<string, HashSet<int>>();
+
+        private GameServer _server;
+        private Action<GameServer.Client, object[]> _townCreateInstance;
+        private readonly System.Random _random = new System.Random();
+
+        private void RegisterInstances(GameServer server)
+        {
+            _server = server;
+            server.PlayerRPCs.TryGetValue(PlayerInfoRPC.CreateInstance, out _townCreateInstance);
+            server.PlayerRPCs[PlayerInfoRPC.CreateInstance] = OnCreateInstance;
+            server.PlayerRPCs[PlayerInfoRPC.CastSkill] = OnCastSkill;
+        }
+
+        /// <summary>
+        /// The map group the client's map entity names: the quest's first level group in an
+        /// instance, else the town's.
+        /// </summary>
+        public int MapGroupOf(GameServer.Client client)
+        {
+            Instance instance;
+            SceneOrderSet order;
+            if (Instances.TryGetValue(client, out instance) && SceneOrderSet.Data.TryGetValue(instance.QuestID, out order) && order.LevelGroups.Count > 0)
+            {
+                return order.LevelGroups[0];
+            }
+            return GameServer.TownMapGroupID;
+        }
+
+        /// <summary>
+        /// A teleport point into a map of a quest played outside the town starts that quest;
+        /// any other point is the town's.
+        /// </summary>
+        private void OnCreateInstance(GameServer.Client client, object[] args)
+        {
+            SceneElement map;
+            SceneMain scene;
+            if (client.Role != null && args.Length == 1 && args[0] is int && SceneElement.Data.TryGetValue((int)args[0], out map)
+                && SceneMain.Data.TryGetValue(map.SceneMainID, out scene) && scene.SceneType != 1)
+            {
+                Start(client, scene, (int)args[0]);
+                return;
+            }
+            if (_townCreateInstance != null)
+            {
+                _townCreateInstance(client, args);
+            }
+        }
+
+        /// <summary>
+        /// A finished main-story quest cannot be played again; otherwise the player is sent to
+        /// the map, and the instance waits for the client to load it.
+        /// </summary>
+        private void Start(GameServer.Client client, SceneMain scene, int mapID)
+        {
+            if (scene.MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest && IsCompleted(client, scene.ID))
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.NotAbleToQuest);
+                return;
+            }
+            Instance instance = new Instance { QuestID = scene.ID, MapID = mapID, MissionElementID = MissionElementOf(scene.ID, mapID) };
+            MissionElement element;
+            if (MissionElement.Data.TryGetValue(instance.MissionElementID, out element))
+            {
+                foreach (MissionElement.ExcuteCondition condition in element.ExcuteConditions)
+                {
+                    if (condition.Value == (int)Mission.ExcuteType.MissionType_KILL_MOB && condition.Param.Length >= 2)
+                    {
+                        instance.TargetMobID = condition.Param[0];
+                        instance.TargetCount = condition.Param[1];
+                    }
+                }
+            }
+            Instances[client] = instance;
+            client.SendLoginEvent(EventCode.Teleport, mapID, null, null);
+        }
+
+        public bool IsCompleted(GameServer.Client client, int questID)
+        {
+            HashSet<int> quests;
+            return Completed.TryGetValue(client.Role.Name, out quests) && quests.Contains(questID);
+        }
+
+        /// <summary>
+        /// The mission element of the quest's level-group sample that names the map.
+        /// </summary>
+        private static int MissionElementOf(int questID, int mapID)
+        {
+            SceneOrderSet order;
+            if (!SceneOrderSet.Data.TryGetValue(questID, out order))
+            {
+                return 0;
+            }
+            foreach (int groupID in order.LevelGroups)
+            {
+                SceneGroup group;
+                if (SceneGroup.Data.TryGetValue(groupID, out group))
+                {
+                    SceneGroup.RandomDataSample sample = group.RandomDataSamples.Find(s => s.SceneElementID == mapID);
+                    if (sample != null)
+                    {
+                        return sample.MissionElementID;
+                    }
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// The client shows the instance's map: its mobs are made (the kill target as many times
+        /// as the condition counts, any other listed mob once) and the quest starts.
+        /// </summary>
+        public void OnMapLoaded(GameServer.Client client)
+        {
+            Instance instance;
+            MapPreloadData preload;
+            HashSet<int> mobIDs;
+            if (!Instances.TryGetValue(client, out instance))
+            {
+                return;
+            }
+            instance.Mobs.Clear();
+            if (MapPreloadData.Data.TryGetValue(instance.MapID, out preload) && preload.SceneData.TryGetValue("Mob", out mobIDs))
+            {
+                foreach (int mobID in mobIDs)
+                {
+                    MobMainData data;
+                    if (!MobMainData.Data.TryGetValue(mobID, out data))
+                    {
+                        continue;
+                    }
+                    int count = mobID == instance.TargetMobID ? instance.TargetCount : 1;
+                    for (int i = 0; i < count; i++)
+                    {
+                        SpawnMob(client, instance, mobID, data.HPMax, new Vector3(2f * instance.Mobs.Count - 2f, 0f, 3f));
+                    }
+                }
+            }
+            instance.StartTime = Time.time;
+            SceneMain scene = SceneMain.Data[instance.QuestID];
+            JsonData start = new JsonData();
+            start["TotalArea"] = 1;
+            start["CurrArea"] = 0;
+            start["TotalSecond"] = scene.RankB;
+            start["MissionID"] = instance.MissionElementID;
+            start["SceneMainID"] = instance.QuestID;
+            start["Success"] = Progress(instance);
+            SendQuestEvent(client, 5, start.ToJson());
+        }
+
+        private void SpawnMob(GameServer.Client client, Instance instance, int mobID, int hp, Vector3 position)
+        {
+            Mob mob = new Mob { EntityID = _server.NewEntityID(), ActorEntityID = _server.NewEntityID(), MobID = mobID, HP = hp };
+            instance.Mobs.Add(mob);
+            client.SendCreateEntity(mob.EntityID, EntityType.MobInfo, new Dictionary<byte, object>
+            {
+                { (byte)MobInfoProp.MobID, mobID },
+                { (byte)MobInfoProp.MobLV, 1 },
+                { (byte)MobInfoProp.AimActorPosition, position },
+            });
+            client.SendCreateEntity(mob.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
+            {
+                { (byte)ActorInfoProp.SrcEntityID, mob.EntityID },
+                { (byte)ActorInfoProp.TargetPosition, position },
+                { (byte)ActorInfoProp.MoveType, (byte)0 },
+                { (byte)ActorInfoProp.MoveSpeed, 0f },
+                { (byte)ActorInfoProp.FaceTo, Vector3.back },
+                { (byte)ActorInfoProp.AliveType, (byte)0 },
+                { (byte)ActorInfoProp.Position, position },
+                { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
+                { (byte)ActorInfoProp.BuffEffectList, string.Empty },
+            });
+            SendHP(client, mob, hp);
+        }
+
+        /// <summary>
+        /// The mob's HP and max HP, as the HP bars read them (ActorInfoRPC.UpdateCombatInfo).
+        /// </summary>
+        private static void SendHP(GameServer.Client client, Mob mob, int hpMax)
+        {
+            client.SendEntityRPC(mob.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
+                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", mob.HP }, { "HP_MAX", hpMax } }));
+        }
+
+        /// <summary>
+        /// The quest's components as UIMissionInformation reads them: kills so far of the count.
+        /// </summary>
+        private static JsonData Progress(Instance instance)
+        {
+            JsonData kill = new JsonData();
+            kill["Type"] = KillComponent;
+            kill["QuestCompontID"] = 1;
+            kill["Pass"] = 1;
+            kill["Value"] = instance.Kills;
+            kill["Max"] = instance.TargetCount;
+            JsonData list = new JsonData();
+            list.SetJsonType(JsonType.Array);
+            list.Add(kill);
+            return list;
+        }
+
+        private static void SendQuestEvent(GameServer.Client client, byte eventType, string jsonData)
+        {
+            client.SendEntityRPC(client.MapEntityID, (byte)MapInfoRPC.QuestEvent, eventType, jsonData);
+        }
+
+        /// <summary>
+        /// A skill set in one of the role's slots (skill ID, target actor) hits the named mob, or
+        /// else the first one standing, for a damage between the skill's least and most main
+        /// damage; it may not be cast again before its cool-down (CDTime seconds) is over. Outside
+        /// an instance it hits nothing.
+        /// </summary>
+        private void OnCastSkill(GameServer.Client client, object[] args)
+        {
+            Instance instance;
+            SkillDamageData skill;
+            if (!Instances.TryGetValue(client, out instance) || args.Length != 2 || !(args[0] is int) || !(args[1] is int)
+                || !SkillDamageData.Data.TryGetValue((int)args[0], out skill))
+            {
+                return;
+            }
+            int skillID = (int)args[0];
+            if (Array.IndexOf(_server.Skills.BookOf(client.Role).SkillSlots, skillID) < 0)
+            {
+                return;
+            }
+            float readyAt;
+            if (instance.ReadyAt.TryGetValue(skillID, out readyAt) && Time.time < readyAt)
+            {
+                return;
+            }
+            float cd;
+            float.TryParse(skill.CDTime, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out cd);
+            instance.ReadyAt[skillID] = Time.time + cd;
+            Mob target = instance.Mobs.Find(m => m.ActorEntityID == (int)args[1]) ?? (instance.Mobs.Count > 0 ? instance.Mobs[0] : null);
+            client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Skill, target == null ? 0 : target.ActorEntityID, skillID, (byte)SkillRPCType.StartLaunching);
+            if (target == null)
+            {
+                return;
+            }
+            target.HP = Math.Max(0, target.HP - _random.Next(skill.MinMainDamage, skill.MaxMainDamage + 1));
+            SendHP(client, target, MobMainData.Data[target.MobID].HPMax);
+            if (target.HP > 0)
+            {
+                return;
+            }
+            instance.Mobs.Remove(target);
+            client.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
+            {
+                { 0, (int)ViewType.Game }, { 1, new[] { target.EntityID, target.ActorEntityID } },
+            });
+            if (target.MobID != instance.TargetMobID || instance.Kills >= instance.TargetCount)
+            {
+                return;
+            }
+            instance.Kills++;
+            SendQuestEvent(client, 6, Progress(instance).ToJson());
+            if (instance.Kills == instance.TargetCount)
+            {
+                Complete(client, instance);
+            }
+        }
+
+        /// <summary>
+        /// The quest is cleared: the last component is reported (QuestEvent 7), the quest is
+        /// completed for the role and its result sent (QuestComplete: quest ID, rank; the result as
+        /// UIMissionReward reads it), and the player goes back to the town.
+        /// </summary>
+        private void Complete(GameServer.Client client, Instance instance)
+        {
+            SceneMain scene = SceneMain.Data[instance.QuestID];
+            int seconds = (int)(Time.time - instance.StartTime);
+            JsonData last = new JsonData();
+            last["LastCompleteQuestComponent"] = 1;
+            SendQuestEvent(client, 7, last.ToJson());
+
+            HashSet<int> quests;
+            if (!Completed.TryGetValue(client.Role.Name, out quests))
+            {
+                quests = new HashSet<int>();
+                Completed[client.Role.Name] = quests;
+            }
+            quests.Add(instance.QuestID);
+            int rank = RankOf(scene, seconds);
+            JsonData result = new JsonData();
+            result["RANK"] = rank;
+            result["MissionID"] = instance.QuestID;
+            result["Time"] = seconds;
+            result["KillCount"] = instance.Kills;
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.QuestComplete, new long[] { instance.QuestID, rank }, result.ToJson());
+            Instances.Remove(client);
+            client.SendLoginEvent(EventCode.Teleport, GameServer.TownSceneID, null, null);
+        }
+
+        /// <summary>
+        /// The rank of a clear in that many seconds: 0 (S) within RankS, 1 (A) within RankA,
+        /// 2 (B) within RankB, else 3.
+        /// </summary>
+        public static int RankOf(SceneMain scene, int seconds)
+        {
+            if (seconds <= scene.RankS)
+            {
+                return 0;
+            }
+            if (seconds <= scene.RankA)
+            {
+                return 1;
+            }
+            return seconds <= scene.RankB ? 2 : 3;
+        }
+
+        /// <summary>
+        /// Giving the quest up fails it (QuestEvent 8) and sends the player back to the town.
+        /// </summary>
+        private void GiveUp(GameServer.Client client)
+        {
+            if (!Instances.Remove(client))
+            {
+                return;
+            }
+            SendQuestEvent(client, 8, string.Empty);
+            client.SendLoginEvent(EventCode.Teleport, GameServer.TownSceneID, null, null);
+        }
+    }
+}
