@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
@@ -22,7 +23,6 @@ namespace Game.Tests
     public class BattleTests : TownSession
     {
         private const int PartyQuest = 40101001;
-        private const int Slash = 10000101;
 
         public BattleTests()
             : base("battle-test", LoadTables)
@@ -42,7 +42,7 @@ namespace Game.Tests
         /// <summary>
         /// What UIMissionElement.AcceptQuest sends.
         /// </summary>
-        private static void Accept(PlayerInfo player, int quest, int isAutoParty, string matchID)
+        internal static void Accept(PlayerInfo player, int quest, int isAutoParty, string matchID)
         {
             JsonData json = new JsonData();
             json["SceneMainID"] = quest;
@@ -107,7 +107,7 @@ namespace Game.Tests
     public class BattleMapTests : TownSession
     {
         private const int Quest = 40101001;
-        private const int Slash = 10000101;
+        internal const int Slash = 10000101;
 
         public BattleMapTests()
             : base("battle-map-test", BattleTests.LoadTables)
@@ -118,7 +118,7 @@ namespace Game.Tests
         /// Enters the town, learns Slash and sets it in the first skill slot (as the skill pages
         /// do), then steps on a town teleport point leading to the quest's map.
         /// </summary>
-        private static PlayerInfo EnterBattleMap(string account)
+        internal static PlayerInfo EnterBattleMap(string account)
         {
             PlayerInfo player = TownSession.EnterTown(account);
             player.SendRPCLearnSkill(Slash);
@@ -154,6 +154,74 @@ namespace Game.Tests
             Assert.True(player.IsFinishedNormal(Quest));
             Assert.Equal(0, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
             // The cleared quest sends the player back to the town.
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+        }
+    }
+
+    /// <summary>
+    /// The rules of a quest instance: which quests start, which casts hit, giving up.
+    /// </summary>
+    [Collection("Tables")]
+    public class BattleRuleTests : TownSession
+    {
+        private const int Quest = 40101001;
+
+        public BattleRuleTests()
+            : base("battle-rule-test", BattleTests.LoadTables)
+        {
+        }
+
+        private int MobHP()
+        {
+            int hp = 0;
+            foreach (GameServerStandIn.Battle.Instance instance in Server.Battle.Instances.Values)
+            {
+                instance.Mobs.ForEach(m => hp += m.HP);
+            }
+            return hp;
+        }
+
+        [Fact]
+        public void AQuestPlayedAloneGoesToItsMapUnlessItIsAFinishedMainQuest()
+        {
+            PlayerInfo player = TownSession.EnterTown("solo");
+            Server.Battle.Completed["solo"] = new HashSet<int> { Quest };
+            BattleTests.Accept(player, Quest, 0, string.Empty);
+            Assert.Empty(Server.Battle.Instances);
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+
+            Server.Battle.Completed.Clear();
+            BattleTests.Accept(player, Quest, 0, string.Empty);
+            Assert.Equal(40000101, LoginController.Instance.TeleportSceneID);
+            Assert.Equal(30000001, Server.Battle.Instances.Values.Single().MissionElementID);
+        }
+
+        [Fact]
+        public void OnlyASlottedSkillOffItsCoolDownHitsAndGivingUpFailsTheQuest()
+        {
+            BattleMapTests.EnterBattleMap("caster");
+            PlayerInfo player = Services.View.MainPlayer;
+            int full = MobHP();
+            player.SendRPCCastSkill(10000201, 0);
+            FrameLoop.RunFrames(5);
+            Assert.Equal(full, MobHP());
+
+            player.SendRPCCastSkill(BattleMapTests.Slash, 0);
+            FrameLoop.RunFrames(5);
+            int hit = MobHP();
+            Assert.True(hit < full);
+            player.SendRPCCastSkill(BattleMapTests.Slash, 0);
+            FrameLoop.RunFrames(5);
+            Assert.Equal(hit, MobHP());
+            FrameLoop.RunFrames(3, 1f);
+            player.SendRPCCastSkill(BattleMapTests.Slash, 0);
+            FrameLoop.RunFrames(5);
+            Assert.True(MobHP() < hit);
+
+            player.SendRPCGiveUp();
+            FrameLoop.RunFrames(5);
+            Assert.Empty(Server.Battle.Instances);
+            Assert.False(player.IsFinishedNormal(Quest));
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
         }
     }
