@@ -45,6 +45,52 @@ namespace Player
                 skillButton.onClick.Add(new EventDelegate(skills, "ClickSkillSlot" + slot));
             }
             Script(uiRoot, "OBDATEC.UIRootUISkillController", "_actionUI", skills);
+            BuildDeadMenu(uiRoot);
+        }
+
+        /// <summary>
+        /// The death menu (DeadMenu), its pages under a UIGroupManager: DieMenu (UIObjDie: revive
+        /// or give up, with the time label, the text and the confirm button), and CheckRelife and
+        /// CheckGiveUp, both UIObjDieCheck (its text "objectInfo02" and "Time"). Each page shows
+        /// with a short tween.
+        /// </summary>
+        private static void BuildDeadMenu(GameObject uiRoot)
+        {
+            GameObject menu = Child(uiRoot, "DeadMenu");
+            menu.AddComponent<DeadMenu>();
+            OBDATEC.UIGroupManager pages = menu.AddComponent<OBDATEC.UIGroupManager>();
+            pages.StartGroup = "DieMenu";
+
+            GameObject diePage = Page(menu, "DieMenu");
+            GameObject confirm = Child(diePage, "ButtonConfirm");
+            confirm.AddComponent<BoxCollider>();
+            Component die = Script(diePage, "UIObjDie", "_timeLabel", Child(diePage, "Time").AddComponent<UILabel>(),
+                "_label", Child(diePage, "Label").AddComponent<UILabel>(), "_buttonConfirm", confirm.AddComponent<UIButton>());
+            GameObject checkPage = Page(menu, "DieCheck");
+            Child(checkPage, "objectInfo02").AddComponent<UILabel>();
+            Child(checkPage, "Time").AddComponent<UILabel>();
+            Component check = checkPage.AddComponent<UIObjDieCheck>();
+
+            Group(menu, "DieMenu", die);
+            Group(menu, "CheckRelife", check);
+            Group(menu, "CheckGiveUp", check);
+        }
+
+        private static GameObject Page(GameObject parent, string name)
+        {
+            GameObject page = Child(parent, name);
+            page.AddComponent<TweenAlpha>().duration = 0.1f;
+            page.SetActive(false);
+            return page;
+        }
+
+        private static void Group(GameObject manager, string name, Component page)
+        {
+            OBDATEC.UIGroup group = manager.AddComponent<OBDATEC.UIGroup>();
+            group.GroupName = name;
+            group.UIObjects = new[] { (OBDATEC.UIObject)page };
+            group.NeedTweenerForwardCallbackObjects = new OBDATEC.UIObject[0];
+            group.NeedTweenerReverseCallbackObjects = new OBDATEC.UIObject[0];
         }
     }
 }

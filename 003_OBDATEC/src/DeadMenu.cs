@@ -21,16 +21,33 @@ public class DeadMenu : MonoBehaviour
         Instance = this;
     }
 
+    /// <summary>
+    /// Shows the menu on its first page (its UIGroupManager's StartGroup).
+    /// </summary>
     public void Open()
     {
         gameObject.SetActive(true);
+        OBDATEC.UIGroupManager pages = GetComponent<OBDATEC.UIGroupManager>();
+        if (pages != null && !pages.IsOpened)
+        {
+            pages.Open();
+        }
     }
 
     public static void Close()
     {
         if (Instance != null)
         {
-            Instance.gameObject.SetActive(false);
+            // A menu of pages closes its pages; a plain one hides.
+            OBDATEC.UIGroupManager pages = Instance.GetComponent<OBDATEC.UIGroupManager>();
+            if (pages == null)
+            {
+                Instance.gameObject.SetActive(false);
+            }
+            else if (pages.IsOpened)
+            {
+                pages.Close();
+            }
         }
         Action callback = CloseCallback;
         CloseCallback = null;

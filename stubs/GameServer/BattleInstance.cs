@@ -4,9 +4,12 @@
 // NPC_Main) are made there and the quest starts (MapInfoRPC.QuestEvent 5) with the mission
 // element's kill condition. Skills (Skill_Damage) hit the mobs; the condition met completes the
 // quest (QuestEvent 7, MiscAck.QuestComplete with the result worked out from the scene table and
-// the time taken) and the player goes back to the town. Giving up fails the quest (QuestEvent 8).
+// the time taken) and the player goes back to the town. A mob hit strikes back; a player with no
+// HP left dies, and revives with the revival item or gives up. Giving up fails the quest
+// (QuestEvent 8).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using OBDATEC;
 using OBDATEC.Common;
@@ -38,6 +41,14 @@ namespace GameServerStandIn
             public int TargetMobID;
             public int TargetCount;
             public int Kills;
+            public int PlayerHP;
+            public int PlayerHPMax;
+            public int PlayerDefence;
+            /// <summary>
+            /// Revivals left in this quest (the player's RebornLimit).
+            /// </summary>
+            public int Revives;
+            public bool Dead;
             /// <summary>
             /// Times on the engine's clock (Time.time), which the server shares in process.
             /// </summary>
@@ -53,6 +64,11 @@ namespace GameServerStandIn
         /// The quest component the start and progress messages carry (UIMissionInformation's key).
         /// </summary>
         public const string KillComponent = "QuestComponentKillMobCount";
+
+        /// <summary>
+        /// Revivals a player has in one quest (no table names a number; a guess).
+        /// </summary>
+        public const int ReviveLimit = 1;
 
         public readonly Dictionary<GameServer.Client, Instance> Instances = new Dictionary<GameServer.Client, Instance>();
 
@@ -71,6 +87,9 @@ namespace GameServerStandIn
             server.PlayerRPCs.TryGetValue(PlayerInfoRPC.CreateInstance, out _townCreateInstance);
             server.PlayerRPCs[PlayerInfoRPC.CreateInstance] = OnCreateInstance;
             server.PlayerRPCs[PlayerInfoRPC.CastSkill] = OnCastSkill;
+            Action<GameServer.Client, object[]> useItem;
+            server.PlayerRPCs.TryGetValue(PlayerInfoRPC.UseItem, out useItem);
+            server.PlayerRPCs[PlayerInfoRPC.UseItem] = (client, args) => OnUseItem(client, args, useItem);
         }
 
         /// <summary>
@@ -197,6 +216,16 @@ namespace GameServerStandIn
                     }
                 }
             }
+            CharAttrMainData attr;
+            if (CharAttrMainData.Data.TryGetValue(client.Role.Career * 1000 + client.Role.LV, out attr))
+            {
+                instance.PlayerHPMax = attr.CombatAttrData["HP_MAX"];
+                instance.PlayerDefence = attr.CombatAttrData["DEF_LIGHT"];
+            }
+            instance.PlayerHP = instance.PlayerHPMax;
+            instance.Revives = ReviveLimit;
+            instance.Dead = false;
+            SendPlayerState(client, instance);
             instance.StartTime = Time.time;
             SceneMain scene = SceneMain.Data[instance.QuestID];
             JsonData start = new JsonData();
@@ -275,7 +304,7 @@ namespace GameServerStandIn
         {
             Instance instance;
             SkillDamageData skill;
-            if (!Instances.TryGetValue(client, out instance) || args.Length != 2 || !(args[0] is int) || !(args[1] is int)
+            if (!Instances.TryGetValue(client, out instance) || instance.Dead || args.Length != 2 || !(args[0] is int) || !(args[1] is int)
                 || !SkillDamageData.Data.TryGetValue((int)args[0], out skill))
             {
                 return;
@@ -303,6 +332,7 @@ namespace GameServerStandIn
             SendHP(client, target, MobMainData.Data[target.MobID].HPMax);
             if (target.HP > 0)
             {
+                StrikeBack(client, instance, target);
                 return;
             }
             instance.Mobs.Remove(target);
@@ -319,6 +349,60 @@ namespace GameServerStandIn
             if (instance.Kills == instance.TargetCount)
             {
                 Complete(client, instance);
+            }
+        }
+
+        /// <summary>
+        /// A mob hit and still standing strikes back for its attack less the player's defence
+        /// (NPC_Main ATK_LIGHT_P, the role's DEF_LIGHT); at no HP left the player dies and waits
+        /// for the death menu's choice (DeadFlag DeadNeedShowUI).
+        /// </summary>
+        private static void StrikeBack(GameServer.Client client, Instance instance, Mob mob)
+        {
+            int damage = Math.Max(0, MobMainData.Data[mob.MobID].AttackLight - instance.PlayerDefence);
+            instance.PlayerHP = Math.Max(0, instance.PlayerHP - damage);
+            instance.Dead = instance.PlayerHP == 0;
+            SendPlayerState(client, instance);
+        }
+
+        /// <summary>
+        /// The player's HP (on its actor), dead flag and revivals left.
+        /// </summary>
+        private static void SendPlayerState(GameServer.Client client, Instance instance)
+        {
+            client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
+                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", instance.PlayerHP }, { "HP_MAX", instance.PlayerHPMax } }));
+            client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object>
+            {
+                { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object>
+                {
+                    { (byte)PlayerInfoProp.DeadFlag, (int)(instance.Dead ? DeadFlagIndex.DeadNeedShowUI : DeadFlagIndex.Live) },
+                    { (byte)PlayerInfoProp.RebornLimit, instance.Revives },
+                } },
+            });
+        }
+
+        /// <summary>
+        /// The revival item (Constant "Revival", Value01) used by a dead player with revivals left
+        /// revives it with full HP; any other use is the backpack's.
+        /// </summary>
+        private void OnUseItem(GameServer.Client client, object[] args, Action<GameServer.Client, object[]> useItem)
+        {
+            Instance instance;
+            Constant revival;
+            bool revive = Instances.TryGetValue(client, out instance) && instance.Dead && instance.Revives > 0
+                && args.Length == 5 && args[1] is int && Constant.Data.TryGetValue("Revival", out revival) && (int)args[1] == revival.Value01
+                && _server.Items.BagOf(client).Items.Values.Any(item => item.ItemID == revival.Value01);
+            if (useItem != null)
+            {
+                useItem(client, args);
+            }
+            if (revive)
+            {
+                instance.Revives--;
+                instance.Dead = false;
+                instance.PlayerHP = instance.PlayerHPMax;
+                SendPlayerState(client, instance);
             }
         }
 

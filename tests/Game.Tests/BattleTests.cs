@@ -9,6 +9,7 @@ using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Player;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 using Zenlebex.Framework;
 using Zenlebex.WB;
@@ -222,6 +223,63 @@ namespace Game.Tests
             FrameLoop.RunFrames(5);
             Assert.Empty(Server.Battle.Instances);
             Assert.False(player.IsFinishedNormal(Quest));
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+        }
+    }
+
+    /// <summary>
+    /// Death in a quest map: the death menu, a revival with the revival item, and giving up once
+    /// no revival is left.
+    /// </summary>
+    [Collection("Tables")]
+    public class BattleDeathTests : TownSession
+    {
+        private const int Revival = 20100001;
+
+        public BattleDeathTests()
+            : base("battle-death-test", BattleTests.LoadTables)
+        {
+        }
+
+        /// <summary>
+        /// The player, down to 1 HP, hits a mob that strikes back.
+        /// </summary>
+        private void Fall(GameObject slot)
+        {
+            Server.Battle.Instances.Values.Single().PlayerHP = 1;
+            FrameLoop.RunFrames(4, 1f);
+            slot.SendMessage("OnPress", true);
+            FrameLoop.RunFrames(10);
+        }
+
+        [Fact]
+        public void ADeadPlayerRevivesWithTheRevivalItemThenCanOnlyGiveUp()
+        {
+            BattleMapTests.EnterBattleMap("fallen");
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.True(Server.Items.AddItem(Server.FindClient(Server.FindAccount("fallen").PlayingRole), Revival, 1));
+            GameObject slot = GameObject.Find("BtnSkillSlot1");
+            Fall(slot);
+            Assert.False(MainPlayerInfoComponent.Current.IsAlive());
+            Assert.True(UIObjDie.Instance.gameObject.activeSelf);
+            Assert.Equal(1, player.RebornLimit);
+
+            // The death menu's revive choice, then its confirm page.
+            UIObjDie.Instance.OnClickUseItem();
+            FrameLoop.RunFrames(10);
+            Object.FindObjectOfType<UIObjDieCheck>().Yes();
+            FrameLoop.RunFrames(10);
+            Assert.True(MainPlayerInfoComponent.Current.IsAlive());
+            Assert.Equal(0, player.RebornLimit);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Revival, ItemFilterType.All));
+
+            Fall(slot);
+            Assert.False(MainPlayerInfoComponent.Current.IsAlive());
+            UIObjDie.Instance.GiveUp();
+            FrameLoop.RunFrames(10);
+            Object.FindObjectOfType<UIObjDieCheck>().Yes();
+            FrameLoop.RunFrames(10);
+            Assert.Empty(Server.Battle.Instances);
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
         }
     }

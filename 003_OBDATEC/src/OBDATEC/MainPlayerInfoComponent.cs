@@ -243,6 +243,19 @@ namespace OBDATEC
                 PlayerInfo.SendRPCCastSkill(skillID, _targetID);
         }
 
+        /// <summary>
+        /// Dead and waiting for the player's choice (DeadNeedShowUI), the death menu opens; alive
+        /// again, it closes.
+        /// </summary>
+        protected override void OnDeadFlagChanged(byte property, object value)
+        {
+            base.OnDeadFlagChanged(property, value);
+            if ((int)value == (int)DeadFlagIndex.DeadNeedShowUI && DeadMenu.Instance != null)
+                DeadMenu.Instance.Open();
+            else if ((int)value == (int)DeadFlagIndex.Live)
+                DeadMenu.Close();
+        }
+
         public void SendGMMessage(string command)
         {
             PlayerInfo.SendRPCSendGMCommand(command);

@@ -80,6 +80,7 @@ namespace OBDATEC {
 			// 組件化
 			MainPlayerInfoComponent _mainPlayerInfoComp = _mainPlayerObj.AddComponent<MainPlayerInfoComponent>();
 			_mainPlayerInfoComp.Init(info);
+			info.Setup();
 			setUPMobShaderController(_mainPlayerObj);
 
 			// Drops entries whose object Unity has already destroyed, since those still compare
