@@ -438,20 +438,20 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The rank of a clear in that many seconds: 0 (S) within RankS, 1 (A) within RankA,
-        /// 2 (B) within RankB, else 3.
+        /// The rank of a clear in that many seconds, as the result screen numbers them: 1 (S)
+        /// within RankS, 2 (A) within RankA, 3 (B) within RankB, else 4 (C).
         /// </summary>
         public static int RankOf(SceneMain scene, int seconds)
         {
             if (seconds <= scene.RankS)
             {
-                return 0;
+                return 1;
             }
             if (seconds <= scene.RankA)
             {
-                return 1;
+                return 2;
             }
-            return seconds <= scene.RankB ? 2 : 3;
+            return seconds <= scene.RankB ? 3 : 4;
         }
 
         /// <summary>

@@ -133,7 +133,8 @@ namespace Game.Tests
             point.SendMessage("OnTriggerEnter", body);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
-            FrameLoop.RunFrames(30);
+            // The quest's start animation plays, then the HUD shows again.
+            FrameLoop.RunFrames(5, 1f);
             return Services.View.MainPlayer;
         }
 
@@ -142,7 +143,11 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterBattleMap("hero");
             Assert.Equal(3, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
+            // The mission panel shows the kill target: none of three yet.
             Assert.Equal(30000001, UIMissionInformation.Instance.Option.MissionElementIndex);
+            MissionTargetKillController kills = Object.FindObjectOfType<MissionTargetKillController>();
+            Assert.Equal("0", kills.CountLabels[0].text);
+            Assert.Equal("3", kills.MaxLabels[0].text);
 
             // A skill button acts when pressed down (GeneralSkillButton.OnPress).
             GameObject slot = GameObject.Find("BtnSkillSlot1");
