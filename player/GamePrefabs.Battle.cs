@@ -7,10 +7,20 @@ namespace Player
 {
     public static partial class GamePrefabs
     {
+        /// <summary>A name and a value label under one displayer.</summary>
+        private static OBDATEC.AbilityDisplayer Displayer(GameObject go)
+        {
+            OBDATEC.AbilityDisplayer displayer = go.AddComponent<OBDATEC.AbilityDisplayer>();
+            displayer.NameLabel = Child(go, "Name").AddComponent<UILabel>();
+            displayer.ValueLabel = Child(go, "Value").AddComponent<UILabel>();
+            return displayer;
+        }
+
         public const string MissionInformation = "ResourcesAB/CommonUINew/MissionInformation";
         public const string TargetHPBar = "ResourcesAB/CommonUI/UITargetHPBar";
         public const string IntroCamera = "ResourcesAB/Camera/IntroCamera";
         public const string MobModel = "ResourcesAB/Mob/50000101";
+        public const string MissionReward = "ResourcesAB/CommonUINew/UIMissionReward";
 
         private static void RegisterBattle()
         {
@@ -61,6 +71,51 @@ namespace Player
                 bar.NearDeathObject = bar.NearDeathEffectBar.gameObject;
                 bar.NameGroup = Child(root, "NameGroup").transform;
                 bar.NameLabel = Child(bar.NameGroup.gameObject, "Name").AddComponent<UILabel>();
+            });
+
+            // The result screen: title, rank, page 1 (the counted values: eleven elements, each with
+            // its displayer and bonus icon) and page 2 (the item grid under its three section
+            // titles), the skip panel and the tweens between the pages.
+            Resources.AddPrefab(MissionReward, root =>
+            {
+                UIMissionReward reward = root.AddComponent<UIMissionReward>();
+                reward.Title = Child(root, "Title").AddComponent<UILabel>();
+                reward.Rank = Child(root, "Rank").AddComponent<UISprite>();
+                reward.RankIcon = Child(root, "RankIcon").AddComponent<UITexture>();
+                reward.ItemTitle = Child(root, "ItemTitle").AddComponent<UILabel>();
+                reward.TweenerSet = Child(root, "TweenerSet");
+                reward.SkipPanel = Child(root, "SkipPanel");
+                reward.NormalRewardSet = Child(reward.TweenerSet, "NormalRewardSet");
+                reward.RaidRewardSet = Child(reward.TweenerSet, "RaidRewardSet");
+                reward.TweenPos1 = reward.NormalRewardSet.AddComponent<TweenPosition>();
+                reward.TweenPos2 = reward.RaidRewardSet.AddComponent<TweenPosition>();
+                reward.Page1Element = new GameObject[11];
+                reward.RewardDisplayerPage1 = new OBDATEC.AbilityDisplayer[11];
+                reward.BonusIcon = new GameObject[11];
+                for (int i = 0; i < reward.Page1Element.Length; i++)
+                {
+                    reward.Page1Element[i] = Child(reward.NormalRewardSet, "Element" + i);
+                    reward.RewardDisplayerPage1[i] = Displayer(reward.Page1Element[i]);
+                    reward.BonusIcon[i] = Child(reward.Page1Element[i], "BonusIcon");
+                }
+                // The raid set's seven values (RiadRewardDiaplyState).
+                reward.RaidTypeRewardDisplayInfo = new OBDATEC.AbilityDisplayer[7];
+                for (int i = 0; i < reward.RaidTypeRewardDisplayInfo.Length; i++)
+                {
+                    reward.RaidTypeRewardDisplayInfo[i] = Displayer(Child(reward.RaidRewardSet, "Raid" + i));
+                }
+                reward.NextScoreRewardIcon = Child(reward.RaidRewardSet, "NextScoreRewardIcon").AddComponent<UISprite>();
+                reward.RewardBar = Child(reward.NormalRewardSet, "RewardBar").AddComponent<UIProgressBar>();
+                reward.RewardBar2 = Child(reward.RaidRewardSet, "RewardBar2").AddComponent<UIProgressBar>();
+                GameObject page2 = Child(reward.TweenerSet, "Page2");
+                reward.Page2Element = new[] { page2 };
+                reward.Page2PreBackground = new GameObject[0];
+                reward.ItemGrid = Child(page2, "ItemGrid").AddComponent<UIGrid>();
+                reward.Page2TitleLabel = new UILabel[3];
+                for (int i = 0; i < reward.Page2TitleLabel.Length; i++)
+                {
+                    reward.Page2TitleLabel[i] = Child(Child(page2, "Section" + i), "Title").AddComponent<UILabel>();
+                }
             });
 
             // The camera that plays a map's intro; it stays off until an intro is set up.

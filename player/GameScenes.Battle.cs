@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Zenlebex.Framework;
+using OBDATEC;
 using Zenlebex.WB;
 
 namespace Player
@@ -46,6 +47,22 @@ namespace Player
             }
             Script(uiRoot, "OBDATEC.UIRootUISkillController", "_actionUI", skills);
             BuildDeadMenu(uiRoot);
+            BuildQuestRoot(uiRoot);
+        }
+
+        /// <summary>
+        /// The quest's side panel (UIMissionPartyRootContriller): the quest info and its button,
+        /// the give-up button, and the finished label with its leave button.
+        /// </summary>
+        private static void BuildQuestRoot(GameObject uiRoot)
+        {
+            GameObject root = Child(uiRoot, "MissionPartyRoot");
+            UIMissionPartyRootContriller quest = root.AddComponent<UIMissionPartyRootContriller>();
+            quest.QuestInfoInBattleScene = Child(root, "QuestInfo").AddComponent<UIMissionPartyDisplay>();
+            quest.QuestInfoButtonInBattleScene = Child(root, "QuestInfoButton").AddComponent<UIButton>();
+            quest.QuestGiveUpButton = Child(root, "QuestGiveUpButton").AddComponent<UIButton>();
+            quest.QuestFinishedLabel = Child(root, "QuestFinished").AddComponent<UILabel>();
+            quest.QuestFinishedLeaveButton = Child(root, "QuestFinishedLeaveButton").AddComponent<UIButton>();
         }
 
         /// <summary>

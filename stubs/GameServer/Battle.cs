@@ -103,6 +103,9 @@ namespace GameServerStandIn
                     Leave(client);
                     GiveUp(client);
                     break;
+                case MissionStateIndex.AssignBonus:
+                    AssignBonus(client);
+                    break;
                 default:
                     Debug.LogWarning("[Battle] no answer to quest action " + args[0]);
                     break;

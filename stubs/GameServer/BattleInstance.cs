@@ -4,9 +4,9 @@
 // NPC_Main) are made there and the quest starts (MapInfoRPC.QuestEvent 5) with the mission
 // element's kill condition. Skills (Skill_Damage) hit the mobs; the condition met completes the
 // quest (QuestEvent 7, MiscAck.QuestComplete with the result worked out from the scene table and
-// the time taken) and the player goes back to the town. A mob hit strikes back; a player with no
-// HP left dies, and revives with the revival item or gives up. Giving up fails the quest
-// (QuestEvent 8).
+// the time taken); once the result is taken (AssignBonus) the player goes back to the town. A mob
+// hit strikes back; a player with no HP left dies, and revives with the revival item or gives up.
+// Giving up fails the quest (QuestEvent 8).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,6 +49,10 @@ namespace GameServerStandIn
             /// </summary>
             public int Revives;
             public bool Dead;
+            /// <summary>
+            /// Set once the kill condition is met: the result is out, the bonus not yet taken.
+            /// </summary>
+            public bool Cleared;
             /// <summary>
             /// Times on the engine's clock (Time.time), which the server shares in process.
             /// </summary>
@@ -304,7 +308,7 @@ namespace GameServerStandIn
         {
             Instance instance;
             SkillDamageData skill;
-            if (!Instances.TryGetValue(client, out instance) || instance.Dead || args.Length != 2 || !(args[0] is int) || !(args[1] is int)
+            if (!Instances.TryGetValue(client, out instance) || instance.Dead || instance.Cleared || args.Length != 2 || !(args[0] is int) || !(args[1] is int)
                 || !SkillDamageData.Data.TryGetValue((int)args[0], out skill))
             {
                 return;
@@ -408,13 +412,13 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The quest is cleared: the last component is reported (QuestEvent 7), the quest is
-        /// completed for the role and its result sent (QuestComplete: quest ID, rank; the result as
-        /// UIMissionReward reads it), and the player goes back to the town.
+        /// completed for the role and its result sent (QuestComplete: quest ID and rank, ranked by
+        /// QuestUtility.CalculateRank on the time taken; the result as UIMissionReward reads it,
+        /// its reward lists empty: no table gives a quest's rewards). The player stays until the
+        /// result is taken (AssignBonus).
         /// </summary>
         private void Complete(GameServer.Client client, Instance instance)
         {
-            SceneMain scene = SceneMain.Data[instance.QuestID];
-            int seconds = (int)(Time.time - instance.StartTime);
             JsonData last = new JsonData();
             last["LastCompleteQuestComponent"] = 1;
             SendQuestEvent(client, 7, last.ToJson());
@@ -426,32 +430,33 @@ namespace GameServerStandIn
                 Completed[client.Role.Name] = quests;
             }
             quests.Add(instance.QuestID);
-            int rank = RankOf(scene, seconds);
+            instance.Cleared = true;
             JsonData result = new JsonData();
-            result["RANK"] = rank;
             result["MissionID"] = instance.QuestID;
-            result["Time"] = seconds;
+            result["Time"] = (int)(Time.time - instance.StartTime);
             result["KillCount"] = instance.Kills;
+            int rank = global::Common.QuestUtility.CalculateRank(result);
+            result["RANK"] = rank;
+            JsonData none = new JsonData();
+            none.SetJsonType(JsonType.Array);
+            result["Reward"] = none;
+            result["InteractiveReward"] = none;
             client.SendMiscAck(PlayerInfoRPC_MiscAck.QuestComplete, new long[] { instance.QuestID, rank }, result.ToJson());
-            Instances.Remove(client);
-            client.SendLoginEvent(EventCode.Teleport, GameServer.TownSceneID, null, null);
         }
 
         /// <summary>
-        /// The rank of a clear in that many seconds, as the result screen numbers them: 1 (S)
-        /// within RankS, 2 (A) within RankA, 3 (B) within RankB, else 4 (C).
+        /// The result taken (quest action AssignBonus, as the result screen sends it on closing):
+        /// the cleared quest's instance ends and the player goes back to the town.
         /// </summary>
-        public static int RankOf(SceneMain scene, int seconds)
+        private void AssignBonus(GameServer.Client client)
         {
-            if (seconds <= scene.RankS)
+            Instance instance;
+            if (!Instances.TryGetValue(client, out instance) || !instance.Cleared)
             {
-                return 1;
+                return;
             }
-            if (seconds <= scene.RankA)
-            {
-                return 2;
-            }
-            return seconds <= scene.RankB ? 3 : 4;
+            Instances.Remove(client);
+            client.SendLoginEvent(EventCode.Teleport, GameServer.TownSceneID, null, null);
         }
 
         /// <summary>

@@ -159,8 +159,10 @@ namespace Game.Tests
             }
             Assert.True(player.IsFinishedNormal(Quest));
             Assert.Equal(0, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
-            // The cleared quest sends the player back to the town.
-            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+            // The result screen (UIMissionReward) shows the cleared quest; a result with nothing
+            // to count closes by itself, and taking the result (AssignBonus) sends the player
+            // back to the town.
+            Assert.True(FrameLoop.RunUntil(() => LoginController.Instance.TeleportSceneID == 40000007, 10, 1f));
         }
     }
 

@@ -78,6 +78,23 @@ namespace OBDATEC.ClientPlugin
         }
 
         /// <summary>
+        /// A quest completed (QuestComplete: quest ID first) is finished for this player; its result,
+        /// when the answer carries one, shows on the result screen.
+        /// </summary>
+        private void OnQuestComplete(long[] args, string result)
+        {
+            if (args != null && args.Length > 0)
+            {
+                _finishedQuests.Add((int)args[0]);
+            }
+            if (!string.IsNullOrEmpty(result))
+            {
+                Zenlebex.WB.UIMissionReward.Instance.InitBonus(LitJson.JsonMapper.ToObject(result));
+                Zenlebex.WB.UIMissionReward.Instance.OpenBonus();
+            }
+        }
+
+        /// <summary>
         /// Casts the skill at the target (an actor's entity ID; the server picks one when it names
         /// none).
         /// </summary>

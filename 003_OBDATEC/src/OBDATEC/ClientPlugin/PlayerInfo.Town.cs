@@ -14,7 +14,7 @@ namespace OBDATEC.ClientPlugin
         {
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.PlayerGetValue, OnPlayerGetValue);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.CurrentAllBillboardScore, OnAllBillboardScore);
-            SetMiscAckHandler(PlayerInfoRPC_MiscAck.QuestComplete, (args, data) => { if (args != null && args.Length > 0) _finishedQuests.Add((int)args[0]); });
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.QuestComplete, OnQuestComplete);
         }
 
         /// <summary>
