@@ -205,7 +205,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnlyASlottedSkillOffItsCoolDownHitsAndGivingUpFailsTheQuest()
+        public void OnlyASlottedSkillOffItsCoolDownHitsAndGivingUpFailsAnUnclearedQuest()
         {
             BattleMapTests.EnterBattleMap("caster");
             PlayerInfo player = Services.View.MainPlayer;
@@ -225,6 +225,11 @@ namespace Game.Tests
             player.SendRPCCastSkill(BattleMapTests.Slash, 0);
             FrameLoop.RunFrames(5);
             Assert.True(MobHP() < hit);
+
+            // A result is taken only after the quest is cleared.
+            player.SendRPCQuest(new long[] { (long)MissionStateIndex.AssignBonus }, "{}");
+            FrameLoop.RunFrames(5);
+            Assert.Single(Server.Battle.Instances);
 
             player.SendRPCGiveUp();
             FrameLoop.RunFrames(5);
