@@ -412,7 +412,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The quest is cleared: the last component is reported (QuestEvent 7), the quest is
-        /// completed for the role and its result sent (QuestComplete: quest ID and rank, ranked by
+        /// completed for the role (a main-story quest also moves the role's guided quest on) and its
+        /// result sent (QuestComplete: quest ID and rank, ranked by
         /// QuestUtility.CalculateRank on the time taken; the result as UIMissionReward reads it,
         /// its reward lists empty: no table gives a quest's rewards). The player stays until the
         /// result is taken (AssignBonus).
@@ -430,6 +431,12 @@ namespace GameServerStandIn
                 Completed[client.Role.Name] = quests;
             }
             quests.Add(instance.QuestID);
+            if (SceneMain.Data[instance.QuestID].MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest)
+            {
+                int lastStory;
+                Town.LastCompletedMainStory.TryGetValue(client.Role.Name, out lastStory);
+                Town.LastCompletedMainStory[client.Role.Name] = Math.Max(lastStory, instance.QuestID);
+            }
             instance.Cleared = true;
             JsonData result = new JsonData();
             result["MissionID"] = instance.QuestID;

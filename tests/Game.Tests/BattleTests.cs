@@ -159,6 +159,8 @@ namespace Game.Tests
             }
             Assert.True(player.IsFinishedNormal(Quest));
             Assert.Equal(0, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
+            // The story's guided quest moves past it.
+            Assert.Equal(0, GameServerStandIn.Town.NextGuideQuestID("hero"));
             // The result screen (UIMissionReward) shows the cleared quest; a result with nothing
             // to count closes by itself, and taking the result (AssignBonus) sends the player
             // back to the town.
