@@ -127,7 +127,7 @@ namespace GameServerStandIn
             }
             if (Convert.ToInt32(request["IsAutoParty"]) == 0)
             {
-                Start(client, scene, SceneSwitcher.MapOf(questID));
+                Start(new[] { client }, scene, SceneSwitcher.MapOf(questID));
                 return;
             }
             object matchID;
@@ -200,7 +200,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Only the captain starts, and only when every other member is ready: the count-down
-        /// goes to all; otherwise the captain is refused.
+        /// goes to all and the party goes to the quest's map together; otherwise the captain is
+        /// refused.
         /// </summary>
         private void OnStartQuest(GameServer.Client client, long[] args, string jsonData)
         {
@@ -222,6 +223,11 @@ namespace GameServerStandIn
             foreach (GameServer.Client member in match.Members)
             {
                 member.SendMiscAck(PlayerInfoRPC_MiscAck.MatchStartQuestCountDown, new long[] { match.QuestID }, string.Empty);
+            }
+            SceneMain scene;
+            if (SceneMain.Data.TryGetValue(match.QuestID, out scene) && scene.SceneType != 1)
+            {
+                Start(match.Members, scene, SceneSwitcher.MapOf(match.QuestID));
             }
         }
 

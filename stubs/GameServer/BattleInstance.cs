@@ -1,5 +1,6 @@
 // Stand-in for the game server's quest instances (not part of the game's scripts): a quest played
-// alone, or a teleport point into a quest's map, sends the player to the quest's map; once the
+// alone, a teleport point into a quest's map, or a party's start sends the player (the party) to
+// the quest's map, one instance for all; once the
 // client has loaded it (LoadMapDone) the map's mobs (MapPreloadData's "Mob" group, HP from
 // NPC_Main) are made there and the quest starts (MapInfoRPC.QuestEvent 5) with the mission
 // element's kill condition. Skills (Skill_Damage) hit the mobs; the condition met completes the
@@ -28,6 +29,32 @@ namespace GameServerStandIn
             public int ActorEntityID;
             public int MobID;
             public int HP;
+            public Vector3 Position;
+        }
+
+        /// <summary>
+        /// One player in an instance.
+        /// </summary>
+        public class Member
+        {
+            public GameServer.Client Client;
+            /// <summary>
+            /// Set once the client has loaded the map and been sent its mobs.
+            /// </summary>
+            public bool Loaded;
+            public int HP;
+            public int HPMax;
+            public int Defence;
+            /// <summary>
+            /// Revivals left in this quest (the player's RebornLimit).
+            /// </summary>
+            public int Revives;
+            public bool Dead;
+            /// <summary>
+            /// When each skill may be cast again, on the engine's clock (Time.time), which the
+            /// server shares in process.
+            /// </summary>
+            public readonly Dictionary<int, float> ReadyAt = new Dictionary<int, float>();
         }
 
         public class Instance
@@ -41,27 +68,23 @@ namespace GameServerStandIn
             public int TargetMobID;
             public int TargetCount;
             public int Kills;
-            public int PlayerHP;
-            public int PlayerHPMax;
-            public int PlayerDefence;
-            /// <summary>
-            /// Revivals left in this quest (the player's RebornLimit).
-            /// </summary>
-            public int Revives;
-            public bool Dead;
             /// <summary>
             /// Set once the kill condition is met: the result is out, the bonus not yet taken.
             /// </summary>
             public bool Cleared;
             /// <summary>
-            /// Times on the engine's clock (Time.time), which the server shares in process.
+            /// Set when the first member loads the map: the mobs are made and the time starts
+            /// (Time.time).
             /// </summary>
+            public bool Started;
             public float StartTime;
             public readonly List<Mob> Mobs = new List<Mob>();
-            /// <summary>
-            /// When each skill may be cast again.
-            /// </summary>
-            public readonly Dictionary<int, float> ReadyAt = new Dictionary<int, float>();
+            public readonly List<Member> Members = new List<Member>();
+
+            public Member MemberOf(GameServer.Client client)
+            {
+                return Members.Find(m => m.Client == client);
+            }
         }
 
         /// <summary>
@@ -74,6 +97,9 @@ namespace GameServerStandIn
         /// </summary>
         public const int ReviveLimit = 1;
 
+        /// <summary>
+        /// The instance each client plays in (party members share one).
+        /// </summary>
         public readonly Dictionary<GameServer.Client, Instance> Instances = new Dictionary<GameServer.Client, Instance>();
 
         /// <summary>
@@ -122,7 +148,7 @@ namespace GameServerStandIn
             if (client.Role != null && args.Length == 1 && args[0] is int && SceneElement.Data.TryGetValue((int)args[0], out map)
                 && SceneMain.Data.TryGetValue(map.SceneMainID, out scene) && scene.SceneType != 1)
             {
-                Start(client, scene, (int)args[0]);
+                Start(new[] { client }, scene, (int)args[0]);
                 return;
             }
             if (_townCreateInstance != null)
@@ -132,16 +158,11 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A finished main-story quest cannot be played again; otherwise the player is sent to
-        /// the map, and the instance waits for the client to load it.
+        /// The players go to the map together, one instance for all; a player who has finished
+        /// a main-story quest cannot play it again and stays (SystemMsg NotAbleToQuest).
         /// </summary>
-        private void Start(GameServer.Client client, SceneMain scene, int mapID)
+        private void Start(IEnumerable<GameServer.Client> clients, SceneMain scene, int mapID)
         {
-            if (scene.MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest && IsCompleted(client, scene.ID))
-            {
-                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.NotAbleToQuest);
-                return;
-            }
             Instance instance = new Instance { QuestID = scene.ID, MapID = mapID, MissionElementID = MissionElementOf(scene.ID, mapID) };
             MissionElement element;
             if (MissionElement.Data.TryGetValue(instance.MissionElementID, out element))
@@ -155,8 +176,33 @@ namespace GameServerStandIn
                     }
                 }
             }
-            Instances[client] = instance;
-            client.SendLoginEvent(EventCode.Teleport, mapID, null, null);
+            foreach (GameServer.Client client in clients.ToArray())
+            {
+                if (scene.MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest && IsCompleted(client, scene.ID))
+                {
+                    client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.NotAbleToQuest);
+                    continue;
+                }
+                Remove(client);
+                instance.Members.Add(new Member { Client = client });
+                Instances[client] = instance;
+                client.SendLoginEvent(EventCode.Teleport, mapID, null, null);
+            }
+        }
+
+        /// <summary>
+        /// The player leaves its instance (an instance with nobody left is gone).
+        /// </summary>
+        private bool Remove(GameServer.Client client)
+        {
+            Instance instance;
+            if (!Instances.TryGetValue(client, out instance))
+            {
+                return false;
+            }
+            instance.Members.Remove(instance.MemberOf(client));
+            Instances.Remove(client);
+            return true;
         }
 
         public bool IsCompleted(GameServer.Client client, int questID)
@@ -191,8 +237,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The client shows the instance's map: its mobs are made (the kill target as many times
-        /// as the condition counts, any other listed mob once) and the quest starts.
+        /// The client shows the instance's map. The first member to load it has the mobs made
+        /// (the kill target as many times as the condition counts, any other listed mob once) and
+        /// the time start; each member is sent the mobs standing, its HP and the quest's start.
         /// </summary>
         public void OnMapLoaded(GameServer.Client client)
         {
@@ -203,8 +250,7 @@ namespace GameServerStandIn
             {
                 return;
             }
-            instance.Mobs.Clear();
-            if (MapPreloadData.Data.TryGetValue(instance.MapID, out preload) && preload.SceneData.TryGetValue("Mob", out mobIDs))
+            if (!instance.Started && MapPreloadData.Data.TryGetValue(instance.MapID, out preload) && preload.SceneData.TryGetValue("Mob", out mobIDs))
             {
                 foreach (int mobID in mobIDs)
                 {
@@ -216,21 +262,33 @@ namespace GameServerStandIn
                     int count = mobID == instance.TargetMobID ? instance.TargetCount : 1;
                     for (int i = 0; i < count; i++)
                     {
-                        SpawnMob(client, instance, mobID, data.HPMax, new Vector3(2f * instance.Mobs.Count - 2f, 0f, 3f));
+                        instance.Mobs.Add(new Mob
+                        {
+                            EntityID = _server.NewEntityID(), ActorEntityID = _server.NewEntityID(), MobID = mobID, HP = data.HPMax,
+                            Position = new Vector3(2f * instance.Mobs.Count - 2f, 0f, 3f),
+                        });
                     }
                 }
             }
+            if (!instance.Started)
+            {
+                instance.Started = true;
+                instance.StartTime = Time.time;
+            }
+            instance.Mobs.ForEach(mob => SendMob(client, mob));
+
+            Member member = instance.MemberOf(client);
+            member.Loaded = true;
             CharAttrMainData attr;
             if (CharAttrMainData.Data.TryGetValue(client.Role.Career * 1000 + client.Role.LV, out attr))
             {
-                instance.PlayerHPMax = attr.CombatAttrData["HP_MAX"];
-                instance.PlayerDefence = attr.CombatAttrData["DEF_LIGHT"];
+                member.HPMax = attr.CombatAttrData["HP_MAX"];
+                member.Defence = attr.CombatAttrData["DEF_LIGHT"];
             }
-            instance.PlayerHP = instance.PlayerHPMax;
-            instance.Revives = ReviveLimit;
-            instance.Dead = false;
-            SendPlayerState(client, instance);
-            instance.StartTime = Time.time;
+            member.HP = member.HPMax;
+            member.Revives = ReviveLimit;
+            member.Dead = false;
+            SendPlayerState(member);
             SceneMain scene = SceneMain.Data[instance.QuestID];
             JsonData start = new JsonData();
             start["TotalArea"] = 1;
@@ -242,13 +300,20 @@ namespace GameServerStandIn
             SendQuestEvent(client, 5, start.ToJson());
         }
 
-        private void SpawnMob(GameServer.Client client, Instance instance, int mobID, int hp, Vector3 position)
+        /// <summary>
+        /// The members who have loaded the map.
+        /// </summary>
+        private static IEnumerable<GameServer.Client> Loaded(Instance instance)
         {
-            Mob mob = new Mob { EntityID = _server.NewEntityID(), ActorEntityID = _server.NewEntityID(), MobID = mobID, HP = hp };
-            instance.Mobs.Add(mob);
+            return instance.Members.Where(m => m.Loaded).Select(m => m.Client).ToArray();
+        }
+
+        private static void SendMob(GameServer.Client client, Mob mob)
+        {
+            Vector3 position = mob.Position;
             client.SendCreateEntity(mob.EntityID, EntityType.MobInfo, new Dictionary<byte, object>
             {
-                { (byte)MobInfoProp.MobID, mobID },
+                { (byte)MobInfoProp.MobID, mob.MobID },
                 { (byte)MobInfoProp.MobLV, 1 },
                 { (byte)MobInfoProp.AimActorPosition, position },
             });
@@ -264,16 +329,16 @@ namespace GameServerStandIn
                 { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
                 { (byte)ActorInfoProp.BuffEffectList, string.Empty },
             });
-            SendHP(client, mob, hp);
+            SendHP(client, mob);
         }
 
         /// <summary>
         /// The mob's HP and max HP, as the HP bars read them (ActorInfoRPC.UpdateCombatInfo).
         /// </summary>
-        private static void SendHP(GameServer.Client client, Mob mob, int hpMax)
+        private static void SendHP(GameServer.Client client, Mob mob)
         {
             client.SendEntityRPC(mob.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
-                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", mob.HP }, { "HP_MAX", hpMax } }));
+                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", mob.HP }, { "HP_MAX", MobMainData.Data[mob.MobID].HPMax } }));
         }
 
         /// <summary>
@@ -302,30 +367,32 @@ namespace GameServerStandIn
         /// A skill set in one of the role's slots (skill ID, target actor) hits the named mob, or
         /// else the first one standing, for a damage between the skill's least and most main
         /// damage; it may not be cast again before its cool-down (CDTime seconds) is over. Outside
-        /// an instance it hits nothing.
+        /// an instance, dead, or once the quest is cleared it hits nothing. Every member sees the
+        /// mob's HP, its end and the kill count.
         /// </summary>
         private void OnCastSkill(GameServer.Client client, object[] args)
         {
             Instance instance;
             SkillDamageData skill;
-            if (!Instances.TryGetValue(client, out instance) || instance.Dead || instance.Cleared || args.Length != 2 || !(args[0] is int) || !(args[1] is int)
+            if (!Instances.TryGetValue(client, out instance) || instance.Cleared || args.Length != 2 || !(args[0] is int) || !(args[1] is int)
                 || !SkillDamageData.Data.TryGetValue((int)args[0], out skill))
             {
                 return;
             }
+            Member member = instance.MemberOf(client);
             int skillID = (int)args[0];
-            if (Array.IndexOf(_server.Skills.BookOf(client.Role).SkillSlots, skillID) < 0)
+            if (member.Dead || Array.IndexOf(_server.Skills.BookOf(client.Role).SkillSlots, skillID) < 0)
             {
                 return;
             }
             float readyAt;
-            if (instance.ReadyAt.TryGetValue(skillID, out readyAt) && Time.time < readyAt)
+            if (member.ReadyAt.TryGetValue(skillID, out readyAt) && Time.time < readyAt)
             {
                 return;
             }
             float cd;
             float.TryParse(skill.CDTime, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out cd);
-            instance.ReadyAt[skillID] = Time.time + cd;
+            member.ReadyAt[skillID] = Time.time + cd;
             Mob target = instance.Mobs.Find(m => m.ActorEntityID == (int)args[1]) ?? (instance.Mobs.Count > 0 ? instance.Mobs[0] : null);
             client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Skill, target == null ? 0 : target.ActorEntityID, skillID, (byte)SkillRPCType.StartLaunching);
             if (target == null)
@@ -333,26 +400,35 @@ namespace GameServerStandIn
                 return;
             }
             target.HP = Math.Max(0, target.HP - _random.Next(skill.MinMainDamage, skill.MaxMainDamage + 1));
-            SendHP(client, target, MobMainData.Data[target.MobID].HPMax);
+            foreach (GameServer.Client other in Loaded(instance))
+            {
+                SendHP(other, target);
+            }
             if (target.HP > 0)
             {
-                StrikeBack(client, instance, target);
+                StrikeBack(member, target);
                 return;
             }
             instance.Mobs.Remove(target);
-            client.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
+            foreach (GameServer.Client other in Loaded(instance))
             {
-                { 0, (int)ViewType.Game }, { 1, new[] { target.EntityID, target.ActorEntityID } },
-            });
+                other.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
+                {
+                    { 0, (int)ViewType.Game }, { 1, new[] { target.EntityID, target.ActorEntityID } },
+                });
+            }
             if (target.MobID != instance.TargetMobID || instance.Kills >= instance.TargetCount)
             {
                 return;
             }
             instance.Kills++;
-            SendQuestEvent(client, 6, Progress(instance).ToJson());
+            foreach (GameServer.Client other in Loaded(instance))
+            {
+                SendQuestEvent(other, 6, Progress(instance).ToJson());
+            }
             if (instance.Kills == instance.TargetCount)
             {
-                Complete(client, instance);
+                Complete(instance);
             }
         }
 
@@ -361,27 +437,28 @@ namespace GameServerStandIn
         /// (NPC_Main ATK_LIGHT_P, the role's DEF_LIGHT); at no HP left the player dies and waits
         /// for the death menu's choice (DeadFlag DeadNeedShowUI).
         /// </summary>
-        private static void StrikeBack(GameServer.Client client, Instance instance, Mob mob)
+        private static void StrikeBack(Member member, Mob mob)
         {
-            int damage = Math.Max(0, MobMainData.Data[mob.MobID].AttackLight - instance.PlayerDefence);
-            instance.PlayerHP = Math.Max(0, instance.PlayerHP - damage);
-            instance.Dead = instance.PlayerHP == 0;
-            SendPlayerState(client, instance);
+            int damage = Math.Max(0, MobMainData.Data[mob.MobID].AttackLight - member.Defence);
+            member.HP = Math.Max(0, member.HP - damage);
+            member.Dead = member.HP == 0;
+            SendPlayerState(member);
         }
 
         /// <summary>
         /// The player's HP (on its actor), dead flag and revivals left.
         /// </summary>
-        private static void SendPlayerState(GameServer.Client client, Instance instance)
+        private static void SendPlayerState(Member member)
         {
+            GameServer.Client client = member.Client;
             client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
-                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", instance.PlayerHP }, { "HP_MAX", instance.PlayerHPMax } }));
+                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", member.HP }, { "HP_MAX", member.HPMax } }));
             client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object>
             {
                 { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object>
                 {
-                    { (byte)PlayerInfoProp.DeadFlag, (int)(instance.Dead ? DeadFlagIndex.DeadNeedShowUI : DeadFlagIndex.Live) },
-                    { (byte)PlayerInfoProp.RebornLimit, instance.Revives },
+                    { (byte)PlayerInfoProp.DeadFlag, (int)(member.Dead ? DeadFlagIndex.DeadNeedShowUI : DeadFlagIndex.Live) },
+                    { (byte)PlayerInfoProp.RebornLimit, member.Revives },
                 } },
             });
         }
@@ -394,7 +471,8 @@ namespace GameServerStandIn
         {
             Instance instance;
             Constant revival;
-            bool revive = Instances.TryGetValue(client, out instance) && instance.Dead && instance.Revives > 0
+            Member member = Instances.TryGetValue(client, out instance) ? instance.MemberOf(client) : null;
+            bool revive = member != null && member.Dead && member.Revives > 0
                 && args.Length == 5 && args[1] is int && Constant.Data.TryGetValue("Revival", out revival) && (int)args[1] == revival.Value01
                 && _server.Items.BagOf(client).Items.Values.Any(item => item.ItemID == revival.Value01);
             if (useItem != null)
@@ -403,10 +481,10 @@ namespace GameServerStandIn
             }
             if (revive)
             {
-                instance.Revives--;
-                instance.Dead = false;
-                instance.PlayerHP = instance.PlayerHPMax;
-                SendPlayerState(client, instance);
+                member.Revives--;
+                member.Dead = false;
+                member.HP = member.HPMax;
+                SendPlayerState(member);
             }
         }
 
@@ -418,26 +496,11 @@ namespace GameServerStandIn
         /// its reward lists empty: no table gives a quest's rewards). The player stays until the
         /// result is taken (AssignBonus).
         /// </summary>
-        private void Complete(GameServer.Client client, Instance instance)
+        private void Complete(Instance instance)
         {
+            instance.Cleared = true;
             JsonData last = new JsonData();
             last["LastCompleteQuestComponent"] = 1;
-            SendQuestEvent(client, 7, last.ToJson());
-
-            HashSet<int> quests;
-            if (!Completed.TryGetValue(client.Role.Name, out quests))
-            {
-                quests = new HashSet<int>();
-                Completed[client.Role.Name] = quests;
-            }
-            quests.Add(instance.QuestID);
-            if (SceneMain.Data[instance.QuestID].MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest)
-            {
-                int lastStory;
-                Town.LastCompletedMainStory.TryGetValue(client.Role.Name, out lastStory);
-                Town.LastCompletedMainStory[client.Role.Name] = Math.Max(lastStory, instance.QuestID);
-            }
-            instance.Cleared = true;
             JsonData result = new JsonData();
             result["MissionID"] = instance.QuestID;
             result["Time"] = (int)(Time.time - instance.StartTime);
@@ -448,7 +511,24 @@ namespace GameServerStandIn
             none.SetJsonType(JsonType.Array);
             result["Reward"] = none;
             result["InteractiveReward"] = none;
-            client.SendMiscAck(PlayerInfoRPC_MiscAck.QuestComplete, new long[] { instance.QuestID, rank }, result.ToJson());
+            foreach (GameServer.Client client in Loaded(instance))
+            {
+                SendQuestEvent(client, 7, last.ToJson());
+                HashSet<int> quests;
+                if (!Completed.TryGetValue(client.Role.Name, out quests))
+                {
+                    quests = new HashSet<int>();
+                    Completed[client.Role.Name] = quests;
+                }
+                quests.Add(instance.QuestID);
+                if (SceneMain.Data[instance.QuestID].MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest)
+                {
+                    int lastStory;
+                    Town.LastCompletedMainStory.TryGetValue(client.Role.Name, out lastStory);
+                    Town.LastCompletedMainStory[client.Role.Name] = Math.Max(lastStory, instance.QuestID);
+                }
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.QuestComplete, new long[] { instance.QuestID, rank }, result.ToJson());
+            }
         }
 
         /// <summary>
@@ -462,7 +542,7 @@ namespace GameServerStandIn
             {
                 return;
             }
-            Instances.Remove(client);
+            Remove(client);
             client.SendLoginEvent(EventCode.Teleport, GameServer.TownSceneID, null, null);
         }
 
@@ -471,7 +551,7 @@ namespace GameServerStandIn
         /// </summary>
         private void GiveUp(GameServer.Client client)
         {
-            if (!Instances.Remove(client))
+            if (!Remove(client))
             {
                 return;
             }

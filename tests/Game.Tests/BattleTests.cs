@@ -207,6 +207,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCaptainsStartTakesTheReadyPartyToTheQuestMap()
+        {
+            PlayerInfo player = TownSession.EnterTown("leader");
+            BattleTests.Accept(player, Quest, 1, string.Empty);
+            Assert.Empty(Server.Battle.Instances);
+            // What the party screen's start confirmation sends (UIMissionPartyRootContriller).
+            player.SendRPCSetMatchStartQuest(MatchReadyState.Ready, string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(40000101, LoginController.Instance.TeleportSceneID);
+            Assert.Equal(Server.Battle.MatchOf(Server.Battle.Instances.Keys.Single()).Members,
+                Server.Battle.Instances.Values.Single().Members.Select(m => m.Client));
+        }
+
+        [Fact]
         public void OnlyASlottedSkillOffItsCoolDownHitsAndGivingUpFailsAnUnclearedQuest()
         {
             BattleMapTests.EnterBattleMap("caster");
@@ -260,7 +274,7 @@ namespace Game.Tests
         /// </summary>
         private void Fall(GameObject slot)
         {
-            Server.Battle.Instances.Values.Single().PlayerHP = 1;
+            Server.Battle.Instances.Values.Single().Members.Single().HP = 1;
             FrameLoop.RunFrames(4, 1f);
             slot.SendMessage("OnPress", true);
             FrameLoop.RunFrames(10);
