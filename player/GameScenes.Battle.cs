@@ -2,8 +2,8 @@
 // the boot scene's battle controller (BattleSceneController), which runs every quest map.
 using System.Collections.Generic;
 using UnityEngine;
-using Zenlebex.Framework;
 using OBDATEC;
+using Zenlebex.Framework;
 using Zenlebex.WB;
 
 namespace Player
@@ -25,14 +25,14 @@ namespace Player
         /// <summary>
         /// The battle map: the UI root with its camera and the battle HUD (UIRootUISkillController),
         /// whose action UI (UISkills) holds the nine skill-slot buttons (BtnSkillSlot1..9, each
-        /// calling ClickSkillSlotN when clicked). The mission panel (MissionInformation) and the
-        /// mobs' HP bars load into the UI root.
+        /// calling ClickSkillSlotN when pressed), the death menu and the quest panel. The mission
+        /// panel (MissionInformation), the result screen and the mobs' HP bars load into the UI
+        /// root.
         /// </summary>
         private static void BuildBattleMap()
         {
             GameObject uiRoot = UIRootWithCamera();
             GameObject actionUI = Child(uiRoot, "ActionUI");
-
             actionUI.AddComponent<UIWidget>();
             UISkills skills = actionUI.AddComponent<UISkills>();
             for (int slot = 1; slot <= 9; slot++)
@@ -66,31 +66,42 @@ namespace Player
         }
 
         /// <summary>
-        /// The death menu (DeadMenu), its pages under a UIGroupManager: DieMenu (UIObjDie: revive
-        /// or give up, with the time label, the text and the confirm button), and CheckRelife and
-        /// CheckGiveUp, both UIObjDieCheck (its text "objectInfo02" and "Time"). Each page shows
-        /// with a short tween.
+        /// The death menu (DeadMenu), its pages under a UIGroupManager: DieMenu (UIObjDie: the
+        /// time label, the text, the confirm (revive) and give-up buttons), and CheckRelife and
+        /// CheckGiveUp, both UIObjDieCheck (its text "objectInfo02" and "Time", yes and no
+        /// buttons). Each page shows with a short tween.
         /// </summary>
         private static void BuildDeadMenu(GameObject uiRoot)
         {
             GameObject menu = Child(uiRoot, "DeadMenu");
             menu.AddComponent<DeadMenu>();
-            OBDATEC.UIGroupManager pages = menu.AddComponent<OBDATEC.UIGroupManager>();
+            UIGroupManager pages = menu.AddComponent<UIGroupManager>();
             pages.StartGroup = "DieMenu";
 
             GameObject diePage = Page(menu, "DieMenu");
-            GameObject confirm = Child(diePage, "ButtonConfirm");
-            confirm.AddComponent<BoxCollider>();
+            UIButton confirm = Button(diePage, "ButtonConfirm");
+            UIButton giveUp = Button(diePage, "ButtonGiveUp");
             Component die = Script(diePage, "UIObjDie", "_timeLabel", Child(diePage, "Time").AddComponent<UILabel>(),
-                "_label", Child(diePage, "Label").AddComponent<UILabel>(), "_buttonConfirm", confirm.AddComponent<UIButton>());
+                "_label", Child(diePage, "Label").AddComponent<UILabel>(), "_buttonConfirm", confirm);
+            confirm.onClick.Add(new EventDelegate((MonoBehaviour)die, "OnClickUseItem"));
+            giveUp.onClick.Add(new EventDelegate((MonoBehaviour)die, "GiveUp"));
             GameObject checkPage = Page(menu, "DieCheck");
             Child(checkPage, "objectInfo02").AddComponent<UILabel>();
             Child(checkPage, "Time").AddComponent<UILabel>();
-            Component check = checkPage.AddComponent<UIObjDieCheck>();
+            UIObjDieCheck check = checkPage.AddComponent<UIObjDieCheck>();
+            Button(checkPage, "ButtonYes").onClick.Add(new EventDelegate(check, "Yes"));
+            Button(checkPage, "ButtonNo").onClick.Add(new EventDelegate(check, "No"));
 
             Group(menu, "DieMenu", die);
             Group(menu, "CheckRelife", check);
             Group(menu, "CheckGiveUp", check);
+        }
+
+        private static UIButton Button(GameObject parent, string name)
+        {
+            GameObject button = Child(parent, name);
+            button.AddComponent<BoxCollider>();
+            return button.AddComponent<UIButton>();
         }
 
         private static GameObject Page(GameObject parent, string name)
@@ -103,11 +114,11 @@ namespace Player
 
         private static void Group(GameObject manager, string name, Component page)
         {
-            OBDATEC.UIGroup group = manager.AddComponent<OBDATEC.UIGroup>();
+            UIGroup group = manager.AddComponent<UIGroup>();
             group.GroupName = name;
-            group.UIObjects = new[] { (OBDATEC.UIObject)page };
-            group.NeedTweenerForwardCallbackObjects = new OBDATEC.UIObject[0];
-            group.NeedTweenerReverseCallbackObjects = new OBDATEC.UIObject[0];
+            group.UIObjects = new[] { (UIObject)page };
+            group.NeedTweenerForwardCallbackObjects = new UIObject[0];
+            group.NeedTweenerReverseCallbackObjects = new UIObject[0];
         }
     }
 }

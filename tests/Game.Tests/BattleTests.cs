@@ -280,6 +280,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(10);
         }
 
+        private static void Click(string button)
+        {
+            GameObject.Find(button).SendMessage("OnClick");
+            FrameLoop.RunFrames(10);
+        }
+
         [Fact]
         public void ADeadPlayerRevivesWithTheRevivalItemThenCanOnlyGiveUp()
         {
@@ -292,21 +298,20 @@ namespace Game.Tests
             Assert.True(UIObjDie.Instance.gameObject.activeSelf);
             Assert.Equal(1, player.RebornLimit);
 
-            // The death menu's revive choice, then its confirm page.
-            UIObjDie.Instance.OnClickUseItem();
-            FrameLoop.RunFrames(10);
-            Object.FindObjectOfType<UIObjDieCheck>().Yes();
-            FrameLoop.RunFrames(10);
+            // The death menu's revive button, then yes on its confirm page.
+            Click("ButtonConfirm");
+            Click("ButtonYes");
             Assert.True(MainPlayerInfoComponent.Current.IsAlive());
             Assert.Equal(0, player.RebornLimit);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Revival, ItemFilterType.All));
 
+            // No revival left: the revive button does nothing; giving up ends the quest.
             Fall(slot);
             Assert.False(MainPlayerInfoComponent.Current.IsAlive());
-            UIObjDie.Instance.GiveUp();
-            FrameLoop.RunFrames(10);
-            Object.FindObjectOfType<UIObjDieCheck>().Yes();
-            FrameLoop.RunFrames(10);
+            Click("ButtonConfirm");
+            Assert.Null(GameObject.Find("ButtonYes"));
+            Click("ButtonGiveUp");
+            Click("ButtonYes");
             Assert.Empty(Server.Battle.Instances);
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
         }
