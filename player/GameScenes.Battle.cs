@@ -51,18 +51,23 @@ namespace Player
         }
 
         /// <summary>
-        /// The quest's side panel (UIMissionPartyRootContriller): the quest info and its button,
-        /// the give-up button, and the finished label with its leave button.
+        /// The quest's side panel (UIMissionPartyRootContriller, its tween): the quest info and its
+        /// button, the give-up button (asks, then gives the quest up), and the finished label with
+        /// its leave button.
         /// </summary>
         private static void BuildQuestRoot(GameObject uiRoot)
         {
             GameObject root = Child(uiRoot, "MissionPartyRoot");
             UIMissionPartyRootContriller quest = root.AddComponent<UIMissionPartyRootContriller>();
+            quest.QuestTweener = root.AddComponent<UIPlayTween>();
             quest.QuestInfoInBattleScene = Child(root, "QuestInfo").AddComponent<UIMissionPartyDisplay>();
-            quest.QuestInfoButtonInBattleScene = Child(root, "QuestInfoButton").AddComponent<UIButton>();
-            quest.QuestGiveUpButton = Child(root, "QuestGiveUpButton").AddComponent<UIButton>();
+            quest.QuestInfoButtonInBattleScene = Button(root, "QuestInfoButton");
+            quest.QuestInfoButtonInBattleScene.onClick.Add(new EventDelegate(quest, "OnQuestInfoButtonClicked"));
+            quest.QuestGiveUpButton = Button(root, "QuestGiveUpButton");
+            quest.QuestGiveUpButton.onClick.Add(new EventDelegate(quest, "OnGiveUpQuestClicked"));
             quest.QuestFinishedLabel = Child(root, "QuestFinished").AddComponent<UILabel>();
-            quest.QuestFinishedLeaveButton = Child(root, "QuestFinishedLeaveButton").AddComponent<UIButton>();
+            quest.QuestFinishedLeaveButton = Button(root, "QuestFinishedLeaveButton");
+            quest.QuestFinishedLeaveButton.onClick.Add(new EventDelegate(quest, "OnQuestFinishedButtonClicked"));
         }
 
         /// <summary>

@@ -247,7 +247,10 @@ namespace Game.Tests
             FrameLoop.RunFrames(5);
             Assert.Single(Server.Battle.Instances);
 
-            player.SendRPCGiveUp();
+            // The quest panel's give-up button asks first; yes gives the quest up.
+            GameObject.Find("QuestGiveUpButton").SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
             FrameLoop.RunFrames(5);
             Assert.Empty(Server.Battle.Instances);
             Assert.False(player.IsFinishedNormal(Quest));
