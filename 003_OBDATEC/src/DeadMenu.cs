@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The death menu (UIObjDieCheck's pages): the revival choice. Close hides it and runs the close
-/// callbacks added so far once.
+/// The death menu (UIObjDie's and UIObjDieCheck's pages): the revival choice. Close closes its
+/// pages (or hides a menu without pages) and runs the close callbacks added so far once.
 /// </summary>
 public class DeadMenu : MonoBehaviour
 {

@@ -41,9 +41,9 @@ public class SceneSwitcher : Singleton<SceneSwitcher>
     /// outside the town (SceneType not 1) run under the battle controller, any other under the town
     /// controller.
     /// </summary>
-    public void SwitchBySceneMainID(int sceneMainID)
+    public void SwitchBySceneMainID(int sceneID)
     {
-        int mapID = MapOf(sceneMainID);
+        int mapID = MapOf(sceneID);
         SceneElement map;
         SceneMain quest;
         if (BaseData<int, SceneElement>.Data.TryGetValue(mapID, out map)
@@ -56,9 +56,9 @@ public class SceneSwitcher : Singleton<SceneSwitcher>
         CheckPreloadedAndChangeScene(TownSceneController, mapID.ToString(), LoadingScene);
     }
 
-    public void SwitchToBattle(int sceneMainID)
+    public void SwitchToBattle(int sceneID)
     {
-        int mapID = MapOf(sceneMainID);
+        int mapID = MapOf(sceneID);
         AvatarHelper.Instance.SceneElementID = mapID;
         CheckPreloadedAndChangeScene(BattleSceneController, mapID.ToString(), LoadingScene);
     }
