@@ -138,6 +138,13 @@ namespace Game.Tests
             return Services.View.MainPlayer;
         }
 
+        private static void Press(GameObject button)
+        {
+            button.SendMessage("OnPress", true);
+            button.SendMessage("OnPress", false);
+            FrameLoop.RunFrames(4, 1f);
+        }
+
         [Fact]
         public void TeleportPointLeadsToTheQuestMapWhereTheSkillSlotKillsItsMobs()
         {
@@ -149,13 +156,18 @@ namespace Game.Tests
             Assert.Equal("0", kills.CountLabels[0].text);
             Assert.Equal("3", kills.MaxLabels[0].text);
 
-            // A skill button acts when pressed down (GeneralSkillButton.OnPress).
+            // A skill button acts when pressed down (GeneralSkillButton.OnPress); the panel counts
+            // each kill.
             GameObject slot = GameObject.Find("BtnSkillSlot1");
+            Func<bool> firstKill = () => Singleton<UnitySpawnContainer>.Instance.MobComponents.Count < 3;
+            for (int i = 0; i < 60 && !firstKill(); i++)
+            {
+                Press(slot);
+            }
+            Assert.Equal("1", kills.CountLabels[0].text);
             for (int i = 0; i < 60 && !player.IsFinishedNormal(Quest); i++)
             {
-                slot.SendMessage("OnPress", true);
-                slot.SendMessage("OnPress", false);
-                FrameLoop.RunFrames(4, 1f);
+                Press(slot);
             }
             Assert.True(player.IsFinishedNormal(Quest));
             Assert.Equal(0, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
