@@ -1,10 +1,8 @@
 // Stand-in for the game server's quests, quest parties (matches) and raids (not part of the game's
 // scripts): accepting a party quest makes or joins a match, the match list per quest, members
 // setting ready, the captain starting the quest, kicking and leaving, and the raid boss's HP.
-// A quest played alone (or a teleport point into a quest's map) makes an instance: the player is
-// sent to the quest's map, whose mobs (MapPreloadData, NPC_Main) are made there once the map is
-// loaded, with the quest's start; skills hit the mobs (Skill_Damage), and the mission element's
-// kill condition met completes the quest (BattleInstance.cs).
+// A quest played alone, a teleport point into a quest's map or a party's start makes an instance
+// of the quest in its map (BattleInstance.cs).
 // Each answer is worked out from the request and the matches kept here.
 using System;
 using System.Collections.Generic;

@@ -1,13 +1,13 @@
 // Stand-in for the game server's quest instances (not part of the game's scripts): a quest played
 // alone, a teleport point into a quest's map, or a party's start sends the player (the party) to
-// the quest's map, one instance for all; once the
-// client has loaded it (LoadMapDone) the map's mobs (MapPreloadData's "Mob" group, HP from
-// NPC_Main) are made there and the quest starts (MapInfoRPC.QuestEvent 5) with the mission
-// element's kill condition. Skills (Skill_Damage) hit the mobs; the condition met completes the
-// quest (QuestEvent 7, MiscAck.QuestComplete with the result worked out from the scene table and
-// the time taken); once the result is taken (AssignBonus) the player goes back to the town. A mob
-// hit strikes back; a player with no HP left dies, and revives with the revival item or gives up.
-// Giving up fails the quest (QuestEvent 8).
+// the quest's map, one instance for all. Once a client has loaded it (LoadMapDone) it is sent the
+// map's mobs (MapPreloadData's "Mob" group, HP from NPC_Main), made when the first member loads,
+// and the quest's start (MapInfoRPC.QuestEvent 5) with the mission element's kill condition.
+// Skills (Skill_Damage) hit the mobs; the condition met completes the quest (QuestEvent 7,
+// MiscAck.QuestComplete with the result worked out from the scene table and the time taken); once
+// the result is taken (AssignBonus) the player goes back to the town. A mob hit strikes back; a
+// player with no HP left dies, and revives with the revival item or gives up. Giving up fails the
+// quest (QuestEvent 8).
 using System;
 using System.Collections.Generic;
 using System.Linq;
