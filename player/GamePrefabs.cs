@@ -34,6 +34,7 @@ namespace Player
             });
             RegisterMenus();
             RegisterTown();
+            RegisterBattle();
         }
 
         private static GameObject Child(GameObject parent, string name)

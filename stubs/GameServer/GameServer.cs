@@ -56,8 +56,25 @@ namespace GameServerStandIn
                 {
                     parameters[(byte)LoginEventParam.Extra] = extra;
                 }
-                SceneID = code == EventCode.Teleport ? result : SceneID;
+                if (code == EventCode.Teleport)
+                {
+                    // The map is left: its entities go from the client's view before its scene unloads.
+                    SceneID = result;
+                    RemoveOwnEntities();
+                }
                 SendEvent(code, parameters);
+            }
+
+            public void RemoveOwnEntities()
+            {
+                if (PlayerEntityID != 0)
+                {
+                    SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
+                    {
+                        { 0, (int)ViewType.Game }, { 1, new[] { MapEntityID, PlayerEntityID, ActorEntityID } },
+                    });
+                    PlayerEntityID = 0;
+                }
             }
 
             public void SendCreateEntity(int entityID, EntityType type, Dictionary<byte, object> props)
@@ -400,20 +417,14 @@ namespace GameServerStandIn
             {
                 return;
             }
-            if (client.PlayerEntityID != 0)
-            {
-                client.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
-                {
-                    { 0, (int)ViewType.Game }, { 1, new[] { client.MapEntityID, client.PlayerEntityID, client.ActorEntityID } },
-                });
-            }
+            client.RemoveOwnEntities();
             client.MapEntityID = _nextEntityID++;
             client.PlayerEntityID = _nextEntityID++;
             client.ActorEntityID = _nextEntityID++;
 
             client.SendCreateEntity(client.MapEntityID, EntityType.MapInfo, new Dictionary<byte, object>
             {
-                { (byte)MapInfoProp.MapGroupId, TownMapGroupID },
+                { (byte)MapInfoProp.MapGroupId, Battle.MapGroupOf(client) },
             });
             client.SendCreateEntity(client.PlayerEntityID, EntityType.PlayerInfo, PlayerProps(client.Role));
             client.SendCreateEntity(client.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
@@ -433,6 +444,7 @@ namespace GameServerStandIn
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
             Town.ShowPlayersAround(this, client);
             Status.SendCombatInfo(client);
+            Battle.OnMapLoaded(client);
         }
 
         private void OnEntityRPC(Client client, Dictionary<byte, object> parameters)

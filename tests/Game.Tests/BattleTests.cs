@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
@@ -8,8 +9,10 @@ using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Player;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 using Zenlebex.Framework;
+using Zenlebex.WB;
 
 namespace Game.Tests
 {
@@ -23,22 +26,24 @@ namespace Game.Tests
         private const int PartyQuest = 40101001;
 
         public BattleTests()
-            : base("battle-test", () =>
-            {
-                DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
-                BaseData.RegisterLoader(new ClientFileLoaderFromResource());
-                DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
-                // QuestUtilityTests points the scene table at its own file and leaves it so.
-                BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
-                BaseData<int, SceneMain>.Load();
-            })
+            : base("battle-test", LoadTables)
         {
+        }
+
+        internal static void LoadTables()
+        {
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
+            // QuestUtilityTests points the scene table at its own file and leaves it so.
+            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
+            BaseData<int, SceneMain>.Load();
         }
 
         /// <summary>
         /// What UIMissionElement.AcceptQuest sends.
         /// </summary>
-        private static void Accept(PlayerInfo player, int quest, int isAutoParty, string matchID)
+        internal static void Accept(PlayerInfo player, int quest, int isAutoParty, string matchID)
         {
             JsonData json = new JsonData();
             json["SceneMainID"] = quest;
@@ -91,6 +96,239 @@ namespace Game.Tests
             Assert.Null(player.CurMatchData);
             Assert.Empty(Server.Battle.Matches);
             Assert.Equal(string.Empty, PlayerPrefs.GetString("captainMatchData"));
+        }
+    }
+
+    /// <summary>
+    /// The quest map from the town: a teleport point starts the quest, the battle map loads under
+    /// BattleSceneController and its mobs spawn; the HUD's skill slot casts until the kill
+    /// condition is met, and the cleared quest sends the player back to the town.
+    /// </summary>
+    [Collection("Tables")]
+    public class BattleMapTests : TownSession
+    {
+        private const int Quest = 40101001;
+        internal const int Slash = 10000101;
+
+        public BattleMapTests()
+            : base("battle-map-test", BattleTests.LoadTables)
+        {
+        }
+
+        /// <summary>
+        /// Enters the town, learns Slash and sets it in the first skill slot (as the skill pages
+        /// do), then steps on a town teleport point leading to the quest's map.
+        /// </summary>
+        internal static PlayerInfo EnterBattleMap(string account)
+        {
+            PlayerInfo player = TownSession.EnterTown(account);
+            player.SendRPCLearnSkill(Slash);
+            FrameLoop.RunFrames(5);
+            BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, Slash);
+            FrameLoop.RunFrames(5);
+            CityTeleportPoint point = new GameObject("TeleportPoint").AddComponent<CityTeleportPoint>();
+            point.NextID = int.Parse(GameScenes.BattleMap);
+            FrameLoop.RunFrames(1);
+            Collider body = MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
+            point.SendMessage("OnTriggerEnter", body);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            // The quest's start animation plays, then the HUD shows again.
+            FrameLoop.RunFrames(5, 1f);
+            return Services.View.MainPlayer;
+        }
+
+        private static void Press(GameObject button)
+        {
+            button.SendMessage("OnPress", true);
+            button.SendMessage("OnPress", false);
+            FrameLoop.RunFrames(4, 1f);
+        }
+
+        [Fact]
+        public void TeleportPointLeadsToTheQuestMapWhereTheSkillSlotKillsItsMobs()
+        {
+            PlayerInfo player = EnterBattleMap("hero");
+            Assert.Equal(3, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
+            // The mission panel shows the kill target: none of three yet.
+            Assert.Equal(30000001, UIMissionInformation.Instance.Option.MissionElementIndex);
+            MissionTargetKillController kills = Object.FindObjectOfType<MissionTargetKillController>();
+            Assert.Equal("0", kills.CountLabels[0].text);
+            Assert.Equal("3", kills.MaxLabels[0].text);
+
+            // A skill button acts when pressed down (GeneralSkillButton.OnPress); the panel counts
+            // each kill.
+            GameObject slot = GameObject.Find("BtnSkillSlot1");
+            Func<bool> firstKill = () => Singleton<UnitySpawnContainer>.Instance.MobComponents.Count < 3;
+            for (int i = 0; i < 60 && !firstKill(); i++)
+            {
+                Press(slot);
+            }
+            Assert.Equal("1", kills.CountLabels[0].text);
+            for (int i = 0; i < 60 && !player.IsFinishedNormal(Quest); i++)
+            {
+                Press(slot);
+            }
+            Assert.True(player.IsFinishedNormal(Quest));
+            Assert.Equal(0, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
+            // The story's guided quest moves past it.
+            Assert.Equal(0, GameServerStandIn.Town.NextGuideQuestID("hero"));
+            // The result screen (UIMissionReward) shows the cleared quest; a result with nothing
+            // to count closes by itself, and taking the result (AssignBonus) sends the player
+            // back to the town.
+            Assert.True(FrameLoop.RunUntil(() => LoginController.Instance.TeleportSceneID == 40000007, 10, 1f));
+        }
+    }
+
+    /// <summary>
+    /// The rules of a quest instance: which quests start, which casts hit, giving up.
+    /// </summary>
+    [Collection("Tables")]
+    public class BattleRuleTests : TownSession
+    {
+        private const int Quest = 40101001;
+
+        public BattleRuleTests()
+            : base("battle-rule-test", BattleTests.LoadTables)
+        {
+        }
+
+        private int MobHP()
+        {
+            int hp = 0;
+            foreach (GameServerStandIn.Battle.Instance instance in Server.Battle.Instances.Values)
+            {
+                instance.Mobs.ForEach(m => hp += m.HP);
+            }
+            return hp;
+        }
+
+        [Fact]
+        public void AQuestPlayedAloneGoesToItsMapUnlessItIsAFinishedMainQuest()
+        {
+            PlayerInfo player = TownSession.EnterTown("solo");
+            Server.Battle.Completed["solo"] = new HashSet<int> { Quest };
+            BattleTests.Accept(player, Quest, 0, string.Empty);
+            Assert.Empty(Server.Battle.Instances);
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+
+            Server.Battle.Completed.Clear();
+            BattleTests.Accept(player, Quest, 0, string.Empty);
+            Assert.Equal(40000101, LoginController.Instance.TeleportSceneID);
+            Assert.Equal(30000001, Server.Battle.Instances.Values.Single().MissionElementID);
+        }
+
+        [Fact]
+        public void TheCaptainsStartTakesTheReadyPartyToTheQuestMap()
+        {
+            PlayerInfo player = TownSession.EnterTown("leader");
+            BattleTests.Accept(player, Quest, 1, string.Empty);
+            Assert.Empty(Server.Battle.Instances);
+            // What the party screen's start confirmation sends (UIMissionPartyRootContriller).
+            player.SendRPCSetMatchStartQuest(MatchReadyState.Ready, string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(40000101, LoginController.Instance.TeleportSceneID);
+            Assert.Equal(Server.Battle.MatchOf(Server.Battle.Instances.Keys.Single()).Members,
+                Server.Battle.Instances.Values.Single().Members.Select(m => m.Client));
+        }
+
+        [Fact]
+        public void OnlyASlottedSkillOffItsCoolDownHitsAndGivingUpFailsAnUnclearedQuest()
+        {
+            BattleMapTests.EnterBattleMap("caster");
+            PlayerInfo player = Services.View.MainPlayer;
+            int full = MobHP();
+            player.SendRPCCastSkill(10000201, 0);
+            FrameLoop.RunFrames(5);
+            Assert.Equal(full, MobHP());
+
+            player.SendRPCCastSkill(BattleMapTests.Slash, 0);
+            FrameLoop.RunFrames(5);
+            int hit = MobHP();
+            Assert.True(hit < full);
+            player.SendRPCCastSkill(BattleMapTests.Slash, 0);
+            FrameLoop.RunFrames(5);
+            Assert.Equal(hit, MobHP());
+            FrameLoop.RunFrames(3, 1f);
+            player.SendRPCCastSkill(BattleMapTests.Slash, 0);
+            FrameLoop.RunFrames(5);
+            Assert.True(MobHP() < hit);
+
+            // A result is taken only after the quest is cleared.
+            player.SendRPCQuest(new long[] { (long)MissionStateIndex.AssignBonus }, "{}");
+            FrameLoop.RunFrames(5);
+            Assert.Single(Server.Battle.Instances);
+
+            // The quest panel's give-up button asks first; yes gives the quest up.
+            GameObject.Find("QuestGiveUpButton").SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(5);
+            Assert.Empty(Server.Battle.Instances);
+            Assert.False(player.IsFinishedNormal(Quest));
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+        }
+    }
+
+    /// <summary>
+    /// Death in a quest map: the death menu, a revival with the revival item, and giving up once
+    /// no revival is left.
+    /// </summary>
+    [Collection("Tables")]
+    public class BattleDeathTests : TownSession
+    {
+        private const int Revival = 20100001;
+
+        public BattleDeathTests()
+            : base("battle-death-test", BattleTests.LoadTables)
+        {
+        }
+
+        /// <summary>
+        /// The player, down to 1 HP, hits a mob that strikes back.
+        /// </summary>
+        private void Fall(GameObject slot)
+        {
+            Server.Battle.Instances.Values.Single().Members.Single().HP = 1;
+            FrameLoop.RunFrames(4, 1f);
+            slot.SendMessage("OnPress", true);
+            FrameLoop.RunFrames(10);
+        }
+
+        private static void Click(string button)
+        {
+            GameObject.Find(button).SendMessage("OnClick");
+            FrameLoop.RunFrames(10);
+        }
+
+        [Fact]
+        public void ADeadPlayerRevivesWithTheRevivalItemThenCanOnlyGiveUp()
+        {
+            BattleMapTests.EnterBattleMap("fallen");
+            PlayerInfo player = Services.View.MainPlayer;
+            Assert.True(Server.Items.AddItem(Server.FindClient(Server.FindAccount("fallen").PlayingRole), Revival, 1));
+            GameObject slot = GameObject.Find("BtnSkillSlot1");
+            Fall(slot);
+            Assert.False(MainPlayerInfoComponent.Current.IsAlive());
+            Assert.True(UIObjDie.Instance.gameObject.activeSelf);
+            Assert.Equal(1, player.RebornLimit);
+
+            // The death menu's revive button, then yes on its confirm page.
+            Click("ButtonConfirm");
+            Click("ButtonYes");
+            Assert.True(MainPlayerInfoComponent.Current.IsAlive());
+            Assert.Equal(0, player.RebornLimit);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Revival, ItemFilterType.All));
+
+            // No revival left: the revive button does nothing; giving up ends the quest.
+            Fall(slot);
+            Assert.False(MainPlayerInfoComponent.Current.IsAlive());
+            Click("ButtonConfirm");
+            Assert.Null(GameObject.Find("ButtonYes"));
+            Click("ButtonGiveUp");
+            Click("ButtonYes");
+            Assert.Empty(Server.Battle.Instances);
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
         }
     }
 

@@ -67,6 +67,7 @@ namespace OBDATEC
         {
             base.Awake();
             _current = this;
+            Singleton<UserInputManager>.Instance.UIEvent.AddClickSkillSlotEvent(OnClickSkillSlot);
         }
 
         /// <summary>
@@ -93,6 +94,8 @@ namespace OBDATEC
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (UserInputManager.IsExistInstance)
+                UserInputManager.Instance.UIEvent.RemoveClickSkillSlotEvent(OnClickSkillSlot);
             if (_current == this)
                 _current = null;
         }
@@ -248,6 +251,30 @@ namespace OBDATEC
                 to.y = transform.position.y;
                 transform.LookAt(to);
             }
+        }
+
+        /// <summary>
+        /// A skill slot tapped (1 to 9, as UISkills numbers them) while the player may act casts
+        /// the slot's skill at the current target.
+        /// </summary>
+        private void OnClickSkillSlot(int slot)
+        {
+            int skillID = BasePlayerInfoMediator<SkillMediator>.Instance.GetSkillBySlot(slot - 1);
+            if (skillID != 0 && IsCanUseCDButton)
+                PlayerInfo.SendRPCCastSkill(skillID, _targetID);
+        }
+
+        /// <summary>
+        /// Dead and waiting for the player's choice (DeadNeedShowUI), the death menu opens; alive
+        /// again, it closes.
+        /// </summary>
+        protected override void OnDeadFlagChanged(byte property, object value)
+        {
+            base.OnDeadFlagChanged(property, value);
+            if ((int)value == (int)DeadFlagIndex.DeadNeedShowUI && DeadMenu.Instance != null)
+                DeadMenu.Instance.Open();
+            else if ((int)value == (int)DeadFlagIndex.Live)
+                DeadMenu.Close();
         }
 
         public void SendGMMessage(string command)

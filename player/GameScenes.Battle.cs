@@ -1,0 +1,129 @@
+// The battle map scene 40000101 (the map of quest 40101001) as its scene file would hold it, and
+// the boot scene's battle controller (BattleSceneController), which runs every quest map.
+using System.Collections.Generic;
+using UnityEngine;
+using OBDATEC;
+using Zenlebex.Framework;
+using Zenlebex.WB;
+
+namespace Player
+{
+    public static partial class GameScenes
+    {
+        public const string BattleMap = "40000101";
+
+        /// <summary>
+        /// Adds a scene controller to the boot scene's GameSystem (its SceneControllers).
+        /// </summary>
+        private static void AddSceneController(GameSystem gameSystem, BaseSceneController controller)
+        {
+            List<BaseSceneController> controllers = new List<BaseSceneController>(gameSystem.SceneControllers);
+            controllers.Add(controller);
+            gameSystem.SceneControllers = controllers.ToArray();
+        }
+
+        /// <summary>
+        /// The battle map: the UI root with its camera and the battle HUD (UIRootUISkillController),
+        /// whose action UI (UISkills) holds the nine skill-slot buttons (BtnSkillSlot1..9, each
+        /// calling ClickSkillSlotN when pressed), the death menu and the quest panel. The mission
+        /// panel (MissionInformation), the result screen and the mobs' HP bars load into the UI
+        /// root.
+        /// </summary>
+        private static void BuildBattleMap()
+        {
+            GameObject uiRoot = UIRootWithCamera();
+            GameObject actionUI = Child(uiRoot, "ActionUI");
+            actionUI.AddComponent<UIWidget>();
+            UISkills skills = actionUI.AddComponent<UISkills>();
+            for (int slot = 1; slot <= 9; slot++)
+            {
+                GameObject button = Child(actionUI, "BtnSkillSlot" + slot);
+                button.AddComponent<BoxCollider>();
+                button.AddComponent<UISprite>();
+                Child(button, "CDMask").AddComponent<UISprite>();
+                Child(button, "Label").AddComponent<UILabel>();
+                GeneralSkillButton skillButton = button.AddComponent<GeneralSkillButton>();
+                skillButton.onClick.Add(new EventDelegate(skills, "ClickSkillSlot" + slot));
+            }
+            Script(uiRoot, "OBDATEC.UIRootUISkillController", "_actionUI", skills);
+            BuildDeadMenu(uiRoot);
+            BuildQuestRoot(uiRoot);
+        }
+
+        /// <summary>
+        /// The quest's side panel (UIMissionPartyRootContriller, its tween): the quest info and its
+        /// button, the give-up button (asks, then gives the quest up), and the finished label with
+        /// its leave button.
+        /// </summary>
+        private static void BuildQuestRoot(GameObject uiRoot)
+        {
+            GameObject root = Child(uiRoot, "MissionPartyRoot");
+            UIMissionPartyRootContriller quest = root.AddComponent<UIMissionPartyRootContriller>();
+            quest.QuestTweener = root.AddComponent<UIPlayTween>();
+            quest.QuestInfoInBattleScene = Child(root, "QuestInfo").AddComponent<UIMissionPartyDisplay>();
+            quest.QuestInfoButtonInBattleScene = Button(root, "QuestInfoButton");
+            quest.QuestInfoButtonInBattleScene.onClick.Add(new EventDelegate(quest, "OnQuestInfoButtonClicked"));
+            quest.QuestGiveUpButton = Button(root, "QuestGiveUpButton");
+            quest.QuestGiveUpButton.onClick.Add(new EventDelegate(quest, "OnGiveUpQuestClicked"));
+            quest.QuestFinishedLabel = Child(root, "QuestFinished").AddComponent<UILabel>();
+            quest.QuestFinishedLeaveButton = Button(root, "QuestFinishedLeaveButton");
+            quest.QuestFinishedLeaveButton.onClick.Add(new EventDelegate(quest, "OnQuestFinishedButtonClicked"));
+        }
+
+        /// <summary>
+        /// The death menu (DeadMenu), its pages under a UIGroupManager: DieMenu (UIObjDie: the
+        /// time label, the text, the confirm (revive) and give-up buttons), and CheckRelife and
+        /// CheckGiveUp, both UIObjDieCheck (its text "objectInfo02" and "Time", yes and no
+        /// buttons). Each page shows with a short tween.
+        /// </summary>
+        private static void BuildDeadMenu(GameObject uiRoot)
+        {
+            GameObject menu = Child(uiRoot, "DeadMenu");
+            menu.AddComponent<DeadMenu>();
+            UIGroupManager pages = menu.AddComponent<UIGroupManager>();
+            pages.StartGroup = "DieMenu";
+
+            GameObject diePage = Page(menu, "DieMenu");
+            UIButton confirm = Button(diePage, "ButtonConfirm");
+            UIButton giveUp = Button(diePage, "ButtonGiveUp");
+            Component die = Script(diePage, "UIObjDie", "_timeLabel", Child(diePage, "Time").AddComponent<UILabel>(),
+                "_label", Child(diePage, "Label").AddComponent<UILabel>(), "_buttonConfirm", confirm);
+            confirm.onClick.Add(new EventDelegate((MonoBehaviour)die, "OnClickUseItem"));
+            giveUp.onClick.Add(new EventDelegate((MonoBehaviour)die, "GiveUp"));
+            GameObject checkPage = Page(menu, "DieCheck");
+            Child(checkPage, "objectInfo02").AddComponent<UILabel>();
+            Child(checkPage, "Time").AddComponent<UILabel>();
+            UIObjDieCheck check = checkPage.AddComponent<UIObjDieCheck>();
+            Button(checkPage, "ButtonYes").onClick.Add(new EventDelegate(check, "Yes"));
+            Button(checkPage, "ButtonNo").onClick.Add(new EventDelegate(check, "No"));
+
+            Group(menu, "DieMenu", die);
+            Group(menu, "CheckRelife", check);
+            Group(menu, "CheckGiveUp", check);
+        }
+
+        private static UIButton Button(GameObject parent, string name)
+        {
+            GameObject button = Child(parent, name);
+            button.AddComponent<BoxCollider>();
+            return button.AddComponent<UIButton>();
+        }
+
+        private static GameObject Page(GameObject parent, string name)
+        {
+            GameObject page = Child(parent, name);
+            page.AddComponent<TweenAlpha>().duration = 0.1f;
+            page.SetActive(false);
+            return page;
+        }
+
+        private static void Group(GameObject manager, string name, Component page)
+        {
+            UIGroup group = manager.AddComponent<UIGroup>();
+            group.GroupName = name;
+            group.UIObjects = new[] { (UIObject)page };
+            group.NeedTweenerForwardCallbackObjects = new UIObject[0];
+            group.NeedTweenerReverseCallbackObjects = new UIObject[0];
+        }
+    }
+}
