@@ -17,10 +17,10 @@ namespace Player
         /// page puts its UIObjects in its group), and the empty group.
         /// </summary>
         /// <summary>
-        /// The audio events BGMScript plays: each scene's music (named as the scene) and the
+        /// The audio events BGMScript plays: each map's music (its SceneElement BGM; before a map, named as the scene) and the
         /// login scene's logo voices. AudioResourcePathList names their prefabs.
         /// </summary>
-        public static readonly string[] AudioEvents = { "40000000", "40000001", "40000007", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice" };
+        public static readonly string[] AudioEvents = { "40000000", "40000001", "BGM_Town", "BGM_Battle", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice" };
 
         public static readonly string[] MainUIGroups = { "MainPage", "PlayerInfoPage", "BagPage", "JewelryPage", "CommunityPage", "Empty" };
 
@@ -36,7 +36,7 @@ namespace Player
             // An audio event's prefab: one Fabric audio component (silent here).
             foreach (string audio in AudioEvents)
             {
-                Resources.AddPrefab("ResourcesAB/Audio/" + (char.IsDigit(audio[0]) ? "Music/" : "Voice/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
+                Resources.AddPrefab("ResourcesAB/Audio/" + (audio.Contains("Voice") ? "Voice/" : "Music/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
             }
 
             // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its
@@ -59,12 +59,12 @@ namespace Player
                     group.NeedTweenerReverseCallbackObjects = new UIObject[0];
                 }
                 GameObject page = Child(root, "MainPage");
-                UIObjMainPageTopInfo top = Page<UIObjMainPageTopInfo>(page, "TopInfo");
+                UIObjMainPageTopInfo top = Piece<UIObjMainPageTopInfo>(page, "TopInfo");
                 top.NameLabel = Child(top.gameObject, "Name").AddComponent<UILabel>();
                 top.ClassLabel = Child(top.gameObject, "Class").AddComponent<UILabel>();
                 top.LevelLabel = Child(top.gameObject, "Level").AddComponent<UILabel>();
                 top.CareerSprite = Child(top.gameObject, "Career").AddComponent<UISprite>();
-                UIObjMainPageButtons buttons = Page<UIObjMainPageButtons>(page, "Buttons");
+                UIObjMainPageButtons buttons = Piece<UIObjMainPageButtons>(page, "Buttons");
                 buttons.ObjMainPageTopInfo = top;
                 root.GetComponent<UIGroup>().UIObjects = new UIObject[] { top, buttons };
             });
@@ -86,7 +86,7 @@ namespace Player
         }
 
         /// <summary>A piece of a page: a UIObject that fades in and out.</summary>
-        private static T Page<T>(GameObject parent, string name) where T : UIObject
+        private static T Piece<T>(GameObject parent, string name) where T : UIObject
         {
             GameObject go = Child(parent, name);
             go.AddComponent<TweenAlpha>();

@@ -13,6 +13,9 @@ namespace Player
 
         public static void Register()
         {
+            RegisterGrowth();
+
+            RegisterSocial();
             // The one-button dialog: the text under "Info", the button caption under
             // "DecisionButton/Label" (UIWarningInfo finds both by name).
             Resources.AddPrefab(WarningInfo, root =>
@@ -30,7 +33,9 @@ namespace Player
                 dialog.Type = Child(Child(root, "OKButton"), "Label").AddComponent<UILabel>();
             });
             RegisterAvatarParts();
+            RegisterMenus();
             RegisterTown();
+            RegisterBattle();
         }
 
         private static GameObject Child(GameObject parent, string name)

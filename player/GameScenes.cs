@@ -30,6 +30,7 @@ namespace Player
             FrameLoop.AddScene(Login, () => Build(BuildLogin));
             FrameLoop.AddScene(RoleSelect, () => Build(BuildRoleSelect));
             FrameLoop.AddScene(Town, () => Build(BuildTown));
+            FrameLoop.AddScene(BattleMap, () => Build(BuildBattleMap));
             GamePrefabs.Register();
         }
 
@@ -65,6 +66,8 @@ namespace Player
             switcher.LoadingScene = Loading;
 
             Script(Child(root, "AvatarHelper"), "AvatarHelper", AvatarHelperFields(root));
+            Script(Child(root, "MetapsController"), "OBDATEC.MetapsController", "_metapsNameList", new string[0]);
+            AddSceneController(gameSystem, Child(root, "BattleSceneController").AddComponent<BattleSceneController>());
         }
 
         /// <summary>The logo scene: one blank logo that fades in and out, then the login scene.</summary>
@@ -143,6 +146,7 @@ namespace Player
         private static GameObject Child(GameObject parent, string name)
         {
             GameObject go = new GameObject(name);
+            go.layer = parent.layer;
             go.transform.SetParent(parent.transform, false);
             return go;
         }

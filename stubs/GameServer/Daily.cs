@@ -3,12 +3,19 @@
 // player as it changes, and the reward of a finished task given once into the backpack. The GM
 // command "dailyquest <target type> <times>" counts progress (what counts in play, a cleared
 // mission, a baito, …, is the game's) and answers with the tasks' counts; other GM commands go on
-// to the items' handler.
+// to the items' handler. Also the weekly RP reward track (RP stages of 00000000_RpPresent): each
+// role's RP of the week ("raidpoint <points>" adds what a raid would) and the rewards of the stages
+// it has reached, given once when the player claims them (CheckRaidPointReward). With the answer to
+// the town's version check (the first call the town makes once entered) the server tells its clock
+// (MiscAck ServerTime, for the events calendar) and gives the login bonus: the day's reward of
+// 70000000_Login_Rewarsd, once a day. And the mail boxes (Mailbox below).
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
+using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Zenlebex.Framework;
+using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 
 namespace GameServerStandIn
 {
@@ -28,6 +35,11 @@ namespace GameServerStandIn
 
         private readonly GameServer _server;
         private readonly Dictionary<WBAvatarData, Dictionary<int, Task>> _tasks = new Dictionary<WBAvatarData, Dictionary<int, Task>>();
+        private readonly Dictionary<WBAvatarData, int> _weekRP = new Dictionary<WBAvatarData, int>();
+        private readonly Dictionary<WBAvatarData, int> _stagesClaimed = new Dictionary<WBAvatarData, int>();
+        private Mailbox _mailbox;
+        private readonly Dictionary<WBAvatarData, int> _loginDays = new Dictionary<WBAvatarData, int>();
+        private readonly Dictionary<WBAvatarData, DateTime> _lastLoginBonus = new Dictionary<WBAvatarData, DateTime>();
 
         private Daily(GameServer server)
         {
@@ -38,6 +50,19 @@ namespace GameServerStandIn
         {
             Daily daily = new Daily(server);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire] = daily.OnGetReward;
+            server.PlayerRPCs[PlayerInfoRPC.CheckRaidPointReward] = (client, args) => daily.OnCheckRaidPointReward(client);
+            daily._mailbox = new Mailbox(server);
+            Action<GameServer.Client, long[], string> versionCheck;
+            server.MiscCmds.TryGetValue(PlayerInfoRPC_MiscCmd.VersionCheck, out versionCheck);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.VersionCheck] = (client, args, json) =>
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.ServerTime, new long[] { DateTime.Now.Ticks }, string.Empty);
+                daily.GiveLoginBonus(client);
+                if (versionCheck != null)
+                {
+                    versionCheck(client, args, json);
+                }
+            };
             Action<GameServer.Client, object[]> next;
             server.PlayerRPCs.TryGetValue(PlayerInfoRPC.SendGMCommand, out next);
             server.PlayerRPCs[PlayerInfoRPC.SendGMCommand] = (client, args) =>
@@ -71,6 +96,16 @@ namespace GameServerStandIn
         {
             string[] words = args.Length > 0 && args[0] is string ? ((string)args[0]).Split(' ') : new string[0];
             int targetType, times;
+            if (_mailbox.OnGMCommand(client, words))
+            {
+                return true;
+            }
+            if (words.Length == 2 && words[0] == "raidpoint" && int.TryParse(words[1], out times) && times > 0)
+            {
+                AddRaidPoint(client, times);
+                client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "raidpoint: " + _weekRP[client.Role]);
+                return true;
+            }
             if (words.Length != 3 || words[0] != "dailyquest" || !int.TryParse(words[1], out targetType) || !int.TryParse(words[2], out times))
             {
                 return false;
@@ -132,6 +167,252 @@ namespace GameServerStandIn
                 }
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.DailyQuestGetRewardAck, new long[] { taskID, given ? 1 : 0 }, string.Empty);
+        }
+
+        /// <summary>
+        /// The first entry of a day gives the next day's reward of the login bonus table (coins by
+        /// PlayerAccumulatePropBase.CoinType into the purse, items into the backpack) and tells the
+        /// player (MiscAck LoginReward: days taken before today, rounds of 14 days, the login play's
+        /// ID). Later entries that day give nothing.
+        /// </summary>
+        private void GiveLoginBonus(GameServer.Client client)
+        {
+            DateTime last;
+            if (_lastLoginBonus.TryGetValue(client.Role, out last) && last == DateTime.Today)
+            {
+                return;
+            }
+            int days;
+            _loginDays.TryGetValue(client.Role, out days);
+            LoginRewardData reward;
+            if (LoginRewardData.Data.TryGetValue(days + 1, out reward))
+            {
+                foreach (LoginRewardData.Reward coin in reward.RewardCoins)
+                {
+                    Shops.Purse purse = _server.Shops.PurseOf(client.Role);
+                    purse[(CoinType)coin.ID] += coin.Count;
+                    client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, coin.ID, purse[(CoinType)coin.ID]);
+                }
+                foreach (LoginRewardData.Reward item in reward.RewardItems)
+                {
+                    _server.Items.AddItem(client, item.ID, item.Count);
+                }
+            }
+            List<int> plays = new List<int>(LoginPlay.Data.Keys);
+            long play = plays.Count > 0 ? plays[days % plays.Count] : 0;
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.LoginReward, new long[] { days, days / 14, play }, string.Empty);
+            _loginDays[client.Role] = days + 1;
+            _lastLoginBonus[client.Role] = DateTime.Today;
+        }
+
+        /// <summary>
+        /// RP gathered (in a raid): it counts for the role's week and for his class; the player
+        /// hears his RP of the week (MiscAck GuildAddRaidPoint).
+        /// </summary>
+        public void AddRaidPoint(GameServer.Client client, int points)
+        {
+            int rp;
+            _weekRP.TryGetValue(client.Role, out rp);
+            _weekRP[client.Role] = rp + points;
+            _server.Guild.AddRP(client.Role.Name, points);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildAddRaidPoint, new long[] { rp + points }, string.Empty);
+        }
+
+        /// <summary>
+        /// The stages of the role's career group (RpCareerType by gender and class, as the
+        /// reward page picks them) in table order.
+        /// </summary>
+        private static List<RpPresentData> StagesOf(WBAvatarData role)
+        {
+            bool light = role.Career == (int)PlayerClass.Warrior;
+            RpCareerType career = role.Gender == (int)PlayerGender.Male
+                ? (light ? RpCareerType.MaleLight : RpCareerType.MaleDark)
+                : (light ? RpCareerType.FemaleLight : RpCareerType.FemaleDark);
+            RpPresentGroupData group;
+            RpPresentGroupData.CareerGroup stages;
+            if (!BaseData<int, RpPresentGroupData>.Data.TryGetValue(OBDATEC.ClientPlugin.CareerRankBillboardManager.RpPresentGroupID, out group)
+                || !group.CareerGroupDict.TryGetValue((byte)career, out stages))
+            {
+                return new List<RpPresentData>();
+            }
+            return stages.RpCareerList;
+        }
+
+        /// <summary>
+        /// Gives the rewards of every stage the week's RP has reached and that is not claimed yet:
+        /// Money and Diamond into the purse, an item ID into the backpack (a stage whose items do
+        /// not fit stays unclaimed). The player hears GetItem, or TodayRPAleadyReceive when there
+        /// was nothing left to give.
+        /// </summary>
+        private void OnCheckRaidPointReward(GameServer.Client client)
+        {
+            int rp, claimed;
+            _weekRP.TryGetValue(client.Role, out rp);
+            _stagesClaimed.TryGetValue(client.Role, out claimed);
+            List<RpPresentData> stages = StagesOf(client.Role);
+            int given = 0;
+            while (claimed < stages.Count && stages[claimed].RpStageParams <= rp && GiveStage(client, stages[claimed]))
+            {
+                claimed++;
+                given++;
+            }
+            _stagesClaimed[client.Role] = claimed;
+            client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)(given > 0 ? SystemMessageType.GetItem : SystemMessageType.TodayRPAleadyReceive));
+        }
+
+        private bool GiveStage(GameServer.Client client, RpPresentData stage)
+        {
+            int itemID;
+            int items = stage.RewardList.FindAll(r => int.TryParse(r.RewardKey, out itemID)).Count;
+            if (Inventory.BaggageNum - _server.Items.BagOf(client).Items.Count < items)
+            {
+                return false;
+            }
+            foreach (OBDATEC.RewardData reward in stage.RewardList)
+            {
+                CoinType coin = reward.RewardKey == "Diamond" ? CoinType.Diamond : CoinType.GameCoin;
+                if (reward.RewardKey == "Money" || reward.RewardKey == "Diamond")
+                {
+                    Shops.Purse purse = _server.Shops.PurseOf(client.Role);
+                    purse[coin] += reward.RewardNum;
+                    client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)coin, purse[coin]);
+                }
+                else if (int.TryParse(reward.RewardKey, out itemID))
+                {
+                    _server.Items.AddItem(client, itemID, reward.RewardNum);
+                }
+            }
+            return true;
+        }
+    }
+    /// <summary>
+    /// The mail boxes (J12): each role's own box and its account's box, oldest mail first. A mail
+    /// holds one item stack or an amount of a currency; "mail <item ID|Money|Diamond> <number>
+    /// [account]" posts one (what the game's rewards and notices would post). The list is sent on
+    /// request with the box's count (MailCount/AccountMailCount); taking mails gives their
+    /// contents, up to the first that does not fit in the backpack, and answers with the mails
+    /// taken (MailReceived/AccountMailReceived; none: the backpack is full).
+    /// </summary>
+    public class Mailbox
+    {
+        private class Mail
+        {
+            public int Guid;
+            public long TimeStamp;
+            public int ItemID;
+            public string MoneyType;
+            public int Number;
+        }
+
+        private readonly GameServer _server;
+        private readonly Dictionary<object, List<Mail>> _boxes = new Dictionary<object, List<Mail>>();
+        private int _nextGuid = 1;
+
+        public Mailbox(GameServer server)
+        {
+            _server = server;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.MailListRequire] = (c, a, j) => SendList(c, false, a);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.AccountMailListRequire] = (c, a, j) => SendList(c, true, a);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.MailItemTake] = (c, a, j) => Take(c, false, a);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.AccountMailItemTake] = (c, a, j) => Take(c, true, a);
+        }
+
+        private List<Mail> BoxOf(GameServer.Client client, bool account)
+        {
+            object owner = account ? (object)client.Account : client.Role;
+            List<Mail> box;
+            if (!_boxes.TryGetValue(owner, out box))
+            {
+                box = new List<Mail>();
+                _boxes[owner] = box;
+            }
+            return box;
+        }
+
+        public bool OnGMCommand(GameServer.Client client, string[] words)
+        {
+            int number, itemID = 0;
+            if (words.Length < 3 || words.Length > 4 || words[0] != "mail" || !int.TryParse(words[2], out number) || number < 1
+                || (words[1] != "Money" && words[1] != "Diamond" && (!int.TryParse(words[1], out itemID) || !BaseData<string, Icontable>.Data.ContainsKey(words[1]))))
+            {
+                return false;
+            }
+            bool account = words.Length == 4 && words[3] == "account";
+            List<Mail> box = BoxOf(client, account);
+            box.Add(new Mail { Guid = _nextGuid++, TimeStamp = DateTime.Now.Ticks, ItemID = itemID, MoneyType = itemID == 0 ? words[1] : null, Number = number });
+            SendCount(client, account);
+            client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "mail: " + box.Count);
+            return true;
+        }
+
+        private void SendCount(GameServer.Client client, bool account)
+        {
+            client.SendMiscAck(account ? PlayerInfoRPC_MiscAck.AccountMailCount : PlayerInfoRPC_MiscAck.MailCount, new long[] { BoxOf(client, account).Count }, string.Empty);
+        }
+
+        /// <summary>
+        /// (start, count): that part of the box, as UIMailBehavior reads a mail.
+        /// </summary>
+        private void SendList(GameServer.Client client, bool account, long[] args)
+        {
+            List<Mail> box = BoxOf(client, account);
+            int start = args.Length > 0 ? (int)Math.Max(0, args[0]) : 0;
+            int count = args.Length > 1 ? (int)Math.Max(0, args[1]) : box.Count;
+            List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+            for (int i = start; i < box.Count && list.Count < count; i++)
+            {
+                Dictionary<string, object> contents = new Dictionary<string, object>();
+                if (box[i].MoneyType == null)
+                {
+                    contents["stack"] = box[i].Number;
+                }
+                else
+                {
+                    contents["money_type"] = box[i].MoneyType;
+                    contents["money_value"] = box[i].Number;
+                }
+                Dictionary<string, object> mail = new Dictionary<string, object>();
+                mail["mail_guid"] = box[i].Guid;
+                mail["time_stamp"] = box[i].TimeStamp;
+                mail["item_id"] = box[i].ItemID;
+                mail["item_data"] = NormalDictCodec.Encode(contents);
+                mail["title"] = box[i].MoneyType ?? "N" + box[i].ItemID;
+                mail["message"] = string.Empty;
+                list.Add(mail);
+            }
+            SendCount(client, account);
+            client.SendMiscAck(account ? PlayerInfoRPC_MiscAck.AccountMailList : PlayerInfoRPC_MiscAck.MailList, null, ListOfDictCodec.Encode(list));
+        }
+
+        private void Take(GameServer.Client client, bool account, long[] guids)
+        {
+            List<Mail> box = BoxOf(client, account);
+            List<long> taken = new List<long>();
+            foreach (long guid in guids ?? new long[0])
+            {
+                Mail mail = box.Find(m => m.Guid == guid);
+                if (mail == null)
+                {
+                    continue;
+                }
+                if (mail.MoneyType == null)
+                {
+                    if (!_server.Items.AddItem(client, mail.ItemID, mail.Number))
+                    {
+                        break;
+                    }
+                }
+                else
+                {
+                    CoinType coin = mail.MoneyType == "Diamond" ? CoinType.Diamond : CoinType.GameCoin;
+                    Shops.Purse purse = _server.Shops.PurseOf(client.Role);
+                    purse[coin] += mail.Number;
+                    client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)coin, purse[coin]);
+                }
+                box.Remove(mail);
+                taken.Add(guid);
+            }
+            client.SendMiscAck(account ? PlayerInfoRPC_MiscAck.AccountMailReceived : PlayerInfoRPC_MiscAck.MailReceived, taken.ToArray(), string.Empty);
         }
     }
 }

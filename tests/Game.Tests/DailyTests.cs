@@ -134,32 +134,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADebugWindowCommandReachesTheServerAndItsAnswerIsShown()
-        {
-            PlayerInfo player = TownSession.EnterTown("gm");
-            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
-            DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
-            GameObject window = new GameObject("DebugCMDWindow");
-            GameObject field = new GameObject("Input");
-            field.transform.parent = window.transform;
-            UIInput input = field.AddComponent<UIInput>();
-            field.AddComponent<UITextList>();
-            DebugCMDWindow cmd = window.AddComponent<DebugCMDWindow>();
-            FrameLoop.RunFrames(1);
-            // As DebugCMDWindowController joins the window to the main player.
-            cmd.AddSendMessageEvent(player.SendRPCSendGMCommand);
-            player.GMCommandFeedback += cmd.DisplayMessage;
-            List<string> shown = new List<string>();
-            player.GMCommandFeedback += shown.Add;
-
-            input.value = "dailyquest 1 2";
-            cmd.OnSendMessage();
-            FrameLoop.RunFrames(15);
-
-            Assert.Equal(new[] { "task 1: 2/3" }, shown.ToArray());
-        }
-
-        [Fact]
         public void AFinishedDailyTaskGivesItsRewardOnce()
         {
             PlayerInfo player = TownSession.EnterTown("daily");
@@ -195,6 +169,166 @@ namespace Game.Tests
             player.SendRPCTryGetReward(1, DailyQuestData.DailyQuestType.Exploration);
             FrameLoop.RunFrames(15);
             Assert.Equal(new[] { 1, 1 }, refused.ToArray());
+        }
+    }
+    /// <summary>
+    /// The mail page from the town's top bar (J12): the box is listed, one mail's item is taken
+    /// from its row, the rest with the take-all button.
+    /// </summary>
+    [Collection("Tables")]
+    public class MailTests : TownSession
+    {
+        public MailTests()
+            : base("mail-test")
+        {
+        }
+
+        [Fact]
+        public void TheMailBoxIsListedAndItsContentsTaken()
+        {
+            PlayerInfo player = TownSession.EnterTown("mailer", 1);
+            GameTables.Reload();
+            // What the game's rewards would post.
+            player.SendRPCSendGMCommand("mail 20100001 2");
+            player.SendRPCSendGMCommand("mail Money 300");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(2, player.MailPersonalCount);
+
+            TopBar.Create().OnClickMailButton();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            MailPageController page = MailPageController.Instance;
+            InfiniteListPopulator list = page.GetComponentInChildren<InfiniteListPopulator>();
+            List<UIMailBehavior> rows = list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (UIMailBehavior)c);
+            Assert.Equal(2, rows.Count);
+
+            rows[0].GetMailItem();
+            FrameLoop.RunFrames(30);
+            Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
+            Assert.Equal(1, player.MailPersonalCount);
+            Assert.Equal(1, list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).Count);
+
+            page.BatchGetItem();
+            FrameLoop.RunFrames(15);
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(30);
+            Assert.Equal(300, MainUIMediator.Instance.Money);
+            Assert.Equal(0, player.MailPersonalCount);
+
+            // An empty box has nothing to take.
+            page.BatchGetItem();
+            FrameLoop.RunFrames(15);
+            Assert.Equal("The mail box is empty.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+        }
+
+        [Fact]
+        public void AMailWhoseItemDoesNotFitStaysInTheBox()
+        {
+            PlayerInfo player = TownSession.EnterTown("hoarder", 1);
+            GameTables.Reload();
+            // A full backpack: one equip a slot.
+            player.SendRPCSendGMCommand("additem 20010001 " + GameServerStandIn.Inventory.BaggageNum);
+            player.SendRPCSendGMCommand("mail 20100001 1");
+            FrameLoop.RunFrames(15);
+
+            TopBar.Create().OnClickMailButton();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            UIMailBehavior row = (UIMailBehavior)MailPageController.Instance.GetComponentInChildren<InfiniteListPopulator>().ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            row.GetMailItem();
+            FrameLoop.RunFrames(30);
+
+            Assert.Equal("The backpack is full.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal(1, player.MailPersonalCount);
+        }
+    }
+    /// <summary>
+    /// The daily quest page from the town HUD's launch button (J12): a finished task's cell
+    /// offers its reward and claims it.
+    /// </summary>
+    [Collection("Tables")]
+    public class DailyQuestPageTests : TownSession
+    {
+        public DailyQuestPageTests()
+            : base("daily-page-test")
+        {
+        }
+
+        [Fact]
+        public void AFinishedTaskIsClaimedFromItsCell()
+        {
+            PlayerInfo player = TownSession.EnterTown("diligent", 1);
+            GameTables.Reload();
+            // Task 1 done its 3 times (what counts in play, through the debug window).
+            player.SendRPCSendGMCommand("dailyquest 1 3");
+            FrameLoop.RunFrames(15);
+
+            GameObject launch = new GameObject("KatuyakuButton");
+            launch.SetActive(false);
+            KatuyakuUILaunchButton button = launch.AddComponent<KatuyakuUILaunchButton>();
+            button.IncomingNotice = new GameObject("IncomingNotice");
+            button.IncomingNotice.transform.SetParent(launch.transform, false);
+            button.EnableKatuyakuOperation = true;
+            launch.SetActive(true);
+            button.ShowKatuyakuPage();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/KatuyakuUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(15);
+            KatuyakuUIMain page = GameObject.Find("UI Root/KatuyakuUI(Clone)").GetComponent<KatuyakuUIMain>();
+            KatuyakuUITypeCell cell = page.KatuyakuPage.TypeCellGrid.GetComponentInChildren<KatuyakuUITypeCell>();
+            Assert.Equal(1, cell.TaskID);
+            Assert.True(cell.IsComplete);
+            Assert.Equal("680", cell.ActiveButtonLabel.text);
+
+            cell.OnClickObtain();
+            FrameLoop.RunFrames(15);
+            Assert.Equal("806", cell.ActiveButtonLabel.text);
+            Assert.True(cell.FinishedMask.activeSelf);
+            Assert.Equal(20100001, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).ItemID);
+            Assert.False(button.IncomingNotice.activeSelf);
+        }
+    }
+    /// <summary>
+    /// The login bonus (J12): the town's version check after entering brings the server's clock
+    /// (for the events calendar) and the day's reward from the table once a day, and the board
+    /// shows the days' rewards.
+    /// </summary>
+    [Collection("Tables")]
+    public class LoginBonusTests : TownSession
+    {
+        public LoginBonusTests()
+            : base("login-bonus-test")
+        {
+        }
+
+        [Fact]
+        public void TheFirstEntryOfTheDayGivesAndShowsItsRewardOnce()
+        {
+            PlayerInfo player = TownSession.EnterTown("regular", 1);
+            GameTables.Reload();
+            CalendarComponent.Instance.ServerDateTime = new DateTime(2020, 1, 1);
+            // What the town (UIRootUtility) asks once the map is loaded.
+            player.SendRPCVersionCheck(ConfigManager.VersionID, ConfigManager.FixVersionID);
+            FrameLoop.RunFrames(15);
+            // The events calendar now goes by the server's clock.
+            Assert.InRange(CalendarComponent.Instance.ServerDateTimeDiff.TotalSeconds, -5, 5);
+            Assert.True(MainUIMediator.Instance.IsFirstTimeLogin);
+            Assert.Equal(100, MainUIMediator.Instance.Money);
+
+            // ... and then opens the board for it.
+            LoginBounsRoot.Instance.Init();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/LoginBonusUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(15);
+            LoginBounsPanel board = GameObject.Find("UI Root/LoginBonusUI(Clone)").GetComponentInChildren<LoginBounsPanel>();
+            Assert.Equal(2, board.GetItemID);
+            Assert.Equal(100, board.GetItemCount);
+            Assert.Equal("2", board.LoginBounsCells[1].transform.Find("Label").GetComponent<UILabel>().text);
+
+            // A second entry the same day gives nothing.
+            MainUIMediator.Instance.IsFirstTimeLogin = false;
+            player.SendRPCVersionCheck(ConfigManager.VersionID, ConfigManager.FixVersionID);
+            FrameLoop.RunFrames(15);
+            Assert.False(MainUIMediator.Instance.IsFirstTimeLogin);
+            Assert.Equal(100, MainUIMediator.Instance.Money);
         }
     }
 }

@@ -57,8 +57,155 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
         }
 
+        private static T Shown<T>() where T : Component
+        {
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 300));
+            FrameLoop.RunFrames(15);
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        private static InfiniteKaKinBehavior Row(UIObjKakinPageUnite page, int mallID)
+        {
+            return (InfiniteKaKinBehavior)page.LeftObj.ItemPopulator.ItemBehaviorPool.Find(
+                c => c.gameObject.activeSelf && ((InfiniteKaKinBehavior)c).KakinDataID == mallID);
+        }
+
         [Fact]
-        public void MallAndStoreTakeThePriceAndGiveTheGoods()
+        public void PremiumPageFromTheMainPageListsTheMallAndBuysAGiftBoxAndTenDraws()
+        {
+            EnterTown("mallgoer");
+            Server.Shops.Grant(Server.FindAccount("mallgoer").PlayingRole, CoinType.Diamond, 3600);
+            TownMainPage main = new TownMainPage();
+
+            // The premium button opens the page over the main page's empty group; the list holds
+            // the goods the server lists on the machine page, in the page's order.
+            main.Buttons.OnKaKinInfoPressed();
+            UIObjKakinPageUnite page = Shown<UIObjKakinPageUnite>();
+            Assert.Equal("Empty", main.Manager.NowGroup);
+            Assert.Equal("3600", page.TopRightObj.DiamondLabel.text);
+            Assert.NotNull(Row(page, Gacha));
+            Assert.Equal("MALL_20900404", Row(page, GiftBox).transform.Find("KaKinName").GetComponent<UILabel>().text);
+            Assert.Null(Row(page, Potion));
+
+            // The gift box's side shows its price and the one buy left; buying asks first.
+            Row(page, GiftBox).OnClickKaKinBottom();
+            UIGachaPay pay = page.RightObj.GachaPay;
+            Assert.True(pay.gameObject.activeSelf);
+            Assert.Equal("500", pay.BigButtonPriceLabel.text);
+            Assert.True(pay.BigButtonRemainGroup.activeSelf);
+            pay.OnOneRoundClick();
+            InputKakinController check = Shown<InputKakinController>();
+            Assert.Equal("500", check.CostWidget.ValueLabel.text);
+            Assert.Equal("3600", check.OwnWidget.ValueLabel.text);
+            check.GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+
+            // The server takes the price and opens the box: its prizes pop up one by one.
+            GiftBoxRoot box = Shown<GiftBoxRoot>();
+            Assert.True(FrameLoop.RunUntil(() => box.Items[0].gameObject.activeSelf, 900));
+            Assert.Equal(Potion, box.Items[0].ItemID);
+            Assert.Equal(1, box.Items[0].ItemCount);
+            Assert.Equal("3100", page.TopRightObj.DiamondLabel.text);
+
+            // Ten draws: the gacha plays, skipping shows the ten prizes drawn from the capsule.
+            Row(page, Gacha).OnClickKaKinBottom();
+            pay.OnOTenRoundClick();
+            Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            Shown<GachaAnimationScript>().OnClickSkip();
+            GachaUIRewardScript reward = Shown<GachaUIRewardScript>();
+            Assert.True(reward.gameObject.activeInHierarchy);
+            foreach (GameObject prize in reward.GachaItemList)
+            {
+                Assert.True(prize.activeSelf);
+                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { "N20100001", "N20200001" });
+            }
+            Assert.Equal("100", page.TopRightObj.DiamondLabel.text);
+            Assert.Equal(100, PurseOf("mallgoer")[CoinType.Diamond]);
+
+            // Ten more cost more than the 100 left: the dialog offers diamonds instead of the draw.
+            pay.OnOTenRoundClick();
+            FrameLoop.RunFrames(30);
+            check = UnityEngine.Object.FindObjectOfType<InputKakinController>();
+            Assert.Equal(Localization.Get("657"), check.ContentLabel.text);
+            Assert.Equal(Color.red, check.CostWidget.ValueLabel.color);
+            check.GetComponentInParent<InputBaseController>().PrevButton.gameObject.SendMessage("OnClick");
+
+            // Back to the main page; opened again, the page no longer lists the gift box bought.
+            page.TopLeftObj.OnReturnClick();
+            FrameLoop.RunFrames(15);
+            Assert.Equal("MainPage", main.Manager.NowGroup);
+            Assert.True(main.Shows(main.Buttons));
+            main.Buttons.OnKaKinInfoPressed();
+            page = Shown<UIObjKakinPageUnite>();
+            Assert.NotNull(Row(page, Gacha));
+            Assert.Null(Row(page, GiftBox));
+        }
+
+        [Fact]
+        public void AStoreNpcOpensItsStoreWhereABuyAndASellAreAnsweredByTheServer()
+        {
+            TownSession.EnterTown("customer");
+            Server.Shops.Grant(Server.FindAccount("customer").PlayingRole, CoinType.GameCoin, 50);
+            FrameLoop.RunFrames(15);
+
+            // The NPC's store: its talker, then the buy group listing the store's goods.
+            TownMainPage.StoreNpc(70000011);
+            Assert.NotNull(AvatarHelper.Instance.UIInteractiveMenuToggle);
+            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
+            Assert.True(BusinessMenu.IsOpen);
+            Assert.Equal("NPC_50000001", talker.NPCNameLabel.text);
+            talker.OnBuyBtnClicked();
+            FrameLoop.RunFrames(15);
+            UIObjStoreItemCell[] cells = talker.Manager.GetComponentsInChildren<UIObjStoreItemCell>();
+            Assert.Equal(new[] { Potion }, Array.ConvertAll(cells, c => c.ItemID));
+            Assert.Equal("20", cells[0].Price.text);
+            UILabel money = talker.Manager.transform.Find("Bottom/Money").GetComponent<UILabel>();
+            Assert.Equal("50", money.text);
+
+            // The item's page, its count dialog, and the server's answer on the result page.
+            cells[0].gameObject.SendMessage("OnClick");
+            UIObjStoreItemPage item = Shown<UIObjStoreItemPage>();
+            item.Confirm();
+            Shown<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+            UIObjStoreConfirmPage result = talker.Manager.GetComponentInChildren<UIObjStoreConfirmPage>();
+            Assert.Equal(string.Format("Bought {0} x1.", ItemDataUtility.GetItemName(Potion)), result.transform.Find("Info/Label").GetComponent<UILabel>().text);
+            Assert.Equal("30", money.text);
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+
+            // Selling it back: the backpack's stacks, the pick, the page summing it up, the answer.
+            result.CloseConfirmPage();
+            UIObjStoreTopInfo top = talker.Manager.GetComponentInChildren<UIObjStoreTopInfo>();
+            top.OnCloseBtnClicked();
+            FrameLoop.RunFrames(15);
+            talker.OnSellBtnClicked();
+            FrameLoop.RunFrames(15);
+            BackPackItemBehaviorNew row = talker.Manager.GetComponentInChildren<BackPackItemBehaviorNew>();
+            Assert.Equal(Potion.ToString(), row.ItemID);
+            row.ItemButton.gameObject.SendMessage("OnPress", true);
+            row.ItemButton.gameObject.SendMessage("OnPress", false);
+            Assert.True(row.ItemSelectObject.activeSelf);
+            Assert.Equal("20", talker.Manager.transform.Find("SellBottom/soldLabel").GetComponent<UILabel>().text);
+            top.SellList.ClickSelling();
+            UISellItemPage sell = Shown<UISellItemPage>();
+            Assert.Equal("20", sell.transform.Find("Bottom/sellingValue").GetComponent<UILabel>().text);
+            sell.OnClickConfirm();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("Sold.", result.transform.Find("Info/Label").GetComponent<UILabel>().text);
+            Assert.Equal("50", talker.Manager.transform.Find("SellBottom/currentMoneyLabel").GetComponent<UILabel>().text);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+
+            // Back to the talker, and leaving closes the store.
+            result.CloseConfirmPage();
+            top.OnCloseBtnClicked();
+            FrameLoop.RunFrames(15);
+            talker.OnCancelBtnClicked();
+            FrameLoop.RunFrames(15);
+            Assert.False(BusinessMenu.IsOpen);
+        }
+
+        [Fact]
+        public void MallTakesThePriceAndGivesTheGoods()
         {
             PlayerInfo player = EnterTown("shopper");
             Shops.Purse purse = PurseOf("shopper");
@@ -81,19 +228,6 @@ namespace Game.Tests
             BuyInMall(player, (int)CoinType.Diamond, GiftBox, 1);
             Assert.Equal(0, purse[CoinType.Diamond]);
             Assert.Equal(11, purse.Bought[Gacha]);
-
-            // Slot 0 holds the first prize drawn; selling one pays its table price (potion 20, stone 10).
-            player.SendRPCStoreSell(new long[] { 0, 1 });
-            FrameLoop.RunFrames(15);
-            Assert.Equal(new long[] { Shops.StoreSell, 1 }, _storeResults[0]);
-            Assert.Contains(purse[CoinType.GameCoin], new[] { 10, 20 });
-
-            Server.Shops.Grant(Server.FindAccount("shopper").PlayingRole, CoinType.GameCoin, 20);
-            int money = purse[CoinType.GameCoin];
-            player.SendRPCStoreShop(1, Potion, 1);
-            FrameLoop.RunFrames(15);
-            Assert.Equal(new long[] { Shops.StoreBuy, 1, Potion, 1 }, _storeResults[1]);
-            Assert.Equal(money - 20, purse[CoinType.GameCoin]);
         }
 
         [Fact]
@@ -127,7 +261,7 @@ namespace Game.Tests
         public void StoreRefusesABuyThePlayerCannotPay()
         {
             PlayerInfo player = EnterTown("poor");
-            player.SendRPCStoreShop(1, Potion, 1);
+            player.SendRPCStoreShop(70000011, Potion, 1);
             FrameLoop.RunFrames(15);
             Assert.Equal(new long[] { Shops.StoreBuy, 0, Potion, 1 }, _storeResults[0]);
         }

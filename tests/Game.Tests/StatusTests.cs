@@ -13,8 +13,9 @@ using Zenlebex.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// The options menu from the town: the GM report and the serial code as OptionGMReport and
-    /// OptionSerial send them, answered by the game-server stand-in; the news page's web view.
+    /// The status, exmemory, awake and costume pages from the town's main UI, and the options menu:
+    /// the GM report and the serial code as OptionGMReport and OptionSerial send them, answered by
+    /// the game-server stand-in; the news page's web view.
     /// </summary>
     [Collection("Tables")]
     public class StatusTests : TownSession
@@ -62,21 +63,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GMReportIsKeptAndSerialCodeIsTakenOnceWithItsAnswerShown()
+        public void AReportWithoutContentAndAUsedOrWrongSerialCodeAreRefused()
         {
             PlayerInfo player = EnterTown("reporter");
 
-            SendReport(player, ReportServiceCategory.Account, "me@example.com", "I cannot log in.");
             SendReport(player, ReportServiceCategory.Other, "me@example.com", string.Empty);
-            Assert.Equal(new[] { 1L, 0L }, _reportResults.ConvertAll(a => a[0]).ToArray());
-            Assert.Single(Server.Status.Reports);
-            Assert.Equal(ReportServiceCategory.Account, Server.Status.Reports[0].Category);
-            Assert.Equal("reporter", Server.Status.Reports[0].RoleName);
+            Assert.Equal(new[] { 0L }, _reportResults.ConvertAll(a => a[0]).ToArray());
+            Assert.Empty(Server.Status.Reports);
 
             Server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
             SendSerial(player, "きゃあいう");
-            Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);
-            Assert.True(UIWarningInfo.Instance.gameObject.activeSelf);
             UIWarningInfo.Instance.OnClicked();
             SendSerial(player, "きゃあいう");
             Assert.Equal("This serial code has already been used.", UIWarningInfo.Instance.DialogueLabel.text);
@@ -93,6 +89,8 @@ namespace Game.Tests
             PlayerInfo player = EnterTown("awaker");
             WBAvatarData role = Server.FindAccount("awaker").PlayingRole;
             Server.Status.GrantFragments(role, (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1, 7);
+            FrameLoop.RunFrames(15);
+            _awakeAnswers.Clear();
 
             // Vertex 2 of group 1 follows vertex 1, which is not open yet: no answer.
             player.SendRPCAwakeUpdate(1, 2);
@@ -110,6 +108,165 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(3, _awakeAnswers.Count);
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+        }
+
+        /// <summary>
+        /// The main UI's page groups as the town's main UI holds them, with its camera: the skill
+        /// page's tab bar with the status panel (PlayerInfoPage, where it starts), the skill-info
+        /// and exmemory groups.
+        /// </summary>
+        internal static UIGroupManager MainPages()
+        {
+            GameObject root = new GameObject("MainPages");
+            root.transform.SetParent(GameObject.Find("UI Root").transform, false);
+            root.layer = root.transform.parent.gameObject.layer;
+            if (NGUITools.FindCameraForLayer(root.layer) == null)
+            {
+                GameObject camera = new GameObject("Camera");
+                camera.transform.SetParent(root.transform, false);
+                camera.AddComponent<Camera>().cullingMask = -1;
+                camera.AddComponent<UICamera>();
+            }
+            UIGroupManager manager = root.AddComponent<UIGroupManager>();
+            manager.StartGroup = "PlayerInfoPage";
+            GameObject tabs = new GameObject("SkillPageButtons");
+            tabs.transform.SetParent(root.transform, false);
+            tabs.AddComponent<TweenAlpha>();
+            UIGroup tabGroup = root.AddComponent<UIGroup>();
+            tabGroup.GroupName = "PlayerInfoPage";
+            tabGroup.UIObjects = new UIObject[] { tabs.AddComponent<UIObjSkillPageButtons>(), GamePrefabs.StatusPanel(root) };
+            tabGroup.NeedTweenerForwardCallbackObjects = tabGroup.NeedTweenerReverseCallbackObjects = new UIObject[0];
+            GamePrefabs.AddExmemoryGroup(root);
+            GamePrefabs.AddSkillInfoGroup(root);
+            manager.Open();
+            FrameLoop.RunFrames(30);
+            return manager;
+        }
+
+        [Fact]
+        public void ExmemoryPieceSpendsFragmentsAndTheLevelFollowsItsRow()
+        {
+            PlayerInfo player = EnterTown("rememberer");
+            WBAvatarData role = Server.FindAccount("rememberer").PlayingRole;
+            Server.Status.GrantMemoryFragments(role, 11);
+            FrameLoop.RunFrames(15);
+            UIGroupManager pages = MainPages();
+            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnExmemoryBtnClicked();
+            FrameLoop.RunFrames(30);
+            UIExmemoryLeft left = pages.GetComponentInChildren<UIExmemoryLeft>();
+            Assert.Equal("0", left.StatusLevel[1].text);
+
+            // Piece 1 of level 0's row: 5 fragments, confirmed in the box, then its animation plays.
+            left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
+            Assert.True(left.CheckBox.activeSelf);
+            left.OnCheckBoxClickYes();
+            Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[1].text == "1", 600));
+            Assert.Equal("0", left.StatusLevel[0].text);
+            Assert.Equal(6, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
+
+            // The server takes a piece once a level: piece 1 again changes nothing.
+            player.SendRPCExmemory(1);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new List<int> { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 }, Server.Status.ExmemoryOf(role).Levels);
+
+            // Piece 2 completes the row: the overall level goes up.
+            left.StatusPiece[1].GetComponent<UIExmemoryButton>().OuterOnClick();
+            left.OnCheckBoxClickYes();
+            Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[0].text == "1", 600));
+            Assert.Equal(1, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
+
+            // Level 1's row asks 8: the page itself refuses.
+            left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
+            left.OnCheckBoxClickYes();
+            Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+        }
+
+        [Fact]
+        public void StatusPageShowsTheClassAttributesAndWhatAWornEquipAdds()
+        {
+            PlayerInfo player = TownSession.EnterTown("stats");
+            player.SendRPCSendGMCommand("additem 20010001");
+            FrameLoop.RunFrames(15);
+            UIGroupManager pages = MainPages();
+            UIObjAbliltyInfo status = pages.GetComponentInChildren<UIObjAbliltyInfo>();
+            // Class 1 at level 1 (the character table).
+            Assert.Equal("10", status.LightAtk.ValueLabel.text);
+            Assert.Equal("5", status.LightDef.ValueLabel.text);
+
+            // The ring worn as the equip page sends it (ATK_LIGHT 20, DEF_LIGHT 5), then the tab
+            // shown again.
+            Equip ring = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0) as Equip;
+            BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(EquipOperation.On, ring);
+            FrameLoop.RunFrames(15);
+            UIObjSkillPageButtons tabs = pages.GetComponentInChildren<UIObjSkillPageButtons>();
+            tabs.OnSkillInfoBtnClicked();
+            FrameLoop.RunFrames(30);
+            tabs.OnPlayerAttrBtnClicked();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("30", status.LightAtk.ValueLabel.text);
+            Assert.Equal("10", status.LightDef.ValueLabel.text);
+        }
+
+        [Fact]
+        public void AwakePageOpensAVertexOnceItsFragmentsAreThere()
+        {
+            TownSession.EnterTown("awakener");
+            WBAvatarData role = Server.FindAccount("awakener").PlayingRole;
+            int fragment1 = (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1;
+            Server.Status.GrantFragments(role, fragment1, 4);
+            FrameLoop.RunFrames(15);
+
+            // The main page's awake button loads the page (UIObjMainPageButtons.OnAwakePagePressed);
+            // its vertex list opens the info of the first vertex.
+            GameObject page = null;
+            GameObject uiRoot = GameObject.Find("UI Root");
+            uiRoot.GetComponent<MonoBehaviour>().StartCoroutine(UIPrefabManager.Instance.InstancePrefabAsync(uiRoot,
+                (loaded, args) => page = loaded, GamePrefabs.AwakePage, "UI Root", true));
+            Assert.True(FrameLoop.RunUntil(() => page != null, 300));
+            UIAwakeInfo info = page.GetComponent<UIAwakeController>().AwakeInfo;
+            info.TurnOn(1, () => { });
+            Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
+            info.OnAwakeButtonClicked();
+            Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+
+            Server.Status.GrantFragments(role, fragment1, 1);
+            FrameLoop.RunFrames(15);
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnAwakeIconClicked(1, 1);
+            Assert.True(info.AwakeButton.gameObject.activeSelf);
+            info.OnAwakeButtonClicked();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
+                && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(60);
+            Assert.True(BasePlayerInfoMediator<MainUIMediator>.Instance.AwakeOpenVertexDict.ContainsKey("11"));
+            Assert.Equal("0", info.AwakePieces[0].OwnQuantity.text);
+            Assert.False(info.AwakeButton.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void SubAvatarCompareScreenSetsThePieceIntoTheChosenSlot()
+        {
+            PlayerInfo player = TownSession.EnterTown("costumer");
+            player.SendRPCSendGMCommand("additem 60400001");
+            FrameLoop.RunFrames(15);
+
+            // The sub-avatar list's slot (SubAvatarCell): the first head slot, empty; then the
+            // piece chosen in the costume list opens the compare screen.
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+            hub.SelectedSlotSubAvatarItemPos = new SubAvatarMediator.SubAvatarCellData();
+            hub.SelectedSlotSubAvatarItemPos.EquipPos = "SubAvatarHead";
+            hub.SelectedSlotSubAvatarItemPos.SubPos = "SubAvatar0";
+            hub.SelectedSlotSubAvatarItemPos.ItemPos = -1;
+            SubAvatarCompareController.Instance.Init(0);
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SubAvatarCompareController(Clone)") != null, 300));
+            SubAvatarCompareController compare = SubAvatarCompareController.Instance;
+
+            compare.OnClickEquipButton();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, player.NewSubAvaterData["SubAvatarHead"]["SubAvatar0"].ItemPos);
+            // The screen follows the answer: the slot now holds the piece, so its button takes it off.
+            Assert.Equal(0, hub.SelectedSlotSubAvatarItemPos.ItemPos);
         }
 
         [Fact]

@@ -135,7 +135,8 @@ namespace Game.Tests
         public static PlayerInfo LoadTownMap()
         {
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
-                && SceneManager.State == SceneControllerState.InGame && Services.View.MainPlayer != null, 900));
+                && SceneManager.State == SceneControllerState.InGame && !MainPlayerInfoComponent.IsCurrentNull(), 300));
+            FrameLoop.RunFrames(5);
             PlayerInfo player = Services.View.MainPlayer;
             Assert.NotNull(player);
             return player;

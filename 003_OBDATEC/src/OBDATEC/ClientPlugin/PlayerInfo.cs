@@ -74,7 +74,10 @@ namespace OBDATEC.ClientPlugin
             SetSkillHandlers();
             SetGuildHandlers();
             SetStatusHandlers();
+            SetGrowthHandlers();
             SetDailyHandlers();
+            SetMenuHandlers();
+            SetTradeHandlers();
             SpawnerManager.Instance.CreateMainPlayer(this);
         }
 

@@ -1,0 +1,121 @@
+// The battle's prefabs as their prefab files would hold them: the mission panel, a mob's model,
+// the mobs' HP bar and the intro camera.
+using UnityEngine;
+using Zenlebex.WB;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        /// <summary>A name and a value label under one displayer.</summary>
+        private static OBDATEC.AbilityDisplayer Displayer(GameObject go)
+        {
+            OBDATEC.AbilityDisplayer displayer = go.AddComponent<OBDATEC.AbilityDisplayer>();
+            displayer.NameLabel = Child(go, "Name").AddComponent<UILabel>();
+            displayer.ValueLabel = Child(go, "Value").AddComponent<UILabel>();
+            return displayer;
+        }
+
+        public const string MissionInformation = "ResourcesAB/CommonUINew/MissionInformation";
+        public const string TargetHPBar = "ResourcesAB/CommonUI/UITargetHPBar";
+        public const string MobModel = "ResourcesAB/Mob/50000101";
+        public const string MissionReward = "ResourcesAB/CommonUINew/UIMissionReward";
+
+        private static void RegisterBattle()
+        {
+            // The mission panel: the four labels (mission name, progress, time left, wait time)
+            // each under its own text object, the start button, and the kill-count target.
+            Resources.AddPrefab(MissionInformation, root =>
+            {
+                UIMissionInformation info = root.AddComponent<UIMissionInformation>();
+                string[] labels = { "MissionName", "Process", "RemainTime", "WaitStartTime" };
+                info.InformationLabel = new UILabel[labels.Length];
+                info.TextObject = new GameObject[labels.Length];
+                for (int i = 0; i < labels.Length; i++)
+                {
+                    info.TextObject[i] = Child(root, labels[i]);
+                    info.InformationLabel[i] = info.TextObject[i].AddComponent<UILabel>();
+                }
+                info.WaitStart = Child(root, "WaitStart");
+                info.StartButton = Child(root, "StartButton").AddComponent<UIButton>();
+                info.FlashEffect = Child(root, "FlashEffect");
+                GameObject kill = Child(root, "TargetKill");
+                MissionTargetKillController killTarget = kill.AddComponent<MissionTargetKillController>();
+                killTarget.Type = BaseMissionTargetController.MissionTargetType.Kill;
+                killTarget.CountLabels = new[] { Child(kill, "Count").AddComponent<UILabel>() };
+                killTarget.MaxLabels = new[] { Child(kill, "Max").AddComponent<UILabel>() };
+            });
+
+            // A mob's model: its body (with the shader controller over it), the head mount the HP
+            // bar follows (Root/A_Icon) and the shadow under it.
+            Resources.AddPrefab(MobModel, root =>
+            {
+                root.AddComponent<Animator>();
+                GameObject model = Child(root, "Model");
+                model.AddComponent<SkinnedMeshRenderer>().materials = new[] { new Material(Shader.Find("WB_Model/Standard")) };
+                root.AddComponent<MobShaderController>().ModelRender = new[] { model };
+                Child(Child(root, "Root"), "A_Icon");
+                Child(root, "Shadow").AddComponent<ShadowCreator>();
+            });
+
+            // The HP bar over a mob: its panel, the HP slider and the name.
+            Resources.AddPrefab(TargetHPBar, root =>
+            {
+                root.AddComponent<UIPanel>();
+                OBDATEC.UITargetHPBar bar = root.AddComponent<OBDATEC.UITargetHPBar>();
+                bar.BloodScale = Vector3.one;
+                bar.CurBloodBar = Child(root, "HPBar").AddComponent<UISlider>();
+                bar.HpBarSlider = bar.CurBloodBar.gameObject.AddComponent<UISprite>();
+                bar.NearDeathEffectBar = Child(root, "NearDeathBar").AddComponent<UISlider>();
+                bar.NearDeathObject = bar.NearDeathEffectBar.gameObject;
+                bar.NameGroup = Child(root, "NameGroup").transform;
+                bar.NameLabel = Child(bar.NameGroup.gameObject, "Name").AddComponent<UILabel>();
+            });
+
+            // The result screen: title, rank, page 1 (the counted values: eleven elements, each with
+            // its displayer and bonus icon) and page 2 (the item grid under its three section
+            // titles), the skip panel and the tweens between the pages.
+            Resources.AddPrefab(MissionReward, root =>
+            {
+                UIMissionReward reward = root.AddComponent<UIMissionReward>();
+                reward.Title = Child(root, "Title").AddComponent<UILabel>();
+                reward.Rank = Child(root, "Rank").AddComponent<UISprite>();
+                reward.RankIcon = Child(root, "RankIcon").AddComponent<UITexture>();
+                reward.ItemTitle = Child(root, "ItemTitle").AddComponent<UILabel>();
+                reward.TweenerSet = Child(root, "TweenerSet");
+                reward.SkipPanel = Child(root, "SkipPanel");
+                reward.NormalRewardSet = Child(reward.TweenerSet, "NormalRewardSet");
+                reward.RaidRewardSet = Child(reward.TweenerSet, "RaidRewardSet");
+                reward.TweenPos1 = reward.NormalRewardSet.AddComponent<TweenPosition>();
+                reward.TweenPos2 = reward.RaidRewardSet.AddComponent<TweenPosition>();
+                reward.Page1Element = new GameObject[11];
+                reward.RewardDisplayerPage1 = new OBDATEC.AbilityDisplayer[11];
+                reward.BonusIcon = new GameObject[11];
+                for (int i = 0; i < reward.Page1Element.Length; i++)
+                {
+                    reward.Page1Element[i] = Child(reward.NormalRewardSet, "Element" + i);
+                    reward.RewardDisplayerPage1[i] = Displayer(reward.Page1Element[i]);
+                    reward.BonusIcon[i] = Child(reward.Page1Element[i], "BonusIcon");
+                }
+                // The raid set's seven values (RiadRewardDiaplyState).
+                reward.RaidTypeRewardDisplayInfo = new OBDATEC.AbilityDisplayer[7];
+                for (int i = 0; i < reward.RaidTypeRewardDisplayInfo.Length; i++)
+                {
+                    reward.RaidTypeRewardDisplayInfo[i] = Displayer(Child(reward.RaidRewardSet, "Raid" + i));
+                }
+                reward.NextScoreRewardIcon = Child(reward.RaidRewardSet, "NextScoreRewardIcon").AddComponent<UISprite>();
+                reward.RewardBar = Child(reward.NormalRewardSet, "RewardBar").AddComponent<UIProgressBar>();
+                reward.RewardBar2 = Child(reward.RaidRewardSet, "RewardBar2").AddComponent<UIProgressBar>();
+                GameObject page2 = Child(reward.TweenerSet, "Page2");
+                reward.Page2Element = new[] { page2 };
+                reward.Page2PreBackground = new GameObject[0];
+                reward.ItemGrid = Child(page2, "ItemGrid").AddComponent<UIGrid>();
+                reward.Page2TitleLabel = new UILabel[3];
+                for (int i = 0; i < reward.Page2TitleLabel.Length; i++)
+                {
+                    reward.Page2TitleLabel[i] = Child(Child(page2, "Section" + i), "Title").AddComponent<UILabel>();
+                }
+            });
+        }
+    }
+}

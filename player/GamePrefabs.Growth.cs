@@ -1,0 +1,300 @@
+// The equipment-growth pages' prefabs (J07) and the exmemory page's animations (J09), as their
+// prefab files would hold them: the smith's menu (enhance/recast, max-up and enchant tops, the
+// manufacture pages), the max-up and enchant roots their tops load, the work animation and the
+// exmemory animations. Labels, sprites and plain objects a page names are its children.
+using System;
+using System.Reflection;
+using OBDATEC;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        public const string WorkAnimation = "ResourcesAB/AnimationUI/WorkAnimation";
+        public const string MaxUpUI = "ResourcesAB/CommonUINew/MaxUpUI";
+        public const string EnchantUI = "ResourcesAB/CommonUINew/EnchantUI";
+
+        /// <summary>
+        /// The smith's menu a town NPC opens (its menu option names this path): the enhance top
+        /// with its recast pages, the max-up group, the enchant top and the manufacture pages, one
+        /// UIGroupManager.
+        /// </summary>
+        public const string SmithMenu = "ResourcesAB/CommonUINew/SmithMenu";
+        public const string AccessoryInfo = "ResourcesAB/CommonUINew/ItemInfo_accessory";
+        public const string AwakePage = "ResourcesAB/CommonUINew/AwakePage";
+        public const string SubAvatarCompare = "ResourcesAB/CommonUINew/SubAvatarCompareController";
+
+        private static void RegisterGrowth()
+        {
+            Resources.AddPrefab(WorkAnimation, root => root.AddComponent<WorkScript>());
+            Resources.AddPrefab("ResourcesAB/AnimationUI/AnimationUI_LearnSkill", root => Wire(root.AddComponent<AbilityDisplayer>()));
+            foreach (string animation in new[] { "Exmemory_bt_LvUp", "Exmemory_MagicRing", "ExmemoryLevelUp", "WeaponChange" })
+            {
+                Resources.AddPrefab("ResourcesAB/AnimationUI/" + animation, root =>
+                {
+                    root.AddComponent<UIAnchor>();
+                    Wire(Child(root, "Info").AddComponent<UIExmemoryAniInfo>());
+                    Wire(Child(root, "Weapon").AddComponent<UIExmemoryWeaponAniInfo>());
+                });
+            }
+
+            Resources.AddPrefab(SmithMenu, root =>
+            {
+                UIGroupManager manager = root.AddComponent<UIGroupManager>();
+                manager.StartGroup = "EnhaneMenu";
+                manager.EmptyGroup = "Empty";
+                UIObjStrengBottom bottom = Page<UIObjStrengBottom>(root, "StrengBottom");
+                UIObjEnhaneTop enhance = Page<UIObjEnhaneTop>(root, "EnhanceTop");
+                enhance.StrengBottomSC = bottom;
+                UIObjEnchenTop enchant = Page<UIObjEnchenTop>(root, "EnchantTop");
+                UIObjManufactureTop manufacture = Page<UIObjManufactureTop>(root, "ManufactureTop");
+                UIManufactureInfoController make = Wired<UIManufactureInfoController>(root, "ManufactureInfo");
+                make.AccessoryInfo = Wired<AccessoryItemInfo>(make.gameObject, "AccessoryInfo");
+                make.CashExpenseInfo = Wired<UIManufactureCashInfo>(make.gameObject, "CashExpense");
+                make.CashSelfInfo = Wired<UIManufactureCashInfo>(make.gameObject, "CashSelf");
+                make.MaterialInfo = new UIManufactureMaterialInfo[4];
+                make.ItemStarTweeners = new TweenAlpha[5];
+                make.PlayTweeners = new UIPlayTween[0];
+                for (int i = 0; i < 5; i++)
+                {
+                    make.ItemStarTweeners[i] = Child(make.gameObject, "Star" + i).AddComponent<TweenAlpha>();
+                    if (i < 4)
+                    {
+                        make.MaterialInfo[i] = Wired<UIManufactureMaterialInfo>(make.gameObject, "Material" + i);
+                    }
+                }
+                Group(root, "EnhaneMenu", enhance, enchant);
+                Group(root, "Empty");
+                UIObjStrengM strengMain = Page<UIObjStrengM>(root, "StrengMain");
+                strengMain.StrengBottomSC = bottom;
+                strengMain.LevelUpMoneyDisplayer = Wired<ItemLevelUpMoneyInfo>(strengMain.gameObject, "Money");
+                UIOStrengCount count = Page<UIOStrengCount>(root, "StrengCount");
+                count.StrengBottomSC = bottom;
+                Group(root, "StrengMain", enhance, bottom, strengMain);
+                Group(root, "SelectMaterialCount", enhance, bottom, count);
+                foreach (string page in new[] { "StrengSelectItem", "SelectMaterial", "StrengSuccess", "RecastSelectItem", "RecastingMenu", "RecastSelectMaterial" })
+                {
+                    Group(root, page, enhance, bottom);
+                }
+                Group(root, "MaxUpTopNew", enhance);
+                Group(root, "ManufactureMenu", manufacture);
+            });
+
+            // The equip's detail panel (J06), as the manufacture page shows what it made.
+            Resources.AddPrefab(AccessoryInfo, root => Wire(root.AddComponent<AccessoryItemInfo>()));
+
+            // The awake page (J09): its controller and the vertex info panel the vertex list opens,
+            // with the fragment cells a vertex asks and its damage text.
+            Resources.AddPrefab(AwakePage, root =>
+            {
+                UIAwakeController awake = root.AddComponent<UIAwakeController>();
+                UIAwakeInfo info = Wired<UIAwakeInfo>(root, "AwakeInfo");
+                info.TweenController = info.gameObject.AddComponent<PlayTweenController>();
+                info.TweenController.TweenGroup = new UIPlayTween[0];
+                info.WeaponRoot = Wired<UIExmemoryWeaponAniInfo>(info.gameObject, "WeaponRoot");
+                info.DamageInfo = Wired<UIObjSkillSlotRightDamageInfo>(info.gameObject, "DamageInfo");
+                info.AwakePieces = new UIAwakePieceCell[3];
+                for (int i = 0; i < info.AwakePieces.Length; i++)
+                {
+                    info.AwakePieces[i] = Wired<UIAwakePieceCell>(info.gameObject, "Piece" + i);
+                }
+                awake.AwakeInfo = info;
+            });
+
+            // The sub-avatar compare screen (J09): the worn, the chosen and the single item pages.
+            Resources.AddPrefab(SubAvatarCompare, root =>
+            {
+                SubAvatarCompareController compare = root.AddComponent<SubAvatarCompareController>();
+                Wire(compare);
+                foreach (string page in new[] { "_currentEquipPage", "_selectPage", "_singlePage" })
+                {
+                    typeof(SubAvatarCompareController).GetField(page, BindingFlags.NonPublic | BindingFlags.Instance)
+                        .SetValue(compare, Wired<SubAvatarItemInfo>(root, page));
+                }
+            });
+
+            Resources.AddPrefab(MaxUpUI, root =>
+            {
+                MaxUpRoot maxUp = root.AddComponent<MaxUpRoot>();
+                maxUp.SourceConfrim = Wired<MaxUpSourceConfrim>(root, "SourceConfrim");
+                maxUp.SourceConfrim.Root = maxUp;
+                maxUp.Result = Wired<MaxUpResult>(root, "Result");
+                maxUp.Result.Root = maxUp;
+            });
+
+            Resources.AddPrefab(EnchantUI, root =>
+            {
+                EnchantRoot enchant = root.AddComponent<EnchantRoot>();
+                enchant.Confrim = Wired<EnchantConfrim>(root, "Confrim");
+                enchant.Confrim.Root = enchant;
+                enchant.Confrim.EnchantCells = new EnchantCell[4];
+                for (int i = 0; i < 4; i++)
+                {
+                    enchant.Confrim.EnchantCells[i] = Wired<EnchantCell>(enchant.Confrim.gameObject, "Cell" + i);
+                    enchant.Confrim.EnchantCells[i].Parent = enchant.Confrim;
+                }
+                enchant.Change = Wired<EnchantChange>(root, "Change");
+                enchant.Change.Root = enchant;
+                enchant.Change.OriginalEnchant = new EnchantChangeCell[4];
+                for (int i = 0; i < 4; i++)
+                {
+                    enchant.Change.OriginalEnchant[i] = Wired<EnchantChangeCell>(enchant.Change.gameObject, "Cell" + i);
+                }
+                enchant.Change.NewEnchant = Wired<EnchantChangeCell>(enchant.Change.gameObject, "NewCell");
+                enchant.Change.SelectEnchant = Wired<EnchantChangeCell>(enchant.Change.gameObject, "SelectCell");
+                enchant.Check = Wired<EnchantCheck>(root, "Check");
+                enchant.SourceSelect = Wired<EnchantSourceSelect>(root, "SourceSelect");
+                enchant.SourceSelect.Root = enchant;
+            });
+        }
+
+        /// <summary>
+        /// The exmemory group of the main UI (the skill page's tab opens it): the memory panel with
+        /// its nine pieces (buttons named by their number), the confirm box and the magic circle's
+        /// place, and the status panel beside it.
+        /// </summary>
+        public static void AddExmemoryGroup(GameObject mainUI)
+        {
+            UIExmemoryLeft left = Page<UIExmemoryLeft>(mainUI, "ExmemoryLeft");
+            left.StatusPiece = new GameObject[9];
+            for (int i = 0; i < left.StatusPiece.Length; i++)
+            {
+                left.StatusPiece[i] = Child(left.gameObject, (i + 1).ToString());
+                left.StatusPiece[i].AddComponent<UIExmemoryButton>();
+            }
+            Wire(left);
+            Child(left.gameObject, "MagicCircle").AddComponent<Spin>();
+            UIExmemoryRight right = Page<UIExmemoryRight>(mainUI, "ExmemoryRight");
+            Group(mainUI, "Exmemory", left, right);
+        }
+
+        /// <summary>
+        /// The status panel of the main UI's PlayerInfoPage group (J09): one ability row (name and
+        /// value) for each attribute it shows.
+        /// </summary>
+        public static UIObject StatusPanel(GameObject mainUI)
+        {
+            UIObjAbliltyInfo status = Page<UIObjAbliltyInfo>(mainUI, "AbilityInfo");
+            foreach (FieldInfo field in typeof(UIObjAbliltyInfo).GetFields())
+            {
+                if (field.FieldType == typeof(AbilityDisplayer))
+                {
+                    field.SetValue(status, Wired<AbilityDisplayer>(status.gameObject, field.Name));
+                }
+            }
+            return status;
+        }
+
+        /// <summary>
+        /// The skill-info group of the main UI (the skill page's tab opens it, a skill list's cell
+        /// fills it): the skill's text, the learn button and the learn pages it opens: the
+        /// confirm page (what the skill needs), the check page (whose OK sends the learn call) and
+        /// the fail page; and the skill slot groups.
+        /// </summary>
+        public static void AddSkillInfoGroup(GameObject mainUI)
+        {
+            UIObjSkillLearnInfo info = Page<UIObjSkillLearnInfo>(mainUI, "SkillLearnInfo");
+            info.LearnBtnController = Wired<LearnBtnController>(info.gameObject, "LearnButton");
+            ConfirmInfoPage confirm = Wired<ConfirmInfoPage>(info.gameObject, "ConfirmInfoPage");
+            confirm.OkBtnController = Wired<OkBtnController>(confirm.gameObject, "OK");
+            confirm.CancelBtnController = Wired<CancelBtnController>(confirm.gameObject, "Cancel");
+            confirm.RequestController = Wired<SkillNeedController>(confirm.gameObject, "Needs");
+            confirm.RequestController.Needs = new SkillNeed[4];
+            for (int i = 0; i < 4; i++)
+            {
+                SkillNeed need = Wired<SkillNeed>(confirm.RequestController.gameObject, "Need" + i);
+                need.ColorTweener1 = Child(need.gameObject, "Color1").AddComponent<TweenColor>();
+                need.ColorTweener2 = Child(need.gameObject, "Color2").AddComponent<TweenColor>();
+                confirm.RequestController.Needs[i] = need;
+            }
+            confirm.InfoDisplayer = Wired<SkillLearnInfoDisplayer>(confirm.gameObject, "Info");
+            confirm.ExpRequest = Wired<SkillExpRequest>(confirm.gameObject, "Exp");
+            CheckPage check = Wired<CheckPage>(info.gameObject, "CheckPage");
+            check.CheckOKBtnController = Wired<CheckOKBtnController>(check.gameObject, "OK");
+            check.CheckCancelBtnController = Wired<CheckCancelBtnController>(check.gameObject, "Cancel");
+            check.FadeForPage = check.gameObject.AddComponent<FadeForPage>();
+            check.FadeForPage.TweenAlpha = check.gameObject.AddComponent<TweenAlpha>();
+            FailPage fail = Wired<FailPage>(info.gameObject, "FailPage");
+            fail.FailBtnController = Wired<FailBtnController>(fail.gameObject, "OK");
+            BaseSkillPage[] pages = { confirm, check, fail };
+            info.LearnBtnController.LearnPages = pages;
+            confirm.OkBtnController.LearnPages = new BaseSkillPage[] { confirm };
+            confirm.OkBtnController.CheckPage = check;
+            confirm.OkBtnController.FailPage = fail;
+            confirm.CancelBtnController.LearnPages = pages;
+            check.CheckOKBtnController.LearnPages = pages;
+            check.CheckCancelBtnController.LearnPages = pages;
+            fail.FailBtnController.LearnPages = pages;
+            Group(mainUI, "SkillInfoPage", info);
+
+            // The slot pages: the nine slots (SkillSlotPage1), then the skill chosen for the
+            // selected slot (SkillSlotPage2).
+            info.Deploy = Page<UIObjDeploy>(mainUI, "Deploy");
+            Group(mainUI, "SkillSlotPage1", info.Deploy);
+            Group(mainUI, "SkillSlotPage2", info);
+        }
+
+        /// <summary>
+        /// A page object of a group: the component on its own child, turned on and off by a tween.
+        /// </summary>
+        private static T Page<T>(GameObject parent, string name) where T : Component
+        {
+            T page = Wired<T>(parent, name);
+            page.gameObject.AddComponent<TweenAlpha>();
+            return page;
+        }
+
+        private static T Wired<T>(GameObject parent, string name) where T : Component
+        {
+            T component = Child(parent, name).AddComponent<T>();
+            Wire(component);
+            return component;
+        }
+
+        /// <summary>
+        /// Gives each widget, object and widget array the component names (public or serialized)
+        /// and leaves empty a child of that name holding it (arrays ten children), as the prefab's
+        /// inspector links them.
+        /// </summary>
+        public static void Wire(Component page)
+        {
+            foreach (FieldInfo field in page.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))
+                {
+                    continue;
+                }
+                Type type = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+                if (type != typeof(GameObject) && !typeof(UIRect).IsAssignableFrom(type) && type != typeof(UIButton)
+                    && type != typeof(UIToggle) && type != typeof(UIGrid) && type != typeof(UIInput))
+                {
+                    continue;
+                }
+                if (!field.FieldType.IsArray)
+                {
+                    if ((UnityEngine.Object)field.GetValue(page) == null)
+                    {
+                        field.SetValue(page, Widget(page.gameObject, field.Name, type));
+                    }
+                    continue;
+                }
+                Array items = (Array)field.GetValue(page) ?? Array.CreateInstance(type, 10);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    if ((UnityEngine.Object)items.GetValue(i) == null)
+                    {
+                        items.SetValue(Widget(page.gameObject, field.Name + i, type), i);
+                    }
+                }
+                field.SetValue(page, items);
+            }
+        }
+
+        private static UnityEngine.Object Widget(GameObject parent, string name, Type type)
+        {
+            GameObject child = Child(parent, name);
+            return type == typeof(GameObject) ? (UnityEngine.Object)child : child.AddComponent(type);
+        }
+    }
+}

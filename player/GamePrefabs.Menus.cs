@@ -1,0 +1,589 @@
+// The menus' prefabs as their prefab files would hold them: the option menu and its pages (serial
+// code, FAQ, GM report, announcements), the news web view, the debug command window, and the
+// premium shop (page, list row, confirm dialog, gacha draw and its clips, gift box), and an NPC's
+// store (talker, goods list, item page, count dialog, result). Objects are named as the pages' code
+// finds them.
+using System.Collections.Generic;
+using System.Reflection;
+using OBDATEC;
+using UnityEngine;
+using Zenlebex.Framework;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        private const string CommonUINew = "ResourcesAB/CommonUINew/";
+
+        private static void RegisterMenus()
+        {
+            RegisterShops();
+            RegisterStore();
+            // The option menu (OptionMainMenu): volume sliders, the two camera switches with their
+            // ON/OFF marks, the buttons, and the "others" page whose buttons open the FAQ and an
+            // announcement.
+            Resources.AddPrefab(CommonUINew + "OptionMainMenu", root =>
+            {
+                OptionMainMenu menu = root.AddComponent<OptionMainMenu>();
+                menu.BGM = MenusVolume(root, "BGM", UIVolumnTuner.SoundType.BGM);
+                menu.SE = MenusVolume(root, "SE", UIVolumnTuner.SoundType.SE);
+                menu.Voice = MenusVolume(root, "Voice", UIVolumnTuner.SoundType.Voice);
+                menu.CameraAutoTargetBtn = MenusButton(root, "CameraAutoTarget");
+                menu.CameraAutoAjustBtn = MenusButton(root, "CameraAutoAdjust");
+                foreach (UIButton button in new[] { menu.CameraAutoTargetBtn, menu.CameraAutoAjustBtn })
+                {
+                    Child(button.gameObject, "ON");
+                    Child(button.gameObject, "OFF");
+                }
+                menu.CameraAutoTargetLabel = Child(menu.CameraAutoTargetBtn.gameObject, "Title").AddComponent<UILabel>();
+                menu.CameraAutoAjustLabel = Child(menu.CameraAutoAjustBtn.gameObject, "Title").AddComponent<UILabel>();
+                menu.SwitchChannelBtn = MenusButton(root, "SwitchChannel");
+                menu.SerialCodeBtn = MenusButton(root, "SerialCode");
+                menu.OthersBtn = MenusButton(root, "Others");
+                menu.BackToCharactersBtn = MenusButton(root, "BackToCharacters");
+                MenusButton(root, "ReturnButton");
+                menu.OthersPage = Child(root, "OthersPage");
+                menu.OthersPageTween = menu.OthersPage.AddComponent<UIPlayTween>();
+                menu.OthersPageCloseBtn = MenusButton(menu.OthersPage, "OthersPageClose");
+                menu.OthersPageBtns = new List<UIButton> { MenusButton(menu.OthersPage, "FAQ"), MenusButton(menu.OthersPage, "Notice") };
+                menu.OtherButtonSettings = new List<UIOptionAnnounceButton.ButtonSetting>
+                {
+                    new UIOptionAnnounceButton.ButtonSetting("1151", "FAQ", "OptionFAQ", null),
+                    new UIOptionAnnounceButton.ButtonSetting("1152", "AnnouncementCommonPage", "OptionAnnouncement", new[] { "1153-1" }),
+                };
+                foreach (UIButton button in menu.OthersPageBtns)
+                {
+                    Child(button.gameObject, "Title").AddComponent<UILabel>();
+                }
+            });
+
+            // The serial code page: the typed code in "Label625", the decision button.
+            Resources.AddPrefab(CommonUINew + "SerialNumber", root =>
+            {
+                root.AddComponent<OptionSerial>();
+                Child(root, "Label625").AddComponent<UILabel>();
+                MenusButton(root, "DecisionButton");
+                MenusButton(root, "PrePageButton");
+            });
+
+            // The FAQ page: its decision button leads to the GM report form.
+            Resources.AddPrefab(CommonUINew + "FAQ", root =>
+            {
+                root.AddComponent<OptionFAQ>();
+                MenusButton(root, "DecisionButton");
+                MenusButton(root, "PrePageButton");
+            });
+
+            // The GM report form: the player's name, the category list, mail/title/content inputs,
+            // check and revise, send and rules buttons.
+            Resources.AddPrefab(CommonUINew + "GMReport", root =>
+            {
+                root.AddComponent<OptionGMReport>();
+                Child(root, "PlayerName").AddComponent<UILabel>();
+                Child(root, "Popup List").AddComponent<UIPopupList>();
+                foreach (string name in new[] { "Input1", "Input2", "Input3" })
+                {
+                    Child(root, name).AddComponent<UIInput>();
+                }
+                foreach (string name in new[] { "Checkbutton", "Infobutton", "Revisebutton", "Sendbutton", "PrePageButton" })
+                {
+                    MenusButton(root, name);
+                }
+            });
+
+            // An announcement page: a title and a table of text copied from a hidden label.
+            Resources.AddPrefab(CommonUINew + "AnnouncementCommonPage", root =>
+            {
+                OptionAnnouncement page = root.AddComponent<OptionAnnouncement>();
+                UITable table = Child(root, "Table").AddComponent<UITable>();
+                UILabel content = Child(root, "Content").AddComponent<UILabel>();
+                content.gameObject.SetActive(false);
+                MenusField(page, "_title", Child(root, "Title").AddComponent<UILabel>());
+                MenusField(page, "_scrollView", root.AddComponent<UIScrollView>());
+                MenusField(page, "_table", table);
+                MenusField(page, "_contentPrefab", content);
+                MenusButton(root, "PrePageButton");
+            });
+
+            // The debug command window (DebugCMDWindowController's CMDWindowPrefab): the command
+            // line with the lines sent and received.
+            Resources.AddPrefab("ResourcesAB/CommonUI/DebugCMDWindow", root =>
+            {
+                root.AddComponent<DebugCMDWindow>();
+                root.AddComponent<UIWidget>();
+                GameObject input = Child(root, "Input");
+                input.AddComponent<UIInput>();
+                input.AddComponent<UITextList>();
+                input.AddComponent<BoxCollider>();
+            });
+
+            // The news page's web view, with its frame.
+            Resources.AddPrefab(CommonUINew + "WebViewController", root =>
+            {
+                WebViewController view = root.AddComponent<WebViewController>();
+                view.InfoBK = Child(root, "InfoBK").AddComponent<UISprite>();
+                view.Title = Child(root, "Title").AddComponent<UILabel>();
+            });
+        }
+
+        private static void RegisterShops()
+        {
+            // A row of the premium page's list (InfiniteKaKinBehavior finds its parts by name).
+            GameObject kakinCell = Resources.AddPrefab(CommonUINew + "KakinListItem", root =>
+            {
+                root.tag = "ListItem";
+                InfiniteKaKinBehavior cell = root.AddComponent<InfiniteKaKinBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                root.AddComponent<BoxCollider>();
+                Child(root, "KaKinName").AddComponent<UILabel>();
+                Child(root, "Description").AddComponent<UILabel>();
+                foreach (string name in new[] { "IsNew", "IsHot", "IsTime", "Icon", "Toggle" })
+                {
+                    Child(root, name).AddComponent<UISprite>();
+                }
+                cell.SaleGroup = Child(root, "Sale");
+                cell.DiscountLabel = Child(cell.SaleGroup, "Discount").AddComponent<UILabel>();
+            });
+
+            // The premium page: the return and close corners with the purse, the list of goods
+            // (machine and item filters) and the right side with the selected good's buy buttons.
+            Resources.AddPrefab(CommonUINew + "KakinPageRoot", root =>
+            {
+                UIObjKakinPageUnite page = root.AddComponent<UIObjKakinPageUnite>();
+                page.TopLeftObj = Child(root, "TopLeft").AddComponent<UIObjKakinTopLeft>();
+                page.TopLeftObj.Owner = page;
+                page.TopLeftObj.ReturnbtnObj = MenusButton(page.TopLeftObj.gameObject, "Return").gameObject;
+                page.TopRightObj = Child(root, "TopRight").AddComponent<UIObjKakinTopRight>();
+                page.TopRightObj.Owner = page;
+                page.TopRightObj.CloseObj = MenusButton(page.TopRightObj.gameObject, "Close").gameObject;
+                page.TopRightObj.CPLabel = Child(page.TopRightObj.gameObject, "CP").AddComponent<UILabel>();
+                page.TopRightObj.DiamondLabel = Child(page.TopRightObj.gameObject, "Diamond").AddComponent<UILabel>();
+                page.TopRightObj.DiamondPlusButtom = MenusButton(page.TopRightObj.gameObject, "DiamondPlus").gameObject;
+
+                page.LeftObj = Child(root, "Left").AddComponent<UIObjKakinLeft>();
+                page.LeftObj.Owner = page;
+                page.LeftObj.GachaPopUpList = Child(page.LeftObj.gameObject, "GachaFilter").AddComponent<UIPopupList>();
+                page.LeftObj.ItemPopUpList = Child(page.LeftObj.gameObject, "ItemFilter").AddComponent<UIPopupList>();
+                GameObject list = Child(page.LeftObj.gameObject, "List");
+                list.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 600);
+                page.LeftObj.ScrollView = list.AddComponent<InfiniteScrollView>();
+                InfiniteListPopulator populator = list.AddComponent<InfiniteListPopulator>();
+                populator.Table = Child(list, "Table").AddComponent<UITable>();
+                populator.Table.columns = 1;
+                populator.DraggablePanel = page.LeftObj.ScrollView;
+                populator.ItemPrefab = kakinCell.transform;
+                populator.CellHeight = 120;
+                page.LeftObj.ItemPopulator = populator;
+
+                page.RightObj = Child(root, "Right").AddComponent<UIObjKakinRight>();
+                page.RightObj.Owner = page;
+                page.RightObj.GachaPay = MenusGachaPay(page.RightObj);
+                page.RightObj.GachaFree = Child(page.RightObj.gameObject, "GachaFree").AddComponent<UIGachaFree>();
+                page.RightObj.GachaGift = Child(page.RightObj.gameObject, "GachaGift").AddComponent<UIGachaGift>();
+            });
+
+            // The banner slider on a machine's page.
+            Resources.AddPrefab(CommonUINew + "KakinpageFreeAD", root =>
+            {
+                UISliderShow slider = root.AddComponent<UISliderShow>();
+                slider.CurGridStartType = SliderGridStartType.Kakinpage;
+                slider.CurrentBannerGroupList = new List<int>();
+            });
+
+            // The confirm dialog's frame (InputBaseController) and its purchase centre: what the
+            // good costs and what the player has.
+            Resources.AddPrefab(CommonUINew + "InputValueInfo", root =>
+            {
+                InputBaseController frame = root.AddComponent<InputBaseController>();
+                frame.PlayTween = root.AddComponent<UIPlayTween>();
+                frame.Title = Child(root, "Title").AddComponent<UILabel>();
+                frame.NextButton = MenusButton(root, "NextButton");
+                Child(frame.NextButton.gameObject, "Label").AddComponent<UILabel>();
+                frame.PrevButton = MenusButton(root, "PrevButton");
+                Child(frame.PrevButton.gameObject, "Label").AddComponent<UILabel>();
+                frame.CenterSetParent = Child(root, "Center").transform;
+            });
+            Resources.AddPrefab(CommonUINew + "KakinCheckInfo", root =>
+            {
+                InputKakinController center = root.AddComponent<InputKakinController>();
+                center.ContentLabel = Child(root, "Content").AddComponent<UILabel>();
+                center.DetailInfo = Child(root, "Detail");
+                center.CostWidget = MenusMoney(root, "Cost");
+                center.OwnWidget = MenusMoney(root, "Own");
+            });
+
+            // The gacha's draw: the ring the player turns, the full-screen tap button, skip, and the
+            // result board with a cell (icon, name, count) for each of up to ten prizes.
+            Resources.AddPrefab("ResourcesAB/GachaUI/GachaAnimation", root =>
+            {
+                GachaAnimationScript gacha = root.AddComponent<GachaAnimationScript>();
+                gacha.ControlRing = Child(root, "ControlRing");
+                gacha.InvisableBtn = MenusButton(root, "InvisableBtn").gameObject;
+                gacha.SkipObj = MenusButton(root, "Skip").gameObject;
+                GachaResultControl result = root.AddComponent<GachaResultControl>();
+                result.GachaUIRewardObj = Child(root, "Reward");
+                GachaUIRewardScript reward = result.GachaUIRewardObj.AddComponent<GachaUIRewardScript>();
+                reward.GachaItemList = new GameObject[10];
+                for (int i = 0; i < reward.GachaItemList.Length; i++)
+                {
+                    GameObject cell = Child(result.GachaUIRewardObj, "Item" + i);
+                    Child(cell, "Item_Sprite").AddComponent<UISprite>();
+                    Child(cell, "Item_Label").AddComponent<UILabel>();
+                    Child(cell, "Quantity_Label").AddComponent<UILabel>();
+                    Child(cell, "Light_Sprite").AddComponent<UISprite>();
+                    cell.SetActive(false);
+                    reward.GachaItemList[i] = cell;
+                }
+                MenusButton(result.GachaUIRewardObj, "Decision");
+                result.GachaUIRewardObj.SetActive(false);
+            });
+
+            // The draw's animation clips the gacha play table names (its empty slots name "0"),
+            // each with the prize's two icons (GachaIntroScript shows them on the last two).
+            foreach (string clip in new[] { "Open", "Spin", "Shine", "0" })
+            {
+                Resources.AddPrefab("ResourcesAB/GachaUI/" + clip, root =>
+                {
+                    root.AddComponent<Animator>();
+                    Child(root, "Icon_00").AddComponent<UISprite>();
+                    Child(root, "Icon_01").AddComponent<UISprite>();
+                });
+            }
+
+            // The gift box opening: the box's text and the prize icons, each popping in.
+            Resources.AddPrefab(CommonUINew + "GiftboxUI", root =>
+            {
+                GiftBoxRoot box = root.AddComponent<GiftBoxRoot>();
+                box.BoxText = Child(root, "BoxText").AddComponent<UILabel>();
+                box.ItemIconBase = Child(root, "Items");
+                box.ItemIconBase.SetActive(false);
+                box.Items = new UIMissionRewardIconController[3];
+                for (int i = 0; i < box.Items.Length; i++)
+                {
+                    GameObject item = Child(box.ItemIconBase, "Item" + i);
+                    item.AddComponent<TweenAlpha>();
+                    item.AddComponent<TweenScale>();
+                    box.Items[i] = item.AddComponent<UIMissionRewardIconController>();
+                    box.Items[i].IconSprite = Child(item, "Icon").AddComponent<UISprite>();
+                    item.SetActive(false);
+                }
+                MenusButton(root, "Background");
+            });
+        }
+
+        /// <summary>The store page an NPC's store toggle names (MenuToggle.PrefabName).</summary>
+        public const string Store = "Store";
+
+        /// <summary>A backpack row of a list of the bag's items (BackPackItemBehaviorNew).</summary>
+        public const string BagCell = "BackPackItem";
+
+        private static void RegisterStore()
+        {
+            // A backpack row: name, state, icon, marks, the pick's order and amount, and the
+            // press button that reports the row.
+            Resources.AddPrefab(CommonUINew + BagCell, root =>
+            {
+                root.tag = "ListItem";
+                BackPackItemBehaviorNew cell = root.AddComponent<BackPackItemBehaviorNew>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.ItemName = Child(root, "Name").AddComponent<UILabel>();
+                cell.ItemDescription = Child(root, "Status").AddComponent<UILabel>();
+                cell.ItemIcon = Child(root, "Icon").AddComponent<UISprite>();
+                cell.TypeIcon = Child(root, "Type").AddComponent<UISprite>();
+                cell.ItemStars = new UISprite[5];
+                for (int i = 0; i < cell.ItemStars.Length; i++)
+                {
+                    cell.ItemStars[i] = Child(root, "Star" + i).AddComponent<UISprite>();
+                }
+                cell.NewIcon = Child(root, "New");
+                cell.AvailableIcon = Child(root, "Available");
+                cell.ItemEquipObject = Child(root, "Equip");
+                cell.ItemSelectObject = Child(root, "Select");
+                cell.OrderNumber = Child(cell.ItemSelectObject, "Order").AddComponent<UILabel>();
+                cell.ItemQuantity = Child(cell.ItemSelectObject, "Quantity").AddComponent<UILabel>();
+                GameObject button = Child(root, "Button");
+                button.AddComponent<BoxCollider>();
+                cell.ItemButton = button.AddComponent<UIPressButton>();
+            });
+
+            // An NPC's store (UIMgrStore): the talker (the store's NPC, name and greeting; buy,
+            // sell, leave) and the buy group (header, six goods a page with page dots, the purse),
+            // the item page over it and the result page after a buy.
+            Resources.AddPrefab(CommonUINew + Store, root =>
+            {
+                UIMgrStore manager = root.AddComponent<UIMgrStore>();
+                manager.StartGroup = "Talker";
+
+                UIObjStoreTalker talker = StorePage<UIObjStoreTalker>(root, "Talker");
+                talker.StoreName = Child(talker.gameObject, "StoreName").AddComponent<UILabel>();
+                talker.NPCNameLabel = Child(talker.gameObject, "NPCName").AddComponent<UILabel>();
+                talker.DialogueContentLabel = Child(talker.gameObject, "Dialogue").AddComponent<UILabel>();
+                talker.Stores = new[]
+                {
+                    new StoreInfo { StoreID = 70000011, DialogueKey = "STORE_70000011_TALK", NPCNameKey = "NPC_50000001", StoreNameKey = "STORE_70000011", NPCSprite = Child(talker.gameObject, "NPC_50000001") },
+                };
+                foreach (string name in new[] { "Buy", "Sell", "Cancel" })
+                {
+                    MenusButton(talker.gameObject, name);
+                }
+
+                UIObjStoreTopInfo top = StorePage<UIObjStoreTopInfo>(root, "TopInfo");
+                top.InfoLabel = Child(top.gameObject, "Info").AddComponent<UILabel>();
+                MenusButton(top.gameObject, "Close");
+                UIObjStoreList list = StorePage<UIObjStoreList>(root, "List");
+                top.StoreList = list;
+                list.FilterGrid = Child(list.gameObject, "Filters").AddComponent<UIGrid>();
+                list.DotGrid = Child(list.gameObject, "Dots").AddComponent<UIGrid>();
+                GameObject filter = Child(list.gameObject, "Filter");
+                filter.SetActive(false);
+                UIObjStoreFilterIcon filterIcon = filter.AddComponent<UIObjStoreFilterIcon>();
+                MenusField(filterIcon, "_button", filter.AddComponent<UIButton>());
+                MenusField(filterIcon, "_iconSprite", Child(filter, "Icon").AddComponent<UISprite>());
+                MenusField(filterIcon, "_all", Child(filter, "All").AddComponent<UILabel>());
+                MenusField(filterIcon, "_glow", Child(filter, "Glow").AddComponent<UISprite>());
+                MenusField(list, "_filterPrefab", filterIcon);
+                GameObject dot = Child(list.gameObject, "Dot");
+                dot.SetActive(false);
+                dot.AddComponent<UISprite>().width = 20;
+                PageDot pageDot = dot.AddComponent<PageDot>();
+                MenusField(pageDot, "_glow", Child(dot, "Glow").AddComponent<UISprite>());
+                MenusField(pageDot, "_storeList", list);
+                MenusField(list, "_dotPrefab", pageDot);
+                List<UIObjStoreItemCell> cells = new List<UIObjStoreItemCell>();
+                for (int i = 0; i < 6; i++)
+                {
+                    GameObject go = Child(list.gameObject, "Cell" + i);
+                    go.AddComponent<BoxCollider>();
+                    UIObjStoreItemCell cell = go.AddComponent<UIObjStoreItemCell>();
+                    cell.NewlyMark = Child(go, "New").AddComponent<UISprite>();
+                    cell.QualityInfo = Child(go, "Quality").AddComponent<UILabel>();
+                    cell.ItemName = Child(go, "Name").AddComponent<UILabel>();
+                    cell.ItemCount = Child(go, "Count").AddComponent<UILabel>();
+                    cell.ItemIcon = Child(go, "Icon").AddComponent<UISprite>();
+                    cell.CoinMark = Child(go, "Coin").AddComponent<UISprite>();
+                    cell.Price = Child(go, "Price").AddComponent<UILabel>();
+                    cells.Add(cell);
+                }
+                MenusField(list, "_itemList", cells);
+                UIObjStoreBottomInfo bottom = StorePage<UIObjStoreBottomInfo>(root, "Bottom");
+                MenusField(bottom, "_moneyTitle", Child(bottom.gameObject, "MoneyTitle").AddComponent<UILabel>());
+                MenusField(bottom, "_currentMoneyLabel", Child(bottom.gameObject, "Money").AddComponent<UILabel>());
+
+                // The item page: the item's info (StackableItemInfo, as the bag shows it), the
+                // buy and leave buttons and the store's vendor; the result page with its text.
+                GameObject itemGo = Child(root, "ItemPage");
+                itemGo.SetActive(false);
+                UIObjStoreItemPage itemPage = StoreGroup<UIObjStoreItemPage>(itemGo, StorePage<UIObject>(itemGo, "Panel"));
+                list.ItemInfoPage = itemPage;
+                GameObject infoGo = Child(itemGo, "ItemInfo");
+                StackableItemInfo info = infoGo.AddComponent<StackableItemInfo>();
+                info.ItemName = Child(infoGo, "Name").AddComponent<UILabel>();
+                info.ItemIcon = Child(infoGo, "Icon").AddComponent<UISprite>();
+                info.ItemTypeIcon = Child(infoGo, "TypeIcon").AddComponent<UISprite>();
+                info.ItemStars = new UISprite[5];
+                for (int i = 0; i < info.ItemStars.Length; i++)
+                {
+                    info.ItemStars[i] = Child(infoGo, "Star" + i).AddComponent<UISprite>();
+                }
+                info.ItemStack = Child(infoGo, "Stack").AddComponent<UILabel>();
+                info.ItemDescription = Child(infoGo, "Description").AddComponent<UILabel>();
+                info.ItemTransacation = Child(infoGo, "Transaction").AddComponent<UILabel>();
+                info.ItemInShortCut = Child(infoGo, "ShortCut").AddComponent<UILabel>();
+                info.BGSprite = Child(infoGo, "CoolDown").AddComponent<UISprite>();
+                info.ButtonUse = MenusButton(infoGo, "Confirm");
+                info.ButtonDrop = MenusButton(infoGo, "Abandon");
+                MenusField(itemPage, "_info", info);
+                GameObject confirmGo = Child(root, "ConfirmPage");
+                confirmGo.SetActive(false);
+                UIObjStoreConfirmPage confirm = StoreGroup<UIObjStoreConfirmPage>(confirmGo, StorePage<UIObject>(confirmGo, "Panel"));
+                MenusField(itemPage, "_confirmPage", confirm);
+                MenusField(confirm, "_backGround", StorePage<UIObject>(confirmGo, "Background"));
+                GameObject area = Child(confirmGo, "Info");
+                MenusField(confirm, "_infoArea", area);
+                MenusField(confirm, "_infoLabel", Child(area, "Label").AddComponent<UILabel>());
+                GameObject bottomArea = Child(confirmGo, "Bottom");
+                MenusField(confirm, "_bottomArea", bottomArea);
+                MenusField(confirm, "_confirmButton", MenusButton(bottomArea, "OK"));
+                MenusField(confirm, "_buttonLabel", Child(bottomArea, "Label").AddComponent<UILabel>());
+                foreach (UIGroup group in new UIGroup[] { itemPage, confirm })
+                {
+                    foreach (string name in new[] { "_vender1", "_vender2", "_preVender1", "_preVender2" })
+                    {
+                        MenusField(group, name, Child(group.gameObject, name.Substring(1)).AddComponent<UITexture>());
+                    }
+                }
+
+                // The sell group: the backpack's stacks to pick (UISellItemList, as the bag lists
+                // them), the purse and the picks, and the page that sums the picks up and sells.
+                UIObject sellObject = StorePage<UIObject>(root, "SellList");
+                UISellItemList sellList = sellObject.gameObject.AddComponent<UISellItemList>();
+                top.SellList = sellList;
+                sellList.ItemTweener = sellObject.gameObject.AddComponent<UIPlayTween>();
+                sellList.ItemTweener.tweenGroup = 1;
+                GameObject filterGo = Child(sellObject.gameObject, "ItemFilter");
+                sellList.ItemFilter = filterGo.AddComponent<UIItemFilterNew>();
+                sellList.ItemFilter.PopList = Child(filterGo, "PopList").AddComponent<UIPopupList>();
+                sellList.ItemFilter.FilterBtnGrid = Child(filterGo, "Buttons").AddComponent<UIGrid>();
+                GameObject bag = Child(sellObject.gameObject, "List");
+                bag.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 600);
+                InfiniteScrollView bagView = bag.AddComponent<InfiniteScrollView>();
+                bagView.movement = UIScrollView.Movement.Vertical;
+                bagView.verticalScrollBar = Child(bag, "ScrollBar").AddComponent<UIScrollBar>();
+                sellList.ItemPopulator = bag.AddComponent<InfiniteListPopulator>();
+                sellList.ItemPopulator.Table = Child(bag, "Table").AddComponent<UITable>();
+                sellList.ItemPopulator.Table.columns = 1;
+                sellList.ItemPopulator.DraggablePanel = bagView;
+                sellList.ItemPopulator.ItemPrefab = Resources.Load<GameObject>(CommonUINew + BagCell).transform;
+                sellList.ItemPopulator.CellHeight = 120;
+                UIObjSellBottomInfo sellBottom = StorePage<UIObjSellBottomInfo>(root, "SellBottom");
+                foreach (string name in new[] { "_soldTitle", "_moneyTitle", "_alreadySelectTitle", "_soldLabel", "_currentMoneyLabel", "_alreadySelectLabel", "_clearButtonLabel", "_sellButtonLabel" })
+                {
+                    MenusField(sellBottom, name, Child(sellBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());
+                }
+                MenusField(sellBottom, "_clearButton", MenusButton(sellBottom.gameObject, "Clear"));
+                MenusField(sellBottom, "_sellButton", MenusButton(sellBottom.gameObject, "Sell"));
+
+                GameObject sellPageGo = Child(root, "SellPage");
+                sellPageGo.SetActive(false);
+                UISellItemPageCenter center = StorePage<UISellItemPageCenter>(sellPageGo, "Center");
+                UISellItemPageBottom sellPageBottom = StorePage<UISellItemPageBottom>(sellPageGo, "Bottom");
+                UISellItemPage sellPage = StoreGroup<UISellItemPage>(sellPageGo, center, sellPageBottom);
+                MenusField(sellList, "_sellPage", sellPage);
+                MenusField(sellPage, "_centerArea", center);
+                MenusField(sellPage, "_bottomArea", sellPageBottom);
+                MenusField(sellPage, "_confirmPage", confirm);
+                MenusField(center, "_closeBtn", MenusButton(center.gameObject, "Close"));
+                MenusField(center, "_title", Child(center.gameObject, "Title").AddComponent<UILabel>());
+                MenusField(center, "_warningInfo", Child(center.gameObject, "Warning").AddComponent<UILabel>());
+                MenusField(center, "_grid", Child(center.gameObject, "Grid").AddComponent<UIGrid>());
+                GameObject picked = Child(center.gameObject, "Cell");
+                picked.SetActive(false);
+                UISellItemSimpleCell pickedCell = picked.AddComponent<UISellItemSimpleCell>();
+                MenusField(pickedCell, "_icon", Child(picked, "Icon").AddComponent<UISprite>());
+                MenusField(pickedCell, "_itemName", Child(picked, "Name").AddComponent<UILabel>());
+                MenusField(pickedCell, "_itemCount", Child(picked, "Count").AddComponent<UILabel>());
+                MenusField(center, "_itemPrefab", pickedCell);
+                MenusField(sellPageBottom, "_confirmBtn", MenusButton(sellPageBottom.gameObject, "Confirm"));
+                MenusField(sellPageBottom, "_cancelBtn", MenusButton(sellPageBottom.gameObject, "Cancel"));
+                foreach (string name in new[] { "_confirmBtnLabel", "_cancelBtnLabel", "_sellingTitle", "_sellingValue" })
+                {
+                    MenusField(sellPageBottom, name, Child(sellPageBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());
+                }
+
+                StoreGroup<UIGroup>(root, talker).GroupName = "Talker";
+                StoreGroup<UIGroup>(root, top, list, bottom).GroupName = "Buy";
+                StoreGroup<UIGroup>(root, top, sellObject, sellBottom).GroupName = "Sell";
+            });
+
+            // The count dialog's centre for a buy: the count with its steppers, the cost and the
+            // player's money.
+            Resources.AddPrefab(CommonUINew + "InputValueSet", root =>
+            {
+                InputValueController center = root.AddComponent<InputValueController>();
+                center.ItemSet = Child(root, "Item").AddComponent<UIWidget>();
+                center.CenterContent = Child(center.ItemSet.gameObject, "Content").AddComponent<UILabel>();
+                center.InputController = Child(center.ItemSet.gameObject, "Input").AddComponent<UIInput>();
+                center.InputController.label = Child(center.InputController.gameObject, "Label").AddComponent<UILabel>();
+                center.AddUnitButton = MenusButton(center.ItemSet.gameObject, "Add1");
+                center.AddMutiButton = MenusButton(center.ItemSet.gameObject, "Add10");
+                center.SubUnitButton = MenusButton(center.ItemSet.gameObject, "Sub1");
+                center.SubMutiButton = MenusButton(center.ItemSet.gameObject, "Sub10");
+                center.CPSet = Child(root, "CP").AddComponent<UIWidget>();
+                center.CostSet = MenusMoney(center.CPSet.gameObject, "Cost");
+                center.MoneySet = MenusMoney(center.CPSet.gameObject, "Money");
+            });
+        }
+
+        /// <summary>A store page (a UIObject that tweens in and out) under the store.</summary>
+        private static T StorePage<T>(GameObject parent, string name) where T : UIObject
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<TweenAlpha>().duration = 0.1f;
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>A group of the given pages on the object.</summary>
+        private static T StoreGroup<T>(GameObject go, params UIObject[] objects) where T : UIGroup
+        {
+            T group = go.AddComponent<T>();
+            group.UIObjects = objects;
+            group.NeedTweenerForwardCallbackObjects = new UIObject[0];
+            group.NeedTweenerReverseCallbackObjects = new UIObject[0];
+            return group;
+        }
+
+        /// <summary>A machine's buy side: title, rules, one/ten buttons with price, sale and remaining marks.</summary>
+        private static UIGachaPay MenusGachaPay(UIObjKakinRight right)
+        {
+            GameObject go = Child(right.gameObject, "GachaPay");
+            UIGachaPay pay = go.AddComponent<UIGachaPay>();
+            pay.Owner = right;
+            Child(go, "AD");
+            pay.TitleLabel = Child(go, "Title").AddComponent<UILabel>();
+            pay.InfoLabel = Child(go, "Info").AddComponent<UILabel>();
+            pay.CampainBanner = Child(go, "Banner").AddComponent<UITexture>();
+            pay.ContentBtn = MenusButton(go, "Content").gameObject;
+            pay.TwoButtonGroup = Child(go, "TwoButtons");
+            pay.OneRoundBtn = MenusButton(pay.TwoButtonGroup, "OneRound").gameObject;
+            pay.OneRoundSprite = Child(pay.OneRoundBtn, "Icon").AddComponent<UISprite>();
+            pay.OneRoundLabel = Child(pay.OneRoundBtn, "Price").AddComponent<UILabel>();
+            pay.OneRoundSaleGroup = Child(pay.OneRoundBtn, "Sale");
+            pay.OneRoundSaleLabel = Child(pay.OneRoundSaleGroup, "Label").AddComponent<UILabel>();
+            pay.TenRoundBtn = MenusButton(pay.TwoButtonGroup, "TenRound").gameObject;
+            pay.TenRoundSprite = Child(pay.TenRoundBtn, "Icon").AddComponent<UISprite>();
+            pay.TenRoundLabel = Child(pay.TenRoundBtn, "Price").AddComponent<UILabel>();
+            pay.TenRoundSaleGroup = Child(pay.TenRoundBtn, "Sale");
+            pay.TenRoundSaleLabel = Child(pay.TenRoundSaleGroup, "Label").AddComponent<UILabel>();
+            pay.OneButtonGroup = Child(go, "OneButton");
+            MenusButton(pay.OneButtonGroup, "Buy");
+            pay.BigButtonPriceLabel = Child(pay.OneButtonGroup, "Price").AddComponent<UILabel>();
+            pay.BigButtonSaleGroup = Child(pay.OneButtonGroup, "Sale");
+            pay.BigButtonSaleLabel = Child(pay.BigButtonSaleGroup, "Label").AddComponent<UILabel>();
+            pay.BigButtonRemainGroup = Child(pay.OneButtonGroup, "Remain");
+            pay.BigButtonRemainLabel = Child(pay.BigButtonRemainGroup, "Label").AddComponent<UILabel>();
+            go.SetActive(false);
+            return pay;
+        }
+
+        /// <summary>An amount with its caption and currency icon.</summary>
+        private static MoneyWidget MenusMoney(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            MoneyWidget money = go.AddComponent<MoneyWidget>();
+            money.CaptionLabel = Child(go, "Caption").AddComponent<UILabel>();
+            money.ValueLabel = Child(go, "Value").AddComponent<UILabel>();
+            money.IconSprite = Child(go, "Icon").AddComponent<UISprite>();
+            return money;
+        }
+
+        /// <summary>A named child with a button and its collider.</summary>
+        private static UIButton MenusButton(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<BoxCollider>();
+            return go.AddComponent<UIButton>();
+        }
+
+        /// <summary>A volume slider: title, max label, the slider and its thumb, both listening for presses.</summary>
+        private static UIVolumnTuner MenusVolume(GameObject parent, string name, UIVolumnTuner.SoundType type)
+        {
+            GameObject go = Child(parent, name);
+            UIVolumnTuner tuner = go.AddComponent<UIVolumnTuner>();
+            UISlider slider = Child(go, "Slider").AddComponent<UISlider>();
+            slider.gameObject.AddComponent<UIEventListener>();
+            slider.thumb = Child(slider.gameObject, "Thumb").transform;
+            slider.thumb.gameObject.AddComponent<UIEventListener>();
+            MenusField(tuner, "_title", Child(go, "Title").AddComponent<UILabel>());
+            MenusField(tuner, "_max", Child(go, "Max").AddComponent<UILabel>());
+            MenusField(tuner, "slideBar", slider);
+            MenusField(tuner, "_soundType", type);
+            return tuner;
+        }
+
+        /// <summary>Sets a serialized (non-public) inspector field.</summary>
+        private static void MenusField(object component, string name, object value)
+        {
+            component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
+        }
+    }
+}
