@@ -11,7 +11,6 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
-using Zenlebex.Framework.ProtocolContract;
 
 namespace Game.Tests
 {
@@ -50,12 +49,6 @@ namespace Game.Tests
         public static IServerServices Services
         {
             get { return Singleton<NetworkManager>.Instance.Services; }
-        }
-
-        public static void Send(ProtocolContractBase request)
-        {
-            Assert.True(Services.Peer.SendPeerOperationRequest(request.Code, request.Parameters, true, 0, true));
-            FrameLoop.RunFrames(15);
         }
 
         /// <summary>
