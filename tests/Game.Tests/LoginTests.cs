@@ -4,7 +4,6 @@ using System.Threading;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
-using OBDATEC.Protocol;
 using Player;
 using UnityEngine;
 using Xunit;
