@@ -13,16 +13,16 @@ namespace Player
         public const string MainUI = "ResourcesAB/CommonUI/mainUI";
 
         /// <summary>
-        /// The main menu's groups: the main page, and the pages its buttons switch to (each job's
-        /// page puts its UIObjects in its group), and the empty group.
-        /// </summary>
-        /// <summary>
         /// The audio events BGMScript plays: each scene's music (named as the scene) and the
         /// login scene's logo voices. AudioResourcePathList names their prefabs.
         /// </summary>
         public static readonly string[] AudioEvents = { "40000000", "40000001", "40000007", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice" };
 
-        public static readonly string[] MainUIGroups = { "MainPage", "PlayerInfoPage", "BagPage", "JewelryPage", "CommunityPage", "Empty" };
+        /// <summary>
+        /// The main menu's groups that hold no page yet (the bag pages load theirs by prefab), and
+        /// the empty group the menu switches to while a page opened over it is up.
+        /// </summary>
+        public static readonly string[] MainUIGroups = { "BagPage", "JewelryPage", "CommunityPage", "Empty" };
 
         private static void RegisterTown()
         {
@@ -40,24 +40,19 @@ namespace Player
             }
 
             // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its
-            // main page holds the top info (name, level) and the buttons to the other pages.
+            // main page holds the top info (name, level) and the buttons to the other pages; the
+            // status button's group holds the skill page's tab bar (to the skill-info, slot and
+            // exmemory groups) and the status panel; the class pages' groups.
             Resources.AddPrefab(MainUI, root =>
             {
+                root.layer = LayerMask.NameToLayer("UI");
                 UIMgrMainUI menu = root.AddComponent<UIMgrMainUI>();
                 menu.Name = "MainUI";
-                menu.StartGroup = MainUIGroups[0];
+                menu.StartGroup = "MainPage";
                 menu.EmptyGroup = "Empty";
                 GameObject background = Child(root, "Background");
                 background.AddComponent<UISprite>();
                 menu.BackgroundTweener = background.AddComponent<TweenAlpha>();
-                foreach (string name in MainUIGroups)
-                {
-                    UIGroup group = root.AddComponent<UIGroup>();
-                    group.GroupName = name;
-                    group.UIObjects = new UIObject[0];
-                    group.NeedTweenerForwardCallbackObjects = new UIObject[0];
-                    group.NeedTweenerReverseCallbackObjects = new UIObject[0];
-                }
                 GameObject page = Child(root, "MainPage");
                 UIObjMainPageTopInfo top = Piece<UIObjMainPageTopInfo>(page, "TopInfo");
                 top.NameLabel = Child(top.gameObject, "Name").AddComponent<UILabel>();
@@ -66,7 +61,15 @@ namespace Player
                 top.CareerSprite = Child(top.gameObject, "Career").AddComponent<UISprite>();
                 UIObjMainPageButtons buttons = Piece<UIObjMainPageButtons>(page, "Buttons");
                 buttons.ObjMainPageTopInfo = top;
-                root.GetComponent<UIGroup>().UIObjects = new UIObject[] { top, buttons };
+                Group(root, "MainPage", top, buttons);
+                Group(root, "PlayerInfoPage", Piece<UIObjSkillPageButtons>(root, "SkillPageButtons"), StatusPanel(root));
+                AddSkillInfoGroup(root);
+                AddExmemoryGroup(root);
+                AddClassGroups(root);
+                foreach (string name in MainUIGroups)
+                {
+                    Group(root, name);
+                }
             });
 
             Resources.AddPrefab(PlayerTargetHPBar, root =>

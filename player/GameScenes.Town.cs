@@ -1,6 +1,6 @@
 // The town scene 40000007 as its scene file would hold it: the world camera, and under the UI root
 // the keyboard input and the HUD (UIRootUISkillController with the skill and item bars, the weapon
-// button and the main page's buttons). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
+// button and the main page's buttons; the chat box and the emote panel). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
 // the input hub and the audio objects (WB_Audio) sit in the boot scene too, kept across scenes.
 using Fabric;
 using OBDATEC;
@@ -58,6 +58,8 @@ namespace Player
                 "_itemUI", SkillBar(uiRoot, "ItemUI"),
                 "_uirootMainPageButtons", Child(uiRoot, "MainPageButtons").AddComponent<UIObjMainPageButtons>(),
                 "_weaponState", weaponState);
+            GamePrefabs.AddChatList(uiRoot);
+            GamePrefabs.AddEmotePanel(uiRoot);
         }
 
         /// <summary>A bar of the HUD: UISkills finds its buttons by name; each click calls its handler.</summary>

@@ -347,8 +347,8 @@ namespace Game.Tests
         public void SkillInfoPageLearnsThroughItsPagesAndSendsTheNextLevelToTheFailPage()
         {
             TownSession.EnterTown("scholar");
-            UIGroupManager pages = StatusTests.MainPages();
-            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnSkillInfoBtnClicked();
+            MainMenu.OpenStatusPage().OnSkillInfoBtnClicked();
+            UIGroupManager pages = UIMgrMainUI.Instance;
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>();
             BaseSkillPage[] learnPages = info.LearnBtnController.LearnPages;
@@ -383,8 +383,8 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("deployer");
             player.SendRPCLearnSkill(Slash);
             FrameLoop.RunFrames(15);
-            UIGroupManager pages = StatusTests.MainPages();
-            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnSkillSlotBtnClicked();
+            MainMenu.OpenStatusPage().OnSkillSlotBtnClicked();
+            UIGroupManager pages = UIMgrMainUI.Instance;
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>(true);
 

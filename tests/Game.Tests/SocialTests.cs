@@ -358,8 +358,7 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("talker", 1);
             GameTables.Reload();
             OtherClient pest = new OtherClient("pest");
-            ChatList chat = GamePrefabs.AddChatList(GameObject.Find("UI Root"));
-            FrameLoop.RunFrames(2);
+            ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
 
             chat.OnClickNormal();
             chat.InputText.value = "hello badword";
@@ -385,8 +384,7 @@ namespace Game.Tests
             OtherClient founder = new OtherClient("founder");
             Server.Shops.Grant(Server.FindRole("founder"), CoinType.GameCoin, 10);
             founder.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
-            ChatList chat = GamePrefabs.AddChatList(GameObject.Find("UI Root"));
-            FrameLoop.RunFrames(2);
+            ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
 
             founder.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.Clan, "owls only", string.Empty);
             founder.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "everyone", string.Empty);
@@ -400,9 +398,8 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("waver", 1);
             GameTables.Reload();
-            GameObject hud = GameObject.Find("UI Root");
-            ChatList chat = GamePrefabs.AddChatList(hud);
-            EmoInfinite emotes = GamePrefabs.AddEmotePanel(hud);
+            ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
+            EmoInfinite emotes = GameObject.Find("UI Root/Emotion").GetComponent<EmoInfinite>();
             List<string> played = new List<string>();
             player.AddEmotionEvent(played.Add);
             FrameLoop.RunFrames(30);
@@ -570,8 +567,9 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
 
-            // The main UI with its class groups; the class page's button changes to the track.
-            UIGroupManager manager = ClassPageTests.MainUI();
+            // The main menu from the HUD, changed by name to the class page's track (no code of the
+            // main page names the class groups; a button of the menu's prefab would).
+            UIGroupManager manager = MainMenu.Open();
             manager.Change("RewardThisWeek");
             FrameLoop.RunFrames(15);
             UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
@@ -602,7 +600,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("raidpoint 120");
             FrameLoop.RunFrames(15);
 
-            UIGroupManager manager = ClassPageTests.MainUI();
+            UIGroupManager manager = MainMenu.Open();
             manager.Change("ClassMain");
             FrameLoop.RunFrames(15);
             UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
@@ -627,27 +625,6 @@ namespace Game.Tests
         public ClassPageTests()
             : base("class-page-test")
         {
-        }
-
-        /// <summary>
-        /// The main UI with the class groups, on its main page (the town HUD holds it).
-        /// </summary>
-        internal static UIGroupManager MainUI()
-        {
-            GameObject mainUI = new GameObject("MainUI");
-            mainUI.transform.SetParent(GameObject.Find("UI Root").transform, false);
-            UIGroupManager manager = mainUI.AddComponent<UIGroupManager>();
-            foreach (string name in new[] { "MainPage", "Empty" })
-            {
-                UIGroup group = mainUI.AddComponent<UIGroup>();
-                group.GroupName = name;
-                group.UIObjects = new UIObject[0];
-            }
-            GamePrefabs.AddClassGroups(mainUI);
-            manager.StartGroup = "MainPage";
-            manager.EmptyGroup = "Empty";
-            manager.Open();
-            return manager;
         }
 
         private static void TypeClassName(UIClassJoinButton join, string name)
@@ -675,7 +652,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(10, MainUIMediator.Instance.Money);
 
-            UIGroupManager manager = MainUI();
+            UIGroupManager manager = MainMenu.Open();
             manager.Change("ClassJoinList");
             FrameLoop.RunFrames(15);
             UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
@@ -714,7 +691,7 @@ namespace Game.Tests
             OtherClient newbie = new OtherClient("newbie");
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
 
-            UIGroupManager manager = MainUI();
+            UIGroupManager manager = MainMenu.Open();
             manager.Change("ClassManage");
             FrameLoop.RunFrames(60);
             UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
@@ -755,7 +732,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("raidpoint 40");
             FrameLoop.RunFrames(15);
 
-            UIGroupManager manager = MainUI();
+            UIGroupManager manager = MainMenu.Open();
             manager.Change("ClassMain");
             FrameLoop.RunFrames(15);
             manager.GetComponentInChildren<UIClassManageTopRight>().ClassRankButtonClicked();

@@ -115,39 +115,6 @@ namespace Game.Tests
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
         }
 
-        /// <summary>
-        /// The main UI's page groups as the town's main UI holds them, with its camera: the skill
-        /// page's tab bar with the status panel (PlayerInfoPage, where it starts), the skill-info
-        /// and exmemory groups.
-        /// </summary>
-        internal static UIGroupManager MainPages()
-        {
-            GameObject root = new GameObject("MainPages");
-            root.transform.SetParent(GameObject.Find("UI Root").transform, false);
-            root.layer = root.transform.parent.gameObject.layer;
-            if (NGUITools.FindCameraForLayer(root.layer) == null)
-            {
-                GameObject camera = new GameObject("Camera");
-                camera.transform.SetParent(root.transform, false);
-                camera.AddComponent<Camera>().cullingMask = -1;
-                camera.AddComponent<UICamera>();
-            }
-            UIGroupManager manager = root.AddComponent<UIGroupManager>();
-            manager.StartGroup = "PlayerInfoPage";
-            GameObject tabs = new GameObject("SkillPageButtons");
-            tabs.transform.SetParent(root.transform, false);
-            tabs.AddComponent<TweenAlpha>();
-            UIGroup tabGroup = root.AddComponent<UIGroup>();
-            tabGroup.GroupName = "PlayerInfoPage";
-            tabGroup.UIObjects = new UIObject[] { tabs.AddComponent<UIObjSkillPageButtons>(), GamePrefabs.StatusPanel(root) };
-            tabGroup.NeedTweenerForwardCallbackObjects = tabGroup.NeedTweenerReverseCallbackObjects = new UIObject[0];
-            GamePrefabs.AddExmemoryGroup(root);
-            GamePrefabs.AddSkillInfoGroup(root);
-            manager.Open();
-            FrameLoop.RunFrames(30);
-            return manager;
-        }
-
         [Fact]
         public void ExmemoryPieceSpendsFragmentsAndTheLevelFollowsItsRow()
         {
@@ -155,10 +122,9 @@ namespace Game.Tests
             WBAvatarData role = Server.FindAccount("rememberer").PlayingRole;
             Server.Status.GrantMemoryFragments(role, 11);
             FrameLoop.RunFrames(15);
-            UIGroupManager pages = MainPages();
-            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnExmemoryBtnClicked();
+            MainMenu.OpenStatusPage().OnExmemoryBtnClicked();
             FrameLoop.RunFrames(30);
-            UIExmemoryLeft left = pages.GetComponentInChildren<UIExmemoryLeft>();
+            UIExmemoryLeft left = UIMgrMainUI.Instance.GetComponentInChildren<UIExmemoryLeft>();
             Assert.Equal("0", left.StatusLevel[1].text);
 
             // Piece 1 of level 0's row: 5 fragments, confirmed in the box, then its animation plays.
@@ -192,8 +158,8 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("stats");
             player.SendRPCSendGMCommand("additem 20010001");
             FrameLoop.RunFrames(15);
-            UIGroupManager pages = MainPages();
-            UIObjAbliltyInfo status = pages.GetComponentInChildren<UIObjAbliltyInfo>();
+            UIObjSkillPageButtons tabs = MainMenu.OpenStatusPage();
+            UIObjAbliltyInfo status = UIMgrMainUI.Instance.GetComponentInChildren<UIObjAbliltyInfo>();
             // Class 1 at level 1 (the character table).
             Assert.Equal("10", status.LightAtk.ValueLabel.text);
             Assert.Equal("5", status.LightDef.ValueLabel.text);
@@ -203,7 +169,6 @@ namespace Game.Tests
             Equip ring = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0) as Equip;
             BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(EquipOperation.On, ring);
             FrameLoop.RunFrames(15);
-            UIObjSkillPageButtons tabs = pages.GetComponentInChildren<UIObjSkillPageButtons>();
             tabs.OnSkillInfoBtnClicked();
             FrameLoop.RunFrames(30);
             tabs.OnPlayerAttrBtnClicked();
