@@ -1,6 +1,6 @@
 // The town scene 40000007 as its scene file would hold it: the world camera, and under the UI root
 // the keyboard input and the HUD (UIRootUISkillController with the skill and item bars, the weapon
-// button and the main page's buttons; the chat box and the emote panel). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
+// button and the main page's buttons; the chat box, the emote panel and the top bar). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
 // the input hub and the audio objects (WB_Audio) sit in the boot scene too, kept across scenes.
 using Fabric;
 using OBDATEC;
@@ -60,6 +60,36 @@ namespace Player
                 "_weaponState", weaponState);
             GamePrefabs.AddChatList(uiRoot);
             GamePrefabs.AddEmotePanel(uiRoot);
+            TopBar(uiRoot);
+        }
+
+        /// <summary>
+        /// The HUD's top bar (UIRootTopInfomation): the mail, event and social buttons, the mail
+        /// badge, the money, diamond and AP counts, and the daily quest page's launch button.
+        /// </summary>
+        private static void TopBar(GameObject uiRoot)
+        {
+            GameObject bar = Child(uiRoot, "TopInfomation");
+            GameObject mailNew = Child(bar, "MailNew");
+            GameObject launch = Child(bar, "KatuyakuButton");
+            launch.SetActive(false);
+            KatuyakuUILaunchButton katuyaku = launch.AddComponent<KatuyakuUILaunchButton>();
+            katuyaku.IncomingNotice = Child(launch, "IncomingNotice");
+            katuyaku.EnableKatuyakuOperation = true;
+            launch.SetActive(true);
+            Script(bar, "OBDATEC.UIRootTopInfomation",
+                "_mailButtonObject", Child(bar, "BtnMail"),
+                "_mailNewObject", mailNew,
+                "_mailNewLabel", mailNew.AddComponent<UILabel>(),
+                "_katuyakuButtonObject", launch,
+                "_eventButtonObject", Child(bar, "BtnEvent"),
+                "_socialButtonObject", Child(bar, "BtnSocial"),
+                "_cpobject", Child(bar, "CP"),
+                "_cplabel", Child(bar, "CPLabel").AddComponent<UILabel>(),
+                "_diamondObject", Child(bar, "Diamond"),
+                "_diamondLabel", Child(bar, "DiamondLabel").AddComponent<UILabel>(),
+                "_apobject", Child(bar, "AP"),
+                "_aplabel", Child(bar, "APLabel").AddComponent<UILabel>());
         }
 
         /// <summary>A bar of the HUD: UISkills finds its buttons by name; each click calls its handler.</summary>

@@ -220,7 +220,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(2, player.MailPersonalCount);
 
-            TopBar.Create().OnClickMailButton();
+            UIRootTopInfomation.Instance.OnClickMailButton();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             MailPageController page = MailPageController.Instance;
@@ -257,7 +257,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("mail 20100001 1");
             FrameLoop.RunFrames(15);
 
-            TopBar.Create().OnClickMailButton();
+            UIRootTopInfomation.Instance.OnClickMailButton();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             UIMailBehavior row = (UIMailBehavior)MailPageController.Instance.GetComponentInChildren<InfiniteListPopulator>().ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
@@ -289,13 +289,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("dailyquest 1 3");
             FrameLoop.RunFrames(15);
 
-            GameObject launch = new GameObject("KatuyakuButton");
-            launch.SetActive(false);
-            KatuyakuUILaunchButton button = launch.AddComponent<KatuyakuUILaunchButton>();
-            button.IncomingNotice = new GameObject("IncomingNotice");
-            button.IncomingNotice.transform.SetParent(launch.transform, false);
-            button.EnableKatuyakuOperation = true;
-            launch.SetActive(true);
+            KatuyakuUILaunchButton button = GameObject.Find("UI Root/TopInfomation/KatuyakuButton").GetComponent<KatuyakuUILaunchButton>();
             button.ShowKatuyakuPage();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/KatuyakuUI(Clone)") != null, 300));
             FrameLoop.RunFrames(15);

@@ -161,23 +161,6 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The town HUD's top bar, with the mail badge it updates (the town scene's HUD holds it).
-    /// </summary>
-    internal static class TopBar
-    {
-        public static UIRootTopInfomation Create()
-        {
-            GameObject bar = new GameObject("TopInfomation");
-            UIRootTopInfomation top = bar.AddComponent<UIRootTopInfomation>();
-            GameObject mailNew = new GameObject("MailNew");
-            mailNew.transform.SetParent(bar.transform, false);
-            typeof(UIRootTopInfomation).GetField("_mailNewObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(top, mailNew);
-            typeof(UIRootTopInfomation).GetField("_mailNewLabel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(top, mailNew.AddComponent<UILabel>());
-            return top;
-        }
-    }
-
-    /// <summary>
     /// Another player's client in the same town, speaking the protocol raw as a game client does:
     /// it logs in, makes its role, enters the town and calls on its player.
     /// </summary>
@@ -292,8 +275,7 @@ namespace Game.Tests
             OtherClient pal = new OtherClient("pal");
 
             // The top bar's social button opens the page and asks for the lists.
-            UIRootTopInfomation topBar = TopBar.Create();
-            topBar.OnClickSocialButton();
+            UIRootTopInfomation.Instance.OnClickSocialButton();
             Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
             FrameLoop.RunFrames(15);
             CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
