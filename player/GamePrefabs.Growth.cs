@@ -154,7 +154,7 @@ namespace Player
         /// its nine pieces (buttons named by their number), the confirm box and the magic circle's
         /// place, and the status panel beside it.
         /// </summary>
-        public static void AddExmemoryGroup(GameObject mainUI)
+        private static void AddExmemoryGroup(GameObject mainUI)
         {
             UIExmemoryLeft left = Page<UIExmemoryLeft>(mainUI, "ExmemoryLeft");
             left.StatusPiece = new GameObject[9];
@@ -173,7 +173,7 @@ namespace Player
         /// The status panel of the main UI's PlayerInfoPage group (J09): one ability row (name and
         /// value) for each attribute it shows.
         /// </summary>
-        public static UIObject StatusPanel(GameObject mainUI)
+        private static UIObject StatusPanel(GameObject mainUI)
         {
             UIObjAbliltyInfo status = Page<UIObjAbliltyInfo>(mainUI, "AbilityInfo");
             foreach (FieldInfo field in typeof(UIObjAbliltyInfo).GetFields())
@@ -192,7 +192,7 @@ namespace Player
         /// confirm page (what the skill needs), the check page (whose OK sends the learn call) and
         /// the fail page; and the skill slot groups.
         /// </summary>
-        public static void AddSkillInfoGroup(GameObject mainUI)
+        private static void AddSkillInfoGroup(GameObject mainUI)
         {
             UIObjSkillLearnInfo info = Page<UIObjSkillLearnInfo>(mainUI, "SkillLearnInfo");
             info.LearnBtnController = Wired<LearnBtnController>(info.gameObject, "LearnButton");

@@ -367,7 +367,7 @@ namespace Player
         /// rankings, management) and the RP medal (the week's RP, the reward boards); "ClassJoinList", creating or finding a class; "ClassManage",
         /// the members and appliers; "RewardThisWeek", the weekly RP reward track.
         /// </summary>
-        public static void AddClassGroups(GameObject mainUI)
+        private static void AddClassGroups(GameObject mainUI)
         {
             GameObject memberCell = Resources.AddPrefab(ClassMemberCell, root =>
             {

@@ -65,7 +65,7 @@ namespace Player
 
         /// <summary>
         /// The HUD's top bar (UIRootTopInfomation): the mail, event and social buttons, the mail
-        /// badge, the money, diamond and AP counts, and the daily quest page's launch button.
+        /// and event badges, the money, diamond and AP counts, and the daily quest page's launch button.
         /// </summary>
         private static void TopBar(GameObject uiRoot)
         {
@@ -83,6 +83,7 @@ namespace Player
                 "_mailNewLabel", mailNew.AddComponent<UILabel>(),
                 "_katuyakuButtonObject", launch,
                 "_eventButtonObject", Child(bar, "BtnEvent"),
+                "_eventNewSightSymbol", Child(bar, "EventNew"),
                 "_socialButtonObject", Child(bar, "BtnSocial"),
                 "_cpobject", Child(bar, "CP"),
                 "_cplabel", Child(bar, "CPLabel").AddComponent<UILabel>(),

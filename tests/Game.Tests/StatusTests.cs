@@ -186,14 +186,12 @@ namespace Game.Tests
             Server.Status.GrantFragments(role, fragment1, 4);
             FrameLoop.RunFrames(15);
 
-            // The main page's awake button loads the page (UIObjMainPageButtons.OnAwakePagePressed);
-            // its vertex list opens the info of the first vertex.
-            GameObject page = null;
-            GameObject uiRoot = GameObject.Find("UI Root");
-            uiRoot.GetComponent<MonoBehaviour>().StartCoroutine(UIPrefabManager.Instance.InstancePrefabAsync(uiRoot,
-                (loaded, args) => page = loaded, GamePrefabs.AwakePage, "UI Root", true));
-            Assert.True(FrameLoop.RunUntil(() => page != null, 300));
-            UIAwakeInfo info = page.GetComponent<UIAwakeController>().AwakeInfo;
+            // The main page's awake button loads the page; its vertex list opens the info of the
+            // first vertex.
+            MainMenu.Open().GetComponentInChildren<UIObjMainPageButtons>().OnAwakePagePressed();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/AwakePage(Clone)") != null, 300));
+            Assert.Equal("Empty", UIMgrMainUI.Instance.NowGroup);
+            UIAwakeInfo info = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>().AwakeInfo;
             info.TurnOn(1, () => { });
             Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
             info.OnAwakeButtonClicked();
