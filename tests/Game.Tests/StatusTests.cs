@@ -5,7 +5,6 @@ using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
-using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
