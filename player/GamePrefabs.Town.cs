@@ -13,10 +13,10 @@ namespace Player
         public const string MainUI = "ResourcesAB/CommonUI/mainUI";
 
         /// <summary>
-        /// The audio events BGMScript plays: each scene's music (named as the scene) and the
+        /// The audio events BGMScript plays: each map's music (its SceneElement BGM; before a map, named as the scene) and the
         /// login scene's logo voices. AudioResourcePathList names their prefabs.
         /// </summary>
-        public static readonly string[] AudioEvents = { "40000000", "40000001", "40000007", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice" };
+        public static readonly string[] AudioEvents = { "40000000", "40000001", "BGM_Town", "BGM_Battle", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice" };
 
         /// <summary>
         /// The main menu's groups that hold no page yet (the bag pages load theirs by prefab), and
@@ -36,7 +36,7 @@ namespace Player
             // An audio event's prefab: one Fabric audio component (silent here).
             foreach (string audio in AudioEvents)
             {
-                Resources.AddPrefab("ResourcesAB/Audio/" + (char.IsDigit(audio[0]) ? "Music/" : "Voice/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
+                Resources.AddPrefab("ResourcesAB/Audio/" + (audio.Contains("Voice") ? "Voice/" : "Music/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
             }
 
             // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its

@@ -31,6 +31,7 @@ namespace Player
             // The role-select scene: its role screen (UICreateController's widgets) is not built yet.
             FrameLoop.AddScene(RoleSelect, () => Build(() => UIRootWithCamera()));
             FrameLoop.AddScene(Town, () => Build(BuildTown));
+            FrameLoop.AddScene(BattleMap, () => Build(BuildBattleMap));
             GamePrefabs.Register();
         }
 
@@ -70,8 +71,8 @@ namespace Player
                 "FemaleHair", none, "FemaleHead", none, "FemaleBodyUpper", none, "FemaleBodyLower", none,
                 "MaleHair", none, "MaleHead", none, "MaleBodyUpper", none, "MaleBodyLower", none,
                 "Bones", new[] { Skeleton(root, "Bones_F"), Skeleton(root, "Bones_M") }, "SkinColors", new Color[0]);
-            Script(Child(root, "AudioPrefabController"), "AudioPrefabController");
             Script(Child(root, "MetapsController"), "OBDATEC.MetapsController", "_metapsNameList", new string[0]);
+            AddSceneController(gameSystem, Child(root, "BattleSceneController").AddComponent<BattleSceneController>());
         }
 
         /// <summary>The logo scene: one blank logo that fades in and out, then the login scene.</summary>

@@ -1,6 +1,8 @@
-// Stand-in for the game server's quest parties (matches) and raids (not part of the game's
+// Stand-in for the game server's quests, quest parties (matches) and raids (not part of the game's
 // scripts): accepting a party quest makes or joins a match, the match list per quest, members
 // setting ready, the captain starting the quest, kicking and leaving, and the raid boss's HP.
+// A quest played alone, a teleport point into a quest's map or a party's start makes an instance
+// of the quest in its map (BattleInstance.cs).
 // Each answer is worked out from the request and the matches kept here.
 using System;
 using System.Collections.Generic;
@@ -13,7 +15,7 @@ using UnityEngine;
 
 namespace GameServerStandIn
 {
-    public class Battle
+    public partial class Battle
     {
         public class Match
         {
@@ -46,6 +48,7 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SetMatchStartQuest] = battle.OnStartQuest;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.TeamCmd] = battle.OnTeam;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GetRaidBossHp] = battle.OnGetRaidBossHp;
+            battle.RegisterInstances(server);
             return battle;
         }
 
@@ -96,6 +99,10 @@ namespace GameServerStandIn
                     break;
                 case MissionStateIndex.GiveUpQuest:
                     Leave(client);
+                    GiveUp(client);
+                    break;
+                case MissionStateIndex.AssignBonus:
+                    AssignBonus(client);
                     break;
                 default:
                     Debug.LogWarning("[Battle] no answer to quest action " + args[0]);
@@ -118,6 +125,7 @@ namespace GameServerStandIn
             }
             if (Convert.ToInt32(request["IsAutoParty"]) == 0)
             {
+                Start(new[] { client }, scene, SceneSwitcher.MapOf(questID));
                 return;
             }
             object matchID;
@@ -190,7 +198,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Only the captain starts, and only when every other member is ready: the count-down
-        /// goes to all; otherwise the captain is refused.
+        /// goes to all and the party goes to the quest's map together; otherwise the captain is
+        /// refused.
         /// </summary>
         private void OnStartQuest(GameServer.Client client, long[] args, string jsonData)
         {
@@ -212,6 +221,11 @@ namespace GameServerStandIn
             foreach (GameServer.Client member in match.Members)
             {
                 member.SendMiscAck(PlayerInfoRPC_MiscAck.MatchStartQuestCountDown, new long[] { match.QuestID }, string.Empty);
+            }
+            SceneMain scene;
+            if (SceneMain.Data.TryGetValue(match.QuestID, out scene) && scene.SceneType != 1)
+            {
+                Start(match.Members, scene, SceneSwitcher.MapOf(match.QuestID));
             }
         }
 

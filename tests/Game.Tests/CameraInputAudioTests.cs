@@ -108,9 +108,9 @@ namespace Game.Tests
         {
             TownSession.EnterTown("listener");
 
-            Assert.Equal(GameScenes.Town, AvatarHelper.Instance.NowBgmName);
+            Assert.Equal("BGM_Town", AvatarHelper.Instance.NowBgmName);
             Assert.Equal(GameScenes.RoleSelect, AvatarHelper.Instance.LastBgmName);
-            Assert.True(Fabric.EventManager.Instance.PostEvent(GameScenes.Town));
+            Assert.True(Fabric.EventManager.Instance.PostEvent("BGM_Town"));
         }
     }
 }

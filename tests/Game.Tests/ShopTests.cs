@@ -76,8 +76,6 @@ namespace Game.Tests
             EnterTown("mallgoer");
             Server.Shops.Grant(Server.FindAccount("mallgoer").PlayingRole, CoinType.Diamond, 3600);
             TownMainPage main = new TownMainPage();
-            main.Manager.Open();
-            FrameLoop.RunFrames(15);
 
             // The premium button opens the page over the main page's empty group; the list holds
             // the goods the server lists on the machine page, in the page's order.
@@ -143,7 +141,71 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MallAndStoreTakeThePriceAndGiveTheGoods()
+        public void AStoreNpcOpensItsStoreWhereABuyAndASellAreAnsweredByTheServer()
+        {
+            TownSession.EnterTown("customer");
+            Server.Shops.Grant(Server.FindAccount("customer").PlayingRole, CoinType.GameCoin, 50);
+            FrameLoop.RunFrames(15);
+
+            // The NPC's store: its talker, then the buy group listing the store's goods.
+            TownMainPage.StoreNpc(70000011);
+            Assert.NotNull(AvatarHelper.Instance.UIInteractiveMenuToggle);
+            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
+            Assert.True(BusinessMenu.IsOpen);
+            Assert.Equal("NPC_50000001", talker.NPCNameLabel.text);
+            talker.OnBuyBtnClicked();
+            FrameLoop.RunFrames(15);
+            UIObjStoreItemCell[] cells = talker.Manager.GetComponentsInChildren<UIObjStoreItemCell>();
+            Assert.Equal(new[] { Potion }, Array.ConvertAll(cells, c => c.ItemID));
+            Assert.Equal("20", cells[0].Price.text);
+            UILabel money = talker.Manager.transform.Find("Bottom/Money").GetComponent<UILabel>();
+            Assert.Equal("50", money.text);
+
+            // The item's page, its count dialog, and the server's answer on the result page.
+            cells[0].gameObject.SendMessage("OnClick");
+            UIObjStoreItemPage item = Shown<UIObjStoreItemPage>();
+            item.Confirm();
+            Shown<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+            UIObjStoreConfirmPage result = talker.Manager.GetComponentInChildren<UIObjStoreConfirmPage>();
+            Assert.Equal(string.Format("Bought {0} x1.", ItemDataUtility.GetItemName(Potion)), result.transform.Find("Info/Label").GetComponent<UILabel>().text);
+            Assert.Equal("30", money.text);
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+
+            // Selling it back: the backpack's stacks, the pick, the page summing it up, the answer.
+            result.CloseConfirmPage();
+            UIObjStoreTopInfo top = talker.Manager.GetComponentInChildren<UIObjStoreTopInfo>();
+            top.OnCloseBtnClicked();
+            FrameLoop.RunFrames(15);
+            talker.OnSellBtnClicked();
+            FrameLoop.RunFrames(15);
+            BackPackItemBehaviorNew row = talker.Manager.GetComponentInChildren<BackPackItemBehaviorNew>();
+            Assert.Equal(Potion.ToString(), row.ItemID);
+            row.ItemButton.gameObject.SendMessage("OnPress", true);
+            row.ItemButton.gameObject.SendMessage("OnPress", false);
+            Assert.True(row.ItemSelectObject.activeSelf);
+            Assert.Equal("20", talker.Manager.transform.Find("SellBottom/soldLabel").GetComponent<UILabel>().text);
+            top.SellList.ClickSelling();
+            UISellItemPage sell = Shown<UISellItemPage>();
+            Assert.Equal("20", sell.transform.Find("Bottom/sellingValue").GetComponent<UILabel>().text);
+            sell.OnClickConfirm();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("Sold.", result.transform.Find("Info/Label").GetComponent<UILabel>().text);
+            Assert.Equal("50", talker.Manager.transform.Find("SellBottom/currentMoneyLabel").GetComponent<UILabel>().text);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+
+            // Back to the talker, and leaving closes the store.
+            result.CloseConfirmPage();
+            top.OnCloseBtnClicked();
+            FrameLoop.RunFrames(15);
+            talker.OnCancelBtnClicked();
+            FrameLoop.RunFrames(15);
+            Assert.False(BusinessMenu.IsOpen);
+        }
+
+        [Fact]
+        public void MallTakesThePriceAndGivesTheGoods()
         {
             PlayerInfo player = EnterTown("shopper");
             Shops.Purse purse = PurseOf("shopper");
@@ -166,19 +228,6 @@ namespace Game.Tests
             BuyInMall(player, (int)CoinType.Diamond, GiftBox, 1);
             Assert.Equal(0, purse[CoinType.Diamond]);
             Assert.Equal(11, purse.Bought[Gacha]);
-
-            // Slot 0 holds the first prize drawn; selling one pays its table price (potion 20, stone 10).
-            player.SendRPCStoreSell(new long[] { 0, 1 });
-            FrameLoop.RunFrames(15);
-            Assert.Equal(new long[] { Shops.StoreSell, 1 }, _storeResults[0]);
-            Assert.Contains(purse[CoinType.GameCoin], new[] { 10, 20 });
-
-            Server.Shops.Grant(Server.FindAccount("shopper").PlayingRole, CoinType.GameCoin, 20);
-            int money = purse[CoinType.GameCoin];
-            player.SendRPCStoreShop(1, Potion, 1);
-            FrameLoop.RunFrames(15);
-            Assert.Equal(new long[] { Shops.StoreBuy, 1, Potion, 1 }, _storeResults[1]);
-            Assert.Equal(money - 20, purse[CoinType.GameCoin]);
         }
 
         [Fact]
@@ -212,7 +261,7 @@ namespace Game.Tests
         public void StoreRefusesABuyThePlayerCannotPay()
         {
             PlayerInfo player = EnterTown("poor");
-            player.SendRPCStoreShop(1, Potion, 1);
+            player.SendRPCStoreShop(70000011, Potion, 1);
             FrameLoop.RunFrames(15);
             Assert.Equal(new long[] { Shops.StoreBuy, 0, Potion, 1 }, _storeResults[0]);
         }

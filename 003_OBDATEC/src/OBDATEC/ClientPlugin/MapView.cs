@@ -105,6 +105,10 @@ namespace OBDATEC.ClientPlugin
                             SpawnerManager.Instance.CreatePlayer(player);
                         }
                     }
+                    if (src is MobInfo)
+                    {
+                        SpawnerManager.Instance.CreateMob((MobInfo)src);
+                    }
                     return actor;
                 default:
                     CommonLogger.Warn("[MapView.OnCreateEntityFromPeer] no client class for " + (EntityType)entityType + " " + entityID);

@@ -1,5 +1,20 @@
 using OBDATEC.Common;
 using OBDATEC.Protocol.EntityBase;
+using Zenlebex.Framework.SyncEntityFramework;
+
+namespace OBDATEC.Protocol.EntityBase
+{
+    /// <summary>
+    /// The player's skill cast in a quest map: the skill and the target actor.
+    /// </summary>
+    public abstract partial class PlayerInfoBase<TPeer, TView>
+    {
+        [EntityRPC(ID = (byte)PlayerInfoRPC.CastSkill)]
+        protected void RPC_ToServer_CastSkill(int skillID, int targetActorID)
+        {
+        }
+    }
+}
 
 namespace OBDATEC.ClientPlugin
 {
@@ -60,6 +75,32 @@ namespace OBDATEC.ClientPlugin
                 return CreateQuestResult.CannotRepeat;
             }
             return CreateQuestResult.Success;
+        }
+
+        /// <summary>
+        /// A quest completed (QuestComplete: quest ID first) is finished for this player; its result,
+        /// when the answer carries one, shows on the result screen.
+        /// </summary>
+        private void OnQuestComplete(long[] args, string result)
+        {
+            if (args != null && args.Length > 0)
+            {
+                _finishedQuests.Add((int)args[0]);
+            }
+            if (!string.IsNullOrEmpty(result))
+            {
+                Zenlebex.WB.UIMissionReward.Instance.InitBonus(LitJson.JsonMapper.ToObject(result));
+                Zenlebex.WB.UIMissionReward.Instance.OpenBonus();
+            }
+        }
+
+        /// <summary>
+        /// Casts the skill at the target (an actor's entity ID; the server picks one when it names
+        /// none).
+        /// </summary>
+        public void SendRPCCastSkill(int skillID, int targetActorID)
+        {
+            SendRPC((byte)PlayerInfoRPC.CastSkill, skillID, targetActorID);
         }
 
         /// <summary>

@@ -1,0 +1,562 @@
+// Stand-in for the game server's quest instances (not part of the game's scripts): a quest played
+// alone, a teleport point into a quest's map, or a party's start sends the player (the party) to
+// the quest's map, one instance for all. Once a client has loaded it (LoadMapDone) it is sent the
+// map's mobs (MapPreloadData's "Mob" group, HP from NPC_Main), made when the first member loads,
+// and the quest's start (MapInfoRPC.QuestEvent 5) with the mission element's kill condition.
+// Skills (Skill_Damage) hit the mobs; the condition met completes the quest (QuestEvent 7,
+// MiscAck.QuestComplete with the result worked out from the scene table and the time taken); once
+// the result is taken (AssignBonus) the player goes back to the town. A mob hit strikes back; a
+// player with no HP left dies, and revives with the revival item or gives up. Giving up fails the
+// quest (QuestEvent 8).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using LitJson;
+using OBDATEC;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
+using UnityEngine;
+using Zenlebex.Framework;
+
+namespace GameServerStandIn
+{
+    public partial class Battle
+    {
+        public class Mob
+        {
+            public int EntityID;
+            public int ActorEntityID;
+            public int MobID;
+            public int HP;
+            public Vector3 Position;
+        }
+
+        /// <summary>
+        /// One player in an instance.
+        /// </summary>
+        public class Member
+        {
+            public GameServer.Client Client;
+            /// <summary>
+            /// Set once the client has loaded the map and been sent its mobs.
+            /// </summary>
+            public bool Loaded;
+            public int HP;
+            public int HPMax;
+            public int Defence;
+            /// <summary>
+            /// Revivals left in this quest (the player's RebornLimit).
+            /// </summary>
+            public int Revives;
+            public bool Dead;
+            /// <summary>
+            /// When each skill may be cast again, on the engine's clock (Time.time), which the
+            /// server shares in process.
+            /// </summary>
+            public readonly Dictionary<int, float> ReadyAt = new Dictionary<int, float>();
+        }
+
+        public class Instance
+        {
+            public int QuestID;
+            public int MapID;
+            public int MissionElementID;
+            /// <summary>
+            /// The kill condition (MissionType_KILL_MOB: mob, count); 0 for none.
+            /// </summary>
+            public int TargetMobID;
+            public int TargetCount;
+            public int Kills;
+            /// <summary>
+            /// Set once the kill condition is met: the result is out, the bonus not yet taken.
+            /// </summary>
+            public bool Cleared;
+            /// <summary>
+            /// Set when the first member loads the map: the mobs are made and the time starts
+            /// (Time.time).
+            /// </summary>
+            public bool Started;
+            public float StartTime;
+            public readonly List<Mob> Mobs = new List<Mob>();
+            public readonly List<Member> Members = new List<Member>();
+
+            public Member MemberOf(GameServer.Client client)
+            {
+                return Members.Find(m => m.Client == client);
+            }
+        }
+
+        /// <summary>
+        /// The quest component the start and progress messages carry (UIMissionInformation's key).
+        /// </summary>
+        public const string KillComponent = "QuestComponentKillMobCount";
+
+        /// <summary>
+        /// Revivals a player has in one quest (no table names a number; a guess).
+        /// </summary>
+        public const int ReviveLimit = 1;
+
+        /// <summary>
+        /// The instance each client plays in (party members share one).
+        /// </summary>
+        public readonly Dictionary<GameServer.Client, Instance> Instances = new Dictionary<GameServer.Client, Instance>();
+
+        /// <summary>
+        /// The quests each role (by name) has completed.
+        /// </summary>
+        public readonly Dictionary<string, HashSet<int>> Completed = new Dictionary<string, HashSet<int>>();
+
+        private GameServer _server;
+        private Action<GameServer.Client, object[]> _townCreateInstance;
+        private readonly System.Random _random = new System.Random();
+
+        private void RegisterInstances(GameServer server)
+        {
+            _server = server;
+            server.PlayerRPCs.TryGetValue(PlayerInfoRPC.CreateInstance, out _townCreateInstance);
+            server.PlayerRPCs[PlayerInfoRPC.CreateInstance] = OnCreateInstance;
+            server.PlayerRPCs[PlayerInfoRPC.CastSkill] = OnCastSkill;
+            Action<GameServer.Client, object[]> useItem;
+            server.PlayerRPCs.TryGetValue(PlayerInfoRPC.UseItem, out useItem);
+            server.PlayerRPCs[PlayerInfoRPC.UseItem] = (client, args) => OnUseItem(client, args, useItem);
+        }
+
+        /// <summary>
+        /// The map group the client's map entity names: the quest's first level group in an
+        /// instance, else the town's.
+        /// </summary>
+        public int MapGroupOf(GameServer.Client client)
+        {
+            Instance instance;
+            SceneOrderSet order;
+            if (Instances.TryGetValue(client, out instance) && SceneOrderSet.Data.TryGetValue(instance.QuestID, out order) && order.LevelGroups.Count > 0)
+            {
+                return order.LevelGroups[0];
+            }
+            return GameServer.TownMapGroupID;
+        }
+
+        /// <summary>
+        /// A teleport point into a map of a quest played outside the town starts that quest;
+        /// any other point is the town's.
+        /// </summary>
+        private void OnCreateInstance(GameServer.Client client, object[] args)
+        {
+            SceneElement map;
+            SceneMain scene;
+            if (client.Role != null && args.Length == 1 && args[0] is int && SceneElement.Data.TryGetValue((int)args[0], out map)
+                && SceneMain.Data.TryGetValue(map.SceneMainID, out scene) && scene.SceneType != 1)
+            {
+                Start(new[] { client }, scene, (int)args[0]);
+                return;
+            }
+            if (_townCreateInstance != null)
+            {
+                _townCreateInstance(client, args);
+            }
+        }
+
+        /// <summary>
+        /// The players go to the map together, one instance for all; a player who has finished
+        /// a main-story quest cannot play it again and stays (SystemMsg NotAbleToQuest).
+        /// </summary>
+        private void Start(IEnumerable<GameServer.Client> clients, SceneMain scene, int mapID)
+        {
+            Instance instance = new Instance { QuestID = scene.ID, MapID = mapID, MissionElementID = MissionElementOf(scene.ID, mapID) };
+            MissionElement element;
+            if (MissionElement.Data.TryGetValue(instance.MissionElementID, out element))
+            {
+                foreach (MissionElement.ExcuteCondition condition in element.ExcuteConditions)
+                {
+                    if (condition.Value == (int)Mission.ExcuteType.MissionType_KILL_MOB && condition.Param.Length >= 2)
+                    {
+                        instance.TargetMobID = condition.Param[0];
+                        instance.TargetCount = condition.Param[1];
+                    }
+                }
+            }
+            foreach (GameServer.Client client in clients.ToArray())
+            {
+                if (scene.MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest && IsCompleted(client, scene.ID))
+                {
+                    client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.NotAbleToQuest);
+                    continue;
+                }
+                Remove(client);
+                instance.Members.Add(new Member { Client = client });
+                Instances[client] = instance;
+                client.SendLoginEvent(EventCode.Teleport, mapID, null, null);
+            }
+        }
+
+        /// <summary>
+        /// The player leaves its instance (an instance with nobody left is gone).
+        /// </summary>
+        private bool Remove(GameServer.Client client)
+        {
+            Instance instance;
+            if (!Instances.TryGetValue(client, out instance))
+            {
+                return false;
+            }
+            instance.Members.Remove(instance.MemberOf(client));
+            Instances.Remove(client);
+            return true;
+        }
+
+        public bool IsCompleted(GameServer.Client client, int questID)
+        {
+            HashSet<int> quests;
+            return Completed.TryGetValue(client.Role.Name, out quests) && quests.Contains(questID);
+        }
+
+        /// <summary>
+        /// The mission element of the quest's level-group sample that names the map.
+        /// </summary>
+        private static int MissionElementOf(int questID, int mapID)
+        {
+            SceneOrderSet order;
+            if (!SceneOrderSet.Data.TryGetValue(questID, out order))
+            {
+                return 0;
+            }
+            foreach (int groupID in order.LevelGroups)
+            {
+                SceneGroup group;
+                if (SceneGroup.Data.TryGetValue(groupID, out group))
+                {
+                    SceneGroup.RandomDataSample sample = group.RandomDataSamples.Find(s => s.SceneElementID == mapID);
+                    if (sample != null)
+                    {
+                        return sample.MissionElementID;
+                    }
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// The client shows the instance's map. The first member to load it has the mobs made
+        /// (the kill target as many times as the condition counts, any other listed mob once) and
+        /// the time start; each member is sent the mobs standing, its HP and the quest's start.
+        /// </summary>
+        public void OnMapLoaded(GameServer.Client client)
+        {
+            Instance instance;
+            MapPreloadData preload;
+            HashSet<int> mobIDs;
+            if (!Instances.TryGetValue(client, out instance))
+            {
+                return;
+            }
+            if (!instance.Started && MapPreloadData.Data.TryGetValue(instance.MapID, out preload) && preload.SceneData.TryGetValue("Mob", out mobIDs))
+            {
+                foreach (int mobID in mobIDs)
+                {
+                    MobMainData data;
+                    if (!MobMainData.Data.TryGetValue(mobID, out data))
+                    {
+                        continue;
+                    }
+                    int count = mobID == instance.TargetMobID ? instance.TargetCount : 1;
+                    for (int i = 0; i < count; i++)
+                    {
+                        instance.Mobs.Add(new Mob
+                        {
+                            EntityID = _server.NewEntityID(), ActorEntityID = _server.NewEntityID(), MobID = mobID, HP = data.HPMax,
+                            Position = new Vector3(2f * instance.Mobs.Count - 2f, 0f, 3f),
+                        });
+                    }
+                }
+            }
+            if (!instance.Started)
+            {
+                instance.Started = true;
+                instance.StartTime = Time.time;
+            }
+            instance.Mobs.ForEach(mob => SendMob(client, mob));
+
+            Member member = instance.MemberOf(client);
+            member.Loaded = true;
+            CharAttrMainData attr;
+            if (CharAttrMainData.Data.TryGetValue(client.Role.Career * 1000 + client.Role.LV, out attr))
+            {
+                member.HPMax = attr.CombatAttrData["HP_MAX"];
+                member.Defence = attr.CombatAttrData["DEF_LIGHT"];
+            }
+            member.HP = member.HPMax;
+            member.Revives = ReviveLimit;
+            member.Dead = false;
+            SendPlayerState(member);
+            SceneMain scene = SceneMain.Data[instance.QuestID];
+            JsonData start = new JsonData();
+            start["TotalArea"] = 1;
+            start["CurrArea"] = 0;
+            start["TotalSecond"] = scene.RankB;
+            start["MissionID"] = instance.MissionElementID;
+            start["SceneMainID"] = instance.QuestID;
+            start["Success"] = Progress(instance);
+            SendQuestEvent(client, 5, start.ToJson());
+        }
+
+        /// <summary>
+        /// The members who have loaded the map.
+        /// </summary>
+        private static IEnumerable<GameServer.Client> Loaded(Instance instance)
+        {
+            return instance.Members.Where(m => m.Loaded).Select(m => m.Client).ToArray();
+        }
+
+        private static void SendMob(GameServer.Client client, Mob mob)
+        {
+            Vector3 position = mob.Position;
+            client.SendCreateEntity(mob.EntityID, EntityType.MobInfo, new Dictionary<byte, object>
+            {
+                { (byte)MobInfoProp.MobID, mob.MobID },
+                { (byte)MobInfoProp.MobLV, 1 },
+                { (byte)MobInfoProp.AimActorPosition, position },
+            });
+            client.SendCreateEntity(mob.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
+            {
+                { (byte)ActorInfoProp.SrcEntityID, mob.EntityID },
+                { (byte)ActorInfoProp.TargetPosition, position },
+                { (byte)ActorInfoProp.MoveType, (byte)0 },
+                { (byte)ActorInfoProp.MoveSpeed, 0f },
+                { (byte)ActorInfoProp.FaceTo, Vector3.back },
+                { (byte)ActorInfoProp.AliveType, (byte)0 },
+                { (byte)ActorInfoProp.Position, position },
+                { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
+                { (byte)ActorInfoProp.BuffEffectList, string.Empty },
+            });
+            SendHP(client, mob);
+        }
+
+        /// <summary>
+        /// The mob's HP and max HP, as the HP bars read them (ActorInfoRPC.UpdateCombatInfo).
+        /// </summary>
+        private static void SendHP(GameServer.Client client, Mob mob)
+        {
+            client.SendEntityRPC(mob.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
+                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", mob.HP }, { "HP_MAX", MobMainData.Data[mob.MobID].HPMax } }));
+        }
+
+        /// <summary>
+        /// The quest's components as UIMissionInformation reads them: kills so far of the count.
+        /// </summary>
+        private static JsonData Progress(Instance instance)
+        {
+            JsonData kill = new JsonData();
+            kill["Type"] = KillComponent;
+            kill["QuestCompontID"] = 1;
+            kill["Pass"] = 1;
+            kill["Value"] = instance.Kills;
+            kill["Max"] = instance.TargetCount;
+            JsonData list = new JsonData();
+            list.SetJsonType(JsonType.Array);
+            list.Add(kill);
+            return list;
+        }
+
+        private static void SendQuestEvent(GameServer.Client client, byte eventType, string jsonData)
+        {
+            client.SendEntityRPC(client.MapEntityID, (byte)MapInfoRPC.QuestEvent, eventType, jsonData);
+        }
+
+        /// <summary>
+        /// A skill set in one of the role's slots (skill ID, target actor) hits the named mob, or
+        /// else the first one standing, for a damage between the skill's least and most main
+        /// damage; it may not be cast again before its cool-down (CDTime seconds) is over. Outside
+        /// an instance, dead, or once the quest is cleared it hits nothing. Every member sees the
+        /// mob's HP, its end and the kill count.
+        /// </summary>
+        private void OnCastSkill(GameServer.Client client, object[] args)
+        {
+            Instance instance;
+            SkillDamageData skill;
+            if (!Instances.TryGetValue(client, out instance) || instance.Cleared || args.Length != 2 || !(args[0] is int) || !(args[1] is int)
+                || !SkillDamageData.Data.TryGetValue((int)args[0], out skill))
+            {
+                return;
+            }
+            Member member = instance.MemberOf(client);
+            int skillID = (int)args[0];
+            if (member.Dead || Array.IndexOf(_server.Skills.BookOf(client.Role).SkillSlots, skillID) < 0)
+            {
+                return;
+            }
+            float readyAt;
+            if (member.ReadyAt.TryGetValue(skillID, out readyAt) && Time.time < readyAt)
+            {
+                return;
+            }
+            float cd;
+            float.TryParse(skill.CDTime, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out cd);
+            member.ReadyAt[skillID] = Time.time + cd;
+            Mob target = instance.Mobs.Find(m => m.ActorEntityID == (int)args[1]) ?? (instance.Mobs.Count > 0 ? instance.Mobs[0] : null);
+            client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Skill, target == null ? 0 : target.ActorEntityID, skillID, (byte)SkillRPCType.StartLaunching);
+            if (target == null)
+            {
+                return;
+            }
+            target.HP = Math.Max(0, target.HP - _random.Next(skill.MinMainDamage, skill.MaxMainDamage + 1));
+            foreach (GameServer.Client other in Loaded(instance))
+            {
+                SendHP(other, target);
+            }
+            if (target.HP > 0)
+            {
+                StrikeBack(member, target);
+                return;
+            }
+            instance.Mobs.Remove(target);
+            foreach (GameServer.Client other in Loaded(instance))
+            {
+                other.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
+                {
+                    { 0, (int)ViewType.Game }, { 1, new[] { target.EntityID, target.ActorEntityID } },
+                });
+            }
+            if (target.MobID != instance.TargetMobID || instance.Kills >= instance.TargetCount)
+            {
+                return;
+            }
+            instance.Kills++;
+            foreach (GameServer.Client other in Loaded(instance))
+            {
+                SendQuestEvent(other, 6, Progress(instance).ToJson());
+            }
+            if (instance.Kills == instance.TargetCount)
+            {
+                Complete(instance);
+            }
+        }
+
+        /// <summary>
+        /// A mob hit and still standing strikes back for its attack less the player's defence
+        /// (NPC_Main ATK_LIGHT_P, the role's DEF_LIGHT); at no HP left the player dies and waits
+        /// for the death menu's choice (DeadFlag DeadNeedShowUI).
+        /// </summary>
+        private static void StrikeBack(Member member, Mob mob)
+        {
+            int damage = Math.Max(0, MobMainData.Data[mob.MobID].AttackLight - member.Defence);
+            member.HP = Math.Max(0, member.HP - damage);
+            member.Dead = member.HP == 0;
+            SendPlayerState(member);
+        }
+
+        /// <summary>
+        /// The player's HP (on its actor), dead flag and revivals left.
+        /// </summary>
+        private static void SendPlayerState(Member member)
+        {
+            GameServer.Client client = member.Client;
+            client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
+                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", member.HP }, { "HP_MAX", member.HPMax } }));
+            client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object>
+            {
+                { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object>
+                {
+                    { (byte)PlayerInfoProp.DeadFlag, (int)(member.Dead ? DeadFlagIndex.DeadNeedShowUI : DeadFlagIndex.Live) },
+                    { (byte)PlayerInfoProp.RebornLimit, member.Revives },
+                } },
+            });
+        }
+
+        /// <summary>
+        /// The revival item (Constant "Revival", Value01) used by a dead player with revivals left
+        /// revives it with full HP; any other use is the backpack's.
+        /// </summary>
+        private void OnUseItem(GameServer.Client client, object[] args, Action<GameServer.Client, object[]> useItem)
+        {
+            Instance instance;
+            Constant revival;
+            Member member = Instances.TryGetValue(client, out instance) ? instance.MemberOf(client) : null;
+            bool revive = member != null && member.Dead && member.Revives > 0
+                && args.Length == 5 && args[1] is int && Constant.Data.TryGetValue("Revival", out revival) && (int)args[1] == revival.Value01
+                && _server.Items.BagOf(client).Items.Values.Any(item => item.ItemID == revival.Value01);
+            if (useItem != null)
+            {
+                useItem(client, args);
+            }
+            if (revive)
+            {
+                member.Revives--;
+                member.Dead = false;
+                member.HP = member.HPMax;
+                SendPlayerState(member);
+            }
+        }
+
+        /// <summary>
+        /// The quest is cleared: the last component is reported (QuestEvent 7), the quest is
+        /// completed for the role (a main-story quest also moves the role's guided quest on) and its
+        /// result sent (QuestComplete: quest ID and rank, ranked by
+        /// QuestUtility.CalculateRank on the time taken; the result as UIMissionReward reads it,
+        /// its reward lists empty: no table gives a quest's rewards). The player stays until the
+        /// result is taken (AssignBonus).
+        /// </summary>
+        private void Complete(Instance instance)
+        {
+            instance.Cleared = true;
+            JsonData last = new JsonData();
+            last["LastCompleteQuestComponent"] = 1;
+            JsonData result = new JsonData();
+            result["MissionID"] = instance.QuestID;
+            result["Time"] = (int)(Time.time - instance.StartTime);
+            result["KillCount"] = instance.Kills;
+            int rank = global::Common.QuestUtility.CalculateRank(result);
+            result["RANK"] = rank;
+            JsonData none = new JsonData();
+            none.SetJsonType(JsonType.Array);
+            result["Reward"] = none;
+            result["InteractiveReward"] = none;
+            foreach (GameServer.Client client in Loaded(instance))
+            {
+                SendQuestEvent(client, 7, last.ToJson());
+                HashSet<int> quests;
+                if (!Completed.TryGetValue(client.Role.Name, out quests))
+                {
+                    quests = new HashSet<int>();
+                    Completed[client.Role.Name] = quests;
+                }
+                quests.Add(instance.QuestID);
+                if (SceneMain.Data[instance.QuestID].MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest)
+                {
+                    int lastStory;
+                    Town.LastCompletedMainStory.TryGetValue(client.Role.Name, out lastStory);
+                    Town.LastCompletedMainStory[client.Role.Name] = Math.Max(lastStory, instance.QuestID);
+                }
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.QuestComplete, new long[] { instance.QuestID, rank }, result.ToJson());
+            }
+        }
+
+        /// <summary>
+        /// The result taken (quest action AssignBonus, as the result screen sends it on closing):
+        /// the cleared quest's instance ends and the player goes back to the town.
+        /// </summary>
+        private void AssignBonus(GameServer.Client client)
+        {
+            Instance instance;
+            if (!Instances.TryGetValue(client, out instance) || !instance.Cleared)
+            {
+                return;
+            }
+            Remove(client);
+            client.SendLoginEvent(EventCode.Teleport, GameServer.TownSceneID, null, null);
+        }
+
+        /// <summary>
+        /// Giving the quest up fails it (QuestEvent 8) and sends the player back to the town.
+        /// </summary>
+        private void GiveUp(GameServer.Client client)
+        {
+            if (!Remove(client))
+            {
+                return;
+            }
+            SendQuestEvent(client, 8, string.Empty);
+            client.SendLoginEvent(EventCode.Teleport, GameServer.TownSceneID, null, null);
+        }
+    }
+}
