@@ -347,7 +347,7 @@ namespace Game.Tests
         public void SkillInfoPageLearnsThroughItsPagesAndSendsTheNextLevelToTheFailPage()
         {
             TownSession.EnterTown("scholar");
-            MainMenu.OpenStatusPage().OnSkillInfoBtnClicked();
+            StatusTests.OpenStatusPage().OnSkillInfoBtnClicked();
             UIGroupManager pages = UIMgrMainUI.Instance;
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>();
@@ -383,7 +383,7 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("deployer");
             player.SendRPCLearnSkill(Slash);
             FrameLoop.RunFrames(15);
-            MainMenu.OpenStatusPage().OnSkillSlotBtnClicked();
+            StatusTests.OpenStatusPage().OnSkillSlotBtnClicked();
             UIGroupManager pages = UIMgrMainUI.Instance;
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>(true);

@@ -550,7 +550,7 @@ namespace Game.Tests
 
             // The main menu from the HUD, changed by name to the class page's track (no code of the
             // main page names the class groups; a button of the menu's prefab would).
-            UIGroupManager manager = MainMenu.Open();
+            UIGroupManager manager = new TownMainPage().Manager;
             manager.Change("RewardThisWeek");
             FrameLoop.RunFrames(15);
             UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
@@ -581,7 +581,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("raidpoint 120");
             FrameLoop.RunFrames(15);
 
-            UIGroupManager manager = MainMenu.Open();
+            UIGroupManager manager = new TownMainPage().Manager;
             manager.Change("ClassMain");
             FrameLoop.RunFrames(15);
             UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
@@ -633,7 +633,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(10, MainUIMediator.Instance.Money);
 
-            UIGroupManager manager = MainMenu.Open();
+            UIGroupManager manager = new TownMainPage().Manager;
             manager.Change("ClassJoinList");
             FrameLoop.RunFrames(15);
             UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
@@ -672,7 +672,7 @@ namespace Game.Tests
             OtherClient newbie = new OtherClient("newbie");
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
 
-            UIGroupManager manager = MainMenu.Open();
+            UIGroupManager manager = new TownMainPage().Manager;
             manager.Change("ClassManage");
             FrameLoop.RunFrames(60);
             UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
@@ -713,7 +713,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("raidpoint 40");
             FrameLoop.RunFrames(15);
 
-            UIGroupManager manager = MainMenu.Open();
+            UIGroupManager manager = new TownMainPage().Manager;
             manager.Change("ClassMain");
             FrameLoop.RunFrames(15);
             manager.GetComponentInChildren<UIClassManageTopRight>().ClassRankButtonClicked();

@@ -109,6 +109,18 @@ namespace Game.Tests
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
         }
 
+        /// <summary>
+        /// The main menu from the HUD's menu button, then the main page's status button
+        /// (PlayerInfoPage: the skill page's tab bar and the status panel); the tabs lead to the
+        /// skill-info, slot and exmemory groups.
+        /// </summary>
+        internal static UIObjSkillPageButtons OpenStatusPage()
+        {
+            new TownMainPage().Buttons.OnPlayerInfoPressed();
+            FrameLoop.RunFrames(30);
+            return UIMgrMainUI.Instance.GetComponentInChildren<UIObjSkillPageButtons>();
+        }
+
         [Fact]
         public void ExmemoryPieceSpendsFragmentsAndTheLevelFollowsItsRow()
         {
@@ -116,7 +128,7 @@ namespace Game.Tests
             WBAvatarData role = Server.FindAccount("rememberer").PlayingRole;
             Server.Status.GrantMemoryFragments(role, 11);
             FrameLoop.RunFrames(15);
-            MainMenu.OpenStatusPage().OnExmemoryBtnClicked();
+            OpenStatusPage().OnExmemoryBtnClicked();
             FrameLoop.RunFrames(30);
             UIExmemoryLeft left = UIMgrMainUI.Instance.GetComponentInChildren<UIExmemoryLeft>();
             Assert.Equal("0", left.StatusLevel[1].text);
@@ -152,7 +164,7 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("stats");
             player.SendRPCSendGMCommand("additem 20010001");
             FrameLoop.RunFrames(15);
-            UIObjSkillPageButtons tabs = MainMenu.OpenStatusPage();
+            UIObjSkillPageButtons tabs = OpenStatusPage();
             UIObjAbliltyInfo status = UIMgrMainUI.Instance.GetComponentInChildren<UIObjAbliltyInfo>();
             // Class 1 at level 1 (the character table).
             Assert.Equal("10", status.LightAtk.ValueLabel.text);
@@ -182,7 +194,7 @@ namespace Game.Tests
 
             // The main page's awake button loads the page; its vertex list opens the info of the
             // first vertex.
-            MainMenu.Open().GetComponentInChildren<UIObjMainPageButtons>().OnAwakePagePressed();
+            new TownMainPage().Buttons.OnAwakePagePressed();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/AwakePage(Clone)") != null, 300));
             Assert.Equal("Empty", UIMgrMainUI.Instance.NowGroup);
             UIAwakeInfo info = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>().AwakeInfo;
