@@ -5,7 +5,6 @@ using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
-using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
@@ -111,36 +110,15 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The main UI's page groups as the town's main UI holds them, with its camera: the skill
-        /// page's tab bar with the status panel (PlayerInfoPage, where it starts), the skill-info
-        /// and exmemory groups.
+        /// The main menu from the HUD's menu button, then the main page's status button
+        /// (PlayerInfoPage: the skill page's tab bar and the status panel); the tabs lead to the
+        /// skill-info, slot and exmemory groups.
         /// </summary>
-        internal static UIGroupManager MainPages()
+        internal static UIObjSkillPageButtons OpenStatusPage()
         {
-            GameObject root = new GameObject("MainPages");
-            root.transform.SetParent(GameObject.Find("UI Root").transform, false);
-            root.layer = root.transform.parent.gameObject.layer;
-            if (NGUITools.FindCameraForLayer(root.layer) == null)
-            {
-                GameObject camera = new GameObject("Camera");
-                camera.transform.SetParent(root.transform, false);
-                camera.AddComponent<Camera>().cullingMask = -1;
-                camera.AddComponent<UICamera>();
-            }
-            UIGroupManager manager = root.AddComponent<UIGroupManager>();
-            manager.StartGroup = "PlayerInfoPage";
-            GameObject tabs = new GameObject("SkillPageButtons");
-            tabs.transform.SetParent(root.transform, false);
-            tabs.AddComponent<TweenAlpha>();
-            UIGroup tabGroup = root.AddComponent<UIGroup>();
-            tabGroup.GroupName = "PlayerInfoPage";
-            tabGroup.UIObjects = new UIObject[] { tabs.AddComponent<UIObjSkillPageButtons>(), GamePrefabs.StatusPanel(root) };
-            tabGroup.NeedTweenerForwardCallbackObjects = tabGroup.NeedTweenerReverseCallbackObjects = new UIObject[0];
-            GamePrefabs.AddExmemoryGroup(root);
-            GamePrefabs.AddSkillInfoGroup(root);
-            manager.Open();
+            new TownMainPage().Buttons.OnPlayerInfoPressed();
             FrameLoop.RunFrames(30);
-            return manager;
+            return UIMgrMainUI.Instance.GetComponentInChildren<UIObjSkillPageButtons>();
         }
 
         [Fact]
@@ -150,10 +128,9 @@ namespace Game.Tests
             WBAvatarData role = Server.FindAccount("rememberer").PlayingRole;
             Server.Status.GrantMemoryFragments(role, 11);
             FrameLoop.RunFrames(15);
-            UIGroupManager pages = MainPages();
-            pages.GetComponentInChildren<UIObjSkillPageButtons>().OnExmemoryBtnClicked();
+            OpenStatusPage().OnExmemoryBtnClicked();
             FrameLoop.RunFrames(30);
-            UIExmemoryLeft left = pages.GetComponentInChildren<UIExmemoryLeft>();
+            UIExmemoryLeft left = UIMgrMainUI.Instance.GetComponentInChildren<UIExmemoryLeft>();
             Assert.Equal("0", left.StatusLevel[1].text);
 
             // Piece 1 of level 0's row: 5 fragments, confirmed in the box, then its animation plays.
@@ -187,8 +164,8 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("stats");
             player.SendRPCSendGMCommand("additem 20010001");
             FrameLoop.RunFrames(15);
-            UIGroupManager pages = MainPages();
-            UIObjAbliltyInfo status = pages.GetComponentInChildren<UIObjAbliltyInfo>();
+            UIObjSkillPageButtons tabs = OpenStatusPage();
+            UIObjAbliltyInfo status = UIMgrMainUI.Instance.GetComponentInChildren<UIObjAbliltyInfo>();
             // Class 1 at level 1 (the character table).
             Assert.Equal("10", status.LightAtk.ValueLabel.text);
             Assert.Equal("5", status.LightDef.ValueLabel.text);
@@ -198,7 +175,6 @@ namespace Game.Tests
             Equip ring = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0) as Equip;
             BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(EquipOperation.On, ring);
             FrameLoop.RunFrames(15);
-            UIObjSkillPageButtons tabs = pages.GetComponentInChildren<UIObjSkillPageButtons>();
             tabs.OnSkillInfoBtnClicked();
             FrameLoop.RunFrames(30);
             tabs.OnPlayerAttrBtnClicked();
@@ -216,14 +192,12 @@ namespace Game.Tests
             Server.Status.GrantFragments(role, fragment1, 4);
             FrameLoop.RunFrames(15);
 
-            // The main page's awake button loads the page (UIObjMainPageButtons.OnAwakePagePressed);
-            // its vertex list opens the info of the first vertex.
-            GameObject page = null;
-            GameObject uiRoot = GameObject.Find("UI Root");
-            uiRoot.GetComponent<MonoBehaviour>().StartCoroutine(UIPrefabManager.Instance.InstancePrefabAsync(uiRoot,
-                (loaded, args) => page = loaded, GamePrefabs.AwakePage, "UI Root", true));
-            Assert.True(FrameLoop.RunUntil(() => page != null, 300));
-            UIAwakeInfo info = page.GetComponent<UIAwakeController>().AwakeInfo;
+            // The main page's awake button loads the page; its vertex list opens the info of the
+            // first vertex.
+            new TownMainPage().Buttons.OnAwakePagePressed();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/AwakePage(Clone)") != null, 300));
+            Assert.Equal("Empty", UIMgrMainUI.Instance.NowGroup);
+            UIAwakeInfo info = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>().AwakeInfo;
             info.TurnOn(1, () => { });
             Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
             info.OnAwakeButtonClicked();
