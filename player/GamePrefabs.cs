@@ -29,6 +29,7 @@ namespace Player
                 dialog.Message = Child(root, "Message").AddComponent<UILabel>();
                 dialog.Type = Child(Child(root, "OKButton"), "Label").AddComponent<UILabel>();
             });
+            RegisterDrama();
         }
 
         private static GameObject Child(GameObject parent, string name)
