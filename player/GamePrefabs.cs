@@ -30,6 +30,7 @@ namespace Player
                 dialog.Type = Child(Child(root, "OKButton"), "Label").AddComponent<UILabel>();
             });
             RegisterDrama();
+            RegisterTutorial();
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -145,6 +145,7 @@ namespace GameServerStandIn
             Skills = Skills.Register(this);
             Growth.Register(this);
             Daily.Register(this);
+            Tutorial.Register(this);
         }
 
         /// <summary>
@@ -353,6 +354,7 @@ namespace GameServerStandIn
             }
             client.Role = role;
             client.Account.PlayingRole = role;
+            Tutorial.OnEnterGame(role, request.TutorialIndex);
             SendTicket(client);
         }
 

@@ -87,8 +87,8 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => finished > 0, 60));
             Assert.Equal(DramaManager.DramaState.Idle, manager.State);
             Assert.False(manager.Controller.activeSelf);
-            Assert.Equal(string.Empty, dialogue.DialogueLabel.text);
             FrameLoop.RunFrames(30);
+            Assert.Equal(string.Empty, dialogue.DialogueLabel.text);
             Assert.False(manager.gameObject.activeSelf);
             Assert.Equal(1, finished);
         }

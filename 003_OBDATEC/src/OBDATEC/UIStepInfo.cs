@@ -49,6 +49,11 @@ namespace OBDATEC
         {
             if (_instance == null)
             {
+                // Kept before the load starts: a prefab already loaded calls back at once.
+                _dummyDialogueText = dialogueText;
+                _dummyBtnText = btnText;
+                _dummyOnBtnClickedCallback = onBtnClickedCallback;
+
                 // _loadingFlag belongs to each component, so it only stops one placeholder from
                 // starting a second load.
                 if (_loadingFlag == false)
@@ -56,10 +61,6 @@ namespace OBDATEC
                     _loadingFlag = true;
                     StartCoroutine(Singleton<UIPrefabManager>.Instance.InstancePrefabAsync(gameObject, _gameObjectCallback, "ResourcesAB/CommonUINew/UIStepInfo", "UI Root", true));
                 }
-
-                _dummyDialogueText = dialogueText;
-                _dummyBtnText = btnText;
-                _dummyOnBtnClickedCallback = onBtnClickedCallback;
             }
             else
             {
