@@ -1,7 +1,7 @@
 // Stand-in for the game server's part of the tutorial (not part of the game's scripts): the role's
 // tutorial state (WBAvatarData.TutorialState, listed to the role screen as role_tutorial_state)
-// is kept from what the client sends: the choice made at the role screen's tutorial prompt when it
-// enters the game, and the tutorial's end.
+// and the account's IsDoneTutorial are kept from what the client sends: the choice made at the role
+// screen's tutorial prompt when it enters the game, and the tutorial's end.
 using System;
 using OBDATEC;
 using OBDATEC.Common;
@@ -40,8 +40,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The tutorial's end (TutorialCompleteQuest) finishes the playing role's tutorial.
-        /// False for the other quest actions.
+        /// The tutorial's end (TutorialCompleteQuest) finishes the playing role's tutorial, and the
+        /// account has done it (its next new role is asked instead of sent into it). False for the
+        /// other quest actions.
         /// </summary>
         private static bool OnQuest(GameServer.Client client, long[] args)
         {
@@ -52,6 +53,7 @@ namespace GameServerStandIn
             if (client.Role != null)
             {
                 client.Role.TutorialState = Const.TUTORIALFINISHSTATE;
+                client.Account.IsDoneTutorial = true;
             }
             return true;
         }

@@ -21,39 +21,30 @@ namespace Game.Tests
         {
         }
 
-        private static void Click(GameObject button)
+        /// <summary>
+        /// The role screen's prompt answered "play the tutorial" (UICreateController.OnTutorialLogin
+        /// sets the state; the saved step comes from the role), then the town's UIRootUtility, its
+        /// preloading over, starts the tutorial.
+        /// </summary>
+        private static EventController StartTutorial(int savedStep)
         {
-            button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            AvatarHelper.Instance.OnTutorial = (int)GuidePlotState.InBeginTutorial1;
+            AvatarHelper.Instance.TutorialStep = savedStep;
+            EventRegister.Instance.TriggerStart(EventRegister.EventState.Tutorial);
             FrameLoop.RunFrames(1);
+            return Object.FindObjectOfType<EventController>();
         }
 
-        [Fact]
-        public void ANewRolesTutorialRunsItsStepsInOrderAndTheServerKeepsItFinished()
+        /// <summary>
+        /// The zoom lesson opens with its drama; tapped through, the step window follows, and its
+        /// button starts the lesson's task.
+        /// </summary>
+        private static ViewZoomPage PlayZoomLessonDrama()
         {
-            PlayerInfo player = EnterTown("tutee");
-            WBAvatarData role = Server.FindAccount("tutee").PlayingRole;
-            Assert.NotEqual(Const.TUTORIALFINISHSTATE, role.TutorialState);
-
-            // The role screen's prompt answered "play the tutorial" (UICreateController.OnTutorialLogin),
-            // then the town's UIRootUtility, its preloading over, starts the tutorial.
-            AvatarHelper.Instance.OnTutorial = (int)GuidePlotState.InBeginTutorial1;
-            AvatarHelper.Instance.TutorialStep = 0;
-            EventRegister.Instance.TriggerStart(EventRegister.EventState.Tutorial);
-
-            PrologueController prologue = null;
-            Assert.True(FrameLoop.RunUntil(() => (prologue = Object.FindObjectOfType<PrologueController>()) != null, 300));
-            EventController controller = Object.FindObjectOfType<EventController>();
-            Assert.Equal(0, controller.Progress);
-            // Step 0, the prologue: two taps on it (its OnSkipClick) play it out.
-            prologue.OnSkipClick();
-            prologue.OnSkipClick();
-
-            // Step 1, the zoom lesson: it opens with its drama; tapped through, the step window follows.
             Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State != DramaManager.DramaState.Idle, 600));
-            Assert.Equal(1, controller.Progress);
             while (DramaManager.Instance.State != DramaManager.DramaState.Idle)
             {
-                Click(DramaManager.Instance.DramaTrigger.gameObject);
+                DramaManager.Instance.DramaTrigger.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                 FrameLoop.RunFrames(10);
             }
             UIStepInfo stepInfo = null;
@@ -63,9 +54,32 @@ namespace Game.Tests
             Assert.Equal("OK", stepInfo.BtnLabel.text);
             stepInfo.OnClicked();
 
-            // Zoom out, back in, and once more: the lesson and with it the tutorial ends.
             ViewZoomPage zoom = Object.FindObjectOfType<ViewZoomPage>();
             Assert.True(zoom.UIZoomOUT.gameObject.activeSelf);
+            return zoom;
+        }
+
+        [Fact]
+        public void ANewRolesTutorialRunsItsStepsInOrderAndTheServerKeepsItFinished()
+        {
+            EnterTown("tutee");
+            WBAvatarData role = Server.FindAccount("tutee").PlayingRole;
+            Assert.NotEqual(Const.TUTORIALFINISHSTATE, role.TutorialState);
+            EventController controller = StartTutorial(0);
+
+            // Step 0, the prologue: two taps on it (its OnSkipClick) play it out.
+            PrologueController prologue = null;
+            Assert.True(FrameLoop.RunUntil(() => (prologue = Object.FindObjectOfType<PrologueController>()) != null, 300));
+            Assert.Equal(0, controller.Progress);
+            prologue.OnSkipClick();
+            prologue.OnSkipClick();
+
+            // Step 1, the zoom lesson.
+            ViewZoomPage zoom = PlayZoomLessonDrama();
+            Assert.Equal(1, controller.Progress);
+            Assert.Equal(1, AvatarHelper.Instance.TutorialStep);
+
+            // Zoom out, back in, and once more: the lesson and with it the tutorial ends.
             UserInputManager.Instance.CameraMediator.Zoom = 7f;
             Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
             UserInputManager.Instance.CameraMediator.Zoom = -7f;
@@ -75,6 +89,27 @@ namespace Game.Tests
             Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
             Assert.False(controller.gameObject.activeSelf);
             Assert.Equal(Const.TUTORIALFINISHSTATE, role.TutorialState);
+            Assert.True(Server.FindAccount("tutee").IsDoneTutorial);
+        }
+
+        [Fact]
+        public void TheTutorialResumesAtTheSavedStepAndZoomingInFirstDoesNotCountAsZoomingOut()
+        {
+            EnterTown("returner");
+            EventController controller = StartTutorial(1);
+
+            // The prologue is not played again: the zoom lesson's drama opens the tutorial.
+            ViewZoomPage zoom = PlayZoomLessonDrama();
+            Assert.Null(Object.FindObjectOfType<PrologueController>());
+            Assert.Equal(1, controller.Progress);
+
+            // Zooming in counts only down to -7, so a zoom out of 7 after it is not yet enough.
+            UserInputManager.Instance.CameraMediator.Zoom = -20f;
+            UserInputManager.Instance.CameraMediator.Zoom = 7f;
+            Assert.False(zoom.UIZoomIN.gameObject.activeSelf);
+            UserInputManager.Instance.CameraMediator.Zoom = 7f;
+            Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
+            Assert.NotEqual(Const.TUTORIALFINISHSTATE, Server.FindAccount("returner").PlayingRole.TutorialState);
         }
     }
 }
