@@ -31,6 +31,7 @@ namespace Player
             });
             RegisterDrama();
             RegisterTutorial();
+            RegisterAvatarParts();
         }
 
         private static GameObject Child(GameObject parent, string name)
