@@ -1,6 +1,7 @@
 // The tutorial prefabs as their prefab files would hold them: the tutorial's EventController with
-// its steps in order (the prologue, then the camera-zoom lesson that opens with a drama), the
-// prologue, and the step window (UIStepInfo) that the lessons show after their drama.
+// its steps in order (the camera-turn lesson, then the zoom lesson, each opening with a drama), the
+// prologue the role screen plays before a role enters the tutorial, and the step window
+// (UIStepInfo) that the lessons show after their drama.
 using OBDATEC;
 using UnityEngine;
 
@@ -12,8 +13,8 @@ namespace Player
         public const string TutorialPrologue = "ResourcesAB/Tutorial/Prologue";
         public const string StepInfo = "ResourcesAB/CommonUINew/UIStepInfo";
 
-        /// <summary>The drama group the zoom lesson opens with (the one group the drama table has).</summary>
-        public const int TutorialZoomDrama = 1;
+        /// <summary>The drama group the lessons open with (the one group the drama table has).</summary>
+        public const int TutorialDrama = 1;
 
         private static void RegisterTutorial()
         {
@@ -37,29 +38,29 @@ namespace Player
         {
             Child(Child(root, "Title"), "Label").AddComponent<UILabel>();
 
-            // Step 0: the prologue; its skip button stays hidden while the prologue plays.
-            EventStep prologueStep = Child(root, "Step_Prologue").AddComponent<EventStep>();
-            GameObject prologuePage = Child(prologueStep.gameObject, "EventSkipPage");
-            GameObject skip = Child(prologuePage, "Skipbutton");
-            EventSkipBtnController skipButton = skip.AddComponent<EventSkipBtnController>();
-            skipButton.EnableSprite = Child(skip, "Enable").AddComponent<UISprite>();
-            skipButton.Label = Child(skip, "Label").AddComponent<UILabel>();
-            skip.AddComponent<BoxCollider>();
-            skipButton.Button = skip.AddComponent<UIButton>();
-            prologueStep.BaseEventPage = prologuePage.AddComponent<EventSkipPage>();
+            // Step 0, turning the camera: a drama, the step window, then turn left and back right.
+            EventStep changeStep = Child(root, "Step_ViewChange").AddComponent<EventStep>();
+            GameObject changePage = Child(changeStep.gameObject, "ViewChangePage");
+            Child(changePage, "glow_Sprite").AddComponent<UISprite>();
+            Child(changePage, "glow_SpriteBack").AddComponent<UISprite>();
+            ViewChangePage change = changePage.AddComponent<ViewChangePage>();
+            change.DramaID = TutorialDrama;
+            change.UILeft = Child(changePage, "Left").AddComponent<UISprite>();
+            change.UIRight = Child(changePage, "Right").AddComponent<UISprite>();
+            changeStep.BaseEventPage = change;
 
-            // Step 1: the zoom lesson: a drama, the step window, then zoom out and back in.
+            // Step 1, zooming: a drama, the step window, then zoom out and back in.
             EventStep zoomStep = Child(root, "Step_ViewZoom").AddComponent<EventStep>();
             GameObject zoomPage = Child(zoomStep.gameObject, "ViewZoomPage");
             Child(zoomPage, "glow_Sprite").AddComponent<UISprite>();
             ViewZoomPage zoom = zoomPage.AddComponent<ViewZoomPage>();
-            zoom.DramaID = TutorialZoomDrama;
+            zoom.DramaID = TutorialDrama;
             zoom.UIZoomIN = Child(zoomPage, "ZoomIn").AddComponent<UISprite>();
             zoom.UIZoomOUT = Child(zoomPage, "ZoomOut").AddComponent<UISprite>();
             zoomStep.BaseEventPage = zoom;
 
             EventController controller = root.AddComponent<EventController>();
-            controller.EventList = new BaseStep[] { prologueStep, zoomStep };
+            controller.EventList = new BaseStep[] { changeStep, zoomStep };
         }
     }
 }

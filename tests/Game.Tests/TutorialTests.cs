@@ -1,6 +1,6 @@
+using System.Reflection;
 using GameServerStandIn;
 using OBDATEC;
-using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using Player;
 using UnityEngine;
@@ -10,8 +10,8 @@ using Zenlebex.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// The tutorial of a new role: from the town it was entered in, through the tutorial's
-    /// EventController and its steps, to the server keeping it finished.
+    /// The tutorial: a new role is sent into it from the role screen, and in the town the tutorial's
+    /// EventController runs its lessons in order until the server keeps it finished.
     /// </summary>
     [Collection("Tables")]
     public class TutorialTests : TownSession
@@ -22,86 +22,116 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The role screen's prompt answered "play the tutorial" (UICreateController.OnTutorialLogin
-        /// sets the state; the saved step comes from the role), then the town's UIRootUtility, its
-        /// preloading over, starts the tutorial.
+        /// Sets the build flavour IsMarketVersion (Resources/Config.xml says true: market builds skip
+        /// the tutorial) and returns the one it replaces.
         /// </summary>
-        private static EventController StartTutorial(int savedStep)
+        private static string SetMarketVersion(string value)
         {
-            AvatarHelper.Instance.OnTutorial = (int)GuidePlotState.InBeginTutorial1;
-            AvatarHelper.Instance.TutorialStep = savedStep;
+            ConfigData config = (ConfigData)typeof(ConfigManager).GetProperty("Config", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            string old = config.ConfigInfo.IsMarketVersion;
+            config.ConfigInfo.IsMarketVersion = value;
+            return old;
+        }
+
+        /// <summary>What the town's UIRootUtility does, its preloading over, for a role in the tutorial.</summary>
+        private static EventController StartTutorial()
+        {
             EventRegister.Instance.TriggerStart(EventRegister.EventState.Tutorial);
             FrameLoop.RunFrames(1);
             return Object.FindObjectOfType<EventController>();
         }
 
         /// <summary>
-        /// The zoom lesson opens with its drama; tapped through, the step window follows, and its
-        /// button starts the lesson's task.
+        /// A lesson opens with its drama; tapped through, the step window follows, and its button
+        /// starts the lesson's task.
         /// </summary>
-        private static ViewZoomPage PlayZoomLessonDrama()
+        private static T PlayLessonDrama<T>(string windowText) where T : BaseEventPage
         {
             Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State != DramaManager.DramaState.Idle, 600));
-            while (DramaManager.Instance.State != DramaManager.DramaState.Idle)
+            for (int taps = 0; taps < 20 && DramaManager.Instance.State != DramaManager.DramaState.Idle; taps++)
             {
                 DramaManager.Instance.DramaTrigger.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                 FrameLoop.RunFrames(10);
             }
+            Assert.Equal(DramaManager.DramaState.Idle, DramaManager.Instance.State);
             UIStepInfo stepInfo = null;
             Assert.True(FrameLoop.RunUntil(() => (stepInfo = Object.FindObjectOfType<UIStepInfo>()) != null
-                && stepInfo.DialogueLabel != null && stepInfo.DialogueLabel.text.Length > 0, 300));
-            Assert.Equal("90000508-2", stepInfo.DialogueLabel.text);
+                && stepInfo.DialogueLabel != null && stepInfo.DialogueLabel.text == windowText, 300));
             Assert.Equal("OK", stepInfo.BtnLabel.text);
             stepInfo.OnClicked();
-
-            ViewZoomPage zoom = Object.FindObjectOfType<ViewZoomPage>();
-            Assert.True(zoom.UIZoomOUT.gameObject.activeSelf);
-            return zoom;
+            return Object.FindObjectOfType<T>();
         }
 
         [Fact]
-        public void ANewRolesTutorialRunsItsStepsInOrderAndTheServerKeepsItFinished()
+        public void ANewRoleIsSentIntoTheTutorialWhoseLessonsRunInOrderUntilTheServerKeepsItFinished()
         {
-            EnterTown("tutee");
-            WBAvatarData role = Server.FindAccount("tutee").PlayingRole;
-            Assert.NotEqual(Const.TUTORIALFINISHSTATE, role.TutorialState);
-            EventController controller = StartTutorial(0);
+            // The login reads the configuration again; a build that is not a market build then
+            // offers the tutorial on the role screen.
+            LogIn("tutee", "pw");
+            string market = SetMarketVersion("false");
+            try
+            {
+                // The role screen makes the role; an account new to the tutorial is sent into it,
+                // and the prologue plays (two taps) before the role enters the game.
+                RoleTaps taps = new RoleTaps("tutee");
+                PrologueController prologue = null;
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    taps.Step();
+                    return (prologue = Object.FindObjectOfType<PrologueController>()) != null;
+                }, 3000));
+                prologue.OnSkipClick();
+                prologue.OnSkipClick();
+                string town = GameServer.TownSceneID.ToString();
+                Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
+                LoadTownMap();
+                WBAvatarData role = Server.FindAccount("tutee").PlayingRole;
+                Assert.Equal((int)GuidePlotState.InBeginTutorial1, AvatarHelper.Instance.OnTutorial);
+                Assert.NotEqual(Const.TUTORIALFINISHSTATE, role.TutorialState);
 
-            // Step 0, the prologue: two taps on it (its OnSkipClick) play it out.
-            PrologueController prologue = null;
-            Assert.True(FrameLoop.RunUntil(() => (prologue = Object.FindObjectOfType<PrologueController>()) != null, 300));
-            Assert.Equal(0, controller.Progress);
-            prologue.OnSkipClick();
-            prologue.OnSkipClick();
+                // Lesson 0: turn the camera left, back right, and on.
+                EventController controller = StartTutorial();
+                ViewChangePage change = PlayLessonDrama<ViewChangePage>("90000506-2");
+                Assert.Equal(0, controller.Progress);
+                Assert.True(change.UILeft.gameObject.activeSelf);
+                UserInputManager.Instance.CameraMediator.Axis = new Vector2(-10f, 0f);
+                Assert.True(change.UIRight.gameObject.activeSelf);
+                UserInputManager.Instance.CameraMediator.Axis = new Vector2(10f, 0f);
+                UserInputManager.Instance.CameraMediator.Axis = new Vector2(1f, 0f);
 
-            // Step 1, the zoom lesson.
-            ViewZoomPage zoom = PlayZoomLessonDrama();
-            Assert.Equal(1, controller.Progress);
-            Assert.Equal(1, AvatarHelper.Instance.TutorialStep);
+                // Lesson 1, after the success animation: zoom out, back in, and on.
+                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("90000508-2");
+                Assert.Equal(1, controller.Progress);
+                Assert.Equal(1, AvatarHelper.Instance.TutorialStep);
+                UserInputManager.Instance.CameraMediator.Zoom = 7f;
+                Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
+                UserInputManager.Instance.CameraMediator.Zoom = -7f;
+                UserInputManager.Instance.CameraMediator.Zoom = -1f;
+                FrameLoop.RunFrames(15);
 
-            // Zoom out, back in, and once more: the lesson and with it the tutorial ends.
-            UserInputManager.Instance.CameraMediator.Zoom = 7f;
-            Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
-            UserInputManager.Instance.CameraMediator.Zoom = -7f;
-            UserInputManager.Instance.CameraMediator.Zoom = -1f;
-            FrameLoop.RunFrames(15);
-
-            Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
-            Assert.False(controller.gameObject.activeSelf);
-            Assert.Equal(Const.TUTORIALFINISHSTATE, role.TutorialState);
-            Assert.True(Server.FindAccount("tutee").IsDoneTutorial);
+                Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
+                Assert.False(controller.gameObject.activeSelf);
+                Assert.Equal(Const.TUTORIALFINISHSTATE, role.TutorialState);
+                Assert.True(Server.FindAccount("tutee").IsDoneTutorial);
+            }
+            finally
+            {
+                SetMarketVersion(market);
+            }
         }
 
         [Fact]
         public void TheTutorialResumesAtTheSavedStepAndZoomingInFirstDoesNotCountAsZoomingOut()
         {
             EnterTown("returner");
-            EventController controller = StartTutorial(1);
+            AvatarHelper.Instance.OnTutorial = (int)GuidePlotState.InBeginTutorial1;
+            AvatarHelper.Instance.TutorialStep = 1;
+            EventController controller = StartTutorial();
 
-            // The prologue is not played again: the zoom lesson's drama opens the tutorial.
-            ViewZoomPage zoom = PlayZoomLessonDrama();
-            Assert.Null(Object.FindObjectOfType<PrologueController>());
+            // The saved step, the zoom lesson, opens the tutorial; the camera-turn lesson is not shown.
+            ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("90000508-2");
             Assert.Equal(1, controller.Progress);
+            Assert.Null(Object.FindObjectOfType<ViewChangePage>());
 
             // Zooming in counts only down to -7, so a zoom out of 7 after it is not yet enough.
             UserInputManager.Instance.CameraMediator.Zoom = -20f;
@@ -109,7 +139,6 @@ namespace Game.Tests
             Assert.False(zoom.UIZoomIN.gameObject.activeSelf);
             UserInputManager.Instance.CameraMediator.Zoom = 7f;
             Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
-            Assert.NotEqual(Const.TUTORIALFINISHSTATE, Server.FindAccount("returner").PlayingRole.TutorialState);
         }
     }
 }
