@@ -140,5 +140,37 @@ namespace Game.Tests
             UserInputManager.Instance.CameraMediator.Zoom = 7f;
             Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void AnAccountThatHasDoneTheTutorialIsAskedAndNoEntersWithItFinished()
+        {
+            EnterTown("skipper");
+            Server.FindAccount("skipper").IsDoneTutorial = true;
+            ReturnToRoleScreen();
+            string market = SetMarketVersion("false");
+            try
+            {
+                // The next new role is asked whether to play the tutorial; the player says no.
+                RoleTaps taps = new RoleTaps("second");
+                LoginCheckPage prompt = AvatarHelper.Instance.UICreate.TutorialCheckPage;
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    taps.Step();
+                    return prompt.gameObject.activeInHierarchy;
+                }, 3000));
+                prompt.LoginCancelBtnController.gameObject.SendMessage("OnClick");
+                string town = GameServer.TownSceneID.ToString();
+                Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
+
+                Assert.Null(Object.FindObjectOfType<PrologueController>());
+                Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
+                Assert.Equal(Const.TUTORIALFINISHSTATE, Server.FindAccount("skipper").PlayingRole.TutorialState);
+                Assert.Equal("second", Server.FindAccount("skipper").PlayingRole.Name);
+            }
+            finally
+            {
+                SetMarketVersion(market);
+            }
+        }
     }
 }
