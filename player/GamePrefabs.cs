@@ -32,6 +32,8 @@ namespace Player
                 dialog.Message = Child(root, "Message").AddComponent<UILabel>();
                 dialog.Type = Child(Child(root, "OKButton"), "Label").AddComponent<UILabel>();
             });
+            RegisterDrama();
+            RegisterTutorial();
             RegisterAvatarParts();
             RegisterMenus();
             RegisterTown();

@@ -177,6 +177,7 @@ namespace GameServerStandIn
             Growth.Register(this);
             Daily.Register(this);
             Menus = Menus.Register(this);
+            Tutorial.Register(this);
         }
 
         /// <summary>
@@ -387,6 +388,7 @@ namespace GameServerStandIn
             }
             client.Role = role;
             client.Account.PlayingRole = role;
+            Tutorial.OnEnterGame(role, request.TutorialIndex);
             SendTicket(client);
         }
 

@@ -1,0 +1,176 @@
+using System.Reflection;
+using GameServerStandIn;
+using OBDATEC;
+using OBDATEC.Common;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The tutorial: a new role is sent into it from the role screen, and in the town the tutorial's
+    /// EventController runs its lessons in order until the server keeps it finished.
+    /// </summary>
+    [Collection("Tables")]
+    public class TutorialTests : TownSession
+    {
+        public TutorialTests()
+            : base("tutorial-test")
+        {
+        }
+
+        /// <summary>
+        /// Sets the build flavour IsMarketVersion (Resources/Config.xml says true: market builds skip
+        /// the tutorial) and returns the one it replaces.
+        /// </summary>
+        private static string SetMarketVersion(string value)
+        {
+            ConfigData config = (ConfigData)typeof(ConfigManager).GetProperty("Config", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            string old = config.ConfigInfo.IsMarketVersion;
+            config.ConfigInfo.IsMarketVersion = value;
+            return old;
+        }
+
+        /// <summary>What the town's UIRootUtility does, its preloading over, for a role in the tutorial.</summary>
+        private static EventController StartTutorial()
+        {
+            EventRegister.Instance.TriggerStart(EventRegister.EventState.Tutorial);
+            FrameLoop.RunFrames(1);
+            return Object.FindObjectOfType<EventController>();
+        }
+
+        /// <summary>
+        /// A lesson opens with its drama; tapped through, the step window follows, and its button
+        /// starts the lesson's task.
+        /// </summary>
+        private static T PlayLessonDrama<T>(string windowText) where T : BaseEventPage
+        {
+            Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State != DramaManager.DramaState.Idle, 600));
+            for (int taps = 0; taps < 20 && DramaManager.Instance.State != DramaManager.DramaState.Idle; taps++)
+            {
+                DramaManager.Instance.DramaTrigger.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                FrameLoop.RunFrames(10);
+            }
+            Assert.Equal(DramaManager.DramaState.Idle, DramaManager.Instance.State);
+            UIStepInfo stepInfo = null;
+            Assert.True(FrameLoop.RunUntil(() => (stepInfo = Object.FindObjectOfType<UIStepInfo>()) != null
+                && stepInfo.DialogueLabel != null && stepInfo.DialogueLabel.text == windowText, 300));
+            Assert.Equal("OK", stepInfo.BtnLabel.text);
+            stepInfo.OnClicked();
+            return Object.FindObjectOfType<T>();
+        }
+
+        [Fact]
+        public void ANewRoleIsSentIntoTheTutorialWhoseLessonsRunInOrderUntilTheServerKeepsItFinished()
+        {
+            // The login reads the configuration again; a build that is not a market build then
+            // offers the tutorial on the role screen.
+            LogIn("tutee", "pw");
+            string market = SetMarketVersion("false");
+            try
+            {
+                // The role screen makes the role; an account new to the tutorial is sent into it,
+                // and the prologue plays (two taps) before the role enters the game.
+                RoleTaps taps = new RoleTaps("tutee");
+                PrologueController prologue = null;
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    taps.Step();
+                    return (prologue = Object.FindObjectOfType<PrologueController>()) != null;
+                }, 3000));
+                prologue.OnSkipClick();
+                prologue.OnSkipClick();
+                string town = GameServer.TownSceneID.ToString();
+                Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
+                LoadTownMap();
+                WBAvatarData role = Server.FindAccount("tutee").PlayingRole;
+                Assert.Equal((int)GuidePlotState.InBeginTutorial1, AvatarHelper.Instance.OnTutorial);
+                Assert.NotEqual(Const.TUTORIALFINISHSTATE, role.TutorialState);
+
+                // Lesson 0: turn the camera left, back right, and on.
+                EventController controller = StartTutorial();
+                ViewChangePage change = PlayLessonDrama<ViewChangePage>("90000506-2");
+                Assert.Equal(0, controller.Progress);
+                Assert.True(change.UILeft.gameObject.activeSelf);
+                UserInputManager.Instance.CameraMediator.Axis = new Vector2(-10f, 0f);
+                Assert.True(change.UIRight.gameObject.activeSelf);
+                UserInputManager.Instance.CameraMediator.Axis = new Vector2(10f, 0f);
+                UserInputManager.Instance.CameraMediator.Axis = new Vector2(1f, 0f);
+
+                // Lesson 1, after the success animation: zoom out, back in, and on.
+                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("90000508-2");
+                Assert.Equal(1, controller.Progress);
+                Assert.Equal(1, AvatarHelper.Instance.TutorialStep);
+                UserInputManager.Instance.CameraMediator.Zoom = 7f;
+                Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
+                UserInputManager.Instance.CameraMediator.Zoom = -7f;
+                UserInputManager.Instance.CameraMediator.Zoom = -1f;
+                FrameLoop.RunFrames(15);
+
+                Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
+                Assert.False(controller.gameObject.activeSelf);
+                Assert.Equal(Const.TUTORIALFINISHSTATE, role.TutorialState);
+                Assert.True(Server.FindAccount("tutee").IsDoneTutorial);
+            }
+            finally
+            {
+                SetMarketVersion(market);
+            }
+        }
+
+        [Fact]
+        public void TheTutorialResumesAtTheSavedStepAndZoomingInFirstDoesNotCountAsZoomingOut()
+        {
+            EnterTown("returner");
+            AvatarHelper.Instance.OnTutorial = (int)GuidePlotState.InBeginTutorial1;
+            AvatarHelper.Instance.TutorialStep = 1;
+            EventController controller = StartTutorial();
+
+            // The saved step, the zoom lesson, opens the tutorial; the camera-turn lesson is not shown.
+            ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("90000508-2");
+            Assert.Equal(1, controller.Progress);
+            Assert.Null(Object.FindObjectOfType<ViewChangePage>());
+
+            // Zooming in counts only down to -7, so a zoom out of 7 after it is not yet enough.
+            UserInputManager.Instance.CameraMediator.Zoom = -20f;
+            UserInputManager.Instance.CameraMediator.Zoom = 7f;
+            Assert.False(zoom.UIZoomIN.gameObject.activeSelf);
+            UserInputManager.Instance.CameraMediator.Zoom = 7f;
+            Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AnAccountThatHasDoneTheTutorialIsAskedAndNoEntersWithItFinished()
+        {
+            EnterTown("skipper");
+            Server.FindAccount("skipper").IsDoneTutorial = true;
+            ReturnToRoleScreen();
+            string market = SetMarketVersion("false");
+            try
+            {
+                // The next new role is asked whether to play the tutorial; the player says no.
+                RoleTaps taps = new RoleTaps("second");
+                LoginCheckPage prompt = AvatarHelper.Instance.UICreate.TutorialCheckPage;
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    taps.Step();
+                    return prompt.gameObject.activeInHierarchy;
+                }, 3000));
+                prompt.LoginCancelBtnController.gameObject.SendMessage("OnClick");
+                string town = GameServer.TownSceneID.ToString();
+                Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
+
+                Assert.Null(Object.FindObjectOfType<PrologueController>());
+                Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
+                Assert.Equal(Const.TUTORIALFINISHSTATE, Server.FindAccount("skipper").PlayingRole.TutorialState);
+                Assert.Equal("second", Server.FindAccount("skipper").PlayingRole.Name);
+            }
+            finally
+            {
+                SetMarketVersion(market);
+            }
+        }
+    }
+}
