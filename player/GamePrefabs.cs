@@ -34,6 +34,7 @@ namespace Player
             });
             RegisterMenus();
             RegisterTown();
+            RegisterTownPlaces();
             RegisterBattle();
         }
 

@@ -58,6 +58,7 @@ namespace Player
                 "_itemUI", SkillBar(uiRoot, "ItemUI"),
                 "_uirootMainPageButtons", Child(uiRoot, "MainPageButtons").AddComponent<UIObjMainPageButtons>(),
                 "_weaponState", weaponState);
+            BuildTownPlaces(uiRoot);
         }
 
         /// <summary>A bar of the HUD: UISkills finds its buttons by name; each click calls its handler.</summary>

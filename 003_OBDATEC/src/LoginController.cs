@@ -12,7 +12,7 @@ using Zenlebex.Framework.Logging;
 /// <summary>
 /// Scene controller of the login and role-select scenes, and the login over the network: with the
 /// login data the login UI hands over it connects to ServerIP:Port (AppName), sends OpCode.Login and
-/// handles the login events (role list, name check, role create/delete, ticket, teleport); it also
+/// handles the login events (role list, name check, role create/delete, ticket, GM level, teleport); it also
 /// reconnects after a lost connection.
 /// </summary>
 public class LoginController : BaseSceneController
@@ -307,6 +307,11 @@ public class LoginController : BaseSceneController
                 break;
             case EventCode.Teleport:
                 OnTeleport(GetParam<int>(parameters, LoginEventParam.Code));
+                break;
+            case EventCode.GmLevelInfo:
+                // The GM level (0 for none) and the GM window's command sets, before the first scene.
+                AvatarHelper.Instance.GmLevel = GetParam<int>(parameters, LoginEventParam.Code) > 0;
+                AvatarHelper.Instance.GmCommandList = NormalListCodec.Decode(GetParam<string>(parameters, LoginEventParam.Data)).ConvertAll(name => (string)name);
                 break;
         }
     }

@@ -404,6 +404,7 @@ namespace GameServerStandIn
                 return;
             }
             client.Ticket = null;
+            Menus.SendGmLevel(client);
             client.SendLoginEvent(EventCode.Teleport, TownSceneID, null, null);
         }
 

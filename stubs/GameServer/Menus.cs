@@ -1,7 +1,7 @@
 // Stand-in for the game server's part of the menus (not part of the game's scripts): the GM level
-// the player starts with, as the server's operators have given it to the account (MiscAck
-// PlayerGetGmLevel: the level, 0 for none; for a GM the names of the command sets the GM window
-// offers, as a list), and the command sets the window's buttons run ("cmd_set <name>").
+// the player enters the game with, as the server's operators have given it to the account
+// (EventCode.GmLevelInfo: the level, 0 for none; for a GM the names of the command sets the GM
+// window offers, as a list), and the command sets the window's buttons run ("cmd_set <name>").
 using System;
 using System.Collections.Generic;
 using OBDATEC.Protocol;
@@ -26,13 +26,6 @@ namespace GameServerStandIn
         public static Menus Register(GameServer server)
         {
             Menus menus = new Menus();
-            server.PlayerAssured += client =>
-            {
-                int level;
-                menus.GmLevels.TryGetValue(client.Account.Name, out level);
-                List<object> sets = level > 0 ? new List<object>(menus.CommandSets.Keys) : new List<object>();
-                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetGmLevel, new long[] { level }, NormalListCodec.Encode(sets));
-            };
             Action<GameServer.Client, object[]> next;
             server.PlayerRPCs.TryGetValue(PlayerInfoRPC.SendGMCommand, out next);
             server.PlayerRPCs[PlayerInfoRPC.SendGMCommand] = (client, args) =>
@@ -55,6 +48,18 @@ namespace GameServerStandIn
                 }
             };
             return menus;
+        }
+
+        /// <summary>
+        /// Tells the client entering the game its account's GM level (EventCode.GmLevelInfo, before
+        /// the first scene): the level, 0 for none; for a GM the names of the command sets, as a list.
+        /// </summary>
+        public void SendGmLevel(GameServer.Client client)
+        {
+            int level;
+            GmLevels.TryGetValue(client.Account.Name, out level);
+            List<object> sets = level > 0 ? new List<object>(CommandSets.Keys) : new List<object>();
+            client.SendLoginEvent(EventCode.GmLevelInfo, level, NormalListCodec.Encode(sets), null);
         }
     }
 }

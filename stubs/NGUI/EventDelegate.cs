@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public class EventDelegate
+public partial class EventDelegate
 {
     public delegate void Callback();
 

@@ -270,6 +270,8 @@ namespace UnityEngine
                         f.SetValue(target, array);
                         continue;
                     }
+                    List<EventDelegate> delegates = f.GetValue(target) as List<EventDelegate>;
+                    if (delegates != null) { f.SetValue(target, delegates.ConvertAll(d => d == null ? null : d.RemapTarget(map))); continue; }
                     System.Collections.IList list = f.GetValue(target) as System.Collections.IList;
                     if (list != null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)
                         && typeof(Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))

@@ -126,9 +126,8 @@ namespace Game.Tests
             FrameLoop.RunFrames(5);
             BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, Slash);
             FrameLoop.RunFrames(5);
-            CityTeleportPoint point = new GameObject("TeleportPoint").AddComponent<CityTeleportPoint>();
-            point.NextID = int.Parse(GameScenes.BattleMap);
-            FrameLoop.RunFrames(1);
+            // The town's gate to the quest map; the player steps on it.
+            CityTeleportPoint point = GameObject.Find(GameScenes.QuestGate).GetComponent<CityTeleportPoint>();
             Collider body = MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
             point.SendMessage("OnTriggerEnter", body);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap

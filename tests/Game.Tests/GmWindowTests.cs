@@ -7,9 +7,9 @@ using Zenlebex.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// The GM button and the debug command window as the town's HUD holds them: shown to a GM
-    /// account, a command typed in the window goes to the game-server stand-in and its answer
-    /// comes back to the window.
+    /// The GM button and the debug command window in the town's HUD: the button shown to a GM
+    /// account (its level comes before the town loads), a command typed in the window goes to the
+    /// game-server stand-in and its answer comes back to the window.
     /// </summary>
     [Collection("Tables")]
     public class GmWindowTests : TownSession
@@ -19,26 +19,10 @@ namespace Game.Tests
         {
         }
 
-        /// <summary>The HUD's GM button with its command window (a button made for each command set).</summary>
+        /// <summary>The town HUD's GM button with its command window (a button made for each command set).</summary>
         private static GmCMDBtnController GmButton()
         {
-            GameObject hud = GameObject.Find("UI Root");
-            GmCMDWindowController window = new GameObject("GmCMDWindow").AddComponent<GmCMDWindowController>();
-            window.transform.SetParent(hud.transform, false);
-            window.Btn = new GameObject("CmdButton");
-            window.Btn.transform.SetParent(window.transform, false);
-            window.Btn.SetActive(false);
-            window.Btn.AddComponent<GmCMDWindowBtnController>().NameLabel = window.Btn.AddComponent<UILabel>();
-            window.Grid = window.gameObject.AddComponent<UIGrid>();
-            window.gameObject.SetActive(false);
-            GameObject go = new GameObject("GmCMDBtn");
-            go.SetActive(false);
-            go.transform.SetParent(hud.transform, false);
-            GmCMDBtnController button = go.AddComponent<GmCMDBtnController>();
-            button.CMDWindowController = window;
-            go.SetActive(true);
-            FrameLoop.RunFrames(2);
-            return button;
+            return GameObject.Find("UI Root").transform.Find("GmCMDBtn").GetComponent<GmCMDBtnController>();
         }
 
         [Fact]
@@ -54,7 +38,7 @@ namespace Game.Tests
             // GM; a set's button runs it on the server, whose answer is shown, and closes the window.
             GmCMDBtnController gmButton = GmButton();
             Assert.True(gmButton.gameObject.activeSelf);
-            gmButton.OnBtnClick();
+            gmButton.gameObject.SendMessage("OnClick");
             Assert.True(gmButton.CMDWindowController.gameObject.activeSelf);
             GmCMDWindowBtnController[] sets = gmButton.CMDWindowController.Grid.GetComponentsInChildren<GmCMDWindowBtnController>();
             Assert.Equal(new[] { "daily" }, System.Array.ConvertAll(sets, set => set.NameLabel.text));
@@ -63,11 +47,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "task 1: 2/3" }, shown.ToArray());
             Assert.False(gmButton.CMDWindowController.gameObject.activeSelf);
 
-            // F12 opens the debug window the controller made from its prefab and joins it to the
-            // main player.
-            DebugCMDWindowController debug = GameObject.Find("UI Root").AddComponent<DebugCMDWindowController>();
-            debug.CMDWindowPrefab = Resources.Load<GameObject>("ResourcesAB/CommonUI/DebugCMDWindow");
-            FrameLoop.RunFrames(2);
+            // F12 opens the debug window the HUD's controller made from its prefab and joins it to
+            // the main player.
+            DebugCMDWindowController debug = Object.FindObjectOfType<DebugCMDWindowController>();
             Assert.False(debug.Debug.activeSelf);
             Input.PressKey(KeyCode.F12);
             Input.ReleaseKey(KeyCode.F12);

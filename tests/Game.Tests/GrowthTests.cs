@@ -10,6 +10,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 using Zenlebex.Framework;
+using Zenlebex.WB;
 using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 
 namespace Game.Tests
@@ -142,19 +143,20 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Opens the smith's menu as a town NPC's menu does (UIAllTaskMenuController loads the
-        /// option's prefab under the UI root and sends it the option's message, "Open").
+        /// Opens the smith's menu from the town's smith: the player walks up to it and taps the
+        /// HUD's interact button; the NPC's task menu opens and its option loads the smith's menu
+        /// under the UI root and sends it the option's message, "Open".
         /// </summary>
         private static UIGroupManager OpenSmith()
         {
-            GameObject menu = null;
-            GameObject uiRoot = GameObject.Find("UI Root");
-            uiRoot.GetComponent<MonoBehaviour>().StartCoroutine(UIPrefabManager.Instance.InstancePrefabAsync(uiRoot,
-                (loaded, args) => menu = loaded, GamePrefabs.SmithMenu, "UI Root", true));
-            Assert.True(FrameLoop.RunUntil(() => menu != null, 300));
-            menu.SendMessage("Open");
+            TownMainPage.WalkToNpc(GameScenes.SmithNpcID);
+            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/UIAllTaskMenuController(Clone)/Menu/Panel/Buttons/Button1") != null, 300));
+            GameObject.Find("UI Root/UIAllTaskMenuController(Clone)/Menu/Panel/Buttons/Button1").SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SmithMenu(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
-            return menu.GetComponent<UIGroupManager>();
+            Assert.False(UIAllTaskMenuController.IsOpen);
+            return GameObject.Find("UI Root/SmithMenu(Clone)").GetComponent<UIGroupManager>();
         }
 
         /// <summary>

@@ -147,9 +147,9 @@ namespace Game.Tests
             Server.Shops.Grant(Server.FindAccount("customer").PlayingRole, CoinType.GameCoin, 50);
             FrameLoop.RunFrames(15);
 
-            // The NPC's store: its talker, then the buy group listing the store's goods.
-            TownMainPage.StoreNpc(70000011);
-            Assert.NotNull(AvatarHelper.Instance.UIInteractiveMenuToggle);
+            // The town's store NPC opens its store: its talker, then the buy group listing the store's goods.
+            MenuToggle npc = TownMainPage.WalkToNpc(GameScenes.StoreNpcID);
+            Assert.Same(npc, AvatarHelper.Instance.UIInteractiveMenuToggle);
             UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
             UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
             Assert.True(BusinessMenu.IsOpen);

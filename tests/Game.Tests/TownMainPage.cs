@@ -23,25 +23,17 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A store NPC as the town holds it, where the main player stands: its toggle opens the
-        /// store page with the store it names; its interaction sensor, told (as the engine tells
-        /// it) that the player's sensor is there, offers the HUD's interact button to the toggle.
+        /// The town's NPC of that model ID (GameScenes.StoreNpcID, SmithNpcID): the main player
+        /// walks up to it, and its interaction sensor, told (as the engine tells it) that the
+        /// player's sensor is there, offers the HUD's interact button to the NPC's toggle.
         /// </summary>
-        public static MenuToggle StoreNpc(int storeID)
+        public static MenuToggle WalkToNpc(string npcID)
         {
-            MenuToggle npc = new GameObject("NPC_50000001").AddComponent<MenuToggle>();
-            npc.transform.position = MainPlayerInfoComponent.Current.transform.position;
-            npc.MenuName = "StoreSmall";
-            npc.Type = MenuToggle.UIType.StoreUI;
-            npc.PrefabName.Add(Player.GamePrefabs.Store);
-            npc.TagValue.Add(storeID.ToString());
-            GameObject sensor = new GameObject("Interactive");
-            sensor.transform.SetParent(npc.transform, false);
-            sensor.AddComponent<SphereCollider>().isTrigger = true;
-            sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = npc;
+            MenuToggle npc = GameObject.Find(npcID).GetComponent<MenuToggle>();
+            MainPlayerInfoComponent.Current.transform.position = npc.transform.position + Vector3.back;
             FrameLoop.RunFrames(2);
             Collider player = MainPlayerInfoComponent.Current.GetComponent<Collider>() ?? MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
-            sensor.SendMessage("OnTriggerStay", player);
+            npc.GetComponentInChildren<UIInterActiveOrderController>().SendMessage("OnTriggerStay", player);
             return npc;
         }
 

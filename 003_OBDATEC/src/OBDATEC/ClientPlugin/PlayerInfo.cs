@@ -76,7 +76,6 @@ namespace OBDATEC.ClientPlugin
             SetStatusHandlers();
             SetGrowthHandlers();
             SetDailyHandlers();
-            SetMenuHandlers();
             SetTradeHandlers();
             SpawnerManager.Instance.CreateMainPlayer(this);
         }

@@ -1,0 +1,48 @@
+// The town places' prefabs as their prefab files would hold them: an NPC's task menu
+// (UIAllTaskMenuController, loaded by itself the first time an NPC opens it): the three tags, the
+// NPC's picture and the five option buttons, which play in and out with the menu's tween.
+using UnityEngine;
+using Zenlebex.WB;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        public const string AllTaskMenu = "ResourcesAB/CommonUINew/UIAllTaskMenuController";
+
+        private static void RegisterTownPlaces()
+        {
+            Resources.AddPrefab(AllTaskMenu, root =>
+            {
+                UIAllTaskMenuController menu = root.AddComponent<UIAllTaskMenuController>();
+                menu.PlayTween = root.AddComponent<UIPlayTween>();
+                menu.PlayTween.onFinished.Add(new EventDelegate(menu, "OnFinish"));
+                // The menu's parts sit under Menu/Panel in the order its code counts them:
+                // tags, buttons, picture, background, close button.
+                GameObject panel = Child(Child(root, "Menu"), "Panel");
+                GameObject tags = Child(panel, "Tags");
+                menu.MenuTag = new UILabel[3];
+                for (int i = 0; i < menu.MenuTag.Length; i++)
+                {
+                    menu.MenuTag[i] = Child(tags, "Tag" + i).AddComponent<UILabel>();
+                }
+                GameObject buttons = Child(panel, "Buttons");
+                menu.MenuButton = new GameObject[5];
+                menu.ButtonNames = new OBDATEC.AbilityDisplayerPlus[5];
+                for (int i = 0; i < menu.MenuButton.Length; i++)
+                {
+                    menu.MenuButton[i] = Child(buttons, "Button" + (i + 1));
+                    menu.MenuButton[i].AddComponent<BoxCollider>();
+                    menu.MenuButton[i].AddComponent<UIButton>().onClick.Add(new EventDelegate(menu, "OnClickButton" + (i + 1)));
+                    menu.ButtonNames[i] = menu.MenuButton[i].AddComponent<OBDATEC.AbilityDisplayerPlus>();
+                    menu.ButtonNames[i].Labels = new[] { Child(menu.MenuButton[i], "Name").AddComponent<UILabel>() };
+                }
+                menu.NPC = Child(panel, "NPC").AddComponent<UITexture>();
+                menu.Background = Child(panel, "Background").AddComponent<UITexture>();
+                GameObject close = Child(panel, "Close");
+                close.AddComponent<BoxCollider>();
+                close.AddComponent<UIButton>().onClick.Add(new EventDelegate(menu, "OnClose"));
+            });
+        }
+    }
+}
