@@ -1,6 +1,6 @@
 // The town places' prefabs as their prefab files would hold them: an NPC's task menu
 // (UIAllTaskMenuController, loaded by itself the first time an NPC opens it): the three tags, the
-// NPC's picture and the five option buttons, which play in and out with the menu's tween.
+// NPC's picture and the five option buttons, which fade in and out with the menu's tween.
 using UnityEngine;
 using Zenlebex.WB;
 
@@ -15,6 +15,7 @@ namespace Player
             Resources.AddPrefab(AllTaskMenu, root =>
             {
                 UIAllTaskMenuController menu = root.AddComponent<UIAllTaskMenuController>();
+                root.AddComponent<TweenAlpha>().duration = 0.3f;
                 menu.PlayTween = root.AddComponent<UIPlayTween>();
                 menu.PlayTween.onFinished.Add(new EventDelegate(menu, "OnFinish"));
                 // The menu's parts sit under Menu/Panel in the order its code counts them:

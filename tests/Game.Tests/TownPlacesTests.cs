@@ -1,0 +1,55 @@
+using OBDATEC;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.WB;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The town scene's NPCs: offered on the HUD's interact button only within reach, and an NPC's
+    /// task menu that closes without opening anything.
+    /// </summary>
+    [Collection("Tables")]
+    public class TownPlacesTests : TownSession
+    {
+        private const string Menu = "UI Root/UIAllTaskMenuController(Clone)/Menu/Panel/";
+
+        public TownPlacesTests()
+            : base("town-places-test")
+        {
+        }
+
+        [Fact]
+        public void TheSmithIsOfferedOnlyWithinReachAndItsTaskMenuClosesEmptyHanded()
+        {
+            TownSession.EnterTown("passer");
+            UIInterActiveOrderController sensor = GameObject.Find(GameScenes.SmithNpcID).GetComponentInChildren<UIInterActiveOrderController>();
+            Collider body = MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
+
+            // Where the player starts, the smith is out of reach.
+            sensor.SendMessage("OnTriggerStay", body);
+            Assert.Null(AvatarHelper.Instance.UIInteractiveMenuToggle);
+            MenuToggle smith = TownMainPage.WalkToNpc(GameScenes.SmithNpcID);
+            Assert.Same(smith, AvatarHelper.Instance.UIInteractiveMenuToggle);
+
+            // The task menu shows the smith's one option; closing it opens nothing and hides it.
+            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find(Menu + "Buttons/Button1") != null, 300));
+            Assert.Equal("Smith", GameObject.Find(Menu + "Buttons/Button1/Name").GetComponent<UILabel>().text);
+            Assert.Null(GameObject.Find(Menu + "Buttons/Button2"));
+            Assert.True(BusinessMenu.IsOpen);
+            GameObject.Find(Menu + "Close").SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+            Assert.False(UIAllTaskMenuController.IsOpen);
+            Assert.False(BusinessMenu.IsOpen);
+            Assert.Null(GameObject.Find(Menu + "Buttons/Button1"));
+            Assert.Null(GameObject.Find("UI Root/SmithMenu(Clone)"));
+
+            // Walking away withdraws the offer.
+            MainPlayerInfoComponent.Current.transform.position = Vector3.zero;
+            sensor.SendMessage("OnTriggerStay", body);
+            Assert.Null(AvatarHelper.Instance.UIInteractiveMenuToggle);
+        }
+    }
+}
