@@ -1,14 +1,18 @@
 using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Protocol.EntityBase;
 using Player;
 using UnityEngine;
 using Xunit;
+using Zenlebex.Framework;
 using Zenlebex.WB;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// The town scene's NPCs: offered on the HUD's interact button only within reach, and an NPC's
-    /// task menu that closes without opening anything.
+    /// The town scene's places: an NPC offered on the HUD's interact button only within reach, its
+    /// task menu closing without opening anything, and the gate to the quest map refusing a ready
+    /// party member.
     /// </summary>
     [Collection("Tables")]
     public class TownPlacesTests : TownSession
@@ -16,7 +20,7 @@ namespace Game.Tests
         private const string Menu = "UI Root/UIAllTaskMenuController(Clone)/Menu/Panel/";
 
         public TownPlacesTests()
-            : base("town-places-test")
+            : base("town-places-test", BattleTests.LoadTables)
         {
         }
 
@@ -50,6 +54,29 @@ namespace Game.Tests
             MainPlayerInfoComponent.Current.transform.position = Vector3.zero;
             sensor.SendMessage("OnTriggerStay", body);
             Assert.Null(AvatarHelper.Instance.UIInteractiveMenuToggle);
+        }
+
+        [Fact]
+        public void AReadyPartyMemberSteppingOnTheGateStaysInTown()
+        {
+            PlayerInfo player = TownSession.EnterTown("waiter");
+            BattleTests.Accept(player, 40101001, 1, string.Empty);
+            player.SendRPCSetMatchReady(MatchReadyState.Ready, string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.True(player.CurMatchData.MemberList[0].IsReady);
+
+            CityTeleportPoint gate = GameObject.Find(GameScenes.QuestGate).GetComponent<CityTeleportPoint>();
+            Collider body = MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
+            gate.SendMessage("OnTriggerEnter", body);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+
+            // Out of the party, the gate takes the player on.
+            player.SendRPCTeam(new long[] { (long)TeamCmdIndex.LeaveTeam }, string.Empty);
+            FrameLoop.RunFrames(15);
+            gate.SendMessage("OnTriggerEnter", body);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(40000101, LoginController.Instance.TeleportSceneID);
         }
     }
 }
