@@ -37,6 +37,7 @@ namespace Player
             RegisterAvatarParts();
             RegisterMenus();
             RegisterTown();
+            RegisterTownPlaces();
             RegisterBattle();
         }
 

@@ -407,6 +407,7 @@ namespace GameServerStandIn
                 return;
             }
             client.Ticket = null;
+            Menus.SendGmLevel(client);
             client.SendLoginEvent(EventCode.Teleport, TownSceneID, null, null);
         }
 
