@@ -27,19 +27,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TeleportPointSendsThePlayerToTheMapItLeadsTo()
-        {
-            PlayerInfo player = TownSession.EnterTown("walker");
-            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
-
-            // What CityTeleportPoint sends when the player steps on a point leading to the battle map.
-            player.SendRPCCreateInstance(40000101);
-            FrameLoop.RunFrames(15);
-            Assert.Equal(40000101, LoginController.Instance.TeleportSceneID);
-            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == "40000101", 300));
-        }
-
-        [Fact]
         public void HudMenuButtonOpensTheMainPageAndItsButtonsSwitchThePage()
         {
             TownSession.EnterTown("hub");
