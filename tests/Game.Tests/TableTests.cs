@@ -52,11 +52,11 @@ namespace Game.Tests
             Assert.Equal(10000101, BaseData<int, UsableItemData>.Data[20100001].SkillID);
             Assert.Equal(2, BaseData<int, EquipData>.Data[20010002].CareerLimit);
             Assert.Equal((int)OBDATEC.Protocol.ItemType.Avatar, AllItemTypes.Data[60400001].ItemType);
-            Assert.Equal(100002, BaseData<int, SkillMainData>.Data[10000201].GroupID);
-            Assert.Equal(new List<int> { 10000101, 10000102 }, SkillMainData.GroupIDToSkillIDList[100001]);
+            Assert.Equal(10000201, BaseData<int, SkillMainData>.Data[10000201].GroupID);
+            Assert.Equal(new List<int> { 10000101, 10000102 }, SkillMainData.GroupIDToSkillIDList[10000101]);
             Assert.Equal(110, CharAttrMainData.DataDict[1][1].ActionPoint);
             Assert.Equal(2, AwakeUpgradeData.GetInsidePointTotalCount(1, 1));
-            Assert.Single(BaseData<int, AwakeUpgradeData>.Data[1].SkillGroupIDToSkillListDict[100001]);
+            Assert.Single(BaseData<int, AwakeUpgradeData>.Data[1].SkillGroupIDToSkillListDict[10000101]);
             Assert.Equal(1, AwakeGroupData.GetLevelGroupByVertexID(1, 2));
             // Mall, gacha, drama, monsters.
             Assert.Equal(300, BaseData<int, MallTable>.Data[20900403].CurrencyValue);

@@ -1,0 +1,101 @@
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The skill pages from the town's main menu: the skill slot page of the main page's skill
+    /// button, answered by the game-server stand-in (Skills.cs).
+    /// </summary>
+    [Collection("Tables")]
+    public class SkillTests : TownSession
+    {
+        private const int Slash = 10000101;
+        private const int Derived = 10000301;
+
+        public SkillTests()
+            : base("skill-test")
+        {
+        }
+
+        /// <summary>
+        /// The main menu from the HUD's menu button, then the main page's skill button, which loads
+        /// the slot page under UI Root; its first slot selects itself.
+        /// </summary>
+        private static UIObjSkillSlotPageUnite OpenSlotPage()
+        {
+            new TownMainPage().Buttons.OnSkillPressed();
+            Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<UIObjSkillSlotPageUnite>() != null, 300));
+            FrameLoop.RunFrames(30);
+            return Object.FindObjectOfType<UIObjSkillSlotPageUnite>();
+        }
+
+        private static void Learn(PlayerInfo player, params int[] skills)
+        {
+            foreach (int skill in skills)
+            {
+                player.SendRPCLearnSkill(skill);
+                FrameLoop.RunFrames(15);
+            }
+        }
+
+        [Fact]
+        public void SkillButtonsSlotPageSetsALearnedSkillIntoTheSelectedSlot()
+        {
+            PlayerInfo player = TownSession.EnterTown("slotter");
+            Learn(player, Slash);
+            UIObjSkillSlotPageUnite page = OpenSlotPage();
+            Assert.Equal(1, page.SlotLeft.NowSelectSlot);
+            // The faction's first skill button holds the learned skill and is chosen.
+            Assert.Equal(Slash, page.SlotRight.SkillID);
+
+            page.SlotRight.OnConfirmBtn();
+            FrameLoop.RunFrames(30);
+            Assert.Equal(Slash, Server.Skills.BookOf(Server.FindAccount("slotter").PlayingRole).SkillSlots[0]);
+            Assert.Equal(Slash, page.SlotLeft.LeftSlots[0].SkillID);
+            Assert.True(page.SlotRight.UnConfirmBtn.activeSelf);
+
+            page.OnCloseBtnClick();
+            Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<UIObjSkillSlotPageUnite>() == null, 300));
+        }
+
+        [Fact]
+        public void SlotPageRefusesAnUnlearnedSkillAndSwapsOutTheExclusiveOne()
+        {
+            PlayerInfo player = TownSession.EnterTown("exclusive");
+            UIObjSkillSlotPageUnite page = OpenSlotPage();
+            // Nothing learned: every button is locked, confirming only warns.
+            page.SlotRight.OnConfirmBtn();
+            Assert.Equal("This skill is not learned yet.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+            page.OnCloseBtnClick();
+            FrameLoop.RunFrames(30);
+
+            // Both skills of faction 1 are exclusive: the derived one set into slot 2 asks, then
+            // takes the first skill out of slot 1.
+            Learn(player, Slash, Derived);
+            page = OpenSlotPage();
+            page.SlotRight.OnConfirmBtn();
+            FrameLoop.RunFrames(30);
+            // The empty second slot opens faction 2; the arrow turns back to faction 1.
+            page.SlotLeft.LeftSlots[1].OnBtnClick();
+            page.SlotRight.OnFactionLeftBtn();
+            FrameLoop.RunFrames(30);
+            page.SlotRight.OnBtnClick(2);
+            Assert.Equal(Derived, page.SlotRight.SkillID);
+            page.SlotRight.OnConfirmBtn();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
+                && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
+            Assert.Equal("Only one Sword skill can be slotted. Replace it?", Message2ButtonManager.Instance.Message.text);
+            Message2ButtonManager.Instance.OnClickOK();
+            FrameLoop.RunFrames(30);
+            int[] slots = Server.Skills.BookOf(Server.FindAccount("exclusive").PlayingRole).SkillSlots;
+            Assert.Equal(new[] { 0, Derived }, new[] { slots[0], slots[1] });
+            Assert.Equal(0, page.SlotLeft.LeftSlots[0].SkillID);
+            Assert.Equal(Derived, page.SlotLeft.LeftSlots[1].SkillID);
+        }
+    }
+}
