@@ -1,5 +1,6 @@
 // The skill pages' prefabs (J08) as their prefab files would hold them: the skill slot page the
-// main page's skill button loads (four slots on the left, a faction's skills on the right).
+// main page's skill button loads (four slots on the left, a faction's skills on the right), and
+// the derived-skill (pashan) pages of the main menu's skill-info group.
 using OBDATEC;
 using UnityEngine;
 
@@ -8,6 +9,7 @@ namespace Player
     public static partial class GamePrefabs
     {
         public const string SkillSlotPage = "ResourcesAB/CommonUINew/SkillSlotPage";
+        public const string PashanCell = "ResourcesAB/CommonUINew/PashanCell";
 
         private static void RegisterSkills()
         {
@@ -52,6 +54,55 @@ namespace Player
                     right.RightBtns[i] = button;
                 }
             });
+        }
+
+        /// <summary>
+        /// The derived-skill pages of the main menu's skill-info group: the learn button of a
+        /// skill with derived skills opens the pashan info page ("PashanInfo", beside the learn
+        /// pages: what the chosen derived skill needs, its OK and cancel) and fills the list of
+        /// the skill's derived skills beside it (an infinite list of cells whose click chooses
+        /// one); the page's OK opens the group's check page, whose OK learns the chosen skill.
+        /// </summary>
+        private static void AddPashanPages(GameObject mainUI)
+        {
+            UIObjSkillLearnInfo info = mainUI.GetComponentInChildren<UIObjSkillLearnInfo>(true);
+            BaseSkillPage[] learnPages = info.LearnBtnController.LearnPages;
+            PashanInfoPage pashan = Wired<PashanInfoPage>(info.gameObject, "PashanInfo");
+            pashan.OkBtnController = Wired<OkBtnController>(pashan.gameObject, "OK");
+            pashan.OkBtnController.LearnPages = new BaseSkillPage[] { pashan };
+            pashan.OkBtnController.CheckPage = (CheckPage)learnPages[1];
+            pashan.OkBtnController.FailPage = (FailPage)learnPages[2];
+            pashan.CancelBtnController = Wired<CancelBtnController>(pashan.gameObject, "Cancel");
+            pashan.CancelBtnController.LearnPages = new BaseSkillPage[] { pashan };
+            pashan.RequestController = Wired<SkillNeedController>(pashan.gameObject, "Needs");
+            pashan.RequestController.Needs = new SkillNeed[4];
+            for (int i = 0; i < 4; i++)
+            {
+                SkillNeed need = Wired<SkillNeed>(pashan.RequestController.gameObject, "Need" + i);
+                need.ColorTweener1 = Child(need.gameObject, "Color1").AddComponent<TweenColor>();
+                need.ColorTweener2 = Child(need.gameObject, "Color2").AddComponent<TweenColor>();
+                pashan.RequestController.Needs[i] = need;
+            }
+            pashan.ExpRequest = Wired<SkillExpRequest>(pashan.gameObject, "Exp");
+
+            GameObject cellPrefab = Resources.AddPrefab(PashanCell, root =>
+            {
+                root.tag = "ListItem";
+                PashanCellBehavior cell = root.AddComponent<PashanCellBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.Label = Child(root, "Label").AddComponent<UILabel>();
+                cell.PashanCellInfo = Child(root, "Info").AddComponent<UILabel>();
+                cell.IconSprite = Child(root, "Icon").AddComponent<UISprite>();
+                cell.ToggleAlpha = Child(root, "Toggle").AddComponent<TweenAlpha>();
+                root.AddComponent<BoxCollider>();
+            });
+            pashan.PashanListController = pashan.gameObject.AddComponent<PashanListController>();
+            // The list stands beside the page (a cell finds the page as "PashanInfo" there), so
+            // it is on while the page refreshes it.
+            pashan.PashanListController.SkillPopulator = List(Child(info.gameObject, "PashanList"), cellPrefab);
+            PashanCellSelectController select = pashan.PashanListController.SkillPopulator.gameObject.AddComponent<PashanCellSelectController>();
+            select.OkBtnController = pashan.OkBtnController;
+            info.LearnBtnController.PashanInfoPage = pashan;
         }
     }
 }

@@ -8,13 +8,15 @@ namespace Game.Tests
 {
     /// <summary>
     /// The skill pages from the town's main menu: the skill slot page of the main page's skill
-    /// button, answered by the game-server stand-in (Skills.cs).
+    /// button and the derived-skill (pashan) pages of the skill-info tab, answered by the
+    /// game-server stand-in (Skills.cs).
     /// </summary>
     [Collection("Tables")]
     public class SkillTests : TownSession
     {
         private const int Slash = 10000101;
         private const int Derived = 10000301;
+        private const int Pashan = 10000401;
 
         public SkillTests()
             : base("skill-test")
@@ -96,6 +98,38 @@ namespace Game.Tests
             Assert.Equal(new[] { 0, Derived }, new[] { slots[0], slots[1] });
             Assert.Equal(0, page.SlotLeft.LeftSlots[0].SkillID);
             Assert.Equal(Derived, page.SlotLeft.LeftSlots[1].SkillID);
+        }
+
+        [Fact]
+        public void PashanPageLearnsTheDerivedSkillChosenInItsList()
+        {
+            PlayerInfo player = TownSession.EnterTown("deriver");
+            Learn(player, Slash, Derived);
+            StatusTests.OpenStatusPage().OnSkillInfoBtnClicked();
+            FrameLoop.RunFrames(30);
+            UIObjSkillLearnInfo info = UIMgrMainUI.Instance.GetComponentInChildren<UIObjSkillLearnInfo>();
+            SkillMediator skills = BasePlayerInfoMediator<SkillMediator>.Instance;
+
+            // The skill list's cell of the learned skill, whose derived skill is learnable: its
+            // learn button opens the pashan page on the derived skills' list.
+            Assert.Contains(Derived, skills.GetShowableSkills().ToArray());
+            info.RefreshSkillLearnInfo(Derived);
+            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            PashanInfoPage pashan = info.LearnBtnController.PashanInfoPage;
+            Assert.True(pashan.gameObject.activeSelf);
+            Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<PashanCellBehavior>() != null, 300));
+            PashanCellBehavior cell = info.GetComponentInChildren<PashanCellBehavior>();
+            Assert.Equal(Pashan, cell.SkillID);
+
+            cell.OnCellClicked();
+            Assert.Equal("N" + Pashan, pashan.PashNameLabel.text);
+            EventDelegate.Execute(pashan.OkBtnController.Button.onClick);
+            CheckPage check = (CheckPage)info.LearnBtnController.LearnPages[1];
+            Assert.True(check.gameObject.activeSelf);
+            EventDelegate.Execute(check.CheckOKBtnController.Button.onClick);
+            FrameLoop.RunFrames(30);
+            Assert.Contains(Pashan, skills.GetUsableSkills().ToArray());
+            Assert.Contains(Pashan, Server.Skills.BookOf(Server.FindAccount("deriver").PlayingRole).Learned);
         }
     }
 }
