@@ -1,6 +1,8 @@
 // The skill pages' prefabs (J08) as their prefab files would hold them: the skill slot page the
 // main page's skill button loads (four slots on the left, a faction's skills on the right), and
-// the derived-skill (pashan) pages of the main menu's skill-info group.
+// the derived-skill (pashan) pages of the main menu's skill-info group; the costume pages (J09):
+// the item pages' tab bar, the avatar position page and the sub-avatar pages and list.
+using System.Collections.Generic;
 using OBDATEC;
 using UnityEngine;
 
@@ -10,6 +12,8 @@ namespace Player
     {
         public const string SkillSlotPage = "ResourcesAB/CommonUINew/SkillSlotPage";
         public const string PashanCell = "ResourcesAB/CommonUINew/PashanCell";
+        public const string AvatarSub = "ResourcesAB/CommonUINew/AvatarSub";
+        public const string SubAvatarCellPrefab = "ResourcesAB/CommonUINew/SubAvatarCell";
 
         private static void RegisterSkills()
         {
@@ -103,6 +107,86 @@ namespace Player
             PashanCellSelectController select = pashan.PashanListController.SkillPopulator.gameObject.AddComponent<PashanCellSelectController>();
             select.OkBtnController = pashan.OkBtnController;
             info.LearnBtnController.PashanInfoPage = pashan;
+        }
+
+        /// <summary>
+        /// The main menu's pages of this file: the pashan pages and the costume groups.
+        /// </summary>
+        private static void AddSkillAndCostumePages(GameObject mainUI)
+        {
+            AddPashanPages(mainUI);
+            AddCostumeGroups(mainUI);
+        }
+
+        /// <summary>
+        /// The costume groups of the main menu: the item pages' tab bar (on the jewelry page the
+        /// main page's equip button opens; its avatar tab opens AvatarPosPage), the avatar position
+        /// page (left: a button a position, named by its key, with its icon and label; right: the
+        /// model window, the weapon switch and the sub-avatar button), the sub-avatar pages (a
+        /// filled slot's info, the sub-avatar list of a position, its piece selection) and the
+        /// list the sub-avatar page loads (AvatarSub: a cell a slot).
+        /// </summary>
+        private static void AddCostumeGroups(GameObject mainUI)
+        {
+            UIObjItemPageButtons tabs = Piece<UIObjItemPageButtons>(mainUI, "ItemPageButtons");
+            foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
+            {
+                if (group.GroupName == "JewelryPage")
+                {
+                    group.UIObjects = new List<UIObject>(group.UIObjects) { tabs }.ToArray();
+                }
+            }
+
+            UIAvatarPosRight right = Page<UIAvatarPosRight>(mainUI, "AvatarPosRight");
+            right.RotationListener = UIEventListener.Get(right.AvatarTexture.gameObject);
+            UIAvatarPosLeft left = Piece<UIAvatarPosLeft>(mainUI, "AvatarPosLeft");
+            int count = (int)OBDATEC.Common.AvatarPosType.Count;
+            left.AvatarPosIcon = new UISprite[count];
+            left.AvatarPosLabel = new UILabel[count];
+            left.AvatarButton = new UIAvatarPosButton[count];
+            for (int i = 0; i < count; i++)
+            {
+                GameObject button = Child(left.gameObject, OBDATEC.Common.AvatarDataType.PosTypeToMapKey[i]);
+                left.AvatarPosIcon[i] = Child(button, "Icon").AddComponent<UISprite>();
+                left.AvatarPosLabel[i] = Child(button, "Label").AddComponent<UILabel>();
+                Child(button, "Item_Toggle");
+                Child(button, "Item_Label").AddComponent<UILabel>();
+                left.AvatarButton[i] = button.AddComponent<UIAvatarPosButton>();
+            }
+            Wire(left);
+            UISubAvatarPosRight subRight = Page<UISubAvatarPosRight>(mainUI, "SubAvatarPosRight");
+            SubAvatarItemInfo subInfo = Wired<SubAvatarItemInfo>(subRight.gameObject, "SubAvatarItemInfo");
+            Set(subRight, "_subAvatarItemInfo", subInfo);
+            AvatarPageController controller = Piece<AvatarPageController>(mainUI, "AvatarPageController");
+            controller.AvatarLeft = left;
+            controller.AvatarRight = right;
+            controller.SubAvatarRight = subRight;
+            Set(left, "_subAvatarItemInfo", subInfo);
+            Set(left, "_uiAvatarPosRight", right);
+            Set(left, "_avatarPageController", controller);
+            UIObjSubAvatarListPage subList = Piece<UIObjSubAvatarListPage>(mainUI, "SubAvatarListPage");
+            Group(mainUI, "AvatarPosPage", tabs, controller, left, right);
+            Group(mainUI, "SubAvatarEmptyCheckEquipPage", tabs, controller, left, right);
+            Group(mainUI, "SubAvatarCheckEquipPage", tabs, controller, left, subRight);
+            Group(mainUI, "SubAvatarEquipPage", tabs, controller, left, subList);
+            Group(mainUI, "SubAvatarEquipSelectPage", tabs, controller, left);
+            Group(mainUI, "AvatarEquipPage", tabs, controller, left);
+
+            GameObject cellPrefab = Resources.AddPrefab(SubAvatarCellPrefab, root =>
+            {
+                root.tag = "ListItem";
+                SubAvatarCell cell = root.AddComponent<SubAvatarCell>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                Wire(cell);
+                root.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab(AvatarSub, root =>
+            {
+                SubAvatarList list = root.AddComponent<SubAvatarList>();
+                Wire(list);
+                Set(list, "_playerTween", Tweens(root));
+                Set(list, "_itemPopulator", List(root, cellPrefab));
+            });
         }
     }
 }

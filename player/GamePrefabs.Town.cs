@@ -64,13 +64,13 @@ namespace Player
                 Group(root, "MainPage", top, buttons);
                 Group(root, "PlayerInfoPage", Piece<UIObjSkillPageButtons>(root, "SkillPageButtons"), StatusPanel(root));
                 AddSkillInfoGroup(root);
-                AddPashanPages(root);
                 AddExmemoryGroup(root);
                 AddClassGroups(root);
                 foreach (string name in MainUIGroups)
                 {
                     Group(root, name);
                 }
+                AddSkillAndCostumePages(root);
             });
 
             Resources.AddPrefab(PlayerTargetHPBar, root =>

@@ -66,6 +66,7 @@ namespace GameServerStandIn
             status._server = server;
             server.PlayerRPCs[PlayerInfoRPC.SubAvatarOperation] = status.OnSubAvatarOperation;
             server.PlayerRPCs[PlayerInfoRPC.AvatarOperation] = status.OnAvatarOperation;
+            server.PlayerAssured += status.SendSubAvatars;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CustomerServiceReport] = status.OnCustomerServiceReport;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SerialNumber] = status.OnSerialNumber;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.AwakeCmd] = status.OnAwakeCmd;
@@ -207,6 +208,22 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// At entry, the role's sub-avatar slots of every avatar position but the weapon's.
+        /// </summary>
+        private void SendSubAvatars(GameServer.Client client)
+        {
+            Dictionary<string, object> update = new Dictionary<string, object>();
+            foreach (string pos in AvatarDataType.MapKeyToPosType.Keys)
+            {
+                if (pos != "Weapon")
+                {
+                    update[BackPack.POS_SUB_AVATAR + pos] = SubAvatarSlotsOf(client.Role, BackPack.POS_SUB_AVATAR + pos);
+                }
+            }
+            client.SendPlayerRPC(PlayerInfoRPC.SubAvatarDataUpdate, NormalDictCodec.Encode(update));
+        }
+
+        /// <summary>
         /// Sub-avatar equip (command, sub-avatar position, slot, backpack slot): the slot must be
         /// open and the item an avatar of that position; the answer is the position's slots
         /// (SubAvatarDataUpdate). Anything else is left unanswered.
@@ -269,7 +286,7 @@ namespace GameServerStandIn
             string equipPos = args[1] as string;
             int itemPos = (int)args[2];
             int posType;
-            Inventory.ServerItem item;
+            Inventory.ServerItem item = null;
             Dictionary<string, int> worn = AvatarsOf(client.Role);
             if (equipPos == null || !AvatarDataType.MapKeyToPosType.TryGetValue(equipPos, out posType))
             {
@@ -294,6 +311,39 @@ namespace GameServerStandIn
                 return;
             }
             client.SendPlayerRPC(PlayerInfoRPC.AvatarSlotUpdate, equipPos, itemPos);
+            SendAvatarProp(client, equipPos, itemPos == -1 ? 0 : item.ItemID);
+        }
+
+        /// <summary>
+        /// The player entity's avatar property of the position (the hair's is the head wear; the
+        /// head and the weapon have none) becomes the item worn there (taken off: the role's own
+        /// upper or lower body, else 0), for the player and for those it is shown to, whose
+        /// clients dress its model anew.
+        /// </summary>
+        private void SendAvatarProp(GameServer.Client client, string equipPos, int itemID)
+        {
+            PlayerInfoProp prop;
+            switch (equipPos)
+            {
+                case "Hair": prop = PlayerInfoProp.PlayerAvatarHeadWear; break;
+                case "BodyUpper": prop = PlayerInfoProp.PlayerAvatarBodyUpper; itemID = itemID == 0 ? client.Role.BodyUpper : itemID; break;
+                case "BodyLower": prop = PlayerInfoProp.PlayerAvatarBodyLower; itemID = itemID == 0 ? client.Role.BodyLower : itemID; break;
+                case "Waist": prop = PlayerInfoProp.PlayerAvatarWaist; break;
+                case "Back": prop = PlayerInfoProp.PlayerAvatarBack; break;
+                default: return;
+            }
+            Dictionary<byte, object> update = new Dictionary<byte, object>
+            {
+                { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object> { { (byte)prop, itemID } } },
+            };
+            client.SendEvent(EventCode.SyncUpdateEntity, update);
+            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in _server.Shown)
+            {
+                if (viewer.Value.ContainsKey(client))
+                {
+                    viewer.Key.SendEvent(EventCode.SyncUpdateEntity, update);
+                }
+            }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
+using OBDATEC.Protocol;
 using UnityEngine;
 using Xunit;
 
@@ -130,6 +131,64 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.Contains(Pashan, skills.GetUsableSkills().ToArray());
             Assert.Contains(Pashan, Server.Skills.BookOf(Server.FindAccount("deriver").PlayingRole).Learned);
+        }
+    }
+
+    /// <summary>
+    /// The costume pages from the town's main menu (the equip button's page, its avatar tab):
+    /// an avatar worn through AvatarMediator changes the player's avatar property, and a
+    /// sub-avatar slot chosen in the sub-avatar list takes a piece, answered by the game-server
+    /// stand-in (Status.cs).
+    /// </summary>
+    [Collection("Tables")]
+    public class CostumeTests : TownSession
+    {
+        private const int Shirt = 60400002;
+
+        public CostumeTests()
+            : base("costume-test")
+        {
+        }
+
+        [Fact]
+        public void AvatarTabLeadsToTheSubAvatarListWhoseSlotTakesAPieceAndAWornAvatarDressesThePlayer()
+        {
+            PlayerInfo player = TownSession.EnterTown("wearer");
+            player.SendRPCSendGMCommand("additem " + Shirt);
+            FrameLoop.RunFrames(15);
+            TownMainPage main = new TownMainPage();
+            main.Buttons.OnEquipPressed();
+            FrameLoop.RunFrames(30);
+            UIObjItemPageButtons tabs = main.Manager.GetComponentInChildren<UIObjItemPageButtons>();
+            tabs.OnAvatarBtnClicked();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("AvatarPosPage", main.Manager.NowGroup);
+
+            // The upper body's button (empty): its sub-avatar page, whose button opens the list of
+            // its sub-avatar slots (AvatarSub); the first slot opens the piece selection.
+            UIAvatarPosLeft left = main.Manager.GetComponentInChildren<UIAvatarPosLeft>();
+            left.transform.Find("BodyUpper").SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+            Assert.Equal("SubAvatarEmptyCheckEquipPage", main.Manager.NowGroup);
+            main.Manager.GetComponentInChildren<UIAvatarPosRight>().OnClickSubButton();
+            Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<SubAvatarCell>() != null, 300));
+            Object.FindObjectOfType<SubAvatarCell>().OnClickSlot();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("SubAvatarEquipSelectPage", main.Manager.NowGroup);
+
+            // The piece pressed in the list opens the compare screen; its equip button sets it.
+            SubAvatarCompareController.Instance.Init(0);
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SubAvatarCompareController(Clone)") != null, 300));
+            SubAvatarCompareController.Instance.OnClickEquipButton();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, player.NewSubAvaterData["SubAvatarBodyUpper"]["SubAvatar0"].ItemPos);
+
+            // Worn as the main upper body (the avatar page's equip): the player's property follows.
+            AvatarEquip shirt = (AvatarEquip)BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0);
+            BasePlayerInfoMediator<AvatarMediator>.Instance.SendEquipOperation(EquipOperation.On, shirt);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);
+            Assert.Equal(Shirt, player.AvatarBodyUpper);
         }
     }
 }
