@@ -100,6 +100,7 @@ namespace Player
                     info.AwakePieces[i] = Wired<UIAwakePieceCell>(info.gameObject, "Piece" + i);
                 }
                 awake.AwakeInfo = info;
+                AddAwakeVertexList(root, awake);
             });
 
             // The sub-avatar compare screen (J09): the worn, the chosen and the single item pages.

@@ -1,7 +1,8 @@
 // The skill pages' prefabs (J08) as their prefab files would hold them: the skill slot page the
 // main page's skill button loads (four slots on the left, a faction's skills on the right), and
 // the derived-skill (pashan) pages of the main menu's skill-info group; the costume pages (J09):
-// the item pages' tab bar, the avatar position page and the sub-avatar pages and list.
+// the item pages' tab bar, the avatar position page and the sub-avatar pages and list; the awake
+// page's vertex list with its vertex and edge assets.
 using System.Collections.Generic;
 using OBDATEC;
 using UnityEngine;
@@ -17,6 +18,34 @@ namespace Player
 
         private static void RegisterSkills()
         {
+            // The awake page's vertex icons (a vertex, its icon, glows and count) and edges (a
+            // filled line the vertex fills as it opens), loaded by UIAwakeList by name.
+            foreach (string icon in new[] { "IconSet_S", "IconSet_M", "IconSet_L" })
+            {
+                Resources.AddPrefab("ResourcesAB/Awake/" + icon, root =>
+                {
+                    Wire(root.AddComponent<UIAwakeVertex>());
+                    root.GetComponent<UIAwakeVertex>().VertexCollider = root.AddComponent<BoxCollider>();
+                    root.GetComponent<UIAwakeVertex>().ScaleTweener = root.AddComponent<TweenScale>();
+                    root.GetComponent<UIAwakeVertex>().AlphaTweener = root.AddComponent<TweenAlpha>();
+                    root.GetComponent<UIAwakeVertex>().ColorTweener = root.AddComponent<TweenColor>();
+                });
+            }
+            // The see-through panel an awake vertex's animation puts over the screen (a click
+            // on it skips the animation).
+            Resources.AddPrefab("ResourcesAB/CommonUINew/BlockingUIPanel", root =>
+            {
+                root.AddComponent<UIPanel>();
+                root.AddComponent<UISprite>();
+            });
+            foreach (string line in new[] { "LineSet_Straight", "LineSet_Arc_Up", "LineSet_Arc_Down", "LineSet_Arc_RightUp", "LineSet_Arc_RightDown", "LineSet_Arc_Inside_3", "LineSet_Arc_Inside_6", "LineSet_Arc_Inside_9" })
+            {
+                Resources.AddPrefab("ResourcesAB/Awake/" + line, root =>
+                {
+                    Child(root, "Line").AddComponent<UISprite>().type = UISprite.Type.Filled;
+                });
+            }
+
             // The skill slot page: the left column's four slots (SlotID 1-4), the right panel's ten
             // skill buttons (BtnID 1-10 by the skill group's order), its faction balls, the
             // selected skill's damage and enchant text and the confirm buttons; one tween turns
@@ -187,6 +216,43 @@ namespace Player
                 Set(list, "_playerTween", Tweens(root));
                 Set(list, "_itemPopulator", List(root, cellPrefab));
             });
+        }
+
+        /// <summary>
+        /// The awake page's vertex list (UIAwakeController.AwakeVertexList): the scroll view the
+        /// outer vertices are placed in, the inner vertices' place on the info panel, the page's
+        /// top buttons, piece list and skill info, and the tween the page opens and closes with.
+        /// </summary>
+        private static void AddAwakeVertexList(GameObject page, UIAwakeController awake)
+        {
+            awake.TweenController = Tweens(page);
+            awake.AwakeTop = Wired<UIAwakeTop>(page, "Top");
+            awake.AwakePieceList = Wired<UIAwakePieceList>(page, "PieceList");
+            awake.SkillInfoPage = Wired<UIAwakeSkillInfo>(page, "SkillInfo");
+            awake.AwakeBackground = Child(page, "Background").AddComponent<UITexture>();
+            GameObject list = Child(page, "VertexList");
+            awake.ListPanel = list.AddComponent<UIPanel>();
+            awake.ListCollider = list.AddComponent<BoxCollider>();
+            awake.AwakeVertexList = list.AddComponent<UIAwakeList>();
+            GameObject scroll = Child(list, "ScrollView");
+            awake.AwakeVertexList.ScrollView = scroll.AddComponent<UIScrollView>();
+            awake.AwakeVertexList.AwakeSpringPanel = scroll.AddComponent<SpringPanel>();
+            awake.AwakeVertexList.AwakeAniTexture = Child(list, "AwakeAnimation").AddComponent<UITexture>();
+            awake.AwakeVertexList.AwakeInfo = awake.AwakeInfo;
+            awake.AwakeVertexList.InfoParentTrans = Child(awake.AwakeInfo.gameObject, "Vertices").transform;
+            // The info's panel stands off until a vertex opens it.
+            awake.AwakeInfo.DisplaySet.SetActive(false);
+        }
+
+        /// <summary>
+        /// The avatar manager on the boot scene's GameSystem with its inspector values: the render
+        /// textures the model windows (avatar pages, awake page) copy.
+        /// </summary>
+        public static void AddAvatarManager(GameObject gameSystem)
+        {
+            AvatarManager avatars = gameSystem.AddComponent<AvatarManager>();
+            avatars.AvatarRenderTextureAsset = new RenderTexture(512, 512, 24);
+            avatars.AwakeRenderTextureAsset = new RenderTexture(1024, 512, 24);
         }
     }
 }

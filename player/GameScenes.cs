@@ -55,6 +55,7 @@ namespace Player
             gameSystem.LoadingScene = string.Empty;
             gameSystem.PreloadData = new string[0];
             gameSystem.SceneControllers = new BaseSceneController[] { logoController, loginController, classroomController };
+            GamePrefabs.AddAvatarManager(root);
 
             Child(root, "SceneManager").AddComponent<SceneManager>();
             Child(root, "ResourceManager").AddComponent<OBDATEC.ResourceManager>();

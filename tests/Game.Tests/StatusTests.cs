@@ -192,13 +192,16 @@ namespace Game.Tests
             Server.Status.GrantFragments(role, fragment1, 4);
             FrameLoop.RunFrames(15);
 
-            // The main page's awake button loads the page; its vertex list opens the info of the
-            // first vertex.
+            // The main page's awake button loads the page; its vertex list's first vertex opens
+            // its info with the inner vertices.
             new TownMainPage().Buttons.OnAwakePagePressed();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/AwakePage(Clone)") != null, 300));
             Assert.Equal("Empty", UIMgrMainUI.Instance.NowGroup);
-            UIAwakeInfo info = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>().AwakeInfo;
-            info.TurnOn(1, () => { });
+            UIAwakeController page = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>();
+            UIAwakeInfo info = page.AwakeInfo;
+            Assert.True(FrameLoop.RunUntil(() => page.AwakeVertexList.ScrollView.GetComponentInChildren<UIAwakeVertex>() != null, 300));
+            page.AwakeVertexList.ScrollView.transform.Find("11").GetComponent<UIAwakeVertex>().OnIconClicked();
+            Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<UIAwakeVertex>() != null, 300));
             Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
             info.OnAwakeButtonClicked();
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
@@ -206,7 +209,7 @@ namespace Game.Tests
 
             Server.Status.GrantFragments(role, fragment1, 1);
             FrameLoop.RunFrames(15);
-            BasePlayerInfoMediator<MainUIMediator>.Instance.OnAwakeIconClicked(1, 1);
+            info.GetComponentInChildren<UIAwakeVertex>().OnIconClicked();
             Assert.True(info.AwakeButton.gameObject.activeSelf);
             info.OnAwakeButtonClicked();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
@@ -216,6 +219,8 @@ namespace Game.Tests
             Assert.True(BasePlayerInfoMediator<MainUIMediator>.Instance.AwakeOpenVertexDict.ContainsKey("11"));
             Assert.Equal("0", info.AwakePieces[0].OwnQuantity.text);
             Assert.False(info.AwakeButton.gameObject.activeSelf);
+            // The vertex list lights the opened inner vertex.
+            Assert.True(page.AwakeVertexList.InfoParentTrans.Find("11").GetComponent<UIAwakeVertex>().IsOpen);
         }
 
         [Fact]
