@@ -74,6 +74,10 @@ namespace Game.Tests
             page.SlotRight.OnConfirmBtn();
             Assert.Equal("This skill is not learned yet.", UIWarningInfo.Instance.DialogueLabel.text);
             UIWarningInfo.Instance.OnClicked();
+            // The server refuses it too.
+            player.SendRPCSlotSkill(0, Slash);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, Server.Skills.BookOf(Server.FindAccount("exclusive").PlayingRole).SkillSlots[0]);
             page.OnCloseBtnClick();
             FrameLoop.RunFrames(30);
 
@@ -189,6 +193,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(0, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);
             Assert.Equal(Shirt, player.AvatarBodyUpper);
+
+            // Taken off, the role's own upper body comes back.
+            BasePlayerInfoMediator<AvatarMediator>.Instance.SendEquipOperation(EquipOperation.Off, shirt);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(-1, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);
+            Assert.Equal(Server.FindAccount("wearer").PlayingRole.BodyUpper, player.AvatarBodyUpper);
         }
     }
 }
