@@ -24,11 +24,14 @@ namespace Player
             {
                 Resources.AddPrefab("ResourcesAB/Awake/" + icon, root =>
                 {
-                    Wire(root.AddComponent<UIAwakeVertex>());
-                    root.GetComponent<UIAwakeVertex>().VertexCollider = root.AddComponent<BoxCollider>();
-                    root.GetComponent<UIAwakeVertex>().ScaleTweener = root.AddComponent<TweenScale>();
-                    root.GetComponent<UIAwakeVertex>().AlphaTweener = root.AddComponent<TweenAlpha>();
-                    root.GetComponent<UIAwakeVertex>().ColorTweener = root.AddComponent<TweenColor>();
+                    UIAwakeVertex vertex = root.AddComponent<UIAwakeVertex>();
+                    Wire(vertex);
+                    vertex.VertexCollider = root.AddComponent<BoxCollider>();
+                    vertex.ScaleTweener = root.AddComponent<TweenScale>();
+                    vertex.AlphaTweener = root.AddComponent<TweenAlpha>();
+                    vertex.ColorTweener = root.AddComponent<TweenColor>();
+                    // The glow stands off until the vertex is found reachable.
+                    vertex.IconGlow.gameObject.SetActive(false);
                 });
             }
             // The see-through panel an awake vertex's animation puts over the screen (a click

@@ -200,7 +200,12 @@ namespace Game.Tests
             UIAwakeController page = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>();
             UIAwakeInfo info = page.AwakeInfo;
             Assert.True(FrameLoop.RunUntil(() => page.AwakeVertexList.ScrollView.GetComponentInChildren<UIAwakeVertex>() != null, 300));
-            page.AwakeVertexList.ScrollView.transform.Find("11").GetComponent<UIAwakeVertex>().OnIconClicked();
+            // The first vertex glows (nothing before it); the second waits for the first's last
+            // inner vertex.
+            Transform outer = page.AwakeVertexList.ScrollView.transform;
+            Assert.True(outer.Find("11").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
+            Assert.False(outer.Find("12").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
+            outer.Find("11").GetComponent<UIAwakeVertex>().OnIconClicked();
             Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<UIAwakeVertex>() != null, 300));
             Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
             info.OnAwakeButtonClicked();
