@@ -71,6 +71,7 @@ namespace Player
                 {
                     Group(root, name);
                 }
+                AddSkillAndCostumePages(root);
             });
 
             Resources.AddPrefab(PlayerTargetHPBar, root =>

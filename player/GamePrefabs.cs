@@ -39,6 +39,7 @@ namespace Player
             RegisterTown();
             RegisterTownPlaces();
             RegisterBattle();
+            RegisterSkills();
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -1,0 +1,261 @@
+// The skill pages' prefabs (J08) as their prefab files would hold them: the skill slot page the
+// main page's skill button loads (four slots on the left, a faction's skills on the right), and
+// the derived-skill (pashan) pages of the main menu's skill-info group; the costume pages (J09):
+// the item pages' tab bar, the avatar position page and the sub-avatar pages and list; the awake
+// page's vertex list with its vertex and edge assets.
+using System.Collections.Generic;
+using OBDATEC;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        public const string SkillSlotPage = "ResourcesAB/CommonUINew/SkillSlotPage";
+        public const string PashanCell = "ResourcesAB/CommonUINew/PashanCell";
+        public const string AvatarSub = "ResourcesAB/CommonUINew/AvatarSub";
+        public const string SubAvatarCellPrefab = "ResourcesAB/CommonUINew/SubAvatarCell";
+
+        private static void RegisterSkills()
+        {
+            // The awake page's vertex icons (a vertex, its icon, glows and count) and edges (a
+            // filled line the vertex fills as it opens), loaded by UIAwakeList by name.
+            foreach (string icon in new[] { "IconSet_S", "IconSet_M", "IconSet_L" })
+            {
+                Resources.AddPrefab("ResourcesAB/Awake/" + icon, root =>
+                {
+                    UIAwakeVertex vertex = root.AddComponent<UIAwakeVertex>();
+                    Wire(vertex);
+                    vertex.VertexCollider = root.AddComponent<BoxCollider>();
+                    vertex.ScaleTweener = root.AddComponent<TweenScale>();
+                    vertex.AlphaTweener = root.AddComponent<TweenAlpha>();
+                    vertex.ColorTweener = root.AddComponent<TweenColor>();
+                    // The glow stands off until the vertex is found reachable.
+                    vertex.IconGlow.gameObject.SetActive(false);
+                });
+            }
+            // The see-through panel an awake vertex's animation puts over the screen (a click
+            // on it skips the animation).
+            Resources.AddPrefab("ResourcesAB/CommonUINew/BlockingUIPanel", root =>
+            {
+                root.AddComponent<UIPanel>();
+                root.AddComponent<UISprite>();
+            });
+            foreach (string line in new[] { "LineSet_Straight", "LineSet_Arc_Up", "LineSet_Arc_Down", "LineSet_Arc_RightUp", "LineSet_Arc_RightDown", "LineSet_Arc_Inside_3", "LineSet_Arc_Inside_6", "LineSet_Arc_Inside_9" })
+            {
+                Resources.AddPrefab("ResourcesAB/Awake/" + line, root =>
+                {
+                    Child(root, "Line").AddComponent<UISprite>().type = UISprite.Type.Filled;
+                });
+            }
+
+            // The skill slot page: the left column's four slots (SlotID 1-4), the right panel's ten
+            // skill buttons (BtnID 1-10 by the skill group's order), its faction balls, the
+            // selected skill's damage and enchant text and the confirm buttons; one tween turns
+            // the page in and out.
+            Resources.AddPrefab(SkillSlotPage, root =>
+            {
+                UIObjSkillSlotPageUnite page = root.AddComponent<UIObjSkillSlotPageUnite>();
+                root.AddComponent<TweenAlpha>();
+                page.TweenController = root.AddComponent<PlayTweenController>();
+                page.TweenController.TweenGroup = new UIPlayTween[] { root.AddComponent<UIPlayTween>() };
+
+                page.SlotLeft = Page<UIObjSkillSlotLeft>(root, "SlotLeft");
+                page.SlotLeft.Owner = page;
+                page.SlotLeft.LeftSlots = new UIObjSkillSlotLeftSlot[4];
+                for (int i = 0; i < 4; i++)
+                {
+                    UIObjSkillSlotLeftSlot slot = Wired<UIObjSkillSlotLeftSlot>(page.SlotLeft.gameObject, "Slot" + (i + 1));
+                    slot.Owner = page.SlotLeft;
+                    slot.SlotID = i + 1;
+                    page.SlotLeft.LeftSlots[i] = slot;
+                }
+
+                UIObjSkillSlotRight right = Page<UIObjSkillSlotRight>(root, "SlotRight");
+                page.SlotRight = right;
+                right.Owner = page;
+                right.FactionBall = new GameObject[4];
+                right.RightBtns = new UIObjSkillSlotRightBtn[10];
+                right.FactionNameLocalization = new[] { "FACTION_1", "FACTION_2", "FACTION_3", "FACTION_4" };
+                right.ExclusiveMsgLocalization = "906";
+                Wire(right);
+                right.BtnScrollView = Child(right.gameObject, "Scroll").AddComponent<UIScrollView>();
+                right.SkillInfo = Wired<UIObjSkillSlotRightDamageInfo>(right.gameObject, "SkillInfo");
+                right.SkillAbility = Wired<UIObjSkillSlotRightAccessoryInfo>(right.gameObject, "SkillAbility");
+                for (int i = 0; i < 10; i++)
+                {
+                    UIObjSkillSlotRightBtn button = Wired<UIObjSkillSlotRightBtn>(right.gameObject, "Btn" + (i + 1));
+                    button.Owner = right;
+                    button.BtnID = i + 1;
+                    right.RightBtns[i] = button;
+                }
+            });
+        }
+
+        /// <summary>
+        /// The derived-skill pages of the main menu's skill-info group: the learn button of a
+        /// skill with derived skills opens the pashan info page ("PashanInfo", beside the learn
+        /// pages: what the chosen derived skill needs, its OK and cancel) and fills the list of
+        /// the skill's derived skills beside it (an infinite list of cells whose click chooses
+        /// one); the page's OK opens the group's check page, whose OK learns the chosen skill.
+        /// </summary>
+        private static void AddPashanPages(GameObject mainUI)
+        {
+            UIObjSkillLearnInfo info = mainUI.GetComponentInChildren<UIObjSkillLearnInfo>(true);
+            BaseSkillPage[] learnPages = info.LearnBtnController.LearnPages;
+            PashanInfoPage pashan = Wired<PashanInfoPage>(info.gameObject, "PashanInfo");
+            pashan.OkBtnController = Wired<OkBtnController>(pashan.gameObject, "OK");
+            pashan.OkBtnController.LearnPages = new BaseSkillPage[] { pashan };
+            pashan.OkBtnController.CheckPage = (CheckPage)learnPages[1];
+            pashan.OkBtnController.FailPage = (FailPage)learnPages[2];
+            pashan.CancelBtnController = Wired<CancelBtnController>(pashan.gameObject, "Cancel");
+            pashan.CancelBtnController.LearnPages = new BaseSkillPage[] { pashan };
+            pashan.RequestController = Wired<SkillNeedController>(pashan.gameObject, "Needs");
+            pashan.RequestController.Needs = new SkillNeed[4];
+            for (int i = 0; i < 4; i++)
+            {
+                SkillNeed need = Wired<SkillNeed>(pashan.RequestController.gameObject, "Need" + i);
+                need.ColorTweener1 = Child(need.gameObject, "Color1").AddComponent<TweenColor>();
+                need.ColorTweener2 = Child(need.gameObject, "Color2").AddComponent<TweenColor>();
+                pashan.RequestController.Needs[i] = need;
+            }
+            pashan.ExpRequest = Wired<SkillExpRequest>(pashan.gameObject, "Exp");
+
+            GameObject cellPrefab = Resources.AddPrefab(PashanCell, root =>
+            {
+                root.tag = "ListItem";
+                PashanCellBehavior cell = root.AddComponent<PashanCellBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.Label = Child(root, "Label").AddComponent<UILabel>();
+                cell.PashanCellInfo = Child(root, "Info").AddComponent<UILabel>();
+                cell.IconSprite = Child(root, "Icon").AddComponent<UISprite>();
+                cell.ToggleAlpha = Child(root, "Toggle").AddComponent<TweenAlpha>();
+                root.AddComponent<BoxCollider>();
+            });
+            pashan.PashanListController = pashan.gameObject.AddComponent<PashanListController>();
+            // The list stands beside the page (a cell finds the page as "PashanInfo" there), so
+            // it is on while the page refreshes it.
+            pashan.PashanListController.SkillPopulator = List(Child(info.gameObject, "PashanList"), cellPrefab);
+            PashanCellSelectController select = pashan.PashanListController.SkillPopulator.gameObject.AddComponent<PashanCellSelectController>();
+            select.OkBtnController = pashan.OkBtnController;
+            info.LearnBtnController.PashanInfoPage = pashan;
+        }
+
+        /// <summary>
+        /// The main menu's pages of this file: the pashan pages and the costume groups.
+        /// </summary>
+        private static void AddSkillAndCostumePages(GameObject mainUI)
+        {
+            AddPashanPages(mainUI);
+            AddCostumeGroups(mainUI);
+        }
+
+        /// <summary>
+        /// The costume groups of the main menu: the item pages' tab bar (on the jewelry page the
+        /// main page's equip button opens; its avatar tab opens AvatarPosPage), the avatar position
+        /// page (left: a button a position, named by its key, with its icon and label; right: the
+        /// model window, the weapon switch and the sub-avatar button), the sub-avatar pages (a
+        /// filled slot's info, the sub-avatar list of a position, its piece selection) and the
+        /// list the sub-avatar page loads (AvatarSub: a cell a slot).
+        /// </summary>
+        private static void AddCostumeGroups(GameObject mainUI)
+        {
+            UIObjItemPageButtons tabs = Piece<UIObjItemPageButtons>(mainUI, "ItemPageButtons");
+            foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
+            {
+                if (group.GroupName == "JewelryPage")
+                {
+                    group.UIObjects = new List<UIObject>(group.UIObjects) { tabs }.ToArray();
+                }
+            }
+
+            UIAvatarPosRight right = Page<UIAvatarPosRight>(mainUI, "AvatarPosRight");
+            right.RotationListener = UIEventListener.Get(right.AvatarTexture.gameObject);
+            UIAvatarPosLeft left = Piece<UIAvatarPosLeft>(mainUI, "AvatarPosLeft");
+            int count = (int)OBDATEC.Common.AvatarPosType.Count;
+            left.AvatarPosIcon = new UISprite[count];
+            left.AvatarPosLabel = new UILabel[count];
+            left.AvatarButton = new UIAvatarPosButton[count];
+            for (int i = 0; i < count; i++)
+            {
+                GameObject button = Child(left.gameObject, OBDATEC.Common.AvatarDataType.PosTypeToMapKey[i]);
+                left.AvatarPosIcon[i] = Child(button, "Icon").AddComponent<UISprite>();
+                left.AvatarPosLabel[i] = Child(button, "Label").AddComponent<UILabel>();
+                Child(button, "Item_Toggle");
+                Child(button, "Item_Label").AddComponent<UILabel>();
+                left.AvatarButton[i] = button.AddComponent<UIAvatarPosButton>();
+            }
+            Wire(left);
+            UISubAvatarPosRight subRight = Page<UISubAvatarPosRight>(mainUI, "SubAvatarPosRight");
+            SubAvatarItemInfo subInfo = Wired<SubAvatarItemInfo>(subRight.gameObject, "SubAvatarItemInfo");
+            Set(subRight, "_subAvatarItemInfo", subInfo);
+            AvatarPageController controller = Piece<AvatarPageController>(mainUI, "AvatarPageController");
+            controller.AvatarLeft = left;
+            controller.AvatarRight = right;
+            controller.SubAvatarRight = subRight;
+            Set(left, "_subAvatarItemInfo", subInfo);
+            Set(left, "_uiAvatarPosRight", right);
+            Set(left, "_avatarPageController", controller);
+            UIObjSubAvatarListPage subList = Piece<UIObjSubAvatarListPage>(mainUI, "SubAvatarListPage");
+            Group(mainUI, "AvatarPosPage", tabs, controller, left, right);
+            Group(mainUI, "SubAvatarEmptyCheckEquipPage", tabs, controller, left, right);
+            Group(mainUI, "SubAvatarCheckEquipPage", tabs, controller, left, subRight);
+            Group(mainUI, "SubAvatarEquipPage", tabs, controller, left, subList);
+            Group(mainUI, "SubAvatarEquipSelectPage", tabs, controller, left);
+            Group(mainUI, "AvatarEquipPage", tabs, controller, left);
+
+            GameObject cellPrefab = Resources.AddPrefab(SubAvatarCellPrefab, root =>
+            {
+                root.tag = "ListItem";
+                SubAvatarCell cell = root.AddComponent<SubAvatarCell>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                Wire(cell);
+                root.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab(AvatarSub, root =>
+            {
+                SubAvatarList list = root.AddComponent<SubAvatarList>();
+                Wire(list);
+                Set(list, "_playerTween", Tweens(root));
+                Set(list, "_itemPopulator", List(root, cellPrefab));
+            });
+        }
+
+        /// <summary>
+        /// The awake page's vertex list (UIAwakeController.AwakeVertexList): the scroll view the
+        /// outer vertices are placed in, the inner vertices' place on the info panel, the page's
+        /// top buttons, piece list and skill info, and the tween the page opens and closes with.
+        /// </summary>
+        private static void AddAwakeVertexList(GameObject page, UIAwakeController awake)
+        {
+            awake.TweenController = Tweens(page);
+            awake.AwakeTop = Wired<UIAwakeTop>(page, "Top");
+            awake.AwakePieceList = Wired<UIAwakePieceList>(page, "PieceList");
+            awake.SkillInfoPage = Wired<UIAwakeSkillInfo>(page, "SkillInfo");
+            awake.AwakeBackground = Child(page, "Background").AddComponent<UITexture>();
+            GameObject list = Child(page, "VertexList");
+            awake.ListPanel = list.AddComponent<UIPanel>();
+            awake.ListCollider = list.AddComponent<BoxCollider>();
+            awake.AwakeVertexList = list.AddComponent<UIAwakeList>();
+            GameObject scroll = Child(list, "ScrollView");
+            awake.AwakeVertexList.ScrollView = scroll.AddComponent<UIScrollView>();
+            awake.AwakeVertexList.AwakeSpringPanel = scroll.AddComponent<SpringPanel>();
+            awake.AwakeVertexList.AwakeAniTexture = Child(list, "AwakeAnimation").AddComponent<UITexture>();
+            awake.AwakeVertexList.AwakeInfo = awake.AwakeInfo;
+            awake.AwakeVertexList.InfoParentTrans = Child(awake.AwakeInfo.gameObject, "Vertices").transform;
+            // The info's panel stands off until a vertex opens it.
+            awake.AwakeInfo.DisplaySet.SetActive(false);
+        }
+
+        /// <summary>
+        /// The avatar manager on the boot scene's GameSystem with its inspector values: the render
+        /// textures the model windows (avatar pages, awake page) copy.
+        /// </summary>
+        public static void AddAvatarManager(GameObject gameSystem)
+        {
+            AvatarManager avatars = gameSystem.AddComponent<AvatarManager>();
+            avatars.AvatarRenderTextureAsset = new RenderTexture(512, 512, 24);
+            avatars.AwakeRenderTextureAsset = new RenderTexture(1024, 512, 24);
+        }
+    }
+}

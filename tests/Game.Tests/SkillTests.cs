@@ -1,0 +1,204 @@
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The skill pages from the town's main menu: the skill slot page of the main page's skill
+    /// button and the derived-skill (pashan) pages of the skill-info tab, answered by the
+    /// game-server stand-in (Skills.cs).
+    /// </summary>
+    [Collection("Tables")]
+    public class SkillTests : TownSession
+    {
+        private const int Slash = 10000101;
+        private const int Derived = 10000301;
+        private const int Pashan = 10000401;
+
+        public SkillTests()
+            : base("skill-test")
+        {
+        }
+
+        /// <summary>
+        /// The main menu from the HUD's menu button, then the main page's skill button, which loads
+        /// the slot page under UI Root; its first slot selects itself.
+        /// </summary>
+        private static UIObjSkillSlotPageUnite OpenSlotPage()
+        {
+            new TownMainPage().Buttons.OnSkillPressed();
+            Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<UIObjSkillSlotPageUnite>() != null, 300));
+            FrameLoop.RunFrames(30);
+            return Object.FindObjectOfType<UIObjSkillSlotPageUnite>();
+        }
+
+        private static void Learn(PlayerInfo player, params int[] skills)
+        {
+            foreach (int skill in skills)
+            {
+                player.SendRPCLearnSkill(skill);
+                FrameLoop.RunFrames(15);
+            }
+        }
+
+        [Fact]
+        public void SkillButtonsSlotPageSetsALearnedSkillIntoTheSelectedSlot()
+        {
+            PlayerInfo player = TownSession.EnterTown("slotter");
+            Learn(player, Slash);
+            UIObjSkillSlotPageUnite page = OpenSlotPage();
+            Assert.Equal(1, page.SlotLeft.NowSelectSlot);
+            // The faction's first skill button holds the learned skill and is chosen.
+            Assert.Equal(Slash, page.SlotRight.SkillID);
+
+            page.SlotRight.OnConfirmBtn();
+            FrameLoop.RunFrames(30);
+            Assert.Equal(Slash, Server.Skills.BookOf(Server.FindAccount("slotter").PlayingRole).SkillSlots[0]);
+            Assert.Equal(Slash, page.SlotLeft.LeftSlots[0].SkillID);
+            Assert.True(page.SlotRight.UnConfirmBtn.activeSelf);
+
+            page.OnCloseBtnClick();
+            Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<UIObjSkillSlotPageUnite>() == null, 300));
+        }
+
+        [Fact]
+        public void SlotPageRefusesAnUnlearnedSkillAndSwapsOutTheExclusiveOne()
+        {
+            PlayerInfo player = TownSession.EnterTown("exclusive");
+            UIObjSkillSlotPageUnite page = OpenSlotPage();
+            // Nothing learned: every button is locked, confirming only warns.
+            page.SlotRight.OnConfirmBtn();
+            Assert.Equal("This skill is not learned yet.", UIWarningInfo.Instance.DialogueLabel.text);
+            UIWarningInfo.Instance.OnClicked();
+            // The server refuses it too.
+            player.SendRPCSlotSkill(0, Slash);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, Server.Skills.BookOf(Server.FindAccount("exclusive").PlayingRole).SkillSlots[0]);
+            page.OnCloseBtnClick();
+            FrameLoop.RunFrames(30);
+
+            // Both skills of faction 1 are exclusive: the derived one set into slot 2 asks, then
+            // takes the first skill out of slot 1.
+            Learn(player, Slash, Derived);
+            page = OpenSlotPage();
+            page.SlotRight.OnConfirmBtn();
+            FrameLoop.RunFrames(30);
+            // The empty second slot opens faction 2; the arrow turns back to faction 1.
+            page.SlotLeft.LeftSlots[1].OnBtnClick();
+            page.SlotRight.OnFactionLeftBtn();
+            FrameLoop.RunFrames(30);
+            page.SlotRight.OnBtnClick(2);
+            Assert.Equal(Derived, page.SlotRight.SkillID);
+            page.SlotRight.OnConfirmBtn();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
+                && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
+            Assert.Equal("Only one Sword skill can be slotted. Replace it?", Message2ButtonManager.Instance.Message.text);
+            Message2ButtonManager.Instance.OnClickOK();
+            FrameLoop.RunFrames(30);
+            int[] slots = Server.Skills.BookOf(Server.FindAccount("exclusive").PlayingRole).SkillSlots;
+            Assert.Equal(new[] { 0, Derived }, new[] { slots[0], slots[1] });
+            Assert.Equal(0, page.SlotLeft.LeftSlots[0].SkillID);
+            Assert.Equal(Derived, page.SlotLeft.LeftSlots[1].SkillID);
+        }
+
+        [Fact]
+        public void PashanPageLearnsTheDerivedSkillChosenInItsList()
+        {
+            PlayerInfo player = TownSession.EnterTown("deriver");
+            Learn(player, Slash, Derived);
+            StatusTests.OpenStatusPage().OnSkillInfoBtnClicked();
+            FrameLoop.RunFrames(30);
+            UIObjSkillLearnInfo info = UIMgrMainUI.Instance.GetComponentInChildren<UIObjSkillLearnInfo>();
+            SkillMediator skills = BasePlayerInfoMediator<SkillMediator>.Instance;
+
+            // The skill list's cell of the learned skill, whose derived skill is learnable: its
+            // learn button opens the pashan page on the derived skills' list.
+            Assert.Contains(Derived, skills.GetShowableSkills().ToArray());
+            info.RefreshSkillLearnInfo(Derived);
+            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            PashanInfoPage pashan = info.LearnBtnController.PashanInfoPage;
+            Assert.True(pashan.gameObject.activeSelf);
+            Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<PashanCellBehavior>() != null, 300));
+            PashanCellBehavior cell = info.GetComponentInChildren<PashanCellBehavior>();
+            Assert.Equal(Pashan, cell.SkillID);
+
+            cell.OnCellClicked();
+            Assert.Equal("N" + Pashan, pashan.PashNameLabel.text);
+            EventDelegate.Execute(pashan.OkBtnController.Button.onClick);
+            CheckPage check = (CheckPage)info.LearnBtnController.LearnPages[1];
+            Assert.True(check.gameObject.activeSelf);
+            EventDelegate.Execute(check.CheckOKBtnController.Button.onClick);
+            FrameLoop.RunFrames(30);
+            Assert.Contains(Pashan, skills.GetUsableSkills().ToArray());
+            Assert.Contains(Pashan, Server.Skills.BookOf(Server.FindAccount("deriver").PlayingRole).Learned);
+        }
+    }
+
+    /// <summary>
+    /// The costume pages from the town's main menu (the equip button's page, its avatar tab):
+    /// an avatar worn through AvatarMediator changes the player's avatar property, and a
+    /// sub-avatar slot chosen in the sub-avatar list takes a piece, answered by the game-server
+    /// stand-in (Status.cs).
+    /// </summary>
+    [Collection("Tables")]
+    public class CostumeTests : TownSession
+    {
+        private const int Shirt = 60400002;
+
+        public CostumeTests()
+            : base("costume-test")
+        {
+        }
+
+        [Fact]
+        public void AvatarTabLeadsToTheSubAvatarListWhoseSlotTakesAPieceAndAWornAvatarDressesThePlayer()
+        {
+            PlayerInfo player = TownSession.EnterTown("wearer");
+            player.SendRPCSendGMCommand("additem " + Shirt);
+            FrameLoop.RunFrames(15);
+            TownMainPage main = new TownMainPage();
+            main.Buttons.OnEquipPressed();
+            FrameLoop.RunFrames(30);
+            UIObjItemPageButtons tabs = main.Manager.GetComponentInChildren<UIObjItemPageButtons>();
+            tabs.OnAvatarBtnClicked();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("AvatarPosPage", main.Manager.NowGroup);
+
+            // The upper body's button (empty): its sub-avatar page, whose button opens the list of
+            // its sub-avatar slots (AvatarSub); the first slot opens the piece selection.
+            UIAvatarPosLeft left = main.Manager.GetComponentInChildren<UIAvatarPosLeft>();
+            left.transform.Find("BodyUpper").SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+            Assert.Equal("SubAvatarEmptyCheckEquipPage", main.Manager.NowGroup);
+            main.Manager.GetComponentInChildren<UIAvatarPosRight>().OnClickSubButton();
+            Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<SubAvatarCell>() != null, 300));
+            Object.FindObjectOfType<SubAvatarCell>().OnClickSlot();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("SubAvatarEquipSelectPage", main.Manager.NowGroup);
+
+            // The piece pressed in the list opens the compare screen; its equip button sets it.
+            SubAvatarCompareController.Instance.Init(0);
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SubAvatarCompareController(Clone)") != null, 300));
+            SubAvatarCompareController.Instance.OnClickEquipButton();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, player.NewSubAvaterData["SubAvatarBodyUpper"]["SubAvatar0"].ItemPos);
+
+            // Worn as the main upper body (the avatar page's equip): the player's property follows.
+            AvatarEquip shirt = (AvatarEquip)BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0);
+            BasePlayerInfoMediator<AvatarMediator>.Instance.SendEquipOperation(EquipOperation.On, shirt);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);
+            Assert.Equal(Shirt, player.AvatarBodyUpper);
+
+            // Taken off, the role's own upper body comes back.
+            BasePlayerInfoMediator<AvatarMediator>.Instance.SendEquipOperation(EquipOperation.Off, shirt);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(-1, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);
+            Assert.Equal(Server.FindAccount("wearer").PlayingRole.BodyUpper, player.AvatarBodyUpper);
+        }
+    }
+}
