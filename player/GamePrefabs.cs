@@ -13,9 +13,6 @@ namespace Player
 
         public static void Register()
         {
-            RegisterGrowth();
-
-            RegisterSocial();
             // The one-button dialog: the text under "Info", the button caption under
             // "DecisionButton/Label" (UIWarningInfo finds both by name).
             Resources.AddPrefab(WarningInfo, root =>
@@ -32,6 +29,9 @@ namespace Player
                 dialog.Message = Child(root, "Message").AddComponent<UILabel>();
                 dialog.Type = Child(Child(root, "OKButton"), "Label").AddComponent<UILabel>();
             });
+
+            RegisterGrowth();
+            RegisterSocial();
             RegisterDrama();
             RegisterTutorial();
             RegisterAvatarParts();
