@@ -21,7 +21,6 @@ namespace Player
         public const string RewardUI = "ResourcesAB/CommonUINew/RewardUI";
         public const string RewardCell = "ResourcesAB/CommonUINew/RewardCell";
         public const string LoginBonusUI = "ResourcesAB/CommonUINew/LoginBonusUI";
-        public const string InputValueInfo = "ResourcesAB/CommonUINew/InputValueInfo";
         public const string InputValueStringSet = "ResourcesAB/CommonUINew/InputValueStringSet";
         public const string MailCell = "ResourcesAB/CommonUINew/MailCell";
 
@@ -258,19 +257,8 @@ namespace Player
                 }
             });
 
-            // The input dialog (InputBaseController loads it, then its centre: here the text box
-            // of InputValueStringSet, as the class name is asked).
-            Resources.AddPrefab(InputValueInfo, root =>
-            {
-                InputBaseController dialog = root.AddComponent<InputBaseController>();
-                dialog.Title = Child(root, "Title").AddComponent<UILabel>();
-                dialog.NextButton = Child(root, "NextButton").AddComponent<UIButton>();
-                Child(dialog.NextButton.gameObject, "Label").AddComponent<UILabel>();
-                dialog.PrevButton = Child(root, "PrevButton").AddComponent<UIButton>();
-                Child(dialog.PrevButton.gameObject, "Label").AddComponent<UILabel>();
-                dialog.CenterSetParent = Child(root, "Center").transform;
-                dialog.PlayTween = root.AddComponent<UIPlayTween>();
-            });
+            // The input dialog's centre for a text (InputBaseController, GamePrefabs.Menus, loads it
+            // as the class name is asked).
             Resources.AddPrefab(InputValueStringSet, root =>
             {
                 InputValueStringController center = root.AddComponent<InputValueStringController>();
