@@ -168,10 +168,11 @@ namespace Game.Tests
             EnterTown("first");
             OtherClient other = new OtherClient("second");
             PlayerInfoComponent shown = null;
-            Assert.True(FrameLoop.RunUntil(() => other.Pump() && (shown = Spawned("second")) != null, 100));
+            Assert.True(FrameLoop.RunUntil(() => (shown = Spawned("second")) != null, 100));
             Assert.False(shown is MainPlayerInfoComponent);
-            other.Walk(new Vector3(0f, 0f, 6f));
-            FrameLoop.RunUntil(() => !other.Pump(), 90);
+            // What PlayerInfo.SendRPCUpdateTargetPosition sends on its player.
+            other.Call(PlayerInfoRPC.UpdateTargetPosition, Vector3.zero, new Vector3(0f, 0f, 6f), Vector3.forward);
+            FrameLoop.RunFrames(90);
             Assert.Equal(6f, shown.transform.position.z, 1);
 
             other.Leave();
@@ -181,88 +182,6 @@ namespace Game.Tests
         private static PlayerInfoComponent Spawned(string playerName)
         {
             return System.Array.Find(Object.FindObjectsOfType<PlayerInfoComponent>(), c => c.Info is PlayerInfo && ((PlayerInfo)c.Info).PlayerName == playerName);
-        }
-
-        /// <summary>
-        /// The client of a second player, as bare as can be: a peer that logs in, makes a role,
-        /// enters the game with it and reports its map loaded when the server sends it there.
-        /// </summary>
-        private class OtherClient : IPhotonPeerListener
-        {
-            private readonly PhotonPeer _peer;
-            public int PlayerEntityID;
-
-            public OtherClient(string account)
-            {
-                _peer = new PhotonPeer(this, ConnectionProtocol.Udp);
-                _peer.Connect(ConfigManager.ServerIP + ":" + ConfigManager.Port, ConfigManager.AppName);
-                _peer.Service();
-                RequestLogin login = new RequestLogin((byte)OpCode.Login);
-                login.AccountInfo = NormalDictCodec.Encode(new Dictionary<string, object> { { "account", account } });
-                login.Password = "pw";
-                Send(login);
-                RequestLoginCreateRole create = new RequestLoginCreateRole((byte)OpCode.LoginCreateRole);
-                create.CreateRoleStr = WBAvatarData.ToJson(new WBAvatarData { Name = account, Gender = 1, Career = 1, Weapon = 60090001 }).ToJson();
-                create.NewRoleSlotStr = "0";
-                Send(create);
-                RequestLoginToGame toGame = new RequestLoginToGame((byte)OpCode.LoginToGame);
-                toGame.RoleIndex = 0;
-                toGame.FlowIndex = 0;
-                toGame.TutorialIndex = 0;
-                Send(toGame);
-            }
-
-            public void Send(ProtocolContractBase request)
-            {
-                _peer.OpCustom(request.Code, request.Parameters, true);
-            }
-
-            /// <summary>What PlayerInfo.SendRPCUpdateTargetPosition sends on its player.</summary>
-            public void Walk(Vector3 target)
-            {
-                _peer.OpCustom((byte)OpCode.SyncEntityRPC, new Dictionary<byte, object>
-                {
-                    { 0, (int)ViewType.Game }, { 1, PlayerEntityID }, { 2, (byte)PlayerInfoRPC.UpdateTargetPosition },
-                    { 3, new object[] { Vector3.zero, target, target.normalized } },
-                }, true);
-            }
-
-            public void Leave()
-            {
-                _peer.Disconnect();
-            }
-
-            /// <summary>Sends and takes what is queued; always true, to run inside RunUntil.</summary>
-            public bool Pump()
-            {
-                _peer.Service();
-                return true;
-            }
-
-            public void OnEvent(EventData eventData)
-            {
-                switch ((EventCode)eventData.Code)
-                {
-                    case EventCode.LoginTicket:
-                        RequestGameLogin gameLogin = new RequestGameLogin((byte)OpCode.GameLogin);
-                        gameLogin.Ticket = (string)eventData.Parameters[(byte)LoginEventParam.Data];
-                        Send(gameLogin);
-                        break;
-                    case EventCode.Teleport:
-                        _peer.OpCustom((byte)OpCode.LoadMapDone, null, true);
-                        break;
-                    case EventCode.SyncCreateEntity:
-                        if ((byte)eventData.Parameters[2] == (byte)EntityType.PlayerInfo && PlayerEntityID == 0)
-                        {
-                            PlayerEntityID = (int)eventData.Parameters[1];
-                        }
-                        break;
-                }
-            }
-
-            public void DebugReturn(DebugLevel level, string message) { }
-            public void OnOperationResponse(OperationResponse operationResponse) { }
-            public void OnStatusChanged(StatusCode statusCode) { }
         }
     }
 }

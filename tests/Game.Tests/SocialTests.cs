@@ -224,6 +224,11 @@ namespace Game.Tests
             Call(PlayerInfoRPC.MiscCmd, (int)subCode, args, jsonData);
         }
 
+        public void Leave()
+        {
+            _peer.Disconnect();
+        }
+
         public void OnEvent(EventData eventData)
         {
             if (eventData.Code == (byte)EventCode.LoginTicket)
