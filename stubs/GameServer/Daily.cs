@@ -8,7 +8,8 @@
 // it has reached, given once when the player claims them (CheckRaidPointReward). With the answer to
 // the town's version check (the first call the town makes once entered) the server tells its clock
 // (MiscAck ServerTime, for the events calendar) and gives the login bonus: the day's reward of
-// 70000000_Login_Rewarsd, once a day. And the mail boxes (Mailbox below).
+// 70000000_Login_Rewarsd, once a day. And the mail boxes (Mailbox below) and the part-time job
+// (Baito below).
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
@@ -38,6 +39,7 @@ namespace GameServerStandIn
         private readonly Dictionary<WBAvatarData, int> _weekRP = new Dictionary<WBAvatarData, int>();
         private readonly Dictionary<WBAvatarData, int> _stagesClaimed = new Dictionary<WBAvatarData, int>();
         private Mailbox _mailbox;
+        private Baito _baito;
         private readonly Dictionary<WBAvatarData, int> _loginDays = new Dictionary<WBAvatarData, int>();
         private readonly Dictionary<WBAvatarData, DateTime> _lastLoginBonus = new Dictionary<WBAvatarData, DateTime>();
 
@@ -52,6 +54,7 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire] = daily.OnGetReward;
             server.PlayerRPCs[PlayerInfoRPC.CheckRaidPointReward] = (client, args) => daily.OnCheckRaidPointReward(client);
             daily._mailbox = new Mailbox(server);
+            daily._baito = new Baito(server);
             Action<GameServer.Client, long[], string> versionCheck;
             server.MiscCmds.TryGetValue(PlayerInfoRPC_MiscCmd.VersionCheck, out versionCheck);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.VersionCheck] = (client, args, json) =>
@@ -96,7 +99,7 @@ namespace GameServerStandIn
         {
             string[] words = args.Length > 0 && args[0] is string ? ((string)args[0]).Split(' ') : new string[0];
             int targetType, times;
-            if (_mailbox.OnGMCommand(client, words))
+            if (_mailbox.OnGMCommand(client, words) || _baito.OnGMCommand(client, words))
             {
                 return true;
             }
@@ -413,6 +416,85 @@ namespace GameServerStandIn
                 taken.Add(guid);
             }
             client.SendMiscAck(account ? PlayerInfoRPC_MiscAck.AccountMailReceived : PlayerInfoRPC_MiscAck.MailReceived, taken.ToArray(), string.Empty);
+        }
+    }
+    /// <summary>
+    /// The part-time job (J12): each role's action points (AP), full at first (the class and level's
+    /// ActionPoint of 00000100_Character_Main_Data; "ap <points>" sets them, standing for what
+    /// missions spend). BaitoStart spends the job's ActionPoint when the role has it and marks the
+    /// job started (MiscAck BaitoAPSpend: AP spent, 0 when there were not enough, and AP left);
+    /// BaitoResult (items finished, best combo) of a started job pays, into the purse, the job's pay
+    /// per item (OtherCondition "1") and its combo rate (OtherCondition "0", "x2") per combo, once
+    /// (MiscAck BaitoEarning: coins, combo, items; a result with no job started earns nothing).
+    /// The game the client plays is job 10700000 (BaitoUIMain reads that row).
+    /// </summary>
+    public class Baito
+    {
+        public const string JobID = "10700000";
+
+        private readonly GameServer _server;
+        private readonly Dictionary<WBAvatarData, int> _ap = new Dictionary<WBAvatarData, int>();
+        private readonly HashSet<WBAvatarData> _started = new HashSet<WBAvatarData>();
+
+        public Baito(GameServer server)
+        {
+            _server = server;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.BaitoStart] = (c, a, j) => Start(c);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.BaitoResult] = (c, a, j) => Result(c, a);
+        }
+
+        public int APOf(WBAvatarData role)
+        {
+            int ap;
+            if (!_ap.TryGetValue(role, out ap))
+            {
+                ap = CharAttrMainData.DataDict[role.Career][role.LV].ActionPoint;
+                _ap[role] = ap;
+            }
+            return ap;
+        }
+
+        public bool OnGMCommand(GameServer.Client client, string[] words)
+        {
+            int points;
+            if (words.Length != 2 || words[0] != "ap" || !int.TryParse(words[1], out points) || points < 0)
+            {
+                return false;
+            }
+            _ap[client.Role] = points;
+            client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "ap: " + points);
+            return true;
+        }
+
+        private void Start(GameServer.Client client)
+        {
+            BaitoData job = BaseData<string, BaitoData>.Data[JobID];
+            int ap = APOf(client.Role);
+            if (ap < job.ActionPoint)
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.APNotEnough);
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { 0, ap }, string.Empty);
+                return;
+            }
+            _ap[client.Role] = ap - job.ActionPoint;
+            _started.Add(client.Role);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { job.ActionPoint, ap - job.ActionPoint }, string.Empty);
+        }
+
+        private void Result(GameServer.Client client, long[] args)
+        {
+            int items = args != null && args.Length > 0 ? (int)Math.Max(0, args[0]) : 0;
+            int combo = args != null && args.Length > 1 ? (int)Math.Max(0, args[1]) : 0;
+            int coins = 0;
+            if (_started.Remove(client.Role))
+            {
+                BaitoData job = BaseData<string, BaitoData>.Data[JobID];
+                coins = items * int.Parse(job.OtherCondition["1"].Value) + combo * int.Parse(job.OtherCondition["0"].Value.TrimStart('x'));
+                Shops.Purse purse = _server.Shops.PurseOf(client.Role);
+                purse[CoinType.GameCoin] += coins;
+                client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)CoinType.GameCoin, purse[CoinType.GameCoin]);
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoEarning, new long[] { coins, combo, items }, string.Empty);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIProgressBar, UISlider and UIScrollBar: a 0..1 value that raises onChange when
-// it changes.
+// it changes; its thumb follows the value along the foreground widget.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,6 +33,11 @@ public class UIProgressBar : UIWidgetContainer
                 return;
             }
             mValue = v;
+            // The thumb sits where the fill ends, across the foreground's width from its left edge.
+            if (thumb != null && foregroundWidget != null)
+            {
+                thumb.position = foregroundWidget.transform.TransformPoint((v - 0.5f) * foregroundWidget.width, 0f, 0f);
+            }
             UIProgressBar previous = current;
             current = this;
             EventDelegate.Execute(onChange);

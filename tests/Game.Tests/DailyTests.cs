@@ -144,6 +144,8 @@ namespace Game.Tests
             BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
             BaseData<int, UsableItemData>.Load();
             KatuyakuDataAdapter quests = KatuyakuDataAdapter.Instance;
+            // The adapter is the client's for the whole run: forget the tasks of roles entered before.
+            quests.RewardState.Clear();
             List<int> claimed = new List<int>();
             List<int> refused = new List<int>();
             quests.OnRewardSucceed = claimed.Add;
@@ -323,6 +325,107 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.False(MainUIMediator.Instance.IsFirstTimeLogin);
             Assert.Equal(100, MainUIMediator.Instance.Money);
+        }
+    }
+    /// <summary>
+    /// The part-time job (J12) from the town's task NPC: its menu's job option, the job picked and
+    /// confirmed, the AP the server spends, the game played to its end (its animations' events
+    /// sent as the engine sends them; the game's own robot presses), and the pay the server
+    /// answers on the result panel.
+    /// </summary>
+    [Collection("Tables")]
+    public class BaitoTests : TownSession
+    {
+        public BaitoTests()
+            : base("baito-test")
+        {
+        }
+
+        /// <summary>
+        /// Walks up to the town's task NPC (its sensor told, as the engine tells it, that the player
+        /// is there), taps the HUD's interact button and picks the menu's first option.
+        /// </summary>
+        internal static T OpenNpcOption<T>(int option) where T : Component
+        {
+            GameObject npc = GameObject.Find("NPC_50000001");
+            MainPlayerInfoComponent.Current.transform.position = npc.transform.position;
+            Collider player = MainPlayerInfoComponent.Current.GetComponent<Collider>() ?? MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
+            npc.transform.Find("Interactive").gameObject.SendMessage("OnTriggerStay", player);
+            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => UIAllTaskMenuController.IsOpen && !UIAllTaskMenuController.IsInitSelf
+                && UIAllTaskMenuController.Instance.MenuButton[option].activeInHierarchy, 600));
+            UIAllTaskMenuController.Instance.OnClick(option);
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 300));
+            FrameLoop.RunFrames(5);
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        private static BaitoUIMain StartJob()
+        {
+            BaitoUIMenu menu = OpenNpcOption<BaitoUIMenu>(0);
+            BaitoTaskButton job = menu.TaskButton[GameServerStandIn.Baito.JobID];
+            Assert.Equal("5", job.APExpend.text);
+            job.OnClick();
+            Assert.True(menu.MenuConfirmButton.gameObject.activeSelf);
+            menu.OnClickConfirm();
+            // The game replaces the menu and asks the server to start the job.
+            Assert.True(FrameLoop.RunUntil(() => BaitoUIMenu.Instance == null, 300));
+            FrameLoop.RunFrames(15);
+            return BaitoUIMain.Instance;
+        }
+
+        [Fact]
+        public void AJobFromTheTaskNpcIsPlayedAndPaid()
+        {
+            PlayerInfo player = TownSession.EnterTown("worker", 1);
+            GameTables.Reload();
+            BaitoUIMain game = StartJob();
+            Assert.True(game.gameObject.activeSelf);
+            Assert.Equal("105/110", GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>().text);
+
+            // The opening animation's events; it shows the countdown, whose numbers' events count down.
+            game.SendMessage("OpeningAnimeStart");
+            game.SendMessage("CountDownStart");
+            GameObject countDown = game.transform.Find("CountDown").gameObject;
+            countDown.SetActive(true);
+            for (int i = 0; i < 3; i++)
+            {
+                countDown.SendMessage("PlayCountDown");
+            }
+            Assert.True(game.enabled);
+            Assert.True(FrameLoop.RunUntil(() => game.BaitoFinishGroup.activeSelf, 1000, 0.1f));
+            // The finish animation's event sends the result.
+            game.SendMessage("TryToSendBaitoResult");
+            Assert.True(FrameLoop.RunUntil(() => game.BaitoResult.activeSelf, 300));
+
+            int items = int.Parse(game.ItemText.text);
+            int combo = int.Parse(game.ComboText.text);
+            Assert.Equal(game.MeatLabel.text, game.ItemText.text);
+            Assert.True(items > 0);
+            Assert.Equal("x2", game.ComboMultiplierText.text);
+            Assert.Equal((items * 10 + combo * 2).ToString(), game.CoinText.text);
+            Assert.Equal(items * 10 + combo * 2, MainUIMediator.Instance.Money);
+
+            game.QuitGame();
+            FrameLoop.RunFrames(5);
+            Assert.Null(BaitoUIMain.Instance);
+        }
+
+        [Fact]
+        public void AJobIsRefusedWithoutTheAPAndAResultPaysOnlyOnceAJobStarted()
+        {
+            PlayerInfo player = TownSession.EnterTown("tired", 1);
+            GameTables.Reload();
+            player.SendRPCSendGMCommand("ap 3");
+            FrameLoop.RunFrames(15);
+            StartJob();
+            Assert.Null(BaitoUIMain.Instance);
+            Assert.Equal("3/110", GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>().text);
+
+            // A result sent with no job started earns nothing.
+            player.SendRPCBaitoResult(20, 10);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, Server.Shops.PurseOf(Server.FindAccount("tired").PlayingRole)[OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType.GameCoin]);
         }
     }
 }

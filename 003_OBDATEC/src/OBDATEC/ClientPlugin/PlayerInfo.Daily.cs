@@ -43,6 +43,41 @@ namespace OBDATEC.ClientPlugin
             // The server's clock (ticks), at which the events calendar is read.
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.ServerTime, (args, data) => CalendarComponent.Instance.ServerDateTime = new DateTime(args[0]));
             SetMailHandlers();
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.BaitoAPSpend, OnBaitoAPSpend);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.BaitoEarning, (args, data) =>
+            {
+                // The earnings of the part-time job just played: coins, best combo, items.
+                if (args != null && args.Length >= 3 && BaitoUIMain.Instance != null)
+                {
+                    BaitoUIMain.Instance.ShowGameFinishInfo((int)args[0], (int)args[1], (int)args[2]);
+                }
+            });
+        }
+
+        /// <summary>
+        /// The answer to SendRPCBaitoStart: AP spent (0: not enough, the job does not start) and AP
+        /// left. The job's game, hidden while it waits for this, shows (its opening animation
+        /// plays), or closes again.
+        /// </summary>
+        private void OnBaitoAPSpend(long[] args, string jsonData)
+        {
+            if (args == null || args.Length < 2)
+            {
+                return;
+            }
+            MainUIMediator.Instance.ReceiveUpdateAP((int)args[1]);
+            if (BaitoUIMain.Instance == null)
+            {
+                return;
+            }
+            if (args[0] > 0)
+            {
+                BaitoUIMain.Instance.gameObject.SetActive(true);
+            }
+            else
+            {
+                BaitoUIMain.Instance.QuitGame();
+            }
         }
 
         /// <summary>

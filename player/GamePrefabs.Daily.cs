@@ -1,0 +1,182 @@
+// The part-time job (baito) and learning screens (J12) as their prefab files would hold them, the
+// NPC task menu (UIAllTaskMenuController) that opens them, and the town NPC that offers them. The
+// buttons' click handlers (the task menu's OnClickButton1-5, a job's OnClick, the menu's
+// OnClickConfirm/OnClickCancel, the game's PlayerHit, GamePause and QuitGame) are the prefabs'
+// UIButton links, which a copy made by the engine stand-in would still point at the prefab's own.
+using OBDATEC;
+using UnityEngine;
+using Zenlebex.WB;
+
+namespace Player
+{
+    public static partial class GamePrefabs
+    {
+        public const string TaskMenu = "ResourcesAB/CommonUINew/UIAllTaskMenuController";
+        public const string BaitoMenu = "BaitoMenu";
+        public const string BaitoGame = "ResourcesAB/CommonUINew/Baito_10700000";
+
+        /// <summary>
+        /// The town's task NPC (NPC_50000001 of the NPC map table): its menu offers the part-time
+        /// jobs. The interaction sensor offers the HUD's interact button to it when the player is near.
+        /// </summary>
+        public static MenuToggle AddTaskNpc()
+        {
+            GameObject npc = new GameObject("NPC_50000001");
+            MenuToggle toggle = npc.AddComponent<MenuToggle>();
+            toggle.MenuName = "Work";
+            toggle.Type = MenuToggle.UIType.AllTaskMenu;
+            toggle.NPCTextureID = "50000001";
+            toggle.TagValue.AddRange(new[] { "BU99998", "50099998", "NPCT99998" });
+            toggle.ButtonLocalizes.Add("683");
+            toggle.PrefabName.Add(BaitoMenu);
+            toggle.MessageName.Add("LoadFinish");
+            GameObject sensor = Child(npc, "Interactive");
+            sensor.AddComponent<SphereCollider>().isTrigger = true;
+            sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = toggle;
+            return toggle;
+        }
+
+        private static void RegisterDaily()
+        {
+            // The NPC menu: tags, five option buttons (child 2 of the inner panel holds them; the
+            // code hides children 0, 1, 3 and 4 of it when there are no options) and the portrait.
+            Resources.AddPrefab(TaskMenu, root =>
+            {
+                UIAllTaskMenuController menu = root.AddComponent<UIAllTaskMenuController>();
+                menu.PlayTween = root.AddComponent<UIPlayTween>();
+                GameObject inner = Child(Child(root, "Panel"), "Inner");
+                menu.MenuTag = new UILabel[3];
+                for (int i = 0; i < 5; i++)
+                {
+                    GameObject part = Child(inner, "Part" + i);
+                    if (i < 3)
+                    {
+                        menu.MenuTag[i] = part.AddComponent<UILabel>();
+                    }
+                }
+                GameObject buttons = inner.transform.GetChild(2).gameObject;
+                menu.MenuButton = new GameObject[5];
+                menu.ButtonNames = new AbilityDisplayerPlus[5];
+                for (int i = 0; i < 5; i++)
+                {
+                    GameObject button = Child(buttons, "Button" + (i + 1));
+                    button.AddComponent<BoxCollider>();
+                    button.AddComponent<UIButton>();
+                    menu.MenuButton[i] = button;
+                    menu.ButtonNames[i] = button.AddComponent<AbilityDisplayerPlus>();
+                    menu.ButtonNames[i].Labels = new[] { Child(button, "Name").AddComponent<UILabel>() };
+                }
+                menu.NPC = Child(root, "NPC").AddComponent<UITexture>();
+                menu.Background = Child(root, "Background").AddComponent<UITexture>();
+            });
+
+            // The part-time job menu: a button a job (from the template), the confirm button shown
+            // once a job is picked.
+            Resources.AddPrefab("ResourcesAB/CommonUINew/" + BaitoMenu, root =>
+            {
+                BaitoUIMenu menu = root.AddComponent<BaitoUIMenu>();
+                menu.EnableBaitoOperation = true;
+                menu.MenuTitle = Child(root, "Title").AddComponent<UILabel>();
+                menu.MenuCancelButton = Button(root, "Cancel");
+                menu.MenuConfirmButton = Button(root, "Confirm");
+                menu.MenuScrollView = Child(root, "ScrollView").AddComponent<UIScrollView>();
+                menu.ButtonTable = Child(menu.MenuScrollView.gameObject, "Table").AddComponent<UITable>();
+                GameObject typeButton = Child(root, "TypeButton");
+                typeButton.SetActive(false);
+                menu.TypeButtonPrefab = typeButton.AddComponent<BaitoTypeButton>();
+                menu.TypeButtonPrefab.ButtonName = Child(typeButton, "Name").AddComponent<UILabel>();
+                GameObject taskButton = Child(root, "TaskButton");
+                taskButton.SetActive(false);
+                BaitoTaskButton task = taskButton.AddComponent<BaitoTaskButton>();
+                menu.TaskButtonPrefab = task;
+                taskButton.AddComponent<BoxCollider>();
+                taskButton.AddComponent<UIButton>();
+                task.ButtonName = Child(taskButton, "Name").AddComponent<UILabel>();
+                task.ButtonInfo = Child(taskButton, "Info");
+                task.APExpendTitle = Child(task.ButtonInfo, "APTitle").AddComponent<UILabel>();
+                task.APExpend = Child(task.ButtonInfo, "AP").AddComponent<UILabel>();
+                task.ExpendTimeTitle = Child(task.ButtonInfo, "TimeTitle").AddComponent<UILabel>();
+                task.ExpendTime = Child(task.ButtonInfo, "Time").AddComponent<UILabel>();
+                task.GameExplainTitle = Child(task.ButtonInfo, "ExplainTitle").AddComponent<UILabel>();
+                task.GameExplain = Child(task.ButtonInfo, "Explain").AddComponent<UILabel>();
+            });
+
+            // The part-time job's game: the timer, the power bar (600 wide, its thumb and three
+            // success areas of 60 on it), the bonus bar, the counts, the animations' objects, the
+            // countdown, the pause dialog's background and the finish and result panels.
+            Resources.AddPrefab(BaitoGame, root =>
+            {
+                BaitoUIMain game = root.AddComponent<BaitoUIMain>();
+                game.OpeningAnimation = Child(root, "OpeningAnimation");
+                game.UITopGroup = Child(root, "Top");
+                game.RemainTimeBar = Child(game.UITopGroup, "RemainTime").AddComponent<UISlider>();
+                game.MeatLabel = Child(game.UITopGroup, "Meat").AddComponent<UILabel>();
+                game.BonusBar = Child(game.UITopGroup, "Bonus").AddComponent<UISlider>();
+                game.BonusThumb = Child(game.BonusBar.gameObject, "Thumb").AddComponent<UISprite>();
+                game.UICenterGroup = Child(root, "Center");
+                game.ItemFinish = Child(game.UICenterGroup, "ItemFinish").AddComponent<UILabel>();
+                game.ItemTotal = Child(game.UICenterGroup, "ItemTotal").AddComponent<UILabel>();
+                GameObject power = Child(game.UICenterGroup, "Power");
+                game.PowerBar = power.AddComponent<UISlider>();
+                UISprite bar = power.AddComponent<UISprite>();
+                bar.width = 600;
+                game.PowerBar.foregroundWidget = bar;
+                game.PowerThumb = Child(power, "Thumb").AddComponent<UISprite>();
+                game.PowerBar.thumb = game.PowerThumb.transform;
+                game.SuccessArea = new UISprite[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    game.SuccessArea[i] = Child(power, "Area" + i).AddComponent<UISprite>();
+                    game.SuccessArea[i].width = 60;
+                }
+                game.UIBottomGroup = Child(root, "Bottom");
+                game.UIPauseGroup = Child(root, "Pause");
+                game.UIPauseBackground = Child(root, "PauseBackground");
+                game.UIPauseBackground.AddComponent<TweenAlpha>();
+                game.AnimeBackground = Child(root, "Anime");
+                game.CookingAnime = Child(game.AnimeBackground, "Cooking");
+                game.SuccessAnime = Child(game.AnimeBackground, "Success");
+                game.LoseAnime = Child(game.AnimeBackground, "Lose");
+                game.BonusTimeAnime = Child(game.AnimeBackground, "BonusTime");
+                game.ComboGroup = Child(root, "Combo");
+                game.ComboValue = Child(game.ComboGroup, "Value").AddComponent<UILabel>();
+                game.ComboValue.gameObject.AddComponent<TweenScale>();
+
+                GameObject countDown = Child(root, "CountDown");
+                countDown.SetActive(false);
+                BaitoUICountDownController counter = countDown.AddComponent<BaitoUICountDownController>();
+                counter.BaitoMain = game;
+                counter.CountDownSprite = Child(countDown, "Sprite").AddComponent<UISprite>();
+                counter.CountDownSprite.gameObject.AddComponent<TweenScale>();
+                counter.CountDownSprite.gameObject.AddComponent<TweenAlpha>();
+                counter.CountDownNum = new UILabel[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    counter.CountDownNum[i] = Child(countDown, (3 - i).ToString()).AddComponent<UILabel>();
+                }
+
+                game.BaitoFinishGroup = Child(root, "FinishGroup");
+                game.BaitoFinishGroup.SetActive(false);
+                game.BaitoFinishGroup.AddComponent<TweenAlpha>().enabled = false;
+                game.BaitoFinish = Child(game.BaitoFinishGroup, "Finish");
+                game.BaitoWaitServerResult = Child(game.BaitoFinishGroup, "WaitServerResult");
+                game.BaitoResendResult = Child(game.BaitoFinishGroup, "ResendResult");
+                game.BaitoResult = Child(root, "Result");
+                game.BaitoResult.SetActive(false);
+                game.BaitoResult.AddComponent<TweenAlpha>();
+                game.ItemText = Child(game.BaitoResult, "Item").AddComponent<UILabel>();
+                game.ComboText = Child(game.BaitoResult, "Combo").AddComponent<UILabel>();
+                game.ComboMultiplierText = Child(game.BaitoResult, "ComboMultiplier").AddComponent<UILabel>();
+                game.CoinText = Child(game.BaitoResult, "Coin").AddComponent<UILabel>();
+                game.SoundClips = new BaitoUIMain.BaitoSoundClips();
+            });
+        }
+
+        private static UIButton Button(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<BoxCollider>();
+            return go.AddComponent<UIButton>();
+        }
+    }
+}
