@@ -14,10 +14,11 @@ namespace Player
         public const string TaskMenu = "ResourcesAB/CommonUINew/UIAllTaskMenuController";
         public const string BaitoMenu = "BaitoMenu";
         public const string BaitoGame = "ResourcesAB/CommonUINew/Baito_10700000";
+        public const string LearningUI = "LearningUI";
 
         /// <summary>
         /// The town's task NPC (NPC_50000001 of the NPC map table): its menu offers the part-time
-        /// jobs. The interaction sensor offers the HUD's interact button to it when the player is near.
+        /// jobs and the masteries (the learning screen's assigning view). The interaction sensor offers the HUD's interact button to it when the player is near.
         /// </summary>
         public static MenuToggle AddTaskNpc()
         {
@@ -27,9 +28,9 @@ namespace Player
             toggle.Type = MenuToggle.UIType.AllTaskMenu;
             toggle.NPCTextureID = "50000001";
             toggle.TagValue.AddRange(new[] { "BU99998", "50099998", "NPCT99998" });
-            toggle.ButtonLocalizes.Add("683");
-            toggle.PrefabName.Add(BaitoMenu);
-            toggle.MessageName.Add("LoadFinish");
+            toggle.ButtonLocalizes.AddRange(new[] { "683", "209" });
+            toggle.PrefabName.AddRange(new[] { BaitoMenu, LearningUI });
+            toggle.MessageName.AddRange(new[] { "LoadFinish", "OpenAssignView" });
             GameObject sensor = Child(npc, "Interactive");
             sensor.AddComponent<SphereCollider>().isTrigger = true;
             sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = toggle;
@@ -38,6 +39,8 @@ namespace Player
 
         private static void RegisterDaily()
         {
+            Resources.AddPrefab("ResourcesAB/CommonUINew/" + LearningUI, BuildLearning);
+
             // The NPC menu: tags, five option buttons (child 2 of the inner panel holds them; the
             // code hides children 0, 1, 3 and 4 of it when there are no options) and the portrait.
             Resources.AddPrefab(TaskMenu, root =>
@@ -170,6 +173,83 @@ namespace Player
                 game.CoinText = Child(game.BaitoResult, "Coin").AddComponent<UILabel>();
                 game.SoundClips = new BaitoUIMain.BaitoSoundClips();
             });
+        }
+
+        /// <summary>
+        /// The learning screen (UILearningController): the learning and assigning views
+        /// (LearningMainObject 0 and 1), the top, center and right groups each with its Start and
+        /// Over parts, the result panel (OverInfo 0: "EXP/Label", then the property's name label
+        /// holding its value label), the course list; on the assigning view (UILearningAssigning)
+        /// its four tweens (the Info one holding the current and next level's LV and description
+        /// labels), the mastery list with its cell (name, LV, icon, selection mark), the info
+        /// parts and the confirm and notice windows.
+        /// </summary>
+        private static void BuildLearning(GameObject root)
+        {
+            UILearningController learning = root.AddComponent<UILearningController>();
+            learning.PlayTween = root.AddComponent<UIPlayTween>();
+            learning.MainObject = new GameObject[3];
+            foreach (UILearningController.GroupIndex group in new[] { UILearningController.GroupIndex.Top, UILearningController.GroupIndex.Center, UILearningController.GroupIndex.Right })
+            {
+                GameObject main = Child(root, group.ToString());
+                Child(main, "Start");
+                Child(main, "Over");
+                learning.MainObject[(int)group] = main;
+            }
+            GameObject over = Child(root, "OverInfo");
+            Child(Child(over, "EXP"), "Label").AddComponent<UILabel>();
+            Child(over, "Icon");
+            UILabel property = Child(over, "Property").AddComponent<UILabel>();
+            Child(property.gameObject, "Value").AddComponent<UILabel>();
+            learning.OverInfo = new[] { over };
+            GameObject progress = Child(root, "Progress");
+            learning.ProgerssBar = progress.AddComponent<UIProgressBar>();
+            learning.ProgerssBar.foregroundWidget = progress.AddComponent<UISprite>();
+            learning.TweenClockLearning = Child(root, "Clock").AddComponent<TweenRotation>();
+            learning.CourseView = Child(root, "CourseView").AddComponent<UITableController>();
+            learning.CourseView.Table = Child(learning.CourseView.gameObject, "Table").AddComponent<UITable>();
+            learning.StartAnimation = new GameObject[2];
+            learning.OverAnimation = new GameObject[2];
+            for (int i = 0; i < 2; i++)
+            {
+                learning.StartAnimation[i] = Child(root, "StartAnimation" + i);
+                learning.StartAnimation[i].AddComponent<UISpriteAnimation>();
+                learning.OverAnimation[i] = Child(root, "OverAnimation" + i);
+            }
+            learning.LearningMainObject = new[] { Child(root, "Learning"), Child(root, "Assigning") };
+
+            UILearningAssigning assigning = learning.LearningMainObject[1].AddComponent<UILearningAssigning>();
+            GameObject parent = assigning.gameObject;
+            assigning.AssigningTween = new UITweener[4];
+            for (int i = 0; i < 4; i++)
+            {
+                assigning.AssigningTween[i] = Child(parent, ((UILearningAssigning.AssigningTweenIndex)i).ToString()).AddComponent<TweenPosition>();
+            }
+            GameObject levels = Child(Child(assigning.AssigningTween[(int)UILearningAssigning.AssigningTweenIndex.Info].gameObject, "Panel"), "Levels");
+            foreach (string level in new[] { "Current", "Next" })
+            {
+                GameObject info = Child(levels, level);
+                Child(info, "LV").AddComponent<UILabel>();
+                Child(info, "Desc").AddComponent<UILabel>();
+            }
+            assigning.View = Child(parent, "View").AddComponent<UITableController>();
+            assigning.View.Table = Child(assigning.View.gameObject, "Table").AddComponent<UITable>();
+            GameObject cell = Child(parent, "MasteryCell");
+            Child(cell, "Name").AddComponent<UILabel>();
+            Child(cell, "LV").AddComponent<UILabel>();
+            Child(cell, "Icon").AddComponent<UISprite>();
+            Child(cell, "Select");
+            assigning.AssigningObject = cell;
+            assigning.NextObject = new GameObject[(int)UILearningAssigning.NextIndex.Count];
+            assigning.CheckWindow = Child(parent, "CheckWindow");
+            assigning.CheckInfo = Child(assigning.CheckWindow, "Info").AddComponent<UILabel>();
+            assigning.NotifyWindow = Child(parent, "NotifyWindow");
+            assigning.NotifyInfo = Child(assigning.NotifyWindow, "Info").AddComponent<UILabel>();
+            Wire(assigning);
+            // No cell is selected in the prefab.
+            Object.DestroyImmediate(assigning.PrevInfoBtn);
+            assigning.PrevInfoBtn = null;
+            Wire(learning);
         }
 
         private static UIButton Button(GameObject parent, string name)

@@ -9,7 +9,7 @@
 // the town's version check (the first call the town makes once entered) the server tells its clock
 // (MiscAck ServerTime, for the events calendar) and gives the login bonus: the day's reward of
 // 70000000_Login_Rewarsd, once a day. And the mail boxes (Mailbox below) and the part-time job
-// (Baito below).
+// (Baito below) and the masteries (Learning below).
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
@@ -40,6 +40,7 @@ namespace GameServerStandIn
         private readonly Dictionary<WBAvatarData, int> _stagesClaimed = new Dictionary<WBAvatarData, int>();
         private Mailbox _mailbox;
         private Baito _baito;
+        private Learning _learning;
         private readonly Dictionary<WBAvatarData, int> _loginDays = new Dictionary<WBAvatarData, int>();
         private readonly Dictionary<WBAvatarData, DateTime> _lastLoginBonus = new Dictionary<WBAvatarData, DateTime>();
 
@@ -55,6 +56,7 @@ namespace GameServerStandIn
             server.PlayerRPCs[PlayerInfoRPC.CheckRaidPointReward] = (client, args) => daily.OnCheckRaidPointReward(client);
             daily._mailbox = new Mailbox(server);
             daily._baito = new Baito(server);
+            daily._learning = new Learning(server);
             Action<GameServer.Client, long[], string> versionCheck;
             server.MiscCmds.TryGetValue(PlayerInfoRPC_MiscCmd.VersionCheck, out versionCheck);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.VersionCheck] = (client, args, json) =>
@@ -99,7 +101,7 @@ namespace GameServerStandIn
         {
             string[] words = args.Length > 0 && args[0] is string ? ((string)args[0]).Split(' ') : new string[0];
             int targetType, times;
-            if (_mailbox.OnGMCommand(client, words) || _baito.OnGMCommand(client, words))
+            if (_mailbox.OnGMCommand(client, words) || _baito.OnGMCommand(client, words) || _learning.OnGMCommand(client, words))
             {
                 return true;
             }
@@ -495,6 +497,104 @@ namespace GameServerStandIn
                 client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)CoinType.GameCoin, purse[CoinType.GameCoin]);
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoEarning, new long[] { coins, combo, items }, string.Empty);
+        }
+    }
+    /// <summary>
+    /// The masteries (J12, the learning screen's assigning view): each role's learning values by
+    /// name, sent to its client as PlayerGetValue answers: the mastery experience pools (BattleExp,
+    /// HeathExp, SaviorExp, CommonExp; "learnexp <pool> <points>" adds what courses and play would
+    /// give) and, for each family (its first level's ID), the level held ("Class_" + family).
+    /// Learning action 4 with a row's FamilyID (what the screen sends) takes up the family's next
+    /// level among the rows of 00000200_Character_Mastery with that FamilyID: a family's first
+    /// level is its own ID, the next one the held ID + 1. The level's pools are spent; refused
+    /// (SystemMsg ExpNotEnough) when one is short. The answer is MiscAck Learning (Assign,
+    /// {"MasteryID"}). Courses (actions 0-3) are not answered yet.
+    /// </summary>
+    public class Learning
+    {
+        public const int AssignAction = 4;
+        private static readonly string[] Pools = { "BattleExp", "HeathExp", "SaviorExp", "CommonExp" };
+
+        private readonly Dictionary<WBAvatarData, Dictionary<string, long>> _values = new Dictionary<WBAvatarData, Dictionary<string, long>>();
+
+        public Learning(GameServer server)
+        {
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.Learning] = OnLearning;
+        }
+
+        private long ValueOf(WBAvatarData role, string key)
+        {
+            Dictionary<string, long> values;
+            long value;
+            return _values.TryGetValue(role, out values) && values.TryGetValue(key, out value) ? value : 0;
+        }
+
+        private void SetValue(GameServer.Client client, string key, long value)
+        {
+            Dictionary<string, long> values;
+            if (!_values.TryGetValue(client.Role, out values))
+            {
+                values = new Dictionary<string, long>();
+                _values[client.Role] = values;
+            }
+            values[key] = value;
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { value }, key);
+        }
+
+        public bool OnGMCommand(GameServer.Client client, string[] words)
+        {
+            int points;
+            if (words.Length != 3 || words[0] != "learnexp" || Array.IndexOf(Pools, words[1]) < 0 || !int.TryParse(words[2], out points))
+            {
+                return false;
+            }
+            SetValue(client, words[1], ValueOf(client.Role, words[1]) + points);
+            client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, words[1] + ": " + ValueOf(client.Role, words[1]));
+            return true;
+        }
+
+        private void OnLearning(GameServer.Client client, long[] args, string jsonData)
+        {
+            if (args == null || args.Length < 2 || args[0] != AssignAction)
+            {
+                UnityEngine.Debug.LogWarning("[Learning] not answered: " + (args != null && args.Length > 0 ? args[0].ToString() : "no action"));
+                return;
+            }
+            foreach (KeyValuePair<int, CharacterMastery> row in BaseData<int, CharacterMastery>.Data)
+            {
+                if (row.Value.FamilyID != args[1])
+                {
+                    continue;
+                }
+                int family = BaseData<int, CharacterMastery>.Data.ContainsKey(row.Value.FamilyID) ? row.Value.FamilyID : row.Key;
+                long held = ValueOf(client.Role, "Class_" + family);
+                if (row.Key != (held > 0 ? held + 1 : family))
+                {
+                    continue;
+                }
+                int[] costs = { row.Value.BattleExp, row.Value.HeathExp, row.Value.SaviorExp, row.Value.CommonExp };
+                for (int i = 0; i < Pools.Length; i++)
+                {
+                    if (ValueOf(client.Role, Pools[i]) < costs[i])
+                    {
+                        client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.ExpNotEnough);
+                        return;
+                    }
+                }
+                for (int i = 0; i < Pools.Length; i++)
+                {
+                    if (costs[i] > 0)
+                    {
+                        SetValue(client, Pools[i], ValueOf(client.Role, Pools[i]) - costs[i]);
+                    }
+                }
+                SetValue(client, "Class_" + family, row.Key);
+                LitJson.JsonData data = new LitJson.JsonData();
+                data["MasteryID"] = row.Key;
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.Learning, new long[] { (long)Zenlebex.WB.UILearningController.LearningStateIndex.Assign }, data.ToJson());
+                return;
+            }
+            UnityEngine.Debug.LogWarning("[Learning] no next level for " + args[1]);
         }
     }
 }

@@ -428,4 +428,81 @@ namespace Game.Tests
             Assert.Equal(0, Server.Shops.PurseOf(Server.FindAccount("tired").PlayingRole)[OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType.GameCoin]);
         }
     }
+    /// <summary>
+    /// The masteries (J12, the learning screen's assigning view) from the town's task NPC: a
+    /// family's next level confirmed on the screen, the level-up shown, the server taking it up
+    /// from the experience pools, and the list showing the new level.
+    /// </summary>
+    [Collection("Tables")]
+    public class LearningTests : TownSession
+    {
+        private const int Family = 10601000;
+        private const int BattleCategory = 10500000;
+
+        public LearningTests()
+            : base("learning-test")
+        {
+        }
+
+        private static GameObject Cell(UILearningAssigning assigning)
+        {
+            return assigning.View.Table.transform.Find(Family.ToString()).gameObject;
+        }
+
+        [Fact]
+        public void AMasteryIsTakenUpFromTheTaskNpc()
+        {
+            PlayerInfo player = TownSession.EnterTown("learner", 1);
+            GameTables.Reload();
+            // What courses would have given.
+            player.SendRPCSendGMCommand("learnexp BattleExp 15");
+            FrameLoop.RunFrames(15);
+
+            BaitoTests.OpenNpcOption<UILearningController>(1);
+            UILearningAssigning assigning = UnityEngine.Object.FindObjectOfType<UILearningAssigning>();
+            Assert.Equal("LV 0", Cell(assigning).transform.Find("LV").GetComponent<UILabel>().text);
+            Assert.Equal("15", assigning.ProfExpValue.text);
+            Assert.Equal("LV 1", assigning.Infos[(int)UILearningAssigning.InfoIndex.Next].LV.text);
+
+            // The cell, the next level's button, the confirm window's OK.
+            Cell(assigning).SendMessage("OnClick");
+            assigning.OnOpenDoubleWindow();
+            Assert.True(assigning.CheckWindow.activeSelf);
+            assigning.SendMasteryLevelUp();
+            Assert.False(assigning.CheckWindow.activeSelf);
+            // The level-up shows for LevelUpLiveSecond before the screen asks the server.
+            Assert.True(FrameLoop.RunUntil(() => player.GetCurPropVal("Class_" + Family) == Family, 600));
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal("LV 1", Cell(assigning).transform.Find("LV").GetComponent<UILabel>().text);
+            Assert.Equal("5", assigning.ProfExpValue.text);
+            Assert.Equal("LV 2", assigning.Infos[(int)UILearningAssigning.InfoIndex.Next].LV.text);
+            Assert.True(assigning.NotifyWindow.activeSelf);
+        }
+
+        [Fact]
+        public void AMasteryLevelIsTakenInTurnAndOnlyWithItsExperience()
+        {
+            PlayerInfo player = TownSession.EnterTown("scholar", 1);
+            GameTables.Reload();
+
+            // Nothing in the pool: the server refuses the first level.
+            player.SendRPCAssignLearning(BattleCategory);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, player.GetCurPropVal("Class_" + Family));
+
+            player.SendRPCSendGMCommand("learnexp BattleExp 30");
+            player.SendRPCAssignLearning(BattleCategory);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(Family, player.GetCurPropVal("Class_" + Family));
+            // The first level is held: the category's row is not taken again; the family's next is.
+            player.SendRPCAssignLearning(BattleCategory);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(20, player.GetCurPropVal("BattleExp"));
+            player.SendRPCAssignLearning(Family);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(Family + 1, player.GetCurPropVal("Class_" + Family));
+            Assert.Equal(0, player.GetCurPropVal("BattleExp"));
+        }
+    }
 }

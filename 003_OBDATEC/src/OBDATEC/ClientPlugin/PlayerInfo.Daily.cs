@@ -44,6 +44,7 @@ namespace OBDATEC.ClientPlugin
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.ServerTime, (args, data) => CalendarComponent.Instance.ServerDateTime = new DateTime(args[0]));
             SetMailHandlers();
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.BaitoAPSpend, OnBaitoAPSpend);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.Learning, OnLearning);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.BaitoEarning, (args, data) =>
             {
                 // The earnings of the part-time job just played: coins, best combo, items.

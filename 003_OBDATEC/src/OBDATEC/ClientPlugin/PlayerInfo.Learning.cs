@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LitJson;
 using OBDATEC.Common;
+using Zenlebex.WB;
 
 namespace OBDATEC.ClientPlugin
 {
@@ -16,6 +17,24 @@ namespace OBDATEC.ClientPlugin
         public JsonData CurrentLearningData { get; set; }
 
         public bool IsPausing { get; set; }
+
+        /// <summary>
+        /// The server's learning answer: the state (UILearningController.LearningStateIndex) first,
+        /// its data in the text (JSON); a mastery taken up (Assign, "MasteryID") refreshes the
+        /// assigning view.
+        /// </summary>
+        private void OnLearning(long[] args, string jsonData)
+        {
+            if (args == null || args.Length == 0 || string.IsNullOrEmpty(jsonData))
+            {
+                return;
+            }
+            CurrentLearningData = JsonMapper.ToObject(jsonData);
+            if (args[0] == (long)UILearningController.LearningStateIndex.Assign)
+            {
+                UILearningController.Instance.OnDisplayAssigningUpdate();
+            }
+        }
 
         /// <summary>
         /// A course is open once the player's level reaches its CourseLV.
