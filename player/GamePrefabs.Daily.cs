@@ -1,9 +1,10 @@
-// The part-time job (baito) and learning screens (J12) as their prefab files would hold them, the
-// NPC task menu (UIAllTaskMenuController) that opens them, and the town NPC that offers them. The
+// The part-time job (baito), learning and events list screens (J12) as their prefab files would
+// hold them, the NPC task menu (UIAllTaskMenuController) that opens them, and the town NPC that offers them. The
 // buttons' click handlers (the task menu's OnClickButton1-5, a job's OnClick, the menu's
 // OnClickConfirm/OnClickCancel, the game's PlayerHit, GamePause and QuitGame) are the prefabs'
 // UIButton links, which a copy made by the engine stand-in would still point at the prefab's own.
 using OBDATEC;
+using OBDATEC.Common;
 using UnityEngine;
 using Zenlebex.WB;
 
@@ -15,6 +16,8 @@ namespace Player
         public const string BaitoMenu = "BaitoMenu";
         public const string BaitoGame = "ResourcesAB/CommonUINew/Baito_10700000";
         public const string LearningUI = "LearningUI";
+        public const string EventUI = "ResourcesAB/CommonUINew/EventUI";
+        public const string EventCell = "ResourcesAB/CommonUINew/EventCell";
 
         /// <summary>
         /// The town's task NPC (NPC_50000001 of the NPC map table): its menu offers the part-time
@@ -40,6 +43,53 @@ namespace Player
         private static void RegisterDaily()
         {
             Resources.AddPrefab("ResourcesAB/CommonUINew/" + LearningUI, BuildLearning);
+
+            // The events list (the top bar's event button loads it): a tab a list type (Daily,
+            // Event, Emergency: its on/off looks and new-mark), the page with its list of missions,
+            // a row a mission (EventBehavior: name, level, time left or to wait, reward icons,
+            // open/closed/walking looks, new tag).
+            GameObject eventCell = Resources.AddPrefab(EventCell, root =>
+            {
+                root.tag = "ListItem";
+                EventBehavior cell = root.AddComponent<EventBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                UISprite[] icons = new UISprite[3];
+                for (int i = 0; i < icons.Length; i++)
+                {
+                    icons[i] = Child(root, "Icon" + i).AddComponent<UISprite>();
+                }
+                Set(cell, "_getItemIcon", icons);
+                Wire(cell);
+                root.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab(EventUI, root =>
+            {
+                EventListUIController events = root.AddComponent<EventListUIController>();
+                GameObject page = Child(root, "EventListPage");
+                // The page fades in and out (the list fills once it has).
+                page.AddComponent<TweenAlpha>().duration = 0.2f;
+                Set(events, "_eventListPage", page);
+                Set(events, "_tweenController", Tweens(page));
+                Set(events, "_itemPopulator", List(page, eventCell));
+                GameObject[] tabs = new GameObject[2];
+                foreach (EventListTabData.EventListTabType type in new[] { EventListTabData.EventListTabType.Daily, EventListTabData.EventListTabType.Event, EventListTabData.EventListTabType.Emergency })
+                {
+                    GameObject tab = Child(page, type + "Tab");
+                    EventListUITab tabScript = tab.AddComponent<EventListUITab>();
+                    Set(tabScript, "_tabType", type);
+                    Set(tabScript, "_tabCalendarTypes", new CalendarType[0]);
+                    Wire(tabScript);
+                    if (type == EventListTabData.EventListTabType.Emergency)
+                    {
+                        Set(events, "_emergencyTab", tab);
+                    }
+                    else
+                    {
+                        tabs[(int)type - 1] = tab;
+                    }
+                }
+                Set(events, "_tabs", tabs);
+            });
 
             // The NPC menu: tags, five option buttons (child 2 of the inner panel holds them; the
             // code hides children 0, 1, 3 and 4 of it when there are no options) and the portrait.

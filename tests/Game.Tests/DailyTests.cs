@@ -505,4 +505,61 @@ namespace Game.Tests
             Assert.Equal(0, player.GetCurPropVal("BattleExp"));
         }
     }
+    /// <summary>
+    /// The events list (J12) from the town's top bar: its Daily tab lists the weekday mission the
+    /// calendar opens (40101001, Mondays), with the time it has left on a Monday and, shortly
+    /// before the next Monday, the time to wait.
+    /// </summary>
+    [Collection("Tables")]
+    public class EventListTests : TownSession
+    {
+        public EventListTests()
+            : base("event-list-test")
+        {
+        }
+
+        private static EventBehavior OpenList()
+        {
+            UIRootTopInfomation.Instance.OnClickEventButton();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/EventUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            InfiniteListPopulator list = GameObject.Find("UI Root/EventUI(Clone)").GetComponentInChildren<InfiniteListPopulator>();
+            List<InfiniteItemBehavior> rows = list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf);
+            Assert.Single(rows);
+            return (EventBehavior)rows[0];
+        }
+
+        private static string Shown(EventBehavior row, string label)
+        {
+            return row.transform.Find(label).GetComponent<UILabel>().text;
+        }
+
+        [Fact]
+        public void TheDailyTabShowsTheWeekdayMissionOpenOnItsDayAndWaitingBeforeIt()
+        {
+            TownSession.EnterTown("eventgoer", 1);
+            GameTables.Reload();
+            // The scene table as the game loads it (QuestUtilityTests points it at a text of its own).
+            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
+            BaseData<int, SceneMain>.Load();
+            // The server's clock (its ServerTime answer): a Monday, a minute before noon.
+            CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 14, 11, 59, 0);
+
+            EventBehavior row = OpenList();
+            Assert.Equal(40101001, row.ThisMissionID);
+            Assert.Equal(Localization.Get("1050") + " 12" + Localization.Get("475"), Shown(row, "_remainTimeHour"));
+            Assert.True(row.transform.Find("_missionIsOpenDisplay").gameObject.activeSelf);
+            Assert.Equal(50000001, row.TargetNpcID);
+
+            // On the Sunday evening (within the constant EventsDisplayList's 5 hours) it waits
+            // three hours for the next Monday.
+            EventListUIController.Instance.OnClickCloseButton();
+            FrameLoop.RunFrames(15);
+            CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 20, 20, 59, 0);
+            row = OpenList();
+            Assert.Equal(Localization.Get("1027") + " 3" + Localization.Get("475"), Shown(row, "_remainTimeHour"));
+            Assert.True(row.transform.Find("_missionIsCloseDisplay").gameObject.activeSelf);
+            Assert.False(row.transform.Find("_missionIsOpenDisplay").gameObject.activeSelf);
+        }
+    }
 }

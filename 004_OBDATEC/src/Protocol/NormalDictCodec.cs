@@ -17,6 +17,11 @@ namespace OBDATEC.Protocol
 
         public static Dictionary<string, object> Decode(string data)
         {
+            // Nothing stored (an empty text) is an empty dictionary.
+            if (string.IsNullOrEmpty(data))
+            {
+                return new Dictionary<string, object>();
+            }
             return ToObject(JsonMapper.ToObject(data)) as Dictionary<string, object>;
         }
 
