@@ -21,7 +21,7 @@ namespace Player
 
         /// <summary>
         /// The town's task NPC (NPC_50000001 of the NPC map table): its menu offers the part-time
-        /// jobs and the masteries (the learning screen's assigning view). The interaction sensor offers the HUD's interact button to it when the player is near.
+        /// jobs, the masteries (the learning screen's assigning view) and the courses. The interaction sensor offers the HUD's interact button to it when the player is near.
         /// </summary>
         public static MenuToggle AddTaskNpc()
         {
@@ -31,9 +31,9 @@ namespace Player
             toggle.Type = MenuToggle.UIType.AllTaskMenu;
             toggle.NPCTextureID = "50000001";
             toggle.TagValue.AddRange(new[] { "BU99998", "50099998", "NPCT99998" });
-            toggle.ButtonLocalizes.AddRange(new[] { "683", "209" });
-            toggle.PrefabName.AddRange(new[] { BaitoMenu, LearningUI });
-            toggle.MessageName.AddRange(new[] { "LoadFinish", "OpenAssignView" });
+            toggle.ButtonLocalizes.AddRange(new[] { "683", "209", "187" });
+            toggle.PrefabName.AddRange(new[] { BaitoMenu, LearningUI, LearningUI });
+            toggle.MessageName.AddRange(new[] { "LoadFinish", "OpenAssignView", "OpenCourseView" });
             GameObject sensor = Child(npc, "Interactive");
             sensor.AddComponent<SphereCollider>().isTrigger = true;
             sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = toggle;
@@ -267,6 +267,19 @@ namespace Player
                 learning.OverAnimation[i] = Child(root, "OverAnimation" + i);
             }
             learning.LearningMainObject = new[] { Child(root, "Learning"), Child(root, "Assigning") };
+            // A course group's button (its name and the group's text) and a course's button (its
+            // name, then its details); each is clicked on its "Button" part.
+            learning.ClassButton = Child(root, "ClassButton");
+            AbilityDisplayer groupButton = learning.ClassButton.AddComponent<AbilityDisplayer>();
+            groupButton.NameLabel = Child(learning.ClassButton, "Name").AddComponent<UILabel>();
+            groupButton.ValueLabel = Child(learning.ClassButton, "Value").AddComponent<UILabel>();
+            Child(learning.ClassButton, "Button").AddComponent<BoxCollider>();
+            learning.CourseButton = Child(root, "CourseButton");
+            Child(learning.CourseButton, "Name").AddComponent<UILabel>();
+            Wire(learning.CourseButton.AddComponent<UILearningCourseItem>());
+            GameObject courseClick = Child(learning.CourseButton, "Button");
+            courseClick.AddComponent<BoxCollider>();
+            courseClick.AddComponent<UIPlayTween>();
 
             UILearningAssigning assigning = learning.LearningMainObject[1].AddComponent<UILearningAssigning>();
             GameObject parent = assigning.gameObject;

@@ -500,25 +500,44 @@ namespace GameServerStandIn
         }
     }
     /// <summary>
-    /// The masteries (J12, the learning screen's assigning view): each role's learning values by
-    /// name, sent to its client as PlayerGetValue answers: the mastery experience pools (BattleExp,
-    /// HeathExp, SaviorExp, CommonExp; "learnexp <pool> <points>" adds what courses and play would
-    /// give) and, for each family (its first level's ID), the level held ("Class_" + family).
-    /// Learning action 4 with a row's FamilyID (what the screen sends) takes up the family's next
+    /// The learning screen (J12): each role's learning values by name, sent to its client as
+    /// PlayerGetValue answers: the mastery experience pools (BattleExp, HeathExp, SaviorExp,
+    /// CommonExp; "learnexp <pool> <points>" adds), the other gains of courses (Exp, WairrorExp,
+    /// MagicExp) and, for each mastery family (its first level's ID), the level held ("Class_" +
+    /// family). Learning actions: 0 starts the course {"CourseID"} of 00000200_Character_Curriculum
+    /// when the role's level reaches its CourseLV, no course is running (else SystemMsg
+    /// LearningSystemBusy) and the backpack holds its ConsumeNum of ConsumeID, which it takes (else
+    /// ItemNotEnough); the answer is MiscAck Learning (Start, {"Course", "TotalSeconds"}). 1 stops
+    /// the running course: once its Minute have passed ("learnpass <minutes>" lets them pass) its
+    /// gains are added, else nothing; the answer is Learning (Over, {"CourseID", "Exp", the *Exp
+    /// gains}). 4 with a row's FamilyID (what the assigning view sends) takes up the family's next
     /// level among the rows of 00000200_Character_Mastery with that FamilyID: a family's first
-    /// level is its own ID, the next one the held ID + 1. The level's pools are spent; refused
-    /// (SystemMsg ExpNotEnough) when one is short. The answer is MiscAck Learning (Assign,
-    /// {"MasteryID"}). Courses (actions 0-3) are not answered yet.
+    /// level is its own ID, the next one the held ID + 1; the level's pools are spent (refused with
+    /// ExpNotEnough when one is short); the answer is Learning (Assign, {"MasteryID"}). Pausing
+    /// (2, 3) is not answered.
     /// </summary>
     public class Learning
     {
+        public const int StartAction = 0;
+        public const int StopAction = 1;
         public const int AssignAction = 4;
         private static readonly string[] Pools = { "BattleExp", "HeathExp", "SaviorExp", "CommonExp" };
+        private static readonly string[] Gains = { "Exp", "WairrorExp", "MagicExp", "BattleExp", "HeathExp", "SaviorExp", "CommonExp" };
+
+        private class Course
+        {
+            public CourseData Data;
+            public DateTime Started;
+        }
+
+        private readonly Dictionary<WBAvatarData, Course> _courses = new Dictionary<WBAvatarData, Course>();
+        private readonly GameServer _server;
 
         private readonly Dictionary<WBAvatarData, Dictionary<string, long>> _values = new Dictionary<WBAvatarData, Dictionary<string, long>>();
 
         public Learning(GameServer server)
         {
+            _server = server;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.Learning] = OnLearning;
         }
 
@@ -544,6 +563,13 @@ namespace GameServerStandIn
         public bool OnGMCommand(GameServer.Client client, string[] words)
         {
             int points;
+            Course course;
+            if (words.Length == 2 && words[0] == "learnpass" && int.TryParse(words[1], out points) && _courses.TryGetValue(client.Role, out course))
+            {
+                course.Started = course.Started.AddMinutes(-points);
+                client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "learnpass: " + points);
+                return true;
+            }
             if (words.Length != 3 || words[0] != "learnexp" || Array.IndexOf(Pools, words[1]) < 0 || !int.TryParse(words[2], out points))
             {
                 return false;
@@ -555,6 +581,16 @@ namespace GameServerStandIn
 
         private void OnLearning(GameServer.Client client, long[] args, string jsonData)
         {
+            if (args != null && args.Length > 0 && args[0] == StartAction)
+            {
+                StartCourse(client, jsonData);
+                return;
+            }
+            if (args != null && args.Length > 0 && args[0] == StopAction)
+            {
+                StopCourse(client);
+                return;
+            }
             if (args == null || args.Length < 2 || args[0] != AssignAction)
             {
                 UnityEngine.Debug.LogWarning("[Learning] not answered: " + (args != null && args.Length > 0 ? args[0].ToString() : "no action"));
@@ -591,10 +627,78 @@ namespace GameServerStandIn
                 SetValue(client, "Class_" + family, row.Key);
                 LitJson.JsonData data = new LitJson.JsonData();
                 data["MasteryID"] = row.Key;
-                client.SendMiscAck(PlayerInfoRPC_MiscAck.Learning, new long[] { (long)Zenlebex.WB.UILearningController.LearningStateIndex.Assign }, data.ToJson());
+                Answer(client, Zenlebex.WB.UILearningController.LearningStateIndex.Assign, data);
                 return;
             }
             UnityEngine.Debug.LogWarning("[Learning] no next level for " + args[1]);
+        }
+
+        private static void Answer(GameServer.Client client, Zenlebex.WB.UILearningController.LearningStateIndex state, LitJson.JsonData data)
+        {
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.Learning, new long[] { (long)state }, data.ToJson());
+        }
+
+        private void StartCourse(GameServer.Client client, string jsonData)
+        {
+            LitJson.JsonData request = LitJson.JsonMapper.ToObject(jsonData ?? string.Empty);
+            CourseData course;
+            if (!request.IsObject || !request.Keys.Contains("CourseID") || !BaseData<int, CourseData>.Data.TryGetValue((int)request["CourseID"], out course)
+                || client.Role.LV < course.CourseLV)
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.LearningCourseIDInvalid);
+                return;
+            }
+            if (_courses.ContainsKey(client.Role))
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.LearningSystemBusy);
+                return;
+            }
+            Inventory.Bag bag = _server.Items.BagOf(client);
+            int pos = -1;
+            foreach (KeyValuePair<int, Inventory.ServerItem> slot in bag.Items)
+            {
+                if (slot.Value.ItemID == course.ConsumeID && slot.Value.Stack >= course.ConsumeNum)
+                {
+                    pos = slot.Key;
+                    break;
+                }
+            }
+            if (pos == -1)
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.ItemNotEnough);
+                return;
+            }
+            Inventory.Take(client, bag, pos, course.ConsumeNum);
+            _courses[client.Role] = new Course { Data = course, Started = DateTime.Now };
+            LitJson.JsonData data = new LitJson.JsonData();
+            data["Course"] = course.ID;
+            data["TotalSeconds"] = course.Minute * 60;
+            Answer(client, Zenlebex.WB.UILearningController.LearningStateIndex.Start, data);
+        }
+
+        private void StopCourse(GameServer.Client client)
+        {
+            Course course;
+            if (!_courses.TryGetValue(client.Role, out course))
+            {
+                return;
+            }
+            _courses.Remove(client.Role);
+            bool finished = DateTime.Now >= course.Started.AddMinutes(course.Data.Minute);
+            CourseData c = course.Data;
+            int[] gains = { c.Exp, c.WairrorExp, c.MagicExp, c.BattleExp, c.HeathExp, c.SaviorExp, c.CommonExp };
+            LitJson.JsonData data = new LitJson.JsonData();
+            data["CourseID"] = c.ID;
+            for (int i = 0; i < Gains.Length; i++)
+            {
+                int gain = finished ? gains[i] : 0;
+                data[Gains[i]] = gain;
+                if (gain > 0)
+                {
+                    SetValue(client, Gains[i], ValueOf(client.Role, Gains[i]) + gain);
+                }
+            }
+            Answer(client, Zenlebex.WB.UILearningController.LearningStateIndex.Over, data);
         }
     }
 }

@@ -429,9 +429,10 @@ namespace Game.Tests
         }
     }
     /// <summary>
-    /// The masteries (J12, the learning screen's assigning view) from the town's task NPC: a
-    /// family's next level confirmed on the screen, the level-up shown, the server taking it up
-    /// from the experience pools, and the list showing the new level.
+    /// The learning screen (J12) from the town's task NPC: a course picked and started, the item
+    /// it takes, its time and gains; the masteries (the assigning view): a family's next level
+    /// confirmed, the level-up shown, the server taking it up from the experience pools, and the
+    /// list showing the new level.
     /// </summary>
     [Collection("Tables")]
     public class LearningTests : TownSession
@@ -478,6 +479,74 @@ namespace Game.Tests
             Assert.Equal("5", assigning.ProfExpValue.text);
             Assert.Equal("LV 2", assigning.Infos[(int)UILearningAssigning.InfoIndex.Next].LV.text);
             Assert.True(assigning.NotifyWindow.activeSelf);
+        }
+
+        private static string StartCourse(int courseID)
+        {
+            LitJson.JsonData request = new LitJson.JsonData();
+            request["CourseID"] = courseID;
+            return request.ToJson();
+        }
+
+        [Fact]
+        public void ACourseIsStartedFromTheTaskNpcAndGivesItsGainsWhenItsTimeIsUp()
+        {
+            PlayerInfo player = TownSession.EnterTown("student", 1);
+            GameTables.Reload();
+            // Course 1 takes one 20200001.
+            player.SendRPCSendGMCommand("additem 20200001 1");
+            FrameLoop.RunFrames(15);
+
+            // The course groups, then group 1's courses (course 2 needs level 2), then course 1.
+            UILearningController learning = BaitoTests.OpenNpcOption<UILearningController>(2);
+            learning.CourseView.Table.transform.Find("1/Button").SendMessage("OnClick");
+            FrameLoop.RunFrames(5);
+            Assert.Null(learning.CourseView.Table.transform.Find("2"));
+            Transform course = learning.CourseView.Table.transform.Find("1");
+            course.Find("Button").SendMessage("OnClick");
+            Assert.Equal(":" + ItemDataUtility.GetItemName(20200001) + " * 1", course.GetComponent<UILearningCourseItem>().ConsumeContent.text);
+            Assert.Equal("1", learning.DecisionButtonLabel.text);
+
+            // Decided: the screen closes, the server takes the item and the screen shows the course running.
+            learning.OnDecisionButton();
+            Assert.True(FrameLoop.RunUntil(() => !UILearningController.IsInitSelf && UILearningController.Instance.LearningState == UILearningController.LearningStateIndex.Start, 300));
+            FrameLoop.RunFrames(5);
+            UILearningController running = UILearningController.Instance;
+            Assert.Equal(Localization.Get("N1"), running.OnCourseTitleText.text);
+            Assert.StartsWith("00:29:", running.ProgerssLabel.text);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(20200001, ItemFilterType.All));
+
+            // Its thirty minutes pass; the finish button stops it and the result shows its gains.
+            player.SendRPCSendGMCommand("learnpass 30");
+            FrameLoop.RunFrames(15);
+            running.SendMessage("OnClickCancelBtn");
+            Assert.True(FrameLoop.RunUntil(() => running.LearningState == UILearningController.LearningStateIndex.Over, 300));
+            Assert.Equal("100", running.OverInfo[0].transform.Find("EXP/Label").GetComponent<UILabel>().text);
+            Assert.Equal("10", running.OverInfo[0].transform.Find("Property/Value").GetComponent<UILabel>().text);
+            Assert.Equal(100, player.GetCurPropVal("Exp"));
+        }
+
+        [Fact]
+        public void ACourseNeedsItsItemRunsOneAtATimeAndGivesNothingStoppedEarly()
+        {
+            PlayerInfo player = TownSession.EnterTown("truant", 1);
+            GameTables.Reload();
+            // Without its item nothing starts.
+            player.SendRPCLearning(new long[] { 0 }, StartCourse(1));
+            FrameLoop.RunFrames(15);
+
+            player.SendRPCSendGMCommand("additem 20200001 2");
+            player.SendRPCLearning(new long[] { 0 }, StartCourse(1));
+            player.SendRPCLearning(new long[] { 0 }, StartCourse(1));
+            FrameLoop.RunFrames(15);
+            // One taken: the first start without it was refused, the third while the second runs.
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(20200001, ItemFilterType.All));
+
+            player.SendRPCLearning(new long[] { 1 }, StartCourse(1));
+            FrameLoop.RunFrames(30);
+            Assert.Equal(UILearningController.LearningStateIndex.Over, UILearningController.Instance.LearningState);
+            Assert.Equal(0, (int)player.CurrentLearningData["Exp"]);
+            Assert.Equal(0, player.GetCurPropVal("Exp"));
         }
 
         [Fact]

@@ -20,8 +20,9 @@ namespace OBDATEC.ClientPlugin
 
         /// <summary>
         /// The server's learning answer: the state (UILearningController.LearningStateIndex) first,
-        /// its data in the text (JSON); a mastery taken up (Assign, "MasteryID") refreshes the
-        /// assigning view.
+        /// its data in the text (JSON): a course started (Start: "Course", "TotalSeconds") or
+        /// stopped (Over: "CourseID", "Exp" and the *Exp gains) shows on the learning screen (loaded
+        /// for it when closed), a mastery taken up (Assign, "MasteryID") refreshes the assigning view.
         /// </summary>
         private void OnLearning(long[] args, string jsonData)
         {
@@ -30,9 +31,17 @@ namespace OBDATEC.ClientPlugin
                 return;
             }
             CurrentLearningData = JsonMapper.ToObject(jsonData);
-            if (args[0] == (long)UILearningController.LearningStateIndex.Assign)
+            switch ((UILearningController.LearningStateIndex)args[0])
             {
-                UILearningController.Instance.OnDisplayAssigningUpdate();
+                case UILearningController.LearningStateIndex.Start:
+                    UILearningController.Instance.OnOpenLearningUIStart();
+                    break;
+                case UILearningController.LearningStateIndex.Over:
+                    UILearningController.Instance.OnOpenLearningUIOver();
+                    break;
+                case UILearningController.LearningStateIndex.Assign:
+                    UILearningController.Instance.OnDisplayAssigningUpdate();
+                    break;
             }
         }
 
