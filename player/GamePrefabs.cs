@@ -40,6 +40,7 @@ namespace Player
             RegisterTownPlaces();
             RegisterBattle();
             RegisterSkills();
+            RegisterDaily();
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -62,6 +62,7 @@ namespace Player
             GamePrefabs.AddEmotePanel(uiRoot);
             TopBar(uiRoot);
             BuildTownPlaces(uiRoot);
+            GamePrefabs.AddTaskNpc();
         }
 
         /// <summary>

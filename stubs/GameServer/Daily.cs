@@ -8,7 +8,8 @@
 // it has reached, given once when the player claims them (CheckRaidPointReward). With the answer to
 // the town's version check (the first call the town makes once entered) the server tells its clock
 // (MiscAck ServerTime, for the events calendar) and gives the login bonus: the day's reward of
-// 70000000_Login_Rewarsd, once a day. And the mail boxes (Mailbox below).
+// 70000000_Login_Rewarsd, once a day. And the mail boxes (Mailbox below) and the part-time job
+// (Baito below) and the masteries (Learning below).
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
@@ -38,6 +39,8 @@ namespace GameServerStandIn
         private readonly Dictionary<WBAvatarData, int> _weekRP = new Dictionary<WBAvatarData, int>();
         private readonly Dictionary<WBAvatarData, int> _stagesClaimed = new Dictionary<WBAvatarData, int>();
         private Mailbox _mailbox;
+        private Baito _baito;
+        private Learning _learning;
         private readonly Dictionary<WBAvatarData, int> _loginDays = new Dictionary<WBAvatarData, int>();
         private readonly Dictionary<WBAvatarData, DateTime> _lastLoginBonus = new Dictionary<WBAvatarData, DateTime>();
 
@@ -52,6 +55,8 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire] = daily.OnGetReward;
             server.PlayerRPCs[PlayerInfoRPC.CheckRaidPointReward] = (client, args) => daily.OnCheckRaidPointReward(client);
             daily._mailbox = new Mailbox(server);
+            daily._baito = new Baito(server);
+            daily._learning = new Learning(server);
             Action<GameServer.Client, long[], string> versionCheck;
             server.MiscCmds.TryGetValue(PlayerInfoRPC_MiscCmd.VersionCheck, out versionCheck);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.VersionCheck] = (client, args, json) =>
@@ -96,7 +101,7 @@ namespace GameServerStandIn
         {
             string[] words = args.Length > 0 && args[0] is string ? ((string)args[0]).Split(' ') : new string[0];
             int targetType, times;
-            if (_mailbox.OnGMCommand(client, words))
+            if (_mailbox.OnGMCommand(client, words) || _baito.OnGMCommand(client, words) || _learning.OnGMCommand(client, words))
             {
                 return true;
             }
@@ -413,6 +418,287 @@ namespace GameServerStandIn
                 taken.Add(guid);
             }
             client.SendMiscAck(account ? PlayerInfoRPC_MiscAck.AccountMailReceived : PlayerInfoRPC_MiscAck.MailReceived, taken.ToArray(), string.Empty);
+        }
+    }
+    /// <summary>
+    /// The part-time job (J12): each role's action points (AP), full at first (the class and level's
+    /// ActionPoint of 00000100_Character_Main_Data; "ap <points>" sets them, standing for what
+    /// missions spend). BaitoStart spends the job's ActionPoint when the role has it and marks the
+    /// job started (MiscAck BaitoAPSpend: AP spent, 0 when there were not enough, and AP left);
+    /// BaitoResult (items finished, best combo) of a started job pays, into the purse, the job's pay
+    /// per item (OtherCondition "1") and its combo rate (OtherCondition "0", "x2") per combo, once
+    /// (MiscAck BaitoEarning: coins, combo, items; a result with no job started earns nothing).
+    /// The game the client plays is job 10700000 (BaitoUIMain reads that row).
+    /// </summary>
+    public class Baito
+    {
+        public const string JobID = "10700000";
+
+        private readonly GameServer _server;
+        private readonly Dictionary<WBAvatarData, int> _ap = new Dictionary<WBAvatarData, int>();
+        private readonly HashSet<WBAvatarData> _started = new HashSet<WBAvatarData>();
+
+        public Baito(GameServer server)
+        {
+            _server = server;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.BaitoStart] = (c, a, j) => Start(c);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.BaitoResult] = (c, a, j) => Result(c, a);
+        }
+
+        public int APOf(WBAvatarData role)
+        {
+            int ap;
+            if (!_ap.TryGetValue(role, out ap))
+            {
+                ap = CharAttrMainData.DataDict[role.Career][role.LV].ActionPoint;
+                _ap[role] = ap;
+            }
+            return ap;
+        }
+
+        public bool OnGMCommand(GameServer.Client client, string[] words)
+        {
+            int points;
+            if (words.Length != 2 || words[0] != "ap" || !int.TryParse(words[1], out points) || points < 0)
+            {
+                return false;
+            }
+            _ap[client.Role] = points;
+            client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "ap: " + points);
+            return true;
+        }
+
+        private void Start(GameServer.Client client)
+        {
+            BaitoData job = BaseData<string, BaitoData>.Data[JobID];
+            int ap = APOf(client.Role);
+            if (ap < job.ActionPoint)
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.APNotEnough);
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { 0, ap }, string.Empty);
+                return;
+            }
+            _ap[client.Role] = ap - job.ActionPoint;
+            _started.Add(client.Role);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { job.ActionPoint, ap - job.ActionPoint }, string.Empty);
+        }
+
+        private void Result(GameServer.Client client, long[] args)
+        {
+            int items = args != null && args.Length > 0 ? (int)Math.Max(0, args[0]) : 0;
+            int combo = args != null && args.Length > 1 ? (int)Math.Max(0, args[1]) : 0;
+            int coins = 0;
+            if (_started.Remove(client.Role))
+            {
+                BaitoData job = BaseData<string, BaitoData>.Data[JobID];
+                coins = items * int.Parse(job.OtherCondition["1"].Value) + combo * int.Parse(job.OtherCondition["0"].Value.TrimStart('x'));
+                Shops.Purse purse = _server.Shops.PurseOf(client.Role);
+                purse[CoinType.GameCoin] += coins;
+                client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)CoinType.GameCoin, purse[CoinType.GameCoin]);
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoEarning, new long[] { coins, combo, items }, string.Empty);
+        }
+    }
+    /// <summary>
+    /// The learning screen (J12): each role's learning values by name, sent to its client as
+    /// PlayerGetValue answers: the mastery experience pools (BattleExp, HeathExp, SaviorExp,
+    /// CommonExp; "learnexp <pool> <points>" adds), the other gains of courses (Exp, WairrorExp,
+    /// MagicExp) and, for each mastery family (its first level's ID), the level held ("Class_" +
+    /// family). Learning actions: 0 starts the course {"CourseID"} of 00000200_Character_Curriculum
+    /// when the role's level reaches its CourseLV, no course is running (else SystemMsg
+    /// LearningSystemBusy) and the backpack holds its ConsumeNum of ConsumeID, which it takes (else
+    /// ItemNotEnough); the answer is MiscAck Learning (Start, {"Course", "TotalSeconds"}). 1 stops
+    /// the running course: once its Minute have passed ("learnpass <minutes>" lets them pass) its
+    /// gains are added, else nothing; the answer is Learning (Over, {"CourseID", "Exp", the *Exp
+    /// gains}). 4 with a row's FamilyID (what the assigning view sends) takes up the family's next
+    /// level among the rows of 00000200_Character_Mastery with that FamilyID: a family's first
+    /// level is its own ID, the next one the held ID + 1; the level's pools are spent (refused with
+    /// ExpNotEnough when one is short); the answer is Learning (Assign, {"MasteryID"}). Pausing
+    /// (2, 3) is not answered.
+    /// </summary>
+    public class Learning
+    {
+        public const int StartAction = 0;
+        public const int StopAction = 1;
+        public const int AssignAction = 4;
+        private static readonly string[] Pools = { "BattleExp", "HeathExp", "SaviorExp", "CommonExp" };
+        private static readonly string[] Gains = { "Exp", "WairrorExp", "MagicExp", "BattleExp", "HeathExp", "SaviorExp", "CommonExp" };
+
+        private class Course
+        {
+            public CourseData Data;
+            public DateTime Started;
+        }
+
+        private readonly Dictionary<WBAvatarData, Course> _courses = new Dictionary<WBAvatarData, Course>();
+        private readonly GameServer _server;
+
+        private readonly Dictionary<WBAvatarData, Dictionary<string, long>> _values = new Dictionary<WBAvatarData, Dictionary<string, long>>();
+
+        public Learning(GameServer server)
+        {
+            _server = server;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.Learning] = OnLearning;
+        }
+
+        private long ValueOf(WBAvatarData role, string key)
+        {
+            Dictionary<string, long> values;
+            long value;
+            return _values.TryGetValue(role, out values) && values.TryGetValue(key, out value) ? value : 0;
+        }
+
+        private void SetValue(GameServer.Client client, string key, long value)
+        {
+            Dictionary<string, long> values;
+            if (!_values.TryGetValue(client.Role, out values))
+            {
+                values = new Dictionary<string, long>();
+                _values[client.Role] = values;
+            }
+            values[key] = value;
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { value }, key);
+        }
+
+        public bool OnGMCommand(GameServer.Client client, string[] words)
+        {
+            int points;
+            Course course;
+            if (words.Length == 2 && words[0] == "learnpass" && int.TryParse(words[1], out points) && _courses.TryGetValue(client.Role, out course))
+            {
+                course.Started = course.Started.AddMinutes(-points);
+                client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "learnpass: " + points);
+                return true;
+            }
+            if (words.Length != 3 || words[0] != "learnexp" || Array.IndexOf(Pools, words[1]) < 0 || !int.TryParse(words[2], out points))
+            {
+                return false;
+            }
+            SetValue(client, words[1], ValueOf(client.Role, words[1]) + points);
+            client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, words[1] + ": " + ValueOf(client.Role, words[1]));
+            return true;
+        }
+
+        private void OnLearning(GameServer.Client client, long[] args, string jsonData)
+        {
+            if (args != null && args.Length > 0 && args[0] == StartAction)
+            {
+                StartCourse(client, jsonData);
+                return;
+            }
+            if (args != null && args.Length > 0 && args[0] == StopAction)
+            {
+                StopCourse(client);
+                return;
+            }
+            if (args == null || args.Length < 2 || args[0] != AssignAction)
+            {
+                UnityEngine.Debug.LogWarning("[Learning] not answered: " + (args != null && args.Length > 0 ? args[0].ToString() : "no action"));
+                return;
+            }
+            foreach (KeyValuePair<int, CharacterMastery> row in BaseData<int, CharacterMastery>.Data)
+            {
+                if (row.Value.FamilyID != args[1])
+                {
+                    continue;
+                }
+                int family = BaseData<int, CharacterMastery>.Data.ContainsKey(row.Value.FamilyID) ? row.Value.FamilyID : row.Key;
+                long held = ValueOf(client.Role, "Class_" + family);
+                if (row.Key != (held > 0 ? held + 1 : family))
+                {
+                    continue;
+                }
+                int[] costs = { row.Value.BattleExp, row.Value.HeathExp, row.Value.SaviorExp, row.Value.CommonExp };
+                for (int i = 0; i < Pools.Length; i++)
+                {
+                    if (ValueOf(client.Role, Pools[i]) < costs[i])
+                    {
+                        client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.ExpNotEnough);
+                        return;
+                    }
+                }
+                for (int i = 0; i < Pools.Length; i++)
+                {
+                    if (costs[i] > 0)
+                    {
+                        SetValue(client, Pools[i], ValueOf(client.Role, Pools[i]) - costs[i]);
+                    }
+                }
+                SetValue(client, "Class_" + family, row.Key);
+                LitJson.JsonData data = new LitJson.JsonData();
+                data["MasteryID"] = row.Key;
+                Answer(client, Zenlebex.WB.UILearningController.LearningStateIndex.Assign, data);
+                return;
+            }
+            UnityEngine.Debug.LogWarning("[Learning] no next level for " + args[1]);
+        }
+
+        private static void Answer(GameServer.Client client, Zenlebex.WB.UILearningController.LearningStateIndex state, LitJson.JsonData data)
+        {
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.Learning, new long[] { (long)state }, data.ToJson());
+        }
+
+        private void StartCourse(GameServer.Client client, string jsonData)
+        {
+            LitJson.JsonData request = LitJson.JsonMapper.ToObject(jsonData ?? string.Empty);
+            CourseData course;
+            if (!request.IsObject || !request.Keys.Contains("CourseID") || !BaseData<int, CourseData>.Data.TryGetValue((int)request["CourseID"], out course)
+                || client.Role.LV < course.CourseLV)
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.LearningCourseIDInvalid);
+                return;
+            }
+            if (_courses.ContainsKey(client.Role))
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.LearningSystemBusy);
+                return;
+            }
+            Inventory.Bag bag = _server.Items.BagOf(client);
+            int pos = -1;
+            foreach (KeyValuePair<int, Inventory.ServerItem> slot in bag.Items)
+            {
+                if (slot.Value.ItemID == course.ConsumeID && slot.Value.Stack >= course.ConsumeNum)
+                {
+                    pos = slot.Key;
+                    break;
+                }
+            }
+            if (pos == -1)
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.ItemNotEnough);
+                return;
+            }
+            Inventory.Take(client, bag, pos, course.ConsumeNum);
+            _courses[client.Role] = new Course { Data = course, Started = DateTime.Now };
+            LitJson.JsonData data = new LitJson.JsonData();
+            data["Course"] = course.ID;
+            data["TotalSeconds"] = course.Minute * 60;
+            Answer(client, Zenlebex.WB.UILearningController.LearningStateIndex.Start, data);
+        }
+
+        private void StopCourse(GameServer.Client client)
+        {
+            Course course;
+            if (!_courses.TryGetValue(client.Role, out course))
+            {
+                return;
+            }
+            _courses.Remove(client.Role);
+            bool finished = DateTime.Now >= course.Started.AddMinutes(course.Data.Minute);
+            CourseData c = course.Data;
+            int[] gains = { c.Exp, c.WairrorExp, c.MagicExp, c.BattleExp, c.HeathExp, c.SaviorExp, c.CommonExp };
+            LitJson.JsonData data = new LitJson.JsonData();
+            data["CourseID"] = c.ID;
+            for (int i = 0; i < Gains.Length; i++)
+            {
+                int gain = finished ? gains[i] : 0;
+                data[Gains[i]] = gain;
+                if (gain > 0)
+                {
+                    SetValue(client, Gains[i], ValueOf(client.Role, Gains[i]) + gain);
+                }
+            }
+            Answer(client, Zenlebex.WB.UILearningController.LearningStateIndex.Over, data);
         }
     }
 }

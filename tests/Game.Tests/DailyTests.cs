@@ -144,6 +144,8 @@ namespace Game.Tests
             BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
             BaseData<int, UsableItemData>.Load();
             KatuyakuDataAdapter quests = KatuyakuDataAdapter.Instance;
+            // The adapter is the client's for the whole run: forget the tasks of roles entered before.
+            quests.RewardState.Clear();
             List<int> claimed = new List<int>();
             List<int> refused = new List<int>();
             quests.OnRewardSucceed = claimed.Add;
@@ -323,6 +325,310 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.False(MainUIMediator.Instance.IsFirstTimeLogin);
             Assert.Equal(100, MainUIMediator.Instance.Money);
+        }
+    }
+    /// <summary>
+    /// The part-time job (J12) from the town's task NPC: its menu's job option, the job picked and
+    /// confirmed, the AP the server spends, the game played to its end (its animations' events
+    /// sent as the engine sends them; the game's own robot presses), and the pay the server
+    /// answers on the result panel.
+    /// </summary>
+    [Collection("Tables")]
+    public class BaitoTests : TownSession
+    {
+        public BaitoTests()
+            : base("baito-test")
+        {
+        }
+
+        /// <summary>
+        /// Walks up to the town's task NPC (its sensor told, as the engine tells it, that the player
+        /// is there), taps the HUD's interact button and picks the menu's first option.
+        /// </summary>
+        internal static T OpenNpcOption<T>(int option) where T : Component
+        {
+            GameObject npc = GameObject.Find("NPC_50000001");
+            MainPlayerInfoComponent.Current.transform.position = npc.transform.position;
+            Collider player = MainPlayerInfoComponent.Current.GetComponent<Collider>() ?? MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
+            npc.transform.Find("Interactive").gameObject.SendMessage("OnTriggerStay", player);
+            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => UIAllTaskMenuController.IsOpen && !UIAllTaskMenuController.IsInitSelf
+                && UIAllTaskMenuController.Instance.MenuButton[option].activeInHierarchy, 600));
+            UIAllTaskMenuController.Instance.OnClick(option);
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 300));
+            FrameLoop.RunFrames(5);
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        private static BaitoUIMain StartJob()
+        {
+            BaitoUIMenu menu = OpenNpcOption<BaitoUIMenu>(0);
+            BaitoTaskButton job = menu.TaskButton[GameServerStandIn.Baito.JobID];
+            Assert.Equal("5", job.APExpend.text);
+            job.OnClick();
+            Assert.True(menu.MenuConfirmButton.gameObject.activeSelf);
+            menu.OnClickConfirm();
+            // The game replaces the menu and asks the server to start the job.
+            Assert.True(FrameLoop.RunUntil(() => BaitoUIMenu.Instance == null, 300));
+            FrameLoop.RunFrames(15);
+            return BaitoUIMain.Instance;
+        }
+
+        [Fact]
+        public void AJobFromTheTaskNpcIsPlayedAndPaid()
+        {
+            PlayerInfo player = TownSession.EnterTown("worker", 1);
+            GameTables.Reload();
+            BaitoUIMain game = StartJob();
+            Assert.True(game.gameObject.activeSelf);
+            Assert.Equal("105/110", GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>().text);
+
+            // The opening animation's events; it shows the countdown, whose numbers' events count down.
+            game.SendMessage("OpeningAnimeStart");
+            game.SendMessage("CountDownStart");
+            GameObject countDown = game.transform.Find("CountDown").gameObject;
+            countDown.SetActive(true);
+            for (int i = 0; i < 3; i++)
+            {
+                countDown.SendMessage("PlayCountDown");
+            }
+            Assert.True(game.enabled);
+            Assert.True(FrameLoop.RunUntil(() => game.BaitoFinishGroup.activeSelf, 1000, 0.1f));
+            // The finish animation's event sends the result.
+            game.SendMessage("TryToSendBaitoResult");
+            Assert.True(FrameLoop.RunUntil(() => game.BaitoResult.activeSelf, 300));
+
+            int items = int.Parse(game.ItemText.text);
+            int combo = int.Parse(game.ComboText.text);
+            Assert.Equal(game.MeatLabel.text, game.ItemText.text);
+            Assert.True(items > 0);
+            Assert.Equal("x2", game.ComboMultiplierText.text);
+            Assert.Equal((items * 10 + combo * 2).ToString(), game.CoinText.text);
+            Assert.Equal(items * 10 + combo * 2, MainUIMediator.Instance.Money);
+
+            game.QuitGame();
+            FrameLoop.RunFrames(5);
+            Assert.Null(BaitoUIMain.Instance);
+        }
+
+        [Fact]
+        public void AJobIsRefusedWithoutTheAPAndAResultPaysOnlyOnceAJobStarted()
+        {
+            PlayerInfo player = TownSession.EnterTown("tired", 1);
+            GameTables.Reload();
+            player.SendRPCSendGMCommand("ap 3");
+            FrameLoop.RunFrames(15);
+            StartJob();
+            Assert.Null(BaitoUIMain.Instance);
+            Assert.Equal("3/110", GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>().text);
+
+            // A result sent with no job started earns nothing.
+            player.SendRPCBaitoResult(20, 10);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, Server.Shops.PurseOf(Server.FindAccount("tired").PlayingRole)[OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType.GameCoin]);
+        }
+    }
+    /// <summary>
+    /// The learning screen (J12) from the town's task NPC: a course picked and started, the item
+    /// it takes, its time and gains; the masteries (the assigning view): a family's next level
+    /// confirmed, the level-up shown, the server taking it up from the experience pools, and the
+    /// list showing the new level.
+    /// </summary>
+    [Collection("Tables")]
+    public class LearningTests : TownSession
+    {
+        private const int Family = 10601000;
+        private const int BattleCategory = 10500000;
+
+        public LearningTests()
+            : base("learning-test")
+        {
+        }
+
+        private static GameObject Cell(UILearningAssigning assigning)
+        {
+            return assigning.View.Table.transform.Find(Family.ToString()).gameObject;
+        }
+
+        [Fact]
+        public void AMasteryIsTakenUpFromTheTaskNpc()
+        {
+            PlayerInfo player = TownSession.EnterTown("learner", 1);
+            GameTables.Reload();
+            // What courses would have given.
+            player.SendRPCSendGMCommand("learnexp BattleExp 15");
+            FrameLoop.RunFrames(15);
+
+            BaitoTests.OpenNpcOption<UILearningController>(1);
+            UILearningAssigning assigning = UnityEngine.Object.FindObjectOfType<UILearningAssigning>();
+            Assert.Equal("LV 0", Cell(assigning).transform.Find("LV").GetComponent<UILabel>().text);
+            Assert.Equal("15", assigning.ProfExpValue.text);
+            Assert.Equal("LV 1", assigning.Infos[(int)UILearningAssigning.InfoIndex.Next].LV.text);
+
+            // The cell, the next level's button, the confirm window's OK.
+            Cell(assigning).SendMessage("OnClick");
+            assigning.OnOpenDoubleWindow();
+            Assert.True(assigning.CheckWindow.activeSelf);
+            assigning.SendMasteryLevelUp();
+            Assert.False(assigning.CheckWindow.activeSelf);
+            // The level-up shows for LevelUpLiveSecond before the screen asks the server.
+            Assert.True(FrameLoop.RunUntil(() => player.GetCurPropVal("Class_" + Family) == Family, 600));
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal("LV 1", Cell(assigning).transform.Find("LV").GetComponent<UILabel>().text);
+            Assert.Equal("5", assigning.ProfExpValue.text);
+            Assert.Equal("LV 2", assigning.Infos[(int)UILearningAssigning.InfoIndex.Next].LV.text);
+            Assert.True(assigning.NotifyWindow.activeSelf);
+        }
+
+        private static string StartCourse(int courseID)
+        {
+            LitJson.JsonData request = new LitJson.JsonData();
+            request["CourseID"] = courseID;
+            return request.ToJson();
+        }
+
+        [Fact]
+        public void ACourseIsStartedFromTheTaskNpcAndGivesItsGainsWhenItsTimeIsUp()
+        {
+            PlayerInfo player = TownSession.EnterTown("student", 1);
+            GameTables.Reload();
+            // Course 1 takes one 20200001.
+            player.SendRPCSendGMCommand("additem 20200001 1");
+            FrameLoop.RunFrames(15);
+
+            // The course groups, then group 1's courses (course 2 needs level 2), then course 1.
+            UILearningController learning = BaitoTests.OpenNpcOption<UILearningController>(2);
+            learning.CourseView.Table.transform.Find("1/Button").SendMessage("OnClick");
+            FrameLoop.RunFrames(5);
+            Assert.Null(learning.CourseView.Table.transform.Find("2"));
+            Transform course = learning.CourseView.Table.transform.Find("1");
+            course.Find("Button").SendMessage("OnClick");
+            Assert.Equal(":" + ItemDataUtility.GetItemName(20200001) + " * 1", course.GetComponent<UILearningCourseItem>().ConsumeContent.text);
+            Assert.Equal("1", learning.DecisionButtonLabel.text);
+
+            // Decided: the screen closes, the server takes the item and the screen shows the course running.
+            learning.OnDecisionButton();
+            Assert.True(FrameLoop.RunUntil(() => !UILearningController.IsInitSelf && UILearningController.Instance.LearningState == UILearningController.LearningStateIndex.Start, 300));
+            FrameLoop.RunFrames(5);
+            UILearningController running = UILearningController.Instance;
+            Assert.Equal(Localization.Get("N1"), running.OnCourseTitleText.text);
+            Assert.StartsWith("00:29:", running.ProgerssLabel.text);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(20200001, ItemFilterType.All));
+
+            // Its thirty minutes pass; the finish button stops it and the result shows its gains.
+            player.SendRPCSendGMCommand("learnpass 30");
+            FrameLoop.RunFrames(15);
+            running.SendMessage("OnClickCancelBtn");
+            Assert.True(FrameLoop.RunUntil(() => running.LearningState == UILearningController.LearningStateIndex.Over, 300));
+            Assert.Equal("100", running.OverInfo[0].transform.Find("EXP/Label").GetComponent<UILabel>().text);
+            Assert.Equal("10", running.OverInfo[0].transform.Find("Property/Value").GetComponent<UILabel>().text);
+            Assert.Equal(100, player.GetCurPropVal("Exp"));
+        }
+
+        [Fact]
+        public void ACourseNeedsItsItemRunsOneAtATimeAndGivesNothingStoppedEarly()
+        {
+            PlayerInfo player = TownSession.EnterTown("truant", 1);
+            GameTables.Reload();
+            // Without its item nothing starts.
+            player.SendRPCLearning(new long[] { 0 }, StartCourse(1));
+            FrameLoop.RunFrames(15);
+
+            player.SendRPCSendGMCommand("additem 20200001 2");
+            player.SendRPCLearning(new long[] { 0 }, StartCourse(1));
+            player.SendRPCLearning(new long[] { 0 }, StartCourse(1));
+            FrameLoop.RunFrames(15);
+            // One taken: the first start without it was refused, the third while the second runs.
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(20200001, ItemFilterType.All));
+
+            player.SendRPCLearning(new long[] { 1 }, StartCourse(1));
+            FrameLoop.RunFrames(30);
+            Assert.Equal(UILearningController.LearningStateIndex.Over, UILearningController.Instance.LearningState);
+            Assert.Equal(0, (int)player.CurrentLearningData["Exp"]);
+            Assert.Equal(0, player.GetCurPropVal("Exp"));
+        }
+
+        [Fact]
+        public void AMasteryLevelIsTakenInTurnAndOnlyWithItsExperience()
+        {
+            PlayerInfo player = TownSession.EnterTown("scholar", 1);
+            GameTables.Reload();
+
+            // Nothing in the pool: the server refuses the first level.
+            player.SendRPCAssignLearning(BattleCategory);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, player.GetCurPropVal("Class_" + Family));
+
+            player.SendRPCSendGMCommand("learnexp BattleExp 30");
+            player.SendRPCAssignLearning(BattleCategory);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(Family, player.GetCurPropVal("Class_" + Family));
+            // The first level is held: the category's row is not taken again; the family's next is.
+            player.SendRPCAssignLearning(BattleCategory);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(20, player.GetCurPropVal("BattleExp"));
+            player.SendRPCAssignLearning(Family);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(Family + 1, player.GetCurPropVal("Class_" + Family));
+            Assert.Equal(0, player.GetCurPropVal("BattleExp"));
+        }
+    }
+    /// <summary>
+    /// The events list (J12) from the town's top bar: its Daily tab lists the weekday mission the
+    /// calendar opens (40101001, Mondays), with the time it has left on a Monday and, shortly
+    /// before the next Monday, the time to wait.
+    /// </summary>
+    [Collection("Tables")]
+    public class EventListTests : TownSession
+    {
+        public EventListTests()
+            : base("event-list-test")
+        {
+        }
+
+        private static EventBehavior OpenList()
+        {
+            UIRootTopInfomation.Instance.OnClickEventButton();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/EventUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            InfiniteListPopulator list = GameObject.Find("UI Root/EventUI(Clone)").GetComponentInChildren<InfiniteListPopulator>();
+            List<InfiniteItemBehavior> rows = list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf);
+            Assert.Single(rows);
+            return (EventBehavior)rows[0];
+        }
+
+        private static string Shown(EventBehavior row, string label)
+        {
+            return row.transform.Find(label).GetComponent<UILabel>().text;
+        }
+
+        [Fact]
+        public void TheDailyTabShowsTheWeekdayMissionOpenOnItsDayAndWaitingBeforeIt()
+        {
+            TownSession.EnterTown("eventgoer", 1);
+            GameTables.Reload();
+            // The scene table as the game loads it (QuestUtilityTests points it at a text of its own).
+            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
+            BaseData<int, SceneMain>.Load();
+            // The server's clock (its ServerTime answer): a Monday, a minute before noon.
+            CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 14, 11, 59, 0);
+
+            EventBehavior row = OpenList();
+            Assert.Equal(40101001, row.ThisMissionID);
+            Assert.Equal(Localization.Get("1050") + " 12" + Localization.Get("475"), Shown(row, "_remainTimeHour"));
+            Assert.True(row.transform.Find("_missionIsOpenDisplay").gameObject.activeSelf);
+            Assert.Equal(50000001, row.TargetNpcID);
+
+            // On the Sunday evening (within the constant EventsDisplayList's 5 hours) it waits
+            // three hours for the next Monday.
+            EventListUIController.Instance.OnClickCloseButton();
+            FrameLoop.RunFrames(15);
+            CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 20, 20, 59, 0);
+            row = OpenList();
+            Assert.Equal(Localization.Get("1027") + " 3" + Localization.Get("475"), Shown(row, "_remainTimeHour"));
+            Assert.True(row.transform.Find("_missionIsCloseDisplay").gameObject.activeSelf);
+            Assert.False(row.transform.Find("_missionIsOpenDisplay").gameObject.activeSelf);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LitJson;
 using OBDATEC.Common;
+using Zenlebex.WB;
 
 namespace OBDATEC.ClientPlugin
 {
@@ -16,6 +17,33 @@ namespace OBDATEC.ClientPlugin
         public JsonData CurrentLearningData { get; set; }
 
         public bool IsPausing { get; set; }
+
+        /// <summary>
+        /// The server's learning answer: the state (UILearningController.LearningStateIndex) first,
+        /// its data in the text (JSON): a course started (Start: "Course", "TotalSeconds") or
+        /// stopped (Over: "CourseID", "Exp" and the *Exp gains) shows on the learning screen (loaded
+        /// for it when closed), a mastery taken up (Assign, "MasteryID") refreshes the assigning view.
+        /// </summary>
+        private void OnLearning(long[] args, string jsonData)
+        {
+            if (args == null || args.Length == 0 || string.IsNullOrEmpty(jsonData))
+            {
+                return;
+            }
+            CurrentLearningData = JsonMapper.ToObject(jsonData);
+            switch ((UILearningController.LearningStateIndex)args[0])
+            {
+                case UILearningController.LearningStateIndex.Start:
+                    UILearningController.Instance.OnOpenLearningUIStart();
+                    break;
+                case UILearningController.LearningStateIndex.Over:
+                    UILearningController.Instance.OnOpenLearningUIOver();
+                    break;
+                case UILearningController.LearningStateIndex.Assign:
+                    UILearningController.Instance.OnDisplayAssigningUpdate();
+                    break;
+            }
+        }
 
         /// <summary>
         /// A course is open once the player's level reaches its CourseLV.
