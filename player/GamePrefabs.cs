@@ -35,6 +35,7 @@ namespace Player
             RegisterMenus();
             RegisterTown();
             RegisterBattle();
+            RegisterMissions();
         }
 
         private static GameObject Child(GameObject parent, string name)

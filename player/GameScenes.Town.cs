@@ -61,6 +61,7 @@ namespace Player
             GamePrefabs.AddChatList(uiRoot);
             GamePrefabs.AddEmotePanel(uiRoot);
             TopBar(uiRoot);
+            GamePrefabs.AddMissionEntries(uiRoot);
         }
 
         /// <summary>

@@ -111,8 +111,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A party quest (IsAutoParty not 0) joins the match named by MatchID, or makes a new one
-        /// with the player as captain when none is named. A full or unknown match refuses.
+        /// IsAutoParty as the mission screens send it: 1 plays the quest alone; 0 (auto party) makes
+        /// a match with the player as captain, 2 joins the match MatchID names. A full or unknown
+        /// match refuses.
         /// </summary>
         private void Accept(GameServer.Client client, Dictionary<string, object> request)
         {
@@ -123,7 +124,7 @@ namespace GameServerStandIn
                 Debug.LogWarning("[Battle] no quest " + questID);
                 return;
             }
-            if (Convert.ToInt32(request["IsAutoParty"]) == 0)
+            if (Convert.ToInt32(request["IsAutoParty"]) == 1)
             {
                 Start(new[] { client }, scene, SceneSwitcher.MapOf(questID));
                 return;

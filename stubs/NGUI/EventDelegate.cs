@@ -38,6 +38,20 @@ public class EventDelegate
         mCallback = null;
     }
 
+    /// <summary>
+    /// This handler on an instantiated copy: a target the copy holds a counterpart of is that counterpart.
+    /// </summary>
+    internal EventDelegate RemappedBy(Dictionary<UnityEngine.Object, UnityEngine.Object> map)
+    {
+        UnityEngine.Object target = mTarget as UnityEngine.Object;
+        UnityEngine.Object mapped;
+        if (ReferenceEquals(target, null) || mCallback != null && mCallback.Target != mTarget || !map.TryGetValue(target, out mapped))
+        {
+            return this;
+        }
+        return new EventDelegate { mTarget = mapped, mMethodName = mMethodName, oneShot = oneShot };
+    }
+
     public void Clear()
     {
         mTarget = null;

@@ -284,6 +284,9 @@ namespace UnityEngine
                         f.SetValue(target, list);
                         continue;
                     }
+                    // NGUI's event lists: a handler on a part of the original calls that part of the copy.
+                    List<EventDelegate> handlers = f.GetValue(target) as List<EventDelegate>;
+                    if (handlers != null) { f.SetValue(target, handlers.ConvertAll(d => d.RemappedBy(map))); continue; }
                     if (!typeof(Object).IsAssignableFrom(f.FieldType)) { continue; }
                     Object v = f.GetValue(target) as Object;
                     Object mapped;

@@ -70,7 +70,7 @@ namespace Game.Tests
             // UIMissionElement.AcceptQuest marks the quest played for the main player, then sends.
             PlayedListUtility.AddSceneToPlayedList(PartyQuest, string.Empty);
             Assert.Equal(PartyQuest + ",", PlayerPrefs.GetString("captain_PlayedList"));
-            Accept(player, PartyQuest, 1, string.Empty);
+            Accept(player, PartyQuest, 0, string.Empty);
             Assert.Equal("captain", player.CurMatchData.CaptainData.PlayerName);
             Assert.False(player.CurMatchData.CaptainData.IsReady);
 
@@ -208,12 +208,12 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("solo");
             Server.Battle.Completed["solo"] = new HashSet<int> { Quest };
-            BattleTests.Accept(player, Quest, 0, string.Empty);
+            BattleTests.Accept(player, Quest, 1, string.Empty);
             Assert.Empty(Server.Battle.Instances);
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
 
             Server.Battle.Completed.Clear();
-            BattleTests.Accept(player, Quest, 0, string.Empty);
+            BattleTests.Accept(player, Quest, 1, string.Empty);
             Assert.Equal(40000101, LoginController.Instance.TeleportSceneID);
             Assert.Equal(30000001, Server.Battle.Instances.Values.Single().MissionElementID);
         }
@@ -222,7 +222,7 @@ namespace Game.Tests
         public void TheCaptainsStartTakesTheReadyPartyToTheQuestMap()
         {
             PlayerInfo player = TownSession.EnterTown("leader");
-            BattleTests.Accept(player, Quest, 1, string.Empty);
+            BattleTests.Accept(player, Quest, 0, string.Empty);
             Assert.Empty(Server.Battle.Instances);
             // What the party screen's start confirmation sends (UIMissionPartyRootContriller).
             player.SendRPCSetMatchStartQuest(MatchReadyState.Ready, string.Empty);

@@ -403,8 +403,9 @@ namespace OBDATEC
         {
             // Stores the quest scene ID under a key per player name; 0 stands for no quest. TurnOn
             // shows the ready button only if this ID is a SceneMain key. OnUIVisible treats any
-            // non-zero value as an open AutoParty quest. argLongArray must hold at least one value
-            // and _curInfo must be set.
+            // non-zero value as an open AutoParty quest. argLongArray must hold at least one value.
+            // The panel may have started before the main player was made, so the player is looked up here.
+            CheckAndSetCurrentPlayerInfoInstance();
             PlayerPrefs.SetInt(_curInfo.PlayerName + "CurQuestSceneIDKey", (int)argLongArray[0]);
         }
 

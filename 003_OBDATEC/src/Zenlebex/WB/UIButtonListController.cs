@@ -6,7 +6,8 @@ namespace Zenlebex.WB
     /// <summary>
     /// A list of buttons made from a prefab under a grid or table (the quest list's chapters and
     /// quests): each button is named, shows its texts in its labels (first label first) and sends
-    /// its clicks to the given handler; the selected button is remembered.
+    /// the clicks of its button (its first UIButton, else itself) to the given handler; the
+    /// selected button is remembered.
     /// </summary>
     public abstract class UIButtonListController : MonoBehaviour
     {
@@ -27,7 +28,8 @@ namespace Zenlebex.WB
             }
             if (onClick != null)
             {
-                UIEventListener.Get(button).onClick += onClick;
+                UIButton clickable = button.GetComponentInChildren<UIButton>(true);
+                UIEventListener.Get(clickable != null ? clickable.gameObject : button).onClick += onClick;
             }
             _buttons.Add(button);
             return button;
