@@ -77,6 +77,7 @@ namespace Player
             {
                 root.tag = "ListItem";
                 UIMissionPartyBehavior cell = root.AddComponent<UIMissionPartyBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
                 cell.PartyDisplayer = PartyDisplay(root, "Party");
                 root.AddComponent<BoxCollider>();
                 root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnQuestCellClicked"));

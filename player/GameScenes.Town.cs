@@ -91,7 +91,7 @@ namespace Player
                 "_diamondObject", Child(bar, "Diamond"),
                 "_diamondLabel", Child(bar, "DiamondLabel").AddComponent<UILabel>(),
                 "_apobject", Child(bar, "AP"),
-                "_aplabel", Child(bar, "APLabel").AddComponent<UILabel>());
+                "_aplabel", Child(bar, "APLabel").AddComponent<UILabel>(), "_aptimeLabel", Child(bar, "APTime").AddComponent<UILabel>());
         }
 
         /// <summary>A bar of the HUD: UISkills finds its buttons by name; each click calls its handler.</summary>

@@ -11,8 +11,16 @@ public partial class BusinessMenu
         IsOpen = true;
     }
 
+    /// <summary>
+    /// Closes an open business menu and shows the battle UI (the HUD) again; CloseNotTurnOnBattle
+    /// leaves it as it is.
+    /// </summary>
     public static void Close()
     {
-        IsOpen = false;
+        if (IsOpen)
+        {
+            IsOpen = false;
+            Zenlebex.Framework.UserInputManager.Instance.UIEvent.UIVisiable(0, true, "BusinessMenu.Close");
+        }
     }
 }

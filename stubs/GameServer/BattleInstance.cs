@@ -7,7 +7,7 @@
 // MiscAck.QuestComplete with the result worked out from the scene table and the time taken); once
 // the result is taken (AssignBonus) the player goes back to the town. A mob hit strikes back; a
 // player with no HP left dies, and revives with the revival item or gives up. Giving up fails the
-// quest (QuestEvent 8).
+// quest (QuestEvent 8). Members of one instance see each other there (Town.ShowPlayersAround, SharesMap).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -135,6 +135,19 @@ namespace GameServerStandIn
                 return order.LevelGroups[0];
             }
             return GameServer.TownMapGroupID;
+        }
+
+        /// <summary>
+        /// Whether two players on the same map see each other there: both outside any quest
+        /// instance (the town), or members of the same one (a party); players of other instances
+        /// of the map do not meet.
+        /// </summary>
+        public bool SharesMap(GameServer.Client a, GameServer.Client b)
+        {
+            Instance instanceA, instanceB;
+            Instances.TryGetValue(a, out instanceA);
+            Instances.TryGetValue(b, out instanceB);
+            return instanceA == instanceB;
         }
 
         /// <summary>

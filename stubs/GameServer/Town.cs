@@ -162,7 +162,7 @@ namespace GameServerStandIn
             HideFromOthers(server, client);
             foreach (GameServer.Client other in server.Clients)
             {
-                if (other != client && other.PlayerEntityID != 0 && other.SceneID == client.SceneID && server.Shown.ContainsKey(other))
+                if (other != client && other.PlayerEntityID != 0 && other.SceneID == client.SceneID && server.Shown.ContainsKey(other) && server.Battle.SharesMap(client, other))
                 {
                     Show(server, other, client);
                     Show(server, client, other);

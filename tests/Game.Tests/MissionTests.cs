@@ -1,6 +1,9 @@
 using System.Linq;
+using LitJson;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol.EntityBase;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -109,5 +112,69 @@ namespace Game.Tests
             Assert.Equal(Quest, Server.Battle.Instances.Values.Single().QuestID);
             Assert.Single(Server.Battle.Instances);
         }
-    }
+    
+        private static PlayerInfoComponent Spawned(string playerName)
+        {
+            return System.Array.Find(Object.FindObjectsOfType<PlayerInfoComponent>(), c => c.Info is PlayerInfo && ((PlayerInfo)c.Info).PlayerName == playerName);
+        }
+
+        [Fact]
+        public void APartyJoinedFromThePartyListStartsAndItsMembersMeetInTheQuestMap()
+        {
+            GameServerStandIn.Town.LastCompletedMainStory["joiner"] = Quest - 1;
+            PlayerInfo player = TownSession.EnterTown("joiner");
+            AskGuidedQuest(player);
+            // Another player makes a party for the quest (auto party, as his mission screen sends it).
+            OtherClient captain = new OtherClient("captain");
+            JsonData accept = new JsonData();
+            accept["SceneMainID"] = Quest;
+            accept["IsAutoParty"] = 0;
+            accept["MatchID"] = string.Empty;
+            captain.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, accept.ToJson());
+
+            // The mission screen's party tab lists it; its cell opens it, the join button joins.
+            UIMissionPartyController screen = OpenMissionScreen();
+            Click(screen.PartyButton.gameObject);
+            UIMissionPartyBehavior cell = screen.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf) as UIMissionPartyBehavior;
+            Assert.Equal("captain", cell.PartyDisplayer.CaptainName.text);
+            Assert.Equal("1/4", cell.PartyDisplayer.CurTeamMemberCount.text);
+            Click(cell.gameObject);
+            Assert.True(screen.PartyDecisionButton.gameObject.activeSelf);
+            Click(screen.PartyDecisionButton.gameObject);
+            Answer(true);
+            Assert.Equal(new[] { "captain", "joiner" }, player.CurMatchData.MemberList.Select(m => m.PlayerName));
+
+            // The HUD's party panel: ready (yes to its question); the captain starts.
+            Click(UIMissionPartyRootContriller.Instance.PartySetReadyButton.gameObject);
+            Answer(true);
+            Assert.True(player.CurMatchData.MemberList[1].IsReady);
+            captain.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchStartQuest, new long[] { (long)MatchReadyState.Ready }, string.Empty);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            GameServerStandIn.Battle.Instance instance = Server.Battle.Instances.Values.First();
+            Assert.Equal(2, instance.Members.Count(m => m.Loaded));
+            // Each sees the other in the map.
+            captain.Pump();
+            Assert.True(FrameLoop.RunUntil(() => Spawned("captain") != null, 100));
+        }
+
+        [Fact]
+        public void PlayersOfAnotherInstanceOfTheMapDoNotMeet()
+        {
+            PlayerInfo player = TownSession.EnterTown("loner");
+            BattleTests.Accept(player, Quest, 1, string.Empty);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            OtherClient stranger = new OtherClient("stranger");
+            JsonData accept = new JsonData();
+            accept["SceneMainID"] = Quest;
+            accept["IsAutoParty"] = 1;
+            accept["MatchID"] = string.Empty;
+            stranger.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, accept.ToJson());
+            stranger.Pump();
+            Assert.Equal(2, Server.Battle.Instances.Values.Distinct().Count(i => i.Members.Single().Loaded));
+            FrameLoop.RunFrames(30);
+            Assert.Null(Spawned("stranger"));
+        }
+}
 }

@@ -203,7 +203,7 @@ namespace Game.Tests
             Pump();
         }
 
-        private void Pump()
+        internal void Pump()
         {
             _peer.Service();
             FrameLoop.RunFrames(15);
@@ -229,6 +229,11 @@ namespace Game.Tests
             if (eventData.Code == (byte)EventCode.LoginTicket)
             {
                 _ticket = (string)eventData.Parameters[(byte)LoginEventParam.Data];
+            }
+            else if (eventData.Code == (byte)EventCode.Teleport && PlayerEntityID != 0)
+            {
+                // Sent to another map once in the game (a quest's): it reports the map loaded.
+                _peer.OpCustom((byte)OpCode.LoadMapDone, null, true);
             }
             else if (eventData.Code == (byte)EventCode.SyncEntityRPC && (byte)eventData.Parameters[2] == (byte)PlayerInfoRPC.AssurePlayerEntity)
             {
