@@ -7,7 +7,9 @@
 // MiscAck.QuestComplete with the result worked out from the scene table and the time taken); once
 // the result is taken (AssignBonus) the player goes back to the town. A mob hit strikes back; a
 // player with no HP left dies, and revives with the revival item or gives up. Giving up fails the
-// quest (QuestEvent 8). Members of one instance see each other there (Town.ShowPlayersAround, SharesMap).
+// quest (QuestEvent 8), and so does the time allowed running out (TotalSecond, the scene's RankB,
+// kept on the engine's clock with warnings at 30 and 10 seconds left, QuestEvent 10 and 11).
+// Members of one instance see each other there (Town.ShowPlayersAround, SharesMap).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,6 +80,12 @@ namespace GameServerStandIn
             /// </summary>
             public bool Started;
             public float StartTime;
+            /// <summary>
+            /// Seconds allowed (the start message's TotalSecond), and the warnings sent so far
+            /// (1: 30 seconds left, 2: 10 seconds left).
+            /// </summary>
+            public int TimeLimit;
+            public int Warnings;
             public readonly List<Mob> Mobs = new List<Mob>();
             public readonly List<Member> Members = new List<Member>();
 
@@ -283,10 +291,17 @@ namespace GameServerStandIn
                     }
                 }
             }
+            SceneMain scene = SceneMain.Data[instance.QuestID];
             if (!instance.Started)
             {
                 instance.Started = true;
                 instance.StartTime = Time.time;
+                instance.TimeLimit = scene.RankB;
+                GameObject clock = new GameObject("QuestClock");
+                UnityEngine.Object.DontDestroyOnLoad(clock);
+                QuestClock questClock = clock.AddComponent<QuestClock>();
+                questClock.Battle = this;
+                questClock.Instance = instance;
             }
             instance.Mobs.ForEach(mob => SendMob(client, mob));
 
@@ -302,11 +317,10 @@ namespace GameServerStandIn
             member.Revives = ReviveLimit;
             member.Dead = false;
             SendPlayerState(member);
-            SceneMain scene = SceneMain.Data[instance.QuestID];
             JsonData start = new JsonData();
             start["TotalArea"] = 1;
             start["CurrArea"] = 0;
-            start["TotalSecond"] = scene.RankB;
+            start["TotalSecond"] = instance.TimeLimit;
             start["MissionID"] = instance.MissionElementID;
             start["SceneMainID"] = instance.QuestID;
             start["Success"] = Progress(instance);
@@ -557,6 +571,57 @@ namespace GameServerStandIn
             }
             Remove(client);
             client.SendLoginEvent(EventCode.Teleport, GameServer.TownSceneID, null, null);
+        }
+
+        /// <summary>
+        /// The clock of a started instance, run by the engine's frames: it checks the time left
+        /// each frame until the instance is cleared or empty.
+        /// </summary>
+        private class QuestClock : MonoBehaviour
+        {
+            public Battle Battle;
+            public Instance Instance;
+
+            private void Update()
+            {
+                if (!Battle.CheckTime(Instance))
+                {
+                    Destroy(gameObject);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The time left of an uncleared instance: at 30 and at 10 seconds left its loaded
+        /// members are warned (QuestEvent 10, 11); at none left the quest fails for every member
+        /// (QuestEvent 8), who goes back to the town. False once the instance needs no more
+        /// checking.
+        /// </summary>
+        private bool CheckTime(Instance instance)
+        {
+            if (instance.Cleared || instance.Members.Count == 0)
+            {
+                return false;
+            }
+            float left = instance.TimeLimit - (Time.time - instance.StartTime);
+            byte warning = left <= 10f ? (byte)11 : left <= 30f ? (byte)10 : (byte)0;
+            if (left > 0f && warning != 0 && instance.Warnings < warning - 9)
+            {
+                instance.Warnings = warning - 9;
+                foreach (GameServer.Client client in Loaded(instance))
+                {
+                    SendQuestEvent(client, warning, string.Empty);
+                }
+            }
+            if (left > 0f)
+            {
+                return true;
+            }
+            foreach (Member member in instance.Members.ToArray())
+            {
+                GiveUp(member.Client);
+            }
+            return false;
         }
 
         /// <summary>

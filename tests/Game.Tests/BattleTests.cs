@@ -233,6 +233,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheQuestFailsWhenItsTimeRunsOut()
+        {
+            PlayerInfo player = TownSession.EnterTown("late");
+            BattleTests.Accept(player, Quest, 1, string.Empty);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            // The time allowed (the start message's TotalSecond) less a few seconds: warned at
+            // 30 and 10 seconds left, still playing.
+            FrameLoop.RunFrames(SceneMain.Data[Quest].RankB - 5, 1f);
+            Assert.Equal(2, Server.Battle.Instances.Values.Single().Warnings);
+            FrameLoop.RunFrames(10, 1f);
+            Assert.Empty(Server.Battle.Instances);
+            Assert.False(player.IsFinishedNormal(Quest));
+            Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+        }
+
+        [Fact]
         public void OnlyASlottedSkillOffItsCoolDownHitsAndGivingUpFailsAnUnclearedQuest()
         {
             BattleMapTests.EnterBattleMap("caster");
