@@ -159,6 +159,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APartyMadeOnTheMissionScreenIsStartedFromTheHudsPartyPanel()
+        {
+            GameServerStandIn.Town.LastCompletedMainStory["leader"] = Quest - 1;
+            PlayerInfo player = TownSession.EnterTown("leader");
+            AskGuidedQuest(player);
+            UIMissionPartyController screen = OpenMissionScreen();
+            PickQuest(screen, Quest);
+            // Start: yes to auto party makes a party with the player as captain.
+            Click(screen.QuestCheckedBtn);
+            Answer(true);
+            Assert.Equal("leader", player.CurMatchData.CaptainData.PlayerName);
+
+            // Another player joins it and is ready; the panel's start button (yes) takes both.
+            OtherClient member = new OtherClient("member");
+            JsonData join = new JsonData();
+            join["SceneMainID"] = Quest;
+            join["IsAutoParty"] = 2;
+            join["MatchID"] = Server.Battle.Matches.Single().ID.ToString();
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, join.ToJson());
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.True(player.CurMatchData.MemberList[1].IsReady);
+            Click(UIMissionPartyRootContriller.Instance.PartyStartQuestButton.gameObject);
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            member.Pump();
+            Assert.Equal(2, Server.Battle.Instances.Values.First().Members.Count(m => m.Loaded));
+        }
+
+        [Fact]
         public void PlayersOfAnotherInstanceOfTheMapDoNotMeet()
         {
             PlayerInfo player = TownSession.EnterTown("loner");
