@@ -15,7 +15,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The mission screen from the town (J03): the mission NPC's task menu opens it; a quest
-    /// picked and started alone goes to its map.
+    /// picked and started alone goes to its map; parties are joined from its party tab or made
+    /// from its quest and started from the HUD's party panel, and their members meet in the map.
     /// </summary>
     [Collection("Tables")]
     public class MissionTests : TownSession
