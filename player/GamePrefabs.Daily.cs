@@ -22,6 +22,7 @@ namespace Player
         public static MenuToggle AddTaskNpc()
         {
             GameObject npc = new GameObject("NPC_50000001");
+            npc.transform.position = new Vector3(6f, 0f, -4f);
             MenuToggle toggle = npc.AddComponent<MenuToggle>();
             toggle.MenuName = "Work";
             toggle.Type = MenuToggle.UIType.AllTaskMenu;

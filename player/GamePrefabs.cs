@@ -41,6 +41,7 @@ namespace Player
             RegisterBattle();
             RegisterSkills();
             RegisterDaily();
+            RegisterMissions();
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -4,7 +4,8 @@
 // CityTeleportPoint named "CT" + the map, as the auto-move finds a map's gate), and in the HUD the
 // GM button with its command window and the debug command window's controller (F12).
 // The town has no map settings file and the NPC tables hold no positions: the positions are chosen
-// here, each NPC out of the others' interaction range (3) and of the player's start (the origin).
+// here, each NPC out of the others' interaction range (3) and of the player's start (the origin);
+// the work NPC (GamePrefabs.AddTaskNpc) stands at (6, 0, -4), the mission NPC at (-6, 0, -4).
 using OBDATEC;
 using UnityEngine;
 using Zenlebex.Framework;

@@ -347,10 +347,7 @@ namespace Game.Tests
         /// </summary>
         internal static T OpenNpcOption<T>(int option) where T : Component
         {
-            GameObject npc = GameObject.Find("NPC_50000001");
-            MainPlayerInfoComponent.Current.transform.position = npc.transform.position;
-            Collider player = MainPlayerInfoComponent.Current.GetComponent<Collider>() ?? MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
-            npc.transform.Find("Interactive").gameObject.SendMessage("OnTriggerStay", player);
+            TownMainPage.WalkToNpc("NPC_50000001");
             UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
             Assert.True(FrameLoop.RunUntil(() => UIAllTaskMenuController.IsOpen && !UIAllTaskMenuController.IsInitSelf
                 && UIAllTaskMenuController.Instance.MenuButton[option].activeInHierarchy, 600));

@@ -23,7 +23,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The town's NPC of that model ID (GameScenes.StoreNpcID, SmithNpcID): the main player
+        /// The town's NPC of that name (GameScenes.StoreNpcID, SmithNpcID, NPC_50000001, NPC_Mission): the main player
         /// walks up to it, and its interaction sensor, told (as the engine tells it) that the
         /// player's sensor is there, offers the HUD's interact button to the NPC's toggle.
         /// </summary>

@@ -60,7 +60,7 @@ namespace Game.Tests
         public void AReadyPartyMemberSteppingOnTheGateStaysInTown()
         {
             PlayerInfo player = TownSession.EnterTown("waiter");
-            BattleTests.Accept(player, 40101001, 1, string.Empty);
+            BattleTests.Accept(player, 40101001, 0, string.Empty);
             player.SendRPCSetMatchReady(MatchReadyState.Ready, string.Empty);
             FrameLoop.RunFrames(15);
             Assert.True(player.CurMatchData.MemberList[0].IsReady);

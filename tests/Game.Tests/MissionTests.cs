@@ -1,0 +1,210 @@
+using System.Linq;
+using LitJson;
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
+using OBDATEC.Protocol.EntityBase;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.WB;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The mission screen from the town (J03): the mission NPC's task menu opens it; a quest
+    /// picked and started alone goes to its map; parties are joined from its party tab or made
+    /// from its quest and started from the HUD's party panel, and their members meet in the map.
+    /// </summary>
+    [Collection("Tables")]
+    public class MissionTests : TownSession
+    {
+        internal const int Quest = 40101001;
+
+        public MissionTests()
+            : base("mission-test", BattleTests.LoadTables)
+        {
+        }
+
+        internal static void Click(GameObject button, int frames = 15)
+        {
+            button.SendMessage("OnClick");
+            FrameLoop.RunFrames(frames);
+        }
+
+        /// <summary>
+        /// The yes or no of the two-button dialog up now.
+        /// </summary>
+        internal static void Answer(bool yes)
+        {
+            Message2ButtonManager dialog = GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>();
+            if (yes)
+            {
+                dialog.OnClickOK();
+            }
+            else
+            {
+                dialog.OnClickCancel();
+            }
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// The main player walks up to the town's mission NPC (its sensor told, as the engine
+        /// tells it, that the player is there) and presses the HUD's interact button, then the
+        /// task menu's mission button; returns the mission screen on its main quests' chapters.
+        /// </summary>
+        internal static UIMissionPartyController OpenMissionScreen()
+        {
+            TownMainPage.WalkToNpc("NPC_Mission");
+            Assert.NotNull(AvatarHelper.Instance.UIInteractiveMenuToggle);
+            Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").gameObject);
+            Assert.True(FrameLoop.RunUntil(() => UIAllTaskMenuController.IsOpen && !UIAllTaskMenuController.IsInitSelf, 600));
+            Click(UIAllTaskMenuController.Instance.MenuButton[0], 30);
+            UIMissionPartyController screen = Object.FindObjectOfType<UIMissionPartyController>();
+            Assert.NotNull(screen);
+            return screen;
+        }
+
+        /// <summary>
+        /// What the town's UIRootUtility asks on entry (not in the town scene yet): the story's
+        /// guided quest, the only one the mission screen lets start.
+        /// </summary>
+        internal static void AskGuidedQuest(PlayerInfo player)
+        {
+            player.SendRPCGetValue("NextGuideQuestID");
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// The first chapter, then the quest's button in its list.
+        /// </summary>
+        internal static void PickQuest(UIMissionPartyController screen, int quest)
+        {
+            Click(screen.Chapter.Grid.transform.GetChild(0).gameObject);
+            Transform cell = screen.Quest.Table.transform.Find(quest.ToString());
+            Assert.NotNull(cell);
+            Click(cell.Find("Frame/Button").gameObject);
+        }
+
+        [Fact]
+        public void AQuestPickedOnTheMissionScreenAndStartedAloneGoesToItsMap()
+        {
+            // The story's first quest (talking to the town's NPC) is done: the guided quest is this one.
+            GameServerStandIn.Town.LastCompletedMainStory["pilot"] = Quest - 1;
+            PlayerInfo player = TownSession.EnterTown("pilot");
+            AskGuidedQuest(player);
+            UIMissionPartyController screen = OpenMissionScreen();
+            Assert.Equal("CH1", screen.Chapter.Grid.transform.GetChild(0).GetComponentInChildren<UILabel>().text);
+            PickQuest(screen, Quest);
+            Assert.Equal(Quest, SceneSwitcher.Instance.NextMapID);
+
+            // Start: no auto party, then yes to starting at once; the screen closes and the quest
+            // is accepted alone.
+            Click(screen.QuestCheckedBtn);
+            Answer(false);
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            Assert.Equal(Quest, Server.Battle.Instances.Values.Single().QuestID);
+            Assert.Single(Server.Battle.Instances);
+        }
+    
+        private static PlayerInfoComponent Spawned(string playerName)
+        {
+            return System.Array.Find(Object.FindObjectsOfType<PlayerInfoComponent>(), c => c.Info is PlayerInfo && ((PlayerInfo)c.Info).PlayerName == playerName);
+        }
+
+        [Fact]
+        public void APartyJoinedFromThePartyListStartsAndItsMembersMeetInTheQuestMap()
+        {
+            GameServerStandIn.Town.LastCompletedMainStory["joiner"] = Quest - 1;
+            PlayerInfo player = TownSession.EnterTown("joiner");
+            AskGuidedQuest(player);
+            // Another player makes a party for the quest (auto party, as his mission screen sends it).
+            OtherClient captain = new OtherClient("captain");
+            JsonData accept = new JsonData();
+            accept["SceneMainID"] = Quest;
+            accept["IsAutoParty"] = 0;
+            accept["MatchID"] = string.Empty;
+            captain.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, accept.ToJson());
+
+            // The mission screen's party tab lists it; its cell opens it, the join button joins.
+            UIMissionPartyController screen = OpenMissionScreen();
+            Click(screen.PartyButton.gameObject);
+            UIMissionPartyBehavior cell = screen.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf) as UIMissionPartyBehavior;
+            Assert.Equal("captain", cell.PartyDisplayer.CaptainName.text);
+            Assert.Equal("1/4", cell.PartyDisplayer.CurTeamMemberCount.text);
+            Click(cell.gameObject);
+            Assert.True(screen.PartyDecisionButton.gameObject.activeSelf);
+            Click(screen.PartyDecisionButton.gameObject);
+            Answer(true);
+            Assert.Equal(new[] { "captain", "joiner" }, player.CurMatchData.MemberList.Select(m => m.PlayerName));
+
+            // The HUD's party panel: ready (yes to its question); the captain starts.
+            Click(UIMissionPartyRootContriller.Instance.PartySetReadyButton.gameObject);
+            Answer(true);
+            Assert.True(player.CurMatchData.MemberList[1].IsReady);
+            captain.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchStartQuest, new long[] { (long)MatchReadyState.Ready }, string.Empty);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            GameServerStandIn.Battle.Instance instance = Server.Battle.Instances.Values.First();
+            Assert.Equal(2, instance.Members.Count(m => m.Loaded));
+            // Each sees the other in the map.
+            captain.Pump();
+            Assert.True(FrameLoop.RunUntil(() => Spawned("captain") != null, 100));
+        }
+
+        [Fact]
+        public void APartyMadeOnTheMissionScreenIsStartedFromTheHudsPartyPanel()
+        {
+            GameServerStandIn.Town.LastCompletedMainStory["leader"] = Quest - 1;
+            PlayerInfo player = TownSession.EnterTown("leader");
+            AskGuidedQuest(player);
+            UIMissionPartyController screen = OpenMissionScreen();
+            PickQuest(screen, Quest);
+            // Start: yes to auto party makes a party with the player as captain.
+            Click(screen.QuestCheckedBtn);
+            Answer(true);
+            Assert.Equal("leader", player.CurMatchData.CaptainData.PlayerName);
+
+            // Another player joins it and is ready; the panel's start button (yes) takes both.
+            OtherClient member = new OtherClient("member");
+            JsonData join = new JsonData();
+            join["SceneMainID"] = Quest;
+            join["IsAutoParty"] = 2;
+            join["MatchID"] = Server.Battle.Matches.Single().ID.ToString();
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, join.ToJson());
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
+            FrameLoop.RunFrames(15);
+            Assert.True(player.CurMatchData.MemberList[1].IsReady);
+            Click(UIMissionPartyRootContriller.Instance.PartyStartQuestButton.gameObject);
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            member.Pump();
+            Assert.Equal(2, Server.Battle.Instances.Values.First().Members.Count(m => m.Loaded));
+        }
+
+        [Fact]
+        public void PlayersOfAnotherInstanceOfTheMapDoNotMeet()
+        {
+            PlayerInfo player = TownSession.EnterTown("loner");
+            BattleTests.Accept(player, Quest, 1, string.Empty);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            OtherClient stranger = new OtherClient("stranger");
+            JsonData accept = new JsonData();
+            accept["SceneMainID"] = Quest;
+            accept["IsAutoParty"] = 1;
+            accept["MatchID"] = string.Empty;
+            stranger.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, accept.ToJson());
+            stranger.Pump();
+            Assert.Equal(2, Server.Battle.Instances.Values.Distinct().Count(i => i.Members.Single().Loaded));
+            FrameLoop.RunFrames(30);
+            Assert.Null(Spawned("stranger"));
+        }
+}
+}
