@@ -2,7 +2,9 @@
 // alone, a teleport point into a quest's map, or a party's start sends the player (the party) to
 // the quest's map, one instance for all. Once a client has loaded it (LoadMapDone) it is sent the
 // map's mobs (MapPreloadData's "Mob" group, HP from NPC_Main), made when the first member loads,
-// and the quest's start (MapInfoRPC.QuestEvent 5) with the mission element's kill condition.
+// and the quest's start (MapInfoRPC.QuestEvent 5) with the mission element's kill condition; a
+// mission element naming an opening drama (StartStandPainting) has the client play it first
+// (QuestEvent 2), the start waiting for its report that the drama is over (QuestChecked DramaSkip).
 // Skills (Skill_Damage) hit the mobs; the condition met completes the quest (QuestEvent 7,
 // MiscAck.QuestComplete with the result worked out from the scene table and the time taken); once
 // the result is taken (AssignBonus) the player goes back to the town. A mob hit strikes back; a
@@ -52,6 +54,11 @@ namespace GameServerStandIn
             /// </summary>
             public int Revives;
             public bool Dead;
+            /// <summary>
+            /// Set while the member's client plays the mission's opening drama: its quest start
+            /// waits for the client's report that the drama is over (DramaSkip).
+            /// </summary>
+            public bool WatchingOpening;
             /// <summary>
             /// When each skill may be cast again, on the engine's clock (Time.time), which the
             /// server shares in process.
@@ -125,6 +132,7 @@ namespace GameServerStandIn
             server.PlayerRPCs.TryGetValue(PlayerInfoRPC.CreateInstance, out _townCreateInstance);
             server.PlayerRPCs[PlayerInfoRPC.CreateInstance] = OnCreateInstance;
             server.PlayerRPCs[PlayerInfoRPC.CastSkill] = OnCastSkill;
+            server.MapRPCs[MapInfoRPC.QuestChecked] = OnQuestChecked;
             Action<GameServer.Client, object[]> useItem;
             server.PlayerRPCs.TryGetValue(PlayerInfoRPC.UseItem, out useItem);
             server.PlayerRPCs[PlayerInfoRPC.UseItem] = (client, args) => OnUseItem(client, args, useItem);
@@ -260,7 +268,8 @@ namespace GameServerStandIn
         /// <summary>
         /// The client shows the instance's map. The first member to load it has the mobs made
         /// (the kill target as many times as the condition counts, any other listed mob once) and
-        /// the time start; each member is sent the mobs standing, its HP and the quest's start.
+        /// the time start; each member is sent the mobs standing, its HP and the quest's start, or
+        /// first the mission's opening drama when its element names one.
         /// </summary>
         public void OnMapLoaded(GameServer.Client client)
         {
@@ -317,6 +326,46 @@ namespace GameServerStandIn
             member.Revives = ReviveLimit;
             member.Dead = false;
             SendPlayerState(member);
+            MissionElement element;
+            if (MissionElement.Data.TryGetValue(instance.MissionElementID, out element) && element.StartStandPainting != 0)
+            {
+                member.WatchingOpening = true;
+                JsonData opening = new JsonData();
+                opening["MissionID"] = instance.MissionElementID;
+                SendQuestEvent(client, 2, opening.ToJson());
+                return;
+            }
+            SendQuestStart(client, instance);
+        }
+
+        /// <summary>
+        /// The client's report on its map's quest (MapInfoRPC.QuestChecked: what it reports,
+        /// MapView.SetupMask, and its JSON): the opening drama over (DramaSkip), the member's quest
+        /// starts. Any other report, or one from a member not watching the opening, changes nothing.
+        /// </summary>
+        private void OnQuestChecked(GameServer.Client client, object[] args)
+        {
+            Instance instance;
+            if (!Instances.TryGetValue(client, out instance) || args.Length != 2 || !(args[0] is byte)
+                || (byte)args[0] != (byte)OBDATEC.ClientPlugin.MapView.SetupMask.DramaSkip)
+            {
+                return;
+            }
+            Member member = instance.MemberOf(client);
+            if (!member.WatchingOpening)
+            {
+                return;
+            }
+            member.WatchingOpening = false;
+            SendQuestStart(client, instance);
+        }
+
+        /// <summary>
+        /// The quest's start (QuestEvent 5): areas, time allowed, mission element, quest and the
+        /// kill count so far.
+        /// </summary>
+        private static void SendQuestStart(GameServer.Client client, Instance instance)
+        {
             JsonData start = new JsonData();
             start["TotalArea"] = 1;
             start["CurrArea"] = 0;

@@ -110,6 +110,11 @@ namespace GameServerStandIn
         public readonly Dictionary<PlayerInfoRPC, Action<Client, object[]>> PlayerRPCs = new Dictionary<PlayerInfoRPC, Action<Client, object[]>>();
 
         /// <summary>
+        /// Answers to the client's calls on its map entity (MapInfoRPC), with their arguments.
+        /// </summary>
+        public readonly Dictionary<MapInfoRPC, Action<Client, object[]>> MapRPCs = new Dictionary<MapInfoRPC, Action<Client, object[]>>();
+
+        /// <summary>
         /// Answers to the sub-commands of PlayerInfoRPC.MiscCmd: (client, number arguments, JSON).
         /// </summary>
         public readonly Dictionary<PlayerInfoRPC_MiscCmd, Action<Client, long[], string>> MiscCmds = new Dictionary<PlayerInfoRPC_MiscCmd, Action<Client, long[], string>>();
@@ -460,6 +465,11 @@ namespace GameServerStandIn
             }
             Action<Client, object[]> answer;
             if ((int)entityID == client.PlayerEntityID && PlayerRPCs.TryGetValue((PlayerInfoRPC)(byte)funcID, out answer))
+            {
+                answer(client, (object[])args ?? new object[0]);
+                return;
+            }
+            if ((int)entityID == client.MapEntityID && MapRPCs.TryGetValue((MapInfoRPC)(byte)funcID, out answer))
             {
                 answer(client, (object[])args ?? new object[0]);
                 return;

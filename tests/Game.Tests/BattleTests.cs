@@ -132,6 +132,7 @@ namespace Game.Tests
             point.SendMessage("OnTriggerEnter", body);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
+            MissionTests.SkipOpeningDrama();
             // The quest's start animation plays, then the HUD shows again.
             FrameLoop.RunFrames(5, 1f);
             return Services.View.MainPlayer;

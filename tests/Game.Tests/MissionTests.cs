@@ -89,8 +89,18 @@ namespace Game.Tests
             Click(cell.Find("Frame/Button").gameObject);
         }
 
+        /// <summary>
+        /// The quest map's opening drama (the story quest's mission element names drama group 1)
+        /// plays; its skip button ends it, and the quest starts.
+        /// </summary>
+        internal static void SkipOpeningDrama()
+        {
+            Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State == DramaManager.DramaState.Pause, 300));
+            Click(DramaManager.Instance.SkipButton.gameObject);
+        }
+
         [Fact]
-        public void AQuestPickedOnTheMissionScreenAndStartedAloneGoesToItsMap()
+        public void AQuestPickedOnTheMissionScreenAndStartedAloneOpensItsMapWithItsDrama()
         {
             // The story's first quest (talking to the town's NPC) is done: the guided quest is this one.
             GameServerStandIn.Town.LastCompletedMainStory["pilot"] = Quest - 1;
@@ -110,6 +120,22 @@ namespace Game.Tests
                 && SceneManager.State == SceneControllerState.InGame, 900));
             Assert.Equal(Quest, Server.Battle.Instances.Values.Single().QuestID);
             Assert.Single(Server.Battle.Instances);
+
+            // The mission's opening drama plays; the quest waits for it (no kill target yet).
+            Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State == DramaManager.DramaState.Pause, 300));
+            Assert.Equal(0, UIMissionInformation.Instance.Option.MissionElementIndex);
+            // A tap plays its next cue; the skip button ends it, the client reports it over and
+            // the quest starts: the panel shows the kill target, none of three yet.
+            DramaManager.Instance.DramaTrigger.gameObject.SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State == DramaManager.DramaState.Pause, 300));
+            Assert.True(Server.Battle.Instances.Values.Single().Members.Single().WatchingOpening);
+            Click(DramaManager.Instance.SkipButton.gameObject);
+            Assert.False(DramaManager.Instance.Controller.activeSelf);
+            FrameLoop.RunFrames(5, 1f);
+            Assert.Equal(30000001, UIMissionInformation.Instance.Option.MissionElementIndex);
+            MissionTargetKillController kills = Object.FindObjectOfType<MissionTargetKillController>();
+            Assert.Equal("0", kills.CountLabels[0].text);
+            Assert.Equal("3", kills.MaxLabels[0].text);
         }
     
         private static PlayerInfoComponent Spawned(string playerName)
