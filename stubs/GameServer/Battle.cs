@@ -1,6 +1,7 @@
 // Stand-in for the game server's quests, quest parties (matches) and raids (not part of the game's
 // scripts): accepting a party quest makes or joins a match, the match list per quest, members
 // setting ready, the captain starting the quest, kicking and leaving, and the raid boss's HP.
+// A match's members are a team (TeamAck), sent with each change of the match.
 // A quest played alone, a teleport point into a quest's map or a party's start makes an instance
 // of the quest in its map (BattleInstance.cs).
 // Each answer is worked out from the request and the matches kept here.
@@ -231,7 +232,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Kick (captain only, by name) or leave; the one who goes is told the match is cleared.
+        /// Kick (captain only, by name) or leave; the one who goes is told the match is cleared and
+        /// that it has no team (an empty TeamAck), the others get the party as it is now.
         /// </summary>
         private void OnTeam(GameServer.Client client, long[] args, string jsonData)
         {
@@ -265,6 +267,7 @@ namespace GameServerStandIn
             match.Members.RemoveAt(index);
             match.Ready.RemoveAt(index);
             client.SendMiscAck(PlayerInfoRPC_MiscAck.MatchDataClear, null, string.Empty);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.TeamAck, null, string.Empty);
             if (match.Members.Count == 0)
             {
                 Matches.Remove(match);
@@ -273,13 +276,52 @@ namespace GameServerStandIn
             SendMembers(match);
         }
 
-        private static void SendMembers(Match match)
+        /// <summary>
+        /// Every member is sent the party's team (TeamAck, first: the party panel shows the match
+        /// only to a player in a team), then the match.
+        /// </summary>
+        private void SendMembers(Match match)
         {
+            string team = EncodeTeam(match);
             string text = Encode(match);
             foreach (GameServer.Client member in match.Members)
             {
+                member.SendMiscAck(PlayerInfoRPC_MiscAck.TeamAck, null, team);
                 member.SendMiscAck(PlayerInfoRPC_MiscAck.GetMatchedMembers, null, text);
             }
+        }
+
+        /// <summary>
+        /// The match's party as the client's TeamData reads it: its ID, the captain (the first
+        /// member), the quest, the members in order, each online while its client is connected, and
+        /// each member's level and class.
+        /// </summary>
+        public string EncodeTeam(Match match)
+        {
+            JsonData names = new JsonData();
+            names.SetJsonType(JsonType.Array);
+            JsonData online = new JsonData();
+            online.SetJsonType(JsonType.Array);
+            JsonData data = new JsonData();
+            data.SetJsonType(JsonType.Object);
+            foreach (GameServer.Client member in match.Members)
+            {
+                names.Add(member.Role.Name);
+                online.Add(_server.FindClient(member.Role) == member ? 1 : 0);
+                JsonData info = new JsonData();
+                info["Level"] = member.Role.LV;
+                info["Class"] = member.Role.Career;
+                data[member.Role.Name] = info.ToJson();
+            }
+            JsonData json = new JsonData();
+            json["TeamUID"] = match.ID.ToString();
+            json["CaptainName"] = match.Members[0].Role.Name;
+            json["SceneMainID"] = match.QuestID;
+            json["MatchQuestID"] = match.QuestID;
+            json["MemberList"] = names;
+            json["OnlineList"] = online;
+            json["MemberData"] = data;
+            return json.ToJson();
         }
 
         private void OnGetRaidBossHp(GameServer.Client client, long[] args, string jsonData)

@@ -94,6 +94,7 @@ namespace Game.Tests
             player.SendRPCTeam(new long[] { (long)TeamCmdIndex.LeaveTeam }, string.Empty);
             FrameLoop.RunFrames(15);
             Assert.Null(player.CurMatchData);
+            Assert.Null(player.TeamData);
             Assert.Empty(Server.Battle.Matches);
             Assert.Equal(string.Empty, PlayerPrefs.GetString("captainMatchData"));
         }

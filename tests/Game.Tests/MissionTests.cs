@@ -206,7 +206,19 @@ namespace Game.Tests
             member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
             FrameLoop.RunFrames(15);
             Assert.True(player.CurMatchData.MemberList[1].IsReady);
-            Click(UIMissionPartyRootContriller.Instance.PartyStartQuestButton.gameObject);
+            // The HUD's party panel (the party is the player's team) lists it, captain first, and
+            // marks who is ready; the start button shows once all are, the captain too.
+            UIMissionPartyRootContriller panel = UIMissionPartyRootContriller.Instance;
+            Assert.Equal("leader", player.TeamData.CaptainName);
+            Assert.Equal(new[] { "leader", "member", "", "" }, panel.PartyMemberDisplayer.MemberName.Select(l => l.text));
+            Assert.Equal("2/4", panel.PartyMemberCount.text);
+            Assert.Equal(new[] { false, true, false, false }, panel.PartyMemberReadySprite.Select(s => s.gameObject.activeSelf));
+            Assert.False(panel.PartyStartQuestButton.gameObject.activeSelf);
+            Click(panel.PartySetReadyButton.gameObject);
+            Answer(true);
+            Assert.True(panel.PartyMemberReadySprite[0].gameObject.activeSelf);
+            Assert.True(panel.PartyStartQuestButton.gameObject.activeSelf);
+            Click(panel.PartyStartQuestButton.gameObject);
             Answer(true);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
                 && SceneManager.State == SceneControllerState.InGame, 900));

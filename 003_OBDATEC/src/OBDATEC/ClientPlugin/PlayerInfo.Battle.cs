@@ -112,11 +112,17 @@ namespace OBDATEC.ClientPlugin
             Zenlebex.WB.UIMissionInformation.Instance.OnFinish();
         }
         /// <summary>
-        /// Sets the handlers of the match answers; the main player's setup calls it (after
+        /// Sets the handlers of the team and match answers (the team, TeamData, comes before the
+        /// match it plays, which the party panel shows only with a team); the main player's setup calls it (after
         /// SetTownHandlers, whose value answers carry the raid boss's HP).
         /// </summary>
         private void SetBattleHandlers()
         {
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.TeamAck, (args, teamData) =>
+            {
+                TeamData = global::Protocol.TeamData.Decode(teamData);
+                UpdateTeamCallback();
+            });
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.GetMatchedMembers, (args, matchData) =>
             {
                 OnMatchedMembers(args, matchData);
