@@ -82,10 +82,14 @@ namespace GameServerStandIn
             /// </summary>
             public bool Cleared;
             /// <summary>
-            /// Set when the first member loads the map: the mobs are made and the time starts
-            /// (Time.time).
+            /// Set when the first member loads the map: the mobs are made.
             /// </summary>
             public bool Started;
+            /// <summary>
+            /// Set when the quest starts for the first member (after its opening drama, if any):
+            /// the time starts (Time.time).
+            /// </summary>
+            public bool Timed;
             public float StartTime;
             /// <summary>
             /// Seconds allowed (the start message's TotalSecond), and the warnings sent so far
@@ -267,8 +271,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The client shows the instance's map. The first member to load it has the mobs made
-        /// (the kill target as many times as the condition counts, any other listed mob once) and
-        /// the time start; each member is sent the mobs standing, its HP and the quest's start, or
+        /// (the kill target as many times as the condition counts, any other listed mob once); each member is sent the mobs standing, its HP and the quest's start, or
         /// first the mission's opening drama when its element names one.
         /// </summary>
         public void OnMapLoaded(GameServer.Client client)
@@ -300,18 +303,7 @@ namespace GameServerStandIn
                     }
                 }
             }
-            SceneMain scene = SceneMain.Data[instance.QuestID];
-            if (!instance.Started)
-            {
-                instance.Started = true;
-                instance.StartTime = Time.time;
-                instance.TimeLimit = scene.RankB;
-                GameObject clock = new GameObject("QuestClock");
-                UnityEngine.Object.DontDestroyOnLoad(clock);
-                QuestClock questClock = clock.AddComponent<QuestClock>();
-                questClock.Battle = this;
-                questClock.Instance = instance;
-            }
+            instance.Started = true;
             instance.Mobs.ForEach(mob => SendMob(client, mob));
 
             Member member = instance.MemberOf(client);
@@ -361,11 +353,22 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The quest's start (QuestEvent 5): areas, time allowed, mission element, quest and the
-        /// kill count so far.
+        /// The quest's start (QuestEvent 5): areas, time allowed (the scene's RankB, counted from
+        /// the first member's start), mission element, quest and the kill count so far.
         /// </summary>
-        private static void SendQuestStart(GameServer.Client client, Instance instance)
+        private void SendQuestStart(GameServer.Client client, Instance instance)
         {
+            if (!instance.Timed)
+            {
+                instance.Timed = true;
+                instance.StartTime = Time.time;
+                instance.TimeLimit = SceneMain.Data[instance.QuestID].RankB;
+                GameObject clock = new GameObject("QuestClock");
+                UnityEngine.Object.DontDestroyOnLoad(clock);
+                QuestClock questClock = clock.AddComponent<QuestClock>();
+                questClock.Battle = this;
+                questClock.Instance = instance;
+            }
             JsonData start = new JsonData();
             start["TotalArea"] = 1;
             start["CurrArea"] = 0;

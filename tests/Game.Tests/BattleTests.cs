@@ -240,6 +240,10 @@ namespace Game.Tests
             BattleTests.Accept(player, Quest, 1, string.Empty);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
+            // The time counts from the quest's start, once its opening drama is over.
+            FrameLoop.RunFrames(SceneMain.Data[Quest].RankB, 1f);
+            Assert.Equal(0, Server.Battle.Instances.Values.Single().Warnings);
+            MissionTests.SkipOpeningDrama();
             // The time allowed (the start message's TotalSecond) less a few seconds: warned at
             // 30 and 10 seconds left, still playing.
             FrameLoop.RunFrames(SceneMain.Data[Quest].RankB - 5, 1f);
