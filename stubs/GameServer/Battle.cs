@@ -296,7 +296,7 @@ namespace GameServerStandIn
         /// member), the quest, the members in order, each online while its client is connected, and
         /// each member's level and class.
         /// </summary>
-        public string EncodeTeam(Match match)
+        private string EncodeTeam(Match match)
         {
             JsonData names = new JsonData();
             names.SetJsonType(JsonType.Array);
