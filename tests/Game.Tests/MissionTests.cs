@@ -89,8 +89,18 @@ namespace Game.Tests
             Click(cell.Find("Frame/Button").gameObject);
         }
 
+        /// <summary>
+        /// The quest map's opening drama (the story quest's mission element names drama group 1)
+        /// plays; its skip button ends it, and the quest starts.
+        /// </summary>
+        internal static void SkipOpeningDrama()
+        {
+            Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State == DramaManager.DramaState.Pause, 300));
+            Click(DramaManager.Instance.SkipButton.gameObject);
+        }
+
         [Fact]
-        public void AQuestPickedOnTheMissionScreenAndStartedAloneGoesToItsMap()
+        public void AQuestPickedOnTheMissionScreenAndStartedAloneOpensItsMapWithItsDrama()
         {
             // The story's first quest (talking to the town's NPC) is done: the guided quest is this one.
             GameServerStandIn.Town.LastCompletedMainStory["pilot"] = Quest - 1;
@@ -110,6 +120,22 @@ namespace Game.Tests
                 && SceneManager.State == SceneControllerState.InGame, 900));
             Assert.Equal(Quest, Server.Battle.Instances.Values.Single().QuestID);
             Assert.Single(Server.Battle.Instances);
+
+            // The mission's opening drama plays; the quest waits for it (no kill target yet).
+            Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State == DramaManager.DramaState.Pause, 300));
+            Assert.Equal(0, UIMissionInformation.Instance.Option.MissionElementIndex);
+            // A tap plays its next cue; the skip button ends it, the client reports it over and
+            // the quest starts: the panel shows the kill target, none of three yet.
+            DramaManager.Instance.DramaTrigger.gameObject.SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State == DramaManager.DramaState.Pause, 300));
+            Assert.True(Server.Battle.Instances.Values.Single().Members.Single().WatchingOpening);
+            Click(DramaManager.Instance.SkipButton.gameObject);
+            Assert.False(DramaManager.Instance.Controller.activeSelf);
+            FrameLoop.RunFrames(5, 1f);
+            Assert.Equal(30000001, UIMissionInformation.Instance.Option.MissionElementIndex);
+            MissionTargetKillController kills = Object.FindObjectOfType<MissionTargetKillController>();
+            Assert.Equal("0", kills.CountLabels[0].text);
+            Assert.Equal("3", kills.MaxLabels[0].text);
         }
     
         private static PlayerInfoComponent Spawned(string playerName)
@@ -180,7 +206,19 @@ namespace Game.Tests
             member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
             FrameLoop.RunFrames(15);
             Assert.True(player.CurMatchData.MemberList[1].IsReady);
-            Click(UIMissionPartyRootContriller.Instance.PartyStartQuestButton.gameObject);
+            // The HUD's party panel (the party is the player's team) lists it, captain first, and
+            // marks who is ready; the start button shows once all are, the captain too.
+            UIMissionPartyRootContriller panel = UIMissionPartyRootContriller.Instance;
+            Assert.Equal("leader", player.TeamData.CaptainName);
+            Assert.Equal(new[] { "leader", "member", "", "" }, panel.PartyMemberDisplayer.MemberName.Select(l => l.text));
+            Assert.Equal("2/4", panel.PartyMemberCount.text);
+            Assert.Equal(new[] { false, true, false, false }, panel.PartyMemberReadySprite.Select(s => s.gameObject.activeSelf));
+            Assert.False(panel.PartyStartQuestButton.gameObject.activeSelf);
+            Click(panel.PartySetReadyButton.gameObject);
+            Answer(true);
+            Assert.True(panel.PartyMemberReadySprite[0].gameObject.activeSelf);
+            Assert.True(panel.PartyStartQuestButton.gameObject.activeSelf);
+            Click(panel.PartyStartQuestButton.gameObject);
             Answer(true);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
