@@ -46,6 +46,7 @@ namespace GameServerStandIn
             public bool Loaded;
             public int HP;
             public int HPMax;
+            public int SPMax;
             public int Defence;
             /// <summary>
             /// Revivals left in this quest (the player's RebornLimit).
@@ -311,6 +312,7 @@ namespace GameServerStandIn
             if (CharAttrMainData.Data.TryGetValue(client.Role.Career * 1000 + client.Role.LV, out attr))
             {
                 member.HPMax = attr.CombatAttrData["HP_MAX"];
+                member.SPMax = attr.CombatAttrData["SP_MAX"];
                 member.Defence = attr.CombatAttrData["DEF_LIGHT"];
             }
             member.HP = member.HPMax;
@@ -473,13 +475,14 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The player's HP (on its actor), dead flag and revivals left.
+        /// The player's HP and SP (on its actor; SP is not spent, it stays full), dead flag and
+        /// revivals left.
         /// </summary>
         private static void SendPlayerState(Member member)
         {
             GameServer.Client client = member.Client;
             client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
-                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", member.HP }, { "HP_MAX", member.HPMax } }));
+                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", member.HP }, { "HP_MAX", member.HPMax }, { "SP_CUR", member.SPMax }, { "SP_MAX", member.SPMax } }));
             client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object>
             {
                 { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object>

@@ -158,6 +158,17 @@ namespace Game.Tests
             // A skill button acts when pressed down (GeneralSkillButton.OnPress); the panel counts
             // each kill.
             GameObject slot = GameObject.Find("BtnSkillSlot1");
+            // The slot's button holds the slot's skill; a cast puts it into the skill's cool-down
+            // (Skill_Damage CDTime 3 s), which runs out on the engine's clock.
+            GeneralSkillButton button = slot.GetComponent<GeneralSkillButton>();
+            slot.SendMessage("OnPress", true);
+            slot.SendMessage("OnPress", false);
+            FrameLoop.RunFrames(5);
+            Assert.True(button.IsCD);
+            Assert.Equal(3f, button.GetMAXCDTime());
+            Assert.Equal(3, CDTime.CDManager.GetSkillLastTime(Slash).Cdtime);
+            FrameLoop.RunFrames(4, 1f);
+            Assert.False(button.IsCD);
             Func<bool> firstKill = () => Singleton<UnitySpawnContainer>.Instance.MobComponents.Count < 3;
             for (int i = 0; i < 60 && !firstKill(); i++)
             {

@@ -265,6 +265,31 @@ namespace OBDATEC
         }
 
         /// <summary>
+        /// The server launched one of the player's skills: the skill buttons holding it (or its
+        /// group) go into the skill's cool-down (Skill_Damage CDTime).
+        /// </summary>
+        protected override void OnSkillLaunching(int skillID)
+        {
+            base.OnSkillLaunching(skillID);
+            float cdTime = global::Common.SkillCommon.FindParam(BaseData<int, SkillDamageData>.Data[skillID].CDTime, BasePlayerInfoMediator<EquipMediator>.Instance.EnchantTable);
+            UserInputManager.Instance.UIEvent.ClickCDButton(skillID, BaseData<int, SkillMainData>.Data[skillID].GroupID, cdTime);
+        }
+
+        /// <summary>
+        /// The player's HP and SP (current and most), as the server sends them, go to the HUD (UserState: the bars, and
+        /// the skill buttons' cost checks).
+        /// </summary>
+        protected override void OnDataChange(string type, int attackerID, int prevData, int afterData, bool isCrit, bool needShowDigit, bool ignoreHitTag, int healHP, int healSP)
+        {
+            base.OnDataChange(type, attackerID, prevData, afterData, isCrit, needShowDigit, ignoreHitTag, healHP, healSP);
+            Dictionary<string, int> data = PlayerInfo.CombatInfo.FinalAttrData;
+            if (type == "HP_CUR" || type == "HP_MAX")
+                UserInputManager.Instance.UserState.HpChange(data["HP_CUR"], data["HP_MAX"]);
+            else if (type == "SP_CUR" || type == "SP_MAX")
+                UserInputManager.Instance.UserState.MpChange(data["SP_CUR"], data["SP_MAX"]);
+        }
+
+        /// <summary>
         /// Dead and waiting for the player's choice (DeadNeedShowUI), the death menu opens; alive
         /// again, it closes.
         /// </summary>

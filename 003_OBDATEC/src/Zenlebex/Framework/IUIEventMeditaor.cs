@@ -39,6 +39,7 @@ namespace Zenlebex.Framework
         void ClickRight1Button();
         void ClickLeft1Button();
         void ClickSGButton();
+        void ClickCDButton(int skillID, int groupID, float cdtime);
         void PressCDButton(int skillID, bool press, bool isDragOut, bool isCD);
         void UIVisiable(int uiType, bool isVisable, string callerName);
         void UIEnable(int uiType, bool isEnable);

@@ -15,6 +15,8 @@ namespace Zenlebex.Framework
         void RemoveMpChangeEvent(Action<int, int> action);
         void RemoveSGChangeEvent(Action<int, int> action);
         void RemoveExpChangeEvent(Action<int, int> action);
+        void HpChange(int cur, int max);
+        void MpChange(int cur, int max);
         void ExpChange(int cur, int max);
     }
 }

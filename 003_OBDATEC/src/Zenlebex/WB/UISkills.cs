@@ -249,6 +249,28 @@ namespace Zenlebex.WB
 			// having run.
 			_uiEvent = UserInputManager.Instance.UIEvent;
 			_setUpTransformUI();
+			_setUpSkillSlots();
+		}
+
+		/// <summary>
+		/// Puts each skill slot's skill (SkillMediator) on its slot button, its icon and its
+		/// cool-down from the skill tables, as SkillPage sets up its skill button.
+		/// </summary>
+		private void _setUpSkillSlots()
+		{
+			Transform[] slots = { TransformUI.BtnSkillSlot1, TransformUI.BtnSkillSlot2, TransformUI.BtnSkillSlot3, TransformUI.BtnSkillSlot4,
+				TransformUI.BtnSkillSlot5, TransformUI.BtnSkillSlot6, TransformUI.BtnSkillSlot7, TransformUI.BtnSkillSlot8, TransformUI.BtnSkillSlot9 };
+			for (int i = 0; i < slots.Length; i++)
+			{
+				int skillID = BasePlayerInfoMediator<SkillMediator>.Instance.GetSkillBySlot(i);
+				CDButton button = slots[i] != null ? slots[i].GetComponent<CDButton>() : null;
+				if (button != null && BaseData<int, SkillMainData>.Data.ContainsKey(skillID) && BaseData<int, SkillDamageData>.Data.ContainsKey(skillID))
+				{
+					string icon = BaseData<int, SkillMainData>.Data[skillID].GroupID.ToString();
+					float cdTime = global::Common.SkillCommon.FindParam(BaseData<int, SkillDamageData>.Data[skillID].CDTime, BasePlayerInfoMediator<EquipMediator>.Instance.EnchantTable);
+					button.SetSkillName(skillID, BaseData<string, Icontable>.Data.ContainsKey(icon) ? BaseData<string, Icontable>.Data[icon].IconID : icon, "0", cdTime, 0f);
+				}
+			}
 		}
 
 		private void _setUpTransformUI()
