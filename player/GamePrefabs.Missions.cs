@@ -36,6 +36,7 @@ namespace Player
                     info.Labels[i] = Child(root, "Info" + i).AddComponent<UILabel>();
                 }
                 root.AddComponent<UIObjectController>().NewTag = Child(root, "New");
+                AddRaidParts(root);
                 GameObject button = Child(Child(root, "Frame"), "Button");
                 button.AddComponent<BoxCollider>();
                 button.AddComponent<UIButton>();
@@ -124,6 +125,7 @@ namespace Player
             npc.ButtonLocalizes.Add("177");
             npc.PrefabName.Add("UIMissionElement");
             npc.MessageName.Add("ClickMainQuestBtn");
+            AddRaidEntry(npc);
             GameObject sensor = Child(npc.gameObject, "Interactive");
             sensor.AddComponent<SphereCollider>().isTrigger = true;
             sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = npc;

@@ -31,6 +31,7 @@ namespace Player
             FrameLoop.AddScene(RoleSelect, () => Build(BuildRoleSelect));
             FrameLoop.AddScene(Town, () => Build(BuildTown));
             FrameLoop.AddScene(BattleMap, () => Build(BuildBattleMap));
+            FrameLoop.AddScene(RaidMap, () => Build(BuildBattleMap));
             GamePrefabs.Register();
         }
 

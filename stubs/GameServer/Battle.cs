@@ -34,7 +34,7 @@ namespace GameServerStandIn
         public readonly List<Match> Matches = new List<Match>();
 
         /// <summary>
-        /// The raid bosses' HP and max HP, by the raid's SceneMain ID.
+        /// The raid bosses' HP and max HP, by the raid's SceneMain ID (Raid.cs).
         /// </summary>
         public readonly Dictionary<int, long[]> RaidBosses = new Dictionary<int, long[]>();
 
@@ -285,7 +285,7 @@ namespace GameServerStandIn
         private void OnGetRaidBossHp(GameServer.Client client, long[] args, string jsonData)
         {
             long[] hp;
-            if (args.Length == 1 && RaidBosses.TryGetValue((int)args[0], out hp))
+            if (args.Length == 1 && (hp = RaidBossHp((int)args[0])) != null)
             {
                 client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { hp[0], hp[1] }, RaidBossHpKey);
             }

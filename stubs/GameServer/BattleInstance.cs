@@ -295,6 +295,7 @@ namespace GameServerStandIn
             SceneMain scene = SceneMain.Data[instance.QuestID];
             if (!instance.Started)
             {
+                RaidBossSpawned(instance);
                 instance.Started = true;
                 instance.StartTime = Time.time;
                 instance.TimeLimit = scene.RankB;
@@ -429,6 +430,7 @@ namespace GameServerStandIn
                 return;
             }
             target.HP = Math.Max(0, target.HP - _random.Next(skill.MinMainDamage, skill.MaxMainDamage + 1));
+            RaidBossHit(instance, target);
             foreach (GameServer.Client other in Loaded(instance))
             {
                 SendHP(other, target);

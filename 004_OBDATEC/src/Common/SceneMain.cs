@@ -28,13 +28,15 @@ namespace OBDATEC.Common
             InvestigateAC = 12,
             InvestigateM10F = 13,
             // The mission menu's tabs (UIMissionElement). Main and common quests are the story
-            // and sub-event tabs; the other tabs have no rows in the scene table yet.
+            // and sub-event tabs; the other tabs have no rows in the scene table yet, except the
+            // raid boss tab. UIMissionElement.TitleLocalize has a title for each tab it opens, by
+            // its number (0 to 8), so the raid boss tab takes a number in that range (6: a guess).
             MainEvent = MainQuest,
             SubEvent = Common,
             Detect = 20,
             Train = 21,
             RaidDaily = 22,
-            RadiBoss = 23,
+            RadiBoss = 6,
             Anomaly = 24,
             BossRush = 25,
             Total = 26,

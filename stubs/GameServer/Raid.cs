@@ -1,0 +1,62 @@
+// Stand-in for the game server's raids (not part of the game's scripts): a raid quest (its scene's
+// QuestBehavior RaidBoss) has one boss, the kill target of its mission element, whose HP all the
+// raid's instances share; the boss HP answer (GetRaidBossHp) reads it.
+using OBDATEC;
+using OBDATEC.Common;
+using Zenlebex.WB.Common;
+
+namespace GameServerStandIn
+{
+    public partial class Battle
+    {
+        /// <summary>
+        /// The raid boss's HP and max HP: as the raid's instances have left it, or, before any
+        /// hit, the full HP of the raid's kill target (NPC_Main HP_MAX_P). Null for a quest that is
+        /// not a raid or has no kill target.
+        /// </summary>
+        public long[] RaidBossHp(int questID)
+        {
+            long[] hp;
+            SceneMain scene;
+            MissionElement element;
+            if (RaidBosses.TryGetValue(questID, out hp) || !SceneMain.Data.TryGetValue(questID, out scene) || scene.QuestBehavior != (int)BattleTypeCode.RaidBoss
+                || !MissionElement.Data.TryGetValue(MissionElementOf(questID, SceneSwitcher.MapOf(questID)), out element))
+            {
+                return hp;
+            }
+            foreach (MissionElement.ExcuteCondition condition in element.ExcuteConditions)
+            {
+                MobMainData boss;
+                if (condition.Value == (int)Mission.ExcuteType.MissionType_KILL_MOB && condition.Param.Length >= 2 && MobMainData.Data.TryGetValue(condition.Param[0], out boss))
+                {
+                    RaidBosses[questID] = hp = new long[] { boss.HPMax, boss.HPMax };
+                }
+            }
+            return hp;
+        }
+
+        /// <summary>
+        /// A raid instance's boss stands with the HP the raid's boss has left.
+        /// </summary>
+        private void RaidBossSpawned(Instance instance)
+        {
+            long[] hp = RaidBossHp(instance.QuestID);
+            if (hp != null)
+            {
+                instance.Mobs.FindAll(m => m.MobID == instance.TargetMobID).ForEach(m => m.HP = (int)hp[0]);
+            }
+        }
+
+        /// <summary>
+        /// A hit on a raid instance's boss is the raid boss's.
+        /// </summary>
+        private void RaidBossHit(Instance instance, Mob mob)
+        {
+            long[] hp = RaidBossHp(instance.QuestID);
+            if (hp != null && mob.MobID == instance.TargetMobID)
+            {
+                hp[0] = mob.HP;
+            }
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using OBDATEC;
+using OBDATEC.ClientPlugin;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenlebex.Framework;
+using Zenlebex.WB;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A raid (J03) from the town: the mission NPC's raid boss button opens the mission screen on
+    /// the raid tab, whose raid shows its boss's HP from the server's answer (GetRaidBossHp); the
+    /// raid played, its boss hit and the raid given up, the raid shows the HP the boss has left.
+    /// </summary>
+    [Collection("Tables")]
+    public class RaidTests : TownSession
+    {
+        private const int Raid = 40301001;
+
+        public RaidTests()
+            : base("raid-test", BattleTests.LoadTables)
+        {
+        }
+
+        /// <summary>
+        /// The NPC's task menu, its raid boss button, the first chapter: the raid's cell.
+        /// </summary>
+        private static RaidMissionBtnController OpenRaidTab()
+        {
+            TownMainPage.WalkToNpc("NPC_Mission");
+            MissionTests.Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").gameObject);
+            Assert.True(FrameLoop.RunUntil(() => UIAllTaskMenuController.IsOpen && !UIAllTaskMenuController.IsInitSelf, 600));
+            MissionTests.Click(UIAllTaskMenuController.Instance.MenuButton[1], 30);
+            UIMissionPartyController screen = Object.FindObjectOfType<UIMissionPartyController>();
+            MissionTests.Click(screen.Chapter.Grid.transform.GetChild(0).gameObject);
+            return screen.Quest.Table.transform.Find(Raid.ToString()).GetComponent<RaidMissionBtnController>();
+        }
+
+        [Fact]
+        public void TheRaidShowsItsBossHpFromTheServersAnswer()
+        {
+            // The story's quests are done: no guided quest holds the mission screen to itself.
+            GameServerStandIn.Town.LastCompletedMainStory["raider"] = 40101001;
+            PlayerInfo player = TownSession.EnterTown("raider");
+            MissionTests.AskGuidedQuest(player);
+            player.SendRPCLearnSkill(BattleMapTests.Slash);
+            FrameLoop.RunFrames(5);
+            BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, BattleMapTests.Slash);
+            FrameLoop.RunFrames(5);
+            RaidMissionBtnController raid = OpenRaidTab();
+            Assert.Equal("100/100", raid.HpLabel.text);
+
+            // A raid starts at once, alone; its boss is hit once.
+            MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
+            MissionTests.Click(Object.FindObjectOfType<UIMissionPartyController>().QuestCheckedBtn);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            FrameLoop.RunFrames(5, 1f);
+            GameObject.Find("BtnSkillSlot1").SendMessage("OnPress", true);
+            FrameLoop.RunFrames(10);
+            long left = Server.Battle.RaidBosses[Raid][0];
+            Assert.InRange(left, 80, 90);
+
+            // Given up, back in the town: the raid shows the HP its boss has left.
+            GameObject.Find("QuestGiveUpButton").SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
+            MissionTests.Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            raid = OpenRaidTab();
+            Assert.Equal(left + "/100", raid.HpLabel.text);
+            Assert.Equal(left + "%", raid.HpPercent.text);
+        }
+    }
+}
