@@ -48,6 +48,7 @@ namespace GameServerStandIn
             public bool Loaded;
             public int HP;
             public int HPMax;
+            public int SPMax;
             public int Defence;
             /// <summary>
             /// Revivals left in this quest (the player's RebornLimit).
@@ -303,7 +304,11 @@ namespace GameServerStandIn
                     }
                 }
             }
-            instance.Started = true;
+            if (!instance.Started)
+            {
+                RaidBossSpawned(instance);
+                instance.Started = true;
+            }
             instance.Mobs.ForEach(mob => SendMob(client, mob));
 
             Member member = instance.MemberOf(client);
@@ -312,6 +317,7 @@ namespace GameServerStandIn
             if (CharAttrMainData.Data.TryGetValue(client.Role.Career * 1000 + client.Role.LV, out attr))
             {
                 member.HPMax = attr.CombatAttrData["HP_MAX"];
+                member.SPMax = attr.CombatAttrData["SP_MAX"];
                 member.Defence = attr.CombatAttrData["DEF_LIGHT"];
             }
             member.HP = member.HPMax;
@@ -479,6 +485,7 @@ namespace GameServerStandIn
                 return;
             }
             target.HP = Math.Max(0, target.HP - _random.Next(skill.MinMainDamage, skill.MaxMainDamage + 1));
+            RaidBossHit(instance, target);
             foreach (GameServer.Client other in Loaded(instance))
             {
                 SendHP(other, target);
@@ -525,13 +532,14 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The player's HP (on its actor), dead flag and revivals left.
+        /// The player's HP and SP (on its actor; SP is not spent, it stays full), dead flag and
+        /// revivals left.
         /// </summary>
         private static void SendPlayerState(Member member)
         {
             GameServer.Client client = member.Client;
             client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
-                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", member.HP }, { "HP_MAX", member.HPMax } }));
+                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", member.HP }, { "HP_MAX", member.HPMax }, { "SP_CUR", member.SPMax }, { "SP_MAX", member.SPMax } }));
             client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object>
             {
                 { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object>
