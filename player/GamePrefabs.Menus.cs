@@ -286,6 +286,9 @@ namespace Player
                 root.tag = "ListItem";
                 BackPackItemBehaviorNew cell = root.AddComponent<BackPackItemBehaviorNew>();
                 cell.DisplaySet = root.AddComponent<UIWidget>();
+                root.AddComponent<BoxCollider>();
+                cell.Tweener = root.AddComponent<TweenPosition>();
+                cell.PlayTween = root.AddComponent<UIPlayTween>();
                 cell.ItemName = Child(root, "Name").AddComponent<UILabel>();
                 cell.ItemDescription = Child(root, "Status").AddComponent<UILabel>();
                 cell.ItemIcon = Child(root, "Icon").AddComponent<UISprite>();

@@ -1,6 +1,11 @@
+using System;
 using System.Collections;
+using System.Linq;
 using OBDATEC;
+using OBDATEC.ClientPlugin;
+using OBDATEC.Common;
 using OBDATEC.Protocol;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -69,6 +74,114 @@ namespace Game.Tests
             Assert.Null(backpack.GetItem(1));
             Assert.True(backpack.HasEmptySpace());
             Assert.Equal(2, backpack.GetItemList(ItemFilterType.All).Count);
+        }
+    }
+
+    /// <summary>
+    /// The bag as the town's main page opens it (the bag button: BaseItemPage with UIObjItemList):
+    /// its rows, filter and sort, an item's detail, and what the detail's buttons send.
+    /// </summary>
+    public class BagTests : TownSession
+    {
+        private const int Potion = 20100001;
+        private const int Stone = 20200001;
+        private const int Ring = 20010001;
+
+        public BagTests()
+            : base("bag-test")
+        {
+        }
+
+        private static UIObjItemList OpenBag(PlayerInfo player, params string[] gmCommands)
+        {
+            foreach (string command in gmCommands)
+            {
+                player.SendRPCSendGMCommand(command);
+            }
+            FrameLoop.RunFrames(15);
+            TownMainPage main = new TownMainPage();
+            main.Buttons.OnItemInfoPressed();
+            FrameLoop.RunFrames(30);
+            Assert.Equal("BagPage", main.Manager.NowGroup);
+            return UnityEngine.Object.FindObjectOfType<UIObjItemList>();
+        }
+
+        /// <summary>The rows the list shows, in its order.</summary>
+        private static BackPackItemBehaviorNew[] Rows(UIObjItemList bag)
+        {
+            return bag.GetComponentsInChildren<BackPackItemBehaviorNew>().OrderBy(row => row.ItemDataIndex).ToArray();
+        }
+
+        private static int[] RowIDs(UIObjItemList bag)
+        {
+            return Array.ConvertAll(Rows(bag), row => int.Parse(row.ItemID));
+        }
+
+        private static void Press(UIObjItemList bag, int itemID)
+        {
+            BackPackItemBehaviorNew row = Rows(bag).First(r => r.ItemID == itemID.ToString());
+            row.ItemButton.gameObject.SendMessage("OnPress", true);
+            row.ItemButton.gameObject.SendMessage("OnPress", false);
+            FrameLoop.RunFrames(15);
+        }
+
+        private static void Confirm()
+        {
+            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void BagListsFiltersAndSortsTheItemsItsDetailUsesDropsAndWearsThem()
+        {
+            PlayerInfo player = TownSession.EnterTown("bagger");
+            UIObjItemList bag = OpenBag(player, "additem " + Stone, "additem " + Potion + " 3", "additem " + Ring);
+            Assert.Equal(new[] { Stone, Potion, Ring }, RowIDs(bag));
+
+            // The filter's third button (materials) keeps the stone; All shows everything again.
+            bag.transform.Find("ItemFilter/Buttons/2").SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { Stone }, RowIDs(bag));
+            bag.transform.Find("ItemFilter/-1").SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(3, RowIDs(bag).Length);
+            // Sorted by quality (all alike), then by kind: equips, usables, materials.
+            bag.ItemFilter.OnPoplistClicked();
+            bag.ItemFilter.PopList.value = "840";
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { Ring, Potion, Stone }, RowIDs(bag));
+
+            // The potion's detail; its use button, confirmed, uses one.
+            Press(bag, Potion);
+            StackableItemInfo info = GameObject.Find("UI Root/ItemInfo(Clone)").GetComponent<StackableItemInfo>();
+            Assert.True(info.gameObject.activeSelf);
+            Assert.Equal(ItemDataUtility.GetItemName(Potion), info.ItemName.text);
+            info.ButtonUse.SendMessage("OnClick");
+            Confirm();
+            Assert.Equal(2, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+
+            // The stone's detail; its drop button, confirmed, drops it from the bag.
+            Press(bag, Stone);
+            info.ButtonDrop.SendMessage("OnClick");
+            Confirm();
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.All));
+            Assert.Equal(new[] { Ring, Potion }, RowIDs(bag));
+
+            // The ring's detail: its equip button wears it (the row and the detail show it worn,
+            // and a worn equip offers no drop); pressed again, it comes off.
+            Press(bag, Ring);
+            AccessoryItemInfo ring = GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>();
+            Assert.True(ring.ButtonDrop.gameObject.activeSelf);
+            ring.ButtonEquip.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+            Assert.NotNull(BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(EquipPosType.AccNeck));
+            Assert.True(Rows(bag)[0].ItemEquipObject.activeSelf);
+            Assert.True(ring.EquippingLabel.activeSelf);
+            Assert.False(ring.ButtonDrop.gameObject.activeSelf);
+            ring.ButtonEquip.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+            Assert.Null(BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(EquipPosType.AccNeck));
+            Assert.False(Rows(bag)[0].ItemEquipObject.activeSelf);
         }
     }
 }

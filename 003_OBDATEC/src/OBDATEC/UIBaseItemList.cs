@@ -91,12 +91,12 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Only the Static invoke type resolves these components from the hierarchy. Other types
-        /// must already have them assigned.
+        /// A list placed with its inspector values (Static) keeps them; a list added to a loaded
+        /// page finds its filter, populator and tween in the page's hierarchy.
         /// </summary>
         protected virtual void Awake()
         {
-            if (CurInvokeType != InvokeType.Static)
+            if (CurInvokeType == InvokeType.Static)
             {
                 return;
             }
