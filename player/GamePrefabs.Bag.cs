@@ -1,7 +1,10 @@
 // The bag's prefabs (J06) as their prefab files would hold them: the item page the main page's
 // bag button, the item tabs and the avatar pages load (BaseItemPage: the filter bar and buttons,
 // the list of backpack rows; the page's loader adds the list's script), the stackable item's
-// detail (ItemInfo) and the equip compare screen (AccessoryComparedController).
+// detail (ItemInfo) and the equip compare screen (AccessoryComparedController); the main menu's
+// jewelry page (the worn equip of each position on the left, the chosen one's detail on the
+// right) and its equip list group.
+using System.Collections.Generic;
 using OBDATEC;
 using UnityEngine;
 
@@ -52,6 +55,7 @@ namespace Player
                 view.verticalScrollBar = Child(list, "ScrollBar").AddComponent<UIScrollBar>();
                 InfiniteListPopulator populator = list.AddComponent<InfiniteListPopulator>();
                 populator.Table = Child(list, "Table").AddComponent<UITable>();
+                populator.Table.columns = 1;
                 populator.DraggablePanel = view;
                 populator.ItemPrefab = Resources.Load<GameObject>(CommonUINew + BagCell).transform;
                 populator.CellHeight = 120;
@@ -77,6 +81,53 @@ namespace Player
                 compare.AccessoryItemInfoRight = Wired<AccessoryItemInfo>(root, "Right");
                 compare.TweenController = Tweens(root);
             });
+        }
+    
+        /// <summary>
+        /// The jewelry page of the main menu (the main page's equip button, the item tabs' jewelry
+        /// tab): the left column's cells, one an equip position, each named by its position and
+        /// pressed as its filter index (UIJewerlyPageButton), and the right's status and detail of
+        /// the worn equip pressed; JewelryItemPage, where an empty cell's list of equips opens.
+        /// </summary>
+        private static void AddJewelryPages(GameObject mainUI)
+        {
+            AccessoryLeft left = Piece<AccessoryLeft>(mainUI, "AccessoryLeft");
+            left.LeftTitle = Child(left.gameObject, "Title").AddComponent<UILabel>();
+            left.LeftCells = new AccessoryLeftCell[5];
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject go = Child(left.gameObject, (i + 1).ToString());
+                go.AddComponent<BoxCollider>();
+                go.AddComponent<UIJewerlyPageButton>();
+                AccessoryLeftCell cell = go.AddComponent<AccessoryLeftCell>();
+                cell.Toggle = Child(go, "Toggle");
+                cell.LabelTweener = go.AddComponent<UIPlayTween>();
+                cell.Icon = Child(go, "Icon").AddComponent<UISprite>();
+                cell.Name = Child(go, "Name").AddComponent<UILabel>();
+                left.LeftCells[i] = cell;
+            }
+            AccessoryRight right = Piece<AccessoryRight>(mainUI, "AccessoryRight");
+            right.StatusTweener = right.gameObject.AddComponent<UIPlayTween>();
+            right.StatusWidget = Child(right.gameObject, "Status").AddComponent<UIWidget>();
+            right.ItemInfoWidget = Child(right.gameObject, "ItemInfo").AddComponent<UIWidget>();
+            right.AccessoryItemInfo = Wired<AccessoryItemInfo>(right.ItemInfoWidget.gameObject, "AccessoryItemInfo");
+            right.AbilityInfoSeek = Child(right.StatusWidget.gameObject, "AbilityInfoSeek").AddComponent<UIObjAbliltyInfoSeek>();
+            int count = (int)UIObjAbliltyInfoSeek.Index.Count;
+            right.AbilityInfoSeek.Abilitys = new AbilityDisplayerPlus[count];
+            right.AbilityInfoSeek.AbilityLocalize = new string[count];
+            for (int i = 0; i < count; i++)
+            {
+                right.AbilityInfoSeek.Abilitys[i] = Wired<AbilityDisplayerPlus>(right.AbilityInfoSeek.gameObject, ((UIObjAbliltyInfoSeek.Index)i).ToString());
+                right.AbilityInfoSeek.AbilityLocalize[i] = ((UIObjAbliltyInfoSeek.Index)i).ToString();
+            }
+            foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
+            {
+                if (group.GroupName == "JewelryPage")
+                {
+                    group.UIObjects = new List<UIObject>(group.UIObjects) { left, right }.ToArray();
+                    Group(mainUI, "JewelryItemPage", group.UIObjects[0], left);
+                }
+            }
         }
     }
 }

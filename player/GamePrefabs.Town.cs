@@ -72,6 +72,7 @@ namespace Player
                     Group(root, name);
                 }
                 AddSkillAndCostumePages(root);
+                AddJewelryPages(root);
             });
 
             Resources.AddPrefab(PlayerTargetHPBar, root =>

@@ -183,5 +183,41 @@ namespace Game.Tests
             Assert.Null(BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(EquipPosType.AccNeck));
             Assert.False(Rows(bag)[0].ItemEquipObject.activeSelf);
         }
+    
+        [Fact]
+        public void JewelryCellOfAnEmptyPositionListsTheEquipsToWearAndThenShowsTheWornOne()
+        {
+            PlayerInfo player = TownSession.EnterTown("jeweller");
+            player.SendRPCSendGMCommand("additem " + Ring);
+            FrameLoop.RunFrames(15);
+            TownMainPage main = new TownMainPage();
+            main.Buttons.OnEquipPressed();
+            FrameLoop.RunFrames(30);
+            AccessoryLeft left = main.Manager.GetComponentInChildren<AccessoryLeft>();
+            left.transform.Find(((int)EquipPosType.AccNeck).ToString()).SendMessage("OnClick");
+            FrameLoop.RunFrames(30);
+            Assert.Equal("JewelryItemPage", main.Manager.NowGroup);
+            AccessoryItemList list = UnityEngine.Object.FindObjectOfType<AccessoryItemList>();
+            BackPackItemBehaviorNew row = list.GetComponentInChildren<BackPackItemBehaviorNew>();
+            Assert.Equal(Ring.ToString(), row.ItemID);
+            row.ItemButton.gameObject.SendMessage("OnPress", true);
+            row.ItemButton.gameObject.SendMessage("OnPress", false);
+            FrameLoop.RunFrames(15);
+            GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>().ButtonEquip.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+            Assert.True(row.ItemEquipObject.activeSelf);
+
+            // Back on the jewelry page the position's cell names the worn ring; pressed, the
+            // right side shows its detail.
+            main.Manager.GetComponentInChildren<UIObjItemPageButtons>().OnJewelryBtnClicked();
+            FrameLoop.RunFrames(30);
+            Transform cell = left.transform.Find(((int)EquipPosType.AccNeck).ToString());
+            Assert.Equal(Localization.Get("N" + Ring), cell.Find("Name").GetComponent<UILabel>().text);
+            cell.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+            AccessoryItemInfo detail = main.Manager.GetComponentInChildren<AccessoryRight>().AccessoryItemInfo;
+            Assert.Equal(ItemDataUtility.GetItemName(Ring), detail.ItemName.text);
+            Assert.True(detail.EquippingLabel.activeSelf);
+        }
     }
 }

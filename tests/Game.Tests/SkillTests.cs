@@ -180,8 +180,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.Equal("SubAvatarEquipSelectPage", main.Manager.NowGroup);
 
-            // The piece pressed in the list opens the compare screen; its equip button sets it.
-            SubAvatarCompareController.Instance.Init(0);
+            // The piece pressed in the slot's piece list (the item page) opens the compare
+            // screen; its equip button sets it.
+            Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<BackPackItemBehaviorNew>() != null, 300));
+            UIPressButton piece = Object.FindObjectOfType<UIObjSubAvatarList>().GetComponentInChildren<BackPackItemBehaviorNew>().ItemButton;
+            piece.gameObject.SendMessage("OnPress", true);
+            piece.gameObject.SendMessage("OnPress", false);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SubAvatarCompareController(Clone)") != null, 300));
             SubAvatarCompareController.Instance.OnClickEquipButton();
             FrameLoop.RunFrames(15);
