@@ -219,5 +219,36 @@ namespace Game.Tests
             Assert.Equal(ItemDataUtility.GetItemName(Ring), detail.ItemName.text);
             Assert.True(detail.EquippingLabel.activeSelf);
         }
+    
+        [Fact]
+        public void AnEquipOfAnotherClassOpensNoDetailButSaysSo()
+        {
+            const int OtherClassRing = 20010002;
+            UIObjItemList bag = OpenBag(TownSession.EnterTown("classless"), "additem " + OtherClassRing);
+            Press(bag, OtherClassRing);
+            Assert.Null(GameObject.Find("UI Root/ItemInfo_accessory(Clone)"));
+            Assert.Equal(Localization.Get(MessageManager.Instance.GetSysMsgID((int)SystemMessageType.CareerNotInvalid)), UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.True(UIWarningInfo.Instance.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AnEquipForAWornPositionOpensTheCompareScreenWhoseEquipButtonSwapsThem()
+        {
+            const int OtherRing = 20010003;
+            UIObjItemList bag = OpenBag(TownSession.EnterTown("swapper"), "additem " + Ring, "additem " + OtherRing);
+            Press(bag, Ring);
+            GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>().ButtonEquip.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+
+            Press(bag, OtherRing);
+            AccessoryComparedController compare = GameObject.Find("UI Root/AccessoryComparedController(Clone)").GetComponent<AccessoryComparedController>();
+            Assert.Equal(ItemDataUtility.GetItemName(Ring), compare.AccessoryItemInfoLeft.ItemName.text);
+            Assert.Equal(ItemDataUtility.GetItemName(OtherRing), compare.AccessoryItemInfoRight.ItemName.text);
+            compare.OnEquipBtnClicked();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(OtherRing, BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(EquipPosType.AccNeck).ItemID);
+            Assert.Equal(new[] { false, true }, Array.ConvertAll(Rows(bag), row => row.ItemEquipObject.activeSelf));
+            Assert.True(compare.RightEquipSet.activeSelf);
+        }
     }
 }
