@@ -1,7 +1,7 @@
 // The bag's prefabs (J06) as their prefab files would hold them: the item page the main page's
 // bag button, the item tabs and the avatar pages load (BaseItemPage: the filter bar and buttons,
 // the list of backpack rows; the page's loader adds the list's script), the stackable item's
-// detail (ItemInfo) and the equip compare screen (AccessoryComparedController); the main menu's
+// detail (ItemInfo), the avatar piece's (ItemInfo_avatar) and the equip compare screen (AccessoryComparedController); the main menu's
 // jewelry page (the worn equip of each position on the left, the chosen one's detail on the
 // right) and its equip list group.
 using System.Collections.Generic;
@@ -15,6 +15,7 @@ namespace Player
         public const string BaseItemPage = "ResourcesAB/CommonUINew/BaseItemPage";
         public const string StackableInfo = "ResourcesAB/CommonUINew/ItemInfo";
         public const string AccessoryCompared = "ResourcesAB/CommonUINew/AccessoryComparedController";
+        public const string AvatarInfo = "ResourcesAB/CommonUINew/ItemInfo_avatar";
 
         private static void RegisterBag()
         {
@@ -70,6 +71,18 @@ namespace Player
                 Wire(info);
                 info.ButtonUse.onClick.Add(new EventDelegate(info.OnUseItemClicked));
                 info.ButtonDrop.onClick.Add(new EventDelegate(info.OnDropItemClicked));
+            });
+
+            // The avatar piece's detail: its texts, the model window (dragged to turn it), the
+            // equip and break-down buttons.
+            Resources.AddPrefab(AvatarInfo, root =>
+            {
+                AvatarItemInfoNew info = root.AddComponent<AvatarItemInfoNew>();
+                info.Type = InfoUIType.Avatar;
+                Wire(info);
+                info.Listener = UIEventListener.Get(info.AvatarTexture.gameObject);
+                info.ButtonEquip.onClick.Add(new EventDelegate(info.OnEquipItemClicked));
+                info.ButtonDrop.onClick.Add(new EventDelegate(info.OnDecomposeAvatarClicked));
             });
 
             // The equip compare screen: the worn equip (left) beside the chosen one (right).

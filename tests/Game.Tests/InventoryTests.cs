@@ -250,5 +250,37 @@ namespace Game.Tests
             Assert.Equal(new[] { false, true }, Array.ConvertAll(Rows(bag), row => row.ItemEquipObject.activeSelf));
             Assert.True(compare.RightEquipSet.activeSelf);
         }
+    
+        [Fact]
+        public void DroppingPartOfAStackAsksHowManyAndKeepsTheRest()
+        {
+            UIObjItemList bag = OpenBag(TownSession.EnterTown("dropper"), "additem " + Potion + " 3");
+            Press(bag, Potion);
+            GameObject.Find("UI Root/ItemInfo(Clone)").GetComponent<StackableItemInfo>().ButtonDrop.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+            InputValueController count = UnityEngine.Object.FindObjectOfType<InputValueController>();
+            count.InputController.value = "2";
+            count.GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
+            Confirm();
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+            Assert.Equal(new[] { Potion }, RowIDs(bag));
+        }
+    
+        /// <summary>
+        /// An avatar piece's row opens the avatar detail, offering to wear it (wearing waits for
+        /// the main avatar's model, AvatarManager.IsMainAvatarCreated).
+        /// </summary>
+        [Fact]
+        public void AnAvatarPiecesRowOpensTheAvatarDetail()
+        {
+            const int Shirt = 60400002;
+            UIObjItemList bag = OpenBag(TownSession.EnterTown("dresser"), "additem " + Shirt);
+            Press(bag, Shirt);
+            AvatarItemInfoNew info = GameObject.Find("UI Root/ItemInfo_avatar(Clone)").GetComponent<AvatarItemInfoNew>();
+            Assert.Equal(ItemDataUtility.GetItemName(Shirt), info.ItemName.text);
+            Assert.True(info.ButtonEquip.gameObject.activeSelf);
+            Assert.False(info.EquippingLabel.activeSelf);
+        }
     }
 }
