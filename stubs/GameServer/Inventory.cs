@@ -1,8 +1,8 @@
 // Stand-in for the game server (not part of the game's scripts): the player's backpack and worn
 // equips, kept in memory per connected client. It adds items (ItemAdd) on a GM "additem" command or
 // when a caller gives them, and answers the client's item calls from their arguments: EquipOperation
-// (EquipSlotUpdate), DropItem (ItemRemove, or ItemAdd with the smaller stack) and UseItem (one of the
-// stack used up).
+// (EquipSlotUpdate), DropItem (ItemRemove, or ItemAdd with the smaller stack), UseItem (one of the
+// stack used up) and DecomposeAvatar (the avatar piece broken down: ItemRemove).
 using System;
 using System.Collections.Generic;
 using LitJson;
@@ -54,6 +54,7 @@ namespace GameServerStandIn
             server.PlayerRPCs[PlayerInfoRPC.EquipOperation] = inventory.OnEquipOperation;
             server.PlayerRPCs[PlayerInfoRPC.DropItem] = inventory.OnDropItem;
             server.PlayerRPCs[PlayerInfoRPC.UseItem] = inventory.OnUseItem;
+            server.PlayerRPCs[PlayerInfoRPC.DecomposeAvatar] = (client, args) => inventory.OnDecomposeAvatar(server, client, args);
             server.PlayerAssured += client => client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, BaggageNum);
             return inventory;
         }
@@ -195,6 +196,24 @@ namespace GameServerStandIn
                 return;
             }
             Take(client, bag, pos, dropNum == 0 ? item.Stack : dropNum);
+        }
+
+        /// <summary>
+        /// (container, slot): breaks down the avatar piece there, if its table gives it a
+        /// DecomposeNum and no avatar position wears it.
+        /// </summary>
+        private void OnDecomposeAvatar(GameServer server, GameServer.Client client, object[] args)
+        {
+            Bag bag = BagOf(client);
+            ServerItem item;
+            if (args.Length != 2 || (args[0] as string) != BackPack || !(args[1] is int)
+                || !bag.Items.TryGetValue((int)args[1], out item) || item.Type != ItemType.Avatar
+                || !AvatarGroupData.Data[item.ItemID].IsDecompose || server.Status.AvatarsOf(client.Role).ContainsValue((int)args[1]))
+            {
+                Debug.LogWarning("[GameServer] DecomposeAvatar: no avatar piece to break down in that slot");
+                return;
+            }
+            Take(client, bag, (int)args[1], 1);
         }
 
         /// <summary>

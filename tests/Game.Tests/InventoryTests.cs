@@ -269,10 +269,11 @@ namespace Game.Tests
     
         /// <summary>
         /// An avatar piece's row opens the avatar detail, offering to wear it (wearing waits for
-        /// the main avatar's model, AvatarManager.IsMainAvatarCreated).
+        /// the main avatar's model, AvatarManager.IsMainAvatarCreated); its break-down button,
+        /// confirmed, breaks the piece down.
         /// </summary>
         [Fact]
-        public void AnAvatarPiecesRowOpensTheAvatarDetail()
+        public void AnAvatarPiecesRowOpensTheAvatarDetailWhichBreaksItDown()
         {
             const int Shirt = 60400002;
             UIObjItemList bag = OpenBag(TownSession.EnterTown("dresser"), "additem " + Shirt);
@@ -281,6 +282,9 @@ namespace Game.Tests
             Assert.Equal(ItemDataUtility.GetItemName(Shirt), info.ItemName.text);
             Assert.True(info.ButtonEquip.gameObject.activeSelf);
             Assert.False(info.EquippingLabel.activeSelf);
+            info.ButtonDrop.SendMessage("OnClick");
+            Confirm();
+            Assert.Null(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0));
         }
     }
 }

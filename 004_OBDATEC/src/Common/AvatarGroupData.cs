@@ -60,16 +60,16 @@ namespace OBDATEC.Common
         }
 
         /// <summary>
-        /// The item's gender, or -1 for an unknown item or one made for several genders.
+        /// The item's gender, Gender.BOTH for one made for several genders, or -1 for an unknown item.
         /// </summary>
         public static int GetAvatarGender(int id)
         {
             AvatarGroupData group;
-            if (!Data.TryGetValue(id, out group) || group.Avatars.Count != 1)
+            if (!Data.TryGetValue(id, out group))
             {
                 return -1;
             }
-            return group.Avatars[0].Gender;
+            return group.Avatars.Count != 1 ? (int)OBDATEC.Gender.BOTH : group.Avatars[0].Gender;
         }
 
         /// <summary>
