@@ -301,6 +301,7 @@ namespace Player
                 cell.NewIcon = Child(root, "New");
                 cell.AvailableIcon = Child(root, "Available");
                 cell.ItemEquipObject = Child(root, "Equip");
+                cell.ItemSubEquipObject = Child(root, "SubEquip");
                 cell.ItemSelectObject = Child(root, "Select");
                 cell.OrderNumber = Child(cell.ItemSelectObject, "Order").AddComponent<UILabel>();
                 cell.ItemQuantity = Child(cell.ItemSelectObject, "Quantity").AddComponent<UILabel>();
