@@ -402,18 +402,7 @@ namespace GameServerStandIn
                 { (byte)MobInfoProp.MobLV, 1 },
                 { (byte)MobInfoProp.AimActorPosition, position },
             });
-            client.SendCreateEntity(mob.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
-            {
-                { (byte)ActorInfoProp.SrcEntityID, mob.EntityID },
-                { (byte)ActorInfoProp.TargetPosition, position },
-                { (byte)ActorInfoProp.MoveType, (byte)0 },
-                { (byte)ActorInfoProp.MoveSpeed, 0f },
-                { (byte)ActorInfoProp.FaceTo, Vector3.back },
-                { (byte)ActorInfoProp.AliveType, (byte)0 },
-                { (byte)ActorInfoProp.Position, position },
-                { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
-                { (byte)ActorInfoProp.BuffEffectList, string.Empty },
-            });
+            client.SendCreateEntity(mob.ActorEntityID, EntityType.ActorInfo, GameServer.ActorProps(mob.EntityID, position, 0f, Vector3.back));
             SendHP(client, mob);
         }
 

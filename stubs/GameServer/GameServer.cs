@@ -436,18 +436,7 @@ namespace GameServerStandIn
                 { (byte)MapInfoProp.MapGroupId, Battle.MapGroupOf(client) },
             });
             client.SendCreateEntity(client.PlayerEntityID, EntityType.PlayerInfo, PlayerProps(client.Role));
-            client.SendCreateEntity(client.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
-            {
-                { (byte)ActorInfoProp.SrcEntityID, client.PlayerEntityID },
-                { (byte)ActorInfoProp.TargetPosition, Vector3.zero },
-                { (byte)ActorInfoProp.MoveType, (byte)0 },
-                { (byte)ActorInfoProp.MoveSpeed, 5f },
-                { (byte)ActorInfoProp.FaceTo, Vector3.forward },
-                { (byte)ActorInfoProp.AliveType, (byte)0 },
-                { (byte)ActorInfoProp.Position, Vector3.zero },
-                { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
-                { (byte)ActorInfoProp.BuffEffectList, string.Empty },
-            });
+            client.SendCreateEntity(client.ActorEntityID, EntityType.ActorInfo, ActorProps(client.PlayerEntityID, Vector3.zero, 5f, Vector3.forward));
             client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
             PlayerAssured(client);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
@@ -486,6 +475,26 @@ namespace GameServerStandIn
                 return;
             }
             Debug.LogWarning("[GameServer] no answer to MiscCmd " + (args.Length > 0 ? args[0] : null));
+        }
+
+        /// <summary>
+        /// An actor's properties as its entity is created: the entity it acts for, where it stands
+        /// (and is headed), its speed and facing; alive, targetable from now, no buffs.
+        /// </summary>
+        public static Dictionary<byte, object> ActorProps(int srcEntityID, Vector3 position, float moveSpeed, Vector3 faceTo)
+        {
+            return new Dictionary<byte, object>
+            {
+                { (byte)ActorInfoProp.SrcEntityID, srcEntityID },
+                { (byte)ActorInfoProp.TargetPosition, position },
+                { (byte)ActorInfoProp.MoveType, (byte)0 },
+                { (byte)ActorInfoProp.MoveSpeed, moveSpeed },
+                { (byte)ActorInfoProp.FaceTo, faceTo },
+                { (byte)ActorInfoProp.AliveType, (byte)0 },
+                { (byte)ActorInfoProp.Position, position },
+                { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
+                { (byte)ActorInfoProp.BuffEffectList, string.Empty },
+            };
         }
 
         /// <summary>

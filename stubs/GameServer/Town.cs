@@ -207,18 +207,7 @@ namespace GameServerStandIn
             Vector3 position;
             server.Positions.TryGetValue(player, out position);
             viewer.SendCreateEntity(player.PlayerEntityID, EntityType.PlayerInfo, GameServer.PlayerProps(player.Role));
-            viewer.SendCreateEntity(player.ActorEntityID, EntityType.ActorInfo, new Dictionary<byte, object>
-            {
-                { (byte)ActorInfoProp.SrcEntityID, player.PlayerEntityID },
-                { (byte)ActorInfoProp.TargetPosition, position },
-                { (byte)ActorInfoProp.MoveType, (byte)0 },
-                { (byte)ActorInfoProp.MoveSpeed, 5f },
-                { (byte)ActorInfoProp.FaceTo, Vector3.forward },
-                { (byte)ActorInfoProp.AliveType, (byte)0 },
-                { (byte)ActorInfoProp.Position, position },
-                { (byte)ActorInfoProp.CanBetargetUntil, DateTime.Now },
-                { (byte)ActorInfoProp.BuffEffectList, string.Empty },
-            });
+            viewer.SendCreateEntity(player.ActorEntityID, EntityType.ActorInfo, GameServer.ActorProps(player.PlayerEntityID, position, 5f, Vector3.forward));
             server.Shown[viewer][player] = new[] { player.PlayerEntityID, player.ActorEntityID };
         }
 
