@@ -42,6 +42,7 @@ namespace Player
             RegisterSkills();
             RegisterDaily();
             RegisterMissions();
+            RegisterRootUtil();
         }
 
         private static GameObject Child(GameObject parent, string name)

@@ -27,13 +27,13 @@ namespace Player
                 "FemaleBodyUpper", GamePrefabs.FemaleBodyUpper, "FemaleBodyLower", GamePrefabs.FemaleBodyLower,
                 "MaleHair", GamePrefabs.MaleHair, "MaleHead", GamePrefabs.MaleHead,
                 "MaleBodyUpper", GamePrefabs.MaleBodyUpper, "MaleBodyLower", GamePrefabs.MaleBodyLower,
-                "Bones", new[] { Skeleton(root, "Bones_F"), Skeleton(root, "Bones_M"), CreateSkeleton(root, "CreateBones_F"), CreateSkeleton(root, "CreateBones_M") },
+                "Bones", new[] { CreateSkeleton(root, "Bones_F"), CreateSkeleton(root, "Bones_M"), CreateSkeleton(root, "CreateBones_F"), CreateSkeleton(root, "CreateBones_M") },
                 "InitWeaponIndex", new[] { 60090001, 60091001, 60092001, 60093001, 60094001 },
                 "SkinColors", new[] { new Color(1f, 0.9f, 0.8f), new Color(0.95f, 0.8f, 0.7f), new Color(0.9f, 0.75f, 0.6f), new Color(0.8f, 0.6f, 0.45f), new Color(0.6f, 0.45f, 0.3f) },
             };
         }
 
-        /// <summary>The create screen's skeleton: it carries the animator of the screen's poses.</summary>
+        /// <summary>A skeleton with the animator of its motions (the create screen's poses; in game, walking and the weapon).</summary>
         private static GameObject CreateSkeleton(GameObject parent, string name)
         {
             GameObject bones = Skeleton(parent, name);

@@ -446,6 +446,7 @@ namespace GameServerStandIn
             client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
             PlayerAssured(client);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
+            client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object> { { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object> { { (byte)PlayerInfoProp.PlayerWeaponState, 0 } } } });
             Town.ShowPlayersAround(this, client);
             Status.SendCombatInfo(client);
             Battle.OnMapLoaded(client);

@@ -129,6 +129,18 @@ namespace Game.Tests
         {
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
                 && SceneManager.State == SceneControllerState.InGame && !MainPlayerInfoComponent.IsCurrentNull(), 300));
+            // The town's post-load sequence (UIRootUtility): the own avatar is built, the version
+            // checked, the day's login bonus tapped through, then the HUD and input come on.
+            int frame = 0;
+            Assert.True(FrameLoop.RunUntil(() =>
+            {
+                // A tap a second, as a player taps through the board.
+                if (++frame % 30 == 0 && GameObject.Find("UI Root/LoginBonusUI(Clone)") != null)
+                {
+                    LoginBounsRoot.Instance.ClickEvent();
+                }
+                return ((BaseUIEventMeditaor)UserInputManager.Instance.UIEvent).IsActive;
+            }, 3000));
             FrameLoop.RunFrames(5);
             PlayerInfo player = Services.View.MainPlayer;
             Assert.NotNull(player);

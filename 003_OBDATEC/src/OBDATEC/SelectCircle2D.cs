@@ -153,7 +153,7 @@ namespace OBDATEC
             if (IsDownloadingFake)
             {
                 FakeDownloadInstance instance = new FakeDownloadInstance();
-                instance.SetStartSetting(this, null, "WB", _downloadPrefabName);
+                instance.SetStartSetting(this, null, "OBDATEC", _downloadPrefabName);
                 StartCoroutine(Singleton<UIPrefabManager>.Instance.InstancePrefabAsync(gameObject, instance.DownloadCallback, "ResourcesAB/CommonUINew/SelectCircle2D", DownloadParent, true));
                 return;
             }

@@ -16,12 +16,12 @@ namespace OBDATEC
         /// <param name="parts">The body parts; null entries are skipped.</param>
         /// <param name="owner">The behaviour running the combine.</param>
         /// <param name="isWaitEachPart">True to take one frame per part.</param>
-        /// <param name="shaderName">The shader every combined material uses.</param>
+        /// <param name="shaderName">The shader every combined material uses (none given: the characters' AvatarManager.CommonShaderName).</param>
         /// <param name="callback">Gets the finished avatar.</param>
         public static IEnumerator SkinMeshCombineToGameObject(GameObject bones, GameObject[] parts, MonoBehaviour owner, bool isWaitEachPart, string shaderName, Action<GameObject> callback)
         {
             GameObject result = (GameObject)Object.Instantiate(bones);
-            Shader shader = Shader.Find(shaderName);
+            Shader shader = Shader.Find(shaderName ?? AvatarManager.CommonShaderName);
             List<Material> materials = new List<Material>();
             for (int i = 0; i < parts.Length; i++)
             {

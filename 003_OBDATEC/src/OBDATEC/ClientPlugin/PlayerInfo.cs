@@ -84,6 +84,7 @@ namespace OBDATEC.ClientPlugin
         {
             IsInitDone = true;
             PlayerInfoMediatorManager.OwnerInitDone();
+            AvatarManager.Instance.OnServerSetupFinished(CurrnetWeaponState, AvatarManager.Instance.GetAvatarPosDataString(this), this);
         }
 
         public override void RPC_FromServer_MiscAck(int subCode, long[] args, string jsonData)
