@@ -30,6 +30,9 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), dataName + "-" + Guid.NewGuid().ToString("N")));
             FrameLoop.Reset();
+            // The game's tables (a test before may have pointed some at texts of its own): the
+            // town's entry builds the own avatar from them.
+            GameTables.Reload();
             if (beforeServer != null)
             {
                 beforeServer();
