@@ -142,7 +142,7 @@ namespace Game.Tests
                 {
                     LoginBounsRoot.Instance.ClickEvent();
                 }
-                return ((BaseUIEventMeditaor)UserInputManager.Instance.UIEvent).IsActive;
+                return AvatarHelper.Instance.IntroCheckWeaponState != -1 && ((BaseUIEventMeditaor)UserInputManager.Instance.UIEvent).IsActive;
             }, 3000));
             FrameLoop.RunFrames(5);
             PlayerInfo player = Services.View.MainPlayer;
