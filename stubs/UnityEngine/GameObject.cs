@@ -258,6 +258,22 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     Array array = f.GetValue(target) as Array;
+                    Type element = array == null ? null : f.FieldType.GetElementType();
+                    if (element != null && element.IsClass && element.IsSerializable && !typeof(Object).IsAssignableFrom(element))
+                    {
+                        // An array of serializable classes: each copy gets its own elements, their object fields remapped.
+                        array = (Array)array.Clone();
+                        for (int i = 0; i < array.Length; i++)
+                        {
+                            object item = array.GetValue(i);
+                            if (item == null || item is string) { continue; }
+                            item = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, null);
+                            RemapFields(item, map);
+                            array.SetValue(item, i);
+                        }
+                        f.SetValue(target, array);
+                        continue;
+                    }
                     if (array != null && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
                     {
                         array = (Array)array.Clone();
