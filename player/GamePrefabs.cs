@@ -43,6 +43,7 @@ namespace Player
             RegisterDaily();
             RegisterMissions();
             RegisterBag();
+            RegisterRootUtil();
         }
 
         private static GameObject Child(GameObject parent, string name)
