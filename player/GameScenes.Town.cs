@@ -50,6 +50,7 @@ namespace Player
             uiCamera.gameObject.AddComponent<UICamera>();
 
             uiRoot.AddComponent<KeybroadController>();
+            uiRoot.AddComponent<UIRootUtility>();
             GameObject weapon = Child(uiRoot, "BtnWeapon");
             WeaponStateController weaponState = weapon.AddComponent<WeaponStateController>();
             weaponState.Icon = weapon.AddComponent<UISprite>();

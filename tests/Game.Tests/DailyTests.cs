@@ -189,6 +189,7 @@ namespace Game.Tests
         public void TheMailBoxIsListedAndItsContentsTaken()
         {
             PlayerInfo player = TownSession.EnterTown("mailer", 1);
+            SpendEntryMoney("mailer");
             GameTables.Reload();
             // What the game's rewards would post.
             player.SendRPCSendGMCommand("mail 20100001 2");
@@ -299,25 +300,21 @@ namespace Game.Tests
         [Fact]
         public void TheFirstEntryOfTheDayGivesAndShowsItsRewardOnce()
         {
-            PlayerInfo player = TownSession.EnterTown("regular", 1);
-            GameTables.Reload();
-            CalendarComponent.Instance.ServerDateTime = new DateTime(2020, 1, 1);
-            // What the town (UIRootUtility) asks once the map is loaded.
-            player.SendRPCVersionCheck(ConfigManager.VersionID, ConfigManager.FixVersionID);
+            TownSession.LogIn("regular", "pw");
+            TownSession.EnterWithRole("regular", 1);
+            // The town's post-load sequence (UIRootUtility) asks the version check and then opens
+            // the day's board.
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/LoginBonusUI(Clone)") != null, 3000));
             FrameLoop.RunFrames(15);
             // The events calendar now goes by the server's clock.
             Assert.InRange(CalendarComponent.Instance.ServerDateTimeDiff.TotalSeconds, -5, 5);
             Assert.True(MainUIMediator.Instance.IsFirstTimeLogin);
             Assert.Equal(100, MainUIMediator.Instance.Money);
-
-            // ... and then opens the board for it.
-            LoginBounsRoot.Instance.Init();
-            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/LoginBonusUI(Clone)") != null, 300));
-            FrameLoop.RunFrames(15);
             LoginBounsPanel board = GameObject.Find("UI Root/LoginBonusUI(Clone)").GetComponentInChildren<LoginBounsPanel>();
             Assert.Equal(2, board.GetItemID);
             Assert.Equal(100, board.GetItemCount);
             Assert.Equal("2", board.LoginBounsCells[1].transform.Find("Label").GetComponent<UILabel>().text);
+            PlayerInfo player = TownSession.LoadTownMap();
 
             // A second entry the same day gives nothing.
             MainUIMediator.Instance.IsFirstTimeLogin = false;
@@ -375,6 +372,7 @@ namespace Game.Tests
         public void AJobFromTheTaskNpcIsPlayedAndPaid()
         {
             PlayerInfo player = TownSession.EnterTown("worker", 1);
+            SpendEntryMoney("worker");
             GameTables.Reload();
             BaitoUIMain game = StartJob();
             Assert.True(game.gameObject.activeSelf);
@@ -412,6 +410,7 @@ namespace Game.Tests
         public void AJobIsRefusedWithoutTheAPAndAResultPaysOnlyOnceAJobStarted()
         {
             PlayerInfo player = TownSession.EnterTown("tired", 1);
+            SpendEntryMoney("tired");
             GameTables.Reload();
             player.SendRPCSendGMCommand("ap 3");
             FrameLoop.RunFrames(15);

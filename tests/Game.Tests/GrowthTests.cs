@@ -43,6 +43,7 @@ namespace Game.Tests
         private PlayerInfo EnterTown(string account)
         {
             PlayerInfo player = TownSession.EnterTown(account);
+            SpendEntryMoney(account);
             SkillLearnInfo.InitLearnInfoMap();
             SkillLearnInfo.InitSkillDemanders();
             player.SetMiscAckHandler(PlayerInfoRPC_MiscAck.SkillLearnAdd, (args, data) =>

@@ -144,6 +144,7 @@ namespace Game.Tests
         public void AStoreNpcOpensItsStoreWhereABuyAndASellAreAnsweredByTheServer()
         {
             TownSession.EnterTown("customer");
+            SpendEntryMoney("customer");
             Server.Shops.Grant(Server.FindAccount("customer").PlayingRole, CoinType.GameCoin, 50);
             FrameLoop.RunFrames(15);
 
@@ -261,6 +262,7 @@ namespace Game.Tests
         public void StoreRefusesABuyThePlayerCannotPay()
         {
             PlayerInfo player = EnterTown("poor");
+            SpendEntryMoney("poor");
             player.SendRPCStoreShop(70000011, Potion, 1);
             FrameLoop.RunFrames(15);
             Assert.Equal(new long[] { Shops.StoreBuy, 0, Potion, 1 }, _storeResults[0]);

@@ -421,6 +421,7 @@ namespace Game.Tests
         private PlayerInfo EnterBoth(out OtherClient seller)
         {
             PlayerInfo player = TownSession.EnterTown("buyer", 1);
+            SpendEntryMoney("buyer");
             GameTables.Reload();
             Server.FindRole("buyer").LV = GameServerStandIn.Trade.NeedLevel;
             seller = new OtherClient("seller");
@@ -551,6 +552,7 @@ namespace Game.Tests
         public void TheWeekPageClaimsTheStagesReachedOnce()
         {
             PlayerInfo player = TownSession.EnterTown("raider", 1);
+            SpendEntryMoney("raider");
             GameTables.Reload();
             // What two raids would give this week (the debug window's GM command).
             player.SendRPCSendGMCommand("raidpoint 120");
@@ -636,6 +638,7 @@ namespace Game.Tests
         public void AClassIsCreatedFromTheClassPageForItsCost()
         {
             PlayerInfo player = TownSession.EnterTown("founder", 1);
+            SpendEntryMoney("founder");
             GameTables.Reload();
             // The money for it comes by mail.
             player.SendRPCSendGMCommand("mail Money 10");

@@ -149,5 +149,16 @@ namespace Game.Tests
             Assert.NotNull(player);
             return player;
         }
+
+        /// <summary>
+        /// For a test that starts from an empty purse: spends the money the HUD shows after entry
+        /// (the day's login bonus) from the role's purse on the server, which tells the client.
+        /// </summary>
+        protected void SpendEntryMoney(string account)
+        {
+            int shown = BasePlayerInfoMediator<MainUIMediator>.Instance.Money;
+            Server.Shops.Grant(Server.FindAccount(account).PlayingRole, OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType.GameCoin, -shown);
+            Assert.True(FrameLoop.RunUntil(() => BasePlayerInfoMediator<MainUIMediator>.Instance.Money == 0, 300));
+        }
     }
 }

@@ -89,8 +89,8 @@ namespace Game.Tests
                 Assert.Equal((int)GuidePlotState.InBeginTutorial1, AvatarHelper.Instance.OnTutorial);
                 Assert.NotEqual(Const.TUTORIALFINISHSTATE, role.TutorialState);
 
-                // Lesson 0: turn the camera left, back right, and on.
-                EventController controller = StartTutorial();
+                // Lesson 0 (the town's UIRootUtility has started the tutorial): turn the camera left, back right, and on.
+                EventController controller = Object.FindObjectOfType<EventController>();
                 ViewChangePage change = PlayLessonDrama<ViewChangePage>("90000506-2");
                 Assert.Equal(0, controller.Progress);
                 Assert.True(change.UILeft.gameObject.activeSelf);
