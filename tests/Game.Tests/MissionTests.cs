@@ -69,16 +69,6 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// What the town's UIRootUtility asks on entry (not in the town scene yet): the story's
-        /// guided quest, the only one the mission screen lets start.
-        /// </summary>
-        internal static void AskGuidedQuest(PlayerInfo player)
-        {
-            player.SendRPCGetValue("NextGuideQuestID");
-            FrameLoop.RunFrames(15);
-        }
-
-        /// <summary>
         /// The first chapter, then the quest's button in its list.
         /// </summary>
         internal static void PickQuest(UIMissionPartyController screen, int quest)
@@ -105,7 +95,6 @@ namespace Game.Tests
             // The story's first quest (talking to the town's NPC) is done: the guided quest is this one.
             GameServerStandIn.Town.LastCompletedMainStory["pilot"] = Quest - 1;
             PlayerInfo player = TownSession.EnterTown("pilot");
-            AskGuidedQuest(player);
             UIMissionPartyController screen = OpenMissionScreen();
             Assert.Equal("CH1", screen.Chapter.Grid.transform.GetChild(0).GetComponentInChildren<UILabel>().text);
             PickQuest(screen, Quest);
@@ -148,7 +137,6 @@ namespace Game.Tests
         {
             GameServerStandIn.Town.LastCompletedMainStory["joiner"] = Quest - 1;
             PlayerInfo player = TownSession.EnterTown("joiner");
-            AskGuidedQuest(player);
             // Another player makes a party for the quest (auto party, as his mission screen sends it).
             OtherClient captain = new OtherClient("captain");
             JsonData accept = new JsonData();
@@ -188,7 +176,6 @@ namespace Game.Tests
         {
             GameServerStandIn.Town.LastCompletedMainStory["leader"] = Quest - 1;
             PlayerInfo player = TownSession.EnterTown("leader");
-            AskGuidedQuest(player);
             UIMissionPartyController screen = OpenMissionScreen();
             PickQuest(screen, Quest);
             // Start: yes to auto party makes a party with the player as captain.

@@ -44,7 +44,10 @@ namespace Game.Tests
             // The story's quests are done: no guided quest holds the mission screen to itself.
             GameServerStandIn.Town.LastCompletedMainStory["raider"] = 40101001;
             PlayerInfo player = TownSession.EnterTown("raider");
-            MissionTests.AskGuidedQuest(player);
+            // The town's sequence takes the first quest as unfinished (the client's record of
+            // finished quests is empty at entry) and does not ask the server: the test asks it.
+            player.SendRPCGetValue("NextGuideQuestID");
+            FrameLoop.RunFrames(15);
             player.SendRPCLearnSkill(BattleMapTests.Slash);
             FrameLoop.RunFrames(5);
             BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, BattleMapTests.Slash);
