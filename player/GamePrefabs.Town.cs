@@ -16,7 +16,7 @@ namespace Player
         /// The audio events BGMScript plays: each map's music (its SceneElement BGM; before a map, named as the scene) and the
         /// login scene's logo voices and the role screen's login voices. AudioResourcePathList names their prefabs.
         /// </summary>
-        public static readonly string[] AudioEvents = { "40000000", "40000001", "BGM_Town", "BGM_Battle", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice",
+        public static readonly string[] AudioEvents = { "40000000", "40000001", "BGM_Login", "BGM_Town", "BGM_Battle", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice",
             "Moroha_LoginVoice", "Satsuki_LoginVoice", "Shizuno_LoginVoice" };
 
         /// <summary>
