@@ -17,20 +17,30 @@ namespace Player
 
         /// <summary>
         /// The town's task NPC (NPC_50000001 of the NPC map table): its menu offers the part-time
-        /// jobs, the masteries (the learning screen's assigning view) and the courses. The interaction sensor offers the HUD's interact button to it when the player is near.
+        /// jobs, the masteries (the learning screen's assigning view) and the courses.
         /// </summary>
         public static MenuToggle AddTaskNpc()
         {
-            GameObject npc = new GameObject("NPC_50000001");
-            npc.transform.position = new Vector3(6f, 0f, -4f);
-            MenuToggle toggle = npc.AddComponent<MenuToggle>();
-            toggle.MenuName = "Work";
-            toggle.Type = MenuToggle.UIType.AllTaskMenu;
-            toggle.NPCTextureID = "50000001";
-            toggle.TagValue.AddRange(new[] { "BU99998", "50099998", "NPCT99998" });
+            MenuToggle toggle = TaskNpc("NPC_50000001", new Vector3(6f, 0f, -4f), "Work");
             toggle.ButtonLocalizes.AddRange(new[] { "683", "209", "187" });
             toggle.PrefabName.AddRange(new[] { BaitoMenu, LearningUI, LearningUI });
             toggle.MessageName.AddRange(new[] { "LoadFinish", "OpenAssignView", "OpenCourseView" });
+            return toggle;
+        }
+
+        /// <summary>
+        /// A task NPC where it stands: its toggle opens the task menu with the default tags and
+        /// picture; its interaction sensor offers the HUD's interact button to it when the player is near.
+        /// </summary>
+        private static MenuToggle TaskNpc(string name, Vector3 position, string menuName)
+        {
+            GameObject npc = new GameObject(name);
+            npc.transform.position = position;
+            MenuToggle toggle = npc.AddComponent<MenuToggle>();
+            toggle.MenuName = menuName;
+            toggle.Type = MenuToggle.UIType.AllTaskMenu;
+            toggle.NPCTextureID = "50000001";
+            toggle.TagValue.AddRange(new[] { "BU99998", "50099998", "NPCT99998" });
             GameObject sensor = Child(npc, "Interactive");
             sensor.AddComponent<SphereCollider>().isTrigger = true;
             sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = toggle;
@@ -280,6 +290,7 @@ namespace Player
             Wire(learning);
         }
 
+        /// <summary>A named child with a button and its collider.</summary>
         private static UIButton Button(GameObject parent, string name)
         {
             GameObject go = Child(parent, name);

@@ -4,7 +4,6 @@
 // store (talker, goods list, item page, count dialog, result). Objects are named as the pages' code
 // finds them.
 using System.Collections.Generic;
-using System.Reflection;
 using OBDATEC;
 using UnityEngine;
 using Zenlebex.Framework;
@@ -28,8 +27,8 @@ namespace Player
                 menu.BGM = MenusVolume(root, "BGM", UIVolumnTuner.SoundType.BGM);
                 menu.SE = MenusVolume(root, "SE", UIVolumnTuner.SoundType.SE);
                 menu.Voice = MenusVolume(root, "Voice", UIVolumnTuner.SoundType.Voice);
-                menu.CameraAutoTargetBtn = MenusButton(root, "CameraAutoTarget");
-                menu.CameraAutoAjustBtn = MenusButton(root, "CameraAutoAdjust");
+                menu.CameraAutoTargetBtn = Button(root, "CameraAutoTarget");
+                menu.CameraAutoAjustBtn = Button(root, "CameraAutoAdjust");
                 foreach (UIButton button in new[] { menu.CameraAutoTargetBtn, menu.CameraAutoAjustBtn })
                 {
                     Child(button.gameObject, "ON");
@@ -37,15 +36,15 @@ namespace Player
                 }
                 menu.CameraAutoTargetLabel = Child(menu.CameraAutoTargetBtn.gameObject, "Title").AddComponent<UILabel>();
                 menu.CameraAutoAjustLabel = Child(menu.CameraAutoAjustBtn.gameObject, "Title").AddComponent<UILabel>();
-                menu.SwitchChannelBtn = MenusButton(root, "SwitchChannel");
-                menu.SerialCodeBtn = MenusButton(root, "SerialCode");
-                menu.OthersBtn = MenusButton(root, "Others");
-                menu.BackToCharactersBtn = MenusButton(root, "BackToCharacters");
-                MenusButton(root, "ReturnButton");
+                menu.SwitchChannelBtn = Button(root, "SwitchChannel");
+                menu.SerialCodeBtn = Button(root, "SerialCode");
+                menu.OthersBtn = Button(root, "Others");
+                menu.BackToCharactersBtn = Button(root, "BackToCharacters");
+                Button(root, "ReturnButton");
                 menu.OthersPage = Child(root, "OthersPage");
                 menu.OthersPageTween = menu.OthersPage.AddComponent<UIPlayTween>();
-                menu.OthersPageCloseBtn = MenusButton(menu.OthersPage, "OthersPageClose");
-                menu.OthersPageBtns = new List<UIButton> { MenusButton(menu.OthersPage, "FAQ"), MenusButton(menu.OthersPage, "Notice") };
+                menu.OthersPageCloseBtn = Button(menu.OthersPage, "OthersPageClose");
+                menu.OthersPageBtns = new List<UIButton> { Button(menu.OthersPage, "FAQ"), Button(menu.OthersPage, "Notice") };
                 menu.OtherButtonSettings = new List<UIOptionAnnounceButton.ButtonSetting>
                 {
                     new UIOptionAnnounceButton.ButtonSetting("1151", "FAQ", "OptionFAQ", null),
@@ -62,16 +61,16 @@ namespace Player
             {
                 root.AddComponent<OptionSerial>();
                 Child(root, "Label625").AddComponent<UILabel>();
-                MenusButton(root, "DecisionButton");
-                MenusButton(root, "PrePageButton");
+                Button(root, "DecisionButton");
+                Button(root, "PrePageButton");
             });
 
             // The FAQ page: its decision button leads to the GM report form.
             Resources.AddPrefab(CommonUINew + "FAQ", root =>
             {
                 root.AddComponent<OptionFAQ>();
-                MenusButton(root, "DecisionButton");
-                MenusButton(root, "PrePageButton");
+                Button(root, "DecisionButton");
+                Button(root, "PrePageButton");
             });
 
             // The GM report form: the player's name, the category list, mail/title/content inputs,
@@ -87,7 +86,7 @@ namespace Player
                 }
                 foreach (string name in new[] { "Checkbutton", "Infobutton", "Revisebutton", "Sendbutton", "PrePageButton" })
                 {
-                    MenusButton(root, name);
+                    Button(root, name);
                 }
             });
 
@@ -98,11 +97,11 @@ namespace Player
                 UITable table = Child(root, "Table").AddComponent<UITable>();
                 UILabel content = Child(root, "Content").AddComponent<UILabel>();
                 content.gameObject.SetActive(false);
-                MenusField(page, "_title", Child(root, "Title").AddComponent<UILabel>());
-                MenusField(page, "_scrollView", root.AddComponent<UIScrollView>());
-                MenusField(page, "_table", table);
-                MenusField(page, "_contentPrefab", content);
-                MenusButton(root, "PrePageButton");
+                Set(page, "_title", Child(root, "Title").AddComponent<UILabel>());
+                Set(page, "_scrollView", root.AddComponent<UIScrollView>());
+                Set(page, "_table", table);
+                Set(page, "_contentPrefab", content);
+                Button(root, "PrePageButton");
             });
 
             // The debug command window (DebugCMDWindowController's CMDWindowPrefab): the command
@@ -152,13 +151,13 @@ namespace Player
                 UIObjKakinPageUnite page = root.AddComponent<UIObjKakinPageUnite>();
                 page.TopLeftObj = Child(root, "TopLeft").AddComponent<UIObjKakinTopLeft>();
                 page.TopLeftObj.Owner = page;
-                page.TopLeftObj.ReturnbtnObj = MenusButton(page.TopLeftObj.gameObject, "Return").gameObject;
+                page.TopLeftObj.ReturnbtnObj = Button(page.TopLeftObj.gameObject, "Return").gameObject;
                 page.TopRightObj = Child(root, "TopRight").AddComponent<UIObjKakinTopRight>();
                 page.TopRightObj.Owner = page;
-                page.TopRightObj.CloseObj = MenusButton(page.TopRightObj.gameObject, "Close").gameObject;
+                page.TopRightObj.CloseObj = Button(page.TopRightObj.gameObject, "Close").gameObject;
                 page.TopRightObj.CPLabel = Child(page.TopRightObj.gameObject, "CP").AddComponent<UILabel>();
                 page.TopRightObj.DiamondLabel = Child(page.TopRightObj.gameObject, "Diamond").AddComponent<UILabel>();
-                page.TopRightObj.DiamondPlusButtom = MenusButton(page.TopRightObj.gameObject, "DiamondPlus").gameObject;
+                page.TopRightObj.DiamondPlusButtom = Button(page.TopRightObj.gameObject, "DiamondPlus").gameObject;
 
                 page.LeftObj = Child(root, "Left").AddComponent<UIObjKakinLeft>();
                 page.LeftObj.Owner = page;
@@ -197,9 +196,9 @@ namespace Player
                 InputBaseController frame = root.AddComponent<InputBaseController>();
                 frame.PlayTween = root.AddComponent<UIPlayTween>();
                 frame.Title = Child(root, "Title").AddComponent<UILabel>();
-                frame.NextButton = MenusButton(root, "NextButton");
+                frame.NextButton = Button(root, "NextButton");
                 Child(frame.NextButton.gameObject, "Label").AddComponent<UILabel>();
-                frame.PrevButton = MenusButton(root, "PrevButton");
+                frame.PrevButton = Button(root, "PrevButton");
                 Child(frame.PrevButton.gameObject, "Label").AddComponent<UILabel>();
                 frame.CenterSetParent = Child(root, "Center").transform;
             });
@@ -218,8 +217,8 @@ namespace Player
             {
                 GachaAnimationScript gacha = root.AddComponent<GachaAnimationScript>();
                 gacha.ControlRing = Child(root, "ControlRing");
-                gacha.InvisableBtn = MenusButton(root, "InvisableBtn").gameObject;
-                gacha.SkipObj = MenusButton(root, "Skip").gameObject;
+                gacha.InvisableBtn = Button(root, "InvisableBtn").gameObject;
+                gacha.SkipObj = Button(root, "Skip").gameObject;
                 GachaResultControl result = root.AddComponent<GachaResultControl>();
                 result.GachaUIRewardObj = Child(root, "Reward");
                 GachaUIRewardScript reward = result.GachaUIRewardObj.AddComponent<GachaUIRewardScript>();
@@ -234,7 +233,7 @@ namespace Player
                     cell.SetActive(false);
                     reward.GachaItemList[i] = cell;
                 }
-                MenusButton(result.GachaUIRewardObj, "Decision");
+                Button(result.GachaUIRewardObj, "Decision");
                 result.GachaUIRewardObj.SetActive(false);
             });
 
@@ -267,7 +266,7 @@ namespace Player
                     box.Items[i].IconSprite = Child(item, "Icon").AddComponent<UISprite>();
                     item.SetActive(false);
                 }
-                MenusButton(root, "Background");
+                Button(root, "Background");
             });
         }
 
@@ -328,12 +327,12 @@ namespace Player
                 };
                 foreach (string name in new[] { "Buy", "Sell", "Cancel" })
                 {
-                    MenusButton(talker.gameObject, name);
+                    Button(talker.gameObject, name);
                 }
 
                 UIObjStoreTopInfo top = StorePage<UIObjStoreTopInfo>(root, "TopInfo");
                 top.InfoLabel = Child(top.gameObject, "Info").AddComponent<UILabel>();
-                MenusButton(top.gameObject, "Close");
+                Button(top.gameObject, "Close");
                 UIObjStoreList list = StorePage<UIObjStoreList>(root, "List");
                 top.StoreList = list;
                 list.FilterGrid = Child(list.gameObject, "Filters").AddComponent<UIGrid>();
@@ -341,18 +340,18 @@ namespace Player
                 GameObject filter = Child(list.gameObject, "Filter");
                 filter.SetActive(false);
                 UIObjStoreFilterIcon filterIcon = filter.AddComponent<UIObjStoreFilterIcon>();
-                MenusField(filterIcon, "_button", filter.AddComponent<UIButton>());
-                MenusField(filterIcon, "_iconSprite", Child(filter, "Icon").AddComponent<UISprite>());
-                MenusField(filterIcon, "_all", Child(filter, "All").AddComponent<UILabel>());
-                MenusField(filterIcon, "_glow", Child(filter, "Glow").AddComponent<UISprite>());
-                MenusField(list, "_filterPrefab", filterIcon);
+                Set(filterIcon, "_button", filter.AddComponent<UIButton>());
+                Set(filterIcon, "_iconSprite", Child(filter, "Icon").AddComponent<UISprite>());
+                Set(filterIcon, "_all", Child(filter, "All").AddComponent<UILabel>());
+                Set(filterIcon, "_glow", Child(filter, "Glow").AddComponent<UISprite>());
+                Set(list, "_filterPrefab", filterIcon);
                 GameObject dot = Child(list.gameObject, "Dot");
                 dot.SetActive(false);
                 dot.AddComponent<UISprite>().width = 20;
                 PageDot pageDot = dot.AddComponent<PageDot>();
-                MenusField(pageDot, "_glow", Child(dot, "Glow").AddComponent<UISprite>());
-                MenusField(pageDot, "_storeList", list);
-                MenusField(list, "_dotPrefab", pageDot);
+                Set(pageDot, "_glow", Child(dot, "Glow").AddComponent<UISprite>());
+                Set(pageDot, "_storeList", list);
+                Set(list, "_dotPrefab", pageDot);
                 List<UIObjStoreItemCell> cells = new List<UIObjStoreItemCell>();
                 for (int i = 0; i < 6; i++)
                 {
@@ -368,10 +367,10 @@ namespace Player
                     cell.Price = Child(go, "Price").AddComponent<UILabel>();
                     cells.Add(cell);
                 }
-                MenusField(list, "_itemList", cells);
+                Set(list, "_itemList", cells);
                 UIObjStoreBottomInfo bottom = StorePage<UIObjStoreBottomInfo>(root, "Bottom");
-                MenusField(bottom, "_moneyTitle", Child(bottom.gameObject, "MoneyTitle").AddComponent<UILabel>());
-                MenusField(bottom, "_currentMoneyLabel", Child(bottom.gameObject, "Money").AddComponent<UILabel>());
+                Set(bottom, "_moneyTitle", Child(bottom.gameObject, "MoneyTitle").AddComponent<UILabel>());
+                Set(bottom, "_currentMoneyLabel", Child(bottom.gameObject, "Money").AddComponent<UILabel>());
 
                 // The item page: the item's info (StackableItemInfo, as the bag shows it), the
                 // buy and leave buttons and the store's vendor; the result page with its text.
@@ -394,26 +393,26 @@ namespace Player
                 info.ItemTransacation = Child(infoGo, "Transaction").AddComponent<UILabel>();
                 info.ItemInShortCut = Child(infoGo, "ShortCut").AddComponent<UILabel>();
                 info.BGSprite = Child(infoGo, "CoolDown").AddComponent<UISprite>();
-                info.ButtonUse = MenusButton(infoGo, "Confirm");
-                info.ButtonDrop = MenusButton(infoGo, "Abandon");
-                MenusField(itemPage, "_info", info);
+                info.ButtonUse = Button(infoGo, "Confirm");
+                info.ButtonDrop = Button(infoGo, "Abandon");
+                Set(itemPage, "_info", info);
                 GameObject confirmGo = Child(root, "ConfirmPage");
                 confirmGo.SetActive(false);
                 UIObjStoreConfirmPage confirm = StoreGroup<UIObjStoreConfirmPage>(confirmGo, StorePage<UIObject>(confirmGo, "Panel"));
-                MenusField(itemPage, "_confirmPage", confirm);
-                MenusField(confirm, "_backGround", StorePage<UIObject>(confirmGo, "Background"));
+                Set(itemPage, "_confirmPage", confirm);
+                Set(confirm, "_backGround", StorePage<UIObject>(confirmGo, "Background"));
                 GameObject area = Child(confirmGo, "Info");
-                MenusField(confirm, "_infoArea", area);
-                MenusField(confirm, "_infoLabel", Child(area, "Label").AddComponent<UILabel>());
+                Set(confirm, "_infoArea", area);
+                Set(confirm, "_infoLabel", Child(area, "Label").AddComponent<UILabel>());
                 GameObject bottomArea = Child(confirmGo, "Bottom");
-                MenusField(confirm, "_bottomArea", bottomArea);
-                MenusField(confirm, "_confirmButton", MenusButton(bottomArea, "OK"));
-                MenusField(confirm, "_buttonLabel", Child(bottomArea, "Label").AddComponent<UILabel>());
+                Set(confirm, "_bottomArea", bottomArea);
+                Set(confirm, "_confirmButton", Button(bottomArea, "OK"));
+                Set(confirm, "_buttonLabel", Child(bottomArea, "Label").AddComponent<UILabel>());
                 foreach (UIGroup group in new UIGroup[] { itemPage, confirm })
                 {
                     foreach (string name in new[] { "_vender1", "_vender2", "_preVender1", "_preVender2" })
                     {
-                        MenusField(group, name, Child(group.gameObject, name.Substring(1)).AddComponent<UITexture>());
+                        Set(group, name, Child(group.gameObject, name.Substring(1)).AddComponent<UITexture>());
                     }
                 }
 
@@ -442,36 +441,36 @@ namespace Player
                 UIObjSellBottomInfo sellBottom = StorePage<UIObjSellBottomInfo>(root, "SellBottom");
                 foreach (string name in new[] { "_soldTitle", "_moneyTitle", "_alreadySelectTitle", "_soldLabel", "_currentMoneyLabel", "_alreadySelectLabel", "_clearButtonLabel", "_sellButtonLabel" })
                 {
-                    MenusField(sellBottom, name, Child(sellBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());
+                    Set(sellBottom, name, Child(sellBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());
                 }
-                MenusField(sellBottom, "_clearButton", MenusButton(sellBottom.gameObject, "Clear"));
-                MenusField(sellBottom, "_sellButton", MenusButton(sellBottom.gameObject, "Sell"));
+                Set(sellBottom, "_clearButton", Button(sellBottom.gameObject, "Clear"));
+                Set(sellBottom, "_sellButton", Button(sellBottom.gameObject, "Sell"));
 
                 GameObject sellPageGo = Child(root, "SellPage");
                 sellPageGo.SetActive(false);
                 UISellItemPageCenter center = StorePage<UISellItemPageCenter>(sellPageGo, "Center");
                 UISellItemPageBottom sellPageBottom = StorePage<UISellItemPageBottom>(sellPageGo, "Bottom");
                 UISellItemPage sellPage = StoreGroup<UISellItemPage>(sellPageGo, center, sellPageBottom);
-                MenusField(sellList, "_sellPage", sellPage);
-                MenusField(sellPage, "_centerArea", center);
-                MenusField(sellPage, "_bottomArea", sellPageBottom);
-                MenusField(sellPage, "_confirmPage", confirm);
-                MenusField(center, "_closeBtn", MenusButton(center.gameObject, "Close"));
-                MenusField(center, "_title", Child(center.gameObject, "Title").AddComponent<UILabel>());
-                MenusField(center, "_warningInfo", Child(center.gameObject, "Warning").AddComponent<UILabel>());
-                MenusField(center, "_grid", Child(center.gameObject, "Grid").AddComponent<UIGrid>());
+                Set(sellList, "_sellPage", sellPage);
+                Set(sellPage, "_centerArea", center);
+                Set(sellPage, "_bottomArea", sellPageBottom);
+                Set(sellPage, "_confirmPage", confirm);
+                Set(center, "_closeBtn", Button(center.gameObject, "Close"));
+                Set(center, "_title", Child(center.gameObject, "Title").AddComponent<UILabel>());
+                Set(center, "_warningInfo", Child(center.gameObject, "Warning").AddComponent<UILabel>());
+                Set(center, "_grid", Child(center.gameObject, "Grid").AddComponent<UIGrid>());
                 GameObject picked = Child(center.gameObject, "Cell");
                 picked.SetActive(false);
                 UISellItemSimpleCell pickedCell = picked.AddComponent<UISellItemSimpleCell>();
-                MenusField(pickedCell, "_icon", Child(picked, "Icon").AddComponent<UISprite>());
-                MenusField(pickedCell, "_itemName", Child(picked, "Name").AddComponent<UILabel>());
-                MenusField(pickedCell, "_itemCount", Child(picked, "Count").AddComponent<UILabel>());
-                MenusField(center, "_itemPrefab", pickedCell);
-                MenusField(sellPageBottom, "_confirmBtn", MenusButton(sellPageBottom.gameObject, "Confirm"));
-                MenusField(sellPageBottom, "_cancelBtn", MenusButton(sellPageBottom.gameObject, "Cancel"));
+                Set(pickedCell, "_icon", Child(picked, "Icon").AddComponent<UISprite>());
+                Set(pickedCell, "_itemName", Child(picked, "Name").AddComponent<UILabel>());
+                Set(pickedCell, "_itemCount", Child(picked, "Count").AddComponent<UILabel>());
+                Set(center, "_itemPrefab", pickedCell);
+                Set(sellPageBottom, "_confirmBtn", Button(sellPageBottom.gameObject, "Confirm"));
+                Set(sellPageBottom, "_cancelBtn", Button(sellPageBottom.gameObject, "Cancel"));
                 foreach (string name in new[] { "_confirmBtnLabel", "_cancelBtnLabel", "_sellingTitle", "_sellingValue" })
                 {
-                    MenusField(sellPageBottom, name, Child(sellPageBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());
+                    Set(sellPageBottom, name, Child(sellPageBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());
                 }
 
                 StoreGroup<UIGroup>(root, talker).GroupName = "Talker";
@@ -488,10 +487,10 @@ namespace Player
                 center.CenterContent = Child(center.ItemSet.gameObject, "Content").AddComponent<UILabel>();
                 center.InputController = Child(center.ItemSet.gameObject, "Input").AddComponent<UIInput>();
                 center.InputController.label = Child(center.InputController.gameObject, "Label").AddComponent<UILabel>();
-                center.AddUnitButton = MenusButton(center.ItemSet.gameObject, "Add1");
-                center.AddMutiButton = MenusButton(center.ItemSet.gameObject, "Add10");
-                center.SubUnitButton = MenusButton(center.ItemSet.gameObject, "Sub1");
-                center.SubMutiButton = MenusButton(center.ItemSet.gameObject, "Sub10");
+                center.AddUnitButton = Button(center.ItemSet.gameObject, "Add1");
+                center.AddMutiButton = Button(center.ItemSet.gameObject, "Add10");
+                center.SubUnitButton = Button(center.ItemSet.gameObject, "Sub1");
+                center.SubMutiButton = Button(center.ItemSet.gameObject, "Sub10");
                 center.CPSet = Child(root, "CP").AddComponent<UIWidget>();
                 center.CostSet = MenusMoney(center.CPSet.gameObject, "Cost");
                 center.MoneySet = MenusMoney(center.CPSet.gameObject, "Money");
@@ -526,20 +525,20 @@ namespace Player
             pay.TitleLabel = Child(go, "Title").AddComponent<UILabel>();
             pay.InfoLabel = Child(go, "Info").AddComponent<UILabel>();
             pay.CampainBanner = Child(go, "Banner").AddComponent<UITexture>();
-            pay.ContentBtn = MenusButton(go, "Content").gameObject;
+            pay.ContentBtn = Button(go, "Content").gameObject;
             pay.TwoButtonGroup = Child(go, "TwoButtons");
-            pay.OneRoundBtn = MenusButton(pay.TwoButtonGroup, "OneRound").gameObject;
+            pay.OneRoundBtn = Button(pay.TwoButtonGroup, "OneRound").gameObject;
             pay.OneRoundSprite = Child(pay.OneRoundBtn, "Icon").AddComponent<UISprite>();
             pay.OneRoundLabel = Child(pay.OneRoundBtn, "Price").AddComponent<UILabel>();
             pay.OneRoundSaleGroup = Child(pay.OneRoundBtn, "Sale");
             pay.OneRoundSaleLabel = Child(pay.OneRoundSaleGroup, "Label").AddComponent<UILabel>();
-            pay.TenRoundBtn = MenusButton(pay.TwoButtonGroup, "TenRound").gameObject;
+            pay.TenRoundBtn = Button(pay.TwoButtonGroup, "TenRound").gameObject;
             pay.TenRoundSprite = Child(pay.TenRoundBtn, "Icon").AddComponent<UISprite>();
             pay.TenRoundLabel = Child(pay.TenRoundBtn, "Price").AddComponent<UILabel>();
             pay.TenRoundSaleGroup = Child(pay.TenRoundBtn, "Sale");
             pay.TenRoundSaleLabel = Child(pay.TenRoundSaleGroup, "Label").AddComponent<UILabel>();
             pay.OneButtonGroup = Child(go, "OneButton");
-            MenusButton(pay.OneButtonGroup, "Buy");
+            Button(pay.OneButtonGroup, "Buy");
             pay.BigButtonPriceLabel = Child(pay.OneButtonGroup, "Price").AddComponent<UILabel>();
             pay.BigButtonSaleGroup = Child(pay.OneButtonGroup, "Sale");
             pay.BigButtonSaleLabel = Child(pay.BigButtonSaleGroup, "Label").AddComponent<UILabel>();
@@ -560,14 +559,6 @@ namespace Player
             return money;
         }
 
-        /// <summary>A named child with a button and its collider.</summary>
-        private static UIButton MenusButton(GameObject parent, string name)
-        {
-            GameObject go = Child(parent, name);
-            go.AddComponent<BoxCollider>();
-            return go.AddComponent<UIButton>();
-        }
-
         /// <summary>A volume slider: title, max label, the slider and its thumb, both listening for presses.</summary>
         private static UIVolumnTuner MenusVolume(GameObject parent, string name, UIVolumnTuner.SoundType type)
         {
@@ -577,17 +568,11 @@ namespace Player
             slider.gameObject.AddComponent<UIEventListener>();
             slider.thumb = Child(slider.gameObject, "Thumb").transform;
             slider.thumb.gameObject.AddComponent<UIEventListener>();
-            MenusField(tuner, "_title", Child(go, "Title").AddComponent<UILabel>());
-            MenusField(tuner, "_max", Child(go, "Max").AddComponent<UILabel>());
-            MenusField(tuner, "slideBar", slider);
-            MenusField(tuner, "_soundType", type);
+            Set(tuner, "_title", Child(go, "Title").AddComponent<UILabel>());
+            Set(tuner, "_max", Child(go, "Max").AddComponent<UILabel>());
+            Set(tuner, "slideBar", slider);
+            Set(tuner, "_soundType", type);
             return tuner;
-        }
-
-        /// <summary>Sets a serialized (non-public) inspector field.</summary>
-        private static void MenusField(object component, string name, object value)
-        {
-            component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
         }
     }
 }

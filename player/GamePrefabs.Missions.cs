@@ -116,19 +116,11 @@ namespace Player
         /// </summary>
         public static void AddMissionEntries(GameObject uiRoot)
         {
-            MenuToggle npc = new GameObject("NPC_Mission").AddComponent<MenuToggle>();
-            npc.transform.position = new Vector3(-6f, 0f, -4f);
-            npc.MenuName = "Mission";
-            npc.Type = MenuToggle.UIType.AllTaskMenu;
-            npc.NPCTextureID = "50000001";
-            npc.TagValue.AddRange(new[] { "BU99998", "50099998", "NPCT99998" });
+            MenuToggle npc = TaskNpc("NPC_Mission", new Vector3(-6f, 0f, -4f), "Mission");
             npc.ButtonLocalizes.Add("177");
             npc.PrefabName.Add("UIMissionElement");
             npc.MessageName.Add("ClickMainQuestBtn");
             AddRaidEntry(npc);
-            GameObject sensor = Child(npc.gameObject, "Interactive");
-            sensor.AddComponent<SphereCollider>().isTrigger = true;
-            sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = npc;
 
             GameObject root = Child(uiRoot, "MissionPartyRoot");
             UIMissionPartyRootContriller quest = root.AddComponent<UIMissionPartyRootContriller>();

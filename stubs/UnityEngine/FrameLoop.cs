@@ -159,9 +159,12 @@ namespace UnityEngine
             Application.s_loadedLevel = index;
             Time.LevelLoaded();
             if (index >= 0 && Scenes[index].Value != null) { Scenes[index].Value(); }
-            foreach (MonoBehaviour mb in loaded ? LiveBehaviours() : new List<MonoBehaviour>())
+            if (loaded)
             {
-                if (mb.isActiveAndEnabled) { CallMethod(mb, "OnLevelWasLoaded", index); }
+                foreach (MonoBehaviour mb in LiveBehaviours())
+                {
+                    if (mb.isActiveAndEnabled) { CallMethod(mb, "OnLevelWasLoaded", index); }
+                }
             }
             if (LevelLoaded != null) { LevelLoaded(name); }
         }
