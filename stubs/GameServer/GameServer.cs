@@ -427,9 +427,9 @@ namespace GameServerStandIn
                 return;
             }
             client.RemoveOwnEntities();
-            client.MapEntityID = _nextEntityID++;
-            client.PlayerEntityID = _nextEntityID++;
-            client.ActorEntityID = _nextEntityID++;
+            client.MapEntityID = NewEntityID();
+            client.PlayerEntityID = NewEntityID();
+            client.ActorEntityID = NewEntityID();
 
             client.SendCreateEntity(client.MapEntityID, EntityType.MapInfo, new Dictionary<byte, object>
             {
@@ -507,14 +507,7 @@ namespace GameServerStandIn
             {
                 return (int)SystemMessageType.BadFormatName;
             }
-            foreach (Account account in _accounts.Values)
-            {
-                if (account.Roles.Exists(r => r.Name == name))
-                {
-                    return (int)SystemMessageType.SameName;
-                }
-            }
-            return 0;
+            return FindRole(name) != null ? (int)SystemMessageType.SameName : 0;
         }
 
         private static string RoleList(Account account)

@@ -52,8 +52,12 @@ namespace GameServerStandIn
         /// </summary>
         private void RaidBossHit(Instance instance, Mob mob)
         {
+            if (mob.MobID != instance.TargetMobID)
+            {
+                return;
+            }
             long[] hp = RaidBossHp(instance.QuestID);
-            if (hp != null && mob.MobID == instance.TargetMobID)
+            if (hp != null)
             {
                 hp[0] = mob.HP;
             }

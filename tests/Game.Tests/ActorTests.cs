@@ -178,10 +178,5 @@ namespace Game.Tests
             other.Leave();
             Assert.True(FrameLoop.RunUntil(() => shown == null && Spawned("second") == null, 150));
         }
-
-        private static PlayerInfoComponent Spawned(string playerName)
-        {
-            return System.Array.Find(Object.FindObjectsOfType<PlayerInfoComponent>(), c => c.Info is PlayerInfo && ((PlayerInfo)c.Info).PlayerName == playerName);
-        }
     }
 }

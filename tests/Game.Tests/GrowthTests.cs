@@ -125,7 +125,6 @@ namespace Game.Tests
         {
             WBAvatarData role = Server.FindAccount(account).PlayingRole;
             Server.Shops.Grant(role, CoinType.GameCoin, amount);
-            Server.FindClient(role).SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)CoinType.GameCoin, Server.Shops.PurseOf(role)[CoinType.GameCoin]);
             FrameLoop.RunFrames(15);
         }
 

@@ -127,10 +127,6 @@ namespace Game.Tests
             Assert.Equal("3", kills.MaxLabels[0].text);
         }
     
-        private static PlayerInfoComponent Spawned(string playerName)
-        {
-            return System.Array.Find(Object.FindObjectsOfType<PlayerInfoComponent>(), c => c.Info is PlayerInfo && ((PlayerInfo)c.Info).PlayerName == playerName);
-        }
 
         [Fact]
         public void APartyJoinedFromThePartyListStartsAndItsMembersMeetInTheQuestMap()

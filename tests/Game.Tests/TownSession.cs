@@ -160,5 +160,11 @@ namespace Game.Tests
             Server.Shops.Grant(Server.FindAccount(account).PlayingRole, OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType.GameCoin, -shown);
             Assert.True(FrameLoop.RunUntil(() => BasePlayerInfoMediator<MainUIMediator>.Instance.Money == 0, 300));
         }
+
+        /// <summary>The spawned component of the player of that name, if any.</summary>
+        protected static PlayerInfoComponent Spawned(string playerName)
+        {
+            return System.Array.Find(UnityEngine.Object.FindObjectsOfType<PlayerInfoComponent>(), c => c.Info is PlayerInfo && ((PlayerInfo)c.Info).PlayerName == playerName);
+        }
     }
 }

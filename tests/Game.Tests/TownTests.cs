@@ -27,25 +27,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HudMenuButtonOpensTheMainPageAndItsButtonsSwitchThePage()
-        {
-            TownSession.EnterTown("hub");
-            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnMainUI").SendMessage("OnClick");
-            FrameLoop.RunFrames(30);
-
-            UIMgrMainUI menu = UIMgrMainUI.Instance;
-            Assert.Same(menu, BasePlayerInfoMediator<MainUIMediator>.Instance.GroupManager);
-            Assert.Equal("MainPage", menu.NowGroup);
-            UIObjMainPageButtons buttons = menu.GetComponentInChildren<UIObjMainPageButtons>();
-            Assert.Equal("hub", buttons.ObjMainPageTopInfo.NameLabel.text);
-
-            buttons.OnPlayerInfoPressed();
-            FrameLoop.RunFrames(30);
-            Assert.Equal("PlayerInfoPage", menu.NowGroup);
-            Assert.False(buttons.gameObject.activeSelf);
-        }
-
-        [Fact]
         public void TeleportPointToAnUnknownMapLeavesThePlayerWhereHeIs()
         {
             PlayerInfo player = TownSession.EnterTown("lost");

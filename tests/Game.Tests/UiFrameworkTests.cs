@@ -195,6 +195,9 @@ namespace Game.Tests
         {
             EnterTown("framer");
             TownMainPage main = new TownMainPage();
+            Assert.Same(main.Manager, BasePlayerInfoMediator<MainUIMediator>.Instance.GroupManager);
+            Assert.Equal("MainPage", main.Manager.NowGroup);
+            Assert.Equal("framer", main.TopInfo.NameLabel.text);
             Assert.True(main.Shows(main.Buttons));
 
             main.Buttons.OnPlayerInfoPressed();
