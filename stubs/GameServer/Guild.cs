@@ -103,7 +103,7 @@ namespace GameServerStandIn
             {
                 List<Dictionary<string, object>> rows = ClassRanking();
                 Dictionary<string, object> top = new Dictionary<string, object>();
-                top["content"] = JsonList(rows);
+                top["content"] = ListOfDictCodec.Encode(rows);
                 billboard["Top"] = NormalDictCodec.Encode(top);
                 string own = ClassOf(client.Role.Name);
                 Dictionary<string, object> row = rows.Find(r => (string)r["guild_name"] == own);
@@ -239,7 +239,7 @@ namespace GameServerStandIn
                     list.Add(entry);
                 }
             }
-            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetApplier, null, JsonList(list));
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetApplier, null, ListOfDictCodec.Encode(list));
         }
 
         /// <summary>
@@ -290,12 +290,7 @@ namespace GameServerStandIn
                 entry["guild_remark"] = data.Remark;
                 list.Add(entry);
             }
-            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildAppliableRetrieve, null, JsonList(list));
-        }
-
-        private static string JsonList(List<Dictionary<string, object>> list)
-        {
-            return LitJson.JsonMapper.ToJson(list);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildAppliableRetrieve, null, ListOfDictCodec.Encode(list));
         }
 
         /// <summary>
@@ -435,7 +430,7 @@ namespace GameServerStandIn
         {
             ClassData data;
             List<Dictionary<string, object>> board = _classOf.TryGetValue(client.Role.Name, out data) ? data.Board : new List<Dictionary<string, object>>();
-            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetMsg, null, JsonList(board));
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetMsg, null, ListOfDictCodec.Encode(board));
         }
 
         /// <summary>

@@ -18,12 +18,6 @@ namespace Game.Tests
         {
         }
 
-        private static void Click(Component button)
-        {
-            button.gameObject.SendMessage("OnClick");
-            FrameLoop.RunFrames(15);
-        }
-
         private static T Page<T>(string prefab) where T : Component
         {
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/" + prefab + "(Clone)") != null

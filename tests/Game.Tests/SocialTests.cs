@@ -25,17 +25,6 @@ namespace Game.Tests
         {
         }
 
-        public override void Dispose()
-        {
-            // ChatMediator lets go of the ResourceManager in OnDestroy; it goes first, while that
-            // one is still there (else the teardown would make a new, unready one for the next test).
-            if (BasePlayerInfoMediator<ChatMediator>.IsExistInstance)
-            {
-                UnityEngine.Object.DestroyImmediate(BasePlayerInfoMediator<ChatMediator>.Instance);
-            }
-            base.Dispose();
-        }
-
         [Fact]
         public void ChatLineComesBackThroughTheChatMediator()
         {
@@ -334,15 +323,6 @@ namespace Game.Tests
         {
         }
 
-        public override void Dispose()
-        {
-            if (BasePlayerInfoMediator<ChatMediator>.IsExistInstance)
-            {
-                UnityEngine.Object.DestroyImmediate(BasePlayerInfoMediator<ChatMediator>.Instance);
-            }
-            base.Dispose();
-        }
-
         [Fact]
         public void ATypedLineComesBackMaskedAndABlockedTalkerIsNotShown()
         {
@@ -432,12 +412,6 @@ namespace Game.Tests
         private static void AnswerYes()
         {
             GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
-            FrameLoop.RunFrames(15);
-        }
-
-        private static void Click(Component button)
-        {
-            button.gameObject.SendMessage("OnClick");
             FrameLoop.RunFrames(15);
         }
 

@@ -46,7 +46,20 @@ namespace Game.Tests
 
         public virtual void Dispose()
         {
+            // ChatMediator lets go of the ResourceManager in OnDestroy; it goes first, while that
+            // one is still there (else the teardown would make a new, unready one for the next test).
+            if (BasePlayerInfoMediator<ChatMediator>.IsExistInstance)
+            {
+                UnityEngine.Object.DestroyImmediate(BasePlayerInfoMediator<ChatMediator>.Instance);
+            }
             ExitGames.Client.Photon.InProcessServer.Close(_address);
+        }
+
+        /// <summary>Clicks the button as a tap does, then lets the answers come back.</summary>
+        protected static void Click(Component button)
+        {
+            button.gameObject.SendMessage("OnClick");
+            FrameLoop.RunFrames(15);
         }
 
         public static IServerServices Services
