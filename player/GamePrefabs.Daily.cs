@@ -289,13 +289,5 @@ namespace Player
             assigning.PrevInfoBtn = null;
             Wire(learning);
         }
-
-        /// <summary>A named child with a button and its collider.</summary>
-        private static UIButton Button(GameObject parent, string name)
-        {
-            GameObject go = Child(parent, name);
-            go.AddComponent<BoxCollider>();
-            return go.AddComponent<UIButton>();
-        }
     }
 }

@@ -77,18 +77,18 @@ namespace Player
                 menu.ChapterNonePlayableSlot = lockedChapter;
                 menu.StoryPlayableCarrout = questCell;
                 menu.StoryNonePlayableCarrout = lockedQuest;
-                menu.QuestCheckedBtn = ClickButton(root, "QuestCheckedBtn", menu, "OnConfirmBtn").gameObject;
-                menu.QuestReturnBtn = ClickButton(root, "QuestReturnBtn", menu, "OnReturnBtn").gameObject;
+                menu.QuestCheckedBtn = Button(root, "QuestCheckedBtn", menu, "OnConfirmBtn").gameObject;
+                menu.QuestReturnBtn = Button(root, "QuestReturnBtn", menu, "OnReturnBtn").gameObject;
                 menu.ChapterInfoObject = Child(root, "ChapterInfo");
                 menu.ChapterInfo = menu.ChapterInfoObject.AddComponent<UILabel>();
 
-                menu.QuestButton = ClickButton(root, "QuestButton", menu, "OnQuestButtonClicked");
+                menu.QuestButton = Button(root, "QuestButton", menu, "OnQuestButtonClicked");
                 menu.QuestBackground = menu.QuestButton.gameObject.AddComponent<UISprite>();
                 menu.QuestCollider = menu.QuestButton.GetComponent<BoxCollider>();
-                menu.PartyButton = ClickButton(root, "PartyButton", menu, "OnPartyButtonClicked");
+                menu.PartyButton = Button(root, "PartyButton", menu, "OnPartyButtonClicked");
                 menu.PartyBackground = menu.PartyButton.gameObject.AddComponent<UISprite>();
                 menu.PartyCollider = menu.PartyButton.GetComponent<BoxCollider>();
-                menu.RefreshButton = ClickButton(root, "RefreshButton", menu, "OnRefreshButtonClicked");
+                menu.RefreshButton = Button(root, "RefreshButton", menu, "OnRefreshButtonClicked");
                 GameObject parties = Child(root, "PartyScrollView");
                 menu.PartyScrollView = parties.AddComponent<UIScrollView>();
                 menu.ItemPopulator = List(parties, partyCell);
@@ -99,9 +99,9 @@ namespace Player
                 party.AddComponent<TweenScale>().duration = 0.1f;
                 menu.PartyDisplayer = PartyDisplay(party, "PartyInfo");
                 menu.PartyMemberDisplayer = MemberDisplay(party);
-                menu.PartyReturnButton = ClickButton(party, "PartyReturnButton", menu, "OnPartyPageReturnClicked").gameObject;
-                menu.MemberListButton = ClickButton(party, "MemberListButton", menu, "OnMemberListButtonClicked");
-                menu.PartyDecisionButton = ClickButton(party, "PartyDecisionButton", menu, "OnJoinSelectQuestParty");
+                menu.PartyReturnButton = Button(party, "PartyReturnButton", menu, "OnPartyPageReturnClicked").gameObject;
+                menu.MemberListButton = Button(party, "MemberListButton", menu, "OnMemberListButtonClicked");
+                menu.PartyDecisionButton = Button(party, "PartyDecisionButton", menu, "OnJoinSelectQuestParty");
                 menu.PartyDecisionAP = Child(menu.PartyDecisionButton.gameObject, "AP").AddComponent<UILabel>();
                 menu.PartyProgressBar = Child(party, "Progress").AddComponent<UISprite>();
                 menu.PartyProgressValue = Child(party, "ProgressValue").AddComponent<UILabel>();
@@ -126,15 +126,15 @@ namespace Player
             UIMissionPartyRootContriller quest = root.AddComponent<UIMissionPartyRootContriller>();
             quest.QuestTweener = root.AddComponent<UIPlayTween>();
             quest.QuestInfoInBattleScene = PartyDisplay(root, "QuestInfo");
-            quest.QuestInfoButtonInBattleScene = ClickButton(root, "QuestInfoButton", quest, "OnQuestInfoButtonClicked");
-            quest.QuestGiveUpButton = ClickButton(root, "QuestGiveUpButton", quest, "OnGiveUpQuestClicked");
+            quest.QuestInfoButtonInBattleScene = Button(root, "QuestInfoButton", quest, "OnQuestInfoButtonClicked");
+            quest.QuestGiveUpButton = Button(root, "QuestGiveUpButton", quest, "OnGiveUpQuestClicked");
             quest.QuestFinishedLabel = Child(root, "QuestFinished").AddComponent<UILabel>();
-            quest.QuestFinishedLeaveButton = ClickButton(root, "QuestFinishedLeaveButton", quest, "OnQuestFinishedButtonClicked");
+            quest.QuestFinishedLeaveButton = Button(root, "QuestFinishedLeaveButton", quest, "OnQuestFinishedButtonClicked");
             quest.MissionName = Child(root, "MissionName").AddComponent<UILabel>();
             GameObject members = Child(root, "PartyMembers");
             quest.PositionTweener = members.AddComponent<TweenPosition>();
             quest.PartyMemberDisplayer = MemberDisplay(members);
-            quest.PartyMemberSprite = ClickButton(members, "PartyMemberSide", quest, "OnPartyMemberSideClicked").gameObject.AddComponent<UISprite>();
+            quest.PartyMemberSprite = Button(members, "PartyMemberSide", quest, "OnPartyMemberSideClicked").gameObject.AddComponent<UISprite>();
             quest.PartyMemberCount = Child(members, "Count").AddComponent<UILabel>();
             quest.PartySideBtnReadySprite = Child(members, "SideReady").AddComponent<UISprite>();
             quest.PartyMemberReadySprite = new UISprite[4];
@@ -142,24 +142,14 @@ namespace Player
             {
                 quest.PartyMemberReadySprite[i] = Child(members, "Ready" + i).AddComponent<UISprite>();
             }
-            quest.PartyStartQuestButton = ClickButton(members, "PartyStartQuestButton", quest, "OnPartyStartQuestClicked");
-            quest.PartyLeaveButton = ClickButton(members, "PartyLeaveButton", quest, "OnLeaveTeamClicked");
+            quest.PartyStartQuestButton = Button(members, "PartyStartQuestButton", quest, "OnPartyStartQuestClicked");
+            quest.PartyLeaveButton = Button(members, "PartyLeaveButton", quest, "OnLeaveTeamClicked");
             quest.PartyLeaveLabel = Child(quest.PartyLeaveButton.gameObject, "Label").AddComponent<UILabel>();
-            quest.PartyFinishLeaveButton = ClickButton(members, "PartyFinishLeaveButton", quest, "OnQuestFinishedButtonClicked");
-            quest.PartySetReadyButton = ClickButton(members, "PartySetReadyButton", quest, "OnReadyButtonClicked");
+            quest.PartyFinishLeaveButton = Button(members, "PartyFinishLeaveButton", quest, "OnQuestFinishedButtonClicked");
+            quest.PartySetReadyButton = Button(members, "PartySetReadyButton", quest, "OnReadyButtonClicked");
             Child(quest.PartySetReadyButton.gameObject, "Bt_sprite").AddComponent<UISprite>();
             quest.PartySetReadyWidget = quest.PartySetReadyButton.gameObject.AddComponent<UIWidget>();
             quest.PartyReadyLabel = Child(quest.PartySetReadyButton.gameObject, "Label").AddComponent<UILabel>();
-        }
-
-        /// <summary>A button whose click calls the handler.</summary>
-        private static UIButton ClickButton(GameObject parent, string name, MonoBehaviour target, string handler)
-        {
-            GameObject go = Child(parent, name);
-            go.AddComponent<BoxCollider>();
-            UIButton button = go.AddComponent<UIButton>();
-            button.onClick.Add(new EventDelegate(target, handler));
-            return button;
         }
 
         /// <summary>

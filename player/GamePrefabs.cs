@@ -46,6 +46,24 @@ namespace Player
             RegisterRootUtil();
         }
 
+        /// <summary>
+        /// A named child that a tap clicks, as a button's prefab holds it: its collider, its
+        /// UIButton and, where given, the handler its onClick calls (with the handler's parameters).
+        /// </summary>
+        internal static UIButton Button(GameObject parent, string name, MonoBehaviour target = null, string handler = null, params object[] parameters)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<BoxCollider>();
+            UIButton button = go.AddComponent<UIButton>();
+            if (target != null)
+            {
+                EventDelegate del = new EventDelegate(target, handler);
+                del.parameters = System.Array.ConvertAll(parameters, value => new EventDelegate.Parameter(value));
+                button.onClick.Add(del);
+            }
+            return button;
+        }
+
         private static GameObject Child(GameObject parent, string name)
         {
             GameObject go = new GameObject(name);

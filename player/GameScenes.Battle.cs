@@ -61,12 +61,12 @@ namespace Player
             UIMissionPartyRootContriller quest = root.AddComponent<UIMissionPartyRootContriller>();
             quest.QuestTweener = root.AddComponent<UIPlayTween>();
             quest.QuestInfoInBattleScene = Child(root, "QuestInfo").AddComponent<UIMissionPartyDisplay>();
-            quest.QuestInfoButtonInBattleScene = Button(root, "QuestInfoButton");
+            quest.QuestInfoButtonInBattleScene = GamePrefabs.Button(root, "QuestInfoButton");
             quest.QuestInfoButtonInBattleScene.onClick.Add(new EventDelegate(quest, "OnQuestInfoButtonClicked"));
-            quest.QuestGiveUpButton = Button(root, "QuestGiveUpButton");
+            quest.QuestGiveUpButton = GamePrefabs.Button(root, "QuestGiveUpButton");
             quest.QuestGiveUpButton.onClick.Add(new EventDelegate(quest, "OnGiveUpQuestClicked"));
             quest.QuestFinishedLabel = Child(root, "QuestFinished").AddComponent<UILabel>();
-            quest.QuestFinishedLeaveButton = Button(root, "QuestFinishedLeaveButton");
+            quest.QuestFinishedLeaveButton = GamePrefabs.Button(root, "QuestFinishedLeaveButton");
             quest.QuestFinishedLeaveButton.onClick.Add(new EventDelegate(quest, "OnQuestFinishedButtonClicked"));
         }
 
@@ -84,8 +84,8 @@ namespace Player
             pages.StartGroup = "DieMenu";
 
             GameObject diePage = Page(menu, "DieMenu");
-            UIButton confirm = Button(diePage, "ButtonConfirm");
-            UIButton giveUp = Button(diePage, "ButtonGiveUp");
+            UIButton confirm = GamePrefabs.Button(diePage, "ButtonConfirm");
+            UIButton giveUp = GamePrefabs.Button(diePage, "ButtonGiveUp");
             Component die = Script(diePage, "UIObjDie", "_timeLabel", Child(diePage, "Time").AddComponent<UILabel>(),
                 "_label", Child(diePage, "Label").AddComponent<UILabel>(), "_buttonConfirm", confirm);
             confirm.onClick.Add(new EventDelegate((MonoBehaviour)die, "OnClickUseItem"));
@@ -94,19 +94,12 @@ namespace Player
             Child(checkPage, "objectInfo02").AddComponent<UILabel>();
             Child(checkPage, "Time").AddComponent<UILabel>();
             UIObjDieCheck check = checkPage.AddComponent<UIObjDieCheck>();
-            Button(checkPage, "ButtonYes").onClick.Add(new EventDelegate(check, "Yes"));
-            Button(checkPage, "ButtonNo").onClick.Add(new EventDelegate(check, "No"));
+            GamePrefabs.Button(checkPage, "ButtonYes", check, "Yes");
+            GamePrefabs.Button(checkPage, "ButtonNo", check, "No");
 
             Group(menu, "DieMenu", die);
             Group(menu, "CheckRelife", check);
             Group(menu, "CheckGiveUp", check);
-        }
-
-        private static UIButton Button(GameObject parent, string name)
-        {
-            GameObject button = Child(parent, name);
-            button.AddComponent<BoxCollider>();
-            return button.AddComponent<UIButton>();
         }
 
         private static GameObject Page(GameObject parent, string name)

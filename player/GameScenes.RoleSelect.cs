@@ -240,10 +240,8 @@ namespace Player
 
         private static GameObject Button(GameObject parent, string name, MonoBehaviour handler, string method)
         {
-            GameObject go = Child(parent, name);
-            go.AddComponent<BoxCollider>();
+            GameObject go = GamePrefabs.Button(parent, name, handler, method).gameObject;
             go.AddComponent<UISprite>();
-            go.AddComponent<UIButton>().onClick.Add(new EventDelegate(handler, method));
             return go;
         }
 

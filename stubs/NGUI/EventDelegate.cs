@@ -8,6 +8,21 @@ public partial class EventDelegate
 {
     public delegate void Callback();
 
+    /// <summary>A value the delegate's method is called with, as the inspector sets it.</summary>
+    public class Parameter
+    {
+        public object value;
+
+        public Parameter() { }
+
+        public Parameter(object value)
+        {
+            this.value = value;
+        }
+    }
+
+    public Parameter[] parameters;
+
     private object mTarget;
     private string mMethodName;
     private Callback mCallback;
@@ -47,6 +62,10 @@ public partial class EventDelegate
 
     public bool Execute()
     {
+        if (parameters != null && parameters.Length > 0 && mTarget != null)
+        {
+            return ExecuteWithParameters();
+        }
         if (mCallback == null && mTarget != null && !string.IsNullOrEmpty(mMethodName))
         {
             for (Type t = mTarget.GetType(); t != null && mCallback == null; t = t.BaseType)
@@ -64,6 +83,22 @@ public partial class EventDelegate
         }
         mCallback();
         return true;
+    }
+
+    private bool ExecuteWithParameters()
+    {
+        for (Type t = mTarget.GetType(); t != null; t = t.BaseType)
+        {
+            foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (mi.Name == mMethodName && mi.GetParameters().Length == parameters.Length)
+                {
+                    mi.Invoke(mTarget, Array.ConvertAll(parameters, p => p.value));
+                    return true;
+                }
+            }
+        }
+        return false;
     }
 
     public override bool Equals(object obj)

@@ -16,6 +16,7 @@ public partial class EventDelegate
         }
         EventDelegate del = new EventDelegate((MonoBehaviour)copy, mMethodName);
         del.oneShot = oneShot;
+        del.parameters = parameters;
         return del;
     }
 }
