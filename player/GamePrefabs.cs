@@ -17,9 +17,9 @@ namespace Player
             // "DecisionButton/Label" (UIWarningInfo finds both by name).
             Resources.AddPrefab(WarningInfo, root =>
             {
-                root.AddComponent<UIWarningInfo>();
+                UIWarningInfo dialog = root.AddComponent<UIWarningInfo>();
                 Child(root, "Info").AddComponent<UILabel>();
-                Child(Child(root, "DecisionButton"), "Label").AddComponent<UILabel>();
+                Child(Button(root, "DecisionButton", dialog, "OnClicked").gameObject, "Label").AddComponent<UILabel>();
             });
 
             // The two-button dialog: the text and the caption of the choice.
@@ -27,7 +27,8 @@ namespace Player
             {
                 Message2ButtonManager dialog = root.AddComponent<Message2ButtonManager>();
                 dialog.Message = Child(root, "Message").AddComponent<UILabel>();
-                dialog.Type = Child(Child(root, "OKButton"), "Label").AddComponent<UILabel>();
+                dialog.Type = Child(Button(root, "OKButton", dialog, "OnClickOK").gameObject, "Label").AddComponent<UILabel>();
+                Button(root, "CancelButton", dialog, "OnClickCancel");
             });
 
             RegisterGrowth();

@@ -295,7 +295,7 @@ namespace Game.Tests
             // The quest panel's give-up button asks first; yes gives the quest up.
             GameObject.Find("QuestGiveUpButton").SendMessage("OnClick");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
-            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(5);
             Assert.Empty(Server.Battle.Instances);
             Assert.False(player.IsFinishedNormal(Quest));

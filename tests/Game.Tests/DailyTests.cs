@@ -213,7 +213,7 @@ namespace Game.Tests
 
             page.BatchGetItem();
             FrameLoop.RunFrames(15);
-            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(30);
             Assert.Equal(300, MainUIMediator.Instance.Money);
             Assert.Equal(0, player.MailPersonalCount);

@@ -166,7 +166,7 @@ namespace Game.Tests
         {
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
                 && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
-            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(15);
         }
 
@@ -200,7 +200,7 @@ namespace Game.Tests
 
             bottom.OnClickNextPage();
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("enhancer", 100);
             bottom.OnClickNextPage();
@@ -239,7 +239,7 @@ namespace Game.Tests
             Confirm();
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(0, ClientItem(0).ReforgeNum);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("recaster", 150);
             hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
@@ -274,7 +274,7 @@ namespace Game.Tests
             // The page's own check: its price (Recast_Money of quality 1) is more than the purse.
             maxUp.SourceConfrim.OnMaxUpClick();
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("raiser", 100);
             maxUp.SourceConfrim.OnMaxUpClick();
@@ -303,7 +303,7 @@ namespace Game.Tests
 
             enchant.Confrim.OnClickEnchantButtom();
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("enchanter", 100);
             enchant.Confrim.OnClickEnchantButtom();
@@ -331,7 +331,7 @@ namespace Game.Tests
             Assert.Equal("100", make.CashExpenseInfo.CashText.text);
             make.OnConfirmButtonClicked();
             Assert.Equal("Not enough materials.", UIWarningInfo.Instance.DialogueLabel.text);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveItems(player, Stone.ToString());
             make.OnConfirmButtonClicked();
@@ -478,7 +478,7 @@ namespace Game.Tests
             Assert.Equal("Lv.0/1", make.ItemEnhanceLevel.text);
             make.OnConfirmButtonClicked();
             Assert.Equal("The equip's level is too low.", UIWarningInfo.Instance.DialogueLabel.text);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             // Two stones' experience (100) raise it to level 1, as the enhance page sends them.
             BasePlayerInfoMediator<ContainerMediator>.Instance.SendStrengEquip(0, new[] { 1, 2 });

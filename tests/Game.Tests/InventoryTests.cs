@@ -127,7 +127,7 @@ namespace Game.Tests
 
         private static void Confirm()
         {
-            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(15);
         }
 

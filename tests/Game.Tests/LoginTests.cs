@@ -174,7 +174,7 @@ namespace Game.Tests
             Assert.Equal(Message(SystemMessageType.EnterYourFigureName), WarningText);
             Assert.True(LoginController.Instance.IsNameFree);
             Assert.Equal((int)UICreateController.UIIndex.Name, Screen.CurrentState);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             // A name another role has: the server refuses it, and once read the screen is back at
             // the name step.
@@ -183,7 +183,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.False(LoginController.Instance.IsNameFree);
             Assert.NotNull(WarningText);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
             Assert.True(FrameLoop.RunUntil(() => Screen.MoveButton[0].isEnabled, 300));
             Assert.Equal((int)UICreateController.UIIndex.Name, Screen.CurrentState);
 

@@ -42,11 +42,11 @@ namespace Game.Tests
             Message2ButtonManager dialog = GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>();
             if (yes)
             {
-                dialog.OnClickOK();
+                TownSession.Press(dialog, "OKButton");
             }
             else
             {
-                dialog.OnClickCancel();
+                TownSession.Press(dialog, "CancelButton");
             }
             FrameLoop.RunFrames(15);
         }

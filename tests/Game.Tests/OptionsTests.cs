@@ -57,7 +57,7 @@ namespace Game.Tests
             serial.transform.Find("Label625").GetComponent<UILabel>().text = "きゃあいう";
             Click(serial.transform.Find("DecisionButton"));
             Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
             Click(serial.transform.Find("PrePageButton"));
 
             // Others -> FAQ -> GM report: an invalid address is refused by the form, a whole one sent.
@@ -75,7 +75,7 @@ namespace Game.Tests
             Click(report.transform.Find("Sendbutton"));
             Assert.Equal("The e-mail address is not valid.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Empty(Server.Status.Reports);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
             report.transform.Find("Input1").GetComponent<UIInput>().value = "me@example.com";
             Click(report.transform.Find("Sendbutton"));
             Assert.Equal("Thank you for your report.", UIWarningInfo.Instance.DialogueLabel.text);

@@ -73,7 +73,7 @@ namespace Game.Tests
             // Nothing learned: every button is locked, confirming only warns.
             page.SlotRight.OnConfirmBtn();
             Assert.Equal("This skill is not learned yet.", UIWarningInfo.Instance.DialogueLabel.text);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
             // The server refuses it too.
             player.SendRPCSlotSkill(0, Slash);
             FrameLoop.RunFrames(15);
@@ -97,7 +97,7 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
                 && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
             Assert.Equal("Only one Sword skill can be slotted. Replace it?", Message2ButtonManager.Instance.Message.text);
-            Message2ButtonManager.Instance.OnClickOK();
+            TownSession.Press(Message2ButtonManager.Instance, "OKButton");
             FrameLoop.RunFrames(30);
             int[] slots = Server.Skills.BookOf(Server.FindAccount("exclusive").PlayingRole).SkillSlots;
             Assert.Equal(new[] { 0, Derived }, new[] { slots[0], slots[1] });

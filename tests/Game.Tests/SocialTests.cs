@@ -299,7 +299,7 @@ namespace Game.Tests
             // The row's friend button asks, after the player's yes in the dialog.
             actions.OnClickInviteFriend();
             FrameLoop.RunFrames(15);
-            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(15);
             pal.Call(PlayerInfoRPC.ReplyCmd, (int)InviteType.Friend, "finder", (int)InviteReplyType.Yes);
 
@@ -411,7 +411,7 @@ namespace Game.Tests
 
         private static void AnswerYes()
         {
-            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(15);
         }
 
@@ -598,7 +598,7 @@ namespace Game.Tests
         {
             join.OnSetupClicked();
             FrameLoop.RunFrames(15);
-            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(30);
             InputValueStringController box = UnityEngine.Object.FindObjectOfType<InputValueStringController>();
             box.InputController.value = name;
@@ -645,7 +645,7 @@ namespace Game.Tests
         private static void Confirm()
         {
             FrameLoop.RunFrames(15);
-            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(60);
         }
 

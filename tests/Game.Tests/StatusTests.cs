@@ -72,7 +72,7 @@ namespace Game.Tests
 
             Server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
             SendSerial(player, "きゃあいう");
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
             SendSerial(player, "きゃあいう");
             Assert.Equal("This serial code has already been used.", UIWarningInfo.Instance.DialogueLabel.text);
             SendSerial(player, "あいうえ");
@@ -210,7 +210,7 @@ namespace Game.Tests
             Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
             info.OnAwakeButtonClicked();
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             Server.Status.GrantFragments(role, fragment1, 1);
             FrameLoop.RunFrames(15);
@@ -219,7 +219,7 @@ namespace Game.Tests
             info.OnAwakeButtonClicked();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
                 && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
-            GameObject.Find("UI Root/DoubleButtonInfo(Clone)").GetComponent<Message2ButtonManager>().OnClickOK();
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(60);
             Assert.True(BasePlayerInfoMediator<MainUIMediator>.Instance.AwakeOpenVertexDict.ContainsKey("11"));
             Assert.Equal("0", info.AwakePieces[0].OwnQuantity.text);

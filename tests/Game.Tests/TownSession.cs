@@ -62,6 +62,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
         }
 
+        /// <summary>Taps the named button under the object, as a player taps a dialog's or a page's button.</summary>
+        internal static void Press(Component parent, string button)
+        {
+            parent.transform.Find(button).gameObject.SendMessage("OnClick");
+        }
+
         public static IServerServices Services
         {
             get { return Singleton<NetworkManager>.Instance.Services; }

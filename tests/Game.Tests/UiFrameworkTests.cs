@@ -41,7 +41,7 @@ namespace Game.Tests
             Assert.False(Singleton<BlockingPanel>.Instance.IsBlocking);
             Assert.True(BusinessMenu.IsOpen);
 
-            warning.OnClicked();
+            TownSession.Press(warning, "DecisionButton");
             Assert.False(warning.gameObject.activeSelf);
             Assert.False(BusinessMenu.IsOpen);
 
@@ -172,7 +172,7 @@ namespace Game.Tests
             UIWarningInfo.Instance.ShowWithoutChangeBusinessMenu("518", "188", null, args);
             Assert.Equal("Delete Ann?", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.False(BusinessMenu.IsOpen);
-            UIWarningInfo.Instance.OnClicked();
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
             Assert.False(BusinessMenu.IsOpen);
             Assert.False(UIWarningInfo.Instance.gameObject.activeSelf);
         }
