@@ -3,7 +3,7 @@
 // the list of backpack rows; the page's loader adds the list's script), the stackable item's
 // detail (ItemInfo), the avatar piece's (ItemInfo_avatar) and the equip compare screen (AccessoryComparedController); the main menu's
 // jewelry page (the worn equip of each position on the left, the chosen one's detail on the
-// right) and its equip list group.
+// right) and its equip list group, and the bag page's top bar.
 using System.Collections.Generic;
 using OBDATEC;
 using UnityEngine;
@@ -68,21 +68,24 @@ namespace Player
             {
                 StackableItemInfo info = root.AddComponent<StackableItemInfo>();
                 info.Type = InfoUIType.Stackable;
+                info.ButtonUse = Button(root, "ButtonUse", info, "OnUseItemClicked");
+                info.ButtonDrop = Button(root, "ButtonDrop", info, "OnDropItemClicked");
+                // The quick-slot button's handler (set or unset) is chosen by the detail.
+                info.ButtonSet = Button(root, "ButtonSet");
                 Wire(info);
-                info.ButtonUse.onClick.Add(new EventDelegate(info.OnUseItemClicked));
-                info.ButtonDrop.onClick.Add(new EventDelegate(info.OnDropItemClicked));
             });
 
-            // The avatar piece's detail: its texts, the model window (dragged to turn it), the
-            // equip and break-down buttons.
+            // The avatar piece's detail: its opening tween (whose end makes the model), its texts,
+            // the model window (dragged to turn it), the equip (take off) and break-down buttons.
             Resources.AddPrefab(AvatarInfo, root =>
             {
                 AvatarItemInfoNew info = root.AddComponent<AvatarItemInfoNew>();
                 info.Type = InfoUIType.Avatar;
+                info.PlayTween = root.AddComponent<UIPlayTween>();
+                info.ButtonEquip = Button(root, "ButtonEquip", info, "OnEquipItemClicked");
+                info.ButtonDrop = Button(root, "ButtonDrop", info, "OnDecomposeAvatarClicked");
                 Wire(info);
                 info.Listener = UIEventListener.Get(info.AvatarTexture.gameObject);
-                info.ButtonEquip.onClick.Add(new EventDelegate(info.OnEquipItemClicked));
-                info.ButtonDrop.onClick.Add(new EventDelegate(info.OnDecomposeAvatarClicked));
             });
 
             // The equip compare screen: the worn equip (left) beside the chosen one (right).
@@ -100,7 +103,9 @@ namespace Player
         /// The jewelry page of the main menu (the main page's equip button, the item tabs' jewelry
         /// tab): the left column's cells, one an equip position, each named by its position and
         /// pressed as its filter index (UIJewerlyPageButton), and the right's status and detail of
-        /// the worn equip pressed; JewelryItemPage, where an empty cell's list of equips opens.
+        /// the worn equip pressed; JewelryItemPage, where an empty cell's list of equips opens; the
+        /// bag page's top bar (title, bag count, the return and close buttons, the plus button
+        /// that buys bag room).
         /// </summary>
         private static void AddJewelryPages(GameObject mainUI)
         {
@@ -133,12 +138,21 @@ namespace Player
                 right.AbilityInfoSeek.Abilitys[i] = Wired<AbilityDisplayerPlus>(right.AbilityInfoSeek.gameObject, ((UIObjAbliltyInfoSeek.Index)i).ToString());
                 right.AbilityInfoSeek.AbilityLocalize[i] = ((UIObjAbliltyInfoSeek.Index)i).ToString();
             }
+            UIObjPlayerInfoTop top = Piece<UIObjPlayerInfoTop>(mainUI, "PlayerInfoTop");
+            Button(top.gameObject, "ReturnButton", top, "OnReturnBtnPressed");
+            Button(top.gameObject, "CloseButton", top, "OnClosedBtnClicked");
+            Wire(top);
+            Button(top.TopRightSet, "PlusButton", top, "OnClickPlus");
             foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
             {
                 if (group.GroupName == "JewelryPage")
                 {
                     group.UIObjects = new List<UIObject>(group.UIObjects) { left, right }.ToArray();
                     Group(mainUI, "JewelryItemPage", group.UIObjects[0], left);
+                }
+                else if (group.GroupName == "BagPage")
+                {
+                    group.UIObjects = new UIObject[] { top };
                 }
             }
         }

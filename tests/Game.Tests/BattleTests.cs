@@ -310,7 +310,7 @@ namespace Game.Tests
     [Collection("Tables")]
     public class BattleDeathTests : TownSession
     {
-        private const int Revival = 20100001;
+        private const int Revival = 20000001;
 
         public BattleDeathTests()
             : base("battle-death-test", BattleTests.LoadTables)

@@ -192,7 +192,7 @@ namespace Game.Tests
             SpendEntryMoney("mailer");
             GameTables.Reload();
             // What the game's rewards would post.
-            player.SendRPCSendGMCommand("mail 20100001 2");
+            player.SendRPCSendGMCommand("mail 20000001 2");
             player.SendRPCSendGMCommand("mail Money 300");
             FrameLoop.RunFrames(15);
             Assert.Equal(2, player.MailPersonalCount);
@@ -231,7 +231,7 @@ namespace Game.Tests
             GameTables.Reload();
             // A full backpack: one equip a slot.
             player.SendRPCSendGMCommand("additem 20010001 " + GameServerStandIn.Inventory.BaggageNum);
-            player.SendRPCSendGMCommand("mail 20100001 1");
+            player.SendRPCSendGMCommand("mail 20000001 1");
             FrameLoop.RunFrames(15);
 
             UIRootTopInfomation.Instance.OnClickMailButton();
@@ -280,7 +280,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal("806", cell.ActiveButtonLabel.text);
             Assert.True(cell.FinishedMask.activeSelf);
-            Assert.Equal(20100001, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).ItemID);
+            Assert.Equal(20000001, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).ItemID);
             Assert.False(button.IncomingNotice.activeSelf);
         }
     }

@@ -21,7 +21,7 @@ namespace Game.Tests
         {
             Equip equip = ItemCodec.Decode("{\"Type\":1,\"ItemID\":20010001,\"GetTime\":5247073869855161088,\"EnhanceLevel\":3,\"ReforgeNum\":1,"
                 + "\"EquipingPos\":[\"AccNeck\"],\"Enchants\":[[7,2]]}", ItemCodecType.JSON) as Equip;
-            Item potion = ItemCodec.Decode("{\"Type\":2,\"ItemID\":20100001,\"Stack\":4,\"Bind\":true}", ItemCodecType.JSON) as Item;
+            Item potion = ItemCodec.Decode("{\"Type\":2,\"ItemID\":20000001,\"Stack\":4,\"Bind\":true}", ItemCodecType.JSON) as Item;
 
             Assert.True(equip.IsEquiping());
             Assert.Equal(3, equip.EnhanceLevel);
@@ -56,10 +56,10 @@ namespace Game.Tests
             backpack.Init("BackPack");
             backpack.MaxSize = 3;
             Equip equip = new Equip { ItemID = 20010001 };
-            backpack.Add(new Item { ItemID = 20100001, StackNum = 2 }, 2);
+            backpack.Add(new Item { ItemID = 20000001, StackNum = 2 }, 2);
             backpack.Add(equip, 0);
             backpack.Add(new UnUsableltem { ItemID = 20200001, StackNum = 1 }, 1);
-            backpack.Add(new Item { ItemID = 20100001, StackNum = 5 }, 2);
+            backpack.Add(new Item { ItemID = 20000001, StackNum = 5 }, 2);
 
             Assert.Equal(3, backpack.CurItemCount);
             Assert.False(backpack.HasEmptySpace());
@@ -83,7 +83,7 @@ namespace Game.Tests
     /// </summary>
     public class BagTests : TownSession
     {
-        private const int Potion = 20100001;
+        private const int Potion = 20000001;
         private const int Stone = 20200001;
         private const int Ring = 20010001;
 
@@ -182,6 +182,13 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Null(BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(EquipPosType.AccNeck));
             Assert.False(Rows(bag)[0].ItemEquipObject.activeSelf);
+
+            // The top bar's close button leaves the menu and the list with it; reopened, the bag
+            // shows one list.
+            Click(UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("CloseButton"));
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<UIObjItemList>());
+            Assert.Equal(new[] { Potion, Ring }, RowIDs(OpenBag(player)));
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<UIObjItemList>());
         }
     
         [Fact]
@@ -268,23 +275,65 @@ namespace Game.Tests
         }
     
         /// <summary>
-        /// An avatar piece's row opens the avatar detail, offering to wear it (wearing waits for
-        /// the main avatar's model, AvatarManager.IsMainAvatarCreated); its break-down button,
-        /// confirmed, breaks the piece down.
+        /// An avatar piece's row opens the avatar detail, whose opening makes the piece's model;
+        /// its equip button wears the piece and, tapped again, takes it off (the player's avatar
+        /// follows); its break-down button, confirmed, breaks the piece down.
         /// </summary>
         [Fact]
-        public void AnAvatarPiecesRowOpensTheAvatarDetailWhichBreaksItDown()
+        public void AnAvatarPiecesDetailWearsItTakesItOffAndBreaksItDown()
         {
+            const int Hat = 60400001;
             const int Shirt = 60400002;
-            UIObjItemList bag = OpenBag(TownSession.EnterTown("dresser"), "additem " + Shirt);
+            PlayerInfo player = TownSession.EnterTown("dresser");
+            int ownShirt = player.AvatarBodyUpper;
+            UIObjItemList bag = OpenBag(player, "additem " + Shirt, "additem " + Hat);
+            Assert.Equal(new[] { Shirt, Hat }, RowIDs(bag));
             Press(bag, Shirt);
             AvatarItemInfoNew info = GameObject.Find("UI Root/ItemInfo_avatar(Clone)").GetComponent<AvatarItemInfoNew>();
             Assert.Equal(ItemDataUtility.GetItemName(Shirt), info.ItemName.text);
-            Assert.True(info.ButtonEquip.gameObject.activeSelf);
+            Assert.True(info.RotationArrow.activeSelf);
+
+            // The own model is dressed anew in the piece's part, and the server's player shows it.
+            Func<string> wornPart = () => AvatarEquipHelper.Instance.HumanCurrentData[(int)AvatarPosType.BodyUpper].name;
+            Click(info.ButtonEquip);
+            Assert.Equal(0, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);
+            Assert.Equal(AvatarGroupData.GetAvatarDataByGender(Shirt, player.PlayerGender).PrefabID.ToString(), wornPart());
+            Assert.Equal(Shirt, player.AvatarBodyUpper);
+            Assert.True(info.EquippingLabel.activeSelf);
+            Assert.False(info.ButtonDrop.gameObject.activeSelf);
+            Click(info.ButtonEquip);
+            Assert.Equal(ownShirt, player.AvatarBodyUpper);
+            Assert.Equal(AvatarGroupData.GetAvatarDataByGender(ownShirt, player.PlayerGender).PrefabID.ToString(), wornPart());
             Assert.False(info.EquippingLabel.activeSelf);
-            info.ButtonDrop.SendMessage("OnClick");
+
+            Click(info.ButtonDrop);
             Confirm();
-            Assert.Null(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0));
+            Assert.Equal(new[] { Hat }, RowIDs(bag));
+        }
+
+        /// <summary>
+        /// A potion picked up goes into the item slot of its kind (HP first) when that is empty;
+        /// its detail's quick-slot button takes it out and, tapped again, puts it back, and the
+        /// server's slot holds what the detail shows.
+        /// </summary>
+        [Fact]
+        public void APotionsDetailTakesItOutOfItsItemSlotAndPutsItBack()
+        {
+            UIObjItemList bag = OpenBag(TownSession.EnterTown("slotter"), "additem " + Potion + " 3");
+            int[] slots = Server.Skills.BookOf(Server.FindAccount("slotter").PlayingRole).ItemSlots;
+            Assert.Equal(Potion, slots[(int)PotionType.HPPotion]);
+            Press(bag, Potion);
+            StackableItemInfo info = GameObject.Find("UI Root/ItemInfo(Clone)").GetComponent<StackableItemInfo>();
+            Assert.True(info.EquippingIcon.activeSelf);
+
+            Click(info.ButtonSet);
+            Assert.Equal(0, slots[(int)PotionType.HPPotion]);
+            Assert.False(info.EquippingIcon.activeSelf);
+            Assert.Equal(Localization.Get("141"), info.ButtonSetLabel.text);
+            Click(info.ButtonSet);
+            Assert.Equal(Potion, slots[(int)PotionType.HPPotion]);
+            Assert.Equal(Potion, BasePlayerInfoMediator<SkillMediator>.Instance.GetItemBySlot((int)PotionType.HPPotion));
+            Assert.True(info.EquippingIcon.activeSelf);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Game.Tests
     {
         private const int Gacha = 20900403;
         private const int GiftBox = 20900404;
-        private const int Potion = 20100001;
+        private const int Potion = 20000001;
 
         private readonly List<long[]> _storeResults = new List<long[]>();
 
@@ -116,7 +116,7 @@ namespace Game.Tests
             foreach (GameObject prize in reward.GachaItemList)
             {
                 Assert.True(prize.activeSelf);
-                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { "N20100001", "N20200001" });
+                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { "N20000001", "N20200001" });
             }
             Assert.Equal("100", page.TopRightObj.DiamondLabel.text);
             Assert.Equal(100, PurseOf("mallgoer")[CoinType.Diamond]);

@@ -420,7 +420,7 @@ namespace Game.Tests
         {
             OtherClient seller;
             PlayerInfo player = EnterBoth(out seller);
-            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20100001 3");
+            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20000001 3");
             Server.Shops.Grant(Server.FindRole("seller"), CoinType.GameCoin, 300);
 
             seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
@@ -432,7 +432,7 @@ namespace Game.Tests
             Assert.Equal("seller", page.TraderList.PlayerName.text);
 
             // The seller offers two of his three items and 300; the buyer's box is cut to what he has.
-            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 2 }, "buyer");
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20000001, 0, 2 }, "buyer");
             seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeMoneyUpdate, new long[] { 300 }, "buyer");
             page.InputMoney.value = "50";
             EventDelegate.Execute(page.InputMoney.onSubmit);
@@ -464,13 +464,13 @@ namespace Game.Tests
         {
             OtherClient seller;
             PlayerInfo player = EnterBoth(out seller);
-            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20100001 1");
+            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20000001 1");
             seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
             AnswerYes();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
             FrameLoop.RunFrames(60);
             UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
-            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 1 }, "buyer");
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20000001, 0, 1 }, "buyer");
             Click(page.SubmitButton);
             seller.Call(PlayerInfoRPC.TradeSubmit, true, "buyer");
             Click(page.ConfirmButton);
@@ -500,7 +500,7 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
             FrameLoop.RunFrames(60);
             // An item the seller does not have is not offered.
-            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 1 }, "buyer");
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20000001, 0, 1 }, "buyer");
             UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
             Assert.False(page.TraderList.ItemCells[0].ItemStackNum.gameObject.activeSelf);
 
@@ -545,7 +545,7 @@ namespace Game.Tests
             week.transform.Find("1").SendMessage("OnClick");
             Assert.Equal(" 320/300", week.StageRpInfo.text);
 
-            // Both stages (100: 500 money; 300: 1000 money and two of item 20100001) are given ...
+            // Both stages (100: 500 money; 300: 1000 money and two of item 20000001) are given ...
             week.OnRewardIconClicked();
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);

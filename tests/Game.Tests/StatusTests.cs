@@ -235,11 +235,11 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("additem 60400001");
             FrameLoop.RunFrames(15);
 
-            // The sub-avatar list's slot (SubAvatarCell): the first head slot, empty; then the
+            // The sub-avatar list's slot (SubAvatarCell): the first hair slot, empty; then the
             // piece chosen in the costume list opens the compare screen.
             MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
             hub.SelectedSlotSubAvatarItemPos = new SubAvatarMediator.SubAvatarCellData();
-            hub.SelectedSlotSubAvatarItemPos.EquipPos = "SubAvatarHead";
+            hub.SelectedSlotSubAvatarItemPos.EquipPos = "SubAvatarHair";
             hub.SelectedSlotSubAvatarItemPos.SubPos = "SubAvatar0";
             hub.SelectedSlotSubAvatarItemPos.ItemPos = -1;
             SubAvatarCompareController.Instance.Init(0);
@@ -248,7 +248,7 @@ namespace Game.Tests
 
             compare.OnClickEquipButton();
             FrameLoop.RunFrames(15);
-            Assert.Equal(0, player.NewSubAvaterData["SubAvatarHead"]["SubAvatar0"].ItemPos);
+            Assert.Equal(0, player.NewSubAvaterData["SubAvatarHair"]["SubAvatar0"].ItemPos);
             // The screen follows the answer: the slot now holds the piece, so its button takes it off.
             Assert.Equal(0, hub.SelectedSlotSubAvatarItemPos.ItemPos);
         }
@@ -262,23 +262,23 @@ namespace Game.Tests
             // The first free backpack slot.
             const int itemPos = 0;
 
-            // A head piece goes in the first head slot; the slots opening above level 1 stay locked.
-            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHead", "SubAvatar0", itemPos);
+            // A hair piece goes in the first hair slot; the slots opening above level 1 stay locked.
+            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHair", "SubAvatar0", itemPos);
             FrameLoop.RunFrames(15);
-            Dictionary<string, SubAvatarUtility.SubAvatarData> slots = player.NewSubAvaterData["SubAvatarHead"];
+            Dictionary<string, SubAvatarUtility.SubAvatarData> slots = player.NewSubAvaterData["SubAvatarHair"];
             Assert.Equal(new[] { itemPos, -2, -2, -2 }, new List<SubAvatarUtility.SubAvatarData>(slots.Values).ConvertAll(d => d.ItemPos).ToArray());
 
             // Not into a locked slot, nor into another position's slots.
             player.NewSubAvaterData.Clear();
-            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHead", "SubAvatar1", itemPos);
-            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHair", "SubAvatar0", itemPos);
+            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHair", "SubAvatar1", itemPos);
+            player.SendRPCSubAvatarEquipOperation(BackPack.CMD_SUB_EQUIP, "SubAvatarHead", "SubAvatar0", itemPos);
             FrameLoop.RunFrames(15);
             Assert.Empty(player.NewSubAvaterData);
 
-            // Worn as the main head avatar, as AvatarMediator sends it.
-            player.SendRPCAvatarEquipOperation((int)EquipOperation.On, "Head", itemPos);
+            // Worn as the main hair avatar, as AvatarMediator sends it.
+            player.SendRPCAvatarEquipOperation((int)EquipOperation.On, "Hair", itemPos);
             FrameLoop.RunFrames(15);
-            Assert.Equal(itemPos, Server.Status.AvatarsOf(Server.FindAccount("dresser").PlayingRole)["Head"]);
+            Assert.Equal(itemPos, Server.Status.AvatarsOf(Server.FindAccount("dresser").PlayingRole)["Hair"]);
         }
     }
 

@@ -42,14 +42,14 @@ namespace Game.Tests
             // Scenes: the battle quest's map is linked to its scene main, the town has its music.
             Assert.Equal(40101001, BaseData<int, SceneElement>.Data[40000101].SceneMainID);
             Assert.Equal("BGM_Town", BaseData<int, SceneElement>.Data[40000007].BGM);
-            Assert.Contains(40101001, SceneMain.SceneDropOutItemID[20100001]);
+            Assert.Contains(40101001, SceneMain.SceneDropOutItemID[20000001]);
             Assert.Equal(30000001, BaseData<int, SceneGroup>.Data[40901001].RandomDataSamples[0].MissionElementID);
             Assert.Equal(101, BaseData<int, MissionElement>.Data[30000000].ExcuteConditions[0].Value);
             Assert.Equal(1, MissionReward.RandomData[70000001][0].RewardItems.Count);
             // Constants, items, equipment, skills.
             Assert.Equal(4000, BaseData<string, Constant>.Data["MemoryRate"].Value01);
             Assert.Equal("[ffffff]", BaseData<string, Constant>.Data["ChatTextColor"].Value09);
-            Assert.Equal(10000101, BaseData<int, UsableItemData>.Data[20100001].SkillID);
+            Assert.Equal(10000101, BaseData<int, UsableItemData>.Data[20000001].SkillID);
             Assert.Equal(2, BaseData<int, EquipData>.Data[20010002].CareerLimit);
             Assert.Equal((int)OBDATEC.Protocol.ItemType.Avatar, AllItemTypes.Data[60400001].ItemType);
             Assert.Equal(10000201, BaseData<int, SkillMainData>.Data[10000201].GroupID);
