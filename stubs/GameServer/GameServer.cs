@@ -435,7 +435,7 @@ namespace GameServerStandIn
             {
                 { (byte)MapInfoProp.MapGroupId, Battle.MapGroupOf(client) },
             });
-            client.SendCreateEntity(client.PlayerEntityID, EntityType.PlayerInfo, PlayerProps(client.Role));
+            client.SendCreateEntity(client.PlayerEntityID, EntityType.PlayerInfo, PlayerProps(client));
             client.SendCreateEntity(client.ActorEntityID, EntityType.ActorInfo, ActorProps(client.PlayerEntityID, Vector3.zero, 5f, Vector3.forward));
             client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
             PlayerAssured(client);
@@ -528,9 +528,13 @@ namespace GameServerStandIn
             return NormalDictCodec.Encode(misc);
         }
 
-        public static Dictionary<byte, object> PlayerProps(WBAvatarData role)
+        /// <summary>
+        /// The player entity's properties: the role's own, dressed in the avatar pieces it wears.
+        /// </summary>
+        public Dictionary<byte, object> PlayerProps(Client client)
         {
-            return new Dictionary<byte, object>
+            WBAvatarData role = client.Role;
+            Dictionary<byte, object> props = new Dictionary<byte, object>
             {
                 { (byte)PlayerInfoProp.PlayerName, role.Name },
                 { (byte)PlayerInfoProp.PlayerClass, role.Career },
@@ -551,6 +555,8 @@ namespace GameServerStandIn
                 { (byte)PlayerInfoProp.PlayerAvatarBodyLower, role.BodyLower },
                 { (byte)PlayerInfoProp.PlayerWeaponState, 0 },
             };
+            Status.Dress(client, props);
+            return props;
         }
     }
 }

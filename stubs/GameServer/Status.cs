@@ -323,14 +323,9 @@ namespace GameServerStandIn
         private void SendAvatarProp(GameServer.Client client, string equipPos, int itemID)
         {
             PlayerInfoProp prop;
-            switch (equipPos)
+            if (!AvatarProp(client, equipPos, ref itemID, out prop))
             {
-                case "Hair": prop = PlayerInfoProp.PlayerAvatarHeadWear; break;
-                case "BodyUpper": prop = PlayerInfoProp.PlayerAvatarBodyUpper; itemID = itemID == 0 ? client.Role.BodyUpper : itemID; break;
-                case "BodyLower": prop = PlayerInfoProp.PlayerAvatarBodyLower; itemID = itemID == 0 ? client.Role.BodyLower : itemID; break;
-                case "Waist": prop = PlayerInfoProp.PlayerAvatarWaist; break;
-                case "Back": prop = PlayerInfoProp.PlayerAvatarBack; break;
-                default: return;
+                return;
             }
             Dictionary<byte, object> update = new Dictionary<byte, object>
             {
@@ -342,6 +337,41 @@ namespace GameServerStandIn
                 if (viewer.Value.ContainsKey(client))
                 {
                     viewer.Key.SendEvent(EventCode.SyncUpdateEntity, update);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The player entity's avatar property of the position and the item it shows for the one
+        /// worn (see SendAvatarProp); false for a position with none.
+        /// </summary>
+        private static bool AvatarProp(GameServer.Client client, string equipPos, ref int itemID, out PlayerInfoProp prop)
+        {
+            switch (equipPos)
+            {
+                case "Hair": prop = PlayerInfoProp.PlayerAvatarHeadWear; return true;
+                case "BodyUpper": prop = PlayerInfoProp.PlayerAvatarBodyUpper; itemID = itemID == 0 ? client.Role.BodyUpper : itemID; return true;
+                case "BodyLower": prop = PlayerInfoProp.PlayerAvatarBodyLower; itemID = itemID == 0 ? client.Role.BodyLower : itemID; return true;
+                case "Waist": prop = PlayerInfoProp.PlayerAvatarWaist; return true;
+                case "Back": prop = PlayerInfoProp.PlayerAvatarBack; return true;
+                default: prop = 0; return false;
+            }
+        }
+
+        /// <summary>
+        /// The player entity's properties (GameServer.PlayerProps) show the avatar pieces the role
+        /// wears over its own parts.
+        /// </summary>
+        public void Dress(GameServer.Client client, Dictionary<byte, object> props)
+        {
+            foreach (KeyValuePair<string, int> worn in AvatarsOf(client.Role))
+            {
+                Inventory.ServerItem item;
+                PlayerInfoProp prop;
+                int itemID = _server.Items.BagOf(client).Items.TryGetValue(worn.Value, out item) ? item.ItemID : 0;
+                if (AvatarProp(client, worn.Key, ref itemID, out prop))
+                {
+                    props[(byte)prop] = itemID;
                 }
             }
         }

@@ -206,7 +206,7 @@ namespace GameServerStandIn
         {
             Vector3 position;
             server.Positions.TryGetValue(player, out position);
-            viewer.SendCreateEntity(player.PlayerEntityID, EntityType.PlayerInfo, GameServer.PlayerProps(player.Role));
+            viewer.SendCreateEntity(player.PlayerEntityID, EntityType.PlayerInfo, server.PlayerProps(player));
             viewer.SendCreateEntity(player.ActorEntityID, EntityType.ActorInfo, GameServer.ActorProps(player.PlayerEntityID, position, 5f, Vector3.forward));
             server.Shown[viewer][player] = new[] { player.PlayerEntityID, player.ActorEntityID };
         }

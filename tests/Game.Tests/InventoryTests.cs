@@ -5,6 +5,7 @@ using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using OBDATEC.Protocol;
+using OBDATEC.Protocol.EntityBase;
 using UnityEngine;
 using Xunit;
 
@@ -309,6 +310,22 @@ namespace Game.Tests
             Click(info.ButtonDrop);
             Confirm();
             Assert.Equal(new[] { Hat }, RowIDs(bag));
+        }
+
+        /// <summary>
+        /// A player who enters the town after another has put on an avatar piece sees him in it.
+        /// </summary>
+        [Fact]
+        public void APlayerEnteringLaterSeesTheCostumeAnotherWears()
+        {
+            const int Shirt = 60400002;
+            OtherClient dressed = new OtherClient("dressed");
+            dressed.Call(PlayerInfoRPC.SendGMCommand, "additem " + Shirt);
+            dressed.Call(PlayerInfoRPC.AvatarOperation, (int)EquipOperation.On, "BodyUpper", 0);
+            TownSession.EnterTown("onlooker");
+            PlayerInfoComponent shown = null;
+            Assert.True(FrameLoop.RunUntil(() => (shown = Spawned("dressed")) != null, 100));
+            Assert.Equal(Shirt, ((PlayerInfo)shown.Info).AvatarBodyUpper);
         }
 
         /// <summary>
