@@ -27,7 +27,7 @@ namespace Player
                 root.AddComponent<UIPlayTween>().tweenGroup = 1;
                 GameObject filterGo = Child(root, "ItemFilter");
                 UIItemFilterNew filter = filterGo.AddComponent<UIItemFilterNew>();
-                filter.PopList = Child(filterGo, "PopList").AddComponent<UIPopupList>();
+                filter.PopList = Button(filterGo, "PopList", filter, "OnPoplistClicked").gameObject.AddComponent<UIPopupList>();
                 filter.PopList.isLocalized = true;
                 filter.FilterBtnGrid = Child(filterGo, "Buttons").AddComponent<UIGrid>();
                 filter.AllButton = Child(filterGo, "-1");
@@ -72,6 +72,7 @@ namespace Player
                 info.ButtonDrop = Button(root, "ButtonDrop", info, "OnDropItemClicked");
                 // The quick-slot button's handler (set or unset) is chosen by the detail.
                 info.ButtonSet = Button(root, "ButtonSet");
+                info.ButtonObject = Button(root, "ButtonObject").gameObject;
                 Wire(info);
             });
 
@@ -84,6 +85,7 @@ namespace Player
                 info.PlayTween = root.AddComponent<UIPlayTween>();
                 info.ButtonEquip = Button(root, "ButtonEquip", info, "OnEquipItemClicked");
                 info.ButtonDrop = Button(root, "ButtonDrop", info, "OnDecomposeAvatarClicked");
+                info.ButtonObject = Button(root, "ButtonObject").gameObject;
                 Wire(info);
                 info.Listener = UIEventListener.Get(info.AvatarTexture.gameObject);
             });
@@ -92,6 +94,9 @@ namespace Player
             Resources.AddPrefab(AccessoryCompared, root =>
             {
                 AccessoryComparedController compare = root.AddComponent<AccessoryComparedController>();
+                compare.EquipLabel = Child(Button(root, "EquipButton", compare, "OnEquipBtnClicked").gameObject, "Label").AddComponent<UILabel>();
+                compare.EnchantLabel = Child(Button(root, "EnchantButton", compare, "OnEnchantBtnClicked").gameObject, "Label").AddComponent<UILabel>();
+                compare.BlackButton = Button(root, "BlackButton").gameObject;
                 Wire(compare);
                 compare.AccessoryItemInfoLeft = Wired<AccessoryItemInfo>(root, "Left");
                 compare.AccessoryItemInfoRight = Wired<AccessoryItemInfo>(root, "Right");

@@ -81,8 +81,17 @@ namespace Player
                 Group(root, "ManufactureMenu", manufacture);
             });
 
-            // The equip's detail panel (J06), as the manufacture page shows what it made.
-            Resources.AddPrefab(AccessoryInfo, root => Wire(root.AddComponent<AccessoryItemInfo>()));
+            // The equip's detail panel (J06), as the manufacture page shows what it made and the
+            // bag an equip: its equip and drop buttons (their handlers set by the opener) and the
+            // detail/enchant page switch.
+            Resources.AddPrefab(AccessoryInfo, root =>
+            {
+                AccessoryItemInfo info = root.AddComponent<AccessoryItemInfo>();
+                info.ButtonEquip = Button(root, "ButtonEquip");
+                info.ButtonDrop = Button(root, "ButtonDrop");
+                info.ButtonPage = Button(root, "ButtonPage", info, "OnClickedChangeUI");
+                Wire(info);
+            });
 
             // The awake page (J09): its controller and the vertex info panel the vertex list opens,
             // with the fragment cells a vertex asks and its damage text.

@@ -147,7 +147,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(3, RowIDs(bag).Length);
             // Sorted by quality (all alike), then by kind: equips, usables, materials.
-            bag.ItemFilter.OnPoplistClicked();
+            Click(bag.ItemFilter.PopList);
             bag.ItemFilter.PopList.value = "840";
             FrameLoop.RunFrames(15);
             Assert.Equal(new[] { Ring, Potion, Stone }, RowIDs(bag));
@@ -252,8 +252,7 @@ namespace Game.Tests
             AccessoryComparedController compare = GameObject.Find("UI Root/AccessoryComparedController(Clone)").GetComponent<AccessoryComparedController>();
             Assert.Equal(ItemDataUtility.GetItemName(Ring), compare.AccessoryItemInfoLeft.ItemName.text);
             Assert.Equal(ItemDataUtility.GetItemName(OtherRing), compare.AccessoryItemInfoRight.ItemName.text);
-            compare.OnEquipBtnClicked();
-            FrameLoop.RunFrames(15);
+            Click(compare.transform.Find("EquipButton"));
             Assert.Equal(OtherRing, BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(EquipPosType.AccNeck).ItemID);
             Assert.Equal(new[] { false, true }, Array.ConvertAll(Rows(bag), row => row.ItemEquipObject.activeSelf));
             Assert.True(compare.RightEquipSet.activeSelf);

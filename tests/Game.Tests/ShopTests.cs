@@ -116,7 +116,7 @@ namespace Game.Tests
             foreach (GameObject prize in reward.GachaItemList)
             {
                 Assert.True(prize.activeSelf);
-                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { "N20000001", "N20200001" });
+                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { Localization.Get("N20000001"), Localization.Get("N20200001") });
             }
             Assert.Equal("100", page.TopRightObj.DiamondLabel.text);
             Assert.Equal(100, PurseOf("mallgoer")[CoinType.Diamond]);
