@@ -125,9 +125,9 @@ namespace OBDATEC
             _itemID = itemID;
             _rewardAmount = amount;
 
-            ApplySettingToDisplay();
-
             _instance.gameObject.SetActive(true);
+
+            ApplySettingToDisplay();
             // Starts the timer. The background only accepts clicks after AnimationLength has
             // passed.
             _countingDown = true;
