@@ -151,8 +151,9 @@ namespace Player
         }
 
         /// <summary>
-        /// The costume groups of the main menu: the item pages' tab bar (on the jewelry page the
-        /// main page's equip button opens; its avatar tab opens AvatarPosPage), the avatar position
+        /// The costume groups of the main menu: the item pages' tab bar (its bag, jewelry, avatar
+        /// and item-slot tabs; on the jewelry page the main page's equip button opens; its avatar
+        /// tab opens AvatarPosPage), the avatar position
         /// page (left: a button a position, named by its key, with its icon and label; right: the
         /// model window, the weapon switch and the sub-avatar button), the sub-avatar pages (a
         /// filled slot's info, the sub-avatar list of a position, its piece selection) and the
@@ -161,6 +162,10 @@ namespace Player
         private static void AddCostumeGroups(GameObject mainUI)
         {
             UIObjItemPageButtons tabs = Piece<UIObjItemPageButtons>(mainUI, "ItemPageButtons");
+            Button(tabs.gameObject, "BagButton", tabs, "OnBagpackBtnClicked");
+            Button(tabs.gameObject, "JewelryButton", tabs, "OnJewelryBtnClicked");
+            Button(tabs.gameObject, "AvatarButton", tabs, "OnAvatarBtnClicked");
+            Button(tabs.gameObject, "ItemSetButton", tabs, "OnItemSetBtnClicked");
             foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
             {
                 if (group.GroupName == "JewelryPage")

@@ -217,8 +217,8 @@ namespace Game.Tests
 
             // Back on the jewelry page the position's cell names the worn ring; pressed, the
             // right side shows its detail.
-            main.Manager.GetComponentInChildren<UIObjItemPageButtons>().OnJewelryBtnClicked();
-            FrameLoop.RunFrames(30);
+            Click(main.Manager.GetComponentInChildren<UIObjItemPageButtons>().transform.Find("JewelryButton"));
+            FrameLoop.RunFrames(15);
             Transform cell = left.transform.Find(((int)EquipPosType.AccNeck).ToString());
             Assert.Equal(Localization.Get("N" + Ring), cell.Find("Name").GetComponent<UILabel>().text);
             cell.SendMessage("OnClick");
