@@ -156,10 +156,13 @@ namespace ExitGames.Client.Photon
                 }
             }
 
-            List<Action> incoming = new List<Action>(_incoming);
-            _incoming.Clear();
-            foreach (Action action in incoming)
+            // What came in before this call, one at a time: a listener that throws leaves the rest
+            // queued for the next call, as the library's dispatch does.
+            int count = _incoming.Count;
+            for (int i = 0; i < count && _incoming.Count > 0; i++)
             {
+                Action action = _incoming[0];
+                _incoming.RemoveAt(0);
                 action();
             }
         }
