@@ -122,6 +122,7 @@ namespace Player
                 WebViewController view = root.AddComponent<WebViewController>();
                 view.InfoBK = Child(root, "InfoBK").AddComponent<UISprite>();
                 view.Title = Child(root, "Title").AddComponent<UILabel>();
+                root.AddComponent<Camera>();
             });
         }
 
@@ -134,6 +135,7 @@ namespace Player
                 InfiniteKaKinBehavior cell = root.AddComponent<InfiniteKaKinBehavior>();
                 cell.DisplaySet = root.AddComponent<UIWidget>();
                 root.AddComponent<BoxCollider>();
+                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnClickKaKinBottom"));
                 Child(root, "KaKinName").AddComponent<UILabel>();
                 Child(root, "Description").AddComponent<UILabel>();
                 foreach (string name in new[] { "IsNew", "IsHot", "IsTime", "Icon", "Toggle" })
@@ -151,13 +153,13 @@ namespace Player
                 UIObjKakinPageUnite page = root.AddComponent<UIObjKakinPageUnite>();
                 page.TopLeftObj = Child(root, "TopLeft").AddComponent<UIObjKakinTopLeft>();
                 page.TopLeftObj.Owner = page;
-                page.TopLeftObj.ReturnbtnObj = Button(page.TopLeftObj.gameObject, "Return").gameObject;
+                page.TopLeftObj.ReturnbtnObj = Button(page.TopLeftObj.gameObject, "Return", page.TopLeftObj, "OnReturnClick").gameObject;
                 page.TopRightObj = Child(root, "TopRight").AddComponent<UIObjKakinTopRight>();
                 page.TopRightObj.Owner = page;
-                page.TopRightObj.CloseObj = Button(page.TopRightObj.gameObject, "Close").gameObject;
+                page.TopRightObj.CloseObj = Button(page.TopRightObj.gameObject, "Close", page.TopRightObj, "OnCloseClick").gameObject;
                 page.TopRightObj.CPLabel = Child(page.TopRightObj.gameObject, "CP").AddComponent<UILabel>();
                 page.TopRightObj.DiamondLabel = Child(page.TopRightObj.gameObject, "Diamond").AddComponent<UILabel>();
-                page.TopRightObj.DiamondPlusButtom = Button(page.TopRightObj.gameObject, "DiamondPlus").gameObject;
+                page.TopRightObj.DiamondPlusButtom = Button(page.TopRightObj.gameObject, "DiamondPlus", page.TopRightObj, "OnBuyDiamondClick").gameObject;
 
                 page.LeftObj = Child(root, "Left").AddComponent<UIObjKakinLeft>();
                 page.LeftObj.Owner = page;
@@ -179,6 +181,41 @@ namespace Player
                 page.RightObj.GachaPay = MenusGachaPay(page.RightObj);
                 page.RightObj.GachaFree = Child(page.RightObj.gameObject, "GachaFree").AddComponent<UIGachaFree>();
                 page.RightObj.GachaGift = Child(page.RightObj.gameObject, "GachaGift").AddComponent<UIGachaGift>();
+            });
+
+            // The diamond shop (MainUIMediator.OpenDiamondMenu): one group, the store's diamond
+            // products listed (a row a product, DiamondBehaviour; a tap on the row buys it), the
+            // title, the purchase rules button and the close button.
+            GameObject diamondCell = Resources.AddPrefab(CommonUINew + "DiamondListItem", root =>
+            {
+                root.tag = "ListItem";
+                root.AddComponent<BoxCollider>();
+                DiamondBehaviour cell = root.AddComponent<DiamondBehaviour>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.ItemName = Child(root, "Name").AddComponent<UILabel>();
+                cell.Description = Child(root, "Description").AddComponent<UILabel>();
+                cell.Price = Child(root, "Price").AddComponent<UILabel>();
+                cell.Symbol = Child(root, "Symbol").AddComponent<UILabel>();
+                cell.Icon = Child(root, "Icon").AddComponent<UISprite>();
+                cell.RemainTimeLabel = Child(root, "Remain").AddComponent<UILabel>();
+                cell.YellowBackGround = Child(root, "YellowBackGround");
+                cell.GreenBackGround = Child(root, "GreenBackGround");
+                cell.SaleGroupObject = Child(root, "Sale");
+                cell.DiscountPrice = Child(cell.SaleGroupObject, "DiscountPrice").AddComponent<UILabel>();
+                cell.DiscountSymbol = Child(cell.SaleGroupObject, "DiscountSymbol").AddComponent<UILabel>();
+                cell.DiscountLabel = Child(cell.SaleGroupObject, "Discount").AddComponent<UILabel>();
+            });
+            Resources.AddPrefab(CommonUINew + "Buy_Diamond", root =>
+            {
+                UIMgrMenu menu = root.AddComponent<UIMgrMenu>();
+                menu.StartGroup = "DiamondList";
+                UIObjKaKinDiamondList page = StorePage<UIObjKaKinDiamondList>(root, "DiamondList");
+                page.Title = Child(page.gameObject, "Title").AddComponent<UILabel>();
+                page.UseRule = Child(page.gameObject, "UseRule").AddComponent<UILabel>();
+                page.AnnouncementButton = Button(page.gameObject, "Announcement");
+                Button(page.gameObject, "Close", page, "CloseClick");
+                page.ItemPopulator = List(page.gameObject, diamondCell);
+                StoreGroup<UIGroup>(root, page).GroupName = "DiamondList";
             });
 
             // The banner slider on a machine's page.
@@ -217,8 +254,8 @@ namespace Player
             {
                 GachaAnimationScript gacha = root.AddComponent<GachaAnimationScript>();
                 gacha.ControlRing = Child(root, "ControlRing");
-                gacha.InvisableBtn = Button(root, "InvisableBtn").gameObject;
-                gacha.SkipObj = Button(root, "Skip").gameObject;
+                gacha.InvisableBtn = Button(root, "InvisableBtn", gacha, "OnTapScreen").gameObject;
+                gacha.SkipObj = Button(root, "Skip", gacha, "OnClickSkip").gameObject;
                 GachaResultControl result = root.AddComponent<GachaResultControl>();
                 result.GachaUIRewardObj = Child(root, "Reward");
                 GachaUIRewardScript reward = result.GachaUIRewardObj.AddComponent<GachaUIRewardScript>();
@@ -286,6 +323,7 @@ namespace Player
                 BackPackItemBehaviorNew cell = root.AddComponent<BackPackItemBehaviorNew>();
                 cell.DisplaySet = root.AddComponent<UIWidget>();
                 root.AddComponent<BoxCollider>();
+                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnClickKaKinBottom"));
                 cell.Tweener = root.AddComponent<TweenPosition>();
                 cell.PlayTween = root.AddComponent<UIPlayTween>();
                 cell.ItemName = Child(root, "Name").AddComponent<UILabel>();
@@ -525,20 +563,20 @@ namespace Player
             pay.TitleLabel = Child(go, "Title").AddComponent<UILabel>();
             pay.InfoLabel = Child(go, "Info").AddComponent<UILabel>();
             pay.CampainBanner = Child(go, "Banner").AddComponent<UITexture>();
-            pay.ContentBtn = Button(go, "Content").gameObject;
+            pay.ContentBtn = Button(go, "Content", pay, "OnShowContentList").gameObject;
             pay.TwoButtonGroup = Child(go, "TwoButtons");
-            pay.OneRoundBtn = Button(pay.TwoButtonGroup, "OneRound").gameObject;
+            pay.OneRoundBtn = Button(pay.TwoButtonGroup, "OneRound", pay, "OnOneRoundClick").gameObject;
             pay.OneRoundSprite = Child(pay.OneRoundBtn, "Icon").AddComponent<UISprite>();
             pay.OneRoundLabel = Child(pay.OneRoundBtn, "Price").AddComponent<UILabel>();
             pay.OneRoundSaleGroup = Child(pay.OneRoundBtn, "Sale");
             pay.OneRoundSaleLabel = Child(pay.OneRoundSaleGroup, "Label").AddComponent<UILabel>();
-            pay.TenRoundBtn = Button(pay.TwoButtonGroup, "TenRound").gameObject;
+            pay.TenRoundBtn = Button(pay.TwoButtonGroup, "TenRound", pay, "OnOTenRoundClick").gameObject;
             pay.TenRoundSprite = Child(pay.TenRoundBtn, "Icon").AddComponent<UISprite>();
             pay.TenRoundLabel = Child(pay.TenRoundBtn, "Price").AddComponent<UILabel>();
             pay.TenRoundSaleGroup = Child(pay.TenRoundBtn, "Sale");
             pay.TenRoundSaleLabel = Child(pay.TenRoundSaleGroup, "Label").AddComponent<UILabel>();
             pay.OneButtonGroup = Child(go, "OneButton");
-            Button(pay.OneButtonGroup, "Buy");
+            Button(pay.OneButtonGroup, "Buy", pay, "OnOneRoundClick");
             pay.BigButtonPriceLabel = Child(pay.OneButtonGroup, "Price").AddComponent<UILabel>();
             pay.BigButtonSaleGroup = Child(pay.OneButtonGroup, "Sale");
             pay.BigButtonSaleLabel = Child(pay.BigButtonSaleGroup, "Label").AddComponent<UILabel>();

@@ -66,6 +66,7 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.ShopMallStatus] = shops.OnShopMallStatus;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.MallVersionCheck] = shops.OnMallVersionCheck;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.MallKakin] = shops.OnMallKakin;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GetDiamondTable] = shops.OnGetDiamondTable;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreShop] = shops.OnStoreShop;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreSell] = shops.OnStoreSell;
             server.PlayerRPCs[PlayerInfoRPC.ReceivePurchase] = shops.OnReceivePurchase;
@@ -120,6 +121,26 @@ namespace GameServerStandIn
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.MallListRefresh, null, NormalDictCodec.Encode(goods));
             client.SendMiscAck(PlayerInfoRPC_MiscAck.MallVersionCheckEnd, null, string.Empty);
+        }
+
+        /// <summary>
+        /// The diamond shop's check of its product table (version): with the server's version,
+        /// every product of the table with the player's buy count (DiamondTableFileRefresh:
+        /// product ID to count; no receipt is paid here, so none is bought).
+        /// </summary>
+        private void OnGetDiamondTable(GameServer.Client client, long[] args, string json)
+        {
+            if (args == null || args.Length != 1 || args[0] != DiamondTable.Version)
+            {
+                Debug.LogWarning("[GameServer] GetDiamondTable: the client's diamond table is not version " + DiamondTable.Version);
+                return;
+            }
+            Dictionary<string, object> products = new Dictionary<string, object>();
+            foreach (string product in BaseData<string, DiamondTable>.Data.Keys)
+            {
+                products[product] = "0";
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.DiamondTableFileRefresh, null, NormalDictCodec.Encode(products));
         }
 
         /// <summary>

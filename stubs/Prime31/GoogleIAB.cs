@@ -1,7 +1,8 @@
 // Stand-in for the Prime31 Google Play billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase,
-// GoogleSkuInfo) and Prime31.Utils. There is no Play store here: billing answers that it is not
-// supported, inventory queries and purchases fail, nothing is ever paid. Only a test may complete a
-// purchase, through GoogleIABTestHooks.
+// GoogleSkuInfo) and Prime31.Utils. The store answers on a later frame, as the plugin's native side
+// calls back: billing is there, an inventory query lists the products asked about (no prices: the
+// store's price list is not here) with nothing owned, and every purchase fails, so nothing is ever
+// paid. Only a test may complete a purchase, through GoogleIABTestHooks.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,17 +45,46 @@ public class GoogleIABManager : MonoBehaviour
     public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
     public static event Action<string> consumePurchaseFailedEvent;
 
-    internal const string Unavailable = "Billing service unavailable on this device.";
-    internal const int ResponseBillingUnavailable = 3;
+    internal const string Unpaid = "The purchase was not paid.";
+    internal const int ResponseUserCanceled = 1;
 
-    internal static void RaiseBillingNotSupported(string error)
+    private static readonly Queue<Action> s_answers = new Queue<Action>();
+    private static GoogleIABManager s_instance;
+
+    /// <summary>Hands the store's answer to the game on the next frame.</summary>
+    internal static void Answer(Action answer)
     {
-        if (billingNotSupportedEvent != null) billingNotSupportedEvent(error);
+        if (s_instance == null)
+        {
+            s_answers.Clear();
+            GameObject go = new GameObject("GoogleIABManager");
+            DontDestroyOnLoad(go);
+            s_instance = go.AddComponent<GoogleIABManager>();
+        }
+        s_answers.Enqueue(answer);
     }
 
-    internal static void RaiseQueryInventoryFailed(string error)
+    private void Update()
     {
-        if (queryInventoryFailedEvent != null) queryInventoryFailedEvent(error);
+        while (s_answers.Count > 0)
+        {
+            s_answers.Dequeue()();
+        }
+    }
+
+    internal static void RaiseBillingSupported()
+    {
+        if (billingSupportedEvent != null) billingSupportedEvent();
+    }
+
+    internal static void RaiseQueryInventorySucceeded(string[] skus)
+    {
+        List<GoogleSkuInfo> products = new List<GoogleSkuInfo>();
+        foreach (string sku in skus)
+        {
+            products.Add(new GoogleSkuInfo { productId = sku, price = string.Empty, priceCurrencyCode = string.Empty });
+        }
+        if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(new List<GooglePurchase>(), products);
     }
 
     internal static void RaisePurchaseFailed(string error, int response)
@@ -78,24 +108,24 @@ public static class GoogleIAB
 {
     public static void init(string publicKey)
     {
-        GoogleIABManager.RaiseBillingNotSupported(GoogleIABManager.Unavailable);
+        GoogleIABManager.Answer(GoogleIABManager.RaiseBillingSupported);
     }
 
     public static void unbindService() { }
 
     public static void queryInventory(string[] skus)
     {
-        GoogleIABManager.RaiseQueryInventoryFailed(GoogleIABManager.Unavailable);
+        GoogleIABManager.Answer(() => GoogleIABManager.RaiseQueryInventorySucceeded(skus));
     }
 
     public static void purchaseProduct(string sku)
     {
-        GoogleIABManager.RaisePurchaseFailed(GoogleIABManager.Unavailable, GoogleIABManager.ResponseBillingUnavailable);
+        GoogleIABManager.Answer(() => GoogleIABManager.RaisePurchaseFailed(GoogleIABManager.Unpaid, GoogleIABManager.ResponseUserCanceled));
     }
 
     public static void consumeProduct(string sku)
     {
-        GoogleIABManager.RaiseConsumeFailed(GoogleIABManager.Unavailable);
+        GoogleIABManager.Answer(() => GoogleIABManager.RaiseConsumeFailed(GoogleIABManager.Unpaid));
     }
 }
 

@@ -88,12 +88,12 @@ namespace Game.Tests
             Assert.Null(Row(page, Potion));
 
             // The gift box's side shows its price and the one buy left; buying asks first.
-            Row(page, GiftBox).OnClickKaKinBottom();
+            Click(Row(page, GiftBox));
             UIGachaPay pay = page.RightObj.GachaPay;
             Assert.True(pay.gameObject.activeSelf);
             Assert.Equal("500", pay.BigButtonPriceLabel.text);
             Assert.True(pay.BigButtonRemainGroup.activeSelf);
-            pay.OnOneRoundClick();
+            Press(pay, "OneButton/Buy");
             InputKakinController check = Shown<InputKakinController>();
             Assert.Equal("500", check.CostWidget.ValueLabel.text);
             Assert.Equal("3600", check.OwnWidget.ValueLabel.text);
@@ -107,10 +107,10 @@ namespace Game.Tests
             Assert.Equal("3100", page.TopRightObj.DiamondLabel.text);
 
             // Ten draws: the gacha plays, skipping shows the ten prizes drawn from the capsule.
-            Row(page, Gacha).OnClickKaKinBottom();
-            pay.OnOTenRoundClick();
+            Click(Row(page, Gacha));
+            Press(pay, "TwoButtons/TenRound");
             Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
-            Shown<GachaAnimationScript>().OnClickSkip();
+            Press(Shown<GachaAnimationScript>(), "Skip");
             GachaUIRewardScript reward = Shown<GachaUIRewardScript>();
             Assert.True(reward.gameObject.activeInHierarchy);
             foreach (GameObject prize in reward.GachaItemList)
@@ -122,7 +122,7 @@ namespace Game.Tests
             Assert.Equal(100, PurseOf("mallgoer")[CoinType.Diamond]);
 
             // Ten more cost more than the 100 left: the dialog offers diamonds instead of the draw.
-            pay.OnOTenRoundClick();
+            Press(pay, "TwoButtons/TenRound");
             FrameLoop.RunFrames(30);
             check = UnityEngine.Object.FindObjectOfType<InputKakinController>();
             Assert.Equal(Localization.Get("657"), check.ContentLabel.text);
@@ -130,7 +130,7 @@ namespace Game.Tests
             check.GetComponentInParent<InputBaseController>().PrevButton.gameObject.SendMessage("OnClick");
 
             // Back to the main page; opened again, the page no longer lists the gift box bought.
-            page.TopLeftObj.OnReturnClick();
+            Press(page.TopLeftObj, "Return");
             FrameLoop.RunFrames(15);
             Assert.Equal("MainPage", main.Manager.NowGroup);
             Assert.True(main.Shows(main.Buttons));
@@ -269,21 +269,34 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DiamondPurchaseEndsUnpaid()
+        public void TheDiamondShopOpensFromTheDrawDialogAndThePurseAndItsPurchaseEndsUnpaid()
         {
             PlayerInfo player = EnterTown("payer");
-            string failed = null;
-            Action<string, int> onFailed = (error, response) => failed = error;
-            GoogleIABManager.purchaseFailedEvent += onFailed;
-            try
-            {
-                GoogleIAB.purchaseProduct("diamond_100");
-            }
-            finally
-            {
-                GoogleIABManager.purchaseFailedEvent -= onFailed;
-            }
-            Assert.NotNull(failed);
+            TownMainPage main = new TownMainPage();
+            main.Buttons.OnKaKinInfoPressed();
+            UIObjKakinPageUnite page = Shown<UIObjKakinPageUnite>();
+
+            // Ten draws with no diamonds: the dialog's OK leads to the diamond shop, which lists the
+            // store's products.
+            Click(Row(page, Gacha));
+            Press(page.RightObj.GachaPay, "TwoButtons/TenRound");
+            FrameLoop.RunFrames(30);
+            Click(Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton);
+            FrameLoop.RunFrames(30);
+            DiamondBehaviour product = Shown<DiamondBehaviour>();
+            Assert.Equal(Localization.Get("DIAMOND_100"), product.ItemName.text);
+
+            // A tap on the product: the store takes no payment, so nothing is bought or given.
+            Click(product);
+            Assert.True(BasePlayerInfoMediator<KakinMediator>.Instance.IsCacheDataEmpty());
+            Assert.Equal(0, PurseOf("payer")[CoinType.Diamond]);
+            Press(Shown<UIObjKaKinDiamondList>(), "Close");
+            FrameLoop.RunFrames(30);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UIObjKaKinDiamondList>());
+
+            // The premium page's diamond button opens it again.
+            Click(page.TopRightObj.DiamondPlusButtom.transform);
+            Assert.NotNull(Shown<DiamondBehaviour>());
 
             // A receipt sent anyway (as the debug window's test purchase does), past the age gate,
             // is not paid out.

@@ -36,6 +36,22 @@ namespace OBDATEC.ClientPlugin
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.ShopMallStatus, (args, data) => BasePlayerInfoMediator<KakinMediator>.Instance.OnReceiveMallShopStatus(data));
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.MallListRefresh, (args, data) => BasePlayerInfoMediator<KakinMediator>.Instance.OnReciveMallNormalList(NormalDictCodec.Decode(data)));
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.MallVersionCheckEnd, (args, data) => BasePlayerInfoMediator<KakinMediator>.Instance.OnReciveMallCheck());
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.DiamondTableFileRefresh, (args, data) => OnDiamondTable(NormalDictCodec.Decode(data)));
+        }
+
+        /// <summary>
+        /// The diamond products on sale with the player's buy count of each (the answer to
+        /// GetDiamondTable), handed to the diamond list.
+        /// </summary>
+        private void OnDiamondTable(System.Collections.Generic.Dictionary<string, object> products)
+        {
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+            hub.ProductIDTimeGroup.Clear();
+            foreach (System.Collections.Generic.KeyValuePair<string, object> product in products)
+            {
+                hub.ProductIDTimeGroup[product.Key] = new OBDATEC.Common.BillingUtility.ProductIDTimeGroup { BuyCount = int.Parse(product.Value.ToString()) };
+            }
+            hub.OnGetNewDiamondTable();
         }
 
         /// <summary>
