@@ -363,14 +363,13 @@ namespace Player
                 {
                     new StoreInfo { StoreID = 70000011, DialogueKey = "STORE_70000011_TALK", NPCNameKey = "NPC_50000001", StoreNameKey = "STORE_70000011", NPCSprite = Child(talker.gameObject, "NPC_50000001") },
                 };
-                foreach (string name in new[] { "Buy", "Sell", "Cancel" })
-                {
-                    Button(talker.gameObject, name);
-                }
+                Button(talker.gameObject, "Buy", talker, "OnBuyBtnClicked");
+                Button(talker.gameObject, "Sell", talker, "OnSellBtnClicked");
+                Button(talker.gameObject, "Cancel", talker, "OnCancelBtnClicked");
 
                 UIObjStoreTopInfo top = StorePage<UIObjStoreTopInfo>(root, "TopInfo");
                 top.InfoLabel = Child(top.gameObject, "Info").AddComponent<UILabel>();
-                Button(top.gameObject, "Close");
+                Button(top.gameObject, "Close", top, "OnCloseBtnClicked");
                 UIObjStoreList list = StorePage<UIObjStoreList>(root, "List");
                 top.StoreList = list;
                 list.FilterGrid = Child(list.gameObject, "Filters").AddComponent<UIGrid>();
@@ -431,8 +430,8 @@ namespace Player
                 info.ItemTransacation = Child(infoGo, "Transaction").AddComponent<UILabel>();
                 info.ItemInShortCut = Child(infoGo, "ShortCut").AddComponent<UILabel>();
                 info.BGSprite = Child(infoGo, "CoolDown").AddComponent<UISprite>();
-                info.ButtonUse = Button(infoGo, "Confirm");
-                info.ButtonDrop = Button(infoGo, "Abandon");
+                info.ButtonUse = Button(infoGo, "Confirm", itemPage, "Confirm");
+                info.ButtonDrop = Button(infoGo, "Abandon", itemPage, "Abandon");
                 Set(itemPage, "_info", info);
                 GameObject confirmGo = Child(root, "ConfirmPage");
                 confirmGo.SetActive(false);
@@ -444,7 +443,7 @@ namespace Player
                 Set(confirm, "_infoLabel", Child(area, "Label").AddComponent<UILabel>());
                 GameObject bottomArea = Child(confirmGo, "Bottom");
                 Set(confirm, "_bottomArea", bottomArea);
-                Set(confirm, "_confirmButton", Button(bottomArea, "OK"));
+                Set(confirm, "_confirmButton", Button(bottomArea, "OK", confirm, "CloseConfirmPage"));
                 Set(confirm, "_buttonLabel", Child(bottomArea, "Label").AddComponent<UILabel>());
                 foreach (UIGroup group in new UIGroup[] { itemPage, confirm })
                 {
@@ -481,8 +480,8 @@ namespace Player
                 {
                     Set(sellBottom, name, Child(sellBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());
                 }
-                Set(sellBottom, "_clearButton", Button(sellBottom.gameObject, "Clear"));
-                Set(sellBottom, "_sellButton", Button(sellBottom.gameObject, "Sell"));
+                Set(sellBottom, "_clearButton", Button(sellBottom.gameObject, "Clear", sellList, "ClearSelections"));
+                Set(sellBottom, "_sellButton", Button(sellBottom.gameObject, "Sell", sellList, "ClickSelling"));
 
                 GameObject sellPageGo = Child(root, "SellPage");
                 sellPageGo.SetActive(false);
@@ -493,7 +492,7 @@ namespace Player
                 Set(sellPage, "_centerArea", center);
                 Set(sellPage, "_bottomArea", sellPageBottom);
                 Set(sellPage, "_confirmPage", confirm);
-                Set(center, "_closeBtn", Button(center.gameObject, "Close"));
+                Set(center, "_closeBtn", Button(center.gameObject, "Close", sellPage, "CloseUI"));
                 Set(center, "_title", Child(center.gameObject, "Title").AddComponent<UILabel>());
                 Set(center, "_warningInfo", Child(center.gameObject, "Warning").AddComponent<UILabel>());
                 Set(center, "_grid", Child(center.gameObject, "Grid").AddComponent<UIGrid>());
@@ -504,8 +503,8 @@ namespace Player
                 Set(pickedCell, "_itemName", Child(picked, "Name").AddComponent<UILabel>());
                 Set(pickedCell, "_itemCount", Child(picked, "Count").AddComponent<UILabel>());
                 Set(center, "_itemPrefab", pickedCell);
-                Set(sellPageBottom, "_confirmBtn", Button(sellPageBottom.gameObject, "Confirm"));
-                Set(sellPageBottom, "_cancelBtn", Button(sellPageBottom.gameObject, "Cancel"));
+                Set(sellPageBottom, "_confirmBtn", Button(sellPageBottom.gameObject, "Confirm", sellPage, "OnClickConfirm"));
+                Set(sellPageBottom, "_cancelBtn", Button(sellPageBottom.gameObject, "Cancel", sellPage, "CloseUI"));
                 foreach (string name in new[] { "_confirmBtnLabel", "_cancelBtnLabel", "_sellingTitle", "_sellingValue" })
                 {
                     Set(sellPageBottom, name, Child(sellPageBottom.gameObject, name.Substring(1)).AddComponent<UILabel>());

@@ -27,6 +27,7 @@ namespace Player
                     UIAwakeVertex vertex = root.AddComponent<UIAwakeVertex>();
                     Wire(vertex);
                     vertex.VertexCollider = root.AddComponent<BoxCollider>();
+                    root.AddComponent<UIButton>().onClick.Add(new EventDelegate(vertex, "OnIconClicked"));
                     vertex.ScaleTweener = root.AddComponent<TweenScale>();
                     vertex.AlphaTweener = root.AddComponent<TweenAlpha>();
                     vertex.ColorTweener = root.AddComponent<TweenColor>();
@@ -231,7 +232,19 @@ namespace Player
             awake.TweenController = Tweens(page);
             awake.AwakeTop = Wired<UIAwakeTop>(page, "Top");
             awake.AwakePieceList = Wired<UIAwakePieceList>(page, "PieceList");
-            awake.SkillInfoPage = Wired<UIAwakeSkillInfo>(page, "SkillInfo");
+            awake.SkillInfoPage = AwakeSkillInfo(page);
+            awake.AwakeInfo.SkillInfoPage = awake.SkillInfoPage;
+            awake.AwakeInfo.AwakeButton.onClick.Add(new EventDelegate(awake.AwakeInfo, "OnAwakeButtonClicked"));
+            awake.AwakeInfo.AwakeButtonCollider = awake.AwakeInfo.AwakeButton.gameObject.AddComponent<BoxCollider>();
+            awake.AwakeInfo.SkillInfoButton.onClick.Add(new EventDelegate(awake.AwakeInfo, "OnSkillInfoButtonClicked"));
+            awake.AwakeInfo.SkillInfoButton.gameObject.AddComponent<BoxCollider>();
+            awake.AwakePieceList.TweenController = Tweens(awake.AwakePieceList.gameObject);
+            awake.AwakePieceList.gameObject.SetActive(false);
+            Button(page, "PieceButton", awake, "OnPiecePageClicked");
+            foreach (UIButton button in new[] { awake.AwakeTop.ReturnButton, awake.AwakeTop.CloseButton })
+            {
+                button.gameObject.AddComponent<BoxCollider>();
+            }
             awake.AwakeBackground = Child(page, "Background").AddComponent<UITexture>();
             GameObject list = Child(page, "VertexList");
             awake.ListPanel = list.AddComponent<UIPanel>();
@@ -245,6 +258,37 @@ namespace Player
             awake.AwakeVertexList.InfoParentTrans = Child(awake.AwakeInfo.gameObject, "Vertices").transform;
             // The info's panel stands off until a vertex opens it.
             awake.AwakeInfo.DisplaySet.SetActive(false);
+        }
+
+        /// <summary>
+        /// The awake page's skill info: the skill's levels on a slider (a cell a level, its index
+        /// points below), shown through its tween group.
+        /// </summary>
+        private static UIAwakeSkillInfo AwakeSkillInfo(GameObject page)
+        {
+            UIAwakeSkillInfo info = Wired<UIAwakeSkillInfo>(page, "SkillInfo");
+            info.TweenController = Tweens(info.gameObject);
+            info.SliderIndex = Wired<UISliderIndex>(info.gameObject, "SliderIndex");
+            GameObject slider = Child(info.gameObject, "SliderView");
+            slider.AddComponent<UIPanel>();
+            info.SkillSpringPanel = slider.AddComponent<SpringPanel>();
+            info.SkillSpringPanel.enabled = false;
+            info.SliderView = slider.AddComponent<UISliderShow>();
+            info.SliderView.CurGridStartType = SliderGridStartType.Slide;
+            info.SliderView.SliderIndex = info.SliderIndex;
+            info.SliderGrid = Child(slider, "Grid").AddComponent<UISliderGrid>();
+            info.SliderGrid.StartType = SliderGridStartType.Slide;
+            info.SliderGrid.SliderView = info.SliderView;
+            info.SliderGrid.cellWidth = 600;
+            info.SliderView.CurrentGrid = info.SliderGrid;
+            info.SliderView.BannerTexture = Resources.AddPrefab("ResourcesAB/CommonUINew/AwakeSkillCell", cell =>
+            {
+                cell.AddComponent<UITexture>();
+                Wire(cell.AddComponent<UIAwakeSkillCell>());
+                cell.GetComponent<UIAwakeSkillCell>().DamageInfo = Wired<UIObjSkillSlotRightDamageInfo>(cell, "DamageInfo");
+            }).transform;
+            info.DisplaySet.SetActive(false);
+            return info;
         }
 
         /// <summary>

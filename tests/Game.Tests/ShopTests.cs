@@ -155,8 +155,7 @@ namespace Game.Tests
             UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
             Assert.True(BusinessMenu.IsOpen);
             Assert.Equal("NPC_50000001", talker.NPCNameLabel.text);
-            talker.OnBuyBtnClicked();
-            FrameLoop.RunFrames(15);
+            Click(talker.transform.Find("Buy"));
             UIObjStoreItemCell[] cells = talker.Manager.GetComponentsInChildren<UIObjStoreItemCell>();
             Assert.Equal(new[] { Potion }, Array.ConvertAll(cells, c => c.ItemID));
             Assert.Equal("20", cells[0].Price.text);
@@ -166,7 +165,7 @@ namespace Game.Tests
             // The item's page, its count dialog, and the server's answer on the result page.
             cells[0].gameObject.SendMessage("OnClick");
             UIObjStoreItemPage item = Shown<UIObjStoreItemPage>();
-            item.Confirm();
+            Press(item, "ItemInfo/Confirm");
             Shown<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             UIObjStoreConfirmPage result = talker.Manager.GetComponentInChildren<UIObjStoreConfirmPage>();
@@ -175,33 +174,29 @@ namespace Game.Tests
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
 
             // Selling it back: the backpack's stacks, the pick, the page summing it up, the answer.
-            result.CloseConfirmPage();
+            Press(result, "Bottom/OK");
             UIObjStoreTopInfo top = talker.Manager.GetComponentInChildren<UIObjStoreTopInfo>();
-            top.OnCloseBtnClicked();
-            FrameLoop.RunFrames(15);
-            talker.OnSellBtnClicked();
-            FrameLoop.RunFrames(15);
+            Click(top.transform.Find("Close"));
+            Click(talker.transform.Find("Sell"));
             BackPackItemBehaviorNew row = talker.Manager.GetComponentInChildren<BackPackItemBehaviorNew>();
             Assert.Equal(Potion.ToString(), row.ItemID);
             row.ItemButton.gameObject.SendMessage("OnPress", true);
             row.ItemButton.gameObject.SendMessage("OnPress", false);
             Assert.True(row.ItemSelectObject.activeSelf);
             Assert.Equal("20", talker.Manager.transform.Find("SellBottom/soldLabel").GetComponent<UILabel>().text);
-            top.SellList.ClickSelling();
+            Press(talker.Manager, "SellBottom/Sell");
             UISellItemPage sell = Shown<UISellItemPage>();
             Assert.Equal("20", sell.transform.Find("Bottom/sellingValue").GetComponent<UILabel>().text);
-            sell.OnClickConfirm();
+            Press(sell, "Bottom/Confirm");
             FrameLoop.RunFrames(30);
             Assert.Equal("Sold.", result.transform.Find("Info/Label").GetComponent<UILabel>().text);
             Assert.Equal("50", talker.Manager.transform.Find("SellBottom/currentMoneyLabel").GetComponent<UILabel>().text);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
 
             // Back to the talker, and leaving closes the store.
-            result.CloseConfirmPage();
-            top.OnCloseBtnClicked();
-            FrameLoop.RunFrames(15);
-            talker.OnCancelBtnClicked();
-            FrameLoop.RunFrames(15);
+            Press(result, "Bottom/OK");
+            Click(top.transform.Find("Close"));
+            Click(talker.transform.Find("Cancel"));
             Assert.False(BusinessMenu.IsOpen);
         }
 

@@ -205,18 +205,18 @@ namespace Game.Tests
             Transform outer = page.AwakeVertexList.ScrollView.transform;
             Assert.True(outer.Find("11").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
             Assert.False(outer.Find("12").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
-            outer.Find("11").GetComponent<UIAwakeVertex>().OnIconClicked();
+            TownSession.Press(outer, "11");
             Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<UIAwakeVertex>() != null, 300));
             Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
-            info.OnAwakeButtonClicked();
+            TownSession.Press(info.AwakeButton.transform.parent, info.AwakeButton.name);
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             Server.Status.GrantFragments(role, fragment1, 1);
             FrameLoop.RunFrames(15);
-            info.GetComponentInChildren<UIAwakeVertex>().OnIconClicked();
+            info.GetComponentInChildren<UIAwakeVertex>().gameObject.SendMessage("OnClick");
             Assert.True(info.AwakeButton.gameObject.activeSelf);
-            info.OnAwakeButtonClicked();
+            info.AwakeButton.gameObject.SendMessage("OnClick");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
                 && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
@@ -226,6 +226,14 @@ namespace Game.Tests
             Assert.False(info.AwakeButton.gameObject.activeSelf);
             // The vertex list lights the opened inner vertex.
             Assert.True(page.AwakeVertexList.InfoParentTrans.Find("11").GetComponent<UIAwakeVertex>().IsOpen);
+
+            // The vertex's skill info lists the skill's levels; closing every screen closes the
+            // page with it.
+            info.SkillInfoButton.gameObject.SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => page.SkillInfoPage.GetComponentInChildren<UIAwakeSkillCell>() != null, 300));
+            UIStateRecorder.Instance.TurnOffAllOpenedUI();
+            FrameLoop.RunFrames(30);
+            Assert.False(page.SkillInfoPage.DisplaySet.activeSelf);
         }
 
         [Fact]
