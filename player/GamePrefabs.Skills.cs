@@ -142,6 +142,28 @@ namespace Player
         }
 
         /// <summary>
+        /// The skill page's tab bar (UIObjSkillPageButtons: the status, skill-info, slot and
+        /// exmemory tabs and the return button), up in the groups its tabs lead to.
+        /// </summary>
+        private static void AddSkillPageButtons(GameObject mainUI)
+        {
+            UIObjSkillPageButtons tabs = Piece<UIObjSkillPageButtons>(mainUI, "SkillPageButtons");
+            string[] buttons = { "BtnPlayerAttr", "OnPlayerAttrBtnClicked", "BtnSkillInfo", "OnSkillInfoBtnClicked", "BtnSkillSlot", "OnSkillSlotBtnClicked",
+                "BtnExmemory", "OnExmemoryBtnClicked", "BtnReturn", "OnReturnBtnPressed" };
+            for (int i = 0; i < buttons.Length; i += 2)
+            {
+                Button(tabs.gameObject, buttons[i], tabs, buttons[i + 1]);
+            }
+            foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
+            {
+                if (System.Array.IndexOf(new[] { "PlayerInfoPage", "SkillInfoPage", "SkillSlotPage1", "SkillSlotPage2", "Exmemory" }, group.GroupName) >= 0)
+                {
+                    group.UIObjects = new List<UIObject>(group.UIObjects) { tabs }.ToArray();
+                }
+            }
+        }
+
+        /// <summary>
         /// The main menu's pages of this file: the pashan pages and the costume groups.
         /// </summary>
         private static void AddSkillAndCostumePages(GameObject mainUI)

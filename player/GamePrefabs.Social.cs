@@ -391,9 +391,9 @@ namespace Player
             UIClassManageTopRight topRight = topRightObject.AddComponent<UIClassManageTopRight>();
             topRight.TopRightTitle = Child(topRightObject, "Title").AddComponent<UILabel>();
             topRight.TopRightButtonGrid = Child(topRightObject, "Buttons").AddComponent<UIGrid>();
-            topRight.ClassListButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassList").AddComponent<UILabel>();
-            topRight.ClassRankButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassRank").AddComponent<UILabel>();
-            topRight.ClassManagerButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassManage").AddComponent<UIButton>();
+            topRight.ClassListButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassList", topRight, "ClassListButtonClicked").gameObject.AddComponent<UILabel>();
+            topRight.ClassRankButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassRank", topRight, "ClassRankButtonClicked").gameObject.AddComponent<UILabel>();
+            topRight.ClassManagerButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassManage", topRight, "ClassManageButtonClicked");
             GameObject medalObject = Child(mainUI, "RPMedal");
             medalObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIRPMedalAll medal = medalObject.AddComponent<UIRPMedalAll>();
@@ -441,6 +441,18 @@ namespace Player
                 week.RewardSelect[i].SetActive(false);
             }
             Group(mainUI, "RewardThisWeek", week);
+        }
+
+        /// <summary>
+        /// The taps into the class groups that no code names: the main page's class button changes
+        /// the main UI to "ClassMain", the RP medal's week button there to "RewardThisWeek" (the
+        /// class page's top right buttons lead on to "ClassJoinList" and "ClassManage").
+        /// </summary>
+        private static void AddClassGroupButtons(GameObject mainUI)
+        {
+            UIGroupManager menu = mainUI.GetComponent<UIGroupManager>();
+            Button(mainUI.transform.Find("MainPage/Buttons").gameObject, "BtnClass", menu, "Change", "ClassMain");
+            Button(mainUI.transform.Find("RPMedal").gameObject, "BtnWeek", menu, "Change", "RewardThisWeek");
         }
 
         /// <summary>

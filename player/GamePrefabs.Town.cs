@@ -41,9 +41,9 @@ namespace Player
             }
 
             // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its
-            // main page holds the top info (name, level) and the buttons to the other pages; the
-            // status button's group holds the skill page's tab bar (to the skill-info, slot and
-            // exmemory groups) and the status panel; the class pages' groups.
+            // main page holds the top info (name, level, the option and close buttons) and the
+            // buttons to the other pages; the status button's group holds the skill page's tab bar
+            // (to the skill-info, slot and exmemory groups) and the status panel; the class pages' groups.
             Resources.AddPrefab(MainUI, root =>
             {
                 root.layer = LayerMask.NameToLayer("UI");
@@ -60,13 +60,23 @@ namespace Player
                 top.ClassLabel = Child(top.gameObject, "Class").AddComponent<UILabel>();
                 top.LevelLabel = Child(top.gameObject, "Level").AddComponent<UILabel>();
                 top.CareerSprite = Child(top.gameObject, "Career").AddComponent<UISprite>();
+                Button(top.gameObject, "BtnOption", top, "OnClickOptionBtn");
+                Button(top.gameObject, "BtnClose", top, "OnClosePressed");
                 UIObjMainPageButtons buttons = Piece<UIObjMainPageButtons>(page, "Buttons");
                 buttons.ObjMainPageTopInfo = top;
+                string[] pageButtons = { "BtnEquip", "OnEquipPressed", "BtnPlayerInfo", "OnPlayerInfoPressed", "BtnSkill", "OnSkillPressed", "BtnItem", "OnItemInfoPressed",
+                    "BtnCommunity", "OnCommunityInfoPressed", "BtnKakin", "OnKaKinInfoPressed", "BtnAwake", "OnAwakePagePressed" };
+                for (int i = 0; i < pageButtons.Length; i += 2)
+                {
+                    Button(buttons.gameObject, pageButtons[i], buttons, pageButtons[i + 1]);
+                }
                 Group(root, "MainPage", top, buttons);
-                Group(root, "PlayerInfoPage", Piece<UIObjSkillPageButtons>(root, "SkillPageButtons"), StatusPanel(root));
+                Group(root, "PlayerInfoPage", StatusPanel(root));
                 AddSkillInfoGroup(root);
                 AddExmemoryGroup(root);
+                AddSkillPageButtons(root);
                 AddClassGroups(root);
+                AddClassGroupButtons(root);
                 foreach (string name in MainUIGroups)
                 {
                     Group(root, name);

@@ -1,6 +1,6 @@
 // The town scene 40000007 as its scene file would hold it: the world camera, and under the UI root
 // the keyboard input and the HUD (UIRootUISkillController with the skill and item bars, the weapon
-// button and the main page's buttons; the chat box, the emote panel and the top bar). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
+// button, the news toggle and the main page's buttons; the chat box, the emote panel and the top bar). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
 // the input hub and the audio objects (WB_Audio) sit in the boot scene too, kept across scenes.
 using Fabric;
 using OBDATEC;
@@ -54,11 +54,16 @@ namespace Player
             GameObject weapon = Child(uiRoot, "BtnWeapon");
             WeaponStateController weaponState = weapon.AddComponent<WeaponStateController>();
             weaponState.Icon = weapon.AddComponent<UISprite>();
+            // The news toggle: its UIToggle turns the web view on.
+            GameObject news = Child(uiRoot, "WebViewToggle");
+            news.AddComponent<BoxCollider>();
+            WebViewToggle webView = news.AddComponent<WebViewToggle>();
+            news.AddComponent<UIToggle>().onChange.Add(new EventDelegate(webView, "TurnOnWebView"));
             Script(uiRoot, "OBDATEC.UIRootUISkillController",
                 "_actionUI", SkillBar(uiRoot, "ActionUI"),
                 "_itemUI", SkillBar(uiRoot, "ItemUI"),
                 "_uirootMainPageButtons", Child(uiRoot, "MainPageButtons").AddComponent<UIObjMainPageButtons>(),
-                "_weaponState", weaponState);
+                "_weaponState", weaponState, "_webView", webView);
             GamePrefabs.AddChatList(uiRoot);
             GamePrefabs.AddEmotePanel(uiRoot);
             TopBar(uiRoot);
@@ -69,32 +74,46 @@ namespace Player
 
         /// <summary>
         /// The HUD's top bar (UIRootTopInfomation): the mail, event and social buttons, the mail
-        /// and event badges, the money, diamond and AP counts, and the daily quest page's launch button.
+        /// and event badges, the money, diamond and AP counts with the diamond and AP plus
+        /// buttons, and the daily quest page's launch button; each button's click calls its handler.
         /// </summary>
         private static void TopBar(GameObject uiRoot)
         {
             GameObject bar = Child(uiRoot, "TopInfomation");
             GameObject mailNew = Child(bar, "MailNew");
-            GameObject launch = Child(bar, "KatuyakuButton");
-            launch.SetActive(false);
-            KatuyakuUILaunchButton katuyaku = launch.AddComponent<KatuyakuUILaunchButton>();
-            katuyaku.IncomingNotice = Child(launch, "IncomingNotice");
+            UIButton launch = GamePrefabs.Button(bar, "KatuyakuButton");
+            launch.gameObject.SetActive(false);
+            KatuyakuUILaunchButton katuyaku = launch.gameObject.AddComponent<KatuyakuUILaunchButton>();
+            katuyaku.IncomingNotice = Child(launch.gameObject, "IncomingNotice");
             katuyaku.EnableKatuyakuOperation = true;
-            launch.SetActive(true);
-            Script(bar, "OBDATEC.UIRootTopInfomation",
-                "_mailButtonObject", Child(bar, "BtnMail"),
+            launch.onClick.Add(new EventDelegate(katuyaku, "ShowKatuyakuPage"));
+            launch.gameObject.SetActive(true);
+            UIButton mail = GamePrefabs.Button(bar, "BtnMail");
+            UIButton events = GamePrefabs.Button(bar, "BtnEvent");
+            UIButton social = GamePrefabs.Button(bar, "BtnSocial");
+            GameObject diamond = Child(bar, "Diamond");
+            UIButton diamondPlus = GamePrefabs.Button(diamond, "BtnPlus");
+            GameObject ap = Child(bar, "AP");
+            UIButton apPlus = GamePrefabs.Button(ap, "BtnPlus");
+            MonoBehaviour top = (MonoBehaviour)Script(bar, "OBDATEC.UIRootTopInfomation",
+                "_mailButtonObject", mail.gameObject,
                 "_mailNewObject", mailNew,
                 "_mailNewLabel", mailNew.AddComponent<UILabel>(),
-                "_katuyakuButtonObject", launch,
-                "_eventButtonObject", Child(bar, "BtnEvent"),
+                "_katuyakuButtonObject", launch.gameObject,
+                "_eventButtonObject", events.gameObject,
                 "_eventNewSightSymbol", Child(bar, "EventNew"),
-                "_socialButtonObject", Child(bar, "BtnSocial"),
+                "_socialButtonObject", social.gameObject,
                 "_cpobject", Child(bar, "CP"),
                 "_cplabel", Child(bar, "CPLabel").AddComponent<UILabel>(),
-                "_diamondObject", Child(bar, "Diamond"),
+                "_diamondObject", diamond,
                 "_diamondLabel", Child(bar, "DiamondLabel").AddComponent<UILabel>(),
-                "_apobject", Child(bar, "AP"),
+                "_apobject", ap,
                 "_aplabel", Child(bar, "APLabel").AddComponent<UILabel>(), "_aptimeLabel", Child(bar, "APTime").AddComponent<UILabel>());
+            mail.onClick.Add(new EventDelegate(top, "OnClickMailButton"));
+            events.onClick.Add(new EventDelegate(top, "OnClickEventButton"));
+            social.onClick.Add(new EventDelegate(top, "OnClickSocialButton"));
+            diamondPlus.onClick.Add(new EventDelegate(top, "OnDiamondPlus"));
+            apPlus.onClick.Add(new EventDelegate(top, "OnClickAPPlus"));
         }
 
         /// <summary>A bar of the HUD: UISkills finds its buttons by name; each click calls its handler.</summary>
@@ -106,9 +125,7 @@ namespace Player
             string[] buttons = { "BtnAttack", "ClickAttackButton", "BtnInteractive", "ClickInteractiveBtn", "BtnHide", "ClickHideButton", "BtnMainUI", "ClickOpenMainUI" };
             for (int i = 0; i < buttons.Length; i += 2)
             {
-                GameObject go = Child(bar, buttons[i]);
-                go.AddComponent<BoxCollider>();
-                go.AddComponent<UIButton>().onClick.Add(new EventDelegate(skills, buttons[i + 1]));
+                GamePrefabs.Button(bar, buttons[i], skills, buttons[i + 1]);
             }
             return skills;
         }

@@ -197,7 +197,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(2, player.MailPersonalCount);
 
-            UIRootTopInfomation.Instance.OnClickMailButton();
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnMail");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             MailPageController page = MailPageController.Instance;
@@ -234,7 +234,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("mail 20100001 1");
             FrameLoop.RunFrames(15);
 
-            UIRootTopInfomation.Instance.OnClickMailButton();
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnMail");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             UIMailBehavior row = (UIMailBehavior)MailPageController.Instance.GetComponentInChildren<InfiniteListPopulator>().ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
@@ -267,7 +267,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             KatuyakuUILaunchButton button = GameObject.Find("UI Root/TopInfomation/KatuyakuButton").GetComponent<KatuyakuUILaunchButton>();
-            button.ShowKatuyakuPage();
+            button.SendMessage("OnClick");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/KatuyakuUI(Clone)") != null, 300));
             FrameLoop.RunFrames(15);
             KatuyakuUIMain page = GameObject.Find("UI Root/KatuyakuUI(Clone)").GetComponent<KatuyakuUIMain>();
@@ -585,7 +585,7 @@ namespace Game.Tests
 
         private static EventBehavior OpenList()
         {
-            UIRootTopInfomation.Instance.OnClickEventButton();
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnEvent");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/EventUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             InfiniteListPopulator list = GameObject.Find("UI Root/EventUI(Clone)").GetComponentInChildren<InfiniteListPopulator>();

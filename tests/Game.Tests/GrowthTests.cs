@@ -349,7 +349,7 @@ namespace Game.Tests
         public void SkillInfoPageLearnsThroughItsPagesAndSendsTheNextLevelToTheFailPage()
         {
             TownSession.EnterTown("scholar");
-            StatusTests.OpenStatusPage().OnSkillInfoBtnClicked();
+            TownSession.Press(StatusTests.OpenStatusPage(), "BtnSkillInfo");
             UIGroupManager pages = UIMgrMainUI.Instance;
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>();
@@ -385,7 +385,7 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("deployer");
             player.SendRPCLearnSkill(Slash);
             FrameLoop.RunFrames(15);
-            StatusTests.OpenStatusPage().OnSkillSlotBtnClicked();
+            TownSession.Press(StatusTests.OpenStatusPage(), "BtnSkillSlot");
             UIGroupManager pages = UIMgrMainUI.Instance;
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>(true);

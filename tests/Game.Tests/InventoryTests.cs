@@ -100,7 +100,7 @@ namespace Game.Tests
             }
             FrameLoop.RunFrames(15);
             TownMainPage main = new TownMainPage();
-            main.Buttons.OnItemInfoPressed();
+            main.Press("BtnItem");
             FrameLoop.RunFrames(30);
             Assert.Equal("BagPage", main.Manager.NowGroup);
             return UnityEngine.Object.FindObjectOfType<UIObjItemList>();
@@ -191,7 +191,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("additem " + Ring);
             FrameLoop.RunFrames(15);
             TownMainPage main = new TownMainPage();
-            main.Buttons.OnEquipPressed();
+            main.Press("BtnEquip");
             FrameLoop.RunFrames(30);
             AccessoryLeft left = main.Manager.GetComponentInChildren<AccessoryLeft>();
             left.transform.Find(((int)EquipPosType.AccNeck).ToString()).SendMessage("OnClick");

@@ -29,7 +29,7 @@ namespace Game.Tests
         private static OptionMainMenu OpenOptions()
         {
             TownMainPage main = new TownMainPage();
-            main.TopInfo.OnClickOptionBtn();
+            TownSession.Press(main.TopInfo, "BtnOption");
             return Page<OptionMainMenu>("OptionMainMenu");
         }
 
@@ -87,9 +87,7 @@ namespace Game.Tests
         public void NewsOpensItsWebViewAndClosesWithTheOtherScreens()
         {
             EnterTown("reader");
-            // The HUD adds the toggle to itself on first use (UIRootUISkillController.WebView).
-            WebViewToggle news = GameObject.Find("UI Root").AddComponent<WebViewToggle>();
-            news.TurnOnWebView();
+            TownSession.Press(UIRootUISkillController.Instance, "WebViewToggle");
             WebViewController view = Page<WebViewController>("WebViewController");
             WebViewObject web = view.GetComponent<WebViewObject>();
             Assert.True(web.visibility);

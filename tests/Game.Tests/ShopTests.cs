@@ -79,7 +79,7 @@ namespace Game.Tests
 
             // The premium button opens the page over the main page's empty group; the list holds
             // the goods the server lists on the machine page, in the page's order.
-            main.Buttons.OnKaKinInfoPressed();
+            main.Press("BtnKakin");
             UIObjKakinPageUnite page = Shown<UIObjKakinPageUnite>();
             Assert.Equal("Empty", main.Manager.NowGroup);
             Assert.Equal("3600", page.TopRightObj.DiamondLabel.text);
@@ -134,7 +134,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal("MainPage", main.Manager.NowGroup);
             Assert.True(main.Shows(main.Buttons));
-            main.Buttons.OnKaKinInfoPressed();
+            main.Press("BtnKakin");
             page = Shown<UIObjKakinPageUnite>();
             Assert.NotNull(Row(page, Gacha));
             Assert.Null(Row(page, GiftBox));

@@ -30,7 +30,7 @@ namespace Game.Tests
         /// </summary>
         private static UIObjSkillSlotPageUnite OpenSlotPage()
         {
-            new TownMainPage().Buttons.OnSkillPressed();
+            new TownMainPage().Press("BtnSkill");
             Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<UIObjSkillSlotPageUnite>() != null, 300));
             FrameLoop.RunFrames(30);
             return Object.FindObjectOfType<UIObjSkillSlotPageUnite>();
@@ -110,7 +110,7 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("deriver");
             Learn(player, Slash, Derived);
-            StatusTests.OpenStatusPage().OnSkillInfoBtnClicked();
+            TownSession.Press(StatusTests.OpenStatusPage(), "BtnSkillInfo");
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = UIMgrMainUI.Instance.GetComponentInChildren<UIObjSkillLearnInfo>();
             SkillMediator skills = BasePlayerInfoMediator<SkillMediator>.Instance;
@@ -161,7 +161,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("additem " + Shirt);
             FrameLoop.RunFrames(15);
             TownMainPage main = new TownMainPage();
-            main.Buttons.OnEquipPressed();
+            main.Press("BtnEquip");
             FrameLoop.RunFrames(30);
             UIObjItemPageButtons tabs = main.Manager.GetComponentInChildren<UIObjItemPageButtons>();
             tabs.OnAvatarBtnClicked();

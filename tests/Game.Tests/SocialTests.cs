@@ -273,7 +273,7 @@ namespace Game.Tests
             OtherClient pal = new OtherClient("pal");
 
             // The top bar's social button opens the page and asks for the lists.
-            UIRootTopInfomation.Instance.OnClickSocialButton();
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnSocial");
             Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
             FrameLoop.RunFrames(15);
             CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
@@ -534,10 +534,9 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
 
-            // The main menu from the HUD, changed by name to the class page's track (no code of the
-            // main page names the class groups; a button of the menu's prefab would).
+            // The main menu from the HUD, its class button, then the RP medal's week button.
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("RewardThisWeek");
+            TownMainPage.OpenClassPage("RPMedal/BtnWeek");
             FrameLoop.RunFrames(15);
             UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
             Assert.True(week.RewardTakeObject[0].activeSelf);
@@ -568,7 +567,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassMain");
+            TownMainPage.OpenClassPage();
             FrameLoop.RunFrames(15);
             UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
             Assert.Equal("120/300", medal.WeekRP.text);
@@ -621,7 +620,7 @@ namespace Game.Tests
             Assert.Equal(10, MainUIMediator.Instance.Money);
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassJoinList");
+            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassList");
             FrameLoop.RunFrames(15);
             UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
 
@@ -660,7 +659,7 @@ namespace Game.Tests
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassManage");
+            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
             FrameLoop.RunFrames(60);
             UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
             Assert.Equal(new List<string> { "newbie", "boss" }, Rows(page));
@@ -701,9 +700,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassMain");
-            FrameLoop.RunFrames(15);
-            manager.GetComponentInChildren<UIClassManageTopRight>().ClassRankButtonClicked();
+            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassRank");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RankUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             BillboardViewer viewer = GameObject.Find("UI Root/RankUI(Clone)").GetComponent<BillboardViewer>();

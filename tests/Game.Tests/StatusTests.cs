@@ -116,7 +116,7 @@ namespace Game.Tests
         /// </summary>
         internal static UIObjSkillPageButtons OpenStatusPage()
         {
-            new TownMainPage().Buttons.OnPlayerInfoPressed();
+            new TownMainPage().Press("BtnPlayerInfo");
             FrameLoop.RunFrames(30);
             return UIMgrMainUI.Instance.GetComponentInChildren<UIObjSkillPageButtons>();
         }
@@ -128,7 +128,7 @@ namespace Game.Tests
             WBAvatarData role = Server.FindAccount("rememberer").PlayingRole;
             Server.Status.GrantMemoryFragments(role, 11);
             FrameLoop.RunFrames(15);
-            OpenStatusPage().OnExmemoryBtnClicked();
+            TownSession.Press(OpenStatusPage(), "BtnExmemory");
             FrameLoop.RunFrames(30);
             UIExmemoryLeft left = UIMgrMainUI.Instance.GetComponentInChildren<UIExmemoryLeft>();
             Assert.Equal("0", left.StatusLevel[1].text);
@@ -175,9 +175,9 @@ namespace Game.Tests
             Equip ring = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0) as Equip;
             BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(EquipOperation.On, ring);
             FrameLoop.RunFrames(15);
-            tabs.OnSkillInfoBtnClicked();
+            TownSession.Press(tabs, "BtnSkillInfo");
             FrameLoop.RunFrames(30);
-            tabs.OnPlayerAttrBtnClicked();
+            TownSession.Press(tabs, "BtnPlayerAttr");
             FrameLoop.RunFrames(30);
             Assert.Equal("30", status.LightAtk.ValueLabel.text);
             Assert.Equal("10", status.LightDef.ValueLabel.text);
@@ -194,7 +194,7 @@ namespace Game.Tests
 
             // The main page's awake button loads the page; its vertex list's first vertex opens
             // its info with the inner vertices.
-            new TownMainPage().Buttons.OnAwakePagePressed();
+            new TownMainPage().Press("BtnAwake");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/AwakePage(Clone)") != null, 300));
             Assert.Equal("Empty", UIMgrMainUI.Instance.NowGroup);
             UIAwakeController page = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>();

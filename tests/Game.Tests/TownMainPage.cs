@@ -5,7 +5,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The town's main menu as the HUD's menu button opens it (UIMgrMainUI from the CommonUI pool):
-    /// its main page's top info (option button) and page buttons.
+    /// its main page's top info (option and close buttons: BtnOption, BtnClose) and page buttons
+    /// (BtnEquip, BtnPlayerInfo, BtnSkill, BtnItem, BtnCommunity, BtnKakin, BtnAwake, BtnClass).
     /// </summary>
     internal class TownMainPage
     {
@@ -20,6 +21,29 @@ namespace Game.Tests
             Manager = UIMgrMainUI.Instance;
             Buttons = Manager.GetComponentInChildren<UIObjMainPageButtons>();
             TopInfo = Buttons.ObjMainPageTopInfo;
+        }
+
+        /// <summary>Taps the main page's button of that name.</summary>
+        public void Press(string button)
+        {
+            TownSession.Press(Buttons, button);
+        }
+
+        /// <summary>
+        /// Taps the open main page's class button (to the class page, ClassMain), then there the
+        /// button at that path, if given: the top right's "ClassTopRight/Buttons/ClassList",
+        /// ".../ClassRank" or ".../ClassManage", or the RP medal's "RPMedal/BtnWeek" (RewardThisWeek).
+        /// </summary>
+        public static void OpenClassPage(string button = null)
+        {
+            Transform menu = UIMgrMainUI.Instance.transform;
+            TownSession.Press(menu, "MainPage/Buttons/BtnClass");
+            FrameLoop.RunFrames(15);
+            if (button != null)
+            {
+                TownSession.Press(menu, button);
+                FrameLoop.RunFrames(15);
+            }
         }
 
         /// <summary>

@@ -200,7 +200,7 @@ namespace Game.Tests
             Assert.Equal("framer", main.TopInfo.NameLabel.text);
             Assert.True(main.Shows(main.Buttons));
 
-            main.Buttons.OnPlayerInfoPressed();
+            main.Press("BtnPlayerInfo");
             FrameLoop.RunFrames(30);
             Assert.Equal("PlayerInfoPage", main.Manager.NowGroup);
             Assert.False(main.Shows(main.Buttons));
@@ -210,7 +210,7 @@ namespace Game.Tests
 
             // The option button loads the option menu's prefab under UI Root; the main page's
             // groups switch to the empty one until the menu's state controller returns them.
-            main.TopInfo.OnClickOptionBtn();
+            TownSession.Press(main.TopInfo, "BtnOption");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/OptionMainMenu(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             OptionMainMenu menu = GameObject.Find("UI Root/OptionMainMenu(Clone)").GetComponent<OptionMainMenu>();
@@ -229,6 +229,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.False(main.Manager.IsOpened);
             Assert.False(main.Shows(main.Buttons));
+
+            // Opened again, its close button closes it.
+            main = new TownMainPage();
+            TownSession.Press(main.TopInfo, "BtnClose");
+            FrameLoop.RunFrames(30);
+            Assert.False(main.Manager.IsOpened);
         }
     }
 }
