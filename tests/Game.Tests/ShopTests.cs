@@ -268,7 +268,7 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterTown("payer");
             TownMainPage main = new TownMainPage();
-            main.Buttons.OnKaKinInfoPressed();
+            main.Press("BtnKakin");
             UIObjKakinPageUnite page = Shown<UIObjKakinPageUnite>();
 
             // Ten draws with no diamonds: the dialog's OK leads to the diamond shop, which lists the
@@ -289,8 +289,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.Null(UnityEngine.Object.FindObjectOfType<UIObjKaKinDiamondList>());
 
-            // The premium page's diamond button opens it again.
+            // The premium page's diamond button opens it again, and so does the town's top bar.
             Click(page.TopRightObj.DiamondPlusButtom.transform);
+            Press(Shown<UIObjKaKinDiamondList>(), "Close");
+            Click(page.TopRightObj.CloseObj.transform);
+            FrameLoop.RunFrames(30);
+            Click(GameObject.Find("UI Root/TopInfomation/Diamond/BtnPlus").transform);
             Assert.NotNull(Shown<DiamondBehaviour>());
 
             // A receipt sent anyway (as the debug window's test purchase does), past the age gate,
