@@ -666,7 +666,8 @@ public class InfiniteListPopulator : MonoBehaviour {
 	/// <returns>The item from pool.</returns>
 	/// <param name="itemIndex">Item index.</param>
 	private Transform GetItemFromPool(int itemIndex) {
-		if (itemIndex >= 0 && itemIndex < this.poolSize) {
+		// A refresh that comes while the pool is still being built sees fewer views than poolSize.
+		if (itemIndex >= 0 && itemIndex < this.ItemsPool.Count) {
 			this.ItemsPool[itemIndex].gameObject.SetActive(true);
 			return this.ItemsPool[itemIndex];
 		}
