@@ -108,6 +108,7 @@ namespace Player
             {
                 SubAvatarCompareController compare = root.AddComponent<SubAvatarCompareController>();
                 Wire(compare);
+                Button(root, "EquipButton", compare, "OnClickEquipButton");
                 foreach (string page in new[] { "_currentEquipPage", "_selectPage", "_singlePage" })
                 {
                     typeof(SubAvatarCompareController).GetField(page, BindingFlags.NonPublic | BindingFlags.Instance)
@@ -161,10 +162,13 @@ namespace Player
             left.StatusPiece = new GameObject[9];
             for (int i = 0; i < left.StatusPiece.Length; i++)
             {
-                left.StatusPiece[i] = Child(left.gameObject, (i + 1).ToString());
-                left.StatusPiece[i].AddComponent<UIExmemoryButton>();
+                UIButton piece = Button(left.gameObject, (i + 1).ToString());
+                piece.onClick.Add(new EventDelegate(piece.gameObject.AddComponent<UIExmemoryButton>(), "OuterOnClick"));
+                left.StatusPiece[i] = piece.gameObject;
             }
             Wire(left);
+            Button(left.CheckBox, "Yes", left, "OnCheckBoxClickYes");
+            Button(left.CheckBox, "No", left, "OnCheckBoxClickNo");
             Child(left.gameObject, "MagicCircle").AddComponent<Spin>();
             UIExmemoryRight right = Page<UIExmemoryRight>(mainUI, "ExmemoryRight");
             Group(mainUI, "Exmemory", left, right);

@@ -184,6 +184,10 @@ namespace Player
         private static void AddCostumeGroups(GameObject mainUI)
         {
             UIObjItemPageButtons tabs = Piece<UIObjItemPageButtons>(mainUI, "ItemPageButtons");
+            Button(tabs.gameObject, "BtnBagpack", tabs, "OnBagpackBtnClicked");
+            Button(tabs.gameObject, "BtnJewelry", tabs, "OnJewelryBtnClicked");
+            Button(tabs.gameObject, "BtnAvatar", tabs, "OnAvatarBtnClicked");
+            Button(tabs.gameObject, "BtnItemSet", tabs, "OnItemSetBtnClicked");
             foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
             {
                 if (group.GroupName == "JewelryPage")
@@ -209,6 +213,8 @@ namespace Player
                 left.AvatarButton[i] = button.AddComponent<UIAvatarPosButton>();
             }
             Wire(left);
+            right.SubButton.AddComponent<BoxCollider>();
+            right.SubButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(right, "OnClickSubButton"));
             UISubAvatarPosRight subRight = Page<UISubAvatarPosRight>(mainUI, "SubAvatarPosRight");
             SubAvatarItemInfo subInfo = Wired<SubAvatarItemInfo>(subRight.gameObject, "SubAvatarItemInfo");
             Set(subRight, "_subAvatarItemInfo", subInfo);
@@ -234,6 +240,7 @@ namespace Player
                 cell.DisplaySet = root.AddComponent<UIWidget>();
                 Wire(cell);
                 root.AddComponent<BoxCollider>();
+                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnClickSlot"));
             });
             Resources.AddPrefab(AvatarSub, root =>
             {

@@ -209,7 +209,7 @@ namespace Game.Tests
 
             // Back on the jewelry page the position's cell names the worn ring; pressed, the
             // right side shows its detail.
-            main.Manager.GetComponentInChildren<UIObjItemPageButtons>().OnJewelryBtnClicked();
+            TownSession.Press(main.Manager.GetComponentInChildren<UIObjItemPageButtons>(), "BtnJewelry");
             FrameLoop.RunFrames(30);
             Transform cell = left.transform.Find(((int)EquipPosType.AccNeck).ToString());
             Assert.Equal(Localization.Get("N" + Ring), cell.Find("Name").GetComponent<UILabel>().text);

@@ -164,8 +164,8 @@ namespace Game.Tests
             main.Press("BtnEquip");
             FrameLoop.RunFrames(30);
             UIObjItemPageButtons tabs = main.Manager.GetComponentInChildren<UIObjItemPageButtons>();
-            tabs.OnAvatarBtnClicked();
-            FrameLoop.RunFrames(30);
+            Click(tabs.transform.Find("BtnAvatar"));
+            FrameLoop.RunFrames(15);
             Assert.Equal("AvatarPosPage", main.Manager.NowGroup);
 
             // The upper body's button (empty): its sub-avatar page, whose button opens the list of
@@ -174,9 +174,9 @@ namespace Game.Tests
             left.transform.Find("BodyUpper").SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.Equal("SubAvatarEmptyCheckEquipPage", main.Manager.NowGroup);
-            main.Manager.GetComponentInChildren<UIAvatarPosRight>().OnClickSubButton();
+            TownSession.Press(main.Manager.GetComponentInChildren<UIAvatarPosRight>(), "SubButton");
             Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<SubAvatarCell>() != null, 300));
-            Object.FindObjectOfType<SubAvatarCell>().OnClickSlot();
+            Object.FindObjectOfType<SubAvatarCell>().gameObject.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.Equal("SubAvatarEquipSelectPage", main.Manager.NowGroup);
 
@@ -187,7 +187,7 @@ namespace Game.Tests
             piece.gameObject.SendMessage("OnPress", true);
             piece.gameObject.SendMessage("OnPress", false);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SubAvatarCompareController(Clone)") != null, 300));
-            SubAvatarCompareController.Instance.OnClickEquipButton();
+            TownSession.Press(SubAvatarCompareController.Instance, "EquipButton");
             FrameLoop.RunFrames(15);
             Assert.Equal(0, player.NewSubAvaterData["SubAvatarBodyUpper"]["SubAvatar0"].ItemPos);
 

@@ -134,9 +134,9 @@ namespace Game.Tests
             Assert.Equal("0", left.StatusLevel[1].text);
 
             // Piece 1 of level 0's row: 5 fragments, confirmed in the box, then its animation plays.
-            left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
+            Click(left.StatusPiece[0].transform);
             Assert.True(left.CheckBox.activeSelf);
-            left.OnCheckBoxClickYes();
+            Click(left.CheckBox.transform.Find("Yes"));
             Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[1].text == "1", 600));
             Assert.Equal("0", left.StatusLevel[0].text);
             Assert.Equal(6, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
@@ -147,14 +147,14 @@ namespace Game.Tests
             Assert.Equal(new List<int> { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 }, Server.Status.ExmemoryOf(role).Levels);
 
             // Piece 2 completes the row: the overall level goes up.
-            left.StatusPiece[1].GetComponent<UIExmemoryButton>().OuterOnClick();
-            left.OnCheckBoxClickYes();
+            Click(left.StatusPiece[1].transform);
+            Click(left.CheckBox.transform.Find("Yes"));
             Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[0].text == "1", 600));
             Assert.Equal(1, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
 
             // Level 1's row asks 8: the page itself refuses.
-            left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
-            left.OnCheckBoxClickYes();
+            Click(left.StatusPiece[0].transform);
+            Click(left.CheckBox.transform.Find("Yes"));
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
         }
 
@@ -234,31 +234,6 @@ namespace Game.Tests
             UIStateRecorder.Instance.TurnOffAllOpenedUI();
             FrameLoop.RunFrames(30);
             Assert.False(page.SkillInfoPage.DisplaySet.activeSelf);
-        }
-
-        [Fact]
-        public void SubAvatarCompareScreenSetsThePieceIntoTheChosenSlot()
-        {
-            PlayerInfo player = TownSession.EnterTown("costumer");
-            player.SendRPCSendGMCommand("additem 60400001");
-            FrameLoop.RunFrames(15);
-
-            // The sub-avatar list's slot (SubAvatarCell): the first head slot, empty; then the
-            // piece chosen in the costume list opens the compare screen.
-            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
-            hub.SelectedSlotSubAvatarItemPos = new SubAvatarMediator.SubAvatarCellData();
-            hub.SelectedSlotSubAvatarItemPos.EquipPos = "SubAvatarHead";
-            hub.SelectedSlotSubAvatarItemPos.SubPos = "SubAvatar0";
-            hub.SelectedSlotSubAvatarItemPos.ItemPos = -1;
-            SubAvatarCompareController.Instance.Init(0);
-            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SubAvatarCompareController(Clone)") != null, 300));
-            SubAvatarCompareController compare = SubAvatarCompareController.Instance;
-
-            compare.OnClickEquipButton();
-            FrameLoop.RunFrames(15);
-            Assert.Equal(0, player.NewSubAvaterData["SubAvatarHead"]["SubAvatar0"].ItemPos);
-            // The screen follows the answer: the slot now holds the piece, so its button takes it off.
-            Assert.Equal(0, hub.SelectedSlotSubAvatarItemPos.ItemPos);
         }
 
         [Fact]
