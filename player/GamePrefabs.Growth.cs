@@ -21,6 +21,7 @@ namespace Player
         /// UIGroupManager.
         /// </summary>
         public const string SmithMenu = "ResourcesAB/CommonUINew/SmithMenu";
+        public const string SkillCell = "ResourcesAB/CommonUINew/SkillCell";
         public const string AccessoryInfo = "ResourcesAB/CommonUINew/ItemInfo_accessory";
         public const string AwakePage = "ResourcesAB/CommonUINew/AwakePage";
         public const string SubAvatarCompare = "ResourcesAB/CommonUINew/SubAvatarCompareController";
@@ -45,12 +46,32 @@ namespace Player
                 manager.StartGroup = "EnhaneMenu";
                 manager.EmptyGroup = "Empty";
                 UIObjStrengBottom bottom = Page<UIObjStrengBottom>(root, "StrengBottom");
+                // The menu's page buttons: enhance, recast, max-up, close and the manufacture tab on
+                // the enhance top, the enchant button on the enchant top.
                 UIObjEnhaneTop enhance = Page<UIObjEnhaneTop>(root, "EnhanceTop");
                 enhance.StrengBottomSC = bottom;
+                Button(enhance.gameObject, "Streng", enhance, "ClickStreng");
+                Button(enhance.gameObject, "Recast", enhance, "ClickRecast");
+                Button(enhance.gameObject, "RecastNew", enhance, "ClickRecastNew");
+                Button(enhance.gameObject, "Close", enhance, "OnClickClose");
+                Button(enhance.gameObject, "Manufacture", manager, "Change", "ManufactureMenu");
                 UIObjEnchenTop enchant = Page<UIObjEnchenTop>(root, "EnchantTop");
+                Button(enchant.gameObject, "EnchantNew", enchant, "ClickEnchantNew");
+                // The manufacture pages: the entry (create, evolve) and the list pages' top (return,
+                // close); the entry loads the list whose cell opens the make panel, whose confirm
+                // button the panel's equip detail holds.
                 UIObjManufactureTop manufacture = Page<UIObjManufactureTop>(root, "ManufactureTop");
+                Button(manufacture.gameObject, "Return", manufacture, "OnPressReturn");
+                Button(manufacture.gameObject, "Close", manufacture, "OnPressClose");
+                UIObjManufactureTopRight entry = Page<UIObjManufactureTopRight>(root, "ManufactureTopRight");
+                Button(entry.gameObject, "Create", entry, "ClickCreate");
+                Button(entry.gameObject, "Evolution", entry, "ClickEvolution");
+                Button(entry.gameObject, "Close", entry, "OnClickClose");
                 UIManufactureInfoController make = Wired<UIManufactureInfoController>(root, "ManufactureInfo");
-                make.AccessoryInfo = Wired<AccessoryItemInfo>(make.gameObject, "AccessoryInfo");
+                entry.MakeController = make;
+                make.AccessoryInfo = Child(make.gameObject, "AccessoryInfo").AddComponent<AccessoryItemInfo>();
+                make.AccessoryInfo.ButtonEquip = Button(make.AccessoryInfo.gameObject, "ButtonEquip");
+                Wire(make.AccessoryInfo);
                 make.CashExpenseInfo = Wired<UIManufactureCashInfo>(make.gameObject, "CashExpense");
                 make.CashSelfInfo = Wired<UIManufactureCashInfo>(make.gameObject, "CashSelf");
                 make.MaterialInfo = new UIManufactureMaterialInfo[4];
@@ -78,7 +99,9 @@ namespace Player
                     Group(root, page, enhance, bottom);
                 }
                 Group(root, "MaxUpTopNew", enhance);
-                Group(root, "ManufactureMenu", manufacture);
+                Group(root, "ManufactureMenu", entry);
+                Group(root, "CreateSelectItem", manufacture);
+                Group(root, "EvolutionSelectItem", manufacture);
             });
 
             // The equip's detail panel (J06), as the manufacture page shows what it made.
@@ -118,10 +141,31 @@ namespace Player
             Resources.AddPrefab(MaxUpUI, root =>
             {
                 MaxUpRoot maxUp = root.AddComponent<MaxUpRoot>();
+                // The source list's place (its page loads the bag list there), the source's detail
+                // with its max-up button, and the material list's place with its close button; the
+                // three stand off until a tap opens them.
+                maxUp.SourceSelect = Child(root, "SourceSelect").AddComponent<MaxUpSourceSelect>();
+                maxUp.SourceSelect.Root = maxUp;
+                maxUp.SourceCheck = Child(root, "SourceCheck").AddComponent<MaxUpSourceCheck>();
+                maxUp.SourceCheck.Root = maxUp;
+                maxUp.SourceCheck.MaxUpButtom = Button(maxUp.SourceCheck.gameObject, "MaxUpButtom", maxUp.SourceCheck, "OnClickMaxUpBtn").gameObject;
+                Wire(maxUp.SourceCheck);
+                maxUp.SourceCheck.gameObject.SetActive(false);
+                maxUp.MaterialSelect = Wired<MaxUpMaterialSelect>(root, "MaterialSelect");
+                maxUp.MaterialSelect.Root = maxUp;
+                Button(maxUp.MaterialSelect.gameObject, "Close", maxUp.MaterialSelect, "OnCloseClick");
+                maxUp.MaterialSelect.gameObject.SetActive(false);
+                // The confirm page: the select button (in its select set) opens the material
+                // list, the max-up and cancel buttons.
                 maxUp.SourceConfrim = Wired<MaxUpSourceConfrim>(root, "SourceConfrim");
                 maxUp.SourceConfrim.Root = maxUp;
+                Button(maxUp.SourceConfrim.SelectSet, "Select", maxUp.SourceConfrim, "OnSelectClick");
+                Button(maxUp.SourceConfrim.gameObject, "MaxUp", maxUp.SourceConfrim, "OnMaxUpClick");
+                Button(maxUp.SourceConfrim.gameObject, "Cancel", maxUp.SourceConfrim, "OnCancelClick");
+                maxUp.SourceConfrim.gameObject.SetActive(false);
                 maxUp.Result = Wired<MaxUpResult>(root, "Result");
                 maxUp.Result.Root = maxUp;
+                maxUp.Result.gameObject.SetActive(false);
             });
 
             Resources.AddPrefab(EnchantUI, root =>
@@ -220,6 +264,8 @@ namespace Player
             fail.FailBtnController = Wired<FailBtnController>(fail.gameObject, "OK");
             BaseSkillPage[] pages = { confirm, check, fail };
             info.LearnBtnController.LearnPages = pages;
+            info.SkillLearnList = SkillLearnList(mainUI);
+            info.LearnBtnController.SkillLearnList = info.SkillLearnList;
             confirm.OkBtnController.LearnPages = new BaseSkillPage[] { confirm };
             confirm.OkBtnController.CheckPage = check;
             confirm.OkBtnController.FailPage = fail;
@@ -227,13 +273,38 @@ namespace Player
             check.CheckOKBtnController.LearnPages = pages;
             check.CheckCancelBtnController.LearnPages = pages;
             fail.FailBtnController.LearnPages = pages;
-            Group(mainUI, "SkillInfoPage", info);
+            Group(mainUI, "SkillInfoPage", info.SkillLearnList, info);
 
             // The slot pages: the nine slots (SkillSlotPage1), then the skill chosen for the
             // selected slot (SkillSlotPage2).
             info.Deploy = Page<UIObjDeploy>(mainUI, "Deploy");
             Group(mainUI, "SkillSlotPage1", info.Deploy);
-            Group(mainUI, "SkillSlotPage2", info);
+            Group(mainUI, "SkillSlotPage2", info.SkillLearnList, info);
+        }
+
+        /// <summary>
+        /// The skill list beside the skill info (UIObjSkillLearnList): an infinite list of the
+        /// showable skills with its scroll bar; a cell shows a skill and its tap chooses it
+        /// (SkillCellBehavior.OnCellClicked), the list's select controller marks it.
+        /// </summary>
+        private static UIObjSkillLearnList SkillLearnList(GameObject mainUI)
+        {
+            GameObject cellPrefab = Resources.AddPrefab(SkillCell, root =>
+            {
+                root.tag = "ListItem";
+                SkillCellBehavior cell = root.AddComponent<SkillCellBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.ToggleAlpha = Child(root, "Toggle").AddComponent<TweenAlpha>();
+                Wire(cell);
+                root.AddComponent<BoxCollider>();
+                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnCellClicked"));
+            });
+            UIObjSkillLearnList list = Page<UIObjSkillLearnList>(mainUI, "SkillLearnList");
+            list.SkillPopulator = List(list.gameObject, cellPrefab);
+            list.SkillScrollView = (InfiniteScrollView)list.SkillPopulator.DraggablePanel;
+            list.SkillScrollView.verticalScrollBar = Child(list.SkillScrollView.gameObject, "ScrollBar").AddComponent<UIScrollBar>();
+            list.SkillPopulator.gameObject.AddComponent<SkillCellSelectController>();
+            return list;
         }
 
         /// <summary>

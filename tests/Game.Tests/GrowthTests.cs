@@ -252,37 +252,60 @@ namespace Game.Tests
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
         }
 
+        /// <summary>
+        /// Taps the first row of the open bag list that matches (its press button, pressed and let
+        /// go, as a short tap).
+        /// </summary>
+        private static void TapRow(Predicate<BackPackItemBehaviorNew> match)
+        {
+            Func<BackPackItemBehaviorNew> row = () => Array.Find(UnityEngine.Object.FindObjectsOfType<BackPackItemBehaviorNew>(),
+                cell => cell.gameObject.activeInHierarchy && match(cell));
+            Assert.True(FrameLoop.RunUntil(() => row() != null, 300));
+            GameObject button = row().ItemButton.gameObject;
+            button.SendMessage("OnPress", true);
+            button.SendMessage("OnPress", false);
+            FrameLoop.RunFrames(30);
+        }
+
+        /// <summary>
+        /// The max-up page from the smith's menu: its source list comes up; the tap on the
+        /// source's row opens the confirm page.
+        /// </summary>
+        private static MaxUpRoot OpenMaxUp(int sourcePos)
+        {
+            UIGroupManager smith = OpenSmith();
+            TownSession.Press(smith.GetComponentInChildren<UIObjEnhaneTop>(), "RecastNew");
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
+            Assert.Equal("MaxUpTopNew", smith.NowGroup);
+            TapRow(row => row.IsDisplayedItem(sourcePos));
+            return UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
+        }
+
         [Fact]
         public void MaxUpUsesASecondCopyAndShowsTheNewLevelCap()
         {
             PlayerInfo player = EnterTown("raiser");
             GiveItems(player, Ring + " 2");
-            UIGroupManager smith = OpenSmith();
-            smith.GetComponentInChildren<UIObjEnhaneTop>().ClickRecastNew();
-            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
-            MaxUpRoot maxUp = UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
-            Assert.Equal("MaxUpTopNew", smith.NowGroup);
-
-            // The source list's choice, then the material list's (MaxUpSourceList, MaxUpMaterialList).
-            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
-            hub.SelectItem = ClientItem(0);
-            maxUp.SetUpMaxUpConfrim(ClientItem(0));
+            MaxUpRoot maxUp = OpenMaxUp(0);
             Assert.Equal("Lv.5", maxUp.SourceConfrim.NewLevel.text);
-            maxUp.SetUpCellSet(ClientItem(1));
-            hub.MaterialItemList.Add(ClientItem(1));
+
+            // The material list offers the other copy.
+            TownSession.Press(maxUp.SourceConfrim.SelectSet.transform, "Select");
+            TapRow(row => row.IsDisplayedItem(1));
+            Assert.True(maxUp.SourceConfrim.CellSet.activeSelf);
 
             // The page's own check: its price (Recast_Money of quality 1) is more than the purse.
-            maxUp.SourceConfrim.OnMaxUpClick();
+            TownSession.Press(maxUp.SourceConfrim, "MaxUp");
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("raiser", 100);
-            maxUp.SourceConfrim.OnMaxUpClick();
+            TownSession.Press(maxUp.SourceConfrim, "MaxUp");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => maxUp.Result.gameObject.activeSelf && maxUp.Result.NewLevel.text == "Lv.5", 600));
             Assert.Equal(1, ClientItem(0).ReforgeNum);
             Assert.Null(ClientItem(1));
-            Assert.Equal(0, hub.Money);
+            Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
         }
 
         [Fact]
