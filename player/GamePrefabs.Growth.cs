@@ -179,13 +179,22 @@ namespace Player
                     enchant.Confrim.EnchantCells[i] = Wired<EnchantCell>(enchant.Confrim.gameObject, "Cell" + i);
                     enchant.Confrim.EnchantCells[i].Parent = enchant.Confrim;
                 }
+                Button(enchant.Confrim.gameObject, "EnchantButtom", enchant.Confrim, "OnClickEnchantButtom");
+                // The change page: a tap on an owned ability's cell picks the slot the new one
+                // replaces; the accept and abort buttons.
                 enchant.Change = Wired<EnchantChange>(root, "Change");
                 enchant.Change.Root = enchant;
                 enchant.Change.OriginalEnchant = new EnchantChangeCell[4];
                 for (int i = 0; i < 4; i++)
                 {
-                    enchant.Change.OriginalEnchant[i] = Wired<EnchantChangeCell>(enchant.Change.gameObject, "Cell" + i);
+                    UIButton cell = Button(enchant.Change.gameObject, "Cell" + i);
+                    enchant.Change.OriginalEnchant[i] = cell.gameObject.AddComponent<EnchantChangeCell>();
+                    enchant.Change.OriginalEnchant[i].ChangeCellParent = enchant.Change;
+                    Wire(enchant.Change.OriginalEnchant[i]);
+                    cell.onClick.Add(new EventDelegate(enchant.Change.OriginalEnchant[i], "OnClickCell"));
                 }
+                Button(enchant.Change.gameObject, "Accept", enchant.Change, "OnAcceptChange");
+                Button(enchant.Change.gameObject, "Abort", enchant.Change, "OnAbortChange");
                 enchant.Change.NewEnchant = Wired<EnchantChangeCell>(enchant.Change.gameObject, "NewCell");
                 enchant.Change.SelectEnchant = Wired<EnchantChangeCell>(enchant.Change.gameObject, "SelectCell");
                 enchant.Check = Wired<EnchantCheck>(root, "Check");

@@ -308,28 +308,34 @@ namespace Game.Tests
             Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
         }
 
+        /// <summary>
+        /// The enchant page from the smith's menu: its list of equips comes up; the tap on the
+        /// ring's row opens the confirm page.
+        /// </summary>
+        private static EnchantRoot OpenEnchant(UIGroupManager smith)
+        {
+            TownSession.Press(smith.GetComponentInChildren<UIObjEnchenTop>(), "EnchantNew");
+            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
+            TapRow(row => row.IsDisplayedItem(0));
+            return EnchantRoot.Instance;
+        }
+
         [Fact]
         public void EnchantFromTheSmithMenuAddsAnAbilityForTheTicketAndMoney()
         {
             PlayerInfo player = EnterTown("enchanter");
             GiveItems(player, Ring.ToString(), Stone.ToString());
             UIGroupManager smith = OpenSmith();
-            smith.GetComponentInChildren<UIObjEnchenTop>().ClickEnchantNew();
-            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
-            EnchantRoot enchant = EnchantRoot.Instance;
-
-            // The check page's choice (EnchantCheck): the ring goes to the confirm page.
-            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
-            hub.SelectItem = ClientItem(0);
-            enchant.SetUpConfrim(ClientItem(0));
+            EnchantRoot enchant = OpenEnchant(smith);
             Assert.Equal("1/1", enchant.Confrim.TicketLabel.text);
 
-            enchant.Confrim.OnClickEnchantButtom();
+            TownSession.Press(enchant.Confrim, "EnchantButtom");
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("enchanter", 100);
-            enchant.Confrim.OnClickEnchantButtom();
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+            TownSession.Press(enchant.Confrim, "EnchantButtom");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => enchant.IsEnchantEnd, 600));
             Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
@@ -434,20 +440,16 @@ namespace Game.Tests
             GiveItems(player, initRing.ToString(), Stone.ToString());
             GiveMoney("picker", 100);
             UIGroupManager smith = OpenSmith();
-            smith.GetComponentInChildren<UIObjEnchenTop>().ClickEnchantNew();
-            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
-            EnchantRoot enchant = EnchantRoot.Instance;
-            BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem = ClientItem(0);
-            enchant.SetUpConfrim(ClientItem(0));
+            EnchantRoot enchant = OpenEnchant(smith);
             Assert.Equal("1/1", enchant.Confrim.TotalEnchantLabel.text);
 
-            enchant.Confrim.OnClickEnchantButtom();
+            TownSession.Press(enchant.Confrim, "EnchantButtom");
             Confirm();
             // The change page opens with the new enchant; the player picks the slot and accepts.
             Assert.True(FrameLoop.RunUntil(() => enchant.Change.gameObject.activeSelf && enchant.IsEnchantEnd, 600));
             Assert.Equal(2, ClientItem(0).EnchantOnEquipData[0].EnchantID);
-            enchant.Change.OnSelectEnchantSlot(0, 2);
-            enchant.Change.OnAcceptChange();
+            TownSession.Press(enchant.Change, "Cell0");
+            TownSession.Press(enchant.Change, "Accept");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 300));
             Assert.Equal("The ability became N1.", UIWarningInfo.Instance.DialogueLabel.text);
