@@ -344,26 +344,43 @@ namespace Game.Tests
             Assert.Equal(0, hub.Money);
         }
 
+        /// <summary>
+        /// The manufacture page from the smith's menu's tab.
+        /// </summary>
+        private static UIGroupManager OpenManufacture()
+        {
+            UIGroupManager smith = OpenSmith();
+            TownSession.Press(smith.GetComponentInChildren<UIObjEnhaneTop>(), "Manufacture");
+            FrameLoop.RunFrames(30);
+            return smith;
+        }
+
+        /// <summary>
+        /// The manufacture page's create or evolve button, then the tap on the list's row of the
+        /// item, which opens the make panel.
+        /// </summary>
+        private static UIManufactureInfoController Make(UIGroupManager smith, string page, int itemID)
+        {
+            TownSession.Press(smith.GetComponentInChildren<UIObjManufactureTopRight>(), page);
+            TapRow(row => row.ItemID == itemID.ToString());
+            return smith.GetComponentInChildren<UIManufactureInfoController>();
+        }
+
         [Fact]
         public void ManufactureMakesTheRecipesProductFromItsMaterials()
         {
             PlayerInfo player = EnterTown("maker");
             GiveItems(player, Stone.ToString());
             GiveMoney("maker", 100);
-            UIGroupManager smith = OpenSmith();
-            smith.Change("ManufactureMenu");
-            FrameLoop.RunFrames(30);
-
-            // The make list's cell (UIManufactureItemList): recipe group of the ring, no source.
-            UIManufactureInfoController make = smith.GetComponentInChildren<UIManufactureInfoController>();
-            make.Init((int)ManufactureMethod.Clone, Ring, null, smith);
+            // The make list's row of the ring's recipe (no source).
+            UIManufactureInfoController make = Make(OpenManufacture(), "Create", Ring);
             Assert.Equal("100", make.CashExpenseInfo.CashText.text);
-            make.OnConfirmButtonClicked();
+            Click(make.AccessoryInfo.ButtonEquip);
             Assert.Equal("Not enough materials.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveItems(player, Stone.ToString());
-            make.OnConfirmButtonClicked();
+            Click(make.AccessoryInfo.ButtonEquip);
             Confirm();
             // The work animation, then the made item's detail panel.
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/ItemInfo_accessory(Clone)") != null, 600));
@@ -472,13 +489,10 @@ namespace Game.Tests
             Assert.Equal(2, ClientItem(0).ReforgeNum);
 
             // The page refuses a third; the server too, and keeps the copy and the money.
-            UIGroupManager smith = OpenSmith();
-            smith.GetComponentInChildren<UIObjEnhaneTop>().ClickRecastNew();
-            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
-            MaxUpRoot maxUp = UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
-            maxUp.SetUpMaxUpConfrim(ClientItem(0));
-            BasePlayerInfoMediator<MainUIMediator>.Instance.MaterialItemList.Add(ClientItem(3));
-            maxUp.SourceConfrim.OnMaxUpClick();
+            MaxUpRoot maxUp = OpenMaxUp(0);
+            TownSession.Press(maxUp.SourceConfrim.SelectSet.transform, "Select");
+            TapRow(row => row.IsDisplayedItem(3));
+            TownSession.Press(maxUp.SourceConfrim, "MaxUp");
             Assert.Equal("The equip cannot be raised any further.", UIWarningInfo.Instance.DialogueLabel.text);
             container.SendRecastingEquip(new long[] { 0, 3 });
             FrameLoop.RunFrames(15);
@@ -493,23 +507,21 @@ namespace Game.Tests
             PlayerInfo player = EnterTown("evolver");
             GiveItems(player, Ring.ToString(), Stone + " 3");
             GiveMoney("evolver", 300);
-            UIGroupManager smith = OpenSmith();
-            smith.Change("ManufactureMenu");
-            FrameLoop.RunFrames(30);
-            UIManufactureInfoController make = smith.GetComponentInChildren<UIManufactureInfoController>();
-
-            // The evolve list's cell: the ring, at level 0 of the recipe's 1.
-            make.Init((int)ManufactureMethod.Evolution, Ring, ClientItem(0), smith);
+            // The evolve list's row: the ring, at level 0 of the recipe's 1.
+            UIGroupManager smith = OpenManufacture();
+            UIManufactureInfoController make = Make(smith, "Evolution", Ring);
             Assert.Equal("Lv.0/1", make.ItemEnhanceLevel.text);
-            make.OnConfirmButtonClicked();
+            Click(make.AccessoryInfo.ButtonEquip);
             Assert.Equal("The equip's level is too low.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             // Two stones' experience (100) raise it to level 1, as the enhance page sends them.
             BasePlayerInfoMediator<ContainerMediator>.Instance.SendStrengEquip(0, new[] { 1, 2 });
             FrameLoop.RunFrames(15);
-            make.Init((int)ManufactureMethod.Evolution, Ring, ClientItem(0), smith);
-            make.OnConfirmButtonClicked();
+            TownSession.Press(smith.GetComponentInChildren<UIObjManufactureTop>(), "Return");
+            FrameLoop.RunFrames(30);
+            Make(smith, "Evolution", Ring);
+            Click(make.AccessoryInfo.ButtonEquip);
             Confirm();
             Assert.Equal(20010002, ClientItem(0).ItemID);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
