@@ -131,6 +131,7 @@ namespace Player
                 cell.IconSprite = Child(root, "Icon").AddComponent<UISprite>();
                 cell.ToggleAlpha = Child(root, "Toggle").AddComponent<TweenAlpha>();
                 root.AddComponent<BoxCollider>();
+                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnCellClicked"));
             });
             pashan.PashanListController = pashan.gameObject.AddComponent<PashanListController>();
             // The list stands beside the page (a cell finds the page as "PashanInfo" there), so

@@ -391,6 +391,13 @@ namespace Game.Tests
             Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
         }
 
+        /// <summary>The skill list's cell of that skill.</summary>
+        internal static SkillCellBehavior SkillCell(UIObjSkillLearnInfo info, int skillID)
+        {
+            Assert.True(FrameLoop.RunUntil(() => Array.Exists(info.SkillLearnList.GetComponentsInChildren<SkillCellBehavior>(), cell => cell.SkillID == skillID), 300));
+            return Array.Find(info.SkillLearnList.GetComponentsInChildren<SkillCellBehavior>(), cell => cell.SkillID == skillID);
+        }
+
         [Fact]
         public void SkillInfoPageLearnsThroughItsPagesAndSendsTheNextLevelToTheFailPage()
         {
@@ -402,25 +409,23 @@ namespace Game.Tests
             BaseSkillPage[] learnPages = info.LearnBtnController.LearnPages;
             ConfirmInfoPage confirm = (ConfirmInfoPage)learnPages[0];
 
-            // The skill list (UIObjSkillLearnList) fills from the showable skills; its cell shows
-            // the skill; then learn, OK on what it needs, OK on the check.
-            SkillMediator skills = BasePlayerInfoMediator<SkillMediator>.Instance;
-            Assert.Contains(Slash, skills.GetShowableSkills().ToArray());
-            info.RefreshSkillLearnInfo(Slash);
-            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            // The skill list (UIObjSkillLearnList) fills from the showable skills; the tap on its
+            // cell shows the skill; then learn, OK on what it needs, OK on the check (taps in a
+            // row: the learn pages turn themselves off in their first Start).
+            Click(SkillCell(info, Slash));
+            info.LearnBtnController.Button.SendMessage("OnClick");
             Assert.True(confirm.gameObject.activeSelf);
-            EventDelegate.Execute(confirm.OkBtnController.Button.onClick);
+            confirm.OkBtnController.Button.SendMessage("OnClick");
             Assert.True(learnPages[1].gameObject.activeSelf);
-            EventDelegate.Execute(((CheckPage)learnPages[1]).CheckOKBtnController.Button.onClick);
+            ((CheckPage)learnPages[1]).CheckOKBtnController.Button.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
-            Assert.Contains(Slash, skills.GetUsableSkills().ToArray());
+            Assert.Contains(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetUsableSkills().ToArray());
 
             // Its next level needs player level 3: the confirm page's OK opens the fail page.
-            skills.GetShowableSkills();
-            info.RefreshSkillLearnInfo(Slash);
-            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
-            EventDelegate.Execute(confirm.OkBtnController.Button.onClick);
+            Click(SkillCell(info, Slash));
+            info.LearnBtnController.Button.SendMessage("OnClick");
+            confirm.OkBtnController.Button.SendMessage("OnClick");
             Assert.True(learnPages[2].gameObject.activeSelf);
             Assert.False(SkillLearnInfo.LearnInfoMap[Slash2].Learned);
         }
@@ -440,7 +445,7 @@ namespace Game.Tests
             info.Deploy.OnClickbtn2();
             FrameLoop.RunFrames(30);
             Assert.Equal("SkillSlotPage2", pages.NowGroup);
-            info.RefreshSkillLearnInfo(Slash);
+            Click(SkillCell(info, Slash));
             info.EquipSkill();
             FrameLoop.RunFrames(30);
             Assert.Equal("SkillSlotPage1", pages.NowGroup);

@@ -117,21 +117,20 @@ namespace Game.Tests
 
             // The skill list's cell of the learned skill, whose derived skill is learnable: its
             // learn button opens the pashan page on the derived skills' list.
-            Assert.Contains(Derived, skills.GetShowableSkills().ToArray());
-            info.RefreshSkillLearnInfo(Derived);
-            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            Click(GrowthTests.SkillCell(info, Derived));
+            info.LearnBtnController.Button.SendMessage("OnClick");
             PashanInfoPage pashan = info.LearnBtnController.PashanInfoPage;
             Assert.True(pashan.gameObject.activeSelf);
             Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<PashanCellBehavior>() != null, 300));
             PashanCellBehavior cell = info.GetComponentInChildren<PashanCellBehavior>();
             Assert.Equal(Pashan, cell.SkillID);
 
-            cell.OnCellClicked();
+            cell.SendMessage("OnClick");
             Assert.Equal("N" + Pashan, pashan.PashNameLabel.text);
-            EventDelegate.Execute(pashan.OkBtnController.Button.onClick);
+            pashan.OkBtnController.Button.SendMessage("OnClick");
             CheckPage check = (CheckPage)info.LearnBtnController.LearnPages[1];
             Assert.True(check.gameObject.activeSelf);
-            EventDelegate.Execute(check.CheckOKBtnController.Button.onClick);
+            check.CheckOKBtnController.Button.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.Contains(Pashan, skills.GetUsableSkills().ToArray());
             Assert.Contains(Pashan, Server.Skills.BookOf(Server.FindAccount("deriver").PlayingRole).Learned);
