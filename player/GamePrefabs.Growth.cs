@@ -45,7 +45,12 @@ namespace Player
                 UIGroupManager manager = root.AddComponent<UIGroupManager>();
                 manager.StartGroup = "EnhaneMenu";
                 manager.EmptyGroup = "Empty";
-                UIObjStrengBottom bottom = Page<UIObjStrengBottom>(root, "StrengBottom");
+                // The bottom bar's back and next buttons.
+                UIObjStrengBottom bottom = Child(root, "StrengBottom").AddComponent<UIObjStrengBottom>();
+                bottom.PageUpButton = Button(bottom.gameObject, "PageUpButton", bottom, "OnClickPrePage").gameObject;
+                bottom.PageDownButton = Button(bottom.gameObject, "PageDownButton", bottom, "OnClickNextPage").gameObject;
+                Wire(bottom);
+                bottom.gameObject.AddComponent<TweenAlpha>();
                 // The menu's page buttons: enhance, recast, max-up, close and the manufacture tab on
                 // the enhance top, the enchant button on the enchant top.
                 UIObjEnhaneTop enhance = Page<UIObjEnhaneTop>(root, "EnhanceTop");
@@ -90,8 +95,13 @@ namespace Player
                 UIObjStrengM strengMain = Page<UIObjStrengM>(root, "StrengMain");
                 strengMain.StrengBottomSC = bottom;
                 strengMain.LevelUpMoneyDisplayer = Wired<ItemLevelUpMoneyInfo>(strengMain.gameObject, "Money");
+                Button(strengMain.gameObject, "SelectMaterial", bottom, "OnClickSelectMaterial");
                 UIOStrengCount count = Page<UIOStrengCount>(root, "StrengCount");
                 count.StrengBottomSC = bottom;
+                foreach (string handler in new[] { "OnClickInc", "OnClickDec", "OnClickOK", "OnClickCancel" })
+                {
+                    Button(count.gameObject, handler.Substring(7), count, handler);
+                }
                 Group(root, "StrengMain", enhance, bottom, strengMain);
                 Group(root, "SelectMaterialCount", enhance, bottom, count);
                 foreach (string page in new[] { "StrengSelectItem", "SelectMaterial", "StrengSuccess", "RecastSelectItem", "RecastingMenu", "RecastSelectMaterial" })

@@ -181,29 +181,29 @@ namespace Game.Tests
             MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
 
             // The ring, then two stones: the material list hands a stack to the count page.
-            top.ClickStreng();
+            TownSession.Press(top, "Streng");
             FrameLoop.RunFrames(30);
             hub.SelectItem = ClientItem(0);
-            bottom.OnClickNextPage();
-            bottom.OnClickSelectMaterial();
+            TownSession.Press(bottom, "PageDownButton");
+            TownSession.Press(smith.GetComponentInChildren<UIObjStrengM>(), "SelectMaterial");
             FrameLoop.RunFrames(30);
             hub.MaterialItemList.Add(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
             bottom.OnSelectCount();
             FrameLoop.RunFrames(30);
             UIOStrengCount count = smith.GetComponentInChildren<UIOStrengCount>();
-            count.OnClickInc();
-            count.OnClickOK();
-            bottom.OnClickNextPage();
+            TownSession.Press(count, "Inc");
+            TownSession.Press(count, "OK");
+            TownSession.Press(bottom, "PageDownButton");
             FrameLoop.RunFrames(30);
             Assert.Equal("StrengMain", smith.NowGroup);
             Assert.Equal(100, hub.StrengNeedMoney);
 
-            bottom.OnClickNextPage();
+            TownSession.Press(bottom, "PageDownButton");
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("enhancer", 100);
-            bottom.OnClickNextPage();
+            TownSession.Press(bottom, "PageDownButton");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => smith.NowGroup == "StrengSuccess", 600));
             Assert.Equal(1, ClientItem(0).EnhanceLevel);
@@ -222,20 +222,20 @@ namespace Game.Tests
             MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
 
             // The recast page: pick the ring, go on, pick a stone as the material.
-            top.ClickRecast();
+            TownSession.Press(top, "Recast");
             FrameLoop.RunFrames(30);
             hub.SelectItem = ClientItem(0);
-            bottom.OnClickNextPage();
+            TownSession.Press(bottom, "PageDownButton");
             FrameLoop.RunFrames(30);
             Assert.Equal("RecastingMenu", smith.NowGroup);
             bottom.OnClickSelectMaterial2();
             hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
-            bottom.OnClickNextPage();
+            TownSession.Press(bottom, "PageDownButton");
             FrameLoop.RunFrames(30);
 
             // No money: this page checks none (it reads a price no recast page sets), the server
             // refuses and the page shows its message; the stone stays.
-            bottom.OnClickNextPage();
+            TownSession.Press(bottom, "PageDownButton");
             Confirm();
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(0, ClientItem(0).ReforgeNum);
@@ -243,7 +243,7 @@ namespace Game.Tests
 
             GiveMoney("recaster", 150);
             hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
-            bottom.OnClickNextPage();
+            TownSession.Press(bottom, "PageDownButton");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 600));
             Assert.Equal("Recast done.", UIWarningInfo.Instance.DialogueLabel.text);
