@@ -51,10 +51,23 @@ namespace Player
         {
             Resources.AddPrefab("ResourcesAB/CommonUINew/" + LearningUI, BuildLearning);
 
+            // The yes/no window (the learning screen's pause asks it): its title and text labels
+            // and its OK and cancel buttons in the container it shows and hides.
+            Resources.AddPrefab("ResourcesAB/CommonUINew/UIConfirmWindow", root =>
+            {
+                UIConfirmWindow window = root.AddComponent<UIConfirmWindow>();
+                GameObject container = Child(root, "Container");
+                Child(Child(container, "Info"), "Label").AddComponent<UILabel>();
+                Child(Child(container, "Title"), "Label").AddComponent<UILabel>();
+                Button(container, "OKButton", window, "OnOKClicked");
+                Button(container, "CancelButton", window, "OnCancelClicked");
+            });
+
             // The events list (the top bar's event button loads it): a tab a list type (Daily,
             // Event, Emergency: its on/off looks and new-mark), the page with its list of missions,
             // a row a mission (EventBehavior: name, level, time left or to wait, reward icons,
-            // open/closed/walking looks, new tag).
+            // open/closed/walking looks, new tag, the walk button that walks the player to the
+            // mission's NPC).
             GameObject eventCell = Resources.AddPrefab(EventCell, root =>
             {
                 root.tag = "ListItem";
@@ -66,6 +79,7 @@ namespace Player
                     icons[i] = Child(root, "Icon" + i).AddComponent<UISprite>();
                 }
                 Set(cell, "_getItemIcon", icons);
+                Button(root, "WalkButton", cell, "OnClickAutoMove");
                 Wire(cell);
                 root.AddComponent<BoxCollider>();
             });
@@ -99,14 +113,14 @@ namespace Player
             });
 
             // The part-time job menu: a button a job (from the template), the confirm button shown
-            // once a job is picked.
+            // once a job is picked, the cancel button.
             Resources.AddPrefab("ResourcesAB/CommonUINew/" + BaitoMenu, root =>
             {
                 BaitoUIMenu menu = root.AddComponent<BaitoUIMenu>();
                 menu.EnableBaitoOperation = true;
                 menu.MenuTitle = Child(root, "Title").AddComponent<UILabel>();
-                menu.MenuCancelButton = Button(root, "Cancel");
-                menu.MenuConfirmButton = Button(root, "Confirm");
+                menu.MenuCancelButton = Button(root, "Cancel", menu, "OnClickCancel");
+                menu.MenuConfirmButton = Button(root, "Confirm", menu, "OnClickConfirm");
                 menu.MenuScrollView = Child(root, "ScrollView").AddComponent<UIScrollView>();
                 menu.ButtonTable = Child(menu.MenuScrollView.gameObject, "Table").AddComponent<UITable>();
                 GameObject typeButton = Child(root, "TypeButton");
@@ -242,6 +256,14 @@ namespace Player
                 learning.OverAnimation[i] = Child(root, "OverAnimation" + i);
             }
             learning.LearningMainObject = new[] { Child(root, "Learning"), Child(root, "Assigning") };
+            // The picked course's decision button; while a course runs the pause button (its
+            // continue button while paused) and the finish button that stops it. The bottom line
+            // reads "course", "result" or, paused, the pause title.
+            learning.DecisionButton = Button(root, "DecisionButton", learning, "OnDecisionButton");
+            learning.PauseButton = Button(root, "PauseButton", learning, "OnClickPause");
+            learning.ContinueButton = Button(root, "ContinueButton", learning, "OnClickContinue");
+            Button(root, "FinishButton", learning, "OnClickCancelBtn");
+            learning.InfoLocalization = new[] { "187", "203", "1025" };
             // A course group's button (its name and the group's text) and a course's button (its
             // name, then its details); each is clicked on its "Button" part.
             learning.ClassButton = Child(root, "ClassButton");

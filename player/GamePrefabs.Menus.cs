@@ -105,15 +105,16 @@ namespace Player
             });
 
             // The debug command window (DebugCMDWindowController's CMDWindowPrefab): the command
-            // line with the lines sent and received.
+            // line (Enter sends it) and the label listing the lines sent and received.
             Resources.AddPrefab("ResourcesAB/CommonUI/DebugCMDWindow", root =>
             {
-                root.AddComponent<DebugCMDWindow>();
+                DebugCMDWindow window = root.AddComponent<DebugCMDWindow>();
                 root.AddComponent<UIWidget>();
                 GameObject input = Child(root, "Input");
-                input.AddComponent<UIInput>();
-                input.AddComponent<UITextList>();
+                input.AddComponent<UIInput>().onSubmit.Add(new EventDelegate(window, "OnSendMessage"));
                 input.AddComponent<BoxCollider>();
+                GameObject lines = Child(root, "Lines");
+                lines.AddComponent<UITextList>().textLabel = lines.AddComponent<UILabel>();
             });
 
             // The news page's web view, with its frame.

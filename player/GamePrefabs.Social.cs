@@ -106,7 +106,7 @@ namespace Player
             });
 
             // The mail page (the top bar's mail button loads it): the box's list, the two boxes'
-            // buttons, the take-all button's text.
+            // buttons, the take-all button with its text; a row's take button with its text.
             GameObject mailCell = Resources.AddPrefab(MailCell, root =>
             {
                 root.tag = "ListItem";
@@ -118,7 +118,7 @@ namespace Player
                 cell.MailContents = Child(root, "Contents").AddComponent<UILabel>();
                 cell.MailTitle = Child(root, "Title").AddComponent<UILabel>();
                 cell.MailPostTime = Child(root, "PostTime").AddComponent<UILabel>();
-                cell.MailGetItemButtonText = Child(root, "GetItemLabel").AddComponent<UILabel>();
+                cell.MailGetItemButtonText = Child(Button(root, "GetItemButton", cell, "GetMailItem").gameObject, "Label").AddComponent<UILabel>();
                 cell.MailItemIcon = Child(root, "Icon").AddComponent<UISprite>();
                 root.AddComponent<BoxCollider>();
             });
@@ -128,11 +128,11 @@ namespace Player
                 Set(page, "_tweenController", Tweens(root));
                 Set(page, "itemPopulator", List(root, mailCell));
                 Set(page, "itemScrollBar", Child(root, "ScrollBar").AddComponent<UIScrollBar>());
-                Set(page, "personalButton", Child(root, "PersonalButton").AddComponent<UIButton>());
-                Set(page, "accountButton", Child(root, "AccountButton").AddComponent<UIButton>());
+                Set(page, "personalButton", Button(root, "PersonalButton", page, "OnPersonalBtnClicked"));
+                Set(page, "accountButton", Button(root, "AccountButton", page, "OnAccountBtnClicked"));
                 Set(page, "personalBtnLabel", Child(root, "PersonalLabel").AddComponent<UILabel>());
                 Set(page, "accountBtnLabel", Child(root, "AccountLabel").AddComponent<UILabel>());
-                Set(page, "getItemsButtonText", Child(root, "GetItemsLabel").AddComponent<UILabel>());
+                Set(page, "getItemsButtonText", Child(Button(root, "GetItemsButton", page, "BatchGetItem").gameObject, "Label").AddComponent<UILabel>());
                 Set(page, "mailBoxEmptyMessage", Child(root, "EmptyMessage").AddComponent<UILabel>());
             });
 
@@ -299,10 +299,9 @@ namespace Player
                 icon.AddComponent<UIButton>();
                 cell.CellItem.Name = Child(cellObject, "ItemName").AddComponent<UILabel>();
                 cell.CellItem.Amount = Child(cellObject, "ItemAmount").AddComponent<UILabel>();
-                GameObject button = Child(cellObject, "ActiveButton");
-                cell.ActiveButton = button.AddComponent<UIButton>();
-                cell.ActiveButtonBack = button.AddComponent<UISprite>();
-                cell.ActiveButtonLabel = Child(button, "Label").AddComponent<UILabel>();
+                cell.ActiveButton = Button(cellObject, "ActiveButton", cell, "OnClickObtain");
+                cell.ActiveButtonBack = cell.ActiveButton.gameObject.AddComponent<UISprite>();
+                cell.ActiveButtonLabel = Child(cell.ActiveButton.gameObject, "Label").AddComponent<UILabel>();
                 cell.FinishedMask = Child(cellObject, "FinishedMask");
                 page.KatuyakuTypeCell = cell;
                 main.KatuyakuPage = page;

@@ -46,8 +46,10 @@ namespace Player
             // The GM button (shown to a GM only) toggles its window, which makes a button a command set.
             GmCMDWindowController window = Child(uiRoot, "GmCMDWindow").AddComponent<GmCMDWindowController>();
             window.Grid = window.gameObject.AddComponent<UIGrid>();
-            window.Btn = Child(window.gameObject, "CmdButton");
-            window.Btn.AddComponent<GmCMDWindowBtnController>().NameLabel = window.Btn.AddComponent<UILabel>();
+            window.Btn = GamePrefabs.Button(window.gameObject, "CmdButton").gameObject;
+            GmCMDWindowBtnController set = window.Btn.AddComponent<GmCMDWindowBtnController>();
+            set.NameLabel = window.Btn.AddComponent<UILabel>();
+            window.Btn.GetComponent<UIButton>().onClick.Add(new EventDelegate(set, "OnBtnClick"));
             window.Btn.SetActive(false);
             window.gameObject.SetActive(false);
             GameObject gmButton = Child(uiRoot, "GmCMDBtn");

@@ -423,7 +423,9 @@ namespace GameServerStandIn
     /// <summary>
     /// The part-time job (J12): each role's action points (AP), full at first (the class and level's
     /// ActionPoint of 00000100_Character_Main_Data; "ap <points>" sets them, standing for what
-    /// missions spend). BaitoStart spends the job's ActionPoint when the role has it and marks the
+    /// missions spend). Below full, AP comes back as the HUD adds it (UIRootTopInfomation): a point
+    /// every "Aprecover" seconds of the constant table, counted from when it fell below full
+    /// ("appass <minutes>" lets minutes pass). BaitoStart spends the job's ActionPoint when the role has it and marks the
     /// job started (MiscAck BaitoAPSpend: AP spent, 0 when there were not enough, and AP left);
     /// BaitoResult (items finished, best combo) of a started job pays, into the purse, the job's pay
     /// per item (OtherCondition "1") and its combo rate (OtherCondition "0", "x2") per combo, once
@@ -436,6 +438,7 @@ namespace GameServerStandIn
 
         private readonly GameServer _server;
         private readonly Dictionary<WBAvatarData, int> _ap = new Dictionary<WBAvatarData, int>();
+        private readonly Dictionary<WBAvatarData, DateTime> _recoveringSince = new Dictionary<WBAvatarData, DateTime>();
         private readonly HashSet<WBAvatarData> _started = new HashSet<WBAvatarData>();
 
         public Baito(GameServer server)
@@ -447,24 +450,44 @@ namespace GameServerStandIn
 
         public int APOf(WBAvatarData role)
         {
+            int max = CharAttrMainData.DataDict[role.Career][role.LV].ActionPoint;
             int ap;
             if (!_ap.TryGetValue(role, out ap))
             {
-                ap = CharAttrMainData.DataDict[role.Career][role.LV].ActionPoint;
+                ap = max;
                 _ap[role] = ap;
             }
-            return ap;
+            DateTime since;
+            if (ap >= max || !_recoveringSince.TryGetValue(role, out since))
+            {
+                _recoveringSince[role] = DateTime.Now;
+                return ap;
+            }
+            int seconds = BaseData<string, Constant>.Data["Aprecover"].Value01;
+            int points = (int)((DateTime.Now - since).TotalSeconds / seconds);
+            _ap[role] = Math.Min(max, ap + points);
+            _recoveringSince[role] = since.AddSeconds(points * seconds);
+            return _ap[role];
         }
 
         public bool OnGMCommand(GameServer.Client client, string[] words)
         {
             int points;
-            if (words.Length != 2 || words[0] != "ap" || !int.TryParse(words[1], out points) || points < 0)
+            if (words.Length != 2 || (words[0] != "ap" && words[0] != "appass") || !int.TryParse(words[1], out points) || points < 0)
             {
                 return false;
             }
-            _ap[client.Role] = points;
-            client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "ap: " + points);
+            if (words[0] == "appass")
+            {
+                APOf(client.Role);
+                _recoveringSince[client.Role] = _recoveringSince[client.Role].AddMinutes(-points);
+            }
+            else
+            {
+                _ap[client.Role] = points;
+                _recoveringSince[client.Role] = DateTime.Now;
+            }
+            client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "ap: " + APOf(client.Role));
             return true;
         }
 
@@ -513,13 +536,16 @@ namespace GameServerStandIn
     /// gains}). 4 with a row's FamilyID (what the assigning view sends) takes up the family's next
     /// level among the rows of 00000200_Character_Mastery with that FamilyID: a family's first
     /// level is its own ID, the next one the held ID + 1; the level's pools are spent (refused with
-    /// ExpNotEnough when one is short); the answer is Learning (Assign, {"MasteryID"}). Pausing
-    /// (2, 3) is not answered.
+    /// ExpNotEnough when one is short); the answer is Learning (Assign, {"MasteryID"}). 2 pauses the
+    /// running course (its time stands still) and 3 continues it; the answers are Learning (Pause,
+    /// then Start), both {"Course", "TotalSeconds" left}.
     /// </summary>
     public class Learning
     {
         public const int StartAction = 0;
         public const int StopAction = 1;
+        public const int PauseAction = 2;
+        public const int ContinueAction = 3;
         public const int AssignAction = 4;
         private static readonly string[] Pools = { "BattleExp", "HeathExp", "SaviorExp", "CommonExp" };
         private static readonly string[] Gains = { "Exp", "WairrorExp", "MagicExp", "BattleExp", "HeathExp", "SaviorExp", "CommonExp" };
@@ -528,6 +554,12 @@ namespace GameServerStandIn
         {
             public CourseData Data;
             public DateTime Started;
+            public DateTime? Paused;
+
+            public int SecondsLeft
+            {
+                get { return Math.Max(0, Data.Minute * 60 - (int)((Paused ?? DateTime.Now) - Started).TotalSeconds); }
+            }
         }
 
         private readonly Dictionary<WBAvatarData, Course> _courses = new Dictionary<WBAvatarData, Course>();
@@ -589,6 +621,11 @@ namespace GameServerStandIn
             if (args != null && args.Length > 0 && args[0] == StopAction)
             {
                 StopCourse(client);
+                return;
+            }
+            if (args != null && args.Length > 0 && (args[0] == PauseAction || args[0] == ContinueAction))
+            {
+                PauseCourse(client, args[0] == PauseAction);
                 return;
             }
             if (args == null || args.Length < 2 || args[0] != AssignAction)
@@ -676,6 +713,28 @@ namespace GameServerStandIn
             Answer(client, Zenlebex.WB.UILearningController.LearningStateIndex.Start, data);
         }
 
+        private void PauseCourse(GameServer.Client client, bool pause)
+        {
+            Course course;
+            if (!_courses.TryGetValue(client.Role, out course) || course.Paused.HasValue == pause)
+            {
+                return;
+            }
+            if (pause)
+            {
+                course.Paused = DateTime.Now;
+            }
+            else
+            {
+                course.Started += DateTime.Now - course.Paused.Value;
+                course.Paused = null;
+            }
+            LitJson.JsonData data = new LitJson.JsonData();
+            data["Course"] = course.Data.ID;
+            data["TotalSeconds"] = course.SecondsLeft;
+            Answer(client, pause ? Zenlebex.WB.UILearningController.LearningStateIndex.Pause : Zenlebex.WB.UILearningController.LearningStateIndex.Start, data);
+        }
+
         private void StopCourse(GameServer.Client client)
         {
             Course course;
@@ -684,7 +743,7 @@ namespace GameServerStandIn
                 return;
             }
             _courses.Remove(client.Role);
-            bool finished = DateTime.Now >= course.Started.AddMinutes(course.Data.Minute);
+            bool finished = course.SecondsLeft == 0;
             CourseData c = course.Data;
             int[] gains = { c.Exp, c.WairrorExp, c.MagicExp, c.BattleExp, c.HeathExp, c.SaviorExp, c.CommonExp };
             LitJson.JsonData data = new LitJson.JsonData();

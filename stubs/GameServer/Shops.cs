@@ -70,6 +70,13 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.StoreSell] = shops.OnStoreSell;
             server.PlayerRPCs[PlayerInfoRPC.ReceivePurchase] = shops.OnReceivePurchase;
             server.PlayerRPCs[PlayerInfoRPC.Above20] = shops.OnAbove20;
+            // The player starts with the purse's money and diamonds (on every entry: the client's
+            // counts start from nothing each time).
+            server.PlayerAssured += client =>
+            {
+                SendCoin(client, shops.PurseOf(client.Role), CoinType.GameCoin);
+                SendCoin(client, shops.PurseOf(client.Role), CoinType.Diamond);
+            };
             return shops;
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIInput and UIPopupList: text entry and drop-down choice that keep their value,
-// show it on their label and raise onChange / onSubmit.
+// show it on their label and raise onChange / onSubmit. A tap on the input selects it (as NGUI's
+// UICamera selects the pressed input); while selected, Enter (Return or the keypad's) submits it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -72,6 +73,19 @@ public class UIInput : MonoBehaviour
     public void Submit()
     {
         Raise(onSubmit);
+    }
+
+    private void OnClick()
+    {
+        isSelected = true;
+    }
+
+    private void Update()
+    {
+        if (isSelected && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
+        {
+            Submit();
+        }
     }
 
     private void UpdateLabel()

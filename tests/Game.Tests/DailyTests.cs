@@ -205,13 +205,13 @@ namespace Game.Tests
             List<UIMailBehavior> rows = list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (UIMailBehavior)c);
             Assert.Equal(2, rows.Count);
 
-            rows[0].GetMailItem();
+            TownSession.Press(rows[0], "GetItemButton");
             FrameLoop.RunFrames(30);
             Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
             Assert.Equal(1, player.MailPersonalCount);
             Assert.Equal(1, list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).Count);
 
-            page.BatchGetItem();
+            TownSession.Press(page, "GetItemsButton");
             FrameLoop.RunFrames(15);
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(30);
@@ -219,7 +219,7 @@ namespace Game.Tests
             Assert.Equal(0, player.MailPersonalCount);
 
             // An empty box has nothing to take.
-            page.BatchGetItem();
+            TownSession.Press(page, "GetItemsButton");
             FrameLoop.RunFrames(15);
             Assert.Equal("The mail box is empty.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
         }
@@ -238,7 +238,7 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             UIMailBehavior row = (UIMailBehavior)MailPageController.Instance.GetComponentInChildren<InfiniteListPopulator>().ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
-            row.GetMailItem();
+            TownSession.Press(row, "GetItemButton");
             FrameLoop.RunFrames(30);
 
             Assert.Equal("The backpack is full.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
@@ -276,8 +276,7 @@ namespace Game.Tests
             Assert.True(cell.IsComplete);
             Assert.Equal("680", cell.ActiveButtonLabel.text);
 
-            cell.OnClickObtain();
-            FrameLoop.RunFrames(15);
+            Click(cell.ActiveButton);
             Assert.Equal("806", cell.ActiveButtonLabel.text);
             Assert.True(cell.FinishedMask.activeSelf);
             Assert.Equal(20100001, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).ItemID);
@@ -359,9 +358,9 @@ namespace Game.Tests
             BaitoUIMenu menu = OpenNpcOption<BaitoUIMenu>(0);
             BaitoTaskButton job = menu.TaskButton[GameServerStandIn.Baito.JobID];
             Assert.Equal("5", job.APExpend.text);
-            job.OnClick();
+            job.SendMessage("OnClick");
             Assert.True(menu.MenuConfirmButton.gameObject.activeSelf);
-            menu.OnClickConfirm();
+            menu.MenuConfirmButton.SendMessage("OnClick");
             // The game replaces the menu and asks the server to start the job.
             Assert.True(FrameLoop.RunUntil(() => BaitoUIMenu.Instance == null, 300));
             FrameLoop.RunFrames(15);
@@ -504,7 +503,7 @@ namespace Game.Tests
             Assert.Equal("1", learning.DecisionButtonLabel.text);
 
             // Decided: the screen closes, the server takes the item and the screen shows the course running.
-            learning.OnDecisionButton();
+            TownSession.Press(learning, "DecisionButton");
             Assert.True(FrameLoop.RunUntil(() => !UILearningController.IsInitSelf && UILearningController.Instance.LearningState == UILearningController.LearningStateIndex.Start, 300));
             FrameLoop.RunFrames(5);
             UILearningController running = UILearningController.Instance;
@@ -512,10 +511,28 @@ namespace Game.Tests
             Assert.StartsWith("00:29:", running.ProgerssLabel.text);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(20200001, ItemFilterType.All));
 
+            // Paused (its confirm window's OK), the course waits with the continue button out;
+            // continued, it runs on.
+            Assert.True(running.PauseButton.gameObject.activeSelf);
+            TownSession.Press(running, "PauseButton");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/UIConfirmWindow(Clone)") != null, 300));
+            FrameLoop.RunFrames(5);
+            Assert.Equal("Pause the course? Its time stands still until you continue.", GameObject.Find("UI Root/UIConfirmWindow(Clone)/Container/Info/Label").GetComponent<UILabel>().text);
+            TownSession.Press(GameObject.Find("UI Root/UIConfirmWindow(Clone)/Container").transform, "OKButton");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(UILearningController.LearningStateIndex.Pause, running.LearningState);
+            Assert.True(running.ContinueButton.gameObject.activeSelf);
+            Assert.False(running.PauseButton.gameObject.activeSelf);
+            Assert.Equal("Paused", running.BottomInfoLabel.text);
+            Click(running.ContinueButton);
+            Assert.Equal(UILearningController.LearningStateIndex.Start, running.LearningState);
+            Assert.StartsWith("00:29:", running.ProgerssLabel.text);
+            Assert.True(running.PauseButton.gameObject.activeSelf);
+
             // Its thirty minutes pass; the finish button stops it and the result shows its gains.
             player.SendRPCSendGMCommand("learnpass 30");
             FrameLoop.RunFrames(15);
-            running.SendMessage("OnClickCancelBtn");
+            TownSession.Press(running, "FinishButton");
             Assert.True(FrameLoop.RunUntil(() => running.LearningState == UILearningController.LearningStateIndex.Over, 300));
             Assert.Equal("100", running.OverInfo[0].transform.Find("EXP/Label").GetComponent<UILabel>().text);
             Assert.Equal("10", running.OverInfo[0].transform.Find("Property/Value").GetComponent<UILabel>().text);

@@ -42,8 +42,7 @@ namespace Game.Tests
             Assert.True(gmButton.CMDWindowController.gameObject.activeSelf);
             GmCMDWindowBtnController[] sets = gmButton.CMDWindowController.Grid.GetComponentsInChildren<GmCMDWindowBtnController>();
             Assert.Equal(new[] { "daily" }, System.Array.ConvertAll(sets, set => set.NameLabel.text));
-            sets[0].OnBtnClick();
-            FrameLoop.RunFrames(15);
+            Click(sets[0]);
             Assert.Equal(new[] { "task 1: 2/3" }, shown.ToArray());
             Assert.False(gmButton.CMDWindowController.gameObject.activeSelf);
 
@@ -56,10 +55,16 @@ namespace Game.Tests
             FrameLoop.RunFrames(2);
             Assert.True(debug.Debug.activeSelf);
 
-            debug.Debug.GetComponentInChildren<UIInput>().value = "dailyquest 1 1";
-            debug.DebugInfo.OnSendMessage();
+            // A line typed in its input (tapped) is sent with Enter; the window lists it and the answer.
+            UIInput input = debug.Debug.GetComponentInChildren<UIInput>();
+            input.SendMessage("OnClick");
+            input.value = "dailyquest 1 1";
+            Input.PressKey(KeyCode.Return);
+            Input.ReleaseKey(KeyCode.Return);
             FrameLoop.RunFrames(15);
             Assert.Equal("task 1: 3/3", shown[1]);
+            Assert.Equal("[CMD]:dailyquest 1 1\n[Recv]:task 1: 3/3", debug.Debug.GetComponentInChildren<UITextList>().textLabel.text);
+            Assert.Equal(string.Empty, input.value);
         }
 
         [Fact]

@@ -82,13 +82,20 @@ namespace OBDATEC
 
         /// <summary>
         /// The own player carries the camera that follows it and the touch input that turns that
-        /// camera (ChatList and BattleChatList look the touch controller up on "MainPlayerInfo").
+        /// camera (ChatList and BattleChatList look the touch controller up on "MainPlayerInfo"),
+        /// and the auto-walk (MainPlayerAutoMove with the path seeker it asks) that steers its
+        /// movement controller to a target and sends where it stopped.
         /// </summary>
         protected override void Start()
         {
             base.Start();
             gameObject.AddComponent<ThreePersonCameraController>();
             gameObject.AddComponent<TouchScriptController>();
+            gameObject.AddComponent<Seeker>();
+            MainPlayerAutoMove autoMove = gameObject.AddComponent<MainPlayerAutoMove>();
+            autoMove.Controller = _navi;
+            autoMove.Dummy = CharacterParament.CreateDummy(transform);
+            autoMove.Info = Info;
         }
 
         protected override void OnDestroy()

@@ -20,8 +20,8 @@ namespace OBDATEC.ClientPlugin
 
         /// <summary>
         /// The server's learning answer: the state (UILearningController.LearningStateIndex) first,
-        /// its data in the text (JSON): a course started (Start: "Course", "TotalSeconds") or
-        /// stopped (Over: "CourseID", "Exp" and the *Exp gains) shows on the learning screen (loaded
+        /// its data in the text (JSON): a course started or continued (Start: "Course", "TotalSeconds"
+        /// left), paused (Pause: the same) or stopped (Over: "CourseID", "Exp" and the *Exp gains) shows on the learning screen (loaded
         /// for it when closed), a mastery taken up (Assign, "MasteryID") refreshes the assigning view.
         /// </summary>
         private void OnLearning(long[] args, string jsonData)
@@ -35,6 +35,9 @@ namespace OBDATEC.ClientPlugin
             {
                 case UILearningController.LearningStateIndex.Start:
                     UILearningController.Instance.OnOpenLearningUIStart();
+                    break;
+                case UILearningController.LearningStateIndex.Pause:
+                    UILearningController.Instance.OnDisplayPause();
                     break;
                 case UILearningController.LearningStateIndex.Over:
                     UILearningController.Instance.OnOpenLearningUIOver();
