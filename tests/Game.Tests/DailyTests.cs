@@ -313,14 +313,15 @@ namespace Game.Tests
             Assert.Equal(2, board.GetItemID);
             Assert.Equal(100, board.GetItemCount);
             Assert.Equal("2", board.LoginBounsCells[1].transform.Find("Label").GetComponent<UILabel>().text);
-            PlayerInfo player = TownSession.LoadTownMap();
+            TownSession.LoadTownMap();
 
-            // A second entry the same day gives nothing.
-            MainUIMediator.Instance.IsFirstTimeLogin = false;
-            player.SendRPCVersionCheck(ConfigManager.VersionID, ConfigManager.FixVersionID);
-            FrameLoop.RunFrames(15);
+            // A second entry the same day gives nothing; the HUD shows the purse the server keeps.
+            TownSession.ReturnToRoleScreen();
+            TownSession.EnterWithRole("regular", 1);
+            TownSession.LoadTownMap();
             Assert.False(MainUIMediator.Instance.IsFirstTimeLogin);
             Assert.Equal(100, MainUIMediator.Instance.Money);
+            Assert.Equal("100", GameObject.Find("UI Root/TopInfomation/CPLabel").GetComponent<UILabel>().text);
         }
     }
     /// <summary>
@@ -403,6 +404,26 @@ namespace Game.Tests
             game.QuitGame();
             FrameLoop.RunFrames(5);
             Assert.Null(BaitoUIMain.Instance);
+        }
+
+        [Fact]
+        public void TheAPTheHudRecoversIsTheAPTheServerHas()
+        {
+            PlayerInfo player = TownSession.EnterTown("rested", 1);
+            GameTables.Reload();
+            StartJob().QuitGame();
+            FrameLoop.RunFrames(5);
+
+            // Ten minutes pass (on the server; the HUD's clock of its AP points with it): two
+            // points come back (Aprecover 300) on both, and the next job spends from 107.
+            player.SendRPCSendGMCommand("appass 10");
+            MainUIMediator.Instance.APNoticeTime = MainUIMediator.Instance.APNoticeTime.AddMinutes(-10);
+            MainUIMediator.Instance.APRecoverTime = MainUIMediator.Instance.APRecoverTime.AddMinutes(-10);
+            FrameLoop.RunFrames(15);
+            UILabel ap = GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>();
+            Assert.Equal("107/110", ap.text);
+            StartJob();
+            Assert.Equal("102/110", ap.text);
         }
 
         [Fact]
@@ -642,6 +663,26 @@ namespace Game.Tests
             Assert.Equal(Localization.Get("1027") + " 3" + Localization.Get("475"), Shown(row, "_remainTimeHour"));
             Assert.True(row.transform.Find("_missionIsCloseDisplay").gameObject.activeSelf);
             Assert.False(row.transform.Find("_missionIsOpenDisplay").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ARowsWalkButtonWalksThePlayerToItsNpc()
+        {
+            TownSession.EnterTown("wanderer", 1);
+            GameTables.Reload();
+            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
+            BaseData<int, SceneMain>.Load();
+            CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 14, 11, 59, 0);
+
+            // The player walks to the mission's NPC (the object named by its model ID, the store
+            // NPC) and stops within reach.
+            TownSession.Press(OpenList(), "WalkButton");
+            Transform npc = GameObject.Find(GameScenes.StoreNpcID).transform;
+            Transform me = MainPlayerInfoComponent.Current.transform;
+            Assert.True(Vector3.Distance(npc.position, me.position) > 5f);
+            Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(npc.position, me.position) <= 1.5f && !UserInputManager.Instance.JoystickMediator.IsAutoWalk, 900));
+            FrameLoop.RunFrames(30);
+            Assert.InRange(Vector3.Distance(npc.position, me.position), 1f, 1.5f);
         }
     }
 }
