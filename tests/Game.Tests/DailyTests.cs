@@ -74,22 +74,22 @@ namespace Game.Tests
         [Fact]
         public void DebugWindowSendsCommandsAndKeepsClientLinesLocal()
         {
-            GameObject window = new GameObject("DebugCMDWindow");
-            GameObject field = new GameObject("Input");
-            field.transform.parent = window.transform;
-            UIInput input = field.AddComponent<UIInput>();
-            field.AddComponent<UITextList>();
-            DebugCMDWindow cmd = window.AddComponent<DebugCMDWindow>();
+            FrameLoop.Reset();
+            GameScenes.Register();
+            DebugCMDWindow cmd = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ResourcesAB/CommonUI/DebugCMDWindow")).GetComponent<DebugCMDWindow>();
             FrameLoop.RunFrames(1);
             List<string> sent = new List<string>();
             cmd.AddSendMessageEvent(sent.Add);
+            UIInput input = cmd.GetComponentInChildren<UIInput>();
+            input.SendMessage("OnClick");
 
-            input.value = "additem 20000001 2";
-            cmd.OnSendMessage();
-            input.value = "Client Constant";
-            cmd.OnSendMessage();
-            input.value = string.Empty;
-            cmd.OnSendMessage();
+            foreach (string line in new[] { "additem 20000001 2", "Client Constant", string.Empty })
+            {
+                input.value = line;
+                Input.PressKey(KeyCode.Return);
+                Input.ReleaseKey(KeyCode.Return);
+                FrameLoop.RunFrames(1);
+            }
 
             Assert.Equal(new[] { "additem 20000001 2" }, sent.ToArray());
             Assert.Equal(string.Empty, input.value);
