@@ -637,18 +637,22 @@ namespace Game.Tests
             return row.transform.Find(label).GetComponent<UILabel>().text;
         }
 
-        [Fact]
-        public void TheDailyTabShowsTheWeekdayMissionOpenOnItsDayAndWaitingBeforeIt()
+        /// <summary>Enters the town and opens the list at the server's clock (its ServerTime answer): a Monday, a minute before noon.</summary>
+        private static EventBehavior OpenListOnMonday(string account)
         {
-            TownSession.EnterTown("eventgoer", 1);
+            TownSession.EnterTown(account, 1);
             GameTables.Reload();
             // The scene table as the game loads it (QuestUtilityTests points it at a text of its own).
             BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
             BaseData<int, SceneMain>.Load();
-            // The server's clock (its ServerTime answer): a Monday, a minute before noon.
             CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 14, 11, 59, 0);
+            return OpenList();
+        }
 
-            EventBehavior row = OpenList();
+        [Fact]
+        public void TheDailyTabShowsTheWeekdayMissionOpenOnItsDayAndWaitingBeforeIt()
+        {
+            EventBehavior row = OpenListOnMonday("eventgoer");
             Assert.Equal(40101001, row.ThisMissionID);
             Assert.Equal(Localization.Get("1050") + " 12" + Localization.Get("475"), Shown(row, "_remainTimeHour"));
             Assert.True(row.transform.Find("_missionIsOpenDisplay").gameObject.activeSelf);
@@ -668,15 +672,9 @@ namespace Game.Tests
         [Fact]
         public void ARowsWalkButtonWalksThePlayerToItsNpc()
         {
-            TownSession.EnterTown("wanderer", 1);
-            GameTables.Reload();
-            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
-            BaseData<int, SceneMain>.Load();
-            CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 14, 11, 59, 0);
-
             // The player walks to the mission's NPC (the object named by its model ID, the store
             // NPC) and stops within reach.
-            TownSession.Press(OpenList(), "WalkButton");
+            TownSession.Press(OpenListOnMonday("wanderer"), "WalkButton");
             Transform npc = GameObject.Find(GameScenes.StoreNpcID).transform;
             Transform me = MainPlayerInfoComponent.Current.transform;
             Assert.True(Vector3.Distance(npc.position, me.position) > 5f);
