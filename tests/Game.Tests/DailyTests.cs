@@ -414,8 +414,8 @@ namespace Game.Tests
             StartJob().QuitGame();
             FrameLoop.RunFrames(5);
 
-            // Ten minutes pass (on the server; the HUD's clock of its AP points with it): two
-            // points come back (Aprecover 300) on both, and the next job spends from 107.
+            // Ten minutes pass: the server lets them pass ("appass"), the HUD's AP clock goes back
+            // as far. Both give back two points (Aprecover 300), and the next job spends from 107.
             player.SendRPCSendGMCommand("appass 10");
             MainUIMediator.Instance.APNoticeTime = MainUIMediator.Instance.APNoticeTime.AddMinutes(-10);
             MainUIMediator.Instance.APRecoverTime = MainUIMediator.Instance.APRecoverTime.AddMinutes(-10);
