@@ -246,8 +246,8 @@ namespace GameServerStandIn
         /// <summary>
         /// Gives the rewards of every stage the week's RP has reached and that is not claimed yet:
         /// Money and Diamond into the purse, an item ID into the backpack (a stage whose items do
-        /// not fit stays unclaimed). The player hears GetItem, or TodayRPAleadyReceive when there
-        /// was nothing left to give.
+        /// not fit stays unclaimed). The player hears RPRewardAchieveShowAccumulateRP, or
+        /// TodayRPAleadyReceive when there was nothing left to give.
         /// </summary>
         private void OnCheckRaidPointReward(GameServer.Client client)
         {
@@ -262,7 +262,7 @@ namespace GameServerStandIn
                 given++;
             }
             _stagesClaimed[client.Role] = claimed;
-            client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)(given > 0 ? SystemMessageType.GetItem : SystemMessageType.TodayRPAleadyReceive));
+            client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)(given > 0 ? SystemMessageType.RPRewardAchieveShowAccumulateRP : SystemMessageType.TodayRPAleadyReceive));
         }
 
         private bool GiveStage(GameServer.Client client, RpPresentData stage)

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources, TextAsset and AssetBundle (the Unity engine is not here):
 // files under the repository's Resources/ folder load as TextAssets. Prefabs are not shipped: a
-// prefab path with no file loads as a blank placeholder GameObject named after it. A prefab path is
+// prefab path with no file loads as a blank placeholder GameObject named after it (an atlas path, under
+// ResourcesAB/Atlas/, as a blank placeholder atlas: that GameObject with a UIAtlas). A prefab path is
 // one asked for as a GameObject, or asked for untyped under "ResourcesAB/" outside its TextAsset
 // folder (where the game keeps its prefabs); any other missing path loads as null.
 using System;
@@ -66,7 +67,7 @@ namespace UnityEngine
                 }
                 else if (IsPrefabPath(path, systemTypeInstance))
                 {
-                    obj = GameObject.CreateAsset(Path.GetFileName(path));
+                    obj = Placeholder(path);
                 }
                 if (obj != null) { s_cache[path] = obj; }
             }

@@ -15,6 +15,13 @@ namespace UnityEngine
             s_cache[path] = prefab;
             return prefab;
         }
+
+        /// <summary>The blank placeholder of a missing prefab; one under ResourcesAB/Atlas/ holds a blank UIAtlas.</summary>
+        private static GameObject Placeholder(string path)
+        {
+            string name = Path.GetFileName(path);
+            return path.StartsWith("ResourcesAB/Atlas/") ? GameObject.CreatePrefab(name, root => root.AddComponent<UIAtlas>()) : GameObject.CreateAsset(name);
+        }
     }
 
     public sealed partial class GameObject

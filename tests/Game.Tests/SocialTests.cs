@@ -550,7 +550,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
-            Assert.Equal("You got it.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The class RP rewards were received.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
 
             // ... and not again.
             week.OnRewardIconClicked();

@@ -67,6 +67,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EverySystemMessageHasItsRowAndATextWithThePlacesItsCallersFill()
+        {
+            // The messages whose callers fill format places, and how many; every other one has none.
+            Dictionary<SystemMessageType, int> places = new Dictionary<SystemMessageType, int>
+            {
+                { SystemMessageType.AddNewAbility, 1 }, { SystemMessageType.AbilityLevelUp, 1 },
+                { SystemMessageType.EnchantReplace, 1 }, { SystemMessageType.TeamMemberDropThisItem, 2 },
+                { SystemMessageType.TeamMemberUse, 2 }, { SystemMessageType.DiamondNotEnough, 1 },
+                { SystemMessageType.JoinedIncludeClassName, 1 }, { SystemMessageType.KickedIncludeClassName, 1 },
+                { SystemMessageType.ClassCreateSuccessful, 1 }, { SystemMessageType.GetMailItem, 1 },
+                { SystemMessageType.BackPackFullOnlyGetSomeItem, 1 }, { SystemMessageType.TearDownMin, 2 },
+                { SystemMessageType.TearDownSec, 1 }, { SystemMessageType.GetItem, 2 },
+            };
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            BaseData<int, MessageData>.Load();
+
+            foreach (SystemMessageType type in Enum.GetValues(typeof(SystemMessageType)))
+            {
+                string key = MessageManager.Instance.GetSysMsgID((int)type);
+                string text = Localization.Get(key);
+                int count;
+                places.TryGetValue(type, out count);
+                Assert.True(BaseData<int, MessageData>.Data.ContainsKey((int)type), type + " has no row");
+                Assert.True(text != key, type + " has no text");
+                Assert.True(System.Text.RegularExpressions.Regex.Matches(text, @"\{\d\}").Count == count, type + ": " + text);
+            }
+        }
+
+        [Fact]
         public void CronTriggerIsTheNextMatchingMinute()
         {
             TextLoader loader = new TextLoader();

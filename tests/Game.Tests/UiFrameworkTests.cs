@@ -143,7 +143,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AtlasIsKeptAfterItsFirstLoadAndAMissingOneIsLogged()
+        public void AtlasIsKeptAfterItsFirstLoadAndAMissingOneLoadsBlank()
         {
             BootToLogin();
             ListLogger logger = new ListLogger();
@@ -158,9 +158,8 @@ namespace Game.Tests
 
             Assert.Same(atlas, icon.atlas);
             Assert.True(UIAtlasLoader.IsContainAtlas("UIicon_01"));
-            Assert.Null(other.atlas);
-            Assert.False(UIAtlasLoader.IsContainAtlas("UIicon_99"));
-            Assert.Contains("[UIAtlasLoader.LoadAtlas] No atlas at ResourcesAB/Atlas/UIicon_99", logger.Errors);
+            Assert.Equal("UIicon_99", other.atlas.name);
+            Assert.Empty(logger.Errors);
         }
             [Fact]
         public void DialogShownWithoutChangingTheBusinessMenuLeavesItAsItWas()
