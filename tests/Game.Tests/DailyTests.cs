@@ -274,11 +274,11 @@ namespace Game.Tests
             KatuyakuUITypeCell cell = page.KatuyakuPage.TypeCellGrid.GetComponentInChildren<KatuyakuUITypeCell>();
             Assert.Equal(1, cell.TaskID);
             Assert.True(cell.IsComplete);
-            Assert.Equal("680", cell.ActiveButtonLabel.text);
+            Assert.Equal(Localization.Get("680"), cell.ActiveButtonLabel.text);
 
             cell.OnClickObtain();
             FrameLoop.RunFrames(15);
-            Assert.Equal("806", cell.ActiveButtonLabel.text);
+            Assert.Equal(Localization.Get("806"), cell.ActiveButtonLabel.text);
             Assert.True(cell.FinishedMask.activeSelf);
             Assert.Equal(20100001, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).ItemID);
             Assert.False(button.IncomingNotice.activeSelf);

@@ -310,7 +310,7 @@ namespace Game.Tests
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => enchant.IsEnchantEnd, 600));
             Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
-            Assert.Equal("New ability: N1.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal("New ability: " + Localization.Get("N1") + ".", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal("1/0", enchant.Confrim.TicketLabel.text);
             Assert.Equal(0, hub.Money);
         }
@@ -399,7 +399,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.Equal("SkillSlotPage1", pages.NowGroup);
             Assert.Equal(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetSkillBySlot(2));
-            Assert.Equal("N" + Slash, info.Deploy.SkillName[2].text);
+            Assert.Equal(Localization.Get("N" + Slash), info.Deploy.SkillName[2].text);
         }
 
         [Fact]
@@ -427,7 +427,7 @@ namespace Game.Tests
             enchant.Change.OnAcceptChange();
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 300));
-            Assert.Equal("The ability became N1.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal("The ability became " + Localization.Get("N1") + ".", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
             Assert.Single(ClientItem(0).EnchantOnEquipData);
         }

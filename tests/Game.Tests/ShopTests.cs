@@ -84,7 +84,7 @@ namespace Game.Tests
             Assert.Equal("Empty", main.Manager.NowGroup);
             Assert.Equal("3600", page.TopRightObj.DiamondLabel.text);
             Assert.NotNull(Row(page, Gacha));
-            Assert.Equal("MALL_20900404", Row(page, GiftBox).transform.Find("KaKinName").GetComponent<UILabel>().text);
+            Assert.Equal(Localization.Get("MALL_20900404"), Row(page, GiftBox).transform.Find("KaKinName").GetComponent<UILabel>().text);
             Assert.Null(Row(page, Potion));
 
             // The gift box's side shows its price and the one buy left; buying asks first.
@@ -116,7 +116,7 @@ namespace Game.Tests
             foreach (GameObject prize in reward.GachaItemList)
             {
                 Assert.True(prize.activeSelf);
-                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { "N20100001", "N20200001" });
+                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { Localization.Get("N20100001"), Localization.Get("N20200001") });
             }
             Assert.Equal("100", page.TopRightObj.DiamondLabel.text);
             Assert.Equal(100, PurseOf("mallgoer")[CoinType.Diamond]);
@@ -154,7 +154,7 @@ namespace Game.Tests
             UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
             UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
             Assert.True(BusinessMenu.IsOpen);
-            Assert.Equal("NPC_50000001", talker.NPCNameLabel.text);
+            Assert.Equal(Localization.Get("NPC_50000001"), talker.NPCNameLabel.text);
             talker.OnBuyBtnClicked();
             FrameLoop.RunFrames(15);
             UIObjStoreItemCell[] cells = talker.Manager.GetComponentsInChildren<UIObjStoreItemCell>();

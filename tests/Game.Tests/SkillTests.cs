@@ -127,7 +127,7 @@ namespace Game.Tests
             Assert.Equal(Pashan, cell.SkillID);
 
             cell.OnCellClicked();
-            Assert.Equal("N" + Pashan, pashan.PashNameLabel.text);
+            Assert.Equal(Localization.Get("N" + Pashan), pashan.PashNameLabel.text);
             EventDelegate.Execute(pashan.OkBtnController.Button.onClick);
             CheckPage check = (CheckPage)info.LearnBtnController.LearnPages[1];
             Assert.True(check.gameObject.activeSelf);

@@ -376,12 +376,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
 
             EmoCellBehavior wave = (EmoCellBehavior)emotes.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
-            Assert.Equal("EMO_WAVE", wave.Text.text);
+            Assert.Equal(Localization.Get("EMO_WAVE"), wave.Text.text);
             wave.OnClick();
             FrameLoop.RunFrames(15);
 
             Assert.Equal(new List<string> { "1" }, played);
-            Assert.Equal("[ffd700]EMO_WAVE_TARGET[-]", chat.Chatlist.textLabel.text);
+            Assert.Equal("[ffd700]waver waves at .[-]", chat.Chatlist.textLabel.text);
         }
     }
 

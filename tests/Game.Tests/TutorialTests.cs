@@ -91,7 +91,7 @@ namespace Game.Tests
 
                 // Lesson 0 (the town's UIRootUtility has started the tutorial): turn the camera left, back right, and on.
                 EventController controller = Object.FindObjectOfType<EventController>();
-                ViewChangePage change = PlayLessonDrama<ViewChangePage>("90000506-2");
+                ViewChangePage change = PlayLessonDrama<ViewChangePage>(Localization.Get("90000506-2"));
                 Assert.Equal(0, controller.Progress);
                 Assert.True(change.UILeft.gameObject.activeSelf);
                 UserInputManager.Instance.CameraMediator.Axis = new Vector2(-10f, 0f);
@@ -100,7 +100,7 @@ namespace Game.Tests
                 UserInputManager.Instance.CameraMediator.Axis = new Vector2(1f, 0f);
 
                 // Lesson 1, after the success animation: zoom out, back in, and on.
-                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("90000508-2");
+                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>(Localization.Get("90000508-2"));
                 Assert.Equal(1, controller.Progress);
                 Assert.Equal(1, AvatarHelper.Instance.TutorialStep);
                 UserInputManager.Instance.CameraMediator.Zoom = 7f;
@@ -129,7 +129,7 @@ namespace Game.Tests
             EventController controller = StartTutorial();
 
             // The saved step, the zoom lesson, opens the tutorial; the camera-turn lesson is not shown.
-            ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("90000508-2");
+            ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>(Localization.Get("90000508-2"));
             Assert.Equal(1, controller.Progress);
             Assert.Null(Object.FindObjectOfType<ViewChangePage>());
 

@@ -148,16 +148,16 @@ namespace Game.Tests
             BootToLogin();
             ListLogger logger = new ListLogger();
             Zenlebex.Framework.Logging.CommonLogger.SetLogger(logger);
-            UIAtlas atlas = Resources.AddPrefab("ResourcesAB/Atlas/UIicon_01", root => root.AddComponent<UIAtlas>()).GetComponent<UIAtlas>();
+            UIAtlas atlas = Resources.AddPrefab("ResourcesAB/Atlas/UIicon_98", root => root.AddComponent<UIAtlas>()).GetComponent<UIAtlas>();
             UISprite icon = new GameObject("Icon").AddComponent<UISprite>();
             UISprite other = new GameObject("Other").AddComponent<UISprite>();
 
-            UIAtlasLoader.LoadAtlas("UIicon_01", icon, icon);
+            UIAtlasLoader.LoadAtlas("UIicon_98", icon, icon);
             UIAtlasLoader.LoadAtlas("UIicon_99", other, other);
             FrameLoop.RunFrames(30);
 
             Assert.Same(atlas, icon.atlas);
-            Assert.True(UIAtlasLoader.IsContainAtlas("UIicon_01"));
+            Assert.True(UIAtlasLoader.IsContainAtlas("UIicon_98"));
             Assert.Equal("UIicon_99", other.atlas.name);
             Assert.Empty(logger.Errors);
         }
