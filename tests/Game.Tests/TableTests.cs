@@ -55,6 +55,13 @@ namespace Game.Tests
             Assert.Equal(10000201, BaseData<int, SkillMainData>.Data[10000201].GroupID);
             Assert.Equal(new List<int> { 10000101, 10000102 }, SkillMainData.GroupIDToSkillIDList[10000101]);
             Assert.Equal(110, CharAttrMainData.DataDict[1][1].ActionPoint);
+            // Each class has its attributes at every level the experience table names, the level a
+            // trade needs among them.
+            Assert.True(PlayerExpData.DataDict.ContainsKey(GameServerStandIn.Trade.NeedLevel));
+            foreach (Dictionary<int, CharAttrMainData> byLevel in CharAttrMainData.DataDict.Values)
+            {
+                Assert.Equal(new SortedSet<int>(PlayerExpData.DataDict.Keys), new SortedSet<int>(byLevel.Keys));
+            }
             Assert.Equal(2, AwakeUpgradeData.GetInsidePointTotalCount(1, 1));
             Assert.Single(BaseData<int, AwakeUpgradeData>.Data[1].SkillGroupIDToSkillListDict[10000101]);
             Assert.Equal(1, AwakeGroupData.GetLevelGroupByVertexID(1, 2));
