@@ -126,7 +126,7 @@ namespace Game.Tests
             Assert.Equal(Pashan, cell.SkillID);
 
             cell.SendMessage("OnClick");
-            Assert.Equal("N" + Pashan, pashan.PashNameLabel.text);
+            Assert.Equal(Localization.Get("N" + Pashan), pashan.PashNameLabel.text);
             pashan.OkBtnController.Button.SendMessage("OnClick");
             CheckPage check = (CheckPage)info.LearnBtnController.LearnPages[1];
             Assert.True(check.gameObject.activeSelf);

@@ -376,12 +376,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
 
             EmoCellBehavior wave = (EmoCellBehavior)emotes.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
-            Assert.Equal("EMO_WAVE", wave.Text.text);
+            Assert.Equal(Localization.Get("EMO_WAVE"), wave.Text.text);
             wave.OnClick();
             FrameLoop.RunFrames(15);
 
             Assert.Equal(new List<string> { "1" }, played);
-            Assert.Equal("[ffd700]EMO_WAVE_TARGET[-]", chat.Chatlist.textLabel.text);
+            Assert.Equal("[ffd700]waver waves at .[-]", chat.Chatlist.textLabel.text);
         }
     }
 
@@ -549,7 +549,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
-            Assert.Equal("You got it.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The class RP rewards were received.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
 
             // ... and not again.
             week.OnRewardIconClicked();

@@ -55,6 +55,13 @@ namespace Game.Tests
             Assert.Equal(10000201, BaseData<int, SkillMainData>.Data[10000201].GroupID);
             Assert.Equal(new List<int> { 10000101, 10000102 }, SkillMainData.GroupIDToSkillIDList[10000101]);
             Assert.Equal(110, CharAttrMainData.DataDict[1][1].ActionPoint);
+            // Each class has its attributes at every level the experience table names, the level a
+            // trade needs among them.
+            Assert.True(PlayerExpData.DataDict.ContainsKey(GameServerStandIn.Trade.NeedLevel));
+            foreach (Dictionary<int, CharAttrMainData> byLevel in CharAttrMainData.DataDict.Values)
+            {
+                Assert.Equal(new SortedSet<int>(PlayerExpData.DataDict.Keys), new SortedSet<int>(byLevel.Keys));
+            }
             Assert.Equal(2, AwakeUpgradeData.GetInsidePointTotalCount(1, 1));
             Assert.Single(BaseData<int, AwakeUpgradeData>.Data[1].SkillGroupIDToSkillListDict[10000101]);
             Assert.Equal(1, AwakeGroupData.GetLevelGroupByVertexID(1, 2));
@@ -64,6 +71,36 @@ namespace Game.Tests
             Assert.Equal(2, BaseData<int, GachaPlayData>.Data[1].PlayListDictionary[1].Count);
             Assert.Equal(DramaActionType.Appear, BaseData<int, DramaGroupData>.Data[1].Dramas[0].Action);
             Assert.Equal(50000101, BaseData<int, MobMainData>.Data[50000101].ModelId);
+        }
+
+        [Fact]
+        public void EverySystemMessageHasItsRowAndATextWithThePlacesItsCallersFill()
+        {
+            // The messages whose callers fill format places, and how many; every other one has none.
+            Dictionary<SystemMessageType, int> places = new Dictionary<SystemMessageType, int>
+            {
+                { SystemMessageType.AddNewAbility, 1 }, { SystemMessageType.AbilityLevelUp, 1 },
+                { SystemMessageType.EnchantReplace, 1 }, { SystemMessageType.TeamMemberDropThisItem, 2 },
+                { SystemMessageType.TeamMemberUse, 2 }, { SystemMessageType.DiamondNotEnough, 1 },
+                { SystemMessageType.JoinedIncludeClassName, 1 }, { SystemMessageType.KickedIncludeClassName, 1 },
+                { SystemMessageType.ClassCreateSuccessful, 1 }, { SystemMessageType.GetMailItem, 1 },
+                { SystemMessageType.BackPackFullOnlyGetSomeItem, 1 }, { SystemMessageType.TearDownMin, 2 },
+                { SystemMessageType.TearDownSec, 1 }, { SystemMessageType.GetItem, 2 },
+            };
+            DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
+            BaseData.RegisterLoader(new ClientFileLoaderFromResource());
+            BaseData<int, MessageData>.Load();
+
+            foreach (SystemMessageType type in Enum.GetValues(typeof(SystemMessageType)))
+            {
+                string key = MessageManager.Instance.GetSysMsgID((int)type);
+                string text = Localization.Get(key);
+                int count;
+                places.TryGetValue(type, out count);
+                Assert.True(BaseData<int, MessageData>.Data.ContainsKey((int)type), type + " has no row");
+                Assert.True(text != key, type + " has no text");
+                Assert.True(System.Text.RegularExpressions.Regex.Matches(text, @"\{\d\}").Count == count, type + ": " + text);
+            }
         }
 
         [Fact]

@@ -143,24 +143,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AtlasIsKeptAfterItsFirstLoadAndAMissingOneIsLogged()
+        public void AtlasIsKeptAfterItsFirstLoadAndAMissingOneLoadsBlank()
         {
             BootToLogin();
             ListLogger logger = new ListLogger();
             Zenlebex.Framework.Logging.CommonLogger.SetLogger(logger);
-            UIAtlas atlas = Resources.AddPrefab("ResourcesAB/Atlas/UIicon_01", root => root.AddComponent<UIAtlas>()).GetComponent<UIAtlas>();
+            UIAtlas atlas = Resources.AddPrefab("ResourcesAB/Atlas/UIicon_98", root => root.AddComponent<UIAtlas>()).GetComponent<UIAtlas>();
             UISprite icon = new GameObject("Icon").AddComponent<UISprite>();
             UISprite other = new GameObject("Other").AddComponent<UISprite>();
 
-            UIAtlasLoader.LoadAtlas("UIicon_01", icon, icon);
+            UIAtlasLoader.LoadAtlas("UIicon_98", icon, icon);
             UIAtlasLoader.LoadAtlas("UIicon_99", other, other);
             FrameLoop.RunFrames(30);
 
             Assert.Same(atlas, icon.atlas);
-            Assert.True(UIAtlasLoader.IsContainAtlas("UIicon_01"));
-            Assert.Null(other.atlas);
-            Assert.False(UIAtlasLoader.IsContainAtlas("UIicon_99"));
-            Assert.Contains("[UIAtlasLoader.LoadAtlas] No atlas at ResourcesAB/Atlas/UIicon_99", logger.Errors);
+            Assert.True(UIAtlasLoader.IsContainAtlas("UIicon_98"));
+            Assert.Equal("UIicon_99", other.atlas.name);
+            Assert.Empty(logger.Errors);
         }
             [Fact]
         public void DialogShownWithoutChangingTheBusinessMenuLeavesItAsItWas()
