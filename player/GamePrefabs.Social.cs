@@ -106,7 +106,7 @@ namespace Player
             });
 
             // The mail page (the top bar's mail button loads it): the box's list, the two boxes'
-            // buttons, the take-all button's text.
+            // buttons, the take-all button with its text; a row's take button with its text.
             GameObject mailCell = Resources.AddPrefab(MailCell, root =>
             {
                 root.tag = "ListItem";
@@ -118,7 +118,7 @@ namespace Player
                 cell.MailContents = Child(root, "Contents").AddComponent<UILabel>();
                 cell.MailTitle = Child(root, "Title").AddComponent<UILabel>();
                 cell.MailPostTime = Child(root, "PostTime").AddComponent<UILabel>();
-                cell.MailGetItemButtonText = Child(root, "GetItemLabel").AddComponent<UILabel>();
+                cell.MailGetItemButtonText = Child(Button(root, "GetItemButton", cell, "GetMailItem").gameObject, "Label").AddComponent<UILabel>();
                 cell.MailItemIcon = Child(root, "Icon").AddComponent<UISprite>();
                 root.AddComponent<BoxCollider>();
             });
@@ -128,11 +128,11 @@ namespace Player
                 Set(page, "_tweenController", Tweens(root));
                 Set(page, "itemPopulator", List(root, mailCell));
                 Set(page, "itemScrollBar", Child(root, "ScrollBar").AddComponent<UIScrollBar>());
-                Set(page, "personalButton", Child(root, "PersonalButton").AddComponent<UIButton>());
-                Set(page, "accountButton", Child(root, "AccountButton").AddComponent<UIButton>());
+                Set(page, "personalButton", Button(root, "PersonalButton", page, "OnPersonalBtnClicked"));
+                Set(page, "accountButton", Button(root, "AccountButton", page, "OnAccountBtnClicked"));
                 Set(page, "personalBtnLabel", Child(root, "PersonalLabel").AddComponent<UILabel>());
                 Set(page, "accountBtnLabel", Child(root, "AccountLabel").AddComponent<UILabel>());
-                Set(page, "getItemsButtonText", Child(root, "GetItemsLabel").AddComponent<UILabel>());
+                Set(page, "getItemsButtonText", Child(Button(root, "GetItemsButton", page, "BatchGetItem").gameObject, "Label").AddComponent<UILabel>());
                 Set(page, "mailBoxEmptyMessage", Child(root, "EmptyMessage").AddComponent<UILabel>());
             });
 
@@ -299,10 +299,9 @@ namespace Player
                 icon.AddComponent<UIButton>();
                 cell.CellItem.Name = Child(cellObject, "ItemName").AddComponent<UILabel>();
                 cell.CellItem.Amount = Child(cellObject, "ItemAmount").AddComponent<UILabel>();
-                GameObject button = Child(cellObject, "ActiveButton");
-                cell.ActiveButton = button.AddComponent<UIButton>();
-                cell.ActiveButtonBack = button.AddComponent<UISprite>();
-                cell.ActiveButtonLabel = Child(button, "Label").AddComponent<UILabel>();
+                cell.ActiveButton = Button(cellObject, "ActiveButton", cell, "OnClickObtain");
+                cell.ActiveButtonBack = cell.ActiveButton.gameObject.AddComponent<UISprite>();
+                cell.ActiveButtonLabel = Child(cell.ActiveButton.gameObject, "Label").AddComponent<UILabel>();
                 cell.FinishedMask = Child(cellObject, "FinishedMask");
                 page.KatuyakuTypeCell = cell;
                 main.KatuyakuPage = page;
@@ -391,9 +390,9 @@ namespace Player
             UIClassManageTopRight topRight = topRightObject.AddComponent<UIClassManageTopRight>();
             topRight.TopRightTitle = Child(topRightObject, "Title").AddComponent<UILabel>();
             topRight.TopRightButtonGrid = Child(topRightObject, "Buttons").AddComponent<UIGrid>();
-            topRight.ClassListButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassList").AddComponent<UILabel>();
-            topRight.ClassRankButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassRank").AddComponent<UILabel>();
-            topRight.ClassManagerButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassManage").AddComponent<UIButton>();
+            topRight.ClassListButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassList", topRight, "ClassListButtonClicked").gameObject.AddComponent<UILabel>();
+            topRight.ClassRankButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassRank", topRight, "ClassRankButtonClicked").gameObject.AddComponent<UILabel>();
+            topRight.ClassManagerButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassManage", topRight, "ClassManageButtonClicked");
             GameObject medalObject = Child(mainUI, "RPMedal");
             medalObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIRPMedalAll medal = medalObject.AddComponent<UIRPMedalAll>();
@@ -441,6 +440,18 @@ namespace Player
                 week.RewardSelect[i].SetActive(false);
             }
             Group(mainUI, "RewardThisWeek", week);
+        }
+
+        /// <summary>
+        /// The taps into the class groups that no code names: the main page's class button changes
+        /// the main UI to "ClassMain", the RP medal's week button there to "RewardThisWeek" (the
+        /// class page's top right buttons lead on to "ClassJoinList" and "ClassManage").
+        /// </summary>
+        private static void AddClassGroupButtons(GameObject mainUI)
+        {
+            UIGroupManager menu = mainUI.GetComponent<UIGroupManager>();
+            Button(mainUI.transform.Find("MainPage/Buttons").gameObject, "BtnClass", menu, "Change", "ClassMain");
+            Button(mainUI.transform.Find("RPMedal").gameObject, "BtnWeek", menu, "Change", "RewardThisWeek");
         }
 
         /// <summary>

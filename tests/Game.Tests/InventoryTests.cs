@@ -101,7 +101,7 @@ namespace Game.Tests
             }
             FrameLoop.RunFrames(15);
             TownMainPage main = new TownMainPage();
-            main.Buttons.OnItemInfoPressed();
+            main.Press("BtnItem");
             FrameLoop.RunFrames(30);
             Assert.Equal("BagPage", main.Manager.NowGroup);
             return UnityEngine.Object.FindObjectOfType<UIObjItemList>();
@@ -199,7 +199,7 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("additem " + Ring);
             FrameLoop.RunFrames(15);
             TownMainPage main = new TownMainPage();
-            main.Buttons.OnEquipPressed();
+            main.Press("BtnEquip");
             FrameLoop.RunFrames(30);
             AccessoryLeft left = main.Manager.GetComponentInChildren<AccessoryLeft>();
             left.transform.Find(((int)EquipPosType.AccNeck).ToString()).SendMessage("OnClick");
@@ -217,8 +217,8 @@ namespace Game.Tests
 
             // Back on the jewelry page the position's cell names the worn ring; pressed, the
             // right side shows its detail.
-            Click(main.Manager.GetComponentInChildren<UIObjItemPageButtons>().transform.Find("JewelryButton"));
-            FrameLoop.RunFrames(15);
+            TownSession.Press(main.Manager.GetComponentInChildren<UIObjItemPageButtons>(), "BtnJewelry");
+            FrameLoop.RunFrames(30);
             Transform cell = left.transform.Find(((int)EquipPosType.AccNeck).ToString());
             Assert.Equal(Localization.Get("N" + Ring), cell.Find("Name").GetComponent<UILabel>().text);
             cell.SendMessage("OnClick");

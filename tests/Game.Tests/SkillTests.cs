@@ -30,7 +30,7 @@ namespace Game.Tests
         /// </summary>
         private static UIObjSkillSlotPageUnite OpenSlotPage()
         {
-            new TownMainPage().Buttons.OnSkillPressed();
+            new TownMainPage().Press("BtnSkill");
             Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<UIObjSkillSlotPageUnite>() != null, 300));
             FrameLoop.RunFrames(30);
             return Object.FindObjectOfType<UIObjSkillSlotPageUnite>();
@@ -110,28 +110,27 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("deriver");
             Learn(player, Slash, Derived);
-            StatusTests.OpenStatusPage().OnSkillInfoBtnClicked();
+            TownSession.Press(StatusTests.OpenStatusPage(), "BtnSkillInfo");
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = UIMgrMainUI.Instance.GetComponentInChildren<UIObjSkillLearnInfo>();
             SkillMediator skills = BasePlayerInfoMediator<SkillMediator>.Instance;
 
             // The skill list's cell of the learned skill, whose derived skill is learnable: its
             // learn button opens the pashan page on the derived skills' list.
-            Assert.Contains(Derived, skills.GetShowableSkills().ToArray());
-            info.RefreshSkillLearnInfo(Derived);
-            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            Click(GrowthTests.SkillCell(info, Derived));
+            info.LearnBtnController.Button.SendMessage("OnClick");
             PashanInfoPage pashan = info.LearnBtnController.PashanInfoPage;
             Assert.True(pashan.gameObject.activeSelf);
             Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<PashanCellBehavior>() != null, 300));
             PashanCellBehavior cell = info.GetComponentInChildren<PashanCellBehavior>();
             Assert.Equal(Pashan, cell.SkillID);
 
-            cell.OnCellClicked();
-            Assert.Equal("N" + Pashan, pashan.PashNameLabel.text);
-            EventDelegate.Execute(pashan.OkBtnController.Button.onClick);
+            cell.SendMessage("OnClick");
+            Assert.Equal(Localization.Get("N" + Pashan), pashan.PashNameLabel.text);
+            pashan.OkBtnController.Button.SendMessage("OnClick");
             CheckPage check = (CheckPage)info.LearnBtnController.LearnPages[1];
             Assert.True(check.gameObject.activeSelf);
-            EventDelegate.Execute(check.CheckOKBtnController.Button.onClick);
+            check.CheckOKBtnController.Button.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.Contains(Pashan, skills.GetUsableSkills().ToArray());
             Assert.Contains(Pashan, Server.Skills.BookOf(Server.FindAccount("deriver").PlayingRole).Learned);
@@ -161,11 +160,11 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("additem " + Shirt);
             FrameLoop.RunFrames(15);
             TownMainPage main = new TownMainPage();
-            main.Buttons.OnEquipPressed();
+            main.Press("BtnEquip");
             FrameLoop.RunFrames(30);
             UIObjItemPageButtons tabs = main.Manager.GetComponentInChildren<UIObjItemPageButtons>();
-            tabs.OnAvatarBtnClicked();
-            FrameLoop.RunFrames(30);
+            Click(tabs.transform.Find("BtnAvatar"));
+            FrameLoop.RunFrames(15);
             Assert.Equal("AvatarPosPage", main.Manager.NowGroup);
 
             // The upper body's button (empty): its sub-avatar page, whose button opens the list of
@@ -174,9 +173,9 @@ namespace Game.Tests
             left.transform.Find("BodyUpper").SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.Equal("SubAvatarEmptyCheckEquipPage", main.Manager.NowGroup);
-            main.Manager.GetComponentInChildren<UIAvatarPosRight>().OnClickSubButton();
+            TownSession.Press(main.Manager.GetComponentInChildren<UIAvatarPosRight>(), "SubButton");
             Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<SubAvatarCell>() != null, 300));
-            Object.FindObjectOfType<SubAvatarCell>().OnClickSlot();
+            Object.FindObjectOfType<SubAvatarCell>().gameObject.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.Equal("SubAvatarEquipSelectPage", main.Manager.NowGroup);
 
@@ -187,7 +186,7 @@ namespace Game.Tests
             piece.gameObject.SendMessage("OnPress", true);
             piece.gameObject.SendMessage("OnPress", false);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SubAvatarCompareController(Clone)") != null, 300));
-            SubAvatarCompareController.Instance.OnClickEquipButton();
+            TownSession.Press(SubAvatarCompareController.Instance, "EquipButton");
             FrameLoop.RunFrames(15);
             Assert.Equal(0, player.NewSubAvaterData["SubAvatarBodyUpper"]["SubAvatar0"].ItemPos);
 

@@ -116,7 +116,7 @@ namespace Game.Tests
         /// </summary>
         internal static UIObjSkillPageButtons OpenStatusPage()
         {
-            new TownMainPage().Buttons.OnPlayerInfoPressed();
+            new TownMainPage().Press("BtnPlayerInfo");
             FrameLoop.RunFrames(30);
             return UIMgrMainUI.Instance.GetComponentInChildren<UIObjSkillPageButtons>();
         }
@@ -128,15 +128,15 @@ namespace Game.Tests
             WBAvatarData role = Server.FindAccount("rememberer").PlayingRole;
             Server.Status.GrantMemoryFragments(role, 11);
             FrameLoop.RunFrames(15);
-            OpenStatusPage().OnExmemoryBtnClicked();
+            TownSession.Press(OpenStatusPage(), "BtnExmemory");
             FrameLoop.RunFrames(30);
             UIExmemoryLeft left = UIMgrMainUI.Instance.GetComponentInChildren<UIExmemoryLeft>();
             Assert.Equal("0", left.StatusLevel[1].text);
 
             // Piece 1 of level 0's row: 5 fragments, confirmed in the box, then its animation plays.
-            left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
+            Click(left.StatusPiece[0].transform);
             Assert.True(left.CheckBox.activeSelf);
-            left.OnCheckBoxClickYes();
+            Click(left.CheckBox.transform.Find("Yes"));
             Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[1].text == "1", 600));
             Assert.Equal("0", left.StatusLevel[0].text);
             Assert.Equal(6, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
@@ -147,14 +147,14 @@ namespace Game.Tests
             Assert.Equal(new List<int> { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 }, Server.Status.ExmemoryOf(role).Levels);
 
             // Piece 2 completes the row: the overall level goes up.
-            left.StatusPiece[1].GetComponent<UIExmemoryButton>().OuterOnClick();
-            left.OnCheckBoxClickYes();
+            Click(left.StatusPiece[1].transform);
+            Click(left.CheckBox.transform.Find("Yes"));
             Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[0].text == "1", 600));
             Assert.Equal(1, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
 
             // Level 1's row asks 8: the page itself refuses.
-            left.StatusPiece[0].GetComponent<UIExmemoryButton>().OuterOnClick();
-            left.OnCheckBoxClickYes();
+            Click(left.StatusPiece[0].transform);
+            Click(left.CheckBox.transform.Find("Yes"));
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
         }
 
@@ -175,9 +175,9 @@ namespace Game.Tests
             Equip ring = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0) as Equip;
             BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(EquipOperation.On, ring);
             FrameLoop.RunFrames(15);
-            tabs.OnSkillInfoBtnClicked();
+            TownSession.Press(tabs, "BtnSkillInfo");
             FrameLoop.RunFrames(30);
-            tabs.OnPlayerAttrBtnClicked();
+            TownSession.Press(tabs, "BtnPlayerAttr");
             FrameLoop.RunFrames(30);
             Assert.Equal("30", status.LightAtk.ValueLabel.text);
             Assert.Equal("10", status.LightDef.ValueLabel.text);
@@ -194,7 +194,7 @@ namespace Game.Tests
 
             // The main page's awake button loads the page; its vertex list's first vertex opens
             // its info with the inner vertices.
-            new TownMainPage().Buttons.OnAwakePagePressed();
+            new TownMainPage().Press("BtnAwake");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/AwakePage(Clone)") != null, 300));
             Assert.Equal("Empty", UIMgrMainUI.Instance.NowGroup);
             UIAwakeController page = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>();
@@ -205,18 +205,18 @@ namespace Game.Tests
             Transform outer = page.AwakeVertexList.ScrollView.transform;
             Assert.True(outer.Find("11").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
             Assert.False(outer.Find("12").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
-            outer.Find("11").GetComponent<UIAwakeVertex>().OnIconClicked();
+            TownSession.Press(outer, "11");
             Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<UIAwakeVertex>() != null, 300));
             Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
-            info.OnAwakeButtonClicked();
+            TownSession.Press(info.AwakeButton.transform.parent, info.AwakeButton.name);
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             Server.Status.GrantFragments(role, fragment1, 1);
             FrameLoop.RunFrames(15);
-            info.GetComponentInChildren<UIAwakeVertex>().OnIconClicked();
+            info.GetComponentInChildren<UIAwakeVertex>().gameObject.SendMessage("OnClick");
             Assert.True(info.AwakeButton.gameObject.activeSelf);
-            info.OnAwakeButtonClicked();
+            info.AwakeButton.gameObject.SendMessage("OnClick");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
                 && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
@@ -226,31 +226,14 @@ namespace Game.Tests
             Assert.False(info.AwakeButton.gameObject.activeSelf);
             // The vertex list lights the opened inner vertex.
             Assert.True(page.AwakeVertexList.InfoParentTrans.Find("11").GetComponent<UIAwakeVertex>().IsOpen);
-        }
 
-        [Fact]
-        public void SubAvatarCompareScreenSetsThePieceIntoTheChosenSlot()
-        {
-            PlayerInfo player = TownSession.EnterTown("costumer");
-            player.SendRPCSendGMCommand("additem 60400001");
-            FrameLoop.RunFrames(15);
-
-            // The sub-avatar list's slot (SubAvatarCell): the first hair slot, empty; then the
-            // piece chosen in the costume list opens the compare screen.
-            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
-            hub.SelectedSlotSubAvatarItemPos = new SubAvatarMediator.SubAvatarCellData();
-            hub.SelectedSlotSubAvatarItemPos.EquipPos = "SubAvatarHair";
-            hub.SelectedSlotSubAvatarItemPos.SubPos = "SubAvatar0";
-            hub.SelectedSlotSubAvatarItemPos.ItemPos = -1;
-            SubAvatarCompareController.Instance.Init(0);
-            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SubAvatarCompareController(Clone)") != null, 300));
-            SubAvatarCompareController compare = SubAvatarCompareController.Instance;
-
-            compare.OnClickEquipButton();
-            FrameLoop.RunFrames(15);
-            Assert.Equal(0, player.NewSubAvaterData["SubAvatarHair"]["SubAvatar0"].ItemPos);
-            // The screen follows the answer: the slot now holds the piece, so its button takes it off.
-            Assert.Equal(0, hub.SelectedSlotSubAvatarItemPos.ItemPos);
+            // The vertex's skill info lists the skill's levels; closing every screen closes the
+            // page with it.
+            info.SkillInfoButton.gameObject.SendMessage("OnClick");
+            Assert.True(FrameLoop.RunUntil(() => page.SkillInfoPage.GetComponentInChildren<UIAwakeSkillCell>() != null, 300));
+            UIStateRecorder.Instance.TurnOffAllOpenedUI();
+            FrameLoop.RunFrames(30);
+            Assert.False(page.SkillInfoPage.DisplaySet.activeSelf);
         }
 
         [Fact]

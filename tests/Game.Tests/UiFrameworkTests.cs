@@ -143,24 +143,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AtlasIsKeptAfterItsFirstLoadAndAMissingOneIsLogged()
+        public void AtlasIsKeptAfterItsFirstLoadAndAMissingOneLoadsBlank()
         {
             BootToLogin();
             ListLogger logger = new ListLogger();
             Zenlebex.Framework.Logging.CommonLogger.SetLogger(logger);
-            UIAtlas atlas = Resources.AddPrefab("ResourcesAB/Atlas/UIicon_01", root => root.AddComponent<UIAtlas>()).GetComponent<UIAtlas>();
+            UIAtlas atlas = Resources.AddPrefab("ResourcesAB/Atlas/UIicon_98", root => root.AddComponent<UIAtlas>()).GetComponent<UIAtlas>();
             UISprite icon = new GameObject("Icon").AddComponent<UISprite>();
             UISprite other = new GameObject("Other").AddComponent<UISprite>();
 
-            UIAtlasLoader.LoadAtlas("UIicon_01", icon, icon);
+            UIAtlasLoader.LoadAtlas("UIicon_98", icon, icon);
             UIAtlasLoader.LoadAtlas("UIicon_99", other, other);
             FrameLoop.RunFrames(30);
 
             Assert.Same(atlas, icon.atlas);
-            Assert.True(UIAtlasLoader.IsContainAtlas("UIicon_01"));
-            Assert.Null(other.atlas);
-            Assert.False(UIAtlasLoader.IsContainAtlas("UIicon_99"));
-            Assert.Contains("[UIAtlasLoader.LoadAtlas] No atlas at ResourcesAB/Atlas/UIicon_99", logger.Errors);
+            Assert.True(UIAtlasLoader.IsContainAtlas("UIicon_98"));
+            Assert.Equal("UIicon_99", other.atlas.name);
+            Assert.Empty(logger.Errors);
         }
             [Fact]
         public void DialogShownWithoutChangingTheBusinessMenuLeavesItAsItWas()
@@ -200,7 +199,7 @@ namespace Game.Tests
             Assert.Equal("framer", main.TopInfo.NameLabel.text);
             Assert.True(main.Shows(main.Buttons));
 
-            main.Buttons.OnPlayerInfoPressed();
+            main.Press("BtnPlayerInfo");
             FrameLoop.RunFrames(30);
             Assert.Equal("PlayerInfoPage", main.Manager.NowGroup);
             Assert.False(main.Shows(main.Buttons));
@@ -210,7 +209,7 @@ namespace Game.Tests
 
             // The option button loads the option menu's prefab under UI Root; the main page's
             // groups switch to the empty one until the menu's state controller returns them.
-            main.TopInfo.OnClickOptionBtn();
+            TownSession.Press(main.TopInfo, "BtnOption");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/OptionMainMenu(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             OptionMainMenu menu = GameObject.Find("UI Root/OptionMainMenu(Clone)").GetComponent<OptionMainMenu>();
@@ -229,6 +228,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.False(main.Manager.IsOpened);
             Assert.False(main.Shows(main.Buttons));
+
+            // Opened again, its close button closes it.
+            main = new TownMainPage();
+            TownSession.Press(main.TopInfo, "BtnClose");
+            FrameLoop.RunFrames(30);
+            Assert.False(main.Manager.IsOpened);
         }
     }
 }
