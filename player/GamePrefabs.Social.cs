@@ -38,21 +38,21 @@ namespace Player
                 cell.LV = Child(root, "LV").AddComponent<UILabel>();
                 cell.Flow = Child(root, "Flow").AddComponent<UILabel>();
                 cell.ClassSprite = Child(root, "Class").AddComponent<UISprite>();
-                cell.ButtonDetail = Child(root, "Detail").AddComponent<UIButton>();
+                cell.ButtonDetail = Button(root, "Detail");
                 root.AddComponent<BoxCollider>();
                 GameObject buttons = Child(root, "Buttons");
                 PlayerInfoCellButton actions = buttons.AddComponent<PlayerInfoCellButton>();
-                actions.PlayerInfoBtn = Child(buttons, "PlayerInfo").AddComponent<UILabel>();
-                actions.TalkBtn = Child(buttons, "Talk").AddComponent<UILabel>();
-                actions.TradBtn = Child(buttons, "Trade").AddComponent<UILabel>();
-                actions.InviteFriendBtn = Child(buttons, "InviteFriend").AddComponent<UILabel>();
-                actions.RemoveFriendBtn = Child(buttons, "RemoveFriend").AddComponent<UILabel>();
-                actions.BlackBtn = Child(buttons, "Black").AddComponent<UILabel>();
-                actions.BlackDelBtn = Child(buttons, "BlackDel").AddComponent<UILabel>();
-                actions.TeamInviteBtn = Child(buttons, "TeamInvite").AddComponent<UILabel>();
-                actions.TeamKickBtn = Child(buttons, "TeamKick").AddComponent<UILabel>();
-                actions.TeamJoinBtn = Child(buttons, "TeamJoin").AddComponent<UILabel>();
-                actions.TeamLeaveBtn = Child(buttons, "TeamLeave").AddComponent<UILabel>();
+                actions.PlayerInfoBtn = Button(buttons, "PlayerInfo", actions, "OnClickPlayerInfo").gameObject.AddComponent<UILabel>();
+                actions.TalkBtn = Button(buttons, "Talk", actions, "OnClickTalk").gameObject.AddComponent<UILabel>();
+                actions.TradBtn = Button(buttons, "Trade", actions, "OnClickTrade").gameObject.AddComponent<UILabel>();
+                actions.InviteFriendBtn = Button(buttons, "InviteFriend", actions, "OnClickInviteFriend").gameObject.AddComponent<UILabel>();
+                actions.RemoveFriendBtn = Button(buttons, "RemoveFriend", actions, "OnClickRemoveFriend").gameObject.AddComponent<UILabel>();
+                actions.BlackBtn = Button(buttons, "Black", actions, "OnClickBlack").gameObject.AddComponent<UILabel>();
+                actions.BlackDelBtn = Button(buttons, "BlackDel", actions, "OnClickBlackDel").gameObject.AddComponent<UILabel>();
+                actions.TeamInviteBtn = Button(buttons, "TeamInvite", actions, "OnClickTeamInvite").gameObject.AddComponent<UILabel>();
+                actions.TeamKickBtn = Button(buttons, "TeamKick", actions, "OnClickTeamKick").gameObject.AddComponent<UILabel>();
+                actions.TeamJoinBtn = Button(buttons, "TeamJoin", actions, "OnClickTeamJoin").gameObject.AddComponent<UILabel>();
+                actions.TeamLeaveBtn = Button(buttons, "TeamLeave", actions, "OnClickTeamLeave").gameObject.AddComponent<UILabel>();
             });
 
             // A player's profile (CharacterInfoScript loads it from a row's profile button).
@@ -65,6 +65,7 @@ namespace Player
                 profile.Class = Child(root, "Class").AddComponent<UILabel>();
                 profile.Mood = Child(root, "Mood").AddComponent<UILabel>();
                 profile.Career = Child(root, "Career").AddComponent<UISprite>();
+                Button(root, "ReturnButton", profile, "OnClickReturn");
             });
 
             // The community page (the top bar's social button loads it): its menu's pages by
@@ -74,6 +75,9 @@ namespace Player
                 CommunityPageController page = root.AddComponent<CommunityPageController>();
                 Set(page, "_tweenController", Tweens(root));
                 Set(page, "_topLabel", Child(root, "Top").AddComponent<UILabel>());
+                Button(root, "CloseButton", page, "OnClickCloseUI");
+                Button(root, "SearchTab", page, "OnSearchPressed");
+                Button(root, "FriendTab", page, "OnFriendPressed");
                 CommunityMenu menu = Child(root, "Menu").AddComponent<CommunityMenu>();
                 menu.Pages = new GameObject[5];
 
@@ -82,8 +86,9 @@ namespace Player
                 UIObjPlayerInfoList searchList = search.AddComponent<UIObjPlayerInfoList>();
                 searchList.ItemPopulator = List(search, playerCell);
                 searchList.Input = Child(search, "Input").AddComponent<UIInput>();
-                searchList.AreaButton = Child(search, "AreaButton").AddComponent<UIButton>();
-                searchList.FriendButton = Child(search, "FriendButton").AddComponent<UIButton>();
+                searchList.AreaButton = Button(search, "AreaButton", searchList, "OnClickArea");
+                searchList.FriendButton = Button(search, "FriendButton", searchList, "OnClickFriend");
+                Button(search, "SearchButton", searchList, "OnClickSearch");
                 menu.Pages[(int)CommunityType.Search] = search;
 
                 GameObject friends = Child(menu.gameObject, "Friend");
@@ -91,8 +96,10 @@ namespace Player
                 UIObjFriendList friendList = friends.AddComponent<UIObjFriendList>();
                 friendList.ItemPopulator = List(friends, playerCell);
                 friendList.MyInput = Child(friends, "Input").AddComponent<UIInput>();
-                friendList.FriendBtn = Child(friends, "FriendButton").AddComponent<UIButton>();
-                friendList.BlackBtn = Child(friends, "BlackButton").AddComponent<UIButton>();
+                friendList.FriendBtn = Button(friends, "FriendButton", friendList, "OnClickFriend");
+                friendList.BlackBtn = Button(friends, "BlackButton", friendList, "OnClickBlack");
+                Button(friends, "SearchButton", friendList, "OnClickSearch");
+                Button(friends, "EditButton", friendList, "OnEdit");
                 friendList.Inputlabel = Child(friends, "Mood").AddComponent<UILabel>();
                 friendList.Label = Child(friends, "Label").AddComponent<UILabel>();
                 menu.Pages[(int)CommunityType.Friend] = friends;
@@ -351,8 +358,10 @@ namespace Player
         /// <summary>
         /// The class pages' groups of the main UI (its UIGroupManager on mainUI, whose buttons
         /// change to them by name): "ClassMain", the class page's top right buttons (class list,
-        /// rankings, management) and the RP medal (the week's RP, the reward boards); "ClassJoinList", creating or finding a class; "ClassManage",
-        /// the members and appliers; "RewardThisWeek", the weekly RP reward track.
+        /// rankings, management), the RP medal (the week's RP, the reward boards) and the class's
+        /// info bar (leaving, the message board's button); "ClassJoinList", creating or finding a
+        /// class; "ClassManage", the members and appliers (and the settings' button);
+        /// "RewardThisWeek", the weekly RP reward track; "ClassSetting" and "MessageBoard".
         /// </summary>
         private static void AddClassGroups(GameObject mainUI)
         {
@@ -384,6 +393,7 @@ namespace Player
             UIClassManageMemberList members = membersObject.AddComponent<UIClassManageMemberList>();
             members.ItemPopulator = List(membersObject, memberCell);
             Group(mainUI, "ClassManage", members);
+            AddClassSettingAndBoard(mainUI);
 
             GameObject topRightObject = Child(mainUI, "ClassTopRight");
             topRightObject.AddComponent<TweenAlpha>().duration = 0.1f;
@@ -404,7 +414,17 @@ namespace Player
             medal.NeedPtLabel = Child(medalObject, "NeedPt").AddComponent<UILabel>();
             medal.TakeAllObject = Child(medalObject, "TakeAll");
             medal.RPButtonCollider = medalObject.AddComponent<BoxCollider>();
-            Group(mainUI, "ClassMain", topRight, medal);
+            GameObject infoObject = Child(mainUI, "ClassInfo");
+            infoObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIRPClassInfoBar info = infoObject.AddComponent<UIRPClassInfoBar>();
+            info.GuildTitle = Child(infoObject, "Title").AddComponent<UILabel>();
+            info.GuildRPNum = Child(infoObject, "RP").AddComponent<UILabel>();
+            info.GuildMemberNum = Child(infoObject, "MemberNum").AddComponent<UILabel>();
+            info.GuildLevel = Child(infoObject, "Rank").AddComponent<UILabel>();
+            info.GuildLevelSprite = Child(infoObject, "RankIcon").AddComponent<UISprite>();
+            info.ClassMemberCount = Child(infoObject, "MemberTitle").AddComponent<UILabel>();
+            Button(infoObject, "LeaveButton", info, "OnPressLeaveClass");
+            Group(mainUI, "ClassMain", topRight, medal, info);
 
             GameObject joinObject = Child(mainUI, "ClassJoinButton");
             joinObject.AddComponent<TweenAlpha>().duration = 0.1f;
@@ -444,14 +464,76 @@ namespace Player
 
         /// <summary>
         /// The taps into the class groups that no code names: the main page's class button changes
-        /// the main UI to "ClassMain", the RP medal's week button there to "RewardThisWeek" (the
-        /// class page's top right buttons lead on to "ClassJoinList" and "ClassManage").
+        /// the main UI to "ClassMain", the RP medal's week button there to "RewardThisWeek", the
+        /// class info bar's board button to "MessageBoard", the member list's settings button to
+        /// "ClassSetting" (the class page's top right buttons lead on to "ClassJoinList" and
+        /// "ClassManage").
         /// </summary>
         private static void AddClassGroupButtons(GameObject mainUI)
         {
             UIGroupManager menu = mainUI.GetComponent<UIGroupManager>();
             Button(mainUI.transform.Find("MainPage/Buttons").gameObject, "BtnClass", menu, "Change", "ClassMain");
             Button(mainUI.transform.Find("RPMedal").gameObject, "BtnWeek", menu, "Change", "RewardThisWeek");
+            Button(mainUI.transform.Find("ClassInfo").gameObject, "MessageBoardButton", menu, "Change", "MessageBoard");
+            Button(mainUI.transform.Find("ClassManageMemberList").gameObject, "SettingButton", menu, "Change", "ClassSetting");
+        }
+
+        /// <summary>
+        /// The class's settings ("ClassSetting", from the management page's button: the join
+        /// setting's toggles by GuildApplySetting, the description) and message board
+        /// ("MessageBoard", from the class page's button: the notice, the posts, the close button
+        /// back to the class page).
+        /// </summary>
+        private static void AddClassSettingAndBoard(GameObject mainUI)
+        {
+            GameObject settingObject = Child(mainUI, "ClassManageSetting");
+            settingObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassManageSetting setting = settingObject.AddComponent<UIClassManageSetting>();
+            setting.DescriptionLabel = Child(settingObject, "Description").AddComponent<UILabel>();
+            setting.DescriptionInput = Child(settingObject, "DescriptionInput").AddComponent<UIInput>();
+            Button(settingObject, "DescriptionButton", setting, "OnDescriptionEnter");
+            setting.Toggle = new UIToggle[(int)global::Protocol.GuildApplySetting.Last];
+            for (int i = UIClassHelper.FirstJoinSetting; i <= UIClassHelper.ThirdJoinSetting; i++)
+            {
+                GameObject toggle = Child(settingObject, ((global::Protocol.GuildApplySetting)i).ToString());
+                toggle.AddComponent<BoxCollider>();
+                setting.Toggle[i] = toggle.AddComponent<UIToggle>();
+                setting.Toggle[i].group = 11;
+            }
+            Group(mainUI, "ClassSetting", setting);
+
+            GameObject boardObject = Child(mainUI, "ClassMessageBoard");
+            boardObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassMessageBoardList board = boardObject.AddComponent<UIClassMessageBoardList>();
+            GameObject sticky = Child(boardObject, "StickyPost");
+            board.StickyPost = sticky.AddComponent<UILabel>();
+            board.StickyPostInput = sticky.AddComponent<UIInput>();
+            board.StickyPostCollider = sticky.AddComponent<BoxCollider>();
+            sticky.AddComponent<UIButton>().onClick.Add(new EventDelegate(board, "OnClickStickyPost"));
+            board.BlockCollider = Child(boardObject, "Block").AddComponent<BoxCollider>();
+            Set(board, "_showMessageType", OBDATEC.Common.SystemMessageType.UnableChangeClassMessage);
+            board.MessageInput = Child(boardObject, "MessageInput").AddComponent<UIInput>();
+            Button(boardObject, "SendButton", board, "OnClickSend");
+            board.ScrollView = Child(boardObject, "ScrollView").AddComponent<UIScrollView>();
+            board.MessageScrollBar = Child(boardObject, "ScrollBar").AddComponent<UIScrollBar>();
+            board.MessageTable = Child(board.ScrollView.gameObject, "Table").AddComponent<UITable>();
+            // A cell a post the server keeps.
+            for (int i = 0; i < GameServerStandIn.Guild.MaxBoardPosts; i++)
+            {
+                GameObject cellObject = Child(board.MessageTable.gameObject, "Cell" + i);
+                cellObject.SetActive(false);
+                UIClassMessageBoardBehavior cell = cellObject.AddComponent<UIClassMessageBoardBehavior>();
+                cell.PlayerNameLabel = Child(cellObject, "Name").AddComponent<UILabel>();
+                cell.MessageLabel = Child(cellObject, "Message").AddComponent<UILabel>();
+                GameObject anchor = Child(Child(cellObject, "Msg_Player"), "Anchor");
+                anchor.AddComponent<UIWidget>();
+                Child(anchor, "Msg_Player").AddComponent<UISprite>();
+            }
+            GameObject closeObject = Child(boardObject, "Close");
+            UICloseButton close = closeObject.AddComponent<UICloseButton>();
+            closeObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            Button(closeObject, "CloseButton", close, "OnCloseButtonClicked");
+            Group(mainUI, "MessageBoard", board, close);
         }
 
         /// <summary>
@@ -490,6 +572,57 @@ namespace Player
             }
             go.SetActive(true);
             return chat;
+        }
+
+        /// <summary>
+        /// The chat panel a row's whisper button opens (BaseUIEventMeditaor.ChatEvent): BattleChatUI's
+        /// tweens and pop-up lines; BattleChatList's log, input (sent on submit or its OK button),
+        /// channel banner with the whisper choice, and the whisper target's input.
+        /// </summary>
+        public static void AddBattleChat(GameObject hud)
+        {
+            GameObject go = Child(hud, "BattleChat");
+            go.SetActive(false);
+            BattleChatUI ui = go.AddComponent<BattleChatUI>();
+            GameObject main = Child(go, "ChatMain");
+            Set(ui, "_topTweenPlayer", Child(go, "Top").AddComponent<UIPlayTween>());
+            Set(ui, "_chatMainTweenPlayer", main.AddComponent<UIPlayTween>());
+            Set(ui, "_emotionTweenPlayer", Tweens(Child(go, "Emotion")));
+            GameObject popUp = Child(go, "PopUp");
+            Set(ui, "_popUptextRoot", popUp);
+            Set(ui, "_popUpText", new[] { Child(popUp, "Line0").AddComponent<UILabel>(), Child(popUp, "Line1").AddComponent<UILabel>() });
+            Set(ui, "_topLogPlayTween", popUp.AddComponent<UIPlayTween>());
+
+            BattleChatList list = main.AddComponent<BattleChatList>();
+            Set(list, "_sizeText", Child(main, "SizeText").AddComponent<UIWidget>());
+            Set(list, "_sizeTextBorder", Child(main, "SizeTextBorder").AddComponent<UIWidget>());
+            Set(list, "_collider", Child(main, "Collider").AddComponent<BoxCollider>());
+            UITextList log = Child(main, "Log").AddComponent<UITextList>();
+            log.textLabel = log.gameObject.AddComponent<UILabel>();
+            Set(list, "_logList", log);
+            Set(list, "_scrollBarF", Child(main, "ScrollBar").AddComponent<UIWidget>());
+            GameObject banner = Child(main, "SideBanner");
+            Set(list, "_sideBannerTweenController", Tweens(banner));
+            GameObject inputField = Child(main, "InputField");
+            UIInput input = Child(inputField, "Input").AddComponent<UIInput>();
+            input.onSubmit.Add(new EventDelegate(list, "OnClickSendMessage"));
+            Set(list, "_inputText", input);
+            Set(list, "_inputField", inputField);
+            Set(list, "_inputOKButton", Button(inputField, "OKButton", list, "OnClickSendMessage").gameObject);
+            Set(list, "_chatTargetLabel", Child(main, "ChatTarget").AddComponent<UILabel>());
+            GameObject whisper = Child(main, "Whisper");
+            Set(list, "_whisperTargetObject", whisper);
+            Set(list, "_whisperTargetLabel", Child(whisper, "Target").AddComponent<UIInput>());
+            UIButton whisperChoice = Button(banner, "WhisperChoice");
+            BattleChatTargetSelect select = whisperChoice.gameObject.AddComponent<BattleChatTargetSelect>();
+            whisperChoice.onClick.Add(new EventDelegate(select, "OnClickChatTarget"));
+            Set(select, "_currentButtonLabel", whisperChoice.gameObject.AddComponent<UILabel>());
+            Set(select, "_targetChannel", OBDATEC.Protocol.EntityBase.ChatChannel.SecretFrom);
+            Set(list, "_whisperTarget", select);
+            BattleChatInuptController inputs = inputField.AddComponent<BattleChatInuptController>();
+            Set(inputs, "_normalInputTweener", Tweens(input.gameObject));
+            Set(inputs, "_whisperInputTweener", Tweens(whisper));
+            go.SetActive(true);
         }
 
         /// <summary>

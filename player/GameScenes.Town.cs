@@ -1,6 +1,6 @@
 // The town scene 40000007 as its scene file would hold it: the world camera, and under the UI root
 // the keyboard input and the HUD (UIRootUISkillController with the skill and item bars, the weapon
-// button, the news toggle and the main page's buttons; the chat box, the emote panel and the top bar). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
+// button, the news toggle and the main page's buttons; the chat box, the whisper chat panel, the emote panel and the top bar). Its controller, ClassroomController, sits in the boot scene's SceneControllers;
 // the input hub and the audio objects (WB_Audio) sit in the boot scene too, kept across scenes.
 using Fabric;
 using OBDATEC;
@@ -64,6 +64,7 @@ namespace Player
                 "_itemUI", SkillBar(uiRoot, "ItemUI"),
                 "_uirootMainPageButtons", Child(uiRoot, "MainPageButtons").AddComponent<UIObjMainPageButtons>(),
                 "_weaponState", weaponState, "_webView", webView);
+            GamePrefabs.AddBattleChat(uiRoot);
             GamePrefabs.AddChatList(uiRoot);
             GamePrefabs.AddEmotePanel(uiRoot);
             TopBar(uiRoot);

@@ -21,7 +21,11 @@ public class PlayerInfoCellButton : MonoBehaviour
 
     public OBDATEC.PlayerCellBehavior Cell;
     
-    private string targetPlayerName;
+    // Read at the tap: InfiniteListPopulator fills the same cell again for each new list.
+    private string targetPlayerName
+    {
+        get { return Cell != null ? Cell.PlayerName.text : null; }
+    }
 
     #endregion
 
@@ -110,11 +114,6 @@ public class PlayerInfoCellButton : MonoBehaviour
 
         Cell = GetComponentInParent<OBDATEC.PlayerCellBehavior>();
 
-        if (Cell != null)
-        {
-            targetPlayerName = Cell.PlayerName.text;
-        }
-
         CharacterInfoScript.Instance.Callback += CallBack;
     }
 
@@ -122,8 +121,6 @@ public class PlayerInfoCellButton : MonoBehaviour
     {
         if (Cell != null)
         {
-            targetPlayerName = Cell.PlayerName.text;
-
             Cell.gameObject.transform.parent.transform.parent.transform.parent.transform.parent.gameObject.SetActive(show);
         }
     }

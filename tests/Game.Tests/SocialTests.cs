@@ -265,49 +265,84 @@ namespace Game.Tests
             return list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => ((PlayerCellBehavior)c).PlayerName.text);
         }
 
-        [Fact]
-        public void AFoundPlayerAskedToBeAFriendShowsOnTheFriendList()
+        private static CommunityPageController OpenSearch()
         {
-            PlayerInfo player = TownSession.EnterTown("finder", 1);
-            GameTables.Reload();
-            OtherClient pal = new OtherClient("pal");
-
             // The top bar's social button opens the page and asks for the lists.
             TownSession.Press(UIRootTopInfomation.Instance, "BtnSocial");
             Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
             FrameLoop.RunFrames(15);
             CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
-
+            Click(page.transform.Find("SearchTab"));
             // Search by name.
-            page.OnSearchPressed();
-            FrameLoop.RunFrames(15);
+            Click(CommunityMenu.Instance.Pages[(int)CommunityType.Search].GetComponent<UIObjPlayerInfoList>().AreaButton);
+            return page;
+        }
+
+        private static PlayerInfoCellButton Search(string name)
+        {
             UIObjPlayerInfoList search = CommunityMenu.Instance.Pages[(int)CommunityType.Search].GetComponent<UIObjPlayerInfoList>();
-            search.OnClickArea();
-            search.Input.value = "pal";
-            search.OnClickSearch();
-            FrameLoop.RunFrames(30);
-            Assert.Equal(new List<string> { "pal" }, Shown(search.ItemPopulator));
+            search.Input.value = name;
+            Click(search.transform.Find("SearchButton"));
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new List<string> { name }, Shown(search.ItemPopulator));
+            return search.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).GetComponentInChildren<PlayerInfoCellButton>();
+        }
+
+        [Fact]
+        public void AFoundPlayerAskedToBeAFriendShowsOnTheFriendList()
+        {
+            PlayerInfo player = TownSession.EnterTown("finder", 1);
+            GameTables.Reload();
+            new OtherClient("mate");
+            OtherClient pal = new OtherClient("pal");
+            CommunityPageController page = OpenSearch();
+
+            // The page opens on the players nearby (mate's row first); each search fills that row
+            // again, and its buttons act on the player it shows.
+            Search("mate");
+            PlayerInfoCellButton actions = Search("pal");
 
             // The row's profile button shows him as the server knows him.
-            PlayerInfoCellButton actions = search.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).GetComponentInChildren<PlayerInfoCellButton>();
-            actions.OnClickPlayerInfo();
-            FrameLoop.RunFrames(30);
+            Click(actions.transform.Find("PlayerInfo"));
+            FrameLoop.RunFrames(15);
             Assert.Equal("pal", CharacterInfoScript.Instance.Name.text);
             Assert.Equal("1", CharacterInfoScript.Instance.Level.text);
-            CharacterInfoScript.Instance.OnClickReturn();
+            Click(CharacterInfoScript.Instance.transform.Find("ReturnButton"));
 
             // The row's friend button asks, after the player's yes in the dialog.
-            actions.OnClickInviteFriend();
-            FrameLoop.RunFrames(15);
+            Click(actions.transform.Find("InviteFriend"));
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(15);
             pal.Call(PlayerInfoRPC.ReplyCmd, (int)InviteType.Friend, "finder", (int)InviteReplyType.Yes);
 
-            page.OnFriendPressed();
-            FrameLoop.RunFrames(30);
+            Click(page.transform.Find("FriendTab"));
+            FrameLoop.RunFrames(15);
             UIObjFriendList friends = CommunityMenu.Instance.Pages[(int)CommunityType.Friend].GetComponent<UIObjFriendList>();
             Assert.Equal(new List<string> { "pal" }, Shown(friends.ItemPopulator));
             Assert.Equal("Online", ((PlayerCellBehavior)friends.ItemPopulator.ItemBehaviorPool[0]).IsOnLine.text);
+        }
+
+        [Fact]
+        public void ARowsWhisperButtonOpensTheChatOnAWhisperToHim()
+        {
+            PlayerInfo player = TownSession.EnterTown("whisperer", 1);
+            GameTables.Reload();
+            new OtherClient("pal");
+            CommunityPageController page = OpenSearch();
+            List<string> lines = new List<string>();
+            BasePlayerInfoMediator<ChatMediator>.Instance.NewChatCallback += (channel, talker, target, text) =>
+                lines.Add((ChatChannel)channel + "|" + talker + "|" + target + "|" + text);
+
+            Click(Search("pal").transform.Find("Talk"));
+            Assert.False(page.gameObject.activeSelf);
+            UIInput input = GameObject.Find("UI Root/BattleChat/ChatMain/InputField/Input").GetComponent<UIInput>();
+            input.value = "psst";
+            input.Submit();
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal("pal", GameObject.Find("UI Root/BattleChat/ChatMain/Whisper/Target").GetComponent<UIInput>().value);
+            // The server tells the talker of a whisper it passed on.
+            Assert.Equal(new List<string> { "SecretFrom|whisperer|pal|psst" }, lines);
         }
     }
 
