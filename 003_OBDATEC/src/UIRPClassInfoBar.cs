@@ -77,9 +77,9 @@ public class UIRPClassInfoBar : UIObject
 
     private void OnGuildLeave(int result)
     {
-        if (result == (int)global::Protocol.GuildLeaveAck.Success)
+        if (result == (int)global::Protocol.GuildLeaveAck.Success && CommunityMenu.Instance != null)
         {
-            // On success, the community menu switches to the Friend page.
+            // On success, the community menu (once loaded) switches to the Friend page.
             CommunityMenu.Instance.Open((int)CommunityMenu.GroupPage.Friend, string.Empty);
         }
 

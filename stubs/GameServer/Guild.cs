@@ -1,8 +1,8 @@
 // Stand-in for the game server's classes ("guilds", not part of the game's scripts): creating one
 // (for the table's SquardCost in money), the list of classes to apply to, applying (joined at once
-// or kept for the leader), leaving and kicking, and the class's data as the client decodes it
-// (Protocol.GuildData). Kept in memory by class name; each answer is worked out from the request
-// and the class's state.
+// or kept for the leader), leaving and kicking, the description, top message and board, and the
+// class's data as the client decodes it (Protocol.GuildData). Kept in memory by class name; each
+// answer is worked out from the request and the class's state.
 using System.Collections.Generic;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
@@ -156,7 +156,8 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildGetTotalRP] = (c, a, j) => c.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetTotalRaidPoint,
                 new long[] { guild._classOf.ContainsKey(c.Role.Name) ? guild._classOf[c.Role.Name].RP : 0 }, string.Empty);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildSendMsg] = guild.OnSendMsg;
-            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditTopMessage] = guild.OnEditTopMessage;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditTopMessage] = (c, a, j) => guild.OnEdit(c, data => data.TopMessage = j ?? string.Empty);
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GuildEditDescription] = (c, a, j) => guild.OnEdit(c, data => data.Remark = j ?? string.Empty);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.BillboardDataGet);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.NewBillboardData] = (c, a, j) => guild.SendBillboard(c, a, PlayerInfoRPC_MiscAck.NewBillboardDataGet);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CurrentRankForBillboard] = guild.OnCurrentRank;
@@ -339,7 +340,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A leader leaves only when alone (the class then ends); the others leave freely.
+        /// A leader leaves only when alone (the class then ends); the others leave freely, and the
+        /// members in the game get the class's data without him.
         /// </summary>
         private void OnLeave(GameServer.Client client, long[] args, string json)
         {
@@ -365,6 +367,10 @@ namespace GameServerStandIn
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildLeave, new long[] { (long)result }, null);
             SendData(client);
+            if (result == GuildLeaveAck.Success)
+            {
+                SendToMembers(data);
+            }
         }
 
         /// <summary>
@@ -424,12 +430,18 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The board of the asker's class (ListOfDictCodec text; empty without a class).
+        /// The board of the asker's class (ListOfDictCodec text; empty without a class), the newest
+        /// first (UIClassMessageBoardList turns it, the newest at the scroll's end).
         /// </summary>
         private void SendBoard(GameServer.Client client)
         {
             ClassData data;
-            List<Dictionary<string, object>> board = _classOf.TryGetValue(client.Role.Name, out data) ? data.Board : new List<Dictionary<string, object>>();
+            List<Dictionary<string, object>> board = new List<Dictionary<string, object>>();
+            if (_classOf.TryGetValue(client.Role.Name, out data))
+            {
+                board.AddRange(data.Board);
+                board.Reverse();
+            }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildGetMsg, null, ListOfDictCodec.Encode(board));
         }
 
@@ -463,10 +475,10 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The leader or sub-leader sets the class's top message; every member in the game gets
-        /// the class's data again.
+        /// The leader or sub-leader sets the class's top message or description; every member in
+        /// the game gets the class's data again.
         /// </summary>
-        private void OnEditTopMessage(GameServer.Client client, long[] args, string message)
+        private void OnEdit(GameServer.Client client, System.Action<ClassData> edit)
         {
             ClassData data;
             if (!_classOf.TryGetValue(client.Role.Name, out data) || data.Members[client.Role.Name] == GuildPosition.Member)
@@ -474,7 +486,12 @@ namespace GameServerStandIn
                 SendData(client);
                 return;
             }
-            data.TopMessage = message ?? string.Empty;
+            edit(data);
+            SendToMembers(data);
+        }
+
+        private void SendToMembers(ClassData data)
+        {
             foreach (string member in data.Members.Keys)
             {
                 GameServer.Client playing = _server.FindPlaying(member);

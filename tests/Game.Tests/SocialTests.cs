@@ -158,6 +158,9 @@ namespace Game.Tests
         private string _ticket;
         public int PlayerEntityID;
 
+        /// <summary>The class's data the server last sent him (GuildDataRetrieveAck).</summary>
+        public string ClassData;
+
         public OtherClient(string name)
         {
             _peer = new PhotonPeer(this, ConnectionProtocol.Tcp);
@@ -232,6 +235,11 @@ namespace Game.Tests
             else if (eventData.Code == (byte)EventCode.SyncEntityRPC && (byte)eventData.Parameters[2] == (byte)PlayerInfoRPC.AssurePlayerEntity)
             {
                 PlayerEntityID = (int)eventData.Parameters[1];
+            }
+            else if (eventData.Code == (byte)EventCode.SyncEntityRPC && (byte)eventData.Parameters[2] == (byte)PlayerInfoRPC.MiscAck
+                && (int)((object[])eventData.Parameters[3])[0] == (int)PlayerInfoRPC_MiscAck.GuildDataRetrieveAck)
+            {
+                ClassData = (string)((object[])eventData.Parameters[3])[2];
             }
         }
 
@@ -721,6 +729,98 @@ namespace Game.Tests
             Confirm();
             Assert.Equal(new List<string> { "boss" }, Rows(page));
             Assert.Null(Server.Guild.ClassOf("newbie"));
+        }
+
+        /// <summary>The leader's class, made as the class page's create button does.</summary>
+        private PlayerInfo EnterAsLeader(string name)
+        {
+            PlayerInfo player = TownSession.EnterTown(name, 1);
+            GameTables.Reload();
+            Server.Shops.Grant(Server.FindRole(name), CoinType.GameCoin, 10);
+            player.SendRPCGuildCreate("Owls");
+            FrameLoop.RunFrames(15);
+            return player;
+        }
+
+        [Fact]
+        public void TheLeaderSetsTheJoinSettingAndTheDescriptionOnTheSettingsPage()
+        {
+            EnterAsLeader("boss");
+            UIGroupManager manager = new TownMainPage().Manager;
+            manager.Change("ClassManage");
+            FrameLoop.RunFrames(15);
+            Click(manager.GetComponentInChildren<UIClassManageMemberList>().transform.Find("SettingButton"));
+            UIClassManageSetting setting = manager.GetComponentInChildren<UIClassManageSetting>();
+            Assert.True(setting.Toggle[(int)global::Protocol.GuildApplySetting.NeedApply].value);
+
+            // Joining at once, after the player's yes.
+            Click(setting.Toggle[(int)global::Protocol.GuildApplySetting.AutoJoin]);
+            Confirm();
+            Assert.Equal((int)global::Protocol.GuildApplySetting.AutoJoin, global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData).GuildApplySetting);
+
+            setting.DescriptionInput.value = "We raid at noon";
+            Click(setting.transform.Find("DescriptionButton"));
+            Confirm();
+            Assert.Equal("We raid at noon", setting.DescriptionLabel.text);
+        }
+
+        [Fact]
+        public void MembersPostAndReadTheBoardAndTheLeaderSetsItsNotice()
+        {
+            PlayerInfo player = EnterAsLeader("boss");
+            player.SendRPCGuildEditApplySetting(global::Protocol.GuildApplySetting.AutoJoin);
+            OtherClient newbie = new OtherClient("newbie");
+            newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
+            newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildSendMsg, null, "hello all");
+
+            UIGroupManager manager = new TownMainPage().Manager;
+            manager.Change("ClassMain");
+            FrameLoop.RunFrames(15);
+            Click(manager.GetComponentInChildren<UIRPClassInfoBar>().transform.Find("MessageBoardButton"));
+            UIClassMessageBoardList board = manager.GetComponentInChildren<UIClassMessageBoardList>();
+            board.MessageInput.value = "welcome";
+            Click(board.transform.Find("SendButton"));
+
+            // Oldest first.
+            UIClassMessageBoardBehavior[] cells = board.MessageTable.GetComponentsInChildren<UIClassMessageBoardBehavior>();
+            Assert.Equal(new[] { "newbie:hello all", "boss:welcome" }, Array.ConvertAll(cells, c => c.PlayerNameLabel.text + ":" + c.MessageLabel.text));
+
+            // The leader's notice, after his yes.
+            board.StickyPostInput.value = "raid at noon";
+            Click(board.StickyPost);
+            Confirm();
+            Assert.Equal("raid at noon", board.StickyPost.text);
+
+            Click(board.transform.Find("Close/CloseButton"));
+            Assert.Equal("ClassMain", manager.NowGroup);
+        }
+
+        [Fact]
+        public void AMemberLeavesFromTheClassPageAndTheLeaderNoLongerListsHim()
+        {
+            PlayerInfo player = TownSession.EnterTown("newbie", 1);
+            GameTables.Reload();
+            OtherClient boss = new OtherClient("boss");
+            Server.Shops.Grant(Server.FindRole("boss"), CoinType.GameCoin, 10);
+            boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
+            boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildEditApplySetting, new long[] { (long)global::Protocol.GuildApplySetting.AutoJoin }, null);
+            player.SendRPCGuildApply("Owls");
+            FrameLoop.RunFrames(15);
+            boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildDataRetrieve, null, null);
+            Assert.Equal(2, global::Protocol.GuildData.Decode(boss.ClassData).MemberDict.Count);
+
+            UIGroupManager manager = new TownMainPage().Manager;
+            manager.Change("ClassMain");
+            FrameLoop.RunFrames(15);
+            UIRPClassInfoBar info = manager.GetComponentInChildren<UIRPClassInfoBar>();
+            Assert.Equal("2/30", info.GuildMemberNum.text);
+            Click(info.transform.Find("LeaveButton"));
+            Confirm();
+
+            Assert.Null(Server.Guild.ClassOf("newbie"));
+            Assert.Equal(string.Empty, MainUIMediator.Instance.PlayerGuildData);
+            boss.Pump();
+            Assert.Equal(new List<string> { "boss" }, new List<string>(global::Protocol.GuildData.Decode(boss.ClassData).MemberDict.Keys));
         }
 
         [Fact]
