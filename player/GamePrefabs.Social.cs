@@ -330,8 +330,8 @@ namespace Player
                 GameObject select = Child(center, "Select");
                 page.SelectController = select.AddComponent<UITranSelectController>();
                 page.SelectController.TweenController = Tweens(select);
-                page.SelectController.ClearButton = Child(select, "ClearButton").AddComponent<UIButton>();
-                page.SelectController.NextButton = Child(select, "NextButton").AddComponent<UIButton>();
+                page.SelectController.ClearButton = Button(select, "ClearButton");
+                page.SelectController.NextButton = Button(select, "NextButton");
                 page.SelectController.CurrentSelectItemCount = Child(select, "Count").AddComponent<UILabel>();
                 page.SelectTop = Child(center, "Top").AddComponent<UITranSelectTop>();
                 page.SelectTop.Title = Child(page.SelectTop.gameObject, "Title").AddComponent<UILabel>();
@@ -339,12 +339,12 @@ namespace Player
                 page.CenterResult = TradeResult(Child(center, "Result"));
                 page.SelfList = TradeList(Child(center, "SelfList"));
                 page.TraderList = TradeList(Child(center, "TraderList"));
-                page.SubmitButton = Child(center, "SubmitButton").AddComponent<UIButton>();
+                page.SubmitButton = Button(center, "SubmitButton");
+                Button(center, "CloseButton", page, "OnCloseBtnClicked");
                 page.SubmitLabel = Child(page.SubmitButton.gameObject, "Label").AddComponent<UILabel>();
-                GameObject confirm = Child(center, "ConfirmButton");
-                page.ConfirmButton = confirm.AddComponent<UIButton>();
-                page.ConfirmWidget = confirm.AddComponent<UISprite>();
-                page.ConfirmBtnCollider = confirm.AddComponent<BoxCollider>();
+                page.ConfirmButton = Button(center, "ConfirmButton");
+                page.ConfirmWidget = page.ConfirmButton.gameObject.AddComponent<UISprite>();
+                page.ConfirmBtnCollider = page.ConfirmButton.GetComponent<BoxCollider>();
                 page.EnableColor = Color.white;
                 page.DisableColor = Color.gray;
                 GameObject money = Child(center, "InputMoney");
@@ -381,11 +381,20 @@ namespace Player
                 cell.MemberCareer = Child(root, "Career").AddComponent<UISprite>();
                 cell.CellPlayTween = root.AddComponent<UIPlayTween>();
                 cell.CellPlayTween.tweenTarget = cell.MemberSubMenu;
+                cell.CellPlayTween.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
+                // A toggle a position (by GuildPosition), then the kick button; the applier's yes and no.
+                string[] rankHandlers = { "ToggleValueChangeMember", "ToggleValueChangeSubLeader", "ToggleValueChangeLeader" };
                 cell.Toggle = new UIToggle[3];
                 for (int i = 0; i < cell.Toggle.Length; i++)
                 {
-                    cell.Toggle[i] = Child(cell.MemberSubMenu, "Toggle" + i).AddComponent<UIToggle>();
+                    GameObject toggle = Child(cell.MemberSubMenu, "Toggle" + i);
+                    toggle.AddComponent<BoxCollider>();
+                    cell.Toggle[i] = toggle.AddComponent<UIToggle>();
+                    cell.Toggle[i].onChange.Add(new EventDelegate(cell, rankHandlers[i]));
                 }
+                Button(cell.MemberSubMenu, "KickButton", cell, "OnKickOutClicked");
+                Button(cell.ApplierSubMenu, "PermitButton", cell, "SendApplierPermit");
+                Button(cell.ApplierSubMenu, "CancelButton", cell, "SendApplierCancel");
                 root.AddComponent<BoxCollider>();
             });
             GameObject membersObject = Child(mainUI, "ClassManageMemberList");
@@ -403,6 +412,7 @@ namespace Player
             topRight.ClassListButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassList", topRight, "ClassListButtonClicked").gameObject.AddComponent<UILabel>();
             topRight.ClassRankButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassRank", topRight, "ClassRankButtonClicked").gameObject.AddComponent<UILabel>();
             topRight.ClassManagerButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassManage", topRight, "ClassManageButtonClicked");
+            Button(topRightObject, "CloseButton", topRight, "CloseButtonClicked");
             GameObject medalObject = Child(mainUI, "RPMedal");
             medalObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIRPMedalAll medal = medalObject.AddComponent<UIRPMedalAll>();
@@ -414,6 +424,7 @@ namespace Player
             medal.NeedPtLabel = Child(medalObject, "NeedPt").AddComponent<UILabel>();
             medal.TakeAllObject = Child(medalObject, "TakeAll");
             medal.RPButtonCollider = medalObject.AddComponent<BoxCollider>();
+            medalObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(medal, "OnPressRewardBK"));
             GameObject infoObject = Child(mainUI, "ClassInfo");
             infoObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIRPClassInfoBar info = infoObject.AddComponent<UIRPClassInfoBar>();
@@ -430,6 +441,9 @@ namespace Player
             joinObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassJoinButton join = joinObject.AddComponent<UIClassJoinButton>();
             join.SearchInput = Child(joinObject, "SearchInput").AddComponent<UIInput>();
+            Button(joinObject, "SetupButton", join, "OnSetupClicked");
+            Button(joinObject, "SearchButton", join, "OnSearchClicked");
+            Button(joinObject, "UpdateButton", join, "OnUpdateClicked");
             Group(mainUI, "ClassJoinList", join);
 
             GameObject go = Child(mainUI, "RewardThisWeek");
@@ -444,6 +458,8 @@ namespace Player
             week.StageRewardName = Child(go, "StageRewardName").AddComponent<UILabel>();
             week.StageRewardIntro = Child(go, "StageRewardIntro").AddComponent<UILabel>();
             week.RpSelectIcon = Child(go, "SelectIcon").AddComponent<UISprite>();
+            Button(go, "RewardButton", week, "OnRewardIconClicked");
+            Button(go, "ReturnButton", week, "OnReturnBtnClicked");
             week.ProgressBar = Child(go, "ProgressBar").AddComponent<UISlider>();
             week.RpIcon = new UISprite[5];
             week.RewardTakeObject = new GameObject[5];
@@ -551,6 +567,19 @@ namespace Player
             chat.ScrollBarF = Child(go, "ScrollBar").AddComponent<UIWidget>();
             chat.Collider = Child(go, "Collider").AddComponent<BoxCollider>();
             chat.InputText = Child(go, "Input").AddComponent<UIInput>();
+            chat.InputText.onSubmit.Add(new EventDelegate(chat, "MyChat"));
+            // The channel to talk on, the size, and the filter of each channel shown.
+            string[] buttons =
+            {
+                "NormalButton", "OnClickNormal", "TeamButton", "OnClickTeam", "ClanButton", "OnClickClan", "AreaButton", "OnClickArea",
+                "PrivateButton", "OnClickPrivate", "AgainButton", "OnClickAgain", "SizeButton", "OnSizeButton",
+                "NormalFilter", "OnClickNormalChannel", "TeamFilter", "OnClickTeamChannel", "ClanFilter", "OnClickClanChannel",
+                "AreaFilter", "OnClickAreaChannel", "PrivateFilter", "OnClickPrivateChannel",
+            };
+            for (int i = 0; i < buttons.Length; i += 2)
+            {
+                Button(go, buttons[i], chat, buttons[i + 1]);
+            }
             GameObject list = Child(go, "List");
             chat.Chatlist = list.AddComponent<UITextList>();
             chat.Chatlist.textLabel = list.AddComponent<UILabel>();
@@ -710,8 +739,9 @@ namespace Player
                 UITranCenterListCell cell = cellObject.AddComponent<UITranCenterListCell>();
                 cell.Magnifier = Child(cellObject, "Magnifier");
                 cell.EmptyField = Child(cellObject, "EmptyField");
+                cellObject.AddComponent<BoxCollider>();
                 cell.ItemButton = cellObject.AddComponent<UIButton>();
-                cell.ItemDetailButton = Child(cellObject, "Detail").AddComponent<UIButton>();
+                cell.ItemDetailButton = Button(cellObject, "Detail", cell, "OnDetailBtnClicked");
                 cell.ItemIcon = Child(cellObject, "Icon").AddComponent<UISprite>();
                 cell.ItemQuality = new UISprite[6];
                 for (int q = 0; q < cell.ItemQuality.Length; q++)
@@ -739,7 +769,7 @@ namespace Player
             {
                 result.ItemLabels[i] = Child(go, "Item" + i).AddComponent<UILabel>();
             }
-            result.CloseButton = Child(go, "CloseButton").AddComponent<UIButton>();
+            result.CloseButton = Button(go, "CloseButton");
             return result;
         }
     }

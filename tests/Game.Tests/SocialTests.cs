@@ -374,9 +374,9 @@ namespace Game.Tests
             OtherClient pest = new OtherClient("pest");
             ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
 
-            chat.OnClickNormal();
+            Click(chat.transform.Find("NormalButton"));
             chat.InputText.value = "hello badword";
-            chat.MyChat();
+            chat.InputText.Submit();
             FrameLoop.RunFrames(15);
             pest.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "hi", string.Empty);
             FrameLoop.RunFrames(15);
@@ -420,7 +420,7 @@ namespace Game.Tests
 
             EmoCellBehavior wave = (EmoCellBehavior)emotes.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
             Assert.Equal(Localization.Get("EMO_WAVE"), wave.Text.text);
-            wave.OnClick();
+            Click(wave);
             FrameLoop.RunFrames(15);
 
             Assert.Equal(new List<string> { "1" }, played);
@@ -588,14 +588,14 @@ namespace Game.Tests
             Assert.Equal(" 320/300", week.StageRpInfo.text);
 
             // Both stages (100: 500 money; 300: 1000 money and two of item 20100001) are given ...
-            week.OnRewardIconClicked();
+            Click(week.transform.Find("RewardButton"));
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
             Assert.Equal("The class RP rewards were received.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
 
             // ... and not again.
-            week.OnRewardIconClicked();
+            Click(week.transform.Find("RewardButton"));
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(1500, Server.Shops.PurseOf(Server.FindRole("raider"))[CoinType.GameCoin]);
@@ -615,7 +615,7 @@ namespace Game.Tests
             UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
             Assert.Equal("120/300", medal.WeekRP.text);
 
-            medal.OnPressRewardBK();
+            Click(medal);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RewardUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             RewardViewer board = GameObject.Find("UI Root/RewardUI(Clone)").GetComponent<RewardViewer>();
@@ -638,7 +638,7 @@ namespace Game.Tests
 
         private static void TypeClassName(UIClassJoinButton join, string name)
         {
-            join.OnSetupClicked();
+            Click(join.transform.Find("SetupButton"));
             FrameLoop.RunFrames(15);
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(30);
@@ -684,6 +684,11 @@ namespace Game.Tests
                 .ConvertAll(c => ((UIClassManageMemeberListBehavior)c).MemberName.text);
         }
 
+        private static UIClassManageMemeberListBehavior Row(UIClassManageMemberList page, string name)
+        {
+            return page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c).Find(c => c.MemberName.text == name);
+        }
+
         private static void Confirm()
         {
             FrameLoop.RunFrames(15);
@@ -707,25 +712,26 @@ namespace Game.Tests
             UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
             Assert.Equal(new List<string> { "newbie", "boss" }, Rows(page));
 
-            // The applier's row: taken in.
-            page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
-                .Find(c => c.MemberName.text == "newbie").SendApplierPermit();
+            // The applier's row opens its menu: taken in.
+            UIClassManageMemeberListBehavior row = Row(page, "newbie");
+            Click(row);
+            Click(row.ApplierSubMenu.transform.Find("PermitButton"));
             Confirm();
             Assert.Equal(new List<string> { "boss", "newbie" }, Rows(page));
             Assert.Equal("Owls", Server.Guild.ClassOf("newbie"));
 
             // The member's row: made sub-leader.
-            UIClassManageMemeberListBehavior row = page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
-                .Find(c => c.MemberName.text == "newbie");
-            row.Toggle[(int)global::Protocol.GuildPosition.SubLeader].value = true;
-            row.ToggleValueChangeSubLeader();
+            row = Row(page, "newbie");
+            Click(row);
+            Click(row.Toggle[(int)global::Protocol.GuildPosition.SubLeader]);
             Confirm();
             global::Protocol.GuildData guild = global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData);
             Assert.Equal((int)global::Protocol.GuildPosition.SubLeader, (int)guild.MemberDict["newbie"]["guild_pos"]);
 
             // The member's row: put out.
-            page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
-                .Find(c => c.MemberName.text == "newbie").OnKickOutClicked();
+            row = Row(page, "newbie");
+            Click(row);
+            Click(row.MemberSubMenu.transform.Find("KickButton"));
             Confirm();
             Assert.Equal(new List<string> { "boss" }, Rows(page));
             Assert.Null(Server.Guild.ClassOf("newbie"));
@@ -747,9 +753,8 @@ namespace Game.Tests
         {
             EnterAsLeader("boss");
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassManage");
-            FrameLoop.RunFrames(15);
-            Click(manager.GetComponentInChildren<UIClassManageMemberList>().transform.Find("SettingButton"));
+            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            Click(manager.transform.Find("ClassManageMemberList/SettingButton"));
             UIClassManageSetting setting = manager.GetComponentInChildren<UIClassManageSetting>();
             Assert.True(setting.Toggle[(int)global::Protocol.GuildApplySetting.NeedApply].value);
 
@@ -774,9 +779,7 @@ namespace Game.Tests
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildSendMsg, null, "hello all");
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassMain");
-            FrameLoop.RunFrames(15);
-            Click(manager.GetComponentInChildren<UIRPClassInfoBar>().transform.Find("MessageBoardButton"));
+            TownMainPage.OpenClassPage("ClassInfo/MessageBoardButton");
             UIClassMessageBoardList board = manager.GetComponentInChildren<UIClassMessageBoardList>();
             board.MessageInput.value = "welcome";
             Click(board.transform.Find("SendButton"));
@@ -810,8 +813,7 @@ namespace Game.Tests
             Assert.Equal(2, global::Protocol.GuildData.Decode(boss.ClassData).MemberDict.Count);
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassMain");
-            FrameLoop.RunFrames(15);
+            TownMainPage.OpenClassPage();
             UIRPClassInfoBar info = manager.GetComponentInChildren<UIRPClassInfoBar>();
             Assert.Equal("2/30", info.GuildMemberNum.text);
             Click(info.transform.Find("LeaveButton"));
