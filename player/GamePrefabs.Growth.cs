@@ -22,6 +22,8 @@ namespace Player
         /// </summary>
         public const string SmithMenu = "ResourcesAB/CommonUINew/SmithMenu";
         public const string SkillCell = "ResourcesAB/CommonUINew/SkillCell";
+        /// <summary>A row of the smith's bag and material lists (BackpackItemBehavior).</summary>
+        public const string ItemCell = "ResourcesAB/CommonUINew/ItemCell";
         public const string AccessoryInfo = "ResourcesAB/CommonUINew/ItemInfo_accessory";
         public const string AwakePage = "ResourcesAB/CommonUINew/AwakePage";
         public const string SubAvatarCompare = "ResourcesAB/CommonUINew/SubAvatarCompareController";
@@ -40,6 +42,18 @@ namespace Player
                 });
             }
 
+            // A row of the smith's lists: the item's name, icon and stars; its tap picks the item
+            // (CellClicked).
+            GameObject itemCell = Resources.AddPrefab(ItemCell, root =>
+            {
+                root.tag = "ListItem";
+                BackpackItemBehavior cell = root.AddComponent<BackpackItemBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                cell.Displayers = new BaseItemCell[0];
+                Wire(cell);
+                root.AddComponent<BoxCollider>();
+                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "CellClicked"));
+            });
             Resources.AddPrefab(SmithMenu, root =>
             {
                 UIGroupManager manager = root.AddComponent<UIGroupManager>();
@@ -104,10 +118,39 @@ namespace Player
                 }
                 Group(root, "StrengMain", enhance, bottom, strengMain);
                 Group(root, "SelectMaterialCount", enhance, bottom, count);
-                foreach (string page in new[] { "StrengSelectItem", "SelectMaterial", "StrengSuccess", "RecastSelectItem", "RecastingMenu", "RecastSelectMaterial" })
-                {
-                    Group(root, page, enhance, bottom);
-                }
+                // The equip pick: the bag's list and the picked item's panel, which keeps the pick
+                // (SelectItem); the panel comes first, as it clears the last pick the list leaves out.
+                UIObjGachaInfo picked = Child(root, "SelectedItem").AddComponent<UIObjGachaInfo>();
+                picked.gameObject.AddComponent<TweenAlpha>();
+                picked.InfoDisplayers = new BaseItemInfo[0];
+                picked.QualityDisplayer = Wired<ItemQualityInfo>(picked.gameObject, "Quality");
+                picked.RemoveBtn = Button(picked.gameObject, "RemoveBtn", picked, "RemoveItem");
+                Wire(picked);
+                UIObjItemFilterList equips = Page<UIObjItemFilterList>(root, "ItemList");
+                equips.ItemPopulator = List(equips.gameObject, itemCell);
+                Group(root, "StrengSelectItem", enhance, bottom, picked, equips);
+                Group(root, "RecastSelectItem", enhance, bottom, picked, equips);
+                // The material picks: the bag's materials, and the picked ones (enhance: a stack
+                // asks its count; recast: one material).
+                UIObjItemFilterList06 materials = Page<UIObjItemFilterList06>(root, "MaterialList");
+                materials.ItemPopulator = List(materials.gameObject, itemCell);
+                UIObjMaterialSelectList strengMaterials = Page<UIObjMaterialSelectList>(root, "StrengMaterials");
+                strengMaterials.ItemPopulator = List(strengMaterials.gameObject, itemCell);
+                strengMaterials.StrengBottomSC = bottom;
+                strengMaterials.LevelUpExpDisplayer = Wired<ItemLevelUpExpInfo>(strengMaterials.gameObject, "Exp");
+                strengMaterials.LevelUpMoneyDisplayer = Wired<ItemLevelUpMoneyInfo>(strengMaterials.gameObject, "Money");
+                Group(root, "SelectMaterial", enhance, bottom, materials, strengMaterials);
+                UIObjMaterialList recastMaterials = Page<UIObjMaterialList>(root, "RecastMaterials");
+                recastMaterials.ItemPopulator = List(recastMaterials.gameObject, itemCell);
+                Group(root, "RecastSelectMaterial", enhance, bottom, materials, recastMaterials);
+                // The recast page: the equip, its next limit and price, and the material slot.
+                UIObjRecastingM recastMain = Page<UIObjRecastingM>(root, "RecastingMain");
+                recastMain.StrengBottomSC = bottom;
+                recastMain.QualityDisplayer = Wired<ItemQualityInfo>(recastMain.gameObject, "Quality");
+                recastMain.LevelUpExpDisplayer = Wired<ItemLevelReforge>(recastMain.gameObject, "Level");
+                Button(recastMain.gameObject, "SelectMaterial", bottom, "OnClickSelectMaterial2");
+                Group(root, "RecastingMenu", enhance, bottom, recastMain);
+                Group(root, "StrengSuccess", enhance, bottom);
                 Group(root, "MaxUpTopNew", enhance);
                 Group(root, "ManufactureMenu", entry);
                 Group(root, "CreateSelectItem", manufacture);

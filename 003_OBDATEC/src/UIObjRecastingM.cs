@@ -209,11 +209,11 @@ public class UIObjRecastingM : OBDATEC.UIObject
 
                 int index = 0;
 
-                int targetLv = BaseData<int, ReforgeData>.Data[equip.ReforgeNum+1].LevelLimit;
-                int nextLv = BaseData<int, ReforgeData>.Data[equip.ReforgeNum+2].LevelLimit;
+                int targetLv;
+                int nextLv;
                 // Level-limit step between this reforge and the next, e.g. limits 30 and 40 give
                 // 10.
-                int disLv = nextLv - targetLv;
+                int disLv;
 
                 // The limit row appears only while the item is below its reforge maximum. At the
                 // maximum every row stays hidden.

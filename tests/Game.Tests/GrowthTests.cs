@@ -180,16 +180,15 @@ namespace Game.Tests
             UIObjStrengBottom bottom = top.StrengBottomSC;
             MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
 
-            // The ring, then two stones: the material list hands a stack to the count page.
+            // The ring's row, then the stones' row: the material list hands a stack to the count
+            // page.
             TownSession.Press(top, "Streng");
             FrameLoop.RunFrames(30);
-            hub.SelectItem = ClientItem(0);
+            TapItem<UIObjItemFilterList>(smith, Ring);
             TownSession.Press(bottom, "PageDownButton");
             TownSession.Press(smith.GetComponentInChildren<UIObjStrengM>(), "SelectMaterial");
             FrameLoop.RunFrames(30);
-            hub.MaterialItemList.Add(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
-            bottom.OnSelectCount();
-            FrameLoop.RunFrames(30);
+            TapItem<UIObjItemFilterList06>(smith, Stone);
             UIOStrengCount count = smith.GetComponentInChildren<UIOStrengCount>();
             TownSession.Press(count, "Inc");
             TownSession.Press(count, "OK");
@@ -211,6 +210,29 @@ namespace Game.Tests
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
         }
 
+        /// <summary>Taps the row of the item in the smith's open list of that kind.</summary>
+        private static void TapItem<T>(UIGroupManager smith, int itemID) where T : Component
+        {
+            string name = Localization.Get("N" + itemID);
+            Func<BackpackItemBehavior> row = () => Array.Find(smith.GetComponentInChildren<T>().GetComponentsInChildren<BackpackItemBehavior>(),
+                cell => cell.NameLabel.text == name);
+            Assert.True(FrameLoop.RunUntil(() => row() != null, 300));
+            Click(row());
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// The recast page's material slot, the stone's row in the material list, and back.
+        /// </summary>
+        private static void PickRecastStone(UIGroupManager smith, UIObjStrengBottom bottom)
+        {
+            TownSession.Press(smith.GetComponentInChildren<UIObjRecastingM>(), "SelectMaterial");
+            FrameLoop.RunFrames(30);
+            TapItem<UIObjItemFilterList06>(smith, Stone);
+            TownSession.Press(bottom, "PageDownButton");
+            FrameLoop.RunFrames(30);
+        }
+
         [Fact]
         public void RecastFromTheSmithMenuUsesTheStoneAndRaisesTheRecastCount()
         {
@@ -221,17 +243,14 @@ namespace Game.Tests
             UIObjStrengBottom bottom = top.StrengBottomSC;
             MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
 
-            // The recast page: pick the ring, go on, pick a stone as the material.
+            // The recast page: the ring's row, go on, the stone's row as the material.
             TownSession.Press(top, "Recast");
             FrameLoop.RunFrames(30);
-            hub.SelectItem = ClientItem(0);
+            TapItem<UIObjItemFilterList>(smith, Ring);
             TownSession.Press(bottom, "PageDownButton");
             FrameLoop.RunFrames(30);
             Assert.Equal("RecastingMenu", smith.NowGroup);
-            bottom.OnClickSelectMaterial2();
-            hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
-            TownSession.Press(bottom, "PageDownButton");
-            FrameLoop.RunFrames(30);
+            PickRecastStone(smith, bottom);
 
             // No money: this page checks none (it reads a price no recast page sets), the server
             // refuses and the page shows its message; the stone stays.
@@ -242,7 +261,7 @@ namespace Game.Tests
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("recaster", 150);
-            hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
+            PickRecastStone(smith, bottom);
             TownSession.Press(bottom, "PageDownButton");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 600));
