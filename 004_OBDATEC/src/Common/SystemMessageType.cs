@@ -263,7 +263,7 @@ namespace OBDATEC.Common {
 		DaliyQuestOpened = 569,
 		TrainingQuestOpened = 570,
 		TraderBackpackNotEnough = 571,
-		StoreSellFail = 572,
+		StoreSellFail = 575,
 		/// <summary>
 		/// Members are not in ascending order. KakinPageNeedRefresh is 600 but is listed after 902,
 		/// so look for a free number by value, not by the last line.
