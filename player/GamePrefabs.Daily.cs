@@ -64,10 +64,10 @@ namespace Player
             });
 
             // The events list (the top bar's event button loads it): a tab a list type (Daily,
-            // Event, Emergency: its on/off looks and new-mark), the page with its list of missions,
-            // a row a mission (EventBehavior: name, level, time left or to wait, reward icons,
-            // open/closed/walking looks, new tag, the walk button that walks the player to the
-            // mission's NPC).
+            // Event, Emergency: its on/off looks and new-mark), the page with its close button and
+            // its list of missions, a row a mission (EventBehavior: name, level, time left or to
+            // wait, reward icons, open/closed/walking looks, new tag, the walk button that walks the
+            // player to the mission's NPC).
             GameObject eventCell = Resources.AddPrefab(EventCell, root =>
             {
                 root.tag = "ListItem";
@@ -89,6 +89,7 @@ namespace Player
                 GameObject page = Child(root, "EventListPage");
                 // The page fades in and out (the list fills once it has).
                 page.AddComponent<TweenAlpha>().duration = 0.2f;
+                Button(page, "CloseButton", events, "OnClickCloseButton");
                 Set(events, "_eventListPage", page);
                 Set(events, "_tweenController", Tweens(page));
                 Set(events, "_itemPopulator", List(page, eventCell));
@@ -97,6 +98,8 @@ namespace Player
                 {
                     GameObject tab = Child(page, type + "Tab");
                     EventListUITab tabScript = tab.AddComponent<EventListUITab>();
+                    tab.AddComponent<BoxCollider>();
+                    tab.AddComponent<UIButton>().onClick.Add(new EventDelegate(tabScript, "OnClickTab"));
                     Set(tabScript, "_tabType", type);
                     Set(tabScript, "_tabCalendarTypes", new CalendarType[0]);
                     Wire(tabScript);
@@ -226,7 +229,9 @@ namespace Player
         private static void BuildLearning(GameObject root)
         {
             UILearningController learning = root.AddComponent<UILearningController>();
+            root.AddComponent<TweenAlpha>().enabled = false;
             learning.PlayTween = root.AddComponent<UIPlayTween>();
+            learning.PlayTween.onFinished.Add(new EventDelegate(learning, "OnCloseFinished"));
             learning.MainObject = new GameObject[3];
             foreach (UILearningController.GroupIndex group in new[] { UILearningController.GroupIndex.Top, UILearningController.GroupIndex.Center, UILearningController.GroupIndex.Right })
             {
@@ -263,6 +268,11 @@ namespace Player
             learning.PauseButton = Button(root, "PauseButton", learning, "OnClickPause");
             learning.ContinueButton = Button(root, "ContinueButton", learning, "OnClickContinue");
             Button(root, "FinishButton", learning, "OnClickCancelBtn");
+            Button(root, "AbandonButton", learning, "OnClickAbandon");
+            // The upper bar's close button leaves the screen, its return button goes back a step
+            // (from the course groups to the task menu, as the close tween ends).
+            learning.PageCloseButton = Button(root, "PageCloseButton", learning, "OnClose");
+            learning.ReturnButton = Button(root, "ReturnButton", learning, "OnCancelButton");
             learning.InfoLocalization = new[] { "187", "203", "1025" };
             // A course group's button (its name and the group's text) and a course's button (its
             // name, then its details); each is clicked on its "Button" part.
@@ -301,10 +311,23 @@ namespace Player
             Child(cell, "Select");
             assigning.AssigningObject = cell;
             assigning.NextObject = new GameObject[(int)UILearningAssigning.NextIndex.Count];
+            // The next level's button asks in the confirm window, whose OK takes the level up; the
+            // notice's OK closes it; the battle masteries' tab (the mastery table holds no other
+            // type's rows); the close button turns the view out, and the end of its turn hands
+            // back to the task menu.
+            assigning.NextObject[(int)UILearningAssigning.NextIndex.Button] = Button(parent, "NextButton", assigning, "OnOpenDoubleWindow").gameObject;
             assigning.CheckWindow = Child(parent, "CheckWindow");
             assigning.CheckInfo = Child(assigning.CheckWindow, "Info").AddComponent<UILabel>();
+            Button(assigning.CheckWindow, "OK", assigning, "SendMasteryLevelUp");
+            Button(assigning.CheckWindow, "Cancel", assigning, "OnCloseDoubleWindow");
             assigning.NotifyWindow = Child(parent, "NotifyWindow");
             assigning.NotifyInfo = Child(assigning.NotifyWindow, "Info").AddComponent<UILabel>();
+            Button(assigning.NotifyWindow, "OK", assigning, "OnCloseInfoWindow");
+            Button(parent, "Battle", assigning, "OnOpenBattleView");
+            Button(parent, "Close", assigning, "OnAssigningClose");
+            UITweener bottom = assigning.AssigningTween[(int)UILearningAssigning.AssigningTweenIndex.Bottom];
+            bottom.enabled = false;
+            bottom.onFinished.Add(new EventDelegate(assigning, "OnCloseFinished"));
             Wire(assigning);
             // No cell is selected in the prefab.
             Object.DestroyImmediate(assigning.PrevInfoBtn);

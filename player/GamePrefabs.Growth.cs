@@ -96,6 +96,11 @@ namespace Player
                 make.MaterialInfo = new UIManufactureMaterialInfo[4];
                 make.ItemStarTweeners = new TweenAlpha[5];
                 make.PlayTweeners = new UIPlayTween[0];
+                // The panel's own make and return buttons beside the item info's.
+                make.ButtonPositive.gameObject.AddComponent<BoxCollider>();
+                make.ButtonPositive.onClick.Add(new EventDelegate(make, "OnConfirmButtonClicked"));
+                make.ButtonNegative.gameObject.AddComponent<BoxCollider>();
+                make.ButtonNegative.onClick.Add(new EventDelegate(make, "OnReturnButtonClicked"));
                 for (int i = 0; i < 5; i++)
                 {
                     make.ItemStarTweeners[i] = Child(make.gameObject, "Star" + i).AddComponent<TweenAlpha>();
@@ -350,9 +355,24 @@ namespace Player
             fail.FailBtnController.LearnPages = pages;
             Group(mainUI, "SkillInfoPage", info.SkillLearnList, info);
 
-            // The slot pages: the nine slots (SkillSlotPage1), then the skill chosen for the
-            // selected slot (SkillSlotPage2).
+            // The slot pages: the nine slots (SkillSlotPage1: a slot's button picks it, its icon
+            // shows its skill, the page buttons turn its three pages), then the skill chosen for
+            // the selected slot (SkillSlotPage2) with the equip and unequip buttons.
             info.Deploy = Page<UIObjDeploy>(mainUI, "Deploy");
+            for (int i = 0; i < 9; i++)
+            {
+                Button(info.Deploy.gameObject, "btn" + i, info.Deploy, "OnClickbtn" + i);
+                info.Deploy.SpriteName[i].gameObject.AddComponent<BoxCollider>();
+                info.Deploy.SpriteName[i].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(info.Deploy, "OnClickSkill" + i));
+            }
+            for (int i = 1; i <= 3; i++)
+            {
+                Button(info.Deploy.gameObject, "BtnPage" + i, info.Deploy, "OnClickPage" + i);
+            }
+            info.Equip.AddComponent<BoxCollider>();
+            info.Equip.AddComponent<UIButton>().onClick.Add(new EventDelegate(info, "EquipSkill"));
+            info.UnEquip.AddComponent<BoxCollider>();
+            info.UnEquip.AddComponent<UIButton>().onClick.Add(new EventDelegate(info, "UnEquipSkill"));
             Group(mainUI, "SkillSlotPage1", info.Deploy);
             Group(mainUI, "SkillSlotPage2", info.SkillLearnList, info);
         }

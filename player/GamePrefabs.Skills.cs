@@ -50,16 +50,18 @@ namespace Player
                 });
             }
 
-            // The skill slot page: the left column's four slots (SlotID 1-4), the right panel's ten
-            // skill buttons (BtnID 1-10 by the skill group's order), its faction balls, the
-            // selected skill's damage and enchant text and the confirm buttons; one tween turns
-            // the page in and out.
+            // The skill slot page: its close and return buttons, the left column's four slots
+            // (SlotID 1-4), the right panel's ten skill buttons (BtnID 1-10 by the skill group's
+            // order), its faction balls and arrows, the selected skill's damage and enchant text,
+            // the confirm buttons and the awake button; one tween turns the page in and out.
             Resources.AddPrefab(SkillSlotPage, root =>
             {
                 UIObjSkillSlotPageUnite page = root.AddComponent<UIObjSkillSlotPageUnite>();
                 root.AddComponent<TweenAlpha>();
                 page.TweenController = root.AddComponent<PlayTweenController>();
                 page.TweenController.TweenGroup = new UIPlayTween[] { root.AddComponent<UIPlayTween>() };
+                Button(root, "CloseBtn", page, "OnCloseBtnClick");
+                Button(root, "ReturnBtn", page, "OnReturnBtnClick");
 
                 page.SlotLeft = Page<UIObjSkillSlotLeft>(root, "SlotLeft");
                 page.SlotLeft.Owner = page;
@@ -67,6 +69,8 @@ namespace Player
                 for (int i = 0; i < 4; i++)
                 {
                     UIObjSkillSlotLeftSlot slot = Wired<UIObjSkillSlotLeftSlot>(page.SlotLeft.gameObject, "Slot" + (i + 1));
+                    slot.gameObject.AddComponent<BoxCollider>();
+                    slot.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(slot, "OnBtnClick"));
                     slot.Owner = page.SlotLeft;
                     slot.SlotID = i + 1;
                     page.SlotLeft.LeftSlots[i] = slot;
@@ -79,6 +83,10 @@ namespace Player
                 right.RightBtns = new UIObjSkillSlotRightBtn[10];
                 right.FactionNameLocalization = new[] { "FACTION_1", "FACTION_2", "FACTION_3", "FACTION_4" };
                 right.ExclusiveMsgLocalization = "906";
+                right.ConfirmBtn = Button(right.gameObject, "ConfirmBtn", right, "OnConfirmBtn").gameObject;
+                Button(right.gameObject, "FactionLeft", right, "OnFactionLeftBtn");
+                Button(right.gameObject, "FactionRight", right, "OnFactionRightBtn");
+                Button(right.gameObject, "AwakeBtn", right, "OnAwakeBtn");
                 Wire(right);
                 right.BtnScrollView = Child(right.gameObject, "Scroll").AddComponent<UIScrollView>();
                 right.SkillInfo = Wired<UIObjSkillSlotRightDamageInfo>(right.gameObject, "SkillInfo");
@@ -86,6 +94,8 @@ namespace Player
                 for (int i = 0; i < 10; i++)
                 {
                     UIObjSkillSlotRightBtn button = Wired<UIObjSkillSlotRightBtn>(right.gameObject, "Btn" + (i + 1));
+                    button.gameObject.AddComponent<BoxCollider>();
+                    button.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(button, "OnBtnClick"));
                     button.Owner = right;
                     button.BtnID = i + 1;
                     right.RightBtns[i] = button;

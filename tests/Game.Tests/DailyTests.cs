@@ -348,7 +348,7 @@ namespace Game.Tests
             UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
             Assert.True(FrameLoop.RunUntil(() => UIAllTaskMenuController.IsOpen && !UIAllTaskMenuController.IsInitSelf
                 && UIAllTaskMenuController.Instance.MenuButton[option].activeInHierarchy, 600));
-            UIAllTaskMenuController.Instance.OnClick(option);
+            UIAllTaskMenuController.Instance.MenuButton[option].SendMessage("OnClick");
             Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 300));
             FrameLoop.RunFrames(5);
             return UnityEngine.Object.FindObjectOfType<T>();
@@ -483,9 +483,9 @@ namespace Game.Tests
 
             // The cell, the next level's button, the confirm window's OK.
             Cell(assigning).SendMessage("OnClick");
-            assigning.OnOpenDoubleWindow();
+            TownSession.Press(assigning, "NextButton");
             Assert.True(assigning.CheckWindow.activeSelf);
-            assigning.SendMasteryLevelUp();
+            TownSession.Press(assigning.CheckWindow.transform, "OK");
             Assert.False(assigning.CheckWindow.activeSelf);
             // The level-up shows for LevelUpLiveSecond before the screen asks the server.
             Assert.True(FrameLoop.RunUntil(() => player.GetCurPropVal("Class_" + Family) == Family, 600));
@@ -660,7 +660,7 @@ namespace Game.Tests
 
             // On the Sunday evening (within the constant EventsDisplayList's 5 hours) it waits
             // three hours for the next Monday.
-            EventListUIController.Instance.OnClickCloseButton();
+            TownSession.Press(EventListUIController.Instance, "EventListPage/CloseButton");
             FrameLoop.RunFrames(15);
             CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 20, 20, 59, 0);
             row = OpenList();

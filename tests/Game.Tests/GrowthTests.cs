@@ -461,11 +461,11 @@ namespace Game.Tests
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>(true);
 
             // The third slot, then the skill list's cell, then the equip button.
-            info.Deploy.OnClickbtn2();
+            TownSession.Press(info.Deploy, "btn2");
             FrameLoop.RunFrames(30);
             Assert.Equal("SkillSlotPage2", pages.NowGroup);
             Click(SkillCell(info, Slash));
-            info.EquipSkill();
+            info.Equip.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.Equal("SkillSlotPage1", pages.NowGroup);
             Assert.Equal(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetSkillBySlot(2));

@@ -55,13 +55,13 @@ namespace Game.Tests
             // The faction's first skill button holds the learned skill and is chosen.
             Assert.Equal(Slash, page.SlotRight.SkillID);
 
-            page.SlotRight.OnConfirmBtn();
+            page.SlotRight.ConfirmBtn.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.Equal(Slash, Server.Skills.BookOf(Server.FindAccount("slotter").PlayingRole).SkillSlots[0]);
             Assert.Equal(Slash, page.SlotLeft.LeftSlots[0].SkillID);
             Assert.True(page.SlotRight.UnConfirmBtn.activeSelf);
 
-            page.OnCloseBtnClick();
+            TownSession.Press(page, "CloseBtn");
             Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<UIObjSkillSlotPageUnite>() == null, 300));
         }
 
@@ -71,29 +71,29 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("exclusive");
             UIObjSkillSlotPageUnite page = OpenSlotPage();
             // Nothing learned: every button is locked, confirming only warns.
-            page.SlotRight.OnConfirmBtn();
+            page.SlotRight.ConfirmBtn.SendMessage("OnClick");
             Assert.Equal("This skill is not learned yet.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
             // The server refuses it too.
             player.SendRPCSlotSkill(0, Slash);
             FrameLoop.RunFrames(15);
             Assert.Equal(0, Server.Skills.BookOf(Server.FindAccount("exclusive").PlayingRole).SkillSlots[0]);
-            page.OnCloseBtnClick();
+            TownSession.Press(page, "CloseBtn");
             FrameLoop.RunFrames(30);
 
             // Both skills of faction 1 are exclusive: the derived one set into slot 2 asks, then
             // takes the first skill out of slot 1.
             Learn(player, Slash, Derived);
             page = OpenSlotPage();
-            page.SlotRight.OnConfirmBtn();
+            page.SlotRight.ConfirmBtn.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             // The empty second slot opens faction 2; the arrow turns back to faction 1.
-            page.SlotLeft.LeftSlots[1].OnBtnClick();
-            page.SlotRight.OnFactionLeftBtn();
+            page.SlotLeft.LeftSlots[1].SendMessage("OnClick");
+            TownSession.Press(page.SlotRight, "FactionLeft");
             FrameLoop.RunFrames(30);
-            page.SlotRight.OnBtnClick(2);
+            page.SlotRight.RightBtns[1].SendMessage("OnClick");
             Assert.Equal(Derived, page.SlotRight.SkillID);
-            page.SlotRight.OnConfirmBtn();
+            page.SlotRight.ConfirmBtn.SendMessage("OnClick");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
                 && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
             Assert.Equal("Only one Sword skill can be slotted. Replace it?", Message2ButtonManager.Instance.Message.text);
