@@ -1,7 +1,9 @@
 // The tutorial prefabs as their prefab files would hold them: the tutorial's EventController with
-// its steps in order (the camera-turn lesson, then the zoom lesson, each opening with a drama), the
-// prologue the role screen plays before a role enters the tutorial, and the step window
-// (UIStepInfo) that the lessons show after their drama.
+// its lessons in order (turning and zooming the camera, walking, talking, attacking, dodging, a
+// skill, the savior, a kill), each lesson a step holding its page with the parts the page looks up
+// and opening with its drama; the circle the walking lesson places, the prologue the role screen
+// plays before a role enters the tutorial, and the step window (UIStepInfo) that the lessons show
+// after their drama.
 using OBDATEC;
 using UnityEngine;
 
@@ -11,10 +13,8 @@ namespace Player
     {
         public const string TutorialEventController = "ResourcesAB/Tutorial/EventController";
         public const string TutorialPrologue = "ResourcesAB/Tutorial/Prologue";
+        public const string TutorialMoveCircle = "ResourcesAB/Tutorial/TutorialMoveCircle";
         public const string StepInfo = "ResourcesAB/CommonUINew/UIStepInfo";
-
-        /// <summary>The drama group the lessons open with (the one group the drama table has).</summary>
-        public const int TutorialDrama = 1;
 
         private static void RegisterTutorial()
         {
@@ -24,43 +24,70 @@ namespace Player
                 PrologueController prologue = root.AddComponent<PrologueController>();
                 prologue.AnimatorController = root.AddComponent<Animator>();
                 prologue.DelayTime = 1f;
+                Button(root, "SkipButton", prologue, "OnSkipClick");
             });
-            // The step window: its text under "Info", the button caption under "DecisionButton/Label".
+            Resources.AddPrefab(TutorialMoveCircle, root =>
+            {
+                root.AddComponent<BoxCollider>().isTrigger = true;
+                root.AddComponent<MoveTarget>();
+            });
+            // The step window: its text under "Info", its button "DecisionButton" with the caption under "Label".
             Resources.AddPrefab(StepInfo, root =>
             {
-                root.AddComponent<UIStepInfo>();
+                UIStepInfo stepInfo = root.AddComponent<UIStepInfo>();
                 Child(root, "Info").AddComponent<UILabel>();
-                Child(Child(root, "DecisionButton"), "Label").AddComponent<UILabel>();
+                Child(Button(root, "DecisionButton", stepInfo, "OnClicked").gameObject, "Label").AddComponent<UILabel>();
             });
         }
 
         private static void BuildTutorialEventController(GameObject root)
         {
-            Child(Child(root, "Title"), "Label").AddComponent<UILabel>();
+            UILabel title = Child(Child(root, "Title"), "Label").AddComponent<UILabel>();
 
-            // Step 0, turning the camera: a drama, the step window, then turn left and back right.
-            EventStep changeStep = Child(root, "Step_ViewChange").AddComponent<EventStep>();
-            GameObject changePage = Child(changeStep.gameObject, "ViewChangePage");
-            Child(changePage, "glow_Sprite").AddComponent<UISprite>();
-            Child(changePage, "glow_SpriteBack").AddComponent<UISprite>();
-            ViewChangePage change = changePage.AddComponent<ViewChangePage>();
-            change.DramaID = TutorialDrama;
-            change.UILeft = Child(changePage, "Left").AddComponent<UISprite>();
-            change.UIRight = Child(changePage, "Right").AddComponent<UISprite>();
-            changeStep.BaseEventPage = change;
+            // Turning the camera: a drama, the step window, then turn left and back right.
+            ViewChangePage change = Lesson<ViewChangePage>(root, "Step_ViewChange", title, "glow_Sprite", "glow_SpriteBack");
+            change.UILeft = Child(change.gameObject, "Left").AddComponent<UISprite>();
+            change.UIRight = Child(change.gameObject, "Right").AddComponent<UISprite>();
 
-            // Step 1, zooming: a drama, the step window, then zoom out and back in.
-            EventStep zoomStep = Child(root, "Step_ViewZoom").AddComponent<EventStep>();
-            GameObject zoomPage = Child(zoomStep.gameObject, "ViewZoomPage");
-            Child(zoomPage, "glow_Sprite").AddComponent<UISprite>();
-            ViewZoomPage zoom = zoomPage.AddComponent<ViewZoomPage>();
-            zoom.DramaID = TutorialDrama;
-            zoom.UIZoomIN = Child(zoomPage, "ZoomIn").AddComponent<UISprite>();
-            zoom.UIZoomOUT = Child(zoomPage, "ZoomOut").AddComponent<UISprite>();
-            zoomStep.BaseEventPage = zoom;
+            // Zooming: a drama, the step window, then zoom out and back in.
+            ViewZoomPage zoom = Lesson<ViewZoomPage>(root, "Step_ViewZoom", title, "glow_Sprite");
+            zoom.UIZoomIN = Child(zoom.gameObject, "ZoomIn").AddComponent<UISprite>();
+            zoom.UIZoomOUT = Child(zoom.gameObject, "ZoomOut").AddComponent<UISprite>();
+
+            // Walking into the circle the page places; talking to the marked student.
+            MovePage move = Lesson<MovePage>(root, "Step_Move", title, "glow_Sprite");
+            Bubble(move.gameObject, "DialogueBubble_02");
+            DialogPage dialog = Lesson<DialogPage>(root, "Step_Dialog", title, "glow_Sprite");
+            Bubble(dialog.gameObject, "DialogueBubble_02");
 
             EventController controller = root.AddComponent<EventController>();
-            controller.EventList = new BaseStep[] { changeStep, zoomStep };
+            controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move) };
+        }
+
+        /// <summary>A lesson's step (named for the lesson) holding its page, the page's title label and its glow sprites.</summary>
+        private static T Lesson<T>(GameObject root, string stepName, UILabel title, params string[] glows) where T : BaseEventPage
+        {
+            EventStep step = Child(root, stepName).AddComponent<EventStep>();
+            GameObject page = Child(step.gameObject, typeof(T).Name);
+            foreach (string glow in glows)
+            {
+                Child(page, glow).AddComponent<UISprite>();
+            }
+            T lesson = page.AddComponent<T>();
+            lesson.EventTitle = title;
+            step.BaseEventPage = lesson;
+            return lesson;
+        }
+
+        private static BaseStep Step(BaseEventPage page)
+        {
+            return page.transform.parent.GetComponent<EventStep>();
+        }
+
+        /// <summary>A speech bubble: the page finds its text under "Label".</summary>
+        private static UILabel Bubble(GameObject page, string name)
+        {
+            return Child(Child(page, name), "Label").AddComponent<UILabel>();
         }
     }
 }

@@ -41,11 +41,8 @@ namespace Game.Tests
             return Object.FindObjectOfType<EventController>();
         }
 
-        /// <summary>
-        /// A lesson opens with its drama; tapped through, the step window follows, and its button
-        /// starts the lesson's task.
-        /// </summary>
-        private static T PlayLessonDrama<T>(string windowText) where T : BaseEventPage
+        /// <summary>A lesson opens with its drama, tapped through.</summary>
+        private static void TapThroughDrama()
         {
             Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State != DramaManager.DramaState.Idle, 600));
             for (int taps = 0; taps < 20 && DramaManager.Instance.State != DramaManager.DramaState.Idle; taps++)
@@ -54,12 +51,30 @@ namespace Game.Tests
                 FrameLoop.RunFrames(10);
             }
             Assert.Equal(DramaManager.DramaState.Idle, DramaManager.Instance.State);
+        }
+
+        /// <summary>
+        /// The lesson's drama tapped through, the step window follows; its button starts the
+        /// lesson's task.
+        /// </summary>
+        private static T PlayLessonDrama<T>(string windowText) where T : BaseEventPage
+        {
+            TapThroughDrama();
             UIStepInfo stepInfo = null;
             Assert.True(FrameLoop.RunUntil(() => (stepInfo = Object.FindObjectOfType<UIStepInfo>()) != null
                 && stepInfo.DialogueLabel != null && stepInfo.DialogueLabel.text == windowText, 300));
             Assert.Equal("OK", stepInfo.BtnLabel.text);
-            stepInfo.OnClicked();
+            Press(stepInfo, "DecisionButton");
             return Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>The player holds the key down until the condition holds (at most ten seconds), then lets go.</summary>
+        private static void Hold(KeyCode key, System.Func<bool> until)
+        {
+            Input.PressKey(key);
+            Assert.True(FrameLoop.RunUntil(until, 600));
+            Input.ReleaseKey(key);
+            FrameLoop.RunFrames(2);
         }
 
         [Fact]
@@ -80,8 +95,8 @@ namespace Game.Tests
                     taps.Step();
                     return (prologue = Object.FindObjectOfType<PrologueController>()) != null;
                 }, 3000));
-                prologue.OnSkipClick();
-                prologue.OnSkipClick();
+                Press(prologue, "SkipButton");
+                Press(prologue, "SkipButton");
                 string town = GameServer.TownSceneID.ToString();
                 Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
                 LoadTownMap();
@@ -89,25 +104,36 @@ namespace Game.Tests
                 Assert.Equal((int)GuidePlotState.InBeginTutorial1, AvatarHelper.Instance.OnTutorial);
                 Assert.NotEqual(Const.TUTORIALFINISHSTATE, role.TutorialState);
 
-                // Lesson 0 (the town's UIRootUtility has started the tutorial): turn the camera left, back right, and on.
+                // Lesson 0 (the town's UIRootUtility has started the tutorial): turn the camera
+                // one way, back the other way, and on.
                 EventController controller = Object.FindObjectOfType<EventController>();
-                ViewChangePage change = PlayLessonDrama<ViewChangePage>("90000506-2");
+                ViewChangePage change = PlayLessonDrama<ViewChangePage>("Swipe left then right to look around.");
                 Assert.Equal(0, controller.Progress);
                 Assert.True(change.UILeft.gameObject.activeSelf);
-                UserInputManager.Instance.CameraMediator.Axis = new Vector2(-10f, 0f);
-                Assert.True(change.UIRight.gameObject.activeSelf);
-                UserInputManager.Instance.CameraMediator.Axis = new Vector2(10f, 0f);
-                UserInputManager.Instance.CameraMediator.Axis = new Vector2(1f, 0f);
+                Hold(KeyCode.Keypad6, () => change.UIRight.gameObject.activeSelf);
+                Hold(KeyCode.Keypad4, () => change.UILeft.gameObject.activeSelf);
+                Hold(KeyCode.Keypad4, () => !change.gameObject.activeSelf);
 
                 // Lesson 1, after the success animation: zoom out, back in, and on.
-                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("90000508-2");
+                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("Pinch out then in to zoom the camera.");
                 Assert.Equal(1, controller.Progress);
                 Assert.Equal(1, AvatarHelper.Instance.TutorialStep);
-                UserInputManager.Instance.CameraMediator.Zoom = 7f;
-                Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
-                UserInputManager.Instance.CameraMediator.Zoom = -7f;
-                UserInputManager.Instance.CameraMediator.Zoom = -1f;
-                FrameLoop.RunFrames(15);
+                Hold(KeyCode.KeypadPlus, () => zoom.UIZoomIN.gameObject.activeSelf);
+                Hold(KeyCode.KeypadMinus, () => zoom.UIZoomOUT.gameObject.activeSelf);
+                Hold(KeyCode.KeypadMinus, () => !zoom.gameObject.activeSelf);
+
+                // Lesson 2: walk into the circle the page places (the engine reports the player's
+                // body entering its trigger).
+                TapThroughDrama();
+                MoveTarget circle = null;
+                Assert.True(FrameLoop.RunUntil(() => (circle = Object.FindObjectOfType<MoveTarget>()) != null, 300));
+                Assert.Equal(2, controller.Progress);
+                Transform body = MainPlayerInfoComponent.Current.transform;
+                Input.SetAxis("Vertical", 1f);
+                Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(body.position, circle.transform.position) < 1f, 900));
+                Input.SetAxis("Vertical", 0f);
+                circle.SendMessage("OnTriggerEnter", body.gameObject.AddComponent<CapsuleCollider>());
+                FrameLoop.RunFrames(5);
 
                 Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
                 Assert.False(controller.gameObject.activeSelf);
@@ -129,7 +155,7 @@ namespace Game.Tests
             EventController controller = StartTutorial();
 
             // The saved step, the zoom lesson, opens the tutorial; the camera-turn lesson is not shown.
-            ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("90000508-2");
+            ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("Pinch out then in to zoom the camera.");
             Assert.Equal(1, controller.Progress);
             Assert.Null(Object.FindObjectOfType<ViewChangePage>());
 

@@ -81,14 +81,16 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// The own player carries the camera that follows it and the touch input that turns that
-        /// camera (ChatList and BattleChatList look the touch controller up on "MainPlayerInfo").
+        /// The own player carries the camera that follows it, the touch input that turns that
+        /// camera (ChatList and BattleChatList look the touch controller up on "MainPlayerInfo")
+        /// and the controller that walks it by the joystick.
         /// </summary>
         protected override void Start()
         {
             base.Start();
             gameObject.AddComponent<ThreePersonCameraController>();
             gameObject.AddComponent<TouchScriptController>();
+            gameObject.AddComponent<MainPlayerCharacterController>();
         }
 
         protected override void OnDestroy()
