@@ -46,19 +46,9 @@ namespace Player
                 killTarget.MaxLabels = new[] { Child(kill, "Max").AddComponent<UILabel>() };
             });
 
-            // A mob's model: its body (with the shader controller over it), the head mount the HP
-            // bar follows (Root/A_Icon) and the shadow under it.
-            Resources.AddPrefab(MobModel, root =>
-            {
-                root.AddComponent<Animator>();
-                GameObject model = Child(root, "Model");
-                model.AddComponent<SkinnedMeshRenderer>().materials = new[] { new Material(Shader.Find("WB_Model/Standard")) };
-                root.AddComponent<MobShaderController>().ModelRender = new[] { model };
-                Child(Child(root, "Root"), "A_Icon");
-                Child(root, "Shadow").AddComponent<ShadowCreator>();
-            });
+            Resources.AddPrefab(MobModel, BuildMobModel);
 
-            // The HP bar over a mob: its panel, the HP slider and the name.
+            // The HP bar over a mob: its panel, the HP slider, the name and the marks.
             Resources.AddPrefab(TargetHPBar, root =>
             {
                 root.AddComponent<UIPanel>();
@@ -70,6 +60,11 @@ namespace Player
                 bar.NearDeathObject = bar.NearDeathEffectBar.gameObject;
                 bar.NameGroup = Child(root, "NameGroup").transform;
                 bar.NameLabel = Child(bar.NameGroup.gameObject, "Name").AddComponent<UILabel>();
+                // The mark over a mob a tutorial lesson points at, and the icons over one in reach.
+                bar.TutorialMark = Child(root, "TutorialMark");
+                bar.TutorialMarkGroup = new System.Collections.Generic.List<GameObject>();
+                bar.ExclamationIcon = Child(root, "ExclamationIcon");
+                bar.InteractiveIcon = Child(root, "InteractiveIcon");
             });
 
             // The result screen: title, rank, page 1 (the counted values: eleven elements, each with
@@ -116,6 +111,20 @@ namespace Player
                     reward.Page2TitleLabel[i] = Child(Child(page2, "Section" + i), "Title").AddComponent<UILabel>();
                 }
             });
+        }
+
+        /// <summary>
+        /// A mob's model: its body (with the shader controller over it), the head mount the HP bar
+        /// follows (Root/A_Icon) and the shadow under it.
+        /// </summary>
+        private static void BuildMobModel(GameObject root)
+        {
+            root.AddComponent<Animator>();
+            GameObject model = Child(root, "Model");
+            model.AddComponent<SkinnedMeshRenderer>().materials = new[] { new Material(Shader.Find("WB_Model/Standard")) };
+            root.AddComponent<MobShaderController>().ModelRender = new[] { model };
+            Child(Child(root, "Root"), "A_Icon");
+            Child(root, "Shadow").AddComponent<ShadowCreator>();
         }
     }
 }

@@ -15,6 +15,7 @@ namespace Player
         public const string TutorialPrologue = "ResourcesAB/Tutorial/Prologue";
         public const string TutorialMoveCircle = "ResourcesAB/Tutorial/TutorialMoveCircle";
         public const string StepInfo = "ResourcesAB/CommonUINew/UIStepInfo";
+        public const string StudentModel = "ResourcesAB/Mob/50099976";
 
         private static void RegisterTutorial()
         {
@@ -26,6 +27,8 @@ namespace Player
                 prologue.DelayTime = 1f;
                 Button(root, "SkipButton", prologue, "OnSkipClick");
             });
+            // The student the talking lesson looks for is made as a mob's model is.
+            Resources.AddPrefab(StudentModel, BuildMobModel);
             Resources.AddPrefab(TutorialMoveCircle, root =>
             {
                 root.AddComponent<BoxCollider>().isTrigger = true;
@@ -61,7 +64,7 @@ namespace Player
             Bubble(dialog.gameObject, "DialogueBubble_02");
 
             EventController controller = root.AddComponent<EventController>();
-            controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move) };
+            controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move), Step(dialog) };
         }
 
         /// <summary>A lesson's step (named for the lesson) holding its page, the page's title label and its glow sprites.</summary>

@@ -393,7 +393,7 @@ namespace GameServerStandIn
             return instance.Members.Where(m => m.Loaded).Select(m => m.Client).ToArray();
         }
 
-        private static void SendMob(GameServer.Client client, Mob mob)
+        internal static void SendMob(GameServer.Client client, Mob mob)
         {
             Vector3 position = mob.Position;
             client.SendCreateEntity(mob.EntityID, EntityType.MobInfo, new Dictionary<byte, object>

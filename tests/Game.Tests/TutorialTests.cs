@@ -1,6 +1,7 @@
 using System.Reflection;
 using GameServerStandIn;
 using OBDATEC;
+using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using Player;
 using UnityEngine;
@@ -132,8 +133,24 @@ namespace Game.Tests
                 Input.SetAxis("Vertical", 1f);
                 Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(body.position, circle.transform.position) < 1f, 900));
                 Input.SetAxis("Vertical", 0f);
-                circle.SendMessage("OnTriggerEnter", body.gameObject.AddComponent<CapsuleCollider>());
-                FrameLoop.RunFrames(5);
+                Collider bodyCollider = body.gameObject.AddComponent<CapsuleCollider>();
+                circle.SendMessage("OnTriggerEnter", bodyCollider);
+
+                // Lesson 3: the student the server brought at the tutorial's start is marked; the
+                // player walks up to it (the engine reports the body in its range) and talks.
+                DialogPage dialog = PlayLessonDrama<DialogPage>("Walk up to the student with the mark and talk to them.");
+                Assert.Equal(3, controller.Progress);
+                MobInfoComponent student = System.Array.Find(Object.FindObjectsOfType<MobInfoComponent>(), m => ((MobInfo)m.Info).MobID == Tutorial.Student);
+                UIInterActiveOrderController range = student.GetComponentInChildren<UIInterActiveOrderController>();
+                Input.SetAxis("Vertical", 1f);
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    range.SendMessage("OnTriggerStay", bodyCollider);
+                    return AvatarHelper.Instance.UIInteractiveTrigger;
+                }, 900));
+                Input.SetAxis("Vertical", 0f);
+                Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
+                Assert.False(dialog.gameObject.activeSelf);
 
                 Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
                 Assert.False(controller.gameObject.activeSelf);
