@@ -63,8 +63,38 @@ namespace Player
             DialogPage dialog = Lesson<DialogPage>(root, "Step_Dialog", title, "glow_Sprite");
             Bubble(dialog.gameObject, "DialogueBubble_02");
 
+            // Attacking the mob the lesson brings until the savior gauge is full; dodging with the
+            // hide button.
+            AttackPage attack = Lesson<AttackPage>(root, "Step_Attack", title, "glow_Sprite");
+            Bubble(attack.gameObject, "DialogueBubble_02");
+            AvoidPage avoid = Lesson<AvoidPage>(root, "Step_Avoid", title, "glow_Sprite");
+            Bubble(avoid.gameObject, "DialogueBubble_02");
+
+            // The tutorial's skill button (hidden until a lesson shows it; the savior and kill
+            // lessons use it too): its icon, rim and cool-down mask; the skill lesson's step is the
+            // one the savior and kill lessons look up ("Step10").
+            UISprite skillIcon = Child(root, "SkillIcon").AddComponent<UISprite>();
+            skillIcon.gameObject.AddComponent<BoxCollider>();
+            skillIcon.gameObject.AddComponent<CDButton>();
+            Child(skillIcon.gameObject, "CDBG").AddComponent<UISprite>();
+            Child(skillIcon.gameObject, "CDMask").AddComponent<UISprite>();
+            skillIcon.gameObject.SetActive(false);
+            SkillPage skill = Lesson<SkillPage>(root, "Step10", title, "glow_Sprite");
+            Bubble(skill.gameObject, "DialogueBubble_02");
+            skill.SkillIcon = skillIcon;
+
+            // The savior: the savior button, then the skill, until the mob is gone; the kill.
+            SaviorPage savior = Lesson<SaviorPage>(root, "Step_Savior", title, "glow_Sprite_01", "glow_Sprite_02");
+            Bubble(savior.gameObject, "DialogueBubble_02");
+            Bubble(savior.gameObject, "DialogueBubble_03");
+            savior.SkillIcon = skillIcon;
+            savior.SkillPage = skill;
+            KillPage kill = Lesson<KillPage>(root, "Step_Kill", title);
+            kill.SkillIcon = skillIcon;
+            kill.SkillPage = skill;
+
             EventController controller = root.AddComponent<EventController>();
-            controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move), Step(dialog) };
+            controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move), Step(dialog), Step(attack) };
         }
 
         /// <summary>A lesson's step (named for the lesson) holding its page, the page's title label and its glow sprites.</summary>

@@ -409,7 +409,7 @@ namespace GameServerStandIn
         /// <summary>
         /// The mob's HP and max HP, as the HP bars read them (ActorInfoRPC.UpdateCombatInfo).
         /// </summary>
-        private static void SendHP(GameServer.Client client, Mob mob)
+        internal static void SendHP(GameServer.Client client, Mob mob)
         {
             client.SendEntityRPC(mob.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
                 JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", mob.HP }, { "HP_MAX", MobMainData.Data[mob.MobID].HPMax } }));

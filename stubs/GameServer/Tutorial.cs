@@ -3,11 +3,15 @@
 // and the account's IsDoneTutorial are kept from what the client sends: the choice made at the role
 // screen's tutorial prompt when it enters the game, and the tutorial's end. The lessons' quest
 // actions are answered: the start (sent at each town entry) brings the student the talking lesson
-// looks for, a lesson's reset puts the player back at the lesson's start.
+// looks for, a lesson's reset puts the player back at the lesson's start, the attack, savior and
+// kill lessons bring the mob they fight (TutorialPara), which the player's attacks and skills hit
+// in the town; each hit fills the player's savior gauge by the mob's HitSVEnergy.
 using System;
 using System.Collections.Generic;
+using LitJson;
 using OBDATEC;
 using OBDATEC.Common;
+using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using UnityEngine;
 using Zenlebex.Framework;
@@ -26,9 +30,38 @@ namespace GameServerStandIn
         /// <summary>The tutorial's last quest action each role has sent (its step as the server hears it).</summary>
         public static readonly Dictionary<WBAvatarData, MissionStateIndex> Steps = new Dictionary<WBAvatarData, MissionStateIndex>();
 
-        /// <summary>Comes after Battle, whose quest actions it passes the others on to.</summary>
+        /// <summary>Where a lesson's mob stands, in front of the lesson's start (a guess).</summary>
+        public static readonly Vector3 FightPosition = new Vector3(0f, 0f, 3f);
+
+        /// <summary>What the attack (MainPlayerInfoComponent.AttackSkillID, in no skill table) takes off a mob (a guess).</summary>
+        public const int AttackDamage = 10;
+
+        /// <summary>The mobs each client fights in its lessons.</summary>
+        public static readonly Dictionary<GameServer.Client, List<Battle.Mob>> Fights = new Dictionary<GameServer.Client, List<Battle.Mob>>();
+
+        /// <summary>Each role's savior gauge (up to the constant SaviorEnergy).</summary>
+        public static readonly Dictionary<WBAvatarData, int> Savior = new Dictionary<WBAvatarData, int>();
+
+        /// <summary>Comes after Battle, whose quest actions, casts and item uses it passes the others on to.</summary>
         public static void Register(GameServer server)
         {
+            Action<GameServer.Client, object[]> cast = server.PlayerRPCs[PlayerInfoRPC.CastSkill];
+            server.PlayerRPCs[PlayerInfoRPC.CastSkill] = (client, args) =>
+            {
+                if (!(args.Length == 2 && args[0] is int && args[1] is int && Hit(client, (int)args[0], (int)args[1])))
+                {
+                    cast(client, args);
+                }
+            };
+            Action<GameServer.Client, object[]> useItem = server.PlayerRPCs[PlayerInfoRPC.UseItem];
+            server.PlayerRPCs[PlayerInfoRPC.UseItem] = (client, args) =>
+            {
+                if (!(args.Length == 5 && args[0] is int && (int)args[0] == (int)ItemSlotListEnum.IL_SKILL && args[1] is int && (int)args[1] == (int)ItemListEnum.SKILL
+                    && client.Role != null && Hit(client, TutorialSkill(client.Role), 0)))
+                {
+                    useItem(client, args);
+                }
+            };
             Action<GameServer.Client, long[], string> next;
             server.MiscCmds.TryGetValue(PlayerInfoRPC_MiscCmd.Quest, out next);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.Quest] = (client, args, jsonData) =>
@@ -77,11 +110,17 @@ namespace GameServerStandIn
             Steps[client.Role] = action;
             if (action == MissionStateIndex.TutorialAcceptQuest)
             {
-                GameServer server = (GameServer)client.Connection.Server;
-                Battle.SendMob(client, new Battle.Mob
+                Fights[client] = new List<Battle.Mob>();
+                Spawn(client, Student, StudentPosition, false);
+            }
+            else if (action == MissionStateIndex.TutorialAttackTask || action == MissionStateIndex.TutorialSaviorTask || action == MissionStateIndex.TutorialKillTask)
+            {
+                Constant para = Constant.Data[TutorialMiscDataKey.TutorialPara];
+                int mobID = action == MissionStateIndex.TutorialAttackTask ? para.Value04 : action == MissionStateIndex.TutorialSaviorTask ? para.Value05 : para.Value06;
+                if (!Fights[client].Exists(mob => mob.MobID == mobID))
                 {
-                    EntityID = server.NewEntityID(), ActorEntityID = server.NewEntityID(), MobID = Student, HP = MobMainData.Data[Student].HPMax, Position = StudentPosition,
-                });
+                    Spawn(client, mobID, FightPosition, true);
+                }
             }
             else if (action == MissionStateIndex.TutorialResetPosition)
             {
@@ -92,6 +131,63 @@ namespace GameServerStandIn
             {
                 client.Role.TutorialState = Const.TUTORIALFINISHSTATE;
                 client.Account.IsDoneTutorial = true;
+            }
+            return true;
+        }
+
+        /// <summary>The role's tutorial skill: TutorialPara's Value02 for a warrior, Value03 for a mage.</summary>
+        private static int TutorialSkill(WBAvatarData role)
+        {
+            Constant para = Constant.Data[TutorialMiscDataKey.TutorialPara];
+            return role.Career == (int)PlayerClass.Mage ? para.Value03 : para.Value02;
+        }
+
+        /// <summary>Shows the client a mob of its lessons (one it fights, or the student).</summary>
+        private static void Spawn(GameServer.Client client, int mobID, Vector3 position, bool fought)
+        {
+            GameServer server = (GameServer)client.Connection.Server;
+            Battle.Mob mob = new Battle.Mob { EntityID = server.NewEntityID(), ActorEntityID = server.NewEntityID(), MobID = mobID, HP = MobMainData.Data[mobID].HPMax, Position = position };
+            if (fought)
+            {
+                Fights[client].Add(mob);
+            }
+            Battle.SendMob(client, mob);
+        }
+
+        /// <summary>
+        /// A cast in the town of a client with a mob to fight hits the named one, or else the first:
+        /// a skill of the skill table is launched and takes its least main damage, the attack takes
+        /// AttackDamage; each hit fills the savior gauge by the mob's HitSVEnergy, and a mob with no
+        /// HP left is gone. False (not the tutorial's) for a client with nothing to fight.
+        /// </summary>
+        private static bool Hit(GameServer.Client client, int skillID, int targetActorID)
+        {
+            List<Battle.Mob> mobs;
+            if (client.Role == null || !Fights.TryGetValue(client, out mobs) || mobs.Count == 0)
+            {
+                return false;
+            }
+            Battle.Mob target = mobs.Find(mob => mob.ActorEntityID == targetActorID) ?? mobs[0];
+            SkillDamageData skill;
+            int damage = AttackDamage;
+            if (SkillDamageData.Data.TryGetValue(skillID, out skill))
+            {
+                client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Skill, target.ActorEntityID, skillID, (byte)SkillRPCType.StartLaunching);
+                damage = skill.MinMainDamage;
+            }
+            target.HP = Math.Max(0, target.HP - damage);
+            Battle.SendHP(client, target);
+            int savior;
+            Savior.TryGetValue(client.Role, out savior);
+            Savior[client.Role] = Math.Min(Constant.Data["SaviorEnergy"].Value01, savior + MobMainData.Data[target.MobID].HitSVEnergy);
+            client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo, JsonMapper.ToJson(new Dictionary<string, int> { { "SAVIOR_CUR", Savior[client.Role] } }));
+            if (target.HP == 0)
+            {
+                mobs.Remove(target);
+                client.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
+                {
+                    { 0, (int)ViewType.Game }, { 1, new[] { target.EntityID, target.ActorEntityID } },
+                });
             }
             return true;
         }

@@ -152,6 +152,20 @@ namespace Game.Tests
                 Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
                 Assert.False(dialog.gameObject.activeSelf);
 
+                // Lesson 4: the server brings the mob to attack; the player attacks it (Space)
+                // until the hits have filled the savior gauge.
+                TapThroughDrama();
+                AttackPage attack = Object.FindObjectOfType<AttackPage>();
+                Assert.Equal(4, controller.Progress);
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    Input.PressKey(KeyCode.Space);
+                    FrameLoop.RunFrames(1);
+                    Input.ReleaseKey(KeyCode.Space);
+                    return !attack.gameObject.activeSelf;
+                }, 300));
+                Assert.Equal(100, Tutorial.Savior[role]);
+
                 Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
                 Assert.False(controller.gameObject.activeSelf);
                 Assert.Equal(Const.TUTORIALFINISHSTATE, role.TutorialState);

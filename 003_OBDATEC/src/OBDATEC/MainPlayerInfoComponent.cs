@@ -68,6 +68,7 @@ namespace OBDATEC
             base.Awake();
             _current = this;
             Singleton<UserInputManager>.Instance.UIEvent.AddClickSkillSlotEvent(OnClickSkillSlot);
+            Singleton<UserInputManager>.Instance.UIEvent.AddPressCDButtonEvent(OnPressCDButton);
         }
 
         /// <summary>
@@ -97,7 +98,10 @@ namespace OBDATEC
         {
             base.OnDestroy();
             if (UserInputManager.IsExistInstance)
+            {
                 UserInputManager.Instance.UIEvent.RemoveClickSkillSlotEvent(OnClickSkillSlot);
+                UserInputManager.Instance.UIEvent.RemovePressCDButtonEvent(OnPressCDButton);
+            }
             if (_current == this)
                 _current = null;
         }
@@ -267,6 +271,18 @@ namespace OBDATEC
         }
 
         /// <summary>
+        /// The attack (the attack button's skill, which the keyboard's Space presses) pressed down
+        /// while the player may act attacks the current target.
+        /// </summary>
+        private void OnPressCDButton(int skillID, bool isPressed, bool isDragOut, bool isCD)
+        {
+            if (skillID == AttackSkillID && isPressed && !isCD && IsCanUseCDButton)
+                PlayerInfo.SendRPCCastSkill(skillID, _targetID);
+        }
+
+        public const int AttackSkillID = 10000000;
+
+        /// <summary>
         /// The server launched one of the player's skills: the skill buttons holding it (or its
         /// group) go into the skill's cool-down (Skill_Damage CDTime).
         /// </summary>
@@ -279,7 +295,7 @@ namespace OBDATEC
 
         /// <summary>
         /// The player's HP and SP (current and most), as the server sends them, go to the HUD (UserState: the bars, and
-        /// the skill buttons' cost checks).
+        /// the skill buttons' cost checks); so does the savior gauge, full at the constant SaviorEnergy.
         /// </summary>
         protected override void OnDataChange(string type, int attackerID, int prevData, int afterData, bool isCrit, bool needShowDigit, bool ignoreHitTag, int healHP, int healSP)
         {
@@ -289,6 +305,8 @@ namespace OBDATEC
                 UserInputManager.Instance.UserState.HpChange(data["HP_CUR"], data["HP_MAX"]);
             else if (type == "SP_CUR" || type == "SP_MAX")
                 UserInputManager.Instance.UserState.MpChange(data["SP_CUR"], data["SP_MAX"]);
+            else if (type == "SAVIOR_CUR")
+                UserInputManager.Instance.UserState.SGChange(data["SAVIOR_CUR"], BaseData<string, Constant>.Data["SaviorEnergy"].Value01);
         }
 
         /// <summary>

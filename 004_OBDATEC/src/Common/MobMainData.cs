@@ -12,6 +12,7 @@ namespace OBDATEC.Common
         public int ModelId { get; private set; }
         public float Size { get; private set; }
         public int HPMax { get; private set; }
+        public int HitSVEnergy { get; private set; }
         public int AttackLight { get; private set; }
         public int ObjCtrl { get; private set; }
         public string MobTargetID { get; private set; }
@@ -35,6 +36,7 @@ namespace OBDATEC.Common
             newData.ModelId = int.Parse(data[(int)MobMainDataIndex.ModelId]);
             newData.Size = float.Parse(data[(int)MobMainDataIndex.Size]);
             newData.HPMax = int.Parse(data[(int)MobMainDataIndex.HP_MAX_P]);
+            newData.HitSVEnergy = int.Parse(data[(int)MobMainDataIndex.HitSVEnergy]);
             newData.AttackLight = int.Parse(data[(int)MobMainDataIndex.ATK_LIGHT_P]);
             newData.ObjCtrl = int.Parse(data[(int)MobMainDataIndex.ObjCtrl]);
             newData.MobTargetID = data[(int)MobMainDataIndex.MobTargetLocalizeID];

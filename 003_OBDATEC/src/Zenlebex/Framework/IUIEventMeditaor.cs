@@ -22,6 +22,7 @@ namespace Zenlebex.Framework
         void AddSGLaunchEvent(Action action);
         void AddCDButtonCasting(Action action);
         void AddCDButtonCancel(Action action);
+        void AddPressCDButtonEvent(Action<int, bool, bool, bool> action);
         void RemoveClickSkillSlotEvent(Action<int> action);
         void RemoveClickHideButtonEvent(Action action);
         void RemoveClickCDButtonEvent(Action<int, int, float> action);
@@ -33,6 +34,7 @@ namespace Zenlebex.Framework
         void RemoveSGLaunchEvent(Action action);
         void RemoveCDButtonCasting(Action action);
         void RemoveCDButtonCancel(Action action);
+        void RemovePressCDButtonEvent(Action<int, bool, bool, bool> action);
         void ClickSkillSlot(int slot);
         void ClickJumpButton();
         void ClickHideButton();

@@ -17,6 +17,7 @@ namespace Zenlebex.Framework
         void RemoveExpChangeEvent(Action<int, int> action);
         void HpChange(int cur, int max);
         void MpChange(int cur, int max);
+        void SGChange(int cur, int max);
         void ExpChange(int cur, int max);
     }
 }
