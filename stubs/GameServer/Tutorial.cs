@@ -88,7 +88,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The tutorial's quest actions of a role in the tutorial: the start (TutorialAcceptQuest,
-        /// at each town entry) brings the student; a lesson's reset (TutorialResetPosition, the
+        /// at each town entry) brings the student; it and each lesson's task tell the player's HP and SP; a lesson's reset (TutorialResetPosition, the
         /// point to face, which the client turns to itself) puts the player back at the lesson's start;
         /// the end (TutorialCompleteQuest) finishes the playing role's tutorial, and the account
         /// has done it (its next new role is asked instead of sent into it). The role keeps the
@@ -108,6 +108,10 @@ namespace GameServerStandIn
             }
             MissionStateIndex action = (MissionStateIndex)args[0];
             Steps[client.Role] = action;
+            if (action != MissionStateIndex.TutorialCompleteQuest && action != MissionStateIndex.TutorialResetPosition)
+            {
+                SendPlayerState(client);
+            }
             if (action == MissionStateIndex.TutorialAcceptQuest)
             {
                 Fights[client] = new List<Battle.Mob>();
@@ -140,6 +144,19 @@ namespace GameServerStandIn
         {
             Constant para = Constant.Data[TutorialMiscDataKey.TutorialPara];
             return role.Career == (int)PlayerClass.Mage ? para.Value03 : para.Value02;
+        }
+
+        /// <summary>The player's HP and SP, full, for the lessons' skills (as a quest map sends them).</summary>
+        private static void SendPlayerState(GameServer.Client client)
+        {
+            CharAttrMainData attr;
+            if (CharAttrMainData.Data.TryGetValue(client.Role.Career * 1000 + client.Role.LV, out attr))
+            {
+                client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo, JsonMapper.ToJson(new Dictionary<string, int>
+                {
+                    { "HP_CUR", attr.CombatAttrData["HP_MAX"] }, { "HP_MAX", attr.CombatAttrData["HP_MAX"] }, { "SP_CUR", attr.CombatAttrData["SP_MAX"] }, { "SP_MAX", attr.CombatAttrData["SP_MAX"] },
+                }));
+            }
         }
 
         /// <summary>Shows the client a mob of its lessons (one it fights, or the student).</summary>

@@ -166,6 +166,21 @@ namespace Game.Tests
                 }, 300));
                 Assert.Equal(100, Tutorial.Savior[role]);
 
+                // Lesson 5: dodge with the HUD's hide button.
+                AvoidPage avoid = PlayLessonDrama<AvoidPage>("Press the dodge button to evade an attack.");
+                Assert.Equal(5, controller.Progress);
+                Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnHide"));
+                Assert.True(FrameLoop.RunUntil(() => !avoid.gameObject.activeSelf, 120));
+
+                // Lesson 6: the tutorial's skill button casts the class's skill at the mob.
+                SkillPage skill = PlayLessonDrama<SkillPage>("Press the skill button to use a skill.");
+                Assert.Equal(6, controller.Progress);
+                FrameLoop.RunFrames(5);
+                Assert.True(skill.SkillIcon.gameObject.activeInHierarchy);
+                Click(skill.SkillIcon);
+                Assert.True(FrameLoop.RunUntil(() => !skill.gameObject.activeSelf, 120));
+                FrameLoop.RunFrames(5);
+
                 Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
                 Assert.False(controller.gameObject.activeSelf);
                 Assert.Equal(Const.TUTORIALFINISHSTATE, role.TutorialState);
