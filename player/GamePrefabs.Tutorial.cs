@@ -94,7 +94,7 @@ namespace Player
             kill.SkillPage = skill;
 
             EventController controller = root.AddComponent<EventController>();
-            controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move), Step(dialog), Step(attack), Step(avoid), Step(skill) };
+            controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move), Step(dialog), Step(attack), Step(avoid), Step(skill), Step(savior), Step(kill) };
         }
 
         /// <summary>A lesson's step (named for the lesson) holding its page, the page's title label and its glow sprites.</summary>

@@ -103,7 +103,7 @@ namespace Player
             GameObject bar = Child(uiRoot, name);
             bar.AddComponent<UIWidget>();
             UISkills skills = bar.AddComponent<UISkills>();
-            string[] buttons = { "BtnAttack", "ClickAttackButton", "BtnInteractive", "ClickInteractiveBtn", "BtnHide", "ClickHideButton", "BtnMainUI", "ClickOpenMainUI" };
+            string[] buttons = { "BtnAttack", "ClickAttackButton", "BtnInteractive", "ClickInteractiveBtn", "BtnHide", "ClickHideButton", "BtnSaviorOn", "ClickSGButton", "BtnMainUI", "ClickOpenMainUI" };
             for (int i = 0; i < buttons.Length; i += 2)
             {
                 GameObject go = Child(bar, buttons[i]);

@@ -78,6 +78,17 @@ namespace Game.Tests
             FrameLoop.RunFrames(2);
         }
 
+        /// <summary>The player taps the skill button, a tap a second, until the condition holds.</summary>
+        private static void UseSkillUntil(UISprite skillIcon, System.Func<bool> until)
+        {
+            for (int taps = 0; taps < 60 && !until(); taps++)
+            {
+                skillIcon.gameObject.SendMessage("OnClick");
+                FrameLoop.RunFrames(2, 1f);
+            }
+            Assert.True(until());
+        }
+
         [Fact]
         public void ANewRoleIsSentIntoTheTutorialWhoseLessonsRunInOrderUntilTheServerKeepsItFinished()
         {
@@ -179,12 +190,26 @@ namespace Game.Tests
                 Assert.True(skill.SkillIcon.gameObject.activeInHierarchy);
                 Click(skill.SkillIcon);
                 Assert.True(FrameLoop.RunUntil(() => !skill.gameObject.activeSelf, 120));
+
+                // Lesson 7: the savior button first, then the skill until the mob is down.
+                SaviorPage savior = PlayLessonDrama<SaviorPage>("Press the savior button and then use skills to defeat the enemy.");
+                Assert.Equal(7, controller.Progress);
+                Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnSaviorOn"));
+                UseSkillUntil(skill.SkillIcon, () => !savior.gameObject.activeSelf);
+
+                // Lesson 8: the server brings the last mob; the skill brings it down, and after
+                // the success animation the closing drama ends the tutorial.
+                KillPage kill = PlayLessonDrama<KillPage>("Defeat the enemy with what you have learned.");
+                Assert.Equal(8, controller.Progress);
+                UseSkillUntil(skill.SkillIcon, () => DramaManager.Instance.State != DramaManager.DramaState.Idle);
+                TapThroughDrama();
                 FrameLoop.RunFrames(5);
 
                 Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
                 Assert.False(controller.gameObject.activeSelf);
                 Assert.Equal(Const.TUTORIALFINISHSTATE, role.TutorialState);
                 Assert.True(Server.FindAccount("tutee").IsDoneTutorial);
+                Assert.Equal(MissionStateIndex.TutorialCompleteQuest, Tutorial.Steps[role]);
             }
             finally
             {
