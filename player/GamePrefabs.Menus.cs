@@ -218,7 +218,7 @@ namespace Player
                 GachaAnimationScript gacha = root.AddComponent<GachaAnimationScript>();
                 gacha.ControlRing = Child(root, "ControlRing");
                 gacha.InvisableBtn = Button(root, "InvisableBtn").gameObject;
-                gacha.SkipObj = Button(root, "Skip").gameObject;
+                gacha.SkipObj = Button(root, "Skip", gacha, "OnClickSkip").gameObject;
                 GachaResultControl result = root.AddComponent<GachaResultControl>();
                 result.GachaUIRewardObj = Child(root, "Reward");
                 GachaUIRewardScript reward = result.GachaUIRewardObj.AddComponent<GachaUIRewardScript>();
@@ -233,7 +233,7 @@ namespace Player
                     cell.SetActive(false);
                     reward.GachaItemList[i] = cell;
                 }
-                Button(result.GachaUIRewardObj, "Decision");
+                Button(result.GachaUIRewardObj, "Decision", reward, "OnDecisionButtonClick");
                 result.GachaUIRewardObj.SetActive(false);
             });
 

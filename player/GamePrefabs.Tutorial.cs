@@ -93,8 +93,11 @@ namespace Player
             kill.SkillIcon = skillIcon;
             kill.SkillPage = skill;
 
+            // The tutorial's gacha, a free draw.
+            GachaPage gacha = Lesson<GachaPage>(root, "Step_Gacha", title);
+
             EventController controller = root.AddComponent<EventController>();
-            controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move), Step(dialog), Step(attack), Step(avoid), Step(skill), Step(savior), Step(kill) };
+            controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move), Step(dialog), Step(attack), Step(avoid), Step(skill), Step(savior), Step(kill), Step(gacha) };
         }
 
         /// <summary>A lesson's step (named for the lesson) holding its page, the page's title label and its glow sprites.</summary>

@@ -140,7 +140,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// (type, mall table version, mall ID, count), as KakinUtility/KakinDoubleBtn send it. The
+        /// (type, mall table version, mall ID, count), as KakinUtility/KakinDoubleBtn send it (the
+        /// tutorial's gacha, GachaPage, sends one value more, which changes nothing). The
         /// good must be in the client's version of the mall table, the type must be the one its
         /// page and currency give, a ten-draw only where the good allows it, within the good's
         /// buy limit, and the purse must hold the price (the sale price when there is one). Then
@@ -152,7 +153,7 @@ namespace GameServerStandIn
         private void OnMallKakin(GameServer.Client client, long[] args, string json)
         {
             MallTable good;
-            if (args == null || args.Length != 4 || !BaseData<int, MallTable>.Data.TryGetValue((int)args[2], out good))
+            if (args == null || args.Length < 4 || !BaseData<int, MallTable>.Data.TryGetValue((int)args[2], out good))
             {
                 Debug.LogWarning("[GameServer] MallKakin: no such mall good");
                 return;

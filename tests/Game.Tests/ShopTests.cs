@@ -212,7 +212,8 @@ namespace Game.Tests
             Shops.Purse purse = PurseOf("shopper");
             Server.Shops.Grant(Server.FindAccount("shopper").PlayingRole, CoinType.Diamond, 3800);
 
-            // The premium page lists the mall table's goods, ordered as the page sorts them.
+            // The premium page lists the mall table's goods (with the tutorial's free gacha
+            // 20900600), ordered as the page sorts them.
             List<MallTableList> goods = new List<MallTableList>();
             foreach (MallTable record in BaseData<int, MallTable>.Data.Values)
             {
@@ -220,7 +221,7 @@ namespace Game.Tests
             }
             System.Collections.ArrayList list = new System.Collections.ArrayList(goods);
             list.Sort(new MallTableComparer());
-            Assert.Equal(new object[] { Gacha, GiftBox, Potion }, Array.ConvertAll(list.ToArray(), g => (object)((MallTableList)g).ID));
+            Assert.Equal(new object[] { Gacha, 20900600, GiftBox, Potion }, Array.ConvertAll(list.ToArray(), g => (object)((MallTableList)g).ID));
 
             BuyInMall(player, (int)CoinType.Diamond, Gacha, 1);
             Assert.Equal(3500, purse[CoinType.Diamond]);

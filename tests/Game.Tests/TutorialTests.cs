@@ -203,6 +203,21 @@ namespace Game.Tests
                 Assert.Equal(8, controller.Progress);
                 UseSkillUntil(skill.SkillIcon, () => DramaManager.Instance.State != DramaManager.DramaState.Idle);
                 TapThroughDrama();
+
+                // Lesson 9: the tutorial's gacha, a free draw through the mall command; skipped to
+                // the prize, its decision button leads to the closing drama.
+                TapThroughDrama();
+                Assert.Equal(9, controller.Progress);
+                GachaAnimationScript draw = null;
+                Assert.True(FrameLoop.RunUntil(() => (draw = Object.FindObjectOfType<GachaAnimationScript>()) != null, 300));
+                FrameLoop.RunFrames(15);
+                Press(draw, "Skip");
+                GachaUIRewardScript prize = null;
+                Assert.True(FrameLoop.RunUntil(() => (prize = Object.FindObjectOfType<GachaUIRewardScript>()) != null && prize.gameObject.activeInHierarchy, 300));
+                FrameLoop.RunFrames(15);
+                Assert.Equal("N20100001", prize.GachaItemList[0].transform.Find("Item_Label").GetComponent<UILabel>().text);
+                Press(prize, "Decision");
+                TapThroughDrama();
                 FrameLoop.RunFrames(5);
 
                 Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
