@@ -36,8 +36,8 @@ namespace GameServerStandIn
         /// <summary>What the attack (MainPlayerInfoComponent.AttackSkillID, in no skill table) takes off a mob (a guess).</summary>
         public const int AttackDamage = 10;
 
-        /// <summary>The mobs each client fights in its lessons.</summary>
-        public static readonly Dictionary<GameServer.Client, List<Battle.Mob>> Fights = new Dictionary<GameServer.Client, List<Battle.Mob>>();
+        /// <summary>The mobs each role fights in its lessons (kept when its connection drops and the game logs in again).</summary>
+        public static readonly Dictionary<WBAvatarData, List<Battle.Mob>> Fights = new Dictionary<WBAvatarData, List<Battle.Mob>>();
 
         /// <summary>Each role's savior gauge (up to the constant SaviorEnergy).</summary>
         public static readonly Dictionary<WBAvatarData, int> Savior = new Dictionary<WBAvatarData, int>();
@@ -114,14 +114,14 @@ namespace GameServerStandIn
             }
             if (action == MissionStateIndex.TutorialAcceptQuest)
             {
-                Fights[client] = new List<Battle.Mob>();
+                Fights[client.Role] = new List<Battle.Mob>();
                 Spawn(client, Student, StudentPosition, false);
             }
             else if (action == MissionStateIndex.TutorialAttackTask || action == MissionStateIndex.TutorialSaviorTask || action == MissionStateIndex.TutorialKillTask)
             {
                 Constant para = Constant.Data[TutorialMiscDataKey.TutorialPara];
                 int mobID = action == MissionStateIndex.TutorialAttackTask ? para.Value04 : action == MissionStateIndex.TutorialSaviorTask ? para.Value05 : para.Value06;
-                if (!Fights[client].Exists(mob => mob.MobID == mobID))
+                if (!Fights[client.Role].Exists(mob => mob.MobID == mobID))
                 {
                     Spawn(client, mobID, FightPosition, true);
                 }
@@ -166,7 +166,7 @@ namespace GameServerStandIn
             Battle.Mob mob = new Battle.Mob { EntityID = server.NewEntityID(), ActorEntityID = server.NewEntityID(), MobID = mobID, HP = MobMainData.Data[mobID].HPMax, Position = position };
             if (fought)
             {
-                Fights[client].Add(mob);
+                Fights[client.Role].Add(mob);
             }
             Battle.SendMob(client, mob);
         }
@@ -180,7 +180,7 @@ namespace GameServerStandIn
         private static bool Hit(GameServer.Client client, int skillID, int targetActorID)
         {
             List<Battle.Mob> mobs;
-            if (client.Role == null || !Fights.TryGetValue(client, out mobs) || mobs.Count == 0)
+            if (client.Role == null || !Fights.TryGetValue(client.Role, out mobs) || mobs.Count == 0)
             {
                 return false;
             }

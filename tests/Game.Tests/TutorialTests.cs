@@ -34,12 +34,48 @@ namespace Game.Tests
             return old;
         }
 
-        /// <summary>What the town's UIRootUtility does, its preloading over, for a role in the tutorial.</summary>
-        private static EventController StartTutorial()
+        /// <summary>
+        /// Logs in with a build that is not a market build (the login reads the configuration
+        /// again, so the flavour is set after it); the role screen makes the role, an account new
+        /// to the tutorial is sent into it, the prologue plays (two taps) and the role enters the
+        /// town, whose UIRootUtility starts the tutorial. The first lesson is played: turn the
+        /// camera one way, back the other way, and on. Returns the flavour replaced (put back
+        /// at once if this fails).
+        /// </summary>
+        private string EnterTutorialAndTurnTheCamera(string account)
         {
-            EventRegister.Instance.TriggerStart(EventRegister.EventState.Tutorial);
-            FrameLoop.RunFrames(1);
-            return Object.FindObjectOfType<EventController>();
+            LogIn(account, "pw");
+            string market = SetMarketVersion("false");
+            try
+            {
+                RoleTaps taps = new RoleTaps(account);
+                PrologueController prologue = null;
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    taps.Step();
+                    return (prologue = Object.FindObjectOfType<PrologueController>()) != null;
+                }, 3000));
+                Press(prologue, "SkipButton");
+                Press(prologue, "SkipButton");
+                string town = GameServer.TownSceneID.ToString();
+                Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
+                LoadTownMap();
+                Assert.Equal((int)GuidePlotState.InBeginTutorial1, AvatarHelper.Instance.OnTutorial);
+                Assert.NotEqual(Const.TUTORIALFINISHSTATE, Server.FindAccount(account).PlayingRole.TutorialState);
+
+                ViewChangePage change = PlayLessonDrama<ViewChangePage>("Swipe left then right to look around.");
+                Assert.Equal(0, Object.FindObjectOfType<EventController>().Progress);
+                Assert.True(change.UILeft.gameObject.activeSelf);
+                Hold(KeyCode.Keypad6, () => change.UIRight.gameObject.activeSelf);
+                Hold(KeyCode.Keypad4, () => change.UILeft.gameObject.activeSelf);
+                Hold(KeyCode.Keypad4, () => !change.gameObject.activeSelf);
+                return market;
+            }
+            catch
+            {
+                SetMarketVersion(market);
+                throw;
+            }
         }
 
         /// <summary>A lesson opens with its drama, tapped through.</summary>
@@ -92,39 +128,11 @@ namespace Game.Tests
         [Fact]
         public void ANewRoleIsSentIntoTheTutorialWhoseLessonsRunInOrderUntilTheServerKeepsItFinished()
         {
-            // The login reads the configuration again; a build that is not a market build then
-            // offers the tutorial on the role screen.
-            LogIn("tutee", "pw");
-            string market = SetMarketVersion("false");
+            string market = EnterTutorialAndTurnTheCamera("tutee");
             try
             {
-                // The role screen makes the role; an account new to the tutorial is sent into it,
-                // and the prologue plays (two taps) before the role enters the game.
-                RoleTaps taps = new RoleTaps("tutee");
-                PrologueController prologue = null;
-                Assert.True(FrameLoop.RunUntil(() =>
-                {
-                    taps.Step();
-                    return (prologue = Object.FindObjectOfType<PrologueController>()) != null;
-                }, 3000));
-                Press(prologue, "SkipButton");
-                Press(prologue, "SkipButton");
-                string town = GameServer.TownSceneID.ToString();
-                Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
-                LoadTownMap();
                 WBAvatarData role = Server.FindAccount("tutee").PlayingRole;
-                Assert.Equal((int)GuidePlotState.InBeginTutorial1, AvatarHelper.Instance.OnTutorial);
-                Assert.NotEqual(Const.TUTORIALFINISHSTATE, role.TutorialState);
-
-                // Lesson 0 (the town's UIRootUtility has started the tutorial): turn the camera
-                // one way, back the other way, and on.
                 EventController controller = Object.FindObjectOfType<EventController>();
-                ViewChangePage change = PlayLessonDrama<ViewChangePage>("Swipe left then right to look around.");
-                Assert.Equal(0, controller.Progress);
-                Assert.True(change.UILeft.gameObject.activeSelf);
-                Hold(KeyCode.Keypad6, () => change.UIRight.gameObject.activeSelf);
-                Hold(KeyCode.Keypad4, () => change.UILeft.gameObject.activeSelf);
-                Hold(KeyCode.Keypad4, () => !change.gameObject.activeSelf);
 
                 // Lesson 1, after the success animation: zoom out, back in, and on.
                 ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("Pinch out then in to zoom the camera.");
@@ -233,24 +241,45 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheTutorialResumesAtTheSavedStepAndZoomingInFirstDoesNotCountAsZoomingOut()
+        public void ARoleWhoseConnectionDropsMidLessonGoesOnFromThatLessonAndZoomingInFirstDoesNotCountAsZoomingOut()
         {
-            EnterTown("returner");
-            AvatarHelper.Instance.OnTutorial = (int)GuidePlotState.InBeginTutorial1;
-            AvatarHelper.Instance.TutorialStep = 1;
-            EventController controller = StartTutorial();
+            string market = EnterTutorialAndTurnTheCamera("returner");
+            try
+            {
+                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("Pinch out then in to zoom the camera.");
 
-            // The saved step, the zoom lesson, opens the tutorial; the camera-turn lesson is not shown.
-            ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("Pinch out then in to zoom the camera.");
-            Assert.Equal(1, controller.Progress);
-            Assert.Null(Object.FindObjectOfType<ViewChangePage>());
+                // The connection drops in the zoom lesson: the game logs in again into the town,
+                // where the lesson goes on; the camera lesson is not played again.
+                Services.Disconnect(null);
+                FrameLoop.RunFrames(30);
+                Assert.True(Services.IsConnected());
+                LoadTownMap();
+                EventController controller = Object.FindObjectOfType<EventController>();
+                Assert.Equal(1, controller.Progress);
+                Assert.True(zoom.gameObject.activeSelf);
+                Assert.Null(Object.FindObjectOfType<ViewChangePage>());
 
-            // Zooming in counts only down to -7, so a zoom out of 7 after it is not yet enough.
-            UserInputManager.Instance.CameraMediator.Zoom = -20f;
-            UserInputManager.Instance.CameraMediator.Zoom = 7f;
-            Assert.False(zoom.UIZoomIN.gameObject.activeSelf);
-            UserInputManager.Instance.CameraMediator.Zoom = 7f;
-            Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
+                // Zooming in counts only down to -7, so ten steps out after it are not yet enough.
+                Input.PressKey(KeyCode.KeypadMinus);
+                FrameLoop.RunFrames(20);
+                Input.ReleaseKey(KeyCode.KeypadMinus);
+                Input.PressKey(KeyCode.KeypadPlus);
+                FrameLoop.RunFrames(10);
+                Assert.False(zoom.UIZoomIN.gameObject.activeSelf);
+                Assert.True(FrameLoop.RunUntil(() => zoom.UIZoomIN.gameObject.activeSelf, 10));
+                Input.ReleaseKey(KeyCode.KeypadPlus);
+                Hold(KeyCode.KeypadMinus, () => !zoom.gameObject.activeSelf);
+
+                // The walking lesson follows; the server still keeps the role in the tutorial.
+                TapThroughDrama();
+                Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<MoveTarget>() != null, 300));
+                Assert.Equal(2, controller.Progress);
+                Assert.Equal(MissionStateIndex.TutorialAcceptQuest, Tutorial.Steps[Server.FindAccount("returner").PlayingRole]);
+            }
+            finally
+            {
+                SetMarketVersion(market);
+            }
         }
 
         [Fact]
