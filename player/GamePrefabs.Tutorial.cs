@@ -1,9 +1,9 @@
 // The tutorial prefabs as their prefab files would hold them: the tutorial's EventController with
 // its lessons in order (turning and zooming the camera, walking, talking, attacking, dodging, a
-// skill, the savior, a kill), each lesson a step holding its page with the parts the page looks up
-// and opening with its drama; the circle the walking lesson places, the prologue the role screen
-// plays before a role enters the tutorial, and the step window (UIStepInfo) that the lessons show
-// after their drama.
+// skill, the savior, a kill, the gacha), each lesson a step holding its page with the parts the page
+// looks up and opening with its drama; the circle the walking lesson places, the student the talking
+// lesson looks for, the prologue the role screen plays before a role enters the tutorial, and the
+// step window (UIStepInfo) that the lessons show after their drama.
 using OBDATEC;
 using UnityEngine;
 
@@ -34,7 +34,8 @@ namespace Player
                 root.AddComponent<BoxCollider>().isTrigger = true;
                 root.AddComponent<MoveTarget>();
             });
-            // The step window: its text under "Info", its button "DecisionButton" with the caption under "Label".
+            // The step window: its text under "Info", its button "DecisionButton" (the caption under
+            // its "Label").
             Resources.AddPrefab(StepInfo, root =>
             {
                 UIStepInfo stepInfo = root.AddComponent<UIStepInfo>();

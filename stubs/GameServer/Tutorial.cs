@@ -88,11 +88,13 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The tutorial's quest actions of a role in the tutorial: the start (TutorialAcceptQuest,
-        /// at each town entry) brings the student; it and each lesson's task tell the player's HP and SP; a lesson's reset (TutorialResetPosition, the
-        /// point to face, which the client turns to itself) puts the player back at the lesson's start;
-        /// the end (TutorialCompleteQuest) finishes the playing role's tutorial, and the account
-        /// has done it (its next new role is asked instead of sent into it). The role keeps the
-        /// last action as its step. False for the other quest actions.
+        /// at each town entry) brings the student; it and each lesson's task (attack, avoid,
+        /// savior, kill) tell the player's HP and SP, and the attack, savior and kill tasks bring
+        /// their mob unless one stands; a lesson's reset (TutorialResetPosition, the point to face,
+        /// which the client turns to itself) puts the player back at the lesson's start; the end
+        /// (TutorialCompleteQuest) finishes the playing role's tutorial, and the account has done
+        /// it (its next new role is asked instead of sent into it). The role keeps the last action
+        /// as its step. False for the other quest actions.
         /// </summary>
         private static bool OnQuest(GameServer.Client client, long[] args)
         {
@@ -135,6 +137,7 @@ namespace GameServerStandIn
             {
                 client.Role.TutorialState = Const.TUTORIALFINISHSTATE;
                 client.Account.IsDoneTutorial = true;
+                Fights.Remove(client.Role);
             }
             return true;
         }
