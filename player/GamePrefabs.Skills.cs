@@ -27,6 +27,7 @@ namespace Player
                     UIAwakeVertex vertex = root.AddComponent<UIAwakeVertex>();
                     Wire(vertex);
                     vertex.VertexCollider = root.AddComponent<BoxCollider>();
+                    root.AddComponent<UIButton>().onClick.Add(new EventDelegate(vertex, "OnIconClicked"));
                     vertex.ScaleTweener = root.AddComponent<TweenScale>();
                     vertex.AlphaTweener = root.AddComponent<TweenAlpha>();
                     vertex.ColorTweener = root.AddComponent<TweenColor>();
@@ -131,6 +132,7 @@ namespace Player
                 cell.IconSprite = Child(root, "Icon").AddComponent<UISprite>();
                 cell.ToggleAlpha = Child(root, "Toggle").AddComponent<TweenAlpha>();
                 root.AddComponent<BoxCollider>();
+                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnCellClicked"));
             });
             pashan.PashanListController = pashan.gameObject.AddComponent<PashanListController>();
             // The list stands beside the page (a cell finds the page as "PashanInfo" there), so
@@ -139,6 +141,28 @@ namespace Player
             PashanCellSelectController select = pashan.PashanListController.SkillPopulator.gameObject.AddComponent<PashanCellSelectController>();
             select.OkBtnController = pashan.OkBtnController;
             info.LearnBtnController.PashanInfoPage = pashan;
+        }
+
+        /// <summary>
+        /// The skill page's tab bar (UIObjSkillPageButtons: the status, skill-info, slot and
+        /// exmemory tabs and the return button), up in the groups its tabs lead to.
+        /// </summary>
+        private static void AddSkillPageButtons(GameObject mainUI)
+        {
+            UIObjSkillPageButtons tabs = Piece<UIObjSkillPageButtons>(mainUI, "SkillPageButtons");
+            string[] buttons = { "BtnPlayerAttr", "OnPlayerAttrBtnClicked", "BtnSkillInfo", "OnSkillInfoBtnClicked", "BtnSkillSlot", "OnSkillSlotBtnClicked",
+                "BtnExmemory", "OnExmemoryBtnClicked", "BtnReturn", "OnReturnBtnPressed" };
+            for (int i = 0; i < buttons.Length; i += 2)
+            {
+                Button(tabs.gameObject, buttons[i], tabs, buttons[i + 1]);
+            }
+            foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
+            {
+                if (System.Array.IndexOf(new[] { "PlayerInfoPage", "SkillInfoPage", "SkillSlotPage1", "SkillSlotPage2", "Exmemory" }, group.GroupName) >= 0)
+                {
+                    group.UIObjects = new List<UIObject>(group.UIObjects) { tabs }.ToArray();
+                }
+            }
         }
 
         /// <summary>
@@ -161,6 +185,10 @@ namespace Player
         private static void AddCostumeGroups(GameObject mainUI)
         {
             UIObjItemPageButtons tabs = Piece<UIObjItemPageButtons>(mainUI, "ItemPageButtons");
+            Button(tabs.gameObject, "BtnBagpack", tabs, "OnBagpackBtnClicked");
+            Button(tabs.gameObject, "BtnJewelry", tabs, "OnJewelryBtnClicked");
+            Button(tabs.gameObject, "BtnAvatar", tabs, "OnAvatarBtnClicked");
+            Button(tabs.gameObject, "BtnItemSet", tabs, "OnItemSetBtnClicked");
             foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
             {
                 if (group.GroupName == "JewelryPage")
@@ -186,6 +214,8 @@ namespace Player
                 left.AvatarButton[i] = button.AddComponent<UIAvatarPosButton>();
             }
             Wire(left);
+            right.SubButton.AddComponent<BoxCollider>();
+            right.SubButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(right, "OnClickSubButton"));
             UISubAvatarPosRight subRight = Page<UISubAvatarPosRight>(mainUI, "SubAvatarPosRight");
             SubAvatarItemInfo subInfo = Wired<SubAvatarItemInfo>(subRight.gameObject, "SubAvatarItemInfo");
             Set(subRight, "_subAvatarItemInfo", subInfo);
@@ -211,6 +241,7 @@ namespace Player
                 cell.DisplaySet = root.AddComponent<UIWidget>();
                 Wire(cell);
                 root.AddComponent<BoxCollider>();
+                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnClickSlot"));
             });
             Resources.AddPrefab(AvatarSub, root =>
             {
@@ -231,7 +262,19 @@ namespace Player
             awake.TweenController = Tweens(page);
             awake.AwakeTop = Wired<UIAwakeTop>(page, "Top");
             awake.AwakePieceList = Wired<UIAwakePieceList>(page, "PieceList");
-            awake.SkillInfoPage = Wired<UIAwakeSkillInfo>(page, "SkillInfo");
+            awake.SkillInfoPage = AwakeSkillInfo(page);
+            awake.AwakeInfo.SkillInfoPage = awake.SkillInfoPage;
+            awake.AwakeInfo.AwakeButton.onClick.Add(new EventDelegate(awake.AwakeInfo, "OnAwakeButtonClicked"));
+            awake.AwakeInfo.AwakeButtonCollider = awake.AwakeInfo.AwakeButton.gameObject.AddComponent<BoxCollider>();
+            awake.AwakeInfo.SkillInfoButton.onClick.Add(new EventDelegate(awake.AwakeInfo, "OnSkillInfoButtonClicked"));
+            awake.AwakeInfo.SkillInfoButton.gameObject.AddComponent<BoxCollider>();
+            awake.AwakePieceList.TweenController = Tweens(awake.AwakePieceList.gameObject);
+            awake.AwakePieceList.gameObject.SetActive(false);
+            Button(page, "PieceButton", awake, "OnPiecePageClicked");
+            foreach (UIButton button in new[] { awake.AwakeTop.ReturnButton, awake.AwakeTop.CloseButton })
+            {
+                button.gameObject.AddComponent<BoxCollider>();
+            }
             awake.AwakeBackground = Child(page, "Background").AddComponent<UITexture>();
             GameObject list = Child(page, "VertexList");
             awake.ListPanel = list.AddComponent<UIPanel>();
@@ -245,6 +288,37 @@ namespace Player
             awake.AwakeVertexList.InfoParentTrans = Child(awake.AwakeInfo.gameObject, "Vertices").transform;
             // The info's panel stands off until a vertex opens it.
             awake.AwakeInfo.DisplaySet.SetActive(false);
+        }
+
+        /// <summary>
+        /// The awake page's skill info: the skill's levels on a slider (a cell a level, its index
+        /// points below), shown through its tween group.
+        /// </summary>
+        private static UIAwakeSkillInfo AwakeSkillInfo(GameObject page)
+        {
+            UIAwakeSkillInfo info = Wired<UIAwakeSkillInfo>(page, "SkillInfo");
+            info.TweenController = Tweens(info.gameObject);
+            info.SliderIndex = Wired<UISliderIndex>(info.gameObject, "SliderIndex");
+            GameObject slider = Child(info.gameObject, "SliderView");
+            slider.AddComponent<UIPanel>();
+            info.SkillSpringPanel = slider.AddComponent<SpringPanel>();
+            info.SkillSpringPanel.enabled = false;
+            info.SliderView = slider.AddComponent<UISliderShow>();
+            info.SliderView.CurGridStartType = SliderGridStartType.Slide;
+            info.SliderView.SliderIndex = info.SliderIndex;
+            info.SliderGrid = Child(slider, "Grid").AddComponent<UISliderGrid>();
+            info.SliderGrid.StartType = SliderGridStartType.Slide;
+            info.SliderGrid.SliderView = info.SliderView;
+            info.SliderGrid.cellWidth = 600;
+            info.SliderView.CurrentGrid = info.SliderGrid;
+            info.SliderView.BannerTexture = Resources.AddPrefab("ResourcesAB/CommonUINew/AwakeSkillCell", cell =>
+            {
+                cell.AddComponent<UITexture>();
+                Wire(cell.AddComponent<UIAwakeSkillCell>());
+                cell.GetComponent<UIAwakeSkillCell>().DamageInfo = Wired<UIObjSkillSlotRightDamageInfo>(cell, "DamageInfo");
+            }).transform;
+            info.DisplaySet.SetActive(false);
+            return info;
         }
 
         /// <summary>

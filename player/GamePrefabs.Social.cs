@@ -38,21 +38,21 @@ namespace Player
                 cell.LV = Child(root, "LV").AddComponent<UILabel>();
                 cell.Flow = Child(root, "Flow").AddComponent<UILabel>();
                 cell.ClassSprite = Child(root, "Class").AddComponent<UISprite>();
-                cell.ButtonDetail = Child(root, "Detail").AddComponent<UIButton>();
+                cell.ButtonDetail = Button(root, "Detail");
                 root.AddComponent<BoxCollider>();
                 GameObject buttons = Child(root, "Buttons");
                 PlayerInfoCellButton actions = buttons.AddComponent<PlayerInfoCellButton>();
-                actions.PlayerInfoBtn = Child(buttons, "PlayerInfo").AddComponent<UILabel>();
-                actions.TalkBtn = Child(buttons, "Talk").AddComponent<UILabel>();
-                actions.TradBtn = Child(buttons, "Trade").AddComponent<UILabel>();
-                actions.InviteFriendBtn = Child(buttons, "InviteFriend").AddComponent<UILabel>();
-                actions.RemoveFriendBtn = Child(buttons, "RemoveFriend").AddComponent<UILabel>();
-                actions.BlackBtn = Child(buttons, "Black").AddComponent<UILabel>();
-                actions.BlackDelBtn = Child(buttons, "BlackDel").AddComponent<UILabel>();
-                actions.TeamInviteBtn = Child(buttons, "TeamInvite").AddComponent<UILabel>();
-                actions.TeamKickBtn = Child(buttons, "TeamKick").AddComponent<UILabel>();
-                actions.TeamJoinBtn = Child(buttons, "TeamJoin").AddComponent<UILabel>();
-                actions.TeamLeaveBtn = Child(buttons, "TeamLeave").AddComponent<UILabel>();
+                actions.PlayerInfoBtn = Button(buttons, "PlayerInfo", actions, "OnClickPlayerInfo").gameObject.AddComponent<UILabel>();
+                actions.TalkBtn = Button(buttons, "Talk", actions, "OnClickTalk").gameObject.AddComponent<UILabel>();
+                actions.TradBtn = Button(buttons, "Trade", actions, "OnClickTrade").gameObject.AddComponent<UILabel>();
+                actions.InviteFriendBtn = Button(buttons, "InviteFriend", actions, "OnClickInviteFriend").gameObject.AddComponent<UILabel>();
+                actions.RemoveFriendBtn = Button(buttons, "RemoveFriend", actions, "OnClickRemoveFriend").gameObject.AddComponent<UILabel>();
+                actions.BlackBtn = Button(buttons, "Black", actions, "OnClickBlack").gameObject.AddComponent<UILabel>();
+                actions.BlackDelBtn = Button(buttons, "BlackDel", actions, "OnClickBlackDel").gameObject.AddComponent<UILabel>();
+                actions.TeamInviteBtn = Button(buttons, "TeamInvite", actions, "OnClickTeamInvite").gameObject.AddComponent<UILabel>();
+                actions.TeamKickBtn = Button(buttons, "TeamKick", actions, "OnClickTeamKick").gameObject.AddComponent<UILabel>();
+                actions.TeamJoinBtn = Button(buttons, "TeamJoin", actions, "OnClickTeamJoin").gameObject.AddComponent<UILabel>();
+                actions.TeamLeaveBtn = Button(buttons, "TeamLeave", actions, "OnClickTeamLeave").gameObject.AddComponent<UILabel>();
             });
 
             // A player's profile (CharacterInfoScript loads it from a row's profile button).
@@ -65,6 +65,7 @@ namespace Player
                 profile.Class = Child(root, "Class").AddComponent<UILabel>();
                 profile.Mood = Child(root, "Mood").AddComponent<UILabel>();
                 profile.Career = Child(root, "Career").AddComponent<UISprite>();
+                Button(root, "ReturnButton", profile, "OnClickReturn");
             });
 
             // The community page (the top bar's social button loads it): its menu's pages by
@@ -74,6 +75,9 @@ namespace Player
                 CommunityPageController page = root.AddComponent<CommunityPageController>();
                 Set(page, "_tweenController", Tweens(root));
                 Set(page, "_topLabel", Child(root, "Top").AddComponent<UILabel>());
+                Button(root, "CloseButton", page, "OnClickCloseUI");
+                Button(root, "SearchTab", page, "OnSearchPressed");
+                Button(root, "FriendTab", page, "OnFriendPressed");
                 CommunityMenu menu = Child(root, "Menu").AddComponent<CommunityMenu>();
                 menu.Pages = new GameObject[5];
 
@@ -82,8 +86,9 @@ namespace Player
                 UIObjPlayerInfoList searchList = search.AddComponent<UIObjPlayerInfoList>();
                 searchList.ItemPopulator = List(search, playerCell);
                 searchList.Input = Child(search, "Input").AddComponent<UIInput>();
-                searchList.AreaButton = Child(search, "AreaButton").AddComponent<UIButton>();
-                searchList.FriendButton = Child(search, "FriendButton").AddComponent<UIButton>();
+                searchList.AreaButton = Button(search, "AreaButton", searchList, "OnClickArea");
+                searchList.FriendButton = Button(search, "FriendButton", searchList, "OnClickFriend");
+                Button(search, "SearchButton", searchList, "OnClickSearch");
                 menu.Pages[(int)CommunityType.Search] = search;
 
                 GameObject friends = Child(menu.gameObject, "Friend");
@@ -91,8 +96,10 @@ namespace Player
                 UIObjFriendList friendList = friends.AddComponent<UIObjFriendList>();
                 friendList.ItemPopulator = List(friends, playerCell);
                 friendList.MyInput = Child(friends, "Input").AddComponent<UIInput>();
-                friendList.FriendBtn = Child(friends, "FriendButton").AddComponent<UIButton>();
-                friendList.BlackBtn = Child(friends, "BlackButton").AddComponent<UIButton>();
+                friendList.FriendBtn = Button(friends, "FriendButton", friendList, "OnClickFriend");
+                friendList.BlackBtn = Button(friends, "BlackButton", friendList, "OnClickBlack");
+                Button(friends, "SearchButton", friendList, "OnClickSearch");
+                Button(friends, "EditButton", friendList, "OnEdit");
                 friendList.Inputlabel = Child(friends, "Mood").AddComponent<UILabel>();
                 friendList.Label = Child(friends, "Label").AddComponent<UILabel>();
                 menu.Pages[(int)CommunityType.Friend] = friends;
@@ -106,7 +113,7 @@ namespace Player
             });
 
             // The mail page (the top bar's mail button loads it): the box's list, the two boxes'
-            // buttons, the take-all button's text.
+            // buttons, the take-all button with its text; a row's take button with its text.
             GameObject mailCell = Resources.AddPrefab(MailCell, root =>
             {
                 root.tag = "ListItem";
@@ -118,7 +125,7 @@ namespace Player
                 cell.MailContents = Child(root, "Contents").AddComponent<UILabel>();
                 cell.MailTitle = Child(root, "Title").AddComponent<UILabel>();
                 cell.MailPostTime = Child(root, "PostTime").AddComponent<UILabel>();
-                cell.MailGetItemButtonText = Child(root, "GetItemLabel").AddComponent<UILabel>();
+                cell.MailGetItemButtonText = Child(Button(root, "GetItemButton", cell, "GetMailItem").gameObject, "Label").AddComponent<UILabel>();
                 cell.MailItemIcon = Child(root, "Icon").AddComponent<UISprite>();
                 root.AddComponent<BoxCollider>();
             });
@@ -128,11 +135,11 @@ namespace Player
                 Set(page, "_tweenController", Tweens(root));
                 Set(page, "itemPopulator", List(root, mailCell));
                 Set(page, "itemScrollBar", Child(root, "ScrollBar").AddComponent<UIScrollBar>());
-                Set(page, "personalButton", Child(root, "PersonalButton").AddComponent<UIButton>());
-                Set(page, "accountButton", Child(root, "AccountButton").AddComponent<UIButton>());
+                Set(page, "personalButton", Button(root, "PersonalButton", page, "OnPersonalBtnClicked"));
+                Set(page, "accountButton", Button(root, "AccountButton", page, "OnAccountBtnClicked"));
                 Set(page, "personalBtnLabel", Child(root, "PersonalLabel").AddComponent<UILabel>());
                 Set(page, "accountBtnLabel", Child(root, "AccountLabel").AddComponent<UILabel>());
-                Set(page, "getItemsButtonText", Child(root, "GetItemsLabel").AddComponent<UILabel>());
+                Set(page, "getItemsButtonText", Child(Button(root, "GetItemsButton", page, "BatchGetItem").gameObject, "Label").AddComponent<UILabel>());
                 Set(page, "mailBoxEmptyMessage", Child(root, "EmptyMessage").AddComponent<UILabel>());
             });
 
@@ -299,10 +306,9 @@ namespace Player
                 icon.AddComponent<UIButton>();
                 cell.CellItem.Name = Child(cellObject, "ItemName").AddComponent<UILabel>();
                 cell.CellItem.Amount = Child(cellObject, "ItemAmount").AddComponent<UILabel>();
-                GameObject button = Child(cellObject, "ActiveButton");
-                cell.ActiveButton = button.AddComponent<UIButton>();
-                cell.ActiveButtonBack = button.AddComponent<UISprite>();
-                cell.ActiveButtonLabel = Child(button, "Label").AddComponent<UILabel>();
+                cell.ActiveButton = Button(cellObject, "ActiveButton", cell, "OnClickObtain");
+                cell.ActiveButtonBack = cell.ActiveButton.gameObject.AddComponent<UISprite>();
+                cell.ActiveButtonLabel = Child(cell.ActiveButton.gameObject, "Label").AddComponent<UILabel>();
                 cell.FinishedMask = Child(cellObject, "FinishedMask");
                 page.KatuyakuTypeCell = cell;
                 main.KatuyakuPage = page;
@@ -324,8 +330,8 @@ namespace Player
                 GameObject select = Child(center, "Select");
                 page.SelectController = select.AddComponent<UITranSelectController>();
                 page.SelectController.TweenController = Tweens(select);
-                page.SelectController.ClearButton = Child(select, "ClearButton").AddComponent<UIButton>();
-                page.SelectController.NextButton = Child(select, "NextButton").AddComponent<UIButton>();
+                page.SelectController.ClearButton = Button(select, "ClearButton");
+                page.SelectController.NextButton = Button(select, "NextButton");
                 page.SelectController.CurrentSelectItemCount = Child(select, "Count").AddComponent<UILabel>();
                 page.SelectTop = Child(center, "Top").AddComponent<UITranSelectTop>();
                 page.SelectTop.Title = Child(page.SelectTop.gameObject, "Title").AddComponent<UILabel>();
@@ -333,12 +339,12 @@ namespace Player
                 page.CenterResult = TradeResult(Child(center, "Result"));
                 page.SelfList = TradeList(Child(center, "SelfList"));
                 page.TraderList = TradeList(Child(center, "TraderList"));
-                page.SubmitButton = Child(center, "SubmitButton").AddComponent<UIButton>();
+                page.SubmitButton = Button(center, "SubmitButton");
+                Button(center, "CloseButton", page, "OnCloseBtnClicked");
                 page.SubmitLabel = Child(page.SubmitButton.gameObject, "Label").AddComponent<UILabel>();
-                GameObject confirm = Child(center, "ConfirmButton");
-                page.ConfirmButton = confirm.AddComponent<UIButton>();
-                page.ConfirmWidget = confirm.AddComponent<UISprite>();
-                page.ConfirmBtnCollider = confirm.AddComponent<BoxCollider>();
+                page.ConfirmButton = Button(center, "ConfirmButton");
+                page.ConfirmWidget = page.ConfirmButton.gameObject.AddComponent<UISprite>();
+                page.ConfirmBtnCollider = page.ConfirmButton.GetComponent<BoxCollider>();
                 page.EnableColor = Color.white;
                 page.DisableColor = Color.gray;
                 GameObject money = Child(center, "InputMoney");
@@ -352,8 +358,10 @@ namespace Player
         /// <summary>
         /// The class pages' groups of the main UI (its UIGroupManager on mainUI, whose buttons
         /// change to them by name): "ClassMain", the class page's top right buttons (class list,
-        /// rankings, management) and the RP medal (the week's RP, the reward boards); "ClassJoinList", creating or finding a class; "ClassManage",
-        /// the members and appliers; "RewardThisWeek", the weekly RP reward track.
+        /// rankings, management), the RP medal (the week's RP, the reward boards) and the class's
+        /// info bar (leaving, the message board's button); "ClassJoinList", creating or finding a
+        /// class; "ClassManage", the members and appliers (and the settings' button);
+        /// "RewardThisWeek", the weekly RP reward track; "ClassSetting" and "MessageBoard".
         /// </summary>
         private static void AddClassGroups(GameObject mainUI)
         {
@@ -373,11 +381,20 @@ namespace Player
                 cell.MemberCareer = Child(root, "Career").AddComponent<UISprite>();
                 cell.CellPlayTween = root.AddComponent<UIPlayTween>();
                 cell.CellPlayTween.tweenTarget = cell.MemberSubMenu;
+                cell.CellPlayTween.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
+                // A toggle a position (by GuildPosition), then the kick button; the applier's yes and no.
+                string[] rankHandlers = { "ToggleValueChangeMember", "ToggleValueChangeSubLeader", "ToggleValueChangeLeader" };
                 cell.Toggle = new UIToggle[3];
                 for (int i = 0; i < cell.Toggle.Length; i++)
                 {
-                    cell.Toggle[i] = Child(cell.MemberSubMenu, "Toggle" + i).AddComponent<UIToggle>();
+                    GameObject toggle = Child(cell.MemberSubMenu, "Toggle" + i);
+                    toggle.AddComponent<BoxCollider>();
+                    cell.Toggle[i] = toggle.AddComponent<UIToggle>();
+                    cell.Toggle[i].onChange.Add(new EventDelegate(cell, rankHandlers[i]));
                 }
+                Button(cell.MemberSubMenu, "KickButton", cell, "OnKickOutClicked");
+                Button(cell.ApplierSubMenu, "PermitButton", cell, "SendApplierPermit");
+                Button(cell.ApplierSubMenu, "CancelButton", cell, "SendApplierCancel");
                 root.AddComponent<BoxCollider>();
             });
             GameObject membersObject = Child(mainUI, "ClassManageMemberList");
@@ -385,15 +402,17 @@ namespace Player
             UIClassManageMemberList members = membersObject.AddComponent<UIClassManageMemberList>();
             members.ItemPopulator = List(membersObject, memberCell);
             Group(mainUI, "ClassManage", members);
+            AddClassSettingAndBoard(mainUI);
 
             GameObject topRightObject = Child(mainUI, "ClassTopRight");
             topRightObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassManageTopRight topRight = topRightObject.AddComponent<UIClassManageTopRight>();
             topRight.TopRightTitle = Child(topRightObject, "Title").AddComponent<UILabel>();
             topRight.TopRightButtonGrid = Child(topRightObject, "Buttons").AddComponent<UIGrid>();
-            topRight.ClassListButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassList").AddComponent<UILabel>();
-            topRight.ClassRankButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassRank").AddComponent<UILabel>();
-            topRight.ClassManagerButton = Child(topRight.TopRightButtonGrid.gameObject, "ClassManage").AddComponent<UIButton>();
+            topRight.ClassListButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassList", topRight, "ClassListButtonClicked").gameObject.AddComponent<UILabel>();
+            topRight.ClassRankButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassRank", topRight, "ClassRankButtonClicked").gameObject.AddComponent<UILabel>();
+            topRight.ClassManagerButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassManage", topRight, "ClassManageButtonClicked");
+            Button(topRightObject, "CloseButton", topRight, "CloseButtonClicked");
             GameObject medalObject = Child(mainUI, "RPMedal");
             medalObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIRPMedalAll medal = medalObject.AddComponent<UIRPMedalAll>();
@@ -405,12 +424,26 @@ namespace Player
             medal.NeedPtLabel = Child(medalObject, "NeedPt").AddComponent<UILabel>();
             medal.TakeAllObject = Child(medalObject, "TakeAll");
             medal.RPButtonCollider = medalObject.AddComponent<BoxCollider>();
-            Group(mainUI, "ClassMain", topRight, medal);
+            medalObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(medal, "OnPressRewardBK"));
+            GameObject infoObject = Child(mainUI, "ClassInfo");
+            infoObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIRPClassInfoBar info = infoObject.AddComponent<UIRPClassInfoBar>();
+            info.GuildTitle = Child(infoObject, "Title").AddComponent<UILabel>();
+            info.GuildRPNum = Child(infoObject, "RP").AddComponent<UILabel>();
+            info.GuildMemberNum = Child(infoObject, "MemberNum").AddComponent<UILabel>();
+            info.GuildLevel = Child(infoObject, "Rank").AddComponent<UILabel>();
+            info.GuildLevelSprite = Child(infoObject, "RankIcon").AddComponent<UISprite>();
+            info.ClassMemberCount = Child(infoObject, "MemberTitle").AddComponent<UILabel>();
+            Button(infoObject, "LeaveButton", info, "OnPressLeaveClass");
+            Group(mainUI, "ClassMain", topRight, medal, info);
 
             GameObject joinObject = Child(mainUI, "ClassJoinButton");
             joinObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassJoinButton join = joinObject.AddComponent<UIClassJoinButton>();
             join.SearchInput = Child(joinObject, "SearchInput").AddComponent<UIInput>();
+            Button(joinObject, "SetupButton", join, "OnSetupClicked");
+            Button(joinObject, "SearchButton", join, "OnSearchClicked");
+            Button(joinObject, "UpdateButton", join, "OnUpdateClicked");
             Group(mainUI, "ClassJoinList", join);
 
             GameObject go = Child(mainUI, "RewardThisWeek");
@@ -425,6 +458,8 @@ namespace Player
             week.StageRewardName = Child(go, "StageRewardName").AddComponent<UILabel>();
             week.StageRewardIntro = Child(go, "StageRewardIntro").AddComponent<UILabel>();
             week.RpSelectIcon = Child(go, "SelectIcon").AddComponent<UISprite>();
+            Button(go, "RewardButton", week, "OnRewardIconClicked");
+            Button(go, "ReturnButton", week, "OnReturnBtnClicked");
             week.ProgressBar = Child(go, "ProgressBar").AddComponent<UISlider>();
             week.RpIcon = new UISprite[5];
             week.RewardTakeObject = new GameObject[5];
@@ -444,6 +479,80 @@ namespace Player
         }
 
         /// <summary>
+        /// The taps into the class groups that no code names: the main page's class button changes
+        /// the main UI to "ClassMain", the RP medal's week button there to "RewardThisWeek", the
+        /// class info bar's board button to "MessageBoard", the member list's settings button to
+        /// "ClassSetting" (the class page's top right buttons lead on to "ClassJoinList" and
+        /// "ClassManage").
+        /// </summary>
+        private static void AddClassGroupButtons(GameObject mainUI)
+        {
+            UIGroupManager menu = mainUI.GetComponent<UIGroupManager>();
+            Button(mainUI.transform.Find("MainPage/Buttons").gameObject, "BtnClass", menu, "Change", "ClassMain");
+            Button(mainUI.transform.Find("RPMedal").gameObject, "BtnWeek", menu, "Change", "RewardThisWeek");
+            Button(mainUI.transform.Find("ClassInfo").gameObject, "MessageBoardButton", menu, "Change", "MessageBoard");
+            Button(mainUI.transform.Find("ClassManageMemberList").gameObject, "SettingButton", menu, "Change", "ClassSetting");
+        }
+
+        /// <summary>
+        /// The class's settings ("ClassSetting", from the management page's button: the join
+        /// setting's toggles by GuildApplySetting, the description) and message board
+        /// ("MessageBoard", from the class page's button: the notice, the posts, the close button
+        /// back to the class page).
+        /// </summary>
+        private static void AddClassSettingAndBoard(GameObject mainUI)
+        {
+            GameObject settingObject = Child(mainUI, "ClassManageSetting");
+            settingObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassManageSetting setting = settingObject.AddComponent<UIClassManageSetting>();
+            setting.DescriptionLabel = Child(settingObject, "Description").AddComponent<UILabel>();
+            setting.DescriptionInput = Child(settingObject, "DescriptionInput").AddComponent<UIInput>();
+            Button(settingObject, "DescriptionButton", setting, "OnDescriptionEnter");
+            setting.Toggle = new UIToggle[(int)global::Protocol.GuildApplySetting.Last];
+            for (int i = UIClassHelper.FirstJoinSetting; i <= UIClassHelper.ThirdJoinSetting; i++)
+            {
+                GameObject toggle = Child(settingObject, ((global::Protocol.GuildApplySetting)i).ToString());
+                toggle.AddComponent<BoxCollider>();
+                setting.Toggle[i] = toggle.AddComponent<UIToggle>();
+                setting.Toggle[i].group = 11;
+            }
+            Group(mainUI, "ClassSetting", setting);
+
+            GameObject boardObject = Child(mainUI, "ClassMessageBoard");
+            boardObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassMessageBoardList board = boardObject.AddComponent<UIClassMessageBoardList>();
+            GameObject sticky = Child(boardObject, "StickyPost");
+            board.StickyPost = sticky.AddComponent<UILabel>();
+            board.StickyPostInput = sticky.AddComponent<UIInput>();
+            board.StickyPostCollider = sticky.AddComponent<BoxCollider>();
+            sticky.AddComponent<UIButton>().onClick.Add(new EventDelegate(board, "OnClickStickyPost"));
+            board.BlockCollider = Child(boardObject, "Block").AddComponent<BoxCollider>();
+            Set(board, "_showMessageType", OBDATEC.Common.SystemMessageType.UnableChangeClassMessage);
+            board.MessageInput = Child(boardObject, "MessageInput").AddComponent<UIInput>();
+            Button(boardObject, "SendButton", board, "OnClickSend");
+            board.ScrollView = Child(boardObject, "ScrollView").AddComponent<UIScrollView>();
+            board.MessageScrollBar = Child(boardObject, "ScrollBar").AddComponent<UIScrollBar>();
+            board.MessageTable = Child(board.ScrollView.gameObject, "Table").AddComponent<UITable>();
+            // A cell a post the server keeps.
+            for (int i = 0; i < GameServerStandIn.Guild.MaxBoardPosts; i++)
+            {
+                GameObject cellObject = Child(board.MessageTable.gameObject, "Cell" + i);
+                cellObject.SetActive(false);
+                UIClassMessageBoardBehavior cell = cellObject.AddComponent<UIClassMessageBoardBehavior>();
+                cell.PlayerNameLabel = Child(cellObject, "Name").AddComponent<UILabel>();
+                cell.MessageLabel = Child(cellObject, "Message").AddComponent<UILabel>();
+                GameObject anchor = Child(Child(cellObject, "Msg_Player"), "Anchor");
+                anchor.AddComponent<UIWidget>();
+                Child(anchor, "Msg_Player").AddComponent<UISprite>();
+            }
+            GameObject closeObject = Child(boardObject, "Close");
+            UICloseButton close = closeObject.AddComponent<UICloseButton>();
+            closeObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            Button(closeObject, "CloseButton", close, "OnCloseButtonClicked");
+            Group(mainUI, "MessageBoard", board, close);
+        }
+
+        /// <summary>
         /// The town HUD's chat box (ChatList): the input, the list of lines and its parts the
         /// size buttons lay out.
         /// </summary>
@@ -458,6 +567,19 @@ namespace Player
             chat.ScrollBarF = Child(go, "ScrollBar").AddComponent<UIWidget>();
             chat.Collider = Child(go, "Collider").AddComponent<BoxCollider>();
             chat.InputText = Child(go, "Input").AddComponent<UIInput>();
+            chat.InputText.onSubmit.Add(new EventDelegate(chat, "MyChat"));
+            // The channel to talk on, the size, and the filter of each channel shown.
+            string[] buttons =
+            {
+                "NormalButton", "OnClickNormal", "TeamButton", "OnClickTeam", "ClanButton", "OnClickClan", "AreaButton", "OnClickArea",
+                "PrivateButton", "OnClickPrivate", "AgainButton", "OnClickAgain", "SizeButton", "OnSizeButton",
+                "NormalFilter", "OnClickNormalChannel", "TeamFilter", "OnClickTeamChannel", "ClanFilter", "OnClickClanChannel",
+                "AreaFilter", "OnClickAreaChannel", "PrivateFilter", "OnClickPrivateChannel",
+            };
+            for (int i = 0; i < buttons.Length; i += 2)
+            {
+                Button(go, buttons[i], chat, buttons[i + 1]);
+            }
             GameObject list = Child(go, "List");
             chat.Chatlist = list.AddComponent<UITextList>();
             chat.Chatlist.textLabel = list.AddComponent<UILabel>();
@@ -479,6 +601,57 @@ namespace Player
             }
             go.SetActive(true);
             return chat;
+        }
+
+        /// <summary>
+        /// The chat panel a row's whisper button opens (BaseUIEventMeditaor.ChatEvent): BattleChatUI's
+        /// tweens and pop-up lines; BattleChatList's log, input (sent on submit or its OK button),
+        /// channel banner with the whisper choice, and the whisper target's input.
+        /// </summary>
+        public static void AddBattleChat(GameObject hud)
+        {
+            GameObject go = Child(hud, "BattleChat");
+            go.SetActive(false);
+            BattleChatUI ui = go.AddComponent<BattleChatUI>();
+            GameObject main = Child(go, "ChatMain");
+            Set(ui, "_topTweenPlayer", Child(go, "Top").AddComponent<UIPlayTween>());
+            Set(ui, "_chatMainTweenPlayer", main.AddComponent<UIPlayTween>());
+            Set(ui, "_emotionTweenPlayer", Tweens(Child(go, "Emotion")));
+            GameObject popUp = Child(go, "PopUp");
+            Set(ui, "_popUptextRoot", popUp);
+            Set(ui, "_popUpText", new[] { Child(popUp, "Line0").AddComponent<UILabel>(), Child(popUp, "Line1").AddComponent<UILabel>() });
+            Set(ui, "_topLogPlayTween", popUp.AddComponent<UIPlayTween>());
+
+            BattleChatList list = main.AddComponent<BattleChatList>();
+            Set(list, "_sizeText", Child(main, "SizeText").AddComponent<UIWidget>());
+            Set(list, "_sizeTextBorder", Child(main, "SizeTextBorder").AddComponent<UIWidget>());
+            Set(list, "_collider", Child(main, "Collider").AddComponent<BoxCollider>());
+            UITextList log = Child(main, "Log").AddComponent<UITextList>();
+            log.textLabel = log.gameObject.AddComponent<UILabel>();
+            Set(list, "_logList", log);
+            Set(list, "_scrollBarF", Child(main, "ScrollBar").AddComponent<UIWidget>());
+            GameObject banner = Child(main, "SideBanner");
+            Set(list, "_sideBannerTweenController", Tweens(banner));
+            GameObject inputField = Child(main, "InputField");
+            UIInput input = Child(inputField, "Input").AddComponent<UIInput>();
+            input.onSubmit.Add(new EventDelegate(list, "OnClickSendMessage"));
+            Set(list, "_inputText", input);
+            Set(list, "_inputField", inputField);
+            Set(list, "_inputOKButton", Button(inputField, "OKButton", list, "OnClickSendMessage").gameObject);
+            Set(list, "_chatTargetLabel", Child(main, "ChatTarget").AddComponent<UILabel>());
+            GameObject whisper = Child(main, "Whisper");
+            Set(list, "_whisperTargetObject", whisper);
+            Set(list, "_whisperTargetLabel", Child(whisper, "Target").AddComponent<UIInput>());
+            UIButton whisperChoice = Button(banner, "WhisperChoice");
+            BattleChatTargetSelect select = whisperChoice.gameObject.AddComponent<BattleChatTargetSelect>();
+            whisperChoice.onClick.Add(new EventDelegate(select, "OnClickChatTarget"));
+            Set(select, "_currentButtonLabel", whisperChoice.gameObject.AddComponent<UILabel>());
+            Set(select, "_targetChannel", OBDATEC.Protocol.EntityBase.ChatChannel.SecretFrom);
+            Set(list, "_whisperTarget", select);
+            BattleChatInuptController inputs = inputField.AddComponent<BattleChatInuptController>();
+            Set(inputs, "_normalInputTweener", Tweens(input.gameObject));
+            Set(inputs, "_whisperInputTweener", Tweens(whisper));
+            go.SetActive(true);
         }
 
         /// <summary>
@@ -566,8 +739,9 @@ namespace Player
                 UITranCenterListCell cell = cellObject.AddComponent<UITranCenterListCell>();
                 cell.Magnifier = Child(cellObject, "Magnifier");
                 cell.EmptyField = Child(cellObject, "EmptyField");
+                cellObject.AddComponent<BoxCollider>();
                 cell.ItemButton = cellObject.AddComponent<UIButton>();
-                cell.ItemDetailButton = Child(cellObject, "Detail").AddComponent<UIButton>();
+                cell.ItemDetailButton = Button(cellObject, "Detail", cell, "OnDetailBtnClicked");
                 cell.ItemIcon = Child(cellObject, "Icon").AddComponent<UISprite>();
                 cell.ItemQuality = new UISprite[6];
                 for (int q = 0; q < cell.ItemQuality.Length; q++)
@@ -595,7 +769,7 @@ namespace Player
             {
                 result.ItemLabels[i] = Child(go, "Item" + i).AddComponent<UILabel>();
             }
-            result.CloseButton = Child(go, "CloseButton").AddComponent<UIButton>();
+            result.CloseButton = Button(go, "CloseButton");
             return result;
         }
     }

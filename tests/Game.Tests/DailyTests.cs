@@ -74,22 +74,22 @@ namespace Game.Tests
         [Fact]
         public void DebugWindowSendsCommandsAndKeepsClientLinesLocal()
         {
-            GameObject window = new GameObject("DebugCMDWindow");
-            GameObject field = new GameObject("Input");
-            field.transform.parent = window.transform;
-            UIInput input = field.AddComponent<UIInput>();
-            field.AddComponent<UITextList>();
-            DebugCMDWindow cmd = window.AddComponent<DebugCMDWindow>();
+            FrameLoop.Reset();
+            GameScenes.Register();
+            DebugCMDWindow cmd = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ResourcesAB/CommonUI/DebugCMDWindow")).GetComponent<DebugCMDWindow>();
             FrameLoop.RunFrames(1);
             List<string> sent = new List<string>();
             cmd.AddSendMessageEvent(sent.Add);
+            UIInput input = cmd.GetComponentInChildren<UIInput>();
+            input.SendMessage("OnClick");
 
-            input.value = "additem 20000001 2";
-            cmd.OnSendMessage();
-            input.value = "Client Constant";
-            cmd.OnSendMessage();
-            input.value = string.Empty;
-            cmd.OnSendMessage();
+            foreach (string line in new[] { "additem 20000001 2", "Client Constant", string.Empty })
+            {
+                input.value = line;
+                Input.PressKey(KeyCode.Return);
+                Input.ReleaseKey(KeyCode.Return);
+                FrameLoop.RunFrames(1);
+            }
 
             Assert.Equal(new[] { "additem 20000001 2" }, sent.ToArray());
             Assert.Equal(string.Empty, input.value);
@@ -192,12 +192,12 @@ namespace Game.Tests
             SpendEntryMoney("mailer");
             GameTables.Reload();
             // What the game's rewards would post.
-            player.SendRPCSendGMCommand("mail 20100001 2");
+            player.SendRPCSendGMCommand("mail 20000001 2");
             player.SendRPCSendGMCommand("mail Money 300");
             FrameLoop.RunFrames(15);
             Assert.Equal(2, player.MailPersonalCount);
 
-            UIRootTopInfomation.Instance.OnClickMailButton();
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnMail");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             MailPageController page = MailPageController.Instance;
@@ -205,13 +205,13 @@ namespace Game.Tests
             List<UIMailBehavior> rows = list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (UIMailBehavior)c);
             Assert.Equal(2, rows.Count);
 
-            rows[0].GetMailItem();
+            TownSession.Press(rows[0], "GetItemButton");
             FrameLoop.RunFrames(30);
             Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
             Assert.Equal(1, player.MailPersonalCount);
             Assert.Equal(1, list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).Count);
 
-            page.BatchGetItem();
+            TownSession.Press(page, "GetItemsButton");
             FrameLoop.RunFrames(15);
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(30);
@@ -219,7 +219,7 @@ namespace Game.Tests
             Assert.Equal(0, player.MailPersonalCount);
 
             // An empty box has nothing to take.
-            page.BatchGetItem();
+            TownSession.Press(page, "GetItemsButton");
             FrameLoop.RunFrames(15);
             Assert.Equal("The mail box is empty.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
         }
@@ -231,14 +231,14 @@ namespace Game.Tests
             GameTables.Reload();
             // A full backpack: one equip a slot.
             player.SendRPCSendGMCommand("additem 20010001 " + GameServerStandIn.Inventory.BaggageNum);
-            player.SendRPCSendGMCommand("mail 20100001 1");
+            player.SendRPCSendGMCommand("mail 20000001 1");
             FrameLoop.RunFrames(15);
 
-            UIRootTopInfomation.Instance.OnClickMailButton();
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnMail");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/MailPage(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             UIMailBehavior row = (UIMailBehavior)MailPageController.Instance.GetComponentInChildren<InfiniteListPopulator>().ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
-            row.GetMailItem();
+            TownSession.Press(row, "GetItemButton");
             FrameLoop.RunFrames(30);
 
             Assert.Equal("The backpack is full.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
@@ -267,20 +267,19 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             KatuyakuUILaunchButton button = GameObject.Find("UI Root/TopInfomation/KatuyakuButton").GetComponent<KatuyakuUILaunchButton>();
-            button.ShowKatuyakuPage();
+            button.SendMessage("OnClick");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/KatuyakuUI(Clone)") != null, 300));
             FrameLoop.RunFrames(15);
             KatuyakuUIMain page = GameObject.Find("UI Root/KatuyakuUI(Clone)").GetComponent<KatuyakuUIMain>();
             KatuyakuUITypeCell cell = page.KatuyakuPage.TypeCellGrid.GetComponentInChildren<KatuyakuUITypeCell>();
             Assert.Equal(1, cell.TaskID);
             Assert.True(cell.IsComplete);
-            Assert.Equal("680", cell.ActiveButtonLabel.text);
+            Assert.Equal(Localization.Get("680"), cell.ActiveButtonLabel.text);
 
-            cell.OnClickObtain();
-            FrameLoop.RunFrames(15);
-            Assert.Equal("806", cell.ActiveButtonLabel.text);
+            Click(cell.ActiveButton);
+            Assert.Equal(Localization.Get("806"), cell.ActiveButtonLabel.text);
             Assert.True(cell.FinishedMask.activeSelf);
-            Assert.Equal(20100001, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).ItemID);
+            Assert.Equal(20000001, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).ItemID);
             Assert.False(button.IncomingNotice.activeSelf);
         }
     }
@@ -314,14 +313,15 @@ namespace Game.Tests
             Assert.Equal(2, board.GetItemID);
             Assert.Equal(100, board.GetItemCount);
             Assert.Equal("2", board.LoginBounsCells[1].transform.Find("Label").GetComponent<UILabel>().text);
-            PlayerInfo player = TownSession.LoadTownMap();
+            TownSession.LoadTownMap();
 
-            // A second entry the same day gives nothing.
-            MainUIMediator.Instance.IsFirstTimeLogin = false;
-            player.SendRPCVersionCheck(ConfigManager.VersionID, ConfigManager.FixVersionID);
-            FrameLoop.RunFrames(15);
+            // A second entry the same day gives nothing; the HUD shows the purse the server keeps.
+            TownSession.ReturnToRoleScreen();
+            TownSession.EnterWithRole("regular", 1);
+            TownSession.LoadTownMap();
             Assert.False(MainUIMediator.Instance.IsFirstTimeLogin);
             Assert.Equal(100, MainUIMediator.Instance.Money);
+            Assert.Equal("100", GameObject.Find("UI Root/TopInfomation/CPLabel").GetComponent<UILabel>().text);
         }
     }
     /// <summary>
@@ -359,9 +359,9 @@ namespace Game.Tests
             BaitoUIMenu menu = OpenNpcOption<BaitoUIMenu>(0);
             BaitoTaskButton job = menu.TaskButton[GameServerStandIn.Baito.JobID];
             Assert.Equal("5", job.APExpend.text);
-            job.OnClick();
+            job.SendMessage("OnClick");
             Assert.True(menu.MenuConfirmButton.gameObject.activeSelf);
-            menu.OnClickConfirm();
+            menu.MenuConfirmButton.SendMessage("OnClick");
             // The game replaces the menu and asks the server to start the job.
             Assert.True(FrameLoop.RunUntil(() => BaitoUIMenu.Instance == null, 300));
             FrameLoop.RunFrames(15);
@@ -404,6 +404,26 @@ namespace Game.Tests
             game.QuitGame();
             FrameLoop.RunFrames(5);
             Assert.Null(BaitoUIMain.Instance);
+        }
+
+        [Fact]
+        public void TheAPTheHudRecoversIsTheAPTheServerHas()
+        {
+            PlayerInfo player = TownSession.EnterTown("rested", 1);
+            GameTables.Reload();
+            StartJob().QuitGame();
+            FrameLoop.RunFrames(5);
+
+            // Ten minutes pass: the server lets them pass ("appass"), the HUD's AP clock goes back
+            // as far. Both give back two points (Aprecover 300), and the next job spends from 107.
+            player.SendRPCSendGMCommand("appass 10");
+            MainUIMediator.Instance.APNoticeTime = MainUIMediator.Instance.APNoticeTime.AddMinutes(-10);
+            MainUIMediator.Instance.APRecoverTime = MainUIMediator.Instance.APRecoverTime.AddMinutes(-10);
+            FrameLoop.RunFrames(15);
+            UILabel ap = GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>();
+            Assert.Equal("107/110", ap.text);
+            StartJob();
+            Assert.Equal("102/110", ap.text);
         }
 
         [Fact]
@@ -504,7 +524,7 @@ namespace Game.Tests
             Assert.Equal("1", learning.DecisionButtonLabel.text);
 
             // Decided: the screen closes, the server takes the item and the screen shows the course running.
-            learning.OnDecisionButton();
+            TownSession.Press(learning, "DecisionButton");
             Assert.True(FrameLoop.RunUntil(() => !UILearningController.IsInitSelf && UILearningController.Instance.LearningState == UILearningController.LearningStateIndex.Start, 300));
             FrameLoop.RunFrames(5);
             UILearningController running = UILearningController.Instance;
@@ -512,10 +532,28 @@ namespace Game.Tests
             Assert.StartsWith("00:29:", running.ProgerssLabel.text);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(20200001, ItemFilterType.All));
 
+            // Paused (its confirm window's OK), the course waits with the continue button out;
+            // continued, it runs on.
+            Assert.True(running.PauseButton.gameObject.activeSelf);
+            TownSession.Press(running, "PauseButton");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/UIConfirmWindow(Clone)") != null, 300));
+            FrameLoop.RunFrames(5);
+            Assert.Equal("Pause the course? Its time stands still until you continue.", GameObject.Find("UI Root/UIConfirmWindow(Clone)/Container/Info/Label").GetComponent<UILabel>().text);
+            TownSession.Press(GameObject.Find("UI Root/UIConfirmWindow(Clone)/Container").transform, "OKButton");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(UILearningController.LearningStateIndex.Pause, running.LearningState);
+            Assert.True(running.ContinueButton.gameObject.activeSelf);
+            Assert.False(running.PauseButton.gameObject.activeSelf);
+            Assert.Equal("Paused", running.BottomInfoLabel.text);
+            Click(running.ContinueButton);
+            Assert.Equal(UILearningController.LearningStateIndex.Start, running.LearningState);
+            Assert.StartsWith("00:29:", running.ProgerssLabel.text);
+            Assert.True(running.PauseButton.gameObject.activeSelf);
+
             // Its thirty minutes pass; the finish button stops it and the result shows its gains.
             player.SendRPCSendGMCommand("learnpass 30");
             FrameLoop.RunFrames(15);
-            running.SendMessage("OnClickCancelBtn");
+            TownSession.Press(running, "FinishButton");
             Assert.True(FrameLoop.RunUntil(() => running.LearningState == UILearningController.LearningStateIndex.Over, 300));
             Assert.Equal("100", running.OverInfo[0].transform.Find("EXP/Label").GetComponent<UILabel>().text);
             Assert.Equal("10", running.OverInfo[0].transform.Find("Property/Value").GetComponent<UILabel>().text);
@@ -585,7 +623,7 @@ namespace Game.Tests
 
         private static EventBehavior OpenList()
         {
-            UIRootTopInfomation.Instance.OnClickEventButton();
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnEvent");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/EventUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             InfiniteListPopulator list = GameObject.Find("UI Root/EventUI(Clone)").GetComponentInChildren<InfiniteListPopulator>();
@@ -599,18 +637,22 @@ namespace Game.Tests
             return row.transform.Find(label).GetComponent<UILabel>().text;
         }
 
-        [Fact]
-        public void TheDailyTabShowsTheWeekdayMissionOpenOnItsDayAndWaitingBeforeIt()
+        /// <summary>Enters the town and opens the list at the server's clock (its ServerTime answer): a Monday, a minute before noon.</summary>
+        private static EventBehavior OpenListOnMonday(string account)
         {
-            TownSession.EnterTown("eventgoer", 1);
+            TownSession.EnterTown(account, 1);
             GameTables.Reload();
             // The scene table as the game loads it (QuestUtilityTests points it at a text of its own).
             BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
             BaseData<int, SceneMain>.Load();
-            // The server's clock (its ServerTime answer): a Monday, a minute before noon.
             CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 14, 11, 59, 0);
+            return OpenList();
+        }
 
-            EventBehavior row = OpenList();
+        [Fact]
+        public void TheDailyTabShowsTheWeekdayMissionOpenOnItsDayAndWaitingBeforeIt()
+        {
+            EventBehavior row = OpenListOnMonday("eventgoer");
             Assert.Equal(40101001, row.ThisMissionID);
             Assert.Equal(Localization.Get("1050") + " 12" + Localization.Get("475"), Shown(row, "_remainTimeHour"));
             Assert.True(row.transform.Find("_missionIsOpenDisplay").gameObject.activeSelf);
@@ -625,6 +667,20 @@ namespace Game.Tests
             Assert.Equal(Localization.Get("1027") + " 3" + Localization.Get("475"), Shown(row, "_remainTimeHour"));
             Assert.True(row.transform.Find("_missionIsCloseDisplay").gameObject.activeSelf);
             Assert.False(row.transform.Find("_missionIsOpenDisplay").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ARowsWalkButtonWalksThePlayerToItsNpc()
+        {
+            // The player walks to the mission's NPC (the object named by its model ID, the store
+            // NPC) and stops within reach.
+            TownSession.Press(OpenListOnMonday("wanderer"), "WalkButton");
+            Transform npc = GameObject.Find(GameScenes.StoreNpcID).transform;
+            Transform me = MainPlayerInfoComponent.Current.transform;
+            Assert.True(Vector3.Distance(npc.position, me.position) > 5f);
+            Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(npc.position, me.position) <= 1.5f && !UserInputManager.Instance.JoystickMediator.IsAutoWalk, 900));
+            FrameLoop.RunFrames(30);
+            Assert.InRange(Vector3.Distance(npc.position, me.position), 1f, 1.5f);
         }
     }
 }

@@ -180,35 +180,57 @@ namespace Game.Tests
             UIObjStrengBottom bottom = top.StrengBottomSC;
             MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
 
-            // The ring, then two stones: the material list hands a stack to the count page.
-            top.ClickStreng();
+            // The ring's row, then the stones' row: the material list hands a stack to the count
+            // page.
+            TownSession.Press(top, "Streng");
             FrameLoop.RunFrames(30);
-            hub.SelectItem = ClientItem(0);
-            bottom.OnClickNextPage();
-            bottom.OnClickSelectMaterial();
+            TapItem<UIObjItemFilterList>(smith, Ring);
+            TownSession.Press(bottom, "PageDownButton");
+            TownSession.Press(smith.GetComponentInChildren<UIObjStrengM>(), "SelectMaterial");
             FrameLoop.RunFrames(30);
-            hub.MaterialItemList.Add(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
-            bottom.OnSelectCount();
-            FrameLoop.RunFrames(30);
+            TapItem<UIObjItemFilterList06>(smith, Stone);
             UIOStrengCount count = smith.GetComponentInChildren<UIOStrengCount>();
-            count.OnClickInc();
-            count.OnClickOK();
-            bottom.OnClickNextPage();
+            TownSession.Press(count, "Inc");
+            TownSession.Press(count, "OK");
+            TownSession.Press(bottom, "PageDownButton");
             FrameLoop.RunFrames(30);
             Assert.Equal("StrengMain", smith.NowGroup);
             Assert.Equal(100, hub.StrengNeedMoney);
 
-            bottom.OnClickNextPage();
+            TownSession.Press(bottom, "PageDownButton");
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("enhancer", 100);
-            bottom.OnClickNextPage();
+            TownSession.Press(bottom, "PageDownButton");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => smith.NowGroup == "StrengSuccess", 600));
             Assert.Equal(1, ClientItem(0).EnhanceLevel);
             Assert.Equal(0, hub.Money);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
+        }
+
+        /// <summary>Taps the row of the item in the smith's open list of that kind.</summary>
+        private static void TapItem<T>(UIGroupManager smith, int itemID) where T : Component
+        {
+            string name = Localization.Get("N" + itemID);
+            Func<BackpackItemBehavior> row = () => Array.Find(smith.GetComponentInChildren<T>().GetComponentsInChildren<BackpackItemBehavior>(),
+                cell => cell.NameLabel.text == name);
+            Assert.True(FrameLoop.RunUntil(() => row() != null, 300));
+            Click(row());
+            FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// The recast page's material slot, the stone's row in the material list, and back.
+        /// </summary>
+        private static void PickRecastStone(UIGroupManager smith, UIObjStrengBottom bottom)
+        {
+            TownSession.Press(smith.GetComponentInChildren<UIObjRecastingM>(), "SelectMaterial");
+            FrameLoop.RunFrames(30);
+            TapItem<UIObjItemFilterList06>(smith, Stone);
+            TownSession.Press(bottom, "PageDownButton");
+            FrameLoop.RunFrames(30);
         }
 
         [Fact]
@@ -221,29 +243,26 @@ namespace Game.Tests
             UIObjStrengBottom bottom = top.StrengBottomSC;
             MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
 
-            // The recast page: pick the ring, go on, pick a stone as the material.
-            top.ClickRecast();
+            // The recast page: the ring's row, go on, the stone's row as the material.
+            TownSession.Press(top, "Recast");
             FrameLoop.RunFrames(30);
-            hub.SelectItem = ClientItem(0);
-            bottom.OnClickNextPage();
+            TapItem<UIObjItemFilterList>(smith, Ring);
+            TownSession.Press(bottom, "PageDownButton");
             FrameLoop.RunFrames(30);
             Assert.Equal("RecastingMenu", smith.NowGroup);
-            bottom.OnClickSelectMaterial2();
-            hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
-            bottom.OnClickNextPage();
-            FrameLoop.RunFrames(30);
+            PickRecastStone(smith, bottom);
 
             // No money: this page checks none (it reads a price no recast page sets), the server
             // refuses and the page shows its message; the stone stays.
-            bottom.OnClickNextPage();
+            TownSession.Press(bottom, "PageDownButton");
             Confirm();
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(0, ClientItem(0).ReforgeNum);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("recaster", 150);
-            hub.AddMaterialItem(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 1));
-            bottom.OnClickNextPage();
+            PickRecastStone(smith, bottom);
+            TownSession.Press(bottom, "PageDownButton");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 600));
             Assert.Equal("Recast done.", UIWarningInfo.Instance.DialogueLabel.text);
@@ -252,37 +271,72 @@ namespace Game.Tests
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
         }
 
+        /// <summary>
+        /// Taps the first row of the open bag list that matches (its press button, pressed and let
+        /// go, as a short tap).
+        /// </summary>
+        private static void TapRow(Predicate<BackPackItemBehaviorNew> match)
+        {
+            Func<BackPackItemBehaviorNew> row = () => Array.Find(UnityEngine.Object.FindObjectsOfType<BackPackItemBehaviorNew>(),
+                cell => cell.gameObject.activeInHierarchy && match(cell));
+            Assert.True(FrameLoop.RunUntil(() => row() != null, 300));
+            GameObject button = row().ItemButton.gameObject;
+            button.SendMessage("OnPress", true);
+            button.SendMessage("OnPress", false);
+            FrameLoop.RunFrames(30);
+        }
+
+        /// <summary>
+        /// The max-up page from the smith's menu: its source list comes up; the tap on the
+        /// source's row opens the confirm page.
+        /// </summary>
+        private static MaxUpRoot OpenMaxUp(int sourcePos)
+        {
+            UIGroupManager smith = OpenSmith();
+            TownSession.Press(smith.GetComponentInChildren<UIObjEnhaneTop>(), "RecastNew");
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
+            Assert.Equal("MaxUpTopNew", smith.NowGroup);
+            TapRow(row => row.IsDisplayedItem(sourcePos));
+            return UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
+        }
+
         [Fact]
         public void MaxUpUsesASecondCopyAndShowsTheNewLevelCap()
         {
             PlayerInfo player = EnterTown("raiser");
             GiveItems(player, Ring + " 2");
-            UIGroupManager smith = OpenSmith();
-            smith.GetComponentInChildren<UIObjEnhaneTop>().ClickRecastNew();
-            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
-            MaxUpRoot maxUp = UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
-            Assert.Equal("MaxUpTopNew", smith.NowGroup);
-
-            // The source list's choice, then the material list's (MaxUpSourceList, MaxUpMaterialList).
-            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
-            hub.SelectItem = ClientItem(0);
-            maxUp.SetUpMaxUpConfrim(ClientItem(0));
+            MaxUpRoot maxUp = OpenMaxUp(0);
             Assert.Equal("Lv.5", maxUp.SourceConfrim.NewLevel.text);
-            maxUp.SetUpCellSet(ClientItem(1));
-            hub.MaterialItemList.Add(ClientItem(1));
+
+            // The material list offers the other copy.
+            TownSession.Press(maxUp.SourceConfrim.SelectSet.transform, "Select");
+            TapRow(row => row.IsDisplayedItem(1));
+            Assert.True(maxUp.SourceConfrim.CellSet.activeSelf);
 
             // The page's own check: its price (Recast_Money of quality 1) is more than the purse.
-            maxUp.SourceConfrim.OnMaxUpClick();
+            TownSession.Press(maxUp.SourceConfrim, "MaxUp");
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("raiser", 100);
-            maxUp.SourceConfrim.OnMaxUpClick();
+            TownSession.Press(maxUp.SourceConfrim, "MaxUp");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => maxUp.Result.gameObject.activeSelf && maxUp.Result.NewLevel.text == "Lv.5", 600));
             Assert.Equal(1, ClientItem(0).ReforgeNum);
             Assert.Null(ClientItem(1));
-            Assert.Equal(0, hub.Money);
+            Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
+        }
+
+        /// <summary>
+        /// The enchant page from the smith's menu: its list of equips comes up; the tap on the
+        /// ring's row opens the confirm page.
+        /// </summary>
+        private static EnchantRoot OpenEnchant(UIGroupManager smith)
+        {
+            TownSession.Press(smith.GetComponentInChildren<UIObjEnchenTop>(), "EnchantNew");
+            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
+            TapRow(row => row.IsDisplayedItem(0));
+            return EnchantRoot.Instance;
         }
 
         [Fact]
@@ -291,28 +345,44 @@ namespace Game.Tests
             PlayerInfo player = EnterTown("enchanter");
             GiveItems(player, Ring.ToString(), Stone.ToString());
             UIGroupManager smith = OpenSmith();
-            smith.GetComponentInChildren<UIObjEnchenTop>().ClickEnchantNew();
-            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
-            EnchantRoot enchant = EnchantRoot.Instance;
-
-            // The check page's choice (EnchantCheck): the ring goes to the confirm page.
-            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
-            hub.SelectItem = ClientItem(0);
-            enchant.SetUpConfrim(ClientItem(0));
+            EnchantRoot enchant = OpenEnchant(smith);
             Assert.Equal("1/1", enchant.Confrim.TicketLabel.text);
 
-            enchant.Confrim.OnClickEnchantButtom();
+            TownSession.Press(enchant.Confrim, "EnchantButtom");
             Assert.Equal("Not enough money.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveMoney("enchanter", 100);
-            enchant.Confrim.OnClickEnchantButtom();
+            MainUIMediator hub = BasePlayerInfoMediator<MainUIMediator>.Instance;
+            TownSession.Press(enchant.Confrim, "EnchantButtom");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => enchant.IsEnchantEnd, 600));
             Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
-            Assert.Equal("New ability: N1.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal("New ability: " + Localization.Get("N1") + ".", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal("1/0", enchant.Confrim.TicketLabel.text);
             Assert.Equal(0, hub.Money);
+        }
+
+        /// <summary>
+        /// The manufacture page from the smith's menu's tab.
+        /// </summary>
+        private static UIGroupManager OpenManufacture()
+        {
+            UIGroupManager smith = OpenSmith();
+            TownSession.Press(smith.GetComponentInChildren<UIObjEnhaneTop>(), "Manufacture");
+            FrameLoop.RunFrames(30);
+            return smith;
+        }
+
+        /// <summary>
+        /// The manufacture page's create or evolve button, then the tap on the list's row of the
+        /// item, which opens the make panel.
+        /// </summary>
+        private static UIManufactureInfoController Make(UIGroupManager smith, string page, int itemID)
+        {
+            TownSession.Press(smith.GetComponentInChildren<UIObjManufactureTopRight>(), page);
+            TapRow(row => row.ItemID == itemID.ToString());
+            return smith.GetComponentInChildren<UIManufactureInfoController>();
         }
 
         [Fact]
@@ -321,20 +391,15 @@ namespace Game.Tests
             PlayerInfo player = EnterTown("maker");
             GiveItems(player, Stone.ToString());
             GiveMoney("maker", 100);
-            UIGroupManager smith = OpenSmith();
-            smith.Change("ManufactureMenu");
-            FrameLoop.RunFrames(30);
-
-            // The make list's cell (UIManufactureItemList): recipe group of the ring, no source.
-            UIManufactureInfoController make = smith.GetComponentInChildren<UIManufactureInfoController>();
-            make.Init((int)ManufactureMethod.Clone, Ring, null, smith);
+            // The make list's row of the ring's recipe (no source).
+            UIManufactureInfoController make = Make(OpenManufacture(), "Create", Ring);
             Assert.Equal("100", make.CashExpenseInfo.CashText.text);
-            make.OnConfirmButtonClicked();
+            Click(make.AccessoryInfo.ButtonEquip);
             Assert.Equal("Not enough materials.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             GiveItems(player, Stone.ToString());
-            make.OnConfirmButtonClicked();
+            Click(make.AccessoryInfo.ButtonEquip);
             Confirm();
             // The work animation, then the made item's detail panel.
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/ItemInfo_accessory(Clone)") != null, 600));
@@ -345,36 +410,41 @@ namespace Game.Tests
             Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
         }
 
+        /// <summary>The skill list's cell of that skill.</summary>
+        internal static SkillCellBehavior SkillCell(UIObjSkillLearnInfo info, int skillID)
+        {
+            Assert.True(FrameLoop.RunUntil(() => Array.Exists(info.SkillLearnList.GetComponentsInChildren<SkillCellBehavior>(), cell => cell.SkillID == skillID), 300));
+            return Array.Find(info.SkillLearnList.GetComponentsInChildren<SkillCellBehavior>(), cell => cell.SkillID == skillID);
+        }
+
         [Fact]
         public void SkillInfoPageLearnsThroughItsPagesAndSendsTheNextLevelToTheFailPage()
         {
             TownSession.EnterTown("scholar");
-            StatusTests.OpenStatusPage().OnSkillInfoBtnClicked();
+            TownSession.Press(StatusTests.OpenStatusPage(), "BtnSkillInfo");
             UIGroupManager pages = UIMgrMainUI.Instance;
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>();
             BaseSkillPage[] learnPages = info.LearnBtnController.LearnPages;
             ConfirmInfoPage confirm = (ConfirmInfoPage)learnPages[0];
 
-            // The skill list (UIObjSkillLearnList) fills from the showable skills; its cell shows
-            // the skill; then learn, OK on what it needs, OK on the check.
-            SkillMediator skills = BasePlayerInfoMediator<SkillMediator>.Instance;
-            Assert.Contains(Slash, skills.GetShowableSkills().ToArray());
-            info.RefreshSkillLearnInfo(Slash);
-            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
+            // The skill list (UIObjSkillLearnList) fills from the showable skills; the tap on its
+            // cell shows the skill; then learn, OK on what it needs, OK on the check (taps in a
+            // row: the learn pages turn themselves off in their first Start).
+            Click(SkillCell(info, Slash));
+            info.LearnBtnController.Button.SendMessage("OnClick");
             Assert.True(confirm.gameObject.activeSelf);
-            EventDelegate.Execute(confirm.OkBtnController.Button.onClick);
+            confirm.OkBtnController.Button.SendMessage("OnClick");
             Assert.True(learnPages[1].gameObject.activeSelf);
-            EventDelegate.Execute(((CheckPage)learnPages[1]).CheckOKBtnController.Button.onClick);
+            ((CheckPage)learnPages[1]).CheckOKBtnController.Button.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
-            Assert.Contains(Slash, skills.GetUsableSkills().ToArray());
+            Assert.Contains(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetUsableSkills().ToArray());
 
             // Its next level needs player level 3: the confirm page's OK opens the fail page.
-            skills.GetShowableSkills();
-            info.RefreshSkillLearnInfo(Slash);
-            EventDelegate.Execute(info.LearnBtnController.Button.onClick);
-            EventDelegate.Execute(confirm.OkBtnController.Button.onClick);
+            Click(SkillCell(info, Slash));
+            info.LearnBtnController.Button.SendMessage("OnClick");
+            confirm.OkBtnController.Button.SendMessage("OnClick");
             Assert.True(learnPages[2].gameObject.activeSelf);
             Assert.False(SkillLearnInfo.LearnInfoMap[Slash2].Learned);
         }
@@ -385,7 +455,7 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("deployer");
             player.SendRPCLearnSkill(Slash);
             FrameLoop.RunFrames(15);
-            StatusTests.OpenStatusPage().OnSkillSlotBtnClicked();
+            TownSession.Press(StatusTests.OpenStatusPage(), "BtnSkillSlot");
             UIGroupManager pages = UIMgrMainUI.Instance;
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>(true);
@@ -394,12 +464,12 @@ namespace Game.Tests
             info.Deploy.OnClickbtn2();
             FrameLoop.RunFrames(30);
             Assert.Equal("SkillSlotPage2", pages.NowGroup);
-            info.RefreshSkillLearnInfo(Slash);
+            Click(SkillCell(info, Slash));
             info.EquipSkill();
             FrameLoop.RunFrames(30);
             Assert.Equal("SkillSlotPage1", pages.NowGroup);
             Assert.Equal(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetSkillBySlot(2));
-            Assert.Equal("N" + Slash, info.Deploy.SkillName[2].text);
+            Assert.Equal(Localization.Get("N" + Slash), info.Deploy.SkillName[2].text);
         }
 
         [Fact]
@@ -411,23 +481,19 @@ namespace Game.Tests
             GiveItems(player, initRing.ToString(), Stone.ToString());
             GiveMoney("picker", 100);
             UIGroupManager smith = OpenSmith();
-            smith.GetComponentInChildren<UIObjEnchenTop>().ClickEnchantNew();
-            Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
-            EnchantRoot enchant = EnchantRoot.Instance;
-            BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem = ClientItem(0);
-            enchant.SetUpConfrim(ClientItem(0));
+            EnchantRoot enchant = OpenEnchant(smith);
             Assert.Equal("1/1", enchant.Confrim.TotalEnchantLabel.text);
 
-            enchant.Confrim.OnClickEnchantButtom();
+            TownSession.Press(enchant.Confrim, "EnchantButtom");
             Confirm();
             // The change page opens with the new enchant; the player picks the slot and accepts.
             Assert.True(FrameLoop.RunUntil(() => enchant.Change.gameObject.activeSelf && enchant.IsEnchantEnd, 600));
             Assert.Equal(2, ClientItem(0).EnchantOnEquipData[0].EnchantID);
-            enchant.Change.OnSelectEnchantSlot(0, 2);
-            enchant.Change.OnAcceptChange();
+            TownSession.Press(enchant.Change, "Cell0");
+            TownSession.Press(enchant.Change, "Accept");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 300));
-            Assert.Equal("The ability became N1.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal("The ability became " + Localization.Get("N1") + ".", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
             Assert.Single(ClientItem(0).EnchantOnEquipData);
         }
@@ -447,13 +513,10 @@ namespace Game.Tests
             Assert.Equal(2, ClientItem(0).ReforgeNum);
 
             // The page refuses a third; the server too, and keeps the copy and the money.
-            UIGroupManager smith = OpenSmith();
-            smith.GetComponentInChildren<UIObjEnhaneTop>().ClickRecastNew();
-            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaxUpRoot>() != null, 300));
-            MaxUpRoot maxUp = UnityEngine.Object.FindObjectOfType<MaxUpRoot>();
-            maxUp.SetUpMaxUpConfrim(ClientItem(0));
-            BasePlayerInfoMediator<MainUIMediator>.Instance.MaterialItemList.Add(ClientItem(3));
-            maxUp.SourceConfrim.OnMaxUpClick();
+            MaxUpRoot maxUp = OpenMaxUp(0);
+            TownSession.Press(maxUp.SourceConfrim.SelectSet.transform, "Select");
+            TapRow(row => row.IsDisplayedItem(3));
+            TownSession.Press(maxUp.SourceConfrim, "MaxUp");
             Assert.Equal("The equip cannot be raised any further.", UIWarningInfo.Instance.DialogueLabel.text);
             container.SendRecastingEquip(new long[] { 0, 3 });
             FrameLoop.RunFrames(15);
@@ -468,23 +531,21 @@ namespace Game.Tests
             PlayerInfo player = EnterTown("evolver");
             GiveItems(player, Ring.ToString(), Stone + " 3");
             GiveMoney("evolver", 300);
-            UIGroupManager smith = OpenSmith();
-            smith.Change("ManufactureMenu");
-            FrameLoop.RunFrames(30);
-            UIManufactureInfoController make = smith.GetComponentInChildren<UIManufactureInfoController>();
-
-            // The evolve list's cell: the ring, at level 0 of the recipe's 1.
-            make.Init((int)ManufactureMethod.Evolution, Ring, ClientItem(0), smith);
+            // The evolve list's row: the ring, at level 0 of the recipe's 1.
+            UIGroupManager smith = OpenManufacture();
+            UIManufactureInfoController make = Make(smith, "Evolution", Ring);
             Assert.Equal("Lv.0/1", make.ItemEnhanceLevel.text);
-            make.OnConfirmButtonClicked();
+            Click(make.AccessoryInfo.ButtonEquip);
             Assert.Equal("The equip's level is too low.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
 
             // Two stones' experience (100) raise it to level 1, as the enhance page sends them.
             BasePlayerInfoMediator<ContainerMediator>.Instance.SendStrengEquip(0, new[] { 1, 2 });
             FrameLoop.RunFrames(15);
-            make.Init((int)ManufactureMethod.Evolution, Ring, ClientItem(0), smith);
-            make.OnConfirmButtonClicked();
+            TownSession.Press(smith.GetComponentInChildren<UIObjManufactureTop>(), "Return");
+            FrameLoop.RunFrames(30);
+            Make(smith, "Evolution", Ring);
+            Click(make.AccessoryInfo.ButtonEquip);
             Confirm();
             Assert.Equal(20010002, ClientItem(0).ItemID);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));

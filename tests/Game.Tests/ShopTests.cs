@@ -23,7 +23,7 @@ namespace Game.Tests
     {
         private const int Gacha = 20900403;
         private const int GiftBox = 20900404;
-        private const int Potion = 20100001;
+        private const int Potion = 20000001;
 
         private readonly List<long[]> _storeResults = new List<long[]>();
 
@@ -79,21 +79,21 @@ namespace Game.Tests
 
             // The premium button opens the page over the main page's empty group; the list holds
             // the goods the server lists on the machine page, in the page's order.
-            main.Buttons.OnKaKinInfoPressed();
+            main.Press("BtnKakin");
             UIObjKakinPageUnite page = Shown<UIObjKakinPageUnite>();
             Assert.Equal("Empty", main.Manager.NowGroup);
             Assert.Equal("3600", page.TopRightObj.DiamondLabel.text);
             Assert.NotNull(Row(page, Gacha));
-            Assert.Equal("MALL_20900404", Row(page, GiftBox).transform.Find("KaKinName").GetComponent<UILabel>().text);
+            Assert.Equal(Localization.Get("MALL_20900404"), Row(page, GiftBox).transform.Find("KaKinName").GetComponent<UILabel>().text);
             Assert.Null(Row(page, Potion));
 
             // The gift box's side shows its price and the one buy left; buying asks first.
-            Row(page, GiftBox).OnClickKaKinBottom();
+            Click(Row(page, GiftBox));
             UIGachaPay pay = page.RightObj.GachaPay;
             Assert.True(pay.gameObject.activeSelf);
             Assert.Equal("500", pay.BigButtonPriceLabel.text);
             Assert.True(pay.BigButtonRemainGroup.activeSelf);
-            pay.OnOneRoundClick();
+            Press(pay, "OneButton/Buy");
             InputKakinController check = Shown<InputKakinController>();
             Assert.Equal("500", check.CostWidget.ValueLabel.text);
             Assert.Equal("3600", check.OwnWidget.ValueLabel.text);
@@ -107,22 +107,22 @@ namespace Game.Tests
             Assert.Equal("3100", page.TopRightObj.DiamondLabel.text);
 
             // Ten draws: the gacha plays, skipping shows the ten prizes drawn from the capsule.
-            Row(page, Gacha).OnClickKaKinBottom();
-            pay.OnOTenRoundClick();
+            Click(Row(page, Gacha));
+            Press(pay, "TwoButtons/TenRound");
             Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
-            Shown<GachaAnimationScript>().OnClickSkip();
+            Press(Shown<GachaAnimationScript>(), "Skip");
             GachaUIRewardScript reward = Shown<GachaUIRewardScript>();
             Assert.True(reward.gameObject.activeInHierarchy);
             foreach (GameObject prize in reward.GachaItemList)
             {
                 Assert.True(prize.activeSelf);
-                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { "N20100001", "N20200001" });
+                Assert.Contains(prize.transform.Find("Item_Label").GetComponent<UILabel>().text, new[] { Localization.Get("N20000001"), Localization.Get("N20200001") });
             }
             Assert.Equal("100", page.TopRightObj.DiamondLabel.text);
             Assert.Equal(100, PurseOf("mallgoer")[CoinType.Diamond]);
 
             // Ten more cost more than the 100 left: the dialog offers diamonds instead of the draw.
-            pay.OnOTenRoundClick();
+            Press(pay, "TwoButtons/TenRound");
             FrameLoop.RunFrames(30);
             check = UnityEngine.Object.FindObjectOfType<InputKakinController>();
             Assert.Equal(Localization.Get("657"), check.ContentLabel.text);
@@ -130,11 +130,11 @@ namespace Game.Tests
             check.GetComponentInParent<InputBaseController>().PrevButton.gameObject.SendMessage("OnClick");
 
             // Back to the main page; opened again, the page no longer lists the gift box bought.
-            page.TopLeftObj.OnReturnClick();
+            Press(page.TopLeftObj, "Return");
             FrameLoop.RunFrames(15);
             Assert.Equal("MainPage", main.Manager.NowGroup);
             Assert.True(main.Shows(main.Buttons));
-            main.Buttons.OnKaKinInfoPressed();
+            main.Press("BtnKakin");
             page = Shown<UIObjKakinPageUnite>();
             Assert.NotNull(Row(page, Gacha));
             Assert.Null(Row(page, GiftBox));
@@ -154,9 +154,8 @@ namespace Game.Tests
             UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
             UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
             Assert.True(BusinessMenu.IsOpen);
-            Assert.Equal("NPC_50000001", talker.NPCNameLabel.text);
-            talker.OnBuyBtnClicked();
-            FrameLoop.RunFrames(15);
+            Assert.Equal(Localization.Get("NPC_50000001"), talker.NPCNameLabel.text);
+            Click(talker.transform.Find("Buy"));
             UIObjStoreItemCell[] cells = talker.Manager.GetComponentsInChildren<UIObjStoreItemCell>();
             Assert.Equal(new[] { Potion }, Array.ConvertAll(cells, c => c.ItemID));
             Assert.Equal("20", cells[0].Price.text);
@@ -166,7 +165,7 @@ namespace Game.Tests
             // The item's page, its count dialog, and the server's answer on the result page.
             cells[0].gameObject.SendMessage("OnClick");
             UIObjStoreItemPage item = Shown<UIObjStoreItemPage>();
-            item.Confirm();
+            Press(item, "ItemInfo/Confirm");
             Shown<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
             FrameLoop.RunFrames(30);
             UIObjStoreConfirmPage result = talker.Manager.GetComponentInChildren<UIObjStoreConfirmPage>();
@@ -175,33 +174,29 @@ namespace Game.Tests
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
 
             // Selling it back: the backpack's stacks, the pick, the page summing it up, the answer.
-            result.CloseConfirmPage();
+            Press(result, "Bottom/OK");
             UIObjStoreTopInfo top = talker.Manager.GetComponentInChildren<UIObjStoreTopInfo>();
-            top.OnCloseBtnClicked();
-            FrameLoop.RunFrames(15);
-            talker.OnSellBtnClicked();
-            FrameLoop.RunFrames(15);
+            Click(top.transform.Find("Close"));
+            Click(talker.transform.Find("Sell"));
             BackPackItemBehaviorNew row = talker.Manager.GetComponentInChildren<BackPackItemBehaviorNew>();
             Assert.Equal(Potion.ToString(), row.ItemID);
             row.ItemButton.gameObject.SendMessage("OnPress", true);
             row.ItemButton.gameObject.SendMessage("OnPress", false);
             Assert.True(row.ItemSelectObject.activeSelf);
             Assert.Equal("20", talker.Manager.transform.Find("SellBottom/soldLabel").GetComponent<UILabel>().text);
-            top.SellList.ClickSelling();
+            Press(talker.Manager, "SellBottom/Sell");
             UISellItemPage sell = Shown<UISellItemPage>();
             Assert.Equal("20", sell.transform.Find("Bottom/sellingValue").GetComponent<UILabel>().text);
-            sell.OnClickConfirm();
+            Press(sell, "Bottom/Confirm");
             FrameLoop.RunFrames(30);
             Assert.Equal("Sold.", result.transform.Find("Info/Label").GetComponent<UILabel>().text);
             Assert.Equal("50", talker.Manager.transform.Find("SellBottom/currentMoneyLabel").GetComponent<UILabel>().text);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
 
             // Back to the talker, and leaving closes the store.
-            result.CloseConfirmPage();
-            top.OnCloseBtnClicked();
-            FrameLoop.RunFrames(15);
-            talker.OnCancelBtnClicked();
-            FrameLoop.RunFrames(15);
+            Press(result, "Bottom/OK");
+            Click(top.transform.Find("Close"));
+            Click(talker.transform.Find("Cancel"));
             Assert.False(BusinessMenu.IsOpen);
         }
 
@@ -270,21 +265,38 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DiamondPurchaseEndsUnpaid()
+        public void TheDiamondShopOpensFromTheDrawDialogAndThePurseAndItsPurchaseEndsUnpaid()
         {
             PlayerInfo player = EnterTown("payer");
-            string failed = null;
-            Action<string, int> onFailed = (error, response) => failed = error;
-            GoogleIABManager.purchaseFailedEvent += onFailed;
-            try
-            {
-                GoogleIAB.purchaseProduct("diamond_100");
-            }
-            finally
-            {
-                GoogleIABManager.purchaseFailedEvent -= onFailed;
-            }
-            Assert.NotNull(failed);
+            TownMainPage main = new TownMainPage();
+            main.Press("BtnKakin");
+            UIObjKakinPageUnite page = Shown<UIObjKakinPageUnite>();
+
+            // Ten draws with no diamonds: the dialog's OK leads to the diamond shop, which lists the
+            // store's products.
+            Click(Row(page, Gacha));
+            Press(page.RightObj.GachaPay, "TwoButtons/TenRound");
+            FrameLoop.RunFrames(30);
+            Click(Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton);
+            FrameLoop.RunFrames(30);
+            DiamondBehaviour product = Shown<DiamondBehaviour>();
+            Assert.Equal(Localization.Get("DIAMOND_100"), product.ItemName.text);
+
+            // A tap on the product: the store takes no payment, so nothing is bought or given.
+            Click(product);
+            Assert.True(BasePlayerInfoMediator<KakinMediator>.Instance.IsCacheDataEmpty());
+            Assert.Equal(0, PurseOf("payer")[CoinType.Diamond]);
+            Press(Shown<UIObjKaKinDiamondList>(), "Close");
+            FrameLoop.RunFrames(30);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UIObjKaKinDiamondList>());
+
+            // The premium page's diamond button opens it again, and so does the town's top bar.
+            Click(page.TopRightObj.DiamondPlusButtom.transform);
+            Press(Shown<UIObjKaKinDiamondList>(), "Close");
+            Click(page.TopRightObj.CloseObj.transform);
+            FrameLoop.RunFrames(30);
+            Click(GameObject.Find("UI Root/TopInfomation/Diamond/BtnPlus").transform);
+            Assert.NotNull(Shown<DiamondBehaviour>());
 
             // A receipt sent anyway (as the debug window's test purchase does), past the age gate,
             // is not paid out.

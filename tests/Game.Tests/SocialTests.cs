@@ -158,6 +158,9 @@ namespace Game.Tests
         private string _ticket;
         public int PlayerEntityID;
 
+        /// <summary>The class's data the server last sent him (GuildDataRetrieveAck).</summary>
+        public string ClassData;
+
         public OtherClient(string name)
         {
             _peer = new PhotonPeer(this, ConnectionProtocol.Tcp);
@@ -233,6 +236,11 @@ namespace Game.Tests
             {
                 PlayerEntityID = (int)eventData.Parameters[1];
             }
+            else if (eventData.Code == (byte)EventCode.SyncEntityRPC && (byte)eventData.Parameters[2] == (byte)PlayerInfoRPC.MiscAck
+                && (int)((object[])eventData.Parameters[3])[0] == (int)PlayerInfoRPC_MiscAck.GuildDataRetrieveAck)
+            {
+                ClassData = (string)((object[])eventData.Parameters[3])[2];
+            }
         }
 
         public void DebugReturn(DebugLevel level, string message)
@@ -265,49 +273,84 @@ namespace Game.Tests
             return list.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => ((PlayerCellBehavior)c).PlayerName.text);
         }
 
+        private static CommunityPageController OpenSearch()
+        {
+            // The top bar's social button opens the page and asks for the lists.
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnSocial");
+            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
+            FrameLoop.RunFrames(15);
+            CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
+            Click(page.transform.Find("SearchTab"));
+            // Search by name.
+            Click(CommunityMenu.Instance.Pages[(int)CommunityType.Search].GetComponent<UIObjPlayerInfoList>().AreaButton);
+            return page;
+        }
+
+        private static PlayerInfoCellButton Search(string name)
+        {
+            UIObjPlayerInfoList search = CommunityMenu.Instance.Pages[(int)CommunityType.Search].GetComponent<UIObjPlayerInfoList>();
+            search.Input.value = name;
+            Click(search.transform.Find("SearchButton"));
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new List<string> { name }, Shown(search.ItemPopulator));
+            return search.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).GetComponentInChildren<PlayerInfoCellButton>();
+        }
+
         [Fact]
         public void AFoundPlayerAskedToBeAFriendShowsOnTheFriendList()
         {
             PlayerInfo player = TownSession.EnterTown("finder", 1);
             GameTables.Reload();
+            new OtherClient("mate");
             OtherClient pal = new OtherClient("pal");
+            CommunityPageController page = OpenSearch();
 
-            // The top bar's social button opens the page and asks for the lists.
-            UIRootTopInfomation.Instance.OnClickSocialButton();
-            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
-            FrameLoop.RunFrames(15);
-            CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
-
-            // Search by name.
-            page.OnSearchPressed();
-            FrameLoop.RunFrames(15);
-            UIObjPlayerInfoList search = CommunityMenu.Instance.Pages[(int)CommunityType.Search].GetComponent<UIObjPlayerInfoList>();
-            search.OnClickArea();
-            search.Input.value = "pal";
-            search.OnClickSearch();
-            FrameLoop.RunFrames(30);
-            Assert.Equal(new List<string> { "pal" }, Shown(search.ItemPopulator));
+            // The page opens on the players nearby (mate's row first); each search fills that row
+            // again, and its buttons act on the player it shows.
+            Search("mate");
+            PlayerInfoCellButton actions = Search("pal");
 
             // The row's profile button shows him as the server knows him.
-            PlayerInfoCellButton actions = search.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).GetComponentInChildren<PlayerInfoCellButton>();
-            actions.OnClickPlayerInfo();
-            FrameLoop.RunFrames(30);
+            Click(actions.transform.Find("PlayerInfo"));
+            FrameLoop.RunFrames(15);
             Assert.Equal("pal", CharacterInfoScript.Instance.Name.text);
             Assert.Equal("1", CharacterInfoScript.Instance.Level.text);
-            CharacterInfoScript.Instance.OnClickReturn();
+            Click(CharacterInfoScript.Instance.transform.Find("ReturnButton"));
 
             // The row's friend button asks, after the player's yes in the dialog.
-            actions.OnClickInviteFriend();
-            FrameLoop.RunFrames(15);
+            Click(actions.transform.Find("InviteFriend"));
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(15);
             pal.Call(PlayerInfoRPC.ReplyCmd, (int)InviteType.Friend, "finder", (int)InviteReplyType.Yes);
 
-            page.OnFriendPressed();
-            FrameLoop.RunFrames(30);
+            Click(page.transform.Find("FriendTab"));
+            FrameLoop.RunFrames(15);
             UIObjFriendList friends = CommunityMenu.Instance.Pages[(int)CommunityType.Friend].GetComponent<UIObjFriendList>();
             Assert.Equal(new List<string> { "pal" }, Shown(friends.ItemPopulator));
             Assert.Equal("Online", ((PlayerCellBehavior)friends.ItemPopulator.ItemBehaviorPool[0]).IsOnLine.text);
+        }
+
+        [Fact]
+        public void ARowsWhisperButtonOpensTheChatOnAWhisperToHim()
+        {
+            PlayerInfo player = TownSession.EnterTown("whisperer", 1);
+            GameTables.Reload();
+            new OtherClient("pal");
+            CommunityPageController page = OpenSearch();
+            List<string> lines = new List<string>();
+            BasePlayerInfoMediator<ChatMediator>.Instance.NewChatCallback += (channel, talker, target, text) =>
+                lines.Add((ChatChannel)channel + "|" + talker + "|" + target + "|" + text);
+
+            Click(Search("pal").transform.Find("Talk"));
+            Assert.False(page.gameObject.activeSelf);
+            UIInput input = GameObject.Find("UI Root/BattleChat/ChatMain/InputField/Input").GetComponent<UIInput>();
+            input.value = "psst";
+            input.Submit();
+            FrameLoop.RunFrames(15);
+
+            Assert.Equal("pal", GameObject.Find("UI Root/BattleChat/ChatMain/Whisper/Target").GetComponent<UIInput>().value);
+            // The server tells the talker of a whisper it passed on.
+            Assert.Equal(new List<string> { "SecretFrom|whisperer|pal|psst" }, lines);
         }
     }
 
@@ -331,9 +374,9 @@ namespace Game.Tests
             OtherClient pest = new OtherClient("pest");
             ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
 
-            chat.OnClickNormal();
+            Click(chat.transform.Find("NormalButton"));
             chat.InputText.value = "hello badword";
-            chat.MyChat();
+            chat.InputText.Submit();
             FrameLoop.RunFrames(15);
             pest.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "hi", string.Empty);
             FrameLoop.RunFrames(15);
@@ -376,12 +419,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
 
             EmoCellBehavior wave = (EmoCellBehavior)emotes.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
-            Assert.Equal("EMO_WAVE", wave.Text.text);
-            wave.OnClick();
+            Assert.Equal(Localization.Get("EMO_WAVE"), wave.Text.text);
+            Click(wave);
             FrameLoop.RunFrames(15);
 
             Assert.Equal(new List<string> { "1" }, played);
-            Assert.Equal("[ffd700]EMO_WAVE_TARGET[-]", chat.Chatlist.textLabel.text);
+            Assert.Equal("[ffd700]waver waves at .[-]", chat.Chatlist.textLabel.text);
         }
     }
 
@@ -420,7 +463,7 @@ namespace Game.Tests
         {
             OtherClient seller;
             PlayerInfo player = EnterBoth(out seller);
-            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20100001 3");
+            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20000001 3");
             Server.Shops.Grant(Server.FindRole("seller"), CoinType.GameCoin, 300);
 
             seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
@@ -432,7 +475,7 @@ namespace Game.Tests
             Assert.Equal("seller", page.TraderList.PlayerName.text);
 
             // The seller offers two of his three items and 300; the buyer's box is cut to what he has.
-            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 2 }, "buyer");
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20000001, 0, 2 }, "buyer");
             seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeMoneyUpdate, new long[] { 300 }, "buyer");
             page.InputMoney.value = "50";
             EventDelegate.Execute(page.InputMoney.onSubmit);
@@ -464,13 +507,13 @@ namespace Game.Tests
         {
             OtherClient seller;
             PlayerInfo player = EnterBoth(out seller);
-            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20100001 1");
+            seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20000001 1");
             seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
             AnswerYes();
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
             FrameLoop.RunFrames(60);
             UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
-            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 1 }, "buyer");
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20000001, 0, 1 }, "buyer");
             Click(page.SubmitButton);
             seller.Call(PlayerInfoRPC.TradeSubmit, true, "buyer");
             Click(page.ConfirmButton);
@@ -500,7 +543,7 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
             FrameLoop.RunFrames(60);
             // An item the seller does not have is not offered.
-            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20100001, 0, 1 }, "buyer");
+            seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20000001, 0, 1 }, "buyer");
             UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
             Assert.False(page.TraderList.ItemCells[0].ItemStackNum.gameObject.activeSelf);
 
@@ -534,10 +577,9 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
 
-            // The main menu from the HUD, changed by name to the class page's track (no code of the
-            // main page names the class groups; a button of the menu's prefab would).
+            // The main menu from the HUD, its class button, then the RP medal's week button.
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("RewardThisWeek");
+            TownMainPage.OpenClassPage("RPMedal/BtnWeek");
             FrameLoop.RunFrames(15);
             UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
             Assert.True(week.RewardTakeObject[0].activeSelf);
@@ -545,15 +587,15 @@ namespace Game.Tests
             week.transform.Find("1").SendMessage("OnClick");
             Assert.Equal(" 320/300", week.StageRpInfo.text);
 
-            // Both stages (100: 500 money; 300: 1000 money and two of item 20100001) are given ...
-            week.OnRewardIconClicked();
+            // Both stages (100: 500 money; 300: 1000 money and two of item 20000001) are given ...
+            Click(week.transform.Find("RewardButton"));
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
-            Assert.Equal("You got it.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The class RP rewards were received.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
 
             // ... and not again.
-            week.OnRewardIconClicked();
+            Click(week.transform.Find("RewardButton"));
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(1500, Server.Shops.PurseOf(Server.FindRole("raider"))[CoinType.GameCoin]);
@@ -568,12 +610,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassMain");
+            TownMainPage.OpenClassPage();
             FrameLoop.RunFrames(15);
             UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
             Assert.Equal("120/300", medal.WeekRP.text);
 
-            medal.OnPressRewardBK();
+            Click(medal);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RewardUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             RewardViewer board = GameObject.Find("UI Root/RewardUI(Clone)").GetComponent<RewardViewer>();
@@ -596,7 +638,7 @@ namespace Game.Tests
 
         private static void TypeClassName(UIClassJoinButton join, string name)
         {
-            join.OnSetupClicked();
+            Click(join.transform.Find("SetupButton"));
             FrameLoop.RunFrames(15);
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(30);
@@ -621,7 +663,7 @@ namespace Game.Tests
             Assert.Equal(10, MainUIMediator.Instance.Money);
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassJoinList");
+            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassList");
             FrameLoop.RunFrames(15);
             UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
 
@@ -642,6 +684,11 @@ namespace Game.Tests
                 .ConvertAll(c => ((UIClassManageMemeberListBehavior)c).MemberName.text);
         }
 
+        private static UIClassManageMemeberListBehavior Row(UIClassManageMemberList page, string name)
+        {
+            return page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c).Find(c => c.MemberName.text == name);
+        }
+
         private static void Confirm()
         {
             FrameLoop.RunFrames(15);
@@ -660,33 +707,122 @@ namespace Game.Tests
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassManage");
+            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
             FrameLoop.RunFrames(60);
             UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
             Assert.Equal(new List<string> { "newbie", "boss" }, Rows(page));
 
-            // The applier's row: taken in.
-            page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
-                .Find(c => c.MemberName.text == "newbie").SendApplierPermit();
+            // The applier's row opens its menu: taken in.
+            UIClassManageMemeberListBehavior row = Row(page, "newbie");
+            Click(row);
+            Click(row.ApplierSubMenu.transform.Find("PermitButton"));
             Confirm();
             Assert.Equal(new List<string> { "boss", "newbie" }, Rows(page));
             Assert.Equal("Owls", Server.Guild.ClassOf("newbie"));
 
             // The member's row: made sub-leader.
-            UIClassManageMemeberListBehavior row = page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
-                .Find(c => c.MemberName.text == "newbie");
-            row.Toggle[(int)global::Protocol.GuildPosition.SubLeader].value = true;
-            row.ToggleValueChangeSubLeader();
+            row = Row(page, "newbie");
+            Click(row);
+            Click(row.Toggle[(int)global::Protocol.GuildPosition.SubLeader]);
             Confirm();
             global::Protocol.GuildData guild = global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData);
             Assert.Equal((int)global::Protocol.GuildPosition.SubLeader, (int)guild.MemberDict["newbie"]["guild_pos"]);
 
             // The member's row: put out.
-            page.ItemPopulator.ItemBehaviorPool.ConvertAll(c => (UIClassManageMemeberListBehavior)c)
-                .Find(c => c.MemberName.text == "newbie").OnKickOutClicked();
+            row = Row(page, "newbie");
+            Click(row);
+            Click(row.MemberSubMenu.transform.Find("KickButton"));
             Confirm();
             Assert.Equal(new List<string> { "boss" }, Rows(page));
             Assert.Null(Server.Guild.ClassOf("newbie"));
+        }
+
+        /// <summary>The leader's class, made as the class page's create button does.</summary>
+        private PlayerInfo EnterAsLeader(string name)
+        {
+            PlayerInfo player = TownSession.EnterTown(name, 1);
+            GameTables.Reload();
+            Server.Shops.Grant(Server.FindRole(name), CoinType.GameCoin, 10);
+            player.SendRPCGuildCreate("Owls");
+            FrameLoop.RunFrames(15);
+            return player;
+        }
+
+        [Fact]
+        public void TheLeaderSetsTheJoinSettingAndTheDescriptionOnTheSettingsPage()
+        {
+            EnterAsLeader("boss");
+            UIGroupManager manager = new TownMainPage().Manager;
+            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            Click(manager.transform.Find("ClassManageMemberList/SettingButton"));
+            UIClassManageSetting setting = manager.GetComponentInChildren<UIClassManageSetting>();
+            Assert.True(setting.Toggle[(int)global::Protocol.GuildApplySetting.NeedApply].value);
+
+            // Joining at once, after the player's yes.
+            Click(setting.Toggle[(int)global::Protocol.GuildApplySetting.AutoJoin]);
+            Confirm();
+            Assert.Equal((int)global::Protocol.GuildApplySetting.AutoJoin, global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData).GuildApplySetting);
+
+            setting.DescriptionInput.value = "We raid at noon";
+            Click(setting.transform.Find("DescriptionButton"));
+            Confirm();
+            Assert.Equal("We raid at noon", setting.DescriptionLabel.text);
+        }
+
+        [Fact]
+        public void MembersPostAndReadTheBoardAndTheLeaderSetsItsNotice()
+        {
+            PlayerInfo player = EnterAsLeader("boss");
+            player.SendRPCGuildEditApplySetting(global::Protocol.GuildApplySetting.AutoJoin);
+            OtherClient newbie = new OtherClient("newbie");
+            newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
+            newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildSendMsg, null, "hello all");
+
+            UIGroupManager manager = new TownMainPage().Manager;
+            TownMainPage.OpenClassPage("ClassInfo/MessageBoardButton");
+            UIClassMessageBoardList board = manager.GetComponentInChildren<UIClassMessageBoardList>();
+            board.MessageInput.value = "welcome";
+            Click(board.transform.Find("SendButton"));
+
+            // Oldest first.
+            UIClassMessageBoardBehavior[] cells = board.MessageTable.GetComponentsInChildren<UIClassMessageBoardBehavior>();
+            Assert.Equal(new[] { "newbie:hello all", "boss:welcome" }, Array.ConvertAll(cells, c => c.PlayerNameLabel.text + ":" + c.MessageLabel.text));
+
+            // The leader's notice, after his yes.
+            board.StickyPostInput.value = "raid at noon";
+            Click(board.StickyPost);
+            Confirm();
+            Assert.Equal("raid at noon", board.StickyPost.text);
+
+            Click(board.transform.Find("Close/CloseButton"));
+            Assert.Equal("ClassMain", manager.NowGroup);
+        }
+
+        [Fact]
+        public void AMemberLeavesFromTheClassPageAndTheLeaderNoLongerListsHim()
+        {
+            PlayerInfo player = TownSession.EnterTown("newbie", 1);
+            GameTables.Reload();
+            OtherClient boss = new OtherClient("boss");
+            Server.Shops.Grant(Server.FindRole("boss"), CoinType.GameCoin, 10);
+            boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
+            boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildEditApplySetting, new long[] { (long)global::Protocol.GuildApplySetting.AutoJoin }, null);
+            player.SendRPCGuildApply("Owls");
+            FrameLoop.RunFrames(15);
+            boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildDataRetrieve, null, null);
+            Assert.Equal(2, global::Protocol.GuildData.Decode(boss.ClassData).MemberDict.Count);
+
+            UIGroupManager manager = new TownMainPage().Manager;
+            TownMainPage.OpenClassPage();
+            UIRPClassInfoBar info = manager.GetComponentInChildren<UIRPClassInfoBar>();
+            Assert.Equal("2/30", info.GuildMemberNum.text);
+            Click(info.transform.Find("LeaveButton"));
+            Confirm();
+
+            Assert.Null(Server.Guild.ClassOf("newbie"));
+            Assert.Equal(string.Empty, MainUIMediator.Instance.PlayerGuildData);
+            boss.Pump();
+            Assert.Equal(new List<string> { "boss" }, new List<string>(global::Protocol.GuildData.Decode(boss.ClassData).MemberDict.Keys));
         }
 
         [Fact]
@@ -701,9 +837,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             UIGroupManager manager = new TownMainPage().Manager;
-            manager.Change("ClassMain");
-            FrameLoop.RunFrames(15);
-            manager.GetComponentInChildren<UIClassManageTopRight>().ClassRankButtonClicked();
+            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassRank");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RankUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             BillboardViewer viewer = GameObject.Find("UI Root/RankUI(Clone)").GetComponent<BillboardViewer>();

@@ -63,7 +63,7 @@ namespace Game.Tests
                 Assert.Equal((int)GuidePlotState.InBeginTutorial1, AvatarHelper.Instance.OnTutorial);
                 Assert.NotEqual(Const.TUTORIALFINISHSTATE, Server.FindAccount(account).PlayingRole.TutorialState);
 
-                ViewChangePage change = PlayLessonDrama<ViewChangePage>("Swipe left then right to look around.");
+                ViewChangePage change = PlayLessonDrama<ViewChangePage>(Localization.Get("90000506-2"));
                 Assert.Equal(0, Object.FindObjectOfType<EventController>().Progress);
                 Assert.True(change.UILeft.gameObject.activeSelf);
                 Hold(KeyCode.Keypad6, () => change.UIRight.gameObject.activeSelf);
@@ -135,7 +135,7 @@ namespace Game.Tests
                 EventController controller = Object.FindObjectOfType<EventController>();
 
                 // Lesson 1, after the success animation: zoom out, back in, and on.
-                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("Pinch out then in to zoom the camera.");
+                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>(Localization.Get("90000508-2"));
                 Assert.Equal(1, controller.Progress);
                 Assert.Equal(1, AvatarHelper.Instance.TutorialStep);
                 Hold(KeyCode.KeypadPlus, () => zoom.UIZoomIN.gameObject.activeSelf);
@@ -157,7 +157,7 @@ namespace Game.Tests
 
                 // Lesson 3: the student the server brought at the tutorial's start is marked; the
                 // player walks up to it (the engine reports the body in its range) and talks.
-                DialogPage dialog = PlayLessonDrama<DialogPage>("Walk up to the student with the mark and talk to them.");
+                DialogPage dialog = PlayLessonDrama<DialogPage>(Localization.Get("90000513-2"));
                 Assert.Equal(3, controller.Progress);
                 MobInfoComponent student = System.Array.Find(Object.FindObjectsOfType<MobInfoComponent>(), m => ((MobInfo)m.Info).MobID == Tutorial.Student);
                 UIInterActiveOrderController range = student.GetComponentInChildren<UIInterActiveOrderController>();
@@ -186,13 +186,13 @@ namespace Game.Tests
                 Assert.Equal(100, Tutorial.Savior[role]);
 
                 // Lesson 5: dodge with the HUD's hide button.
-                AvoidPage avoid = PlayLessonDrama<AvoidPage>("Press the dodge button to evade an attack.");
+                AvoidPage avoid = PlayLessonDrama<AvoidPage>(Localization.Get("90000520-2"));
                 Assert.Equal(5, controller.Progress);
                 Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnHide"));
                 Assert.True(FrameLoop.RunUntil(() => !avoid.gameObject.activeSelf, 120));
 
                 // Lesson 6: the tutorial's skill button casts the class's skill at the mob.
-                SkillPage skill = PlayLessonDrama<SkillPage>("Press the skill button to use a skill.");
+                SkillPage skill = PlayLessonDrama<SkillPage>(Localization.Get("90000523-2"));
                 Assert.Equal(6, controller.Progress);
                 FrameLoop.RunFrames(5);
                 Assert.True(skill.SkillIcon.gameObject.activeInHierarchy);
@@ -200,14 +200,14 @@ namespace Game.Tests
                 Assert.True(FrameLoop.RunUntil(() => !skill.gameObject.activeSelf, 120));
 
                 // Lesson 7: the savior button first, then the skill until the mob is down.
-                SaviorPage savior = PlayLessonDrama<SaviorPage>("Press the savior button and then use skills to defeat the enemy.");
+                SaviorPage savior = PlayLessonDrama<SaviorPage>(Localization.Get("90000527-2"));
                 Assert.Equal(7, controller.Progress);
                 Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnSaviorOn"));
                 UseSkillUntil(skill.SkillIcon, () => !savior.gameObject.activeSelf);
 
                 // Lesson 8: the server brings the last mob; the skill brings it down, and after
                 // the success animation the closing drama ends the tutorial.
-                KillPage kill = PlayLessonDrama<KillPage>("Defeat the enemy with what you have learned.");
+                KillPage kill = PlayLessonDrama<KillPage>(Localization.Get("90000531-2"));
                 Assert.Equal(8, controller.Progress);
                 UseSkillUntil(skill.SkillIcon, () => DramaManager.Instance.State != DramaManager.DramaState.Idle);
                 TapThroughDrama();
@@ -223,7 +223,7 @@ namespace Game.Tests
                 GachaUIRewardScript prize = null;
                 Assert.True(FrameLoop.RunUntil(() => (prize = Object.FindObjectOfType<GachaUIRewardScript>()) != null && prize.gameObject.activeInHierarchy, 300));
                 FrameLoop.RunFrames(15);
-                Assert.Equal("N20100001", prize.GachaItemList[0].transform.Find("Item_Label").GetComponent<UILabel>().text);
+                Assert.Equal(Localization.Get("N20000001"), prize.GachaItemList[0].transform.Find("Item_Label").GetComponent<UILabel>().text);
                 Press(prize, "Decision");
                 TapThroughDrama();
                 FrameLoop.RunFrames(5);
@@ -246,7 +246,7 @@ namespace Game.Tests
             string market = EnterTutorialAndTurnTheCamera("returner");
             try
             {
-                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>("Pinch out then in to zoom the camera.");
+                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>(Localization.Get("90000508-2"));
 
                 // The connection drops in the zoom lesson: the game logs in again into the town,
                 // where the lesson goes on; the camera lesson is not played again.

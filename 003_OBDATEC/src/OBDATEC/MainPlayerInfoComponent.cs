@@ -82,15 +82,22 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// The own player carries the camera that follows it, the touch input that turns that
-        /// camera (ChatList and BattleChatList look the touch controller up on "MainPlayerInfo")
-        /// and the controller that walks it by the joystick.
+        /// The own player carries the camera that follows it and the touch input that turns that
+        /// camera (ChatList and BattleChatList look the touch controller up on "MainPlayerInfo"),
+        /// the auto-walk (MainPlayerAutoMove with the path seeker it asks) that steers its
+        /// movement controller to a target and sends where it stopped, and the controller that
+        /// walks it by the joystick.
         /// </summary>
         protected override void Start()
         {
             base.Start();
             gameObject.AddComponent<ThreePersonCameraController>();
             gameObject.AddComponent<TouchScriptController>();
+            gameObject.AddComponent<Seeker>();
+            MainPlayerAutoMove autoMove = gameObject.AddComponent<MainPlayerAutoMove>();
+            autoMove.Controller = _navi;
+            autoMove.Dummy = CharacterParament.CreateDummy(transform);
+            autoMove.Info = Info;
             gameObject.AddComponent<MainPlayerCharacterController>();
         }
 
