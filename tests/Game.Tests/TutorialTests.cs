@@ -1,6 +1,7 @@
 using System.Reflection;
 using GameServerStandIn;
 using OBDATEC;
+using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using Player;
 using UnityEngine;
@@ -33,19 +34,52 @@ namespace Game.Tests
             return old;
         }
 
-        /// <summary>What the town's UIRootUtility does, its preloading over, for a role in the tutorial.</summary>
-        private static EventController StartTutorial()
+        /// <summary>
+        /// Logs in with a build that is not a market build (the login reads the configuration
+        /// again, so the flavour is set after it); the role screen makes the role, an account new
+        /// to the tutorial is sent into it, the prologue plays (two taps) and the role enters the
+        /// town, whose UIRootUtility starts the tutorial. The first lesson is played: turn the
+        /// camera one way, back the other way, and on. Returns the flavour replaced (put back
+        /// at once if this fails).
+        /// </summary>
+        private string EnterTutorialAndTurnTheCamera(string account)
         {
-            EventRegister.Instance.TriggerStart(EventRegister.EventState.Tutorial);
-            FrameLoop.RunFrames(1);
-            return Object.FindObjectOfType<EventController>();
+            LogIn(account, "pw");
+            string market = SetMarketVersion("false");
+            try
+            {
+                RoleTaps taps = new RoleTaps(account);
+                PrologueController prologue = null;
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    taps.Step();
+                    return (prologue = Object.FindObjectOfType<PrologueController>()) != null;
+                }, 3000));
+                Press(prologue, "SkipButton");
+                Press(prologue, "SkipButton");
+                string town = GameServer.TownSceneID.ToString();
+                Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
+                LoadTownMap();
+                Assert.Equal((int)GuidePlotState.InBeginTutorial1, AvatarHelper.Instance.OnTutorial);
+                Assert.NotEqual(Const.TUTORIALFINISHSTATE, Server.FindAccount(account).PlayingRole.TutorialState);
+
+                ViewChangePage change = PlayLessonDrama<ViewChangePage>(Localization.Get("90000506-2"));
+                Assert.Equal(0, Object.FindObjectOfType<EventController>().Progress);
+                Assert.True(change.UILeft.gameObject.activeSelf);
+                Hold(KeyCode.Keypad6, () => change.UIRight.gameObject.activeSelf);
+                Hold(KeyCode.Keypad4, () => change.UILeft.gameObject.activeSelf);
+                Hold(KeyCode.Keypad4, () => !change.gameObject.activeSelf);
+                return market;
+            }
+            catch
+            {
+                SetMarketVersion(market);
+                throw;
+            }
         }
 
-        /// <summary>
-        /// A lesson opens with its drama; tapped through, the step window follows, and its button
-        /// starts the lesson's task.
-        /// </summary>
-        private static T PlayLessonDrama<T>(string windowText) where T : BaseEventPage
+        /// <summary>A lesson opens with its drama, tapped through.</summary>
+        private static void TapThroughDrama()
         {
             Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State != DramaManager.DramaState.Idle, 600));
             for (int taps = 0; taps < 20 && DramaManager.Instance.State != DramaManager.DramaState.Idle; taps++)
@@ -54,65 +88,151 @@ namespace Game.Tests
                 FrameLoop.RunFrames(10);
             }
             Assert.Equal(DramaManager.DramaState.Idle, DramaManager.Instance.State);
+        }
+
+        /// <summary>
+        /// The lesson's drama tapped through, the step window follows; its button starts the
+        /// lesson's task.
+        /// </summary>
+        private static T PlayLessonDrama<T>(string windowText) where T : BaseEventPage
+        {
+            TapThroughDrama();
             UIStepInfo stepInfo = null;
             Assert.True(FrameLoop.RunUntil(() => (stepInfo = Object.FindObjectOfType<UIStepInfo>()) != null
                 && stepInfo.DialogueLabel != null && stepInfo.DialogueLabel.text == windowText, 300));
             Assert.Equal("OK", stepInfo.BtnLabel.text);
-            stepInfo.OnClicked();
+            Press(stepInfo, "DecisionButton");
             return Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>The player holds the key down until the condition holds (at most ten seconds), then lets go.</summary>
+        private static void Hold(KeyCode key, System.Func<bool> until)
+        {
+            Input.PressKey(key);
+            Assert.True(FrameLoop.RunUntil(until, 600));
+            Input.ReleaseKey(key);
+            FrameLoop.RunFrames(2);
+        }
+
+        /// <summary>The player taps the skill button, a tap a second, until the condition holds.</summary>
+        private static void UseSkillUntil(UISprite skillIcon, System.Func<bool> until)
+        {
+            for (int taps = 0; taps < 60 && !until(); taps++)
+            {
+                skillIcon.gameObject.SendMessage("OnClick");
+                FrameLoop.RunFrames(2, 1f);
+            }
+            Assert.True(until());
         }
 
         [Fact]
         public void ANewRoleIsSentIntoTheTutorialWhoseLessonsRunInOrderUntilTheServerKeepsItFinished()
         {
-            // The login reads the configuration again; a build that is not a market build then
-            // offers the tutorial on the role screen.
-            LogIn("tutee", "pw");
-            string market = SetMarketVersion("false");
+            string market = EnterTutorialAndTurnTheCamera("tutee");
             try
             {
-                // The role screen makes the role; an account new to the tutorial is sent into it,
-                // and the prologue plays (two taps) before the role enters the game.
-                RoleTaps taps = new RoleTaps("tutee");
-                PrologueController prologue = null;
-                Assert.True(FrameLoop.RunUntil(() =>
-                {
-                    taps.Step();
-                    return (prologue = Object.FindObjectOfType<PrologueController>()) != null;
-                }, 3000));
-                prologue.OnSkipClick();
-                prologue.OnSkipClick();
-                string town = GameServer.TownSceneID.ToString();
-                Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
-                LoadTownMap();
                 WBAvatarData role = Server.FindAccount("tutee").PlayingRole;
-                Assert.Equal((int)GuidePlotState.InBeginTutorial1, AvatarHelper.Instance.OnTutorial);
-                Assert.NotEqual(Const.TUTORIALFINISHSTATE, role.TutorialState);
-
-                // Lesson 0 (the town's UIRootUtility has started the tutorial): turn the camera left, back right, and on.
                 EventController controller = Object.FindObjectOfType<EventController>();
-                ViewChangePage change = PlayLessonDrama<ViewChangePage>(Localization.Get("90000506-2"));
-                Assert.Equal(0, controller.Progress);
-                Assert.True(change.UILeft.gameObject.activeSelf);
-                UserInputManager.Instance.CameraMediator.Axis = new Vector2(-10f, 0f);
-                Assert.True(change.UIRight.gameObject.activeSelf);
-                UserInputManager.Instance.CameraMediator.Axis = new Vector2(10f, 0f);
-                UserInputManager.Instance.CameraMediator.Axis = new Vector2(1f, 0f);
 
                 // Lesson 1, after the success animation: zoom out, back in, and on.
                 ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>(Localization.Get("90000508-2"));
                 Assert.Equal(1, controller.Progress);
                 Assert.Equal(1, AvatarHelper.Instance.TutorialStep);
-                UserInputManager.Instance.CameraMediator.Zoom = 7f;
-                Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
-                UserInputManager.Instance.CameraMediator.Zoom = -7f;
-                UserInputManager.Instance.CameraMediator.Zoom = -1f;
+                Hold(KeyCode.KeypadPlus, () => zoom.UIZoomIN.gameObject.activeSelf);
+                Hold(KeyCode.KeypadMinus, () => zoom.UIZoomOUT.gameObject.activeSelf);
+                Hold(KeyCode.KeypadMinus, () => !zoom.gameObject.activeSelf);
+
+                // Lesson 2: walk into the circle the page places (the engine reports the player's
+                // body entering its trigger).
+                TapThroughDrama();
+                MoveTarget circle = null;
+                Assert.True(FrameLoop.RunUntil(() => (circle = Object.FindObjectOfType<MoveTarget>()) != null, 300));
+                Assert.Equal(2, controller.Progress);
+                Transform body = MainPlayerInfoComponent.Current.transform;
+                Input.SetAxis("Vertical", 1f);
+                Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(body.position, circle.transform.position) < 1f, 900));
+                Input.SetAxis("Vertical", 0f);
+                Collider bodyCollider = body.gameObject.AddComponent<CapsuleCollider>();
+                circle.SendMessage("OnTriggerEnter", bodyCollider);
+
+                // Lesson 3: the student the server brought at the tutorial's start is marked; the
+                // player walks up to it (the engine reports the body in its range) and talks.
+                DialogPage dialog = PlayLessonDrama<DialogPage>(Localization.Get("90000513-2"));
+                Assert.Equal(3, controller.Progress);
+                MobInfoComponent student = System.Array.Find(Object.FindObjectsOfType<MobInfoComponent>(), m => ((MobInfo)m.Info).MobID == Tutorial.Student);
+                UIInterActiveOrderController range = student.GetComponentInChildren<UIInterActiveOrderController>();
+                Input.SetAxis("Vertical", 1f);
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    range.SendMessage("OnTriggerStay", bodyCollider);
+                    return AvatarHelper.Instance.UIInteractiveTrigger;
+                }, 900));
+                Input.SetAxis("Vertical", 0f);
+                Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
+                Assert.False(dialog.gameObject.activeSelf);
+
+                // Lesson 4: the server brings the mob to attack; the player attacks it (Space)
+                // until the hits have filled the savior gauge.
+                TapThroughDrama();
+                AttackPage attack = Object.FindObjectOfType<AttackPage>();
+                Assert.Equal(4, controller.Progress);
+                Assert.True(FrameLoop.RunUntil(() =>
+                {
+                    Input.PressKey(KeyCode.Space);
+                    FrameLoop.RunFrames(1);
+                    Input.ReleaseKey(KeyCode.Space);
+                    return !attack.gameObject.activeSelf;
+                }, 300));
+                Assert.Equal(100, Tutorial.Savior[role]);
+
+                // Lesson 5: dodge with the HUD's hide button.
+                AvoidPage avoid = PlayLessonDrama<AvoidPage>(Localization.Get("90000520-2"));
+                Assert.Equal(5, controller.Progress);
+                Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnHide"));
+                Assert.True(FrameLoop.RunUntil(() => !avoid.gameObject.activeSelf, 120));
+
+                // Lesson 6: the tutorial's skill button casts the class's skill at the mob.
+                SkillPage skill = PlayLessonDrama<SkillPage>(Localization.Get("90000523-2"));
+                Assert.Equal(6, controller.Progress);
+                FrameLoop.RunFrames(5);
+                Assert.True(skill.SkillIcon.gameObject.activeInHierarchy);
+                Click(skill.SkillIcon);
+                Assert.True(FrameLoop.RunUntil(() => !skill.gameObject.activeSelf, 120));
+
+                // Lesson 7: the savior button first, then the skill until the mob is down.
+                SaviorPage savior = PlayLessonDrama<SaviorPage>(Localization.Get("90000527-2"));
+                Assert.Equal(7, controller.Progress);
+                Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnSaviorOn"));
+                UseSkillUntil(skill.SkillIcon, () => !savior.gameObject.activeSelf);
+
+                // Lesson 8: the server brings the last mob; the skill brings it down, and after
+                // the success animation the closing drama ends the tutorial.
+                KillPage kill = PlayLessonDrama<KillPage>(Localization.Get("90000531-2"));
+                Assert.Equal(8, controller.Progress);
+                UseSkillUntil(skill.SkillIcon, () => DramaManager.Instance.State != DramaManager.DramaState.Idle);
+                TapThroughDrama();
+
+                // Lesson 9: the tutorial's gacha, a free draw through the mall command; skipped to
+                // the prize, its decision button leads to the closing drama.
+                TapThroughDrama();
+                Assert.Equal(9, controller.Progress);
+                GachaAnimationScript draw = null;
+                Assert.True(FrameLoop.RunUntil(() => (draw = Object.FindObjectOfType<GachaAnimationScript>()) != null, 300));
                 FrameLoop.RunFrames(15);
+                Press(draw, "Skip");
+                GachaUIRewardScript prize = null;
+                Assert.True(FrameLoop.RunUntil(() => (prize = Object.FindObjectOfType<GachaUIRewardScript>()) != null && prize.gameObject.activeInHierarchy, 300));
+                FrameLoop.RunFrames(15);
+                Assert.Equal(Localization.Get("N20000001"), prize.GachaItemList[0].transform.Find("Item_Label").GetComponent<UILabel>().text);
+                Press(prize, "Decision");
+                TapThroughDrama();
+                FrameLoop.RunFrames(5);
 
                 Assert.Equal((int)GuidePlotState.Finished, AvatarHelper.Instance.OnTutorial);
                 Assert.False(controller.gameObject.activeSelf);
                 Assert.Equal(Const.TUTORIALFINISHSTATE, role.TutorialState);
                 Assert.True(Server.FindAccount("tutee").IsDoneTutorial);
+                Assert.Equal(MissionStateIndex.TutorialCompleteQuest, Tutorial.Steps[role]);
             }
             finally
             {
@@ -121,24 +241,45 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheTutorialResumesAtTheSavedStepAndZoomingInFirstDoesNotCountAsZoomingOut()
+        public void ARoleWhoseConnectionDropsMidLessonGoesOnFromThatLessonAndZoomingInFirstDoesNotCountAsZoomingOut()
         {
-            EnterTown("returner");
-            AvatarHelper.Instance.OnTutorial = (int)GuidePlotState.InBeginTutorial1;
-            AvatarHelper.Instance.TutorialStep = 1;
-            EventController controller = StartTutorial();
+            string market = EnterTutorialAndTurnTheCamera("returner");
+            try
+            {
+                ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>(Localization.Get("90000508-2"));
 
-            // The saved step, the zoom lesson, opens the tutorial; the camera-turn lesson is not shown.
-            ViewZoomPage zoom = PlayLessonDrama<ViewZoomPage>(Localization.Get("90000508-2"));
-            Assert.Equal(1, controller.Progress);
-            Assert.Null(Object.FindObjectOfType<ViewChangePage>());
+                // The connection drops in the zoom lesson: the game logs in again into the town,
+                // where the lesson goes on; the camera lesson is not played again.
+                Services.Disconnect(null);
+                FrameLoop.RunFrames(30);
+                Assert.True(Services.IsConnected());
+                LoadTownMap();
+                EventController controller = Object.FindObjectOfType<EventController>();
+                Assert.Equal(1, controller.Progress);
+                Assert.True(zoom.gameObject.activeSelf);
+                Assert.Null(Object.FindObjectOfType<ViewChangePage>());
 
-            // Zooming in counts only down to -7, so a zoom out of 7 after it is not yet enough.
-            UserInputManager.Instance.CameraMediator.Zoom = -20f;
-            UserInputManager.Instance.CameraMediator.Zoom = 7f;
-            Assert.False(zoom.UIZoomIN.gameObject.activeSelf);
-            UserInputManager.Instance.CameraMediator.Zoom = 7f;
-            Assert.True(zoom.UIZoomIN.gameObject.activeSelf);
+                // Zooming in counts only down to -7, so ten steps out after it are not yet enough.
+                Input.PressKey(KeyCode.KeypadMinus);
+                FrameLoop.RunFrames(20);
+                Input.ReleaseKey(KeyCode.KeypadMinus);
+                Input.PressKey(KeyCode.KeypadPlus);
+                FrameLoop.RunFrames(10);
+                Assert.False(zoom.UIZoomIN.gameObject.activeSelf);
+                Assert.True(FrameLoop.RunUntil(() => zoom.UIZoomIN.gameObject.activeSelf, 10));
+                Input.ReleaseKey(KeyCode.KeypadPlus);
+                Hold(KeyCode.KeypadMinus, () => !zoom.gameObject.activeSelf);
+
+                // The walking lesson follows; the server still keeps the role in the tutorial.
+                TapThroughDrama();
+                Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<MoveTarget>() != null, 300));
+                Assert.Equal(2, controller.Progress);
+                Assert.Equal(MissionStateIndex.TutorialAcceptQuest, Tutorial.Steps[Server.FindAccount("returner").PlayingRole]);
+            }
+            finally
+            {
+                SetMarketVersion(market);
+            }
         }
 
         [Fact]
