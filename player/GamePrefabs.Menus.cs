@@ -271,7 +271,7 @@ namespace Player
                     cell.SetActive(false);
                     reward.GachaItemList[i] = cell;
                 }
-                Button(result.GachaUIRewardObj, "Decision");
+                Button(result.GachaUIRewardObj, "Decision", reward, "OnDecisionButtonClick");
                 result.GachaUIRewardObj.SetActive(false);
             });
 
