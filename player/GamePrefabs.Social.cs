@@ -17,6 +17,7 @@ namespace Player
         public const string EmoCell = "ResourcesAB/CommonUINew/EmoCell";
         public const string RankUI = "ResourcesAB/CommonUINew/RankUI";
         public const string RankCell = "ResourcesAB/CommonUINew/RankCell";
+        public const string RuleUI = "ResourcesAB/CommonUINew/RuleUI";
         public const string ClassMemberCell = "ResourcesAB/CommonUINew/ClassMemberCell";
         public const string RewardUI = "ResourcesAB/CommonUINew/RewardUI";
         public const string RewardCell = "ResourcesAB/CommonUINew/RewardCell";
@@ -166,10 +167,10 @@ namespace Player
                 viewer.TweenController = Tweens(root);
                 viewer.BillboardTitle = Child(root, "Title").AddComponent<UILabel>();
                 viewer.NextRefreshTime = Child(root, "NextRefreshTime").AddComponent<UILabel>();
-                viewer.ReturnButton = Child(root, "ReturnButton").AddComponent<UIButton>();
-                viewer.CloseButton = Child(root, "CloseButton").AddComponent<UIButton>();
-                viewer.RuleButton = Child(root, "RuleButton").AddComponent<UIButton>();
-                viewer.RewardButton = Child(root, "RewardButton").AddComponent<UIButton>();
+                viewer.ReturnButton = Button(root, "ReturnButton");
+                viewer.CloseButton = Button(root, "CloseButton");
+                viewer.RuleButton = Button(root, "RuleButton");
+                viewer.RewardButton = Button(root, "RewardButton");
                 viewer.TopSet = Child(root, "Top");
                 viewer.BackgroundSet = Child(root, "Background");
                 GameObject left = Child(root, "Left");
@@ -187,6 +188,15 @@ namespace Player
                 viewer.VierwerRight.CurrentRoint = Child(right, "CurrentPoint").AddComponent<UILabel>();
                 viewer.VierwerRight.PreviosPointTitle = Child(right, "PreviosPointTitle").AddComponent<UILabel>();
                 viewer.VierwerRight.CurrentPointTitle = Child(right, "CurrentPointTitle").AddComponent<UILabel>();
+            });
+            // The rules pop-up (RuleController loads RuleUI from a board's rule button).
+            Resources.AddPrefab(RuleUI, root =>
+            {
+                RuleViewer viewer = root.AddComponent<RuleViewer>();
+                viewer.TweenController = Tweens(root);
+                viewer.RuleTitle = Child(root, "Title").AddComponent<UILabel>();
+                viewer.RuleContent = Child(root, "Content").AddComponent<UILabel>();
+                viewer.CloseButton = Button(root, "CloseButton");
             });
 
             // The login bonus (LoginBounsRoot loads it): the board of 14 days' cells (icon, stamp,
@@ -250,15 +260,17 @@ namespace Player
                 viewer.Title = Child(root, "Title").AddComponent<UILabel>();
                 viewer.Content = Child(root, "Content").AddComponent<UILabel>();
                 viewer.NextRefresTime = Child(root, "NextRefreshTime").AddComponent<UILabel>();
-                viewer.ReturnButton = Child(root, "ReturnButton").AddComponent<UIButton>();
-                viewer.CloseButton = Child(root, "CloseButton").AddComponent<UIButton>();
+                viewer.ReturnButton = Button(root, "ReturnButton");
+                viewer.CloseButton = Button(root, "CloseButton");
                 viewer.BottomLabel = new UILabel[3];
                 viewer.BottomButtons = new UIButton[3];
                 viewer.BottomToggles = new UIToggle[3];
+                // A tab a board of the kind, named by its place (UIClassRpStageButton tells it).
                 for (int i = 0; i < 3; i++)
                 {
-                    GameObject button = Child(root, "Bottom" + i);
-                    viewer.BottomButtons[i] = button.AddComponent<UIButton>();
+                    GameObject button = Child(root, i.ToString());
+                    button.AddComponent<BoxCollider>();
+                    viewer.BottomButtons[i] = button.AddComponent<UIClassRpStageButton>();
                     viewer.BottomToggles[i] = button.AddComponent<UIToggle>();
                     viewer.BottomLabel[i] = Child(button, "Label").AddComponent<UILabel>();
                 }

@@ -113,6 +113,17 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// The place of the role's class on the class ranking (from 1), -1 without a class (the
+        /// class page's "PlayerGuildRank").
+        /// </summary>
+        public int RankOf(string roleName)
+        {
+            string own = ClassOf(roleName);
+            Dictionary<string, object> row = ClassRanking().Find(r => (string)r["guild_name"] == own);
+            return row != null ? (int)row["rank"] : -1;
+        }
+
+        /// <summary>
         /// The asker's place: rank, percent in hundredths and points; zeros when he has none.
         /// </summary>
         private void OnCurrentRank(GameServer.Client client, long[] args, string json)
@@ -247,7 +258,8 @@ namespace GameServerStandIn
         /// (1 yes / 0 no, applier): the leader or sub-leader takes a waiting applier in (unless the
         /// class is full or he has joined another meanwhile) or turns him away; either way he
         /// waits no more. The asker gets the class's data; an applier taken in and in the game
-        /// hears it (GuildApplyAck GetInDirectly) with his class's data.
+        /// hears it (GuildApplyAck GetInDirectly), and the members in the game (he too) get the
+        /// class's data with him.
         /// </summary>
         private void OnReplyApply(GameServer.Client client, long[] args, string applier)
         {
@@ -265,8 +277,9 @@ namespace GameServerStandIn
                 if (joined != null)
                 {
                     joined.SendMiscAck(PlayerInfoRPC_MiscAck.GuildApplyAck, new long[] { (long)GuildApplyAck.GetInDirectly }, data.Name);
-                    SendData(joined);
                 }
+                SendToMembers(data);
+                return;
             }
             SendData(client);
         }
@@ -295,8 +308,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A class that joins at once takes the applier in; one that needs approval keeps him for
-        /// the leader; a full or closed class, or an applier already in one, is refused.
+        /// A class that joins at once takes the applier in (the members in the game, he too, get
+        /// the class's data); one that needs approval keeps him for the leader; a full or closed
+        /// class, or an applier already in one, is refused.
         /// </summary>
         private void OnApply(GameServer.Client client, long[] args, string name)
         {
@@ -335,7 +349,7 @@ namespace GameServerStandIn
             client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildApplyAck, new long[] { (long)result }, name);
             if (result == GuildApplyAck.GetInDirectly)
             {
-                SendData(client);
+                SendToMembers(data);
             }
         }
 

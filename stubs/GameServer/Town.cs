@@ -39,6 +39,11 @@ namespace GameServerStandIn
         /// </summary>
         public const string NextGuideQuestIDKey = "NextGuideQuestID";
 
+        /// <summary>
+        /// Key the class page asks for its class's place on the class ranking; -1 means none.
+        /// </summary>
+        public const string PlayerGuildRankKey = "PlayerGuildRank";
+
         public static void Register(GameServer server)
         {
             server.MiscCmds[PlayerInfoRPC_MiscCmd.VersionCheck] = OnVersionCheck;
@@ -102,6 +107,11 @@ namespace GameServerStandIn
             if (key == NextGuideQuestIDKey && client.Role != null)
             {
                 SendValue(client, key, NextGuideQuestID(client.Role.Name));
+                return;
+            }
+            if (key == PlayerGuildRankKey && client.Role != null)
+            {
+                SendValue(client, key, ((GameServer)client.Connection.Server).Guild.RankOf(client.Role.Name));
                 return;
             }
             Debug.LogWarning("[Town] no value " + key);

@@ -621,6 +621,10 @@ namespace Game.Tests
             RewardViewer board = GameObject.Find("UI Root/RewardUI(Clone)").GetComponent<RewardViewer>();
             RewardViewerBehavior row = (RewardViewerBehavior)board.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
             Assert.True(row.RewardFinishedIcon.gameObject.activeSelf);
+
+            // The board's second tab shows the ranking's rewards.
+            Click(board.BottomButtons[1]);
+            Assert.Equal("RP Ranking", board.Title.text);
         }
     }
 
@@ -770,6 +774,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AJoinerShowsOnTheMemberListOfAMemberInTheGame()
+        {
+            PlayerInfo player = EnterAsLeader("boss");
+            player.SendRPCGuildEditApplySetting(global::Protocol.GuildApplySetting.AutoJoin);
+            UIGroupManager manager = new TownMainPage().Manager;
+            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
+
+            new OtherClient("newbie").MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new List<string> { "boss", "newbie" }, Rows(page));
+        }
+
+        [Fact]
         public void MembersPostAndReadTheBoardAndTheLeaderSetsItsNotice()
         {
             PlayerInfo player = EnterAsLeader("boss");
@@ -832,18 +850,23 @@ namespace Game.Tests
             GameTables.Reload();
             Server.Shops.Grant(Server.FindRole("ranker"), CoinType.GameCoin, 10);
             player.SendRPCGuildCreate("Larks");
-            // RP the class's member gathers (what a raid would give).
+            // RP the class's member gathers (what a raid would give); another class has more.
             player.SendRPCSendGMCommand("raidpoint 40");
+            OtherClient owner = new OtherClient("owner");
+            Server.Shops.Grant(Server.FindRole("owner"), CoinType.GameCoin, 10);
+            owner.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
+            Server.Guild.AddRP("owner", 50);
             FrameLoop.RunFrames(15);
 
+            // The class page shows the class's place (the second's icon), its button the ranking.
             UIGroupManager manager = new TownMainPage().Manager;
             TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassRank");
+            Assert.Equal("60670011", manager.GetComponentInChildren<UIRPClassInfoBar>(true).GuildLevelSprite.spriteName);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RankUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             BillboardViewer viewer = GameObject.Find("UI Root/RankUI(Clone)").GetComponent<BillboardViewer>();
-            BillboardViewerBehavior row = (BillboardViewerBehavior)viewer.ViewerLeft.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
-            Assert.Equal("Larks", row.CellName.text);
-            Assert.Equal("40", row.Point.text);
+            List<BillboardViewerBehavior> rows = viewer.ViewerLeft.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (BillboardViewerBehavior)c);
+            Assert.Equal(new List<string> { "Owls 50", "Larks 40" }, rows.ConvertAll(r => r.CellName.text + " " + r.Point.text));
             Assert.Equal("40", viewer.VierwerRight.CurrentRoint.text);
         }
     }

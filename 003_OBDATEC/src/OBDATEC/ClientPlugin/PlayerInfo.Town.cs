@@ -53,7 +53,7 @@ namespace OBDATEC.ClientPlugin
         /// A value the client asked for (SendRPCGetValue) or a check's result (SendRPCVersionCheck):
         /// the key in the text, the value first in the numbers. UIRootUtility polls AvatarHelper for
         /// them; every value is kept by its key (GetCurPropVal); "Fragment" (the memory fragments) also
-        /// goes to the hub.
+        /// goes to the hub, "PlayerGuildRank" (the class's place) to the class page.
         /// </summary>
         private void OnPlayerGetValue(long[] args, string key)
         {
@@ -69,6 +69,9 @@ namespace OBDATEC.ClientPlugin
                     break;
                 case "Fragment":
                     BasePlayerInfoMediator<MainUIMediator>.Instance.ReceiveUpdateFragment((int)args[0]);
+                    break;
+                case "PlayerGuildRank":
+                    BasePlayerInfoMediator<MainUIMediator>.Instance.OnTodayRankUpdate((int)args[0]);
                     break;
                 case "VersionResult":
                     AvatarHelper.Instance.VersionResult = (int)args[0];
