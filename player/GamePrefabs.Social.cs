@@ -189,6 +189,7 @@ namespace Player
                 viewer.VierwerRight.PreviosPointTitle = Child(right, "PreviosPointTitle").AddComponent<UILabel>();
                 viewer.VierwerRight.CurrentPointTitle = Child(right, "CurrentPointTitle").AddComponent<UILabel>();
             });
+
             // The rules pop-up (RuleController loads RuleUI from a board's rule button).
             Resources.AddPrefab(RuleUI, root =>
             {
