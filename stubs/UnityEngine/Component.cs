@@ -2,6 +2,7 @@
 // a part of a GameObject, forwarding the searches and messages to it; Behaviour adds "enabled".
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -15,11 +16,39 @@ namespace UnityEngine
         internal override string GetName() { return _gameObject == null ? string.Empty : _gameObject.name; }
         internal override void SetName(string value) { if (_gameObject != null) { _gameObject.name = value; } }
 
+        /// <summary>A new instance of the component, as Unity's Instantiate makes it: the fields the engine
+        /// serializes are copied, the others keep the values a new instance has. The stand-ins' own fields
+        /// (this assembly's) stand for the engine's serialized state and are all copied.</summary>
         internal virtual Component CloneFor(GameObject owner)
         {
-            Component c = (Component)MemberwiseClone();
+            Component c = (Component)Activator.CreateInstance(GetType(), true);
+            for (Type t = GetType(); t != typeof(Object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (t.Assembly == typeof(Component).Assembly || IsSerialized(f)) { f.SetValue(c, f.GetValue(this)); }
+                }
+            }
             c._gameObject = owner;
             return c;
+        }
+
+        private static bool IsSerialized(FieldInfo f)
+        {
+            return !f.IsInitOnly && !f.IsNotSerialized && !f.IsDefined(typeof(NonSerialized), false)
+                && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType, true);
+        }
+
+        private static bool IsSerializable(Type type, bool allowList)
+        {
+            if (type.IsArray) { return allowList && type.GetArrayRank() == 1 && IsSerializable(type.GetElementType(), false); }
+            if (type.IsGenericType)
+            {
+                return allowList && type.GetGenericTypeDefinition() == typeof(List<>) && IsSerializable(type.GetGenericArguments()[0], false);
+            }
+            if (typeof(Delegate).IsAssignableFrom(type) || type.IsInterface || type == typeof(object)) { return false; }
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
+                || type.Assembly == typeof(Component).Assembly || type.IsDefined(typeof(SerializableAttribute), false);
         }
 
         public bool CompareTag(string t) { return _gameObject.tag == t; }

@@ -115,6 +115,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheDramaShowsItsLinesEachTime()
+        {
+            // Each map change makes the stage again from its prefab: each copy has its own actors.
+            Boot();
+            for (int showing = 0; showing < 2; showing++)
+            {
+                DramaManager.Instance.SetGroup(1, null);
+                Assert.True(FrameLoop.RunUntil(() => FindDialogue() != null && FindDialogue().DialogueLabel.text.StartsWith("Welcome"), 120));
+                DramaManager.Instance.SkipButton.gameObject.SendMessage("OnClick");
+                Application.LoadLevel(GameScenes.Login);
+                FrameLoop.RunFrames(5);
+            }
+        }
+
+        [Fact]
         public void GroupNotInTheTableHandsStraightBack()
         {
             Boot();
