@@ -185,6 +185,11 @@ public class AvatarHelper : MonoBehaviour
     public int VersionResult = -999;
     [HideInInspector]
     public int RaidFreeTicket = -1;
+    /// <summary>
+    /// Scene main IDs of the quests the player has finished (PlayerInfo reads them).
+    /// </summary>
+    [HideInInspector]
+    public HashSet<int> FinishedQuests = new HashSet<int>();
     #endregion
 
     #region 角色攻击检查状态

@@ -184,6 +184,7 @@ public class LoginController : BaseSceneController
             SetRoleList(null);
             RolesColumn = 0;
             AccountMiscData = new Dictionary<string, object>();
+            AvatarHelper.Instance.FinishedQuests.Clear();
         }
         _isConnecting = true;
         _wasConnected = false;

@@ -77,7 +77,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The guided quest after the last completed one: the next main-story quest (mission
-        /// group 1) of the scene table, 0 when the story has no more.
+        /// group 1) of the scene table played in a map (not a town quest, scene type 1), as the
+        /// client's first guided quest is; 0 when the story has no more.
         /// </summary>
         public static int NextGuideQuestID(string roleName)
         {
@@ -86,7 +87,7 @@ namespace GameServerStandIn
             int next = 0;
             foreach (SceneMain scene in BaseData<int, SceneMain>.Data.Values)
             {
-                if (scene.MissionGroup == 1 && scene.ID > last && (next == 0 || scene.ID < next))
+                if (scene.MissionGroup == 1 && scene.SceneType != 1 && scene.ID > last && (next == 0 || scene.ID < next))
                 {
                     next = scene.ID;
                 }

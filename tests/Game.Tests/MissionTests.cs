@@ -129,6 +129,45 @@ namespace Game.Tests
     
 
         [Fact]
+        public void TheStoryQuestClearedPaysItsRewardsAndTheRaidIsThenPlayed()
+        {
+            PlayerInfo player = TownSession.EnterTown("story");
+            player.SendRPCLearnSkill(BattleMapTests.Slash);
+            FrameLoop.RunFrames(5);
+            BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, BattleMapTests.Slash);
+            FrameLoop.RunFrames(5);
+            UIMissionPartyController screen = OpenMissionScreen();
+            PickQuest(screen, Quest);
+            Click(screen.QuestCheckedBtn);
+            Answer(false);
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            SkipOpeningDrama();
+            FrameLoop.RunFrames(5, 1f);
+            GameObject slot = GameObject.Find("BtnSkillSlot1");
+            for (int i = 0; i < 200 && !player.IsFinishedNormal(Quest); i++)
+            {
+                slot.SendMessage("OnPress", true);
+                slot.SendMessage("OnPress", false);
+                FrameLoop.RunFrames(4, 1f);
+            }
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
+                && SceneManager.State == SceneControllerState.InGame, 900));
+
+            // Back in the town the quest is known finished: the story has no guided quest left and
+            // the raid is picked and played.
+            player = Services.View.MainPlayer;
+            Assert.True(player.IsFinishedNormal(Quest));
+            Assert.True(FrameLoop.RunUntil(() => AvatarHelper.Instance.NextGuideSceneGroupID == 0, 300));
+            RaidMissionBtnController raid = RaidTests.OpenRaidTab();
+            MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
+            MissionTests.Click(Object.FindObjectOfType<UIMissionPartyController>().QuestCheckedBtn);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+        }
+
+        [Fact]
         public void APartyJoinedFromThePartyListStartsAndItsMembersMeetInTheQuestMap()
         {
             GameServerStandIn.Town.LastCompletedMainStory["joiner"] = Quest - 1;

@@ -17,7 +17,7 @@ namespace Game.Tests
     [Collection("Tables")]
     public class RaidTests : TownSession
     {
-        private const int Raid = 40301001;
+        internal const int Raid = 40301001;
 
         public RaidTests()
             : base("raid-test", BattleTests.LoadTables)
@@ -27,7 +27,7 @@ namespace Game.Tests
         /// <summary>
         /// The NPC's task menu, its raid boss button, the first chapter: the raid's cell.
         /// </summary>
-        private static RaidMissionBtnController OpenRaidTab()
+        internal static RaidMissionBtnController OpenRaidTab()
         {
             TownMainPage.WalkToNpc("NPC_Mission");
             MissionTests.Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").gameObject);

@@ -36,9 +36,13 @@ namespace OBDATEC.ClientPlugin
         }
 
         /// <summary>
-        /// Scene main IDs of the quests this player has finished.
+        /// Scene main IDs of the quests this player has finished: kept by AvatarHelper, as the
+        /// player's info is made anew on each map.
         /// </summary>
-        private readonly System.Collections.Generic.HashSet<int> _finishedQuests = new System.Collections.Generic.HashSet<int>();
+        private System.Collections.Generic.HashSet<int> _finishedQuests
+        {
+            get { return AvatarHelper.Instance.FinishedQuests; }
+        }
 
         public bool IsQuestFinished(SceneMain quest)
         {
