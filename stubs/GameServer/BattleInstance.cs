@@ -225,7 +225,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The player leaves its instance (an instance with nobody left is gone).
+        /// The player leaves its instance (an instance with nobody left is gone); the mobs it was
+        /// shown go from its client's view.
         /// </summary>
         private bool Remove(GameServer.Client client)
         {
@@ -233,6 +234,13 @@ namespace GameServerStandIn
             if (!Instances.TryGetValue(client, out instance))
             {
                 return false;
+            }
+            if (instance.MemberOf(client).Loaded && instance.Mobs.Count > 0)
+            {
+                client.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
+                {
+                    { 0, (int)ViewType.Game }, { 1, instance.Mobs.SelectMany(m => new[] { m.EntityID, m.ActorEntityID }).ToArray() },
+                });
             }
             instance.Members.Remove(instance.MemberOf(client));
             Instances.Remove(client);

@@ -165,6 +165,9 @@ namespace Game.Tests
             MissionTests.Click(Object.FindObjectOfType<UIMissionPartyController>().QuestCheckedBtn);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
+            FrameLoop.RunFrames(5, 1f);
+            Assert.Single(Singleton<UnitySpawnContainer>.Instance.MobComponents);
+            Assert.Single(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
         }
 
         [Fact]

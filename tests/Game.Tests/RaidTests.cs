@@ -61,6 +61,8 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
             FrameLoop.RunFrames(5, 1f);
+            // The boss stands with its HP bar.
+            Assert.Single(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
             GameObject.Find("BtnSkillSlot1").SendMessage("OnPress", true);
             FrameLoop.RunFrames(10);
             long left = Server.Battle.RaidBosses[Raid][0];
@@ -72,6 +74,8 @@ namespace Game.Tests
             MissionTests.Answer(true);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
                 && SceneManager.State == SceneControllerState.InGame, 900));
+            // The raid's mobs went with its map.
+            Assert.Empty(Singleton<UnitySpawnContainer>.Instance.MobComponents);
             raid = OpenRaidTab();
             Assert.Equal(left + "/100", raid.HpLabel.text);
             Assert.Equal(left + "%", raid.HpPercent.text);

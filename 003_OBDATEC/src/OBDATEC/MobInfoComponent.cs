@@ -215,6 +215,19 @@ namespace OBDATEC
             this._isCalInSide = true;
         }
 
+        /// <summary>
+        /// A mob the server removed whose map goes before its wait for removal is over (the map
+        /// left) is removed now.
+        /// </summary>
+        protected override void OnDestroy()
+        {
+            MobInfo item = this._info as MobInfo;
+            if (item != null && item.DestroyedFlag && Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.MobComponents.ContainsKey(item.ActorInfoID))
+            {
+                item.OnRemovedEvent();
+            }
+        }
+
         protected override void OnRemovedEvent()
         {
             MobInfo item = this._info as MobInfo;

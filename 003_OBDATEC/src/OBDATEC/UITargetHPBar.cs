@@ -106,7 +106,8 @@ namespace OBDATEC
                 SetDetecterState(false);
                 RemoveOnDataChangedEvent();
                 base.Release();
-                PoolHelper.Despawn("CommonUI", gameObject, _allBloodParent);
+                // Back under the pool, which outlives the map (the bars' parent goes with it).
+                PoolHelper.Despawn("CommonUI", gameObject);
             }
         }
 
