@@ -279,6 +279,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// The client shows a map: a member of a party is sent its team and match again (its
+        /// player's info is new on each map).
         /// The client shows the instance's map. The first member to load it has the mobs made
         /// (the kill target as many times as the condition counts, any other listed mob once); each member is sent the mobs standing, its HP and the quest's start, or
         /// first the mission's opening drama when its element names one.
@@ -288,6 +290,12 @@ namespace GameServerStandIn
             Instance instance;
             MapPreloadData preload;
             HashSet<int> mobIDs;
+            Match match = MatchOf(client);
+            if (match != null)
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.TeamAck, null, EncodeTeam(match));
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.GetMatchedMembers, null, Encode(match));
+            }
             if (!Instances.TryGetValue(client, out instance))
             {
                 return;
@@ -651,7 +659,7 @@ namespace GameServerStandIn
         /// <summary>
         /// The time left of an uncleared instance: at 30 and at 10 seconds left its loaded
         /// members are warned (QuestEvent 10, 11); at none left the quest fails for every member
-        /// (QuestEvent 8), who goes back to the town. False once the instance needs no more
+        /// (QuestEvent 8), who leaves its party, as in giving up, and goes back to the town. False once the instance needs no more
         /// checking.
         /// </summary>
         private bool CheckTime(Instance instance)
@@ -676,6 +684,7 @@ namespace GameServerStandIn
             }
             foreach (Member member in instance.Members.ToArray())
             {
+                Leave(member.Client);
                 GiveUp(member.Client);
             }
             return false;

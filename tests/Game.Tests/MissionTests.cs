@@ -128,22 +128,23 @@ namespace Game.Tests
         }
     
 
-        [Fact]
-        public void TheStoryQuestClearedPaysItsRewardsAndTheRaidIsThenPlayed()
+        /// <summary>
+        /// Slash learnt and set in the first skill slot, as the skill pages do.
+        /// </summary>
+        private static PlayerInfo LearnSlash(PlayerInfo player)
         {
-            PlayerInfo player = TownSession.EnterTown("story");
             player.SendRPCLearnSkill(BattleMapTests.Slash);
             FrameLoop.RunFrames(5);
             BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, BattleMapTests.Slash);
             FrameLoop.RunFrames(5);
-            UIMissionPartyController screen = OpenMissionScreen();
-            PickQuest(screen, Quest);
-            Click(screen.QuestCheckedBtn);
-            Answer(false);
-            Answer(true);
-            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
-                && SceneManager.State == SceneControllerState.InGame, 900));
-            SkipOpeningDrama();
+            return player;
+        }
+
+        /// <summary>
+        /// The HUD's first skill slot pressed until the quest's mobs are down.
+        /// </summary>
+        private static void ClearQuest(PlayerInfo player)
+        {
             FrameLoop.RunFrames(5, 1f);
             GameObject slot = GameObject.Find("BtnSkillSlot1");
             for (int i = 0; i < 200 && !player.IsFinishedNormal(Quest); i++)
@@ -152,8 +153,23 @@ namespace Game.Tests
                 slot.SendMessage("OnPress", false);
                 FrameLoop.RunFrames(4, 1f);
             }
-            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
+            Assert.True(player.IsFinishedNormal(Quest));
+        }
+
+        [Fact]
+        public void TheStoryQuestClearedPaysItsRewardsAndTheRaidIsThenPlayed()
+        {
+            PlayerInfo player = LearnSlash(TownSession.EnterTown("story"));
+            UIMissionPartyController screen = OpenMissionScreen();
+            PickQuest(screen, Quest);
+            Click(screen.QuestCheckedBtn);
+            Answer(false);
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
+            SkipOpeningDrama();
+            ClearQuest(player);
+            WaitForTown();
 
             // Back in the town the quest is known finished: the story has no guided quest left and
             // the raid is picked and played.
@@ -249,6 +265,66 @@ namespace Game.Tests
                 && SceneManager.State == SceneControllerState.InGame, 900));
             member.Pump();
             Assert.Equal(2, Server.Battle.Instances.Values.First().Members.Count(m => m.Loaded));
+        }
+
+        /// <summary>
+        /// Slash learnt, a party made on the mission screen for the quest, another player joined and ready; the
+        /// HUD's party panel starts it and the opening drama is skipped.
+        /// </summary>
+        private void StartParty(string account)
+        {
+            PlayerInfo player = LearnSlash(TownSession.EnterTown(account));
+            UIMissionPartyController screen = OpenMissionScreen();
+            PickQuest(screen, Quest);
+            Click(screen.QuestCheckedBtn);
+            Answer(true);
+            OtherClient member = new OtherClient(account + "-mate");
+            JsonData join = new JsonData();
+            join["SceneMainID"] = Quest;
+            join["IsAutoParty"] = 2;
+            join["MatchID"] = Server.Battle.Matches.Single().ID.ToString();
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, join.ToJson());
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
+            FrameLoop.RunFrames(15);
+            Click(UIMissionPartyRootContriller.Instance.PartyStartQuestButton.gameObject);
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            SkipOpeningDrama();
+        }
+
+        private static void WaitForTown()
+        {
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void APartyWhoseTimeRanOutIsLeft()
+        {
+            StartParty("slowpoke");
+            FrameLoop.RunFrames(SceneMain.Data[Quest].RankB + 5, 1f);
+            WaitForTown();
+            Assert.Empty(Server.Battle.Matches);
+            Assert.Null(Services.View.MainPlayer.CurMatchData);
+            Assert.Equal(string.Empty, PlayerPrefs.GetString("slowpokeMatchData"));
+        }
+
+        [Fact]
+        public void APartyBackInTheTownAfterItsClearIsSentItsTeamAndCanBeLeft()
+        {
+            StartParty("winner");
+            ClearQuest(Services.View.MainPlayer);
+            WaitForTown();
+            Assert.Equal("winner", Services.View.MainPlayer.TeamData.CaptainName);
+            // The town's HUD answers once the town's start is over.
+            UIButton leave = UIMissionPartyRootContriller.Instance.PartyLeaveButton;
+            Assert.True(FrameLoop.RunUntil(() => leave.isEnabled, 600));
+            Click(leave.gameObject);
+            Answer(true);
+            Assert.Equal(new[] { "winner-mate" }, Server.Battle.Matches.Single().Members.Select(m => m.Role.Name));
+            Assert.Null(Services.View.MainPlayer.TeamData);
         }
 
         [Fact]
