@@ -20,6 +20,8 @@ namespace Player
         public const string TargetHPBar = "ResourcesAB/CommonUI/UITargetHPBar";
         public const string MobModel = "ResourcesAB/Mob/50000101";
         public const string MissionReward = "ResourcesAB/CommonUINew/UIMissionReward";
+        public const string CountDownSecond = "ResourcesAB/AnimationUI/AnimationUI_CountDown_Second";
+        public const string CountDownMinute = "ResourcesAB/AnimationUI/AnimationUI_CountDown_Minute";
 
         private static void RegisterBattle()
         {
@@ -45,6 +47,31 @@ namespace Player
                 killTarget.CountLabels = new[] { Child(kill, "Count").AddComponent<UILabel>() };
                 killTarget.MaxLabels = new[] { Child(kill, "Max").AddComponent<UILabel>() };
             });
+
+            // The count-down of the last seconds: its animation, the label of any number and one
+            // label for each of 9 to 1; and the minutes-left notice, one label.
+            Resources.AddPrefab(CountDownSecond, root =>
+            {
+                root.AddComponent<Animator>();
+                MissionCountDownSecondController countDown = root.AddComponent<MissionCountDownSecondController>();
+                countDown.CountDownLable = Child(root, "Label").AddComponent<UILabel>();
+                UILabel[] nums = new UILabel[10];
+                for (int i = 1; i < nums.Length; i++)
+                {
+                    nums[i] = Child(root, "Num" + i).AddComponent<UILabel>();
+                }
+                countDown.CountDownNum1 = nums[1];
+                countDown.CountDownNum2 = nums[2];
+                countDown.CountDownNum3 = nums[3];
+                countDown.CountDownNum4 = nums[4];
+                countDown.CountDownNum5 = nums[5];
+                countDown.CountDownNum6 = nums[6];
+                countDown.CountDownNum7 = nums[7];
+                countDown.CountDownNum8 = nums[8];
+                countDown.CountDownNum9 = nums[9];
+            });
+            Resources.AddPrefab(CountDownMinute, root =>
+                root.AddComponent<OBDATEC.AbilityDisplayerPlus>().Labels = new[] { Child(root, "Label").AddComponent<UILabel>() });
 
             // A mob's model: its body (with the shader controller over it), the head mount the HP
             // bar follows (Root/A_Icon) and the shadow under it.

@@ -259,6 +259,9 @@ namespace Game.Tests
             // 30 and 10 seconds left, still playing.
             FrameLoop.RunFrames(SceneMain.Data[Quest].RankB - 5, 1f);
             Assert.Equal(2, Server.Battle.Instances.Values.Single().Warnings);
+            // The last seconds count down, one number shown at a time.
+            MissionCountDownSecondController countDown = Object.FindObjectOfType<MissionCountDownSecondController>();
+            Assert.StartsWith("Num", Assert.Single(countDown.GetComponentsInChildren<UILabel>()).name);
             FrameLoop.RunFrames(10, 1f);
             Assert.Empty(Server.Battle.Instances);
             Assert.False(player.IsFinishedNormal(Quest));
