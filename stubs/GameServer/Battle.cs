@@ -49,6 +49,7 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SetMatchStartQuest] = battle.OnStartQuest;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.TeamCmd] = battle.OnTeam;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.GetRaidBossHp] = battle.OnGetRaidBossHp;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.GetRaidBossFreeTicket] = battle.OnGetRaidBossFreeTicket;
             battle.RegisterInstances(server);
             return battle;
         }

@@ -1,8 +1,10 @@
 // Stand-in for the game server's raids (not part of the game's scripts): a raid quest (its scene's
 // QuestBehavior RaidBoss) has one boss, the kill target of its mission element, whose HP all the
-// raid's instances share; the boss HP answer (GetRaidBossHp) reads it.
+// raid's instances share; the boss HP answer (GetRaidBossHp) reads it. The free tickets answer
+// (GetRaidBossFreeTicket) gives a raid's free plays: none (no table names a number).
 using OBDATEC;
 using OBDATEC.Common;
+using OBDATEC.Protocol.EntityBase;
 using Zenlebex.WB.Common;
 
 namespace GameServerStandIn
@@ -33,6 +35,24 @@ namespace GameServerStandIn
                 }
             }
             return hp;
+        }
+
+        /// <summary>
+        /// Key of the PlayerGetValue answer that carries a raid's free tickets.
+        /// </summary>
+        public const string RaidFreeTicketKey = "RaidFreeTicket";
+
+        /// <summary>
+        /// Free plays of a raid a player has (no table names a number; a guess).
+        /// </summary>
+        public const int RaidFreeTickets = 0;
+
+        private void OnGetRaidBossFreeTicket(GameServer.Client client, long[] args, string jsonData)
+        {
+            if (args.Length == 1 && RaidBossHp((int)args[0]) != null)
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { RaidFreeTickets }, RaidFreeTicketKey);
+            }
         }
 
         /// <summary>

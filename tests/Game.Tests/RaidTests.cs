@@ -57,6 +57,8 @@ namespace Game.Tests
 
             // A raid starts at once, alone; its boss is hit once.
             MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
+            // Picked, the raid shows its free tickets from the server's answer.
+            Assert.Equal(GameServerStandIn.Battle.RaidFreeTickets, AvatarHelper.Instance.RaidFreeTicket);
             MissionTests.Click(Object.FindObjectOfType<UIMissionPartyController>().QuestCheckedBtn);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
                 && SceneManager.State == SceneControllerState.InGame, 900));

@@ -73,6 +73,10 @@ namespace OBDATEC.ClientPlugin
                 case "VersionResult":
                     AvatarHelper.Instance.VersionResult = (int)args[0];
                     break;
+                case "RaidFreeTicket":
+                    AvatarHelper.Instance.RaidFreeTicket = (int)args[0];
+                    BasePlayerInfoMediator<MainUIMediator>.Instance.OnRaidFreeTicketUpdate(AvatarHelper.Instance.RaidFreeTicket);
+                    break;
                 case "RaidBossHp":
                     AvatarHelper.Instance.RaidBossHp = (int)args[0];
                     AvatarHelper.Instance.RaidBossHpMax = args.Length > 1 ? (int)args[1] : 0;
