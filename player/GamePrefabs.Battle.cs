@@ -20,6 +20,7 @@ namespace Player
         public const string TargetHPBar = "ResourcesAB/CommonUI/UITargetHPBar";
         public const string MobModel = "ResourcesAB/Mob/50000101";
         public const string MissionReward = "ResourcesAB/CommonUINew/UIMissionReward";
+        public const string MissionRewardIcon = "ResourcesAB/CommonUINew/UIMissionRewardIcon";
         public const string CountDownSecond = "ResourcesAB/AnimationUI/AnimationUI_CountDown_Second";
         public const string CountDownMinute = "ResourcesAB/AnimationUI/AnimationUI_CountDown_Minute";
 
@@ -102,6 +103,14 @@ namespace Player
             // The result screen: title, rank, page 1 (the counted values: eleven elements, each with
             // its displayer and bonus icon) and page 2 (the item grid under its three section
             // titles), the skip panel and the tweens between the pages.
+            // A reward's icon on the result screen: its sprite, its name and count.
+            GameObject rewardIcon = Resources.AddPrefab(MissionRewardIcon, root =>
+            {
+                OBDATEC.UIMissionRewardIconController icon = root.AddComponent<OBDATEC.UIMissionRewardIconController>();
+                icon.IconSprite = Child(root, "Icon").AddComponent<UISprite>();
+                icon.IconDisplayer = root.AddComponent<OBDATEC.AbilityDisplayerPlus>();
+                icon.IconDisplayer.Labels = new[] { Child(root, "Name").AddComponent<UILabel>(), Child(root, "Count").AddComponent<UILabel>() };
+            });
             Resources.AddPrefab(MissionReward, root =>
             {
                 UIMissionReward reward = root.AddComponent<UIMissionReward>();
@@ -110,17 +119,22 @@ namespace Player
                 reward.RankIcon = Child(root, "RankIcon").AddComponent<UITexture>();
                 reward.ItemTitle = Child(root, "ItemTitle").AddComponent<UILabel>();
                 reward.TweenerSet = Child(root, "TweenerSet");
-                reward.SkipPanel = Child(root, "SkipPanel");
+                reward.SkipPanel = Button(root, "SkipPanel", reward, "OnSkip").gameObject;
                 reward.NormalRewardSet = Child(reward.TweenerSet, "NormalRewardSet");
                 reward.RaidRewardSet = Child(reward.TweenerSet, "RaidRewardSet");
                 reward.TweenPos1 = reward.NormalRewardSet.AddComponent<TweenPosition>();
+                reward.TweenPos1.onFinished.Add(new EventDelegate(reward, "StartItemShow"));
                 reward.TweenPos2 = reward.RaidRewardSet.AddComponent<TweenPosition>();
+                // The page tweens wait for the confirm button (GotoPage2).
+                reward.TweenPos1.enabled = false;
+                reward.TweenPos2.enabled = false;
                 reward.Page1Element = new GameObject[11];
                 reward.RewardDisplayerPage1 = new OBDATEC.AbilityDisplayer[11];
                 reward.BonusIcon = new GameObject[11];
                 for (int i = 0; i < reward.Page1Element.Length; i++)
                 {
-                    reward.Page1Element[i] = Child(reward.NormalRewardSet, "Element" + i);
+                    // The last element is the confirm button, shown once a page is done.
+                    reward.Page1Element[i] = i == 10 ? Button(reward.NormalRewardSet, "ConfirmButton", reward, "OnConfirm").gameObject : Child(reward.NormalRewardSet, "Element" + i);
                     reward.RewardDisplayerPage1[i] = Displayer(reward.Page1Element[i]);
                     reward.BonusIcon[i] = Child(reward.Page1Element[i], "BonusIcon");
                 }
@@ -134,9 +148,15 @@ namespace Player
                 reward.RewardBar = Child(reward.NormalRewardSet, "RewardBar").AddComponent<UIProgressBar>();
                 reward.RewardBar2 = Child(reward.RaidRewardSet, "RewardBar2").AddComponent<UIProgressBar>();
                 GameObject page2 = Child(reward.TweenerSet, "Page2");
-                reward.Page2Element = new[] { page2 };
+                reward.Page2Element = new[] { Child(page2, "Frame") };
                 reward.Page2PreBackground = new GameObject[0];
+                page2.AddComponent<UIPanel>();
+                page2.AddComponent<UIScrollView>();
                 reward.ItemGrid = Child(page2, "ItemGrid").AddComponent<UIGrid>();
+                reward.ItemInfo = Child(page2, "ItemInfo").AddComponent<UILabel>();
+                reward.ItemPlayTween = page2.AddComponent<UIPlayTween>();
+                reward.ItemPlayTween.onFinished.Add(new EventDelegate(reward, "OnItemShowFinished"));
+                reward.ItemNormalIcon = reward.ItemRareIcon = rewardIcon;
                 reward.Page2TitleLabel = new UILabel[3];
                 for (int i = 0; i < reward.Page2TitleLabel.Length; i++)
                 {

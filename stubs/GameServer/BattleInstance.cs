@@ -581,12 +581,56 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// The reward lists (Mission_Reward random IDs, normal then interactive) the game
+        /// database's QuestAcceptableInfo would name for each shipped quest (stand-in data, a guess).
+        /// </summary>
+        public static readonly Dictionary<int, int[][]> QuestRewards = new Dictionary<int, int[][]>
+        {
+            { 40101001, new[] { new[] { 70000001 }, new int[0] } },
+            { 40301001, new[] { new[] { 70000002 }, new int[0] } },
+        };
+
+        /// <summary>
+        /// The quest's rewards for the player, worked out by QuestUtility.RewardHandler from its
+        /// reward lists and paid: the silver to the role's money, the items to its bag. The
+        /// result carries them as UIMissionReward reads them (Money; Reward, InteractiveReward).
+        /// </summary>
+        private void PayRewards(GameServer.Client client, int questID, JsonData result)
+        {
+            int[][] lists;
+            if (!QuestRewards.TryGetValue(questID, out lists))
+            {
+                lists = new[] { new int[0], new int[0] };
+            }
+            global::Common.QuestUtility.RewardContainer rewards = new global::Common.QuestUtility.RewardContainer(questID, (byte)client.Role.Career, (byte)client.Role.Gender);
+            global::Common.QuestUtility.RewardHandler(lists[0].ToList(), lists[1].ToList(), ref rewards);
+            int silver;
+            rewards.CurrencyReward.TryGetValue(PlayerAccumulatePropBase.PropConstant.Silver.ToString(), out silver);
+            if (silver > 0)
+            {
+                _server.Shops.Grant(client.Role, PlayerAccumulatePropBase.CoinType.GameCoin, silver);
+            }
+            foreach (JsonData items in new[] { rewards.RewardDataForClient, rewards.InteractiveRewardDataForClient })
+            {
+                for (int i = 0; i < items.Count; i++)
+                {
+                    if (!PlayerAccumulatePropBase.RewardPropsMap.ContainsKey((int)items[i]["ID"]))
+                    {
+                        _server.Items.AddItem(client, (int)items[i]["ID"], (int)items[i]["Count"]);
+                    }
+                }
+            }
+            result["Money"] = silver;
+            result["Reward"] = rewards.RewardDataForClient;
+            result["InteractiveReward"] = rewards.InteractiveRewardDataForClient;
+        }
+
+        /// <summary>
         /// The quest is cleared: the last component is reported (QuestEvent 7), the quest is
-        /// completed for the role (a main-story quest also moves the role's guided quest on) and its
-        /// result sent (QuestComplete: quest ID and rank, ranked by
-        /// QuestUtility.CalculateRank on the time taken; the result as UIMissionReward reads it,
-        /// its reward lists empty: no table gives a quest's rewards). The player stays until the
-        /// result is taken (AssignBonus).
+        /// completed for the role (a main-story quest also moves the role's guided quest on), its
+        /// rewards paid and its result sent (QuestComplete: quest ID and rank, ranked by
+        /// QuestUtility.CalculateRank on the time taken; the result as UIMissionReward reads it).
+        /// The player stays until the result is taken (AssignBonus).
         /// </summary>
         private void Complete(Instance instance)
         {
@@ -599,12 +643,9 @@ namespace GameServerStandIn
             result["KillCount"] = instance.Kills;
             int rank = global::Common.QuestUtility.CalculateRank(result);
             result["RANK"] = rank;
-            JsonData none = new JsonData();
-            none.SetJsonType(JsonType.Array);
-            result["Reward"] = none;
-            result["InteractiveReward"] = none;
             foreach (GameServer.Client client in Loaded(instance))
             {
+                PayRewards(client, instance.QuestID, result);
                 SendQuestEvent(client, 7, last.ToJson());
                 HashSet<int> quests;
                 if (!Completed.TryGetValue(client.Role.Name, out quests))

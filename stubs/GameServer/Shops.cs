@@ -4,7 +4,7 @@
 // (ReceivePurchase). Every answer is worked out from the request, the shipped tables and the purse:
 // the price is checked and taken here, a gacha draws from the capsule table with a random roll.
 // There is no store to verify a receipt with, so no receipt is ever paid out: diamonds come only
-// from Grant, which nothing but a test calls.
+// from Grant, which only a test calls for them.
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
@@ -85,8 +85,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Adds to a role's purse. Nothing in the server or the player calls it: a test does, to
-        /// give a role diamonds or money it would otherwise have earned or bought.
+        /// Adds to a role's purse: a cleared quest's money (Battle), or a test's grant of diamonds
+        /// or money the role would otherwise have earned or bought.
         /// </summary>
         public void Grant(WBAvatarData role, CoinType coin, int amount)
         {

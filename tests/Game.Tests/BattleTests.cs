@@ -185,9 +185,11 @@ namespace Game.Tests
             Assert.Equal(0, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
             // The story's guided quest moves past it.
             Assert.Equal(0, GameServerStandIn.Town.NextGuideQuestID("hero"));
-            // The result screen (UIMissionReward) shows the cleared quest; a result with nothing
-            // to count closes by itself, and taking the result (AssignBonus) sends the player
-            // back to the town.
+            // The result screen (UIMissionReward) shows the cleared quest; taking the result
+            // (its confirm button, twice: AssignBonus) sends the player back to the town.
+            UIMissionReward result = MissionTests.WaitForResult();
+            MissionTests.ConfirmResult(result);
+            MissionTests.ConfirmResult(result);
             Assert.True(FrameLoop.RunUntil(() => LoginController.Instance.TeleportSceneID == 40000007, 10, 1f));
         }
     }

@@ -22,6 +22,7 @@ namespace Game.Tests
     public class MissionTests : TownSession
     {
         internal const int Quest = 40101001;
+        private const int Potion = 20100001;
 
         public MissionTests()
             : base("mission-test", BattleTests.LoadTables)
@@ -156,6 +157,26 @@ namespace Game.Tests
             Assert.True(player.IsFinishedNormal(Quest));
         }
 
+        /// <summary>
+        /// The result screen of a cleared quest, its money counted (its confirm button shown).
+        /// </summary>
+        internal static UIMissionReward WaitForResult()
+        {
+            UIMissionReward result = null;
+            Assert.True(FrameLoop.RunUntil(() => (result = Object.FindObjectOfType<UIMissionReward>()) != null && result.IsReady && result.Page1Element[10].activeSelf, 600));
+            return result;
+        }
+
+        /// <summary>
+        /// The result screen's confirm button: on the first page it shows the items (the button
+        /// shows again once they are), on the second it takes the result.
+        /// </summary>
+        internal static void ConfirmResult(UIMissionReward result)
+        {
+            Click(result.Page1Element[10]);
+            FrameLoop.RunUntil(() => result == null || result.Page1Element[10].activeSelf, 300);
+        }
+
         [Fact]
         public void TheStoryQuestClearedPaysItsRewardsAndTheRaidIsThenPlayed()
         {
@@ -169,6 +190,16 @@ namespace Game.Tests
                 && SceneManager.State == SceneControllerState.InGame, 900));
             SkipOpeningDrama();
             ClearQuest(player);
+            // The result screen counts the quest's money; its confirm button shows its item
+            // (Mission_Reward 70000001: 100 money, a potion), which the player now holds.
+            UIMissionReward result = WaitForResult();
+            Assert.Equal("100", result.RewardDisplayerPage1[1].ValueLabel.text);
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+            Assert.Equal(200, Server.Shops.PurseOf(Server.FindAccount("story").PlayingRole)[OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType.GameCoin]);
+            ConfirmResult(result);
+            OBDATEC.UIMissionRewardIconController icon = result.ItemGrid.GetComponentInChildren<OBDATEC.UIMissionRewardIconController>();
+            Assert.Equal(new[] { Potion, 1 }, new[] { icon.ItemID, icon.ItemCount });
+            Click(result.Page1Element[10]);
             WaitForTown();
 
             // Back in the town the quest is known finished: the story has no guided quest left and
@@ -316,6 +347,9 @@ namespace Game.Tests
         {
             StartParty("winner");
             ClearQuest(Services.View.MainPlayer);
+            UIMissionReward result = WaitForResult();
+            ConfirmResult(result);
+            ConfirmResult(result);
             WaitForTown();
             Assert.Equal("winner", Services.View.MainPlayer.TeamData.CaptainName);
             // The town's HUD answers once the town's start is over.
