@@ -456,7 +456,9 @@ namespace GameServerStandIn
         /// <summary>
         /// A skill set in one of the role's slots (skill ID, target actor) hits the named mob, or
         /// else the first one standing, for a damage between the skill's least and most main
-        /// damage; it may not be cast again before its cool-down (CDTime seconds) is over. Outside
+        /// damage; it may not be cast again before its cool-down (CDTime seconds) is over. A skill
+        /// naming a buff for its caster (SelfBuffID, at SelfBuffProb in 10000) puts it on the
+        /// caster's actor for the buff's time (remaining time 0: the client times it). Outside
         /// an instance, dead, or once the quest is cleared it hits nothing. Every member sees the
         /// mob's HP, its end and the kill count.
         /// </summary>
@@ -483,6 +485,13 @@ namespace GameServerStandIn
             float cd;
             float.TryParse(skill.CDTime, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out cd);
             member.ReadyAt[skillID] = Time.time + cd;
+            if (skill.SelfBuffID != 0 && _random.Next(10000) < skill.SelfBuffProb)
+            {
+                foreach (GameServer.Client other in Loaded(instance))
+                {
+                    other.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Buff, (byte)BuffRPCType.AttachBuff, skill.SelfBuffID, 0.0);
+                }
+            }
             Mob target = instance.Mobs.Find(m => m.ActorEntityID == (int)args[1]) ?? (instance.Mobs.Count > 0 ? instance.Mobs[0] : null);
             client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Skill, target == null ? 0 : target.ActorEntityID, skillID, (byte)SkillRPCType.StartLaunching);
             if (target == null)

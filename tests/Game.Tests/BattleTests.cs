@@ -276,6 +276,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SlashPutsItsBuffOnThePlayerWhichShowsAndEnds()
+        {
+            BattleMapTests.EnterBattleMap("buffed");
+            PlayerInfo player = Services.View.MainPlayer;
+            Transform body = MainPlayerInfoComponent.Current.transform;
+            Func<int> effects = () => body.GetComponentsInChildren<Transform>().Count(t => t.name == "Effect");
+            int before = effects();
+            GameObject.Find("BtnSkillSlot1").SendMessage("OnPress", true);
+            FrameLoop.RunFrames(5);
+            // Slash's buff (Buff_Main 10300001) is on the player's actor, its effect on its body.
+            Assert.Equal(new[] { 10300001 }, player.BuffContainer.Keys);
+            Assert.Equal(before + 1, effects());
+            // Its time (TotalTime 10 s) over, it ends and its effect goes.
+            FrameLoop.RunFrames(12, 1f);
+            Assert.Empty(player.BuffContainer);
+            Assert.Equal(before, effects());
+        }
+
+        [Fact]
         public void OnlyASlottedSkillOffItsCoolDownHitsAndGivingUpFailsAnUnclearedQuest()
         {
             BattleMapTests.EnterBattleMap("caster");

@@ -13,6 +13,8 @@ namespace OBDATEC.Common
         public string CDTime { get; private set; }
         public string ConsumeSP { get; private set; }
         public int ConsumeHP { get; private set; }
+        public int SelfBuffID { get; private set; }
+        public int SelfBuffProb { get; private set; }
         public int MinMainDamage { get; private set; }
         public int MaxMainDamage { get; private set; }
         public float MinMainDamagePercent { get; private set; }
@@ -37,6 +39,8 @@ namespace OBDATEC.Common
             newData.CDTime = data[(int)SkillDamageDataIndex.CDTime];
             newData.ConsumeSP = data[(int)SkillDamageDataIndex.ConsumeSP];
             newData.ConsumeHP = int.Parse(data[(int)SkillDamageDataIndex.ConsumeHP]);
+            newData.SelfBuffID = int.Parse(data[(int)SkillDamageDataIndex.SelfBuffID]);
+            newData.SelfBuffProb = int.Parse(data[(int)SkillDamageDataIndex.SelfBuffProb]);
             newData.MinMainDamage = int.Parse(data[(int)SkillDamageDataIndex.MinMainDamage]);
             newData.MaxMainDamage = int.Parse(data[(int)SkillDamageDataIndex.MaxMainDamage]);
             newData.MinMainDamagePercent = float.Parse(data[(int)SkillDamageDataIndex.MinMainDamagePercent]);
