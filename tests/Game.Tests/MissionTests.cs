@@ -269,14 +269,7 @@ namespace Game.Tests
             Assert.Equal("leader", player.CurMatchData.CaptainData.PlayerName);
 
             // Another player joins it and is ready; the panel's start button (yes) takes both.
-            OtherClient member = new OtherClient("member");
-            JsonData join = new JsonData();
-            join["SceneMainID"] = Quest;
-            join["IsAutoParty"] = 2;
-            join["MatchID"] = Server.Battle.Matches.Single().ID.ToString();
-            member.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, join.ToJson());
-            member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
-            FrameLoop.RunFrames(15);
+            OtherClient member = JoinReady("member");
             Assert.True(player.CurMatchData.MemberList[1].IsReady);
             // The HUD's party panel (the party is the player's team) lists it, captain first, and
             // marks who is ready; the start button shows once all are, the captain too.
@@ -299,8 +292,24 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Slash learnt, a party made on the mission screen for the quest, another player joined and ready; the
-        /// HUD's party panel starts it and the opening drama is skipped.
+        /// Another player joins the one party (as his mission screen sends it) and is ready.
+        /// </summary>
+        private OtherClient JoinReady(string name)
+        {
+            OtherClient member = new OtherClient(name);
+            JsonData join = new JsonData();
+            join["SceneMainID"] = Quest;
+            join["IsAutoParty"] = 2;
+            join["MatchID"] = Server.Battle.Matches.Single().ID.ToString();
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, join.ToJson());
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
+            FrameLoop.RunFrames(15);
+            return member;
+        }
+
+        /// <summary>
+        /// Slash learnt, a party made on the mission screen for the quest, another player joined
+        /// and ready; the HUD's party panel starts it and the opening drama is skipped.
         /// </summary>
         private void StartParty(string account)
         {
@@ -309,14 +318,7 @@ namespace Game.Tests
             PickQuest(screen, Quest);
             Click(screen.QuestCheckedBtn);
             Answer(true);
-            OtherClient member = new OtherClient(account + "-mate");
-            JsonData join = new JsonData();
-            join["SceneMainID"] = Quest;
-            join["IsAutoParty"] = 2;
-            join["MatchID"] = Server.Battle.Matches.Single().ID.ToString();
-            member.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, join.ToJson());
-            member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
-            FrameLoop.RunFrames(15);
+            JoinReady(account + "-mate");
             Click(UIMissionPartyRootContriller.Instance.PartyStartQuestButton.gameObject);
             Answer(true);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
