@@ -115,6 +115,14 @@ namespace Player
             {
                 UIMissionReward reward = root.AddComponent<UIMissionReward>();
                 reward.Title = Child(root, "Title").AddComponent<UILabel>();
+                // The counted values' names, by ValueIndex: time, money, RP, exp, kills, hits.
+                reward.Localize = new string[19];
+                reward.Localize[2] = "RESULT_TIME";
+                reward.Localize[3] = "RESULT_MONEY";
+                reward.Localize[10] = "RESULT_RP";
+                reward.Localize[11] = "RESULT_EXP";
+                reward.Localize[13] = "RESULT_KILL";
+                reward.Localize[14] = "RESULT_HIT";
                 reward.Rank = Child(root, "Rank").AddComponent<UISprite>();
                 reward.RankIcon = Child(root, "RankIcon").AddComponent<UITexture>();
                 reward.ItemTitle = Child(root, "ItemTitle").AddComponent<UILabel>();

@@ -193,7 +193,8 @@ namespace Game.Tests
             // The result screen counts the quest's money; its confirm button shows its item
             // (Mission_Reward 70000001: 100 money, a potion), which the player now holds.
             UIMissionReward result = WaitForResult();
-            Assert.Equal("100", result.RewardDisplayerPage1[1].ValueLabel.text);
+            Assert.Equal("Mission Result", result.Title.text);
+            Assert.Equal(new[] { "Money", "100" }, new[] { result.RewardDisplayerPage1[1].NameLabel.text, result.RewardDisplayerPage1[1].ValueLabel.text });
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
             Assert.Equal(200, Server.Shops.PurseOf(Server.FindAccount("story").PlayingRole)[OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType.GameCoin]);
             ConfirmResult(result);
