@@ -20,6 +20,9 @@ namespace Player
         public const string TargetHPBar = "ResourcesAB/CommonUI/UITargetHPBar";
         public const string MobModel = "ResourcesAB/Mob/50000101";
         public const string MissionReward = "ResourcesAB/CommonUINew/UIMissionReward";
+        public const string MissionRewardIcon = "ResourcesAB/CommonUINew/UIMissionRewardIcon";
+        public const string CountDownSecond = "ResourcesAB/AnimationUI/AnimationUI_CountDown_Second";
+        public const string CountDownMinute = "ResourcesAB/AnimationUI/AnimationUI_CountDown_Minute";
 
         private static void RegisterBattle()
         {
@@ -46,6 +49,31 @@ namespace Player
                 killTarget.MaxLabels = new[] { Child(kill, "Max").AddComponent<UILabel>() };
             });
 
+            // The count-down of the last seconds: its animation, the label of any number and one
+            // label for each of 9 to 1; and the minutes-left notice, one label.
+            Resources.AddPrefab(CountDownSecond, root =>
+            {
+                root.AddComponent<Animator>();
+                MissionCountDownSecondController countDown = root.AddComponent<MissionCountDownSecondController>();
+                countDown.CountDownLable = Child(root, "Label").AddComponent<UILabel>();
+                UILabel[] nums = new UILabel[10];
+                for (int i = 1; i < nums.Length; i++)
+                {
+                    nums[i] = Child(root, "Num" + i).AddComponent<UILabel>();
+                }
+                countDown.CountDownNum1 = nums[1];
+                countDown.CountDownNum2 = nums[2];
+                countDown.CountDownNum3 = nums[3];
+                countDown.CountDownNum4 = nums[4];
+                countDown.CountDownNum5 = nums[5];
+                countDown.CountDownNum6 = nums[6];
+                countDown.CountDownNum7 = nums[7];
+                countDown.CountDownNum8 = nums[8];
+                countDown.CountDownNum9 = nums[9];
+            });
+            Resources.AddPrefab(CountDownMinute, root =>
+                root.AddComponent<OBDATEC.AbilityDisplayerPlus>().Labels = new[] { Child(root, "Label").AddComponent<UILabel>() });
+
             Resources.AddPrefab(MobModel, BuildMobModel);
 
             // The HP bar over a mob: its panel, the HP slider, the name and the marks.
@@ -70,25 +98,46 @@ namespace Player
             // The result screen: title, rank, page 1 (the counted values: eleven elements, each with
             // its displayer and bonus icon) and page 2 (the item grid under its three section
             // titles), the skip panel and the tweens between the pages.
+            // A reward's icon on the result screen: its sprite, its name and count.
+            GameObject rewardIcon = Resources.AddPrefab(MissionRewardIcon, root =>
+            {
+                OBDATEC.UIMissionRewardIconController icon = root.AddComponent<OBDATEC.UIMissionRewardIconController>();
+                icon.IconSprite = Child(root, "Icon").AddComponent<UISprite>();
+                icon.IconDisplayer = root.AddComponent<OBDATEC.AbilityDisplayerPlus>();
+                icon.IconDisplayer.Labels = new[] { Child(root, "Name").AddComponent<UILabel>(), Child(root, "Count").AddComponent<UILabel>() };
+            });
             Resources.AddPrefab(MissionReward, root =>
             {
                 UIMissionReward reward = root.AddComponent<UIMissionReward>();
                 reward.Title = Child(root, "Title").AddComponent<UILabel>();
+                // The counted values' names, by ValueIndex: time, money, RP, exp, kills, hits.
+                reward.Localize = new string[19];
+                reward.Localize[2] = "RESULT_TIME";
+                reward.Localize[3] = "RESULT_MONEY";
+                reward.Localize[10] = "RESULT_RP";
+                reward.Localize[11] = "RESULT_EXP";
+                reward.Localize[13] = "RESULT_KILL";
+                reward.Localize[14] = "RESULT_HIT";
                 reward.Rank = Child(root, "Rank").AddComponent<UISprite>();
                 reward.RankIcon = Child(root, "RankIcon").AddComponent<UITexture>();
                 reward.ItemTitle = Child(root, "ItemTitle").AddComponent<UILabel>();
                 reward.TweenerSet = Child(root, "TweenerSet");
-                reward.SkipPanel = Child(root, "SkipPanel");
+                reward.SkipPanel = Button(root, "SkipPanel", reward, "OnSkip").gameObject;
                 reward.NormalRewardSet = Child(reward.TweenerSet, "NormalRewardSet");
                 reward.RaidRewardSet = Child(reward.TweenerSet, "RaidRewardSet");
                 reward.TweenPos1 = reward.NormalRewardSet.AddComponent<TweenPosition>();
+                reward.TweenPos1.onFinished.Add(new EventDelegate(reward, "StartItemShow"));
                 reward.TweenPos2 = reward.RaidRewardSet.AddComponent<TweenPosition>();
+                // The page tweens wait for the confirm button (GotoPage2).
+                reward.TweenPos1.enabled = false;
+                reward.TweenPos2.enabled = false;
                 reward.Page1Element = new GameObject[11];
                 reward.RewardDisplayerPage1 = new OBDATEC.AbilityDisplayer[11];
                 reward.BonusIcon = new GameObject[11];
                 for (int i = 0; i < reward.Page1Element.Length; i++)
                 {
-                    reward.Page1Element[i] = Child(reward.NormalRewardSet, "Element" + i);
+                    // The last element is the confirm button, shown once a page is done.
+                    reward.Page1Element[i] = i == 10 ? Button(reward.NormalRewardSet, "ConfirmButton", reward, "OnConfirm").gameObject : Child(reward.NormalRewardSet, "Element" + i);
                     reward.RewardDisplayerPage1[i] = Displayer(reward.Page1Element[i]);
                     reward.BonusIcon[i] = Child(reward.Page1Element[i], "BonusIcon");
                 }
@@ -102,9 +151,15 @@ namespace Player
                 reward.RewardBar = Child(reward.NormalRewardSet, "RewardBar").AddComponent<UIProgressBar>();
                 reward.RewardBar2 = Child(reward.RaidRewardSet, "RewardBar2").AddComponent<UIProgressBar>();
                 GameObject page2 = Child(reward.TweenerSet, "Page2");
-                reward.Page2Element = new[] { page2 };
+                reward.Page2Element = new[] { Child(page2, "Frame") };
                 reward.Page2PreBackground = new GameObject[0];
+                page2.AddComponent<UIPanel>();
+                page2.AddComponent<UIScrollView>();
                 reward.ItemGrid = Child(page2, "ItemGrid").AddComponent<UIGrid>();
+                reward.ItemInfo = Child(page2, "ItemInfo").AddComponent<UILabel>();
+                reward.ItemPlayTween = page2.AddComponent<UIPlayTween>();
+                reward.ItemPlayTween.onFinished.Add(new EventDelegate(reward, "OnItemShowFinished"));
+                reward.ItemNormalIcon = reward.ItemRareIcon = rewardIcon;
                 reward.Page2TitleLabel = new UILabel[3];
                 for (int i = 0; i < reward.Page2TitleLabel.Length; i++)
                 {

@@ -225,7 +225,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The player leaves its instance (an instance with nobody left is gone).
+        /// The player leaves its instance (an instance with nobody left is gone); the mobs it was
+        /// shown go from its client's view.
         /// </summary>
         private bool Remove(GameServer.Client client)
         {
@@ -233,6 +234,13 @@ namespace GameServerStandIn
             if (!Instances.TryGetValue(client, out instance))
             {
                 return false;
+            }
+            if (instance.MemberOf(client).Loaded && instance.Mobs.Count > 0)
+            {
+                client.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
+                {
+                    { 0, (int)ViewType.Game }, { 1, instance.Mobs.SelectMany(m => new[] { m.EntityID, m.ActorEntityID }).ToArray() },
+                });
             }
             instance.Members.Remove(instance.MemberOf(client));
             Instances.Remove(client);
@@ -271,6 +279,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// The client shows a map: a member of a party is sent its team and match again (its
+        /// player's info is new on each map).
         /// The client shows the instance's map. The first member to load it has the mobs made
         /// (the kill target as many times as the condition counts, any other listed mob once); each member is sent the mobs standing, its HP and the quest's start, or
         /// first the mission's opening drama when its element names one.
@@ -280,6 +290,12 @@ namespace GameServerStandIn
             Instance instance;
             MapPreloadData preload;
             HashSet<int> mobIDs;
+            Match match = MatchOf(client);
+            if (match != null)
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.TeamAck, null, EncodeTeam(match));
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.GetMatchedMembers, null, Encode(match));
+            }
             if (!Instances.TryGetValue(client, out instance))
             {
                 return;
@@ -440,7 +456,9 @@ namespace GameServerStandIn
         /// <summary>
         /// A skill set in one of the role's slots (skill ID, target actor) hits the named mob, or
         /// else the first one standing, for a damage between the skill's least and most main
-        /// damage; it may not be cast again before its cool-down (CDTime seconds) is over. Outside
+        /// damage; it may not be cast again before its cool-down (CDTime seconds) is over. A skill
+        /// naming a buff for its caster (SelfBuffID, at SelfBuffProb in 10000) puts it on the
+        /// caster's actor for the buff's time (remaining time 0: the client times it). Outside
         /// an instance, dead, or once the quest is cleared it hits nothing. Every member sees the
         /// mob's HP, its end and the kill count.
         /// </summary>
@@ -467,6 +485,13 @@ namespace GameServerStandIn
             float cd;
             float.TryParse(skill.CDTime, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out cd);
             member.ReadyAt[skillID] = Time.time + cd;
+            if (skill.SelfBuffID != 0 && _random.Next(10000) < skill.SelfBuffProb)
+            {
+                foreach (GameServer.Client other in Loaded(instance))
+                {
+                    other.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Buff, (byte)BuffRPCType.AttachBuff, skill.SelfBuffID, 0.0);
+                }
+            }
             Mob target = instance.Mobs.Find(m => m.ActorEntityID == (int)args[1]) ?? (instance.Mobs.Count > 0 ? instance.Mobs[0] : null);
             client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Skill, target == null ? 0 : target.ActorEntityID, skillID, (byte)SkillRPCType.StartLaunching);
             if (target == null)
@@ -565,12 +590,56 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// The reward lists (Mission_Reward random IDs, normal then interactive) the game
+        /// database's QuestAcceptableInfo would name for each shipped quest (stand-in data, a guess).
+        /// </summary>
+        public static readonly Dictionary<int, int[][]> QuestRewards = new Dictionary<int, int[][]>
+        {
+            { 40101001, new[] { new[] { 70000001 }, new int[0] } },
+            { 40301001, new[] { new[] { 70000002 }, new int[0] } },
+        };
+
+        /// <summary>
+        /// The quest's rewards for the player, worked out by QuestUtility.RewardHandler from its
+        /// reward lists and paid: the silver to the role's money, the items to its bag. The
+        /// result carries them as UIMissionReward reads them (Money; Reward, InteractiveReward).
+        /// </summary>
+        private void PayRewards(GameServer.Client client, int questID, JsonData result)
+        {
+            int[][] lists;
+            if (!QuestRewards.TryGetValue(questID, out lists))
+            {
+                lists = new[] { new int[0], new int[0] };
+            }
+            global::Common.QuestUtility.RewardContainer rewards = new global::Common.QuestUtility.RewardContainer(questID, (byte)client.Role.Career, (byte)client.Role.Gender);
+            global::Common.QuestUtility.RewardHandler(lists[0].ToList(), lists[1].ToList(), ref rewards);
+            int silver;
+            rewards.CurrencyReward.TryGetValue(PlayerAccumulatePropBase.PropConstant.Silver.ToString(), out silver);
+            if (silver > 0)
+            {
+                _server.Shops.Grant(client.Role, PlayerAccumulatePropBase.CoinType.GameCoin, silver);
+            }
+            foreach (JsonData items in new[] { rewards.RewardDataForClient, rewards.InteractiveRewardDataForClient })
+            {
+                for (int i = 0; i < items.Count; i++)
+                {
+                    if (!PlayerAccumulatePropBase.RewardPropsMap.ContainsKey((int)items[i]["ID"]))
+                    {
+                        _server.Items.AddItem(client, (int)items[i]["ID"], (int)items[i]["Count"]);
+                    }
+                }
+            }
+            result["Money"] = silver;
+            result["Reward"] = rewards.RewardDataForClient;
+            result["InteractiveReward"] = rewards.InteractiveRewardDataForClient;
+        }
+
+        /// <summary>
         /// The quest is cleared: the last component is reported (QuestEvent 7), the quest is
-        /// completed for the role (a main-story quest also moves the role's guided quest on) and its
-        /// result sent (QuestComplete: quest ID and rank, ranked by
-        /// QuestUtility.CalculateRank on the time taken; the result as UIMissionReward reads it,
-        /// its reward lists empty: no table gives a quest's rewards). The player stays until the
-        /// result is taken (AssignBonus).
+        /// completed for the role (a main-story quest also moves the role's guided quest on), its
+        /// rewards paid and its result sent (QuestComplete: quest ID and rank, ranked by
+        /// QuestUtility.CalculateRank on the time taken; the result as UIMissionReward reads it).
+        /// The player stays until the result is taken (AssignBonus).
         /// </summary>
         private void Complete(Instance instance)
         {
@@ -583,12 +652,9 @@ namespace GameServerStandIn
             result["KillCount"] = instance.Kills;
             int rank = global::Common.QuestUtility.CalculateRank(result);
             result["RANK"] = rank;
-            JsonData none = new JsonData();
-            none.SetJsonType(JsonType.Array);
-            result["Reward"] = none;
-            result["InteractiveReward"] = none;
             foreach (GameServer.Client client in Loaded(instance))
             {
+                PayRewards(client, instance.QuestID, result);
                 SendQuestEvent(client, 7, last.ToJson());
                 HashSet<int> quests;
                 if (!Completed.TryGetValue(client.Role.Name, out quests))
@@ -643,7 +709,7 @@ namespace GameServerStandIn
         /// <summary>
         /// The time left of an uncleared instance: at 30 and at 10 seconds left its loaded
         /// members are warned (QuestEvent 10, 11); at none left the quest fails for every member
-        /// (QuestEvent 8), who goes back to the town. False once the instance needs no more
+        /// (QuestEvent 8), who leaves its party, as in giving up, and goes back to the town. False once the instance needs no more
         /// checking.
         /// </summary>
         private bool CheckTime(Instance instance)
@@ -668,6 +734,7 @@ namespace GameServerStandIn
             }
             foreach (Member member in instance.Members.ToArray())
             {
+                Leave(member.Client);
                 GiveUp(member.Client);
             }
             return false;

@@ -35,9 +35,14 @@ namespace Game.Tests
             DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
             BaseData.RegisterLoader(new ClientFileLoaderFromResource());
             DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
-            // QuestUtilityTests points the scene table at its own file and leaves it so.
+            // QuestUtilityTests points the scene, reward and item tables at its own files and
+            // leaves them so.
             BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
             BaseData<int, SceneMain>.Load();
+            BaseData<int, MissionReward>.FilePath = "70000000_Mission_Reward";
+            BaseData<int, MissionReward>.Load();
+            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
+            BaseData<int, UsableItemData>.Load();
         }
 
         /// <summary>
@@ -185,9 +190,11 @@ namespace Game.Tests
             Assert.Equal(0, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
             // The story's guided quest moves past it.
             Assert.Equal(0, GameServerStandIn.Town.NextGuideQuestID("hero"));
-            // The result screen (UIMissionReward) shows the cleared quest; a result with nothing
-            // to count closes by itself, and taking the result (AssignBonus) sends the player
-            // back to the town.
+            // The result screen (UIMissionReward) shows the cleared quest; taking the result
+            // (its confirm button, twice: AssignBonus) sends the player back to the town.
+            UIMissionReward result = MissionTests.WaitForResult();
+            MissionTests.ConfirmResult(result);
+            MissionTests.ConfirmResult(result);
             Assert.True(FrameLoop.RunUntil(() => LoginController.Instance.TeleportSceneID == 40000007, 10, 1f));
         }
     }
@@ -259,10 +266,32 @@ namespace Game.Tests
             // 30 and 10 seconds left, still playing.
             FrameLoop.RunFrames(SceneMain.Data[Quest].RankB - 5, 1f);
             Assert.Equal(2, Server.Battle.Instances.Values.Single().Warnings);
+            // The last seconds count down, one number shown at a time.
+            MissionCountDownSecondController countDown = Object.FindObjectOfType<MissionCountDownSecondController>();
+            Assert.StartsWith("Num", Assert.Single(countDown.GetComponentsInChildren<UILabel>()).name);
             FrameLoop.RunFrames(10, 1f);
             Assert.Empty(Server.Battle.Instances);
             Assert.False(player.IsFinishedNormal(Quest));
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+        }
+
+        [Fact]
+        public void SlashPutsItsBuffOnThePlayerWhichShowsAndEnds()
+        {
+            BattleMapTests.EnterBattleMap("buffed");
+            PlayerInfo player = Services.View.MainPlayer;
+            Transform body = MainPlayerInfoComponent.Current.transform;
+            Func<int> effects = () => body.GetComponentsInChildren<Transform>().Count(t => t.name == "Effect");
+            int before = effects();
+            GameObject.Find("BtnSkillSlot1").SendMessage("OnPress", true);
+            FrameLoop.RunFrames(5);
+            // Slash's buff (Buff_Main 10300001) is on the player's actor, its effect on its body.
+            Assert.Equal(new[] { 10300001 }, player.BuffContainer.Keys);
+            Assert.Equal(before + 1, effects());
+            // Its time (TotalTime 10 s) over, it ends and its effect goes.
+            FrameLoop.RunFrames(12, 1f);
+            Assert.Empty(player.BuffContainer);
+            Assert.Equal(before, effects());
         }
 
         [Fact]

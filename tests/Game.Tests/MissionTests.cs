@@ -22,6 +22,7 @@ namespace Game.Tests
     public class MissionTests : TownSession
     {
         internal const int Quest = 40101001;
+        private const int Potion = 20100001;
 
         public MissionTests()
             : base("mission-test", BattleTests.LoadTables)
@@ -128,6 +129,95 @@ namespace Game.Tests
         }
     
 
+        /// <summary>
+        /// Slash learnt and set in the first skill slot, as the skill pages do.
+        /// </summary>
+        private static PlayerInfo LearnSlash(PlayerInfo player)
+        {
+            player.SendRPCLearnSkill(BattleMapTests.Slash);
+            FrameLoop.RunFrames(5);
+            BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, BattleMapTests.Slash);
+            FrameLoop.RunFrames(5);
+            return player;
+        }
+
+        /// <summary>
+        /// The HUD's first skill slot pressed until the quest's mobs are down.
+        /// </summary>
+        private static void ClearQuest(PlayerInfo player)
+        {
+            FrameLoop.RunFrames(5, 1f);
+            GameObject slot = GameObject.Find("BtnSkillSlot1");
+            for (int i = 0; i < 200 && !player.IsFinishedNormal(Quest); i++)
+            {
+                slot.SendMessage("OnPress", true);
+                slot.SendMessage("OnPress", false);
+                FrameLoop.RunFrames(4, 1f);
+            }
+            Assert.True(player.IsFinishedNormal(Quest));
+        }
+
+        /// <summary>
+        /// The result screen of a cleared quest, its money counted (its confirm button shown).
+        /// </summary>
+        internal static UIMissionReward WaitForResult()
+        {
+            UIMissionReward result = null;
+            Assert.True(FrameLoop.RunUntil(() => (result = Object.FindObjectOfType<UIMissionReward>()) != null && result.IsReady && result.Page1Element[10].activeSelf, 600));
+            return result;
+        }
+
+        /// <summary>
+        /// The result screen's confirm button: on the first page it shows the items (the button
+        /// shows again once they are), on the second it takes the result.
+        /// </summary>
+        internal static void ConfirmResult(UIMissionReward result)
+        {
+            Click(result.Page1Element[10]);
+            FrameLoop.RunUntil(() => result == null || result.Page1Element[10].activeSelf, 300);
+        }
+
+        [Fact]
+        public void TheStoryQuestClearedPaysItsRewardsAndTheRaidIsThenPlayed()
+        {
+            PlayerInfo player = LearnSlash(TownSession.EnterTown("story"));
+            UIMissionPartyController screen = OpenMissionScreen();
+            PickQuest(screen, Quest);
+            Click(screen.QuestCheckedBtn);
+            Answer(false);
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            SkipOpeningDrama();
+            ClearQuest(player);
+            // The result screen counts the quest's money; its confirm button shows its item
+            // (Mission_Reward 70000001: 100 money, a potion), which the player now holds.
+            UIMissionReward result = WaitForResult();
+            Assert.Equal("Mission Result", result.Title.text);
+            Assert.Equal(new[] { "Money", "100" }, new[] { result.RewardDisplayerPage1[1].NameLabel.text, result.RewardDisplayerPage1[1].ValueLabel.text });
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+            Assert.Equal(200, Server.Shops.PurseOf(Server.FindAccount("story").PlayingRole)[OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType.GameCoin]);
+            ConfirmResult(result);
+            OBDATEC.UIMissionRewardIconController icon = result.ItemGrid.GetComponentInChildren<OBDATEC.UIMissionRewardIconController>();
+            Assert.Equal(new[] { Potion, 1 }, new[] { icon.ItemID, icon.ItemCount });
+            Click(result.Page1Element[10]);
+            WaitForTown();
+
+            // Back in the town the quest is known finished: the story has no guided quest left and
+            // the raid is picked and played.
+            player = Services.View.MainPlayer;
+            Assert.True(player.IsFinishedNormal(Quest));
+            Assert.True(FrameLoop.RunUntil(() => AvatarHelper.Instance.NextGuideSceneGroupID == 0, 300));
+            RaidMissionBtnController raid = RaidTests.OpenRaidTab();
+            MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
+            MissionTests.Click(Object.FindObjectOfType<UIMissionPartyController>().QuestCheckedBtn);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            FrameLoop.RunFrames(5, 1f);
+            Assert.Single(Singleton<UnitySpawnContainer>.Instance.MobComponents);
+            Assert.Single(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
+        }
+
         [Fact]
         public void APartyJoinedFromThePartyListStartsAndItsMembersMeetInTheQuestMap()
         {
@@ -180,14 +270,7 @@ namespace Game.Tests
             Assert.Equal("leader", player.CurMatchData.CaptainData.PlayerName);
 
             // Another player joins it and is ready; the panel's start button (yes) takes both.
-            OtherClient member = new OtherClient("member");
-            JsonData join = new JsonData();
-            join["SceneMainID"] = Quest;
-            join["IsAutoParty"] = 2;
-            join["MatchID"] = Server.Battle.Matches.Single().ID.ToString();
-            member.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, join.ToJson());
-            member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
-            FrameLoop.RunFrames(15);
+            OtherClient member = JoinReady("member");
             Assert.True(player.CurMatchData.MemberList[1].IsReady);
             // The HUD's party panel (the party is the player's team) lists it, captain first, and
             // marks who is ready; the start button shows once all are, the captain too.
@@ -207,6 +290,78 @@ namespace Game.Tests
                 && SceneManager.State == SceneControllerState.InGame, 900));
             member.Pump();
             Assert.Equal(2, Server.Battle.Instances.Values.First().Members.Count(m => m.Loaded));
+        }
+
+        /// <summary>
+        /// Another player joins the one party (as his mission screen sends it) and is ready.
+        /// </summary>
+        private OtherClient JoinReady(string name)
+        {
+            OtherClient member = new OtherClient(name);
+            JsonData join = new JsonData();
+            join["SceneMainID"] = Quest;
+            join["IsAutoParty"] = 2;
+            join["MatchID"] = Server.Battle.Matches.Single().ID.ToString();
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, join.ToJson());
+            member.MiscCmd(PlayerInfoRPC_MiscCmd.SetMatchReady, new long[] { (long)MatchReadyState.Ready }, string.Empty);
+            FrameLoop.RunFrames(15);
+            return member;
+        }
+
+        /// <summary>
+        /// Slash learnt, a party made on the mission screen for the quest, another player joined
+        /// and ready; the HUD's party panel starts it and the opening drama is skipped.
+        /// </summary>
+        private void StartParty(string account)
+        {
+            PlayerInfo player = LearnSlash(TownSession.EnterTown(account));
+            UIMissionPartyController screen = OpenMissionScreen();
+            PickQuest(screen, Quest);
+            Click(screen.QuestCheckedBtn);
+            Answer(true);
+            JoinReady(account + "-mate");
+            Click(UIMissionPartyRootContriller.Instance.PartyStartQuestButton.gameObject);
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            SkipOpeningDrama();
+        }
+
+        private static void WaitForTown()
+        {
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            FrameLoop.RunFrames(15);
+        }
+
+        [Fact]
+        public void APartyWhoseTimeRanOutIsLeft()
+        {
+            StartParty("slowpoke");
+            FrameLoop.RunFrames(SceneMain.Data[Quest].RankB + 5, 1f);
+            WaitForTown();
+            Assert.Empty(Server.Battle.Matches);
+            Assert.Null(Services.View.MainPlayer.CurMatchData);
+            Assert.Equal(string.Empty, PlayerPrefs.GetString("slowpokeMatchData"));
+        }
+
+        [Fact]
+        public void APartyBackInTheTownAfterItsClearIsSentItsTeamAndCanBeLeft()
+        {
+            StartParty("winner");
+            ClearQuest(Services.View.MainPlayer);
+            UIMissionReward result = WaitForResult();
+            ConfirmResult(result);
+            ConfirmResult(result);
+            WaitForTown();
+            Assert.Equal("winner", Services.View.MainPlayer.TeamData.CaptainName);
+            // The town's HUD answers once the town's start is over.
+            UIButton leave = UIMissionPartyRootContriller.Instance.PartyLeaveButton;
+            Assert.True(FrameLoop.RunUntil(() => leave.isEnabled, 600));
+            Click(leave.gameObject);
+            Answer(true);
+            Assert.Equal(new[] { "winner-mate" }, Server.Battle.Matches.Single().Members.Select(m => m.Role.Name));
+            Assert.Null(Services.View.MainPlayer.TeamData);
         }
 
         [Fact]

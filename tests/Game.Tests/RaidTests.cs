@@ -17,7 +17,7 @@ namespace Game.Tests
     [Collection("Tables")]
     public class RaidTests : TownSession
     {
-        private const int Raid = 40301001;
+        internal const int Raid = 40301001;
 
         public RaidTests()
             : base("raid-test", BattleTests.LoadTables)
@@ -27,7 +27,7 @@ namespace Game.Tests
         /// <summary>
         /// The NPC's task menu, its raid boss button, the first chapter: the raid's cell.
         /// </summary>
-        private static RaidMissionBtnController OpenRaidTab()
+        internal static RaidMissionBtnController OpenRaidTab()
         {
             TownMainPage.WalkToNpc("NPC_Mission");
             MissionTests.Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").gameObject);
@@ -57,10 +57,14 @@ namespace Game.Tests
 
             // A raid starts at once, alone; its boss is hit once.
             MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
+            // Picked, the raid shows its free tickets from the server's answer.
+            Assert.Equal(GameServerStandIn.Battle.RaidFreeTickets, AvatarHelper.Instance.RaidFreeTicket);
             MissionTests.Click(Object.FindObjectOfType<UIMissionPartyController>().QuestCheckedBtn);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
             FrameLoop.RunFrames(5, 1f);
+            // The boss stands with its HP bar.
+            Assert.Single(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
             GameObject.Find("BtnSkillSlot1").SendMessage("OnPress", true);
             FrameLoop.RunFrames(10);
             long left = Server.Battle.RaidBosses[Raid][0];
@@ -72,6 +76,8 @@ namespace Game.Tests
             MissionTests.Answer(true);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
                 && SceneManager.State == SceneControllerState.InGame, 900));
+            // The raid's mobs went with its map.
+            Assert.Empty(Singleton<UnitySpawnContainer>.Instance.MobComponents);
             raid = OpenRaidTab();
             Assert.Equal(left + "/100", raid.HpLabel.text);
             Assert.Equal(left + "%", raid.HpPercent.text);
