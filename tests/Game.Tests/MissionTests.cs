@@ -22,7 +22,7 @@ namespace Game.Tests
     public class MissionTests : TownSession
     {
         internal const int Quest = 40101001;
-        private const int Potion = 20100001;
+        private const int Potion = 20000001;
 
         public MissionTests()
             : base("mission-test", BattleTests.LoadTables)
