@@ -550,7 +550,7 @@ namespace GameServerStandIn
                 { (byte)PlayerInfoProp.PlayerHairColorB, (float)role.HairColorB },
                 { (byte)PlayerInfoProp.DeadFlag, 0 },
                 { (byte)PlayerInfoProp.RebornLimit, 0 },
-                { (byte)PlayerInfoProp.GuildName, string.Empty },
+                { (byte)PlayerInfoProp.GuildName, Guild.ClassOf(role.Name) ?? string.Empty },
                 { (byte)PlayerInfoProp.PlayerAvatarBodyUpper, role.BodyUpper },
                 { (byte)PlayerInfoProp.PlayerAvatarBodyLower, role.BodyLower },
                 { (byte)PlayerInfoProp.PlayerWeaponState, 0 },

@@ -563,6 +563,14 @@ namespace GameServerStandIn
                 text = NormalDictCodec.Encode(guild);
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildDataRetrieveAck, null, text);
+            if (client.PlayerEntityID != 0)
+            {
+                // The player's class name follows (the class page shows the leader's buttons by it).
+                client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object>
+                {
+                    { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object> { { (byte)PlayerInfoProp.GuildName, data != null ? data.Name : string.Empty } } },
+                });
+            }
         }
     }
 }
