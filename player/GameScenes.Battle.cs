@@ -24,7 +24,9 @@ namespace Player
 
         /// <summary>
         /// The battle map: the UI root with its camera and the battle HUD (UIRootUISkillController),
-        /// whose action UI (UISkills) holds the nine skill-slot buttons (BtnSkillSlot1..9, each
+        /// whose action UI (UISkills) holds the town's buttons (attack, interact, hide, savior, main
+        /// menu), the savior button's gauge (SaviorButtonController: the button's sprite, its fill,
+        /// the full and click effects) and the nine skill-slot buttons (BtnSkillSlot1..9, each
         /// calling ClickSkillSlotN when pressed), the death menu and the quest panel. The mission
         /// panel (MissionInformation), the result screen and the mobs' HP bars load into the UI
         /// root.
@@ -32,9 +34,14 @@ namespace Player
         private static void BuildBattleMap()
         {
             GameObject uiRoot = UIRootWithCamera();
-            GameObject actionUI = Child(uiRoot, "ActionUI");
-            actionUI.AddComponent<UIWidget>();
-            UISkills skills = actionUI.AddComponent<UISkills>();
+            UISkills skills = SkillBar(uiRoot, "ActionUI");
+            GameObject actionUI = skills.gameObject;
+            GameObject savior = actionUI.transform.Find("BtnSaviorOn").gameObject;
+            GameObject saviorSprite = Child(savior, "Button");
+            GameObject clickEffect = Child(savior, "ClickEffect");
+            clickEffect.SetActive(false);
+            Script(savior, "SaviorButtonController", "saviorButton", saviorSprite, "_saviorSprite", saviorSprite.AddComponent<UISprite>(),
+                "saviorClickEffect", clickEffect, "saviorOnEffect", Child(savior, "OnEffect"));
             for (int slot = 1; slot <= 9; slot++)
             {
                 GameObject button = Child(actionUI, "BtnSkillSlot" + slot);

@@ -460,21 +460,31 @@ namespace GameServerStandIn
         /// naming a buff for its caster (SelfBuffID, at SelfBuffProb in 10000) puts it on the
         /// caster's actor for the buff's time (remaining time 0: the client times it). Outside
         /// an instance, dead, or once the quest is cleared it hits nothing. Every member sees the
-        /// mob's HP, its end and the kill count.
+        /// mob's HP, its end and the kill count. The attack (in no skill table) takes the
+        /// tutorial's AttackDamage and launches nothing; each hit fills the savior gauge.
         /// </summary>
         private void OnCastSkill(GameServer.Client client, object[] args)
         {
             Instance instance;
-            SkillDamageData skill;
+            SkillDamageData skill = null;
             if (!Instances.TryGetValue(client, out instance) || instance.Cleared || args.Length != 2 || !(args[0] is int) || !(args[1] is int)
-                || !SkillDamageData.Data.TryGetValue((int)args[0], out skill))
+                || (int)args[0] != MainPlayerInfoComponent.AttackSkillID && !SkillDamageData.Data.TryGetValue((int)args[0], out skill))
             {
                 return;
             }
             Member member = instance.MemberOf(client);
             int skillID = (int)args[0];
-            if (member.Dead || Array.IndexOf(_server.Skills.BookOf(client.Role).SkillSlots, skillID) < 0)
+            if (member.Dead || skill != null && Array.IndexOf(_server.Skills.BookOf(client.Role).SkillSlots, skillID) < 0)
             {
+                return;
+            }
+            Mob target = instance.Mobs.Find(m => m.ActorEntityID == (int)args[1]) ?? (instance.Mobs.Count > 0 ? instance.Mobs[0] : null);
+            if (skill == null)
+            {
+                if (target != null)
+                {
+                    Hit(instance, member, target, Tutorial.AttackDamage);
+                }
                 return;
             }
             float readyAt;
@@ -492,13 +502,21 @@ namespace GameServerStandIn
                     other.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Buff, (byte)BuffRPCType.AttachBuff, skill.SelfBuffID, 0.0);
                 }
             }
-            Mob target = instance.Mobs.Find(m => m.ActorEntityID == (int)args[1]) ?? (instance.Mobs.Count > 0 ? instance.Mobs[0] : null);
             client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.Skill, target == null ? 0 : target.ActorEntityID, skillID, (byte)SkillRPCType.StartLaunching);
-            if (target == null)
+            if (target != null)
             {
-                return;
+                Hit(instance, member, target, _random.Next(skill.MinMainDamage, skill.MaxMainDamage + 1));
             }
-            target.HP = Math.Max(0, target.HP - _random.Next(skill.MinMainDamage, skill.MaxMainDamage + 1));
+        }
+
+        /// <summary>
+        /// A cast's hit: the mob loses the damage (and strikes back while standing), the caster's
+        /// savior gauge fills; every member sees the mob's HP, its end and the kill count.
+        /// </summary>
+        private void Hit(Instance instance, Member member, Mob target, int damage)
+        {
+            target.HP = Math.Max(0, target.HP - damage);
+            Tutorial.FillSavior(member.Client, target);
             RaidBossHit(instance, target);
             foreach (GameServer.Client other in Loaded(instance))
             {

@@ -197,10 +197,7 @@ namespace GameServerStandIn
             }
             target.HP = Math.Max(0, target.HP - damage);
             Battle.SendHP(client, target);
-            int savior;
-            Savior.TryGetValue(client.Role, out savior);
-            Savior[client.Role] = Math.Min(Constant.Data["SaviorEnergy"].Value01, savior + MobMainData.Data[target.MobID].HitSVEnergy);
-            client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo, JsonMapper.ToJson(new Dictionary<string, int> { { "SAVIOR_CUR", Savior[client.Role] } }));
+            FillSavior(client, target);
             if (target.HP == 0)
             {
                 mobs.Remove(target);
@@ -210,6 +207,15 @@ namespace GameServerStandIn
                 });
             }
             return true;
+        }
+
+        /// <summary>A hit on the mob fills the client's savior gauge by its HitSVEnergy, up to the constant SaviorEnergy.</summary>
+        internal static void FillSavior(GameServer.Client client, Battle.Mob target)
+        {
+            int savior;
+            Savior.TryGetValue(client.Role, out savior);
+            Savior[client.Role] = Math.Min(Constant.Data["SaviorEnergy"].Value01, savior + MobMainData.Data[target.MobID].HitSVEnergy);
+            client.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo, JsonMapper.ToJson(new Dictionary<string, int> { { "SAVIOR_CUR", Savior[client.Role] } }));
         }
     }
 }

@@ -295,6 +295,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheAttackButtonHitsAMobEachHitFillsTheSaviorGaugeWhoseButtonThenAnswers()
+        {
+            BattleMapTests.EnterBattleMap("fighter");
+            Transform hud = UIRootUISkillController.Instance.ActionUI.transform;
+            int full = MobHP();
+            Click(hud.Find("BtnAttack"));
+            Assert.Equal(full - GameServerStandIn.Tutorial.AttackDamage, MobHP());
+            // Five hits on the quest's mob (HitSVEnergy 20) fill the gauge (SaviorEnergy 100); the
+            // savior button, tapped, plays its click effect and drains its sprite.
+            for (int i = 0; i < 4; i++)
+            {
+                Click(hud.Find("BtnAttack"));
+            }
+            Transform savior = hud.Find("BtnSaviorOn");
+            Click(savior);
+            Assert.True(savior.Find("ClickEffect").gameObject.activeSelf);
+            FrameLoop.RunFrames(2, 1f);
+            Assert.True(savior.Find("Button").GetComponent<UISprite>().fillAmount < 1f);
+        }
+
+        [Fact]
         public void OnlyASlottedSkillOffItsCoolDownHitsAndGivingUpFailsAnUnclearedQuest()
         {
             BattleMapTests.EnterBattleMap("caster");

@@ -88,10 +88,12 @@ namespace Zenlebex.WB
 		}
 
 		/// <summary>
-		/// 攻撃ボタンを呼ぶ。
+		/// 攻撃ボタンを呼ぶ。A tap presses the attack as the keyboard's Space does.
 		/// </summary>
 		public void ClickAttackButton()
 		{
+			_uiEvent.PressCDButton(MainPlayerInfoComponent.AttackSkillID, true, false, false);
+			_uiEvent.PressCDButton(MainPlayerInfoComponent.AttackSkillID, false, false, false);
 		}
 		/// <summary>
 		/// スキル栏1を呼ぶ。
