@@ -322,7 +322,7 @@ namespace Game.Tests
             Assert.Single(Server.Battle.Instances);
 
             // The quest panel's give-up button asks first; yes gives the quest up.
-            GameObject.Find("QuestGiveUpButton").SendMessage("OnClick");
+            TownSession.Tap(GameObject.Find("QuestGiveUpButton"));
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(5);
@@ -359,7 +359,7 @@ namespace Game.Tests
 
         private static void Click(string button)
         {
-            GameObject.Find(button).SendMessage("OnClick");
+            TownSession.Tap(GameObject.Find(button));
             FrameLoop.RunFrames(10);
         }
 

@@ -81,7 +81,7 @@ namespace Game.Tests
             List<string> sent = new List<string>();
             cmd.AddSendMessageEvent(sent.Add);
             UIInput input = cmd.GetComponentInChildren<UIInput>();
-            input.SendMessage("OnClick");
+            TownSession.Tap(input);
 
             foreach (string line in new[] { "additem 20000001 2", "Client Constant", string.Empty })
             {
@@ -267,7 +267,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             KatuyakuUILaunchButton button = GameObject.Find("UI Root/TopInfomation/KatuyakuButton").GetComponent<KatuyakuUILaunchButton>();
-            button.SendMessage("OnClick");
+            TownSession.Tap(button);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/KatuyakuUI(Clone)") != null, 300));
             FrameLoop.RunFrames(15);
             KatuyakuUIMain page = GameObject.Find("UI Root/KatuyakuUI(Clone)").GetComponent<KatuyakuUIMain>();
@@ -345,10 +345,10 @@ namespace Game.Tests
         internal static T OpenNpcOption<T>(int option) where T : Component
         {
             TownMainPage.WalkToNpc("NPC_50000001");
-            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            TownSession.Tap(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
             Assert.True(FrameLoop.RunUntil(() => UIAllTaskMenuController.IsOpen && !UIAllTaskMenuController.IsInitSelf
                 && UIAllTaskMenuController.Instance.MenuButton[option].activeInHierarchy, 600));
-            UIAllTaskMenuController.Instance.MenuButton[option].SendMessage("OnClick");
+            TownSession.Tap(UIAllTaskMenuController.Instance.MenuButton[option]);
             Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 300));
             FrameLoop.RunFrames(5);
             return UnityEngine.Object.FindObjectOfType<T>();
@@ -359,9 +359,9 @@ namespace Game.Tests
             BaitoUIMenu menu = OpenNpcOption<BaitoUIMenu>(0);
             BaitoTaskButton job = menu.TaskButton[GameServerStandIn.Baito.JobID];
             Assert.Equal("5", job.APExpend.text);
-            job.SendMessage("OnClick");
+            TownSession.Tap(job);
             Assert.True(menu.MenuConfirmButton.gameObject.activeSelf);
-            menu.MenuConfirmButton.SendMessage("OnClick");
+            TownSession.Tap(menu.MenuConfirmButton);
             // The game replaces the menu and asks the server to start the job.
             Assert.True(FrameLoop.RunUntil(() => BaitoUIMenu.Instance == null, 300));
             FrameLoop.RunFrames(15);
@@ -482,7 +482,7 @@ namespace Game.Tests
             Assert.Equal("LV 1", assigning.Infos[(int)UILearningAssigning.InfoIndex.Next].LV.text);
 
             // The cell, the next level's button, the confirm window's OK.
-            Cell(assigning).SendMessage("OnClick");
+            TownSession.Tap(Cell(assigning));
             TownSession.Press(assigning, "NextButton");
             Assert.True(assigning.CheckWindow.activeSelf);
             TownSession.Press(assigning.CheckWindow.transform, "OK");
@@ -515,11 +515,11 @@ namespace Game.Tests
 
             // The course groups, then group 1's courses (course 2 needs level 2), then course 1.
             UILearningController learning = BaitoTests.OpenNpcOption<UILearningController>(2);
-            learning.CourseView.Table.transform.Find("1/Button").SendMessage("OnClick");
+            TownSession.Tap(learning.CourseView.Table.transform.Find("1/Button"));
             FrameLoop.RunFrames(5);
             Assert.Null(learning.CourseView.Table.transform.Find("2"));
             Transform course = learning.CourseView.Table.transform.Find("1");
-            course.Find("Button").SendMessage("OnClick");
+            TownSession.Tap(course.Find("Button"));
             Assert.Equal(":" + ItemDataUtility.GetItemName(20200001) + " * 1", course.GetComponent<UILearningCourseItem>().ConsumeContent.text);
             Assert.Equal("1", learning.DecisionButtonLabel.text);
 

@@ -123,7 +123,7 @@ namespace Game.Tests
             {
                 DramaManager.Instance.SetGroup(1, null);
                 Assert.True(FrameLoop.RunUntil(() => FindDialogue() != null && FindDialogue().DialogueLabel.text.StartsWith("Welcome"), 120));
-                DramaManager.Instance.SkipButton.gameObject.SendMessage("OnClick");
+                TownSession.Tap(DramaManager.Instance.SkipButton.gameObject);
                 Application.LoadLevel(GameScenes.Login);
                 FrameLoop.RunFrames(5);
             }

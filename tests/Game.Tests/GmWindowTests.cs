@@ -38,7 +38,7 @@ namespace Game.Tests
             // GM; a set's button runs it on the server, whose answer is shown, and closes the window.
             GmCMDBtnController gmButton = GmButton();
             Assert.True(gmButton.gameObject.activeSelf);
-            gmButton.gameObject.SendMessage("OnClick");
+            TownSession.Tap(gmButton.gameObject);
             Assert.True(gmButton.CMDWindowController.gameObject.activeSelf);
             GmCMDWindowBtnController[] sets = gmButton.CMDWindowController.Grid.GetComponentsInChildren<GmCMDWindowBtnController>();
             Assert.Equal(new[] { "daily" }, System.Array.ConvertAll(sets, set => set.NameLabel.text));
@@ -57,7 +57,7 @@ namespace Game.Tests
 
             // A line typed in its input (tapped) is sent with Enter; the window lists it and the answer.
             UIInput input = debug.Debug.GetComponentInChildren<UIInput>();
-            input.SendMessage("OnClick");
+            TownSession.Tap(input);
             input.value = "dailyquest 1 1";
             Input.PressKey(KeyCode.Return);
             Input.ReleaseKey(KeyCode.Return);

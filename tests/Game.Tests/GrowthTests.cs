@@ -150,9 +150,9 @@ namespace Game.Tests
         private static UIGroupManager OpenSmith()
         {
             TownMainPage.WalkToNpc(GameScenes.SmithNpcID);
-            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            TownSession.Tap(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/UIAllTaskMenuController(Clone)/Menu/Panel/Buttons/Button1") != null, 300));
-            GameObject.Find("UI Root/UIAllTaskMenuController(Clone)/Menu/Panel/Buttons/Button1").SendMessage("OnClick");
+            TownSession.Tap(GameObject.Find("UI Root/UIAllTaskMenuController(Clone)/Menu/Panel/Buttons/Button1"));
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/SmithMenu(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             Assert.False(UIAllTaskMenuController.IsOpen);
@@ -432,19 +432,19 @@ namespace Game.Tests
             // cell shows the skill; then learn, OK on what it needs, OK on the check (taps in a
             // row: the learn pages turn themselves off in their first Start).
             Click(SkillCell(info, Slash));
-            info.LearnBtnController.Button.SendMessage("OnClick");
+            TownSession.Tap(info.LearnBtnController.Button);
             Assert.True(confirm.gameObject.activeSelf);
-            confirm.OkBtnController.Button.SendMessage("OnClick");
+            TownSession.Tap(confirm.OkBtnController.Button);
             Assert.True(learnPages[1].gameObject.activeSelf);
-            ((CheckPage)learnPages[1]).CheckOKBtnController.Button.SendMessage("OnClick");
+            TownSession.Tap(((CheckPage)learnPages[1]).CheckOKBtnController.Button);
             FrameLoop.RunFrames(30);
             Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
             Assert.Contains(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetUsableSkills().ToArray());
 
             // Its next level needs player level 3: the confirm page's OK opens the fail page.
             Click(SkillCell(info, Slash));
-            info.LearnBtnController.Button.SendMessage("OnClick");
-            confirm.OkBtnController.Button.SendMessage("OnClick");
+            TownSession.Tap(info.LearnBtnController.Button);
+            TownSession.Tap(confirm.OkBtnController.Button);
             Assert.True(learnPages[2].gameObject.activeSelf);
             Assert.False(SkillLearnInfo.LearnInfoMap[Slash2].Learned);
         }
@@ -465,7 +465,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.Equal("SkillSlotPage2", pages.NowGroup);
             Click(SkillCell(info, Slash));
-            info.Equip.SendMessage("OnClick");
+            TownSession.Tap(info.Equip);
             FrameLoop.RunFrames(30);
             Assert.Equal("SkillSlotPage1", pages.NowGroup);
             Assert.Equal(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetSkillBySlot(2));

@@ -140,10 +140,10 @@ namespace Game.Tests
             Assert.Equal(new[] { Stone, Potion, Ring }, RowIDs(bag));
 
             // The filter's third button (materials) keeps the stone; All shows everything again.
-            bag.transform.Find("ItemFilter/Buttons/2").SendMessage("OnClick");
+            TownSession.Tap(bag.transform.Find("ItemFilter/Buttons/2"));
             FrameLoop.RunFrames(15);
             Assert.Equal(new[] { Stone }, RowIDs(bag));
-            bag.transform.Find("ItemFilter/-1").SendMessage("OnClick");
+            TownSession.Tap(bag.transform.Find("ItemFilter/-1"));
             FrameLoop.RunFrames(15);
             Assert.Equal(3, RowIDs(bag).Length);
             // Sorted by quality (all alike), then by kind: equips, usables, materials.
@@ -157,13 +157,13 @@ namespace Game.Tests
             StackableItemInfo info = GameObject.Find("UI Root/ItemInfo(Clone)").GetComponent<StackableItemInfo>();
             Assert.True(info.gameObject.activeSelf);
             Assert.Equal(ItemDataUtility.GetItemName(Potion), info.ItemName.text);
-            info.ButtonUse.SendMessage("OnClick");
+            TownSession.Tap(info.ButtonUse);
             Confirm();
             Assert.Equal(2, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
 
             // The stone's detail; its drop button, confirmed, drops it from the bag.
             Press(bag, Stone);
-            info.ButtonDrop.SendMessage("OnClick");
+            TownSession.Tap(info.ButtonDrop);
             Confirm();
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.All));
             Assert.Equal(new[] { Ring, Potion }, RowIDs(bag));
@@ -173,13 +173,13 @@ namespace Game.Tests
             Press(bag, Ring);
             AccessoryItemInfo ring = GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>();
             Assert.True(ring.ButtonDrop.gameObject.activeSelf);
-            ring.ButtonEquip.SendMessage("OnClick");
+            TownSession.Tap(ring.ButtonEquip);
             FrameLoop.RunFrames(15);
             Assert.NotNull(BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(EquipPosType.AccNeck));
             Assert.True(Rows(bag)[0].ItemEquipObject.activeSelf);
             Assert.True(ring.EquippingLabel.activeSelf);
             Assert.False(ring.ButtonDrop.gameObject.activeSelf);
-            ring.ButtonEquip.SendMessage("OnClick");
+            TownSession.Tap(ring.ButtonEquip);
             FrameLoop.RunFrames(15);
             Assert.Null(BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos(EquipPosType.AccNeck));
             Assert.False(Rows(bag)[0].ItemEquipObject.activeSelf);
@@ -202,7 +202,7 @@ namespace Game.Tests
             main.Press("BtnEquip");
             FrameLoop.RunFrames(30);
             AccessoryLeft left = main.Manager.GetComponentInChildren<AccessoryLeft>();
-            left.transform.Find(((int)EquipPosType.AccNeck).ToString()).SendMessage("OnClick");
+            TownSession.Tap(left.transform.Find(((int)EquipPosType.AccNeck).ToString()));
             FrameLoop.RunFrames(30);
             Assert.Equal("JewelryItemPage", main.Manager.NowGroup);
             AccessoryItemList list = UnityEngine.Object.FindObjectOfType<AccessoryItemList>();
@@ -211,7 +211,7 @@ namespace Game.Tests
             row.ItemButton.gameObject.SendMessage("OnPress", true);
             row.ItemButton.gameObject.SendMessage("OnPress", false);
             FrameLoop.RunFrames(15);
-            GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>().ButtonEquip.SendMessage("OnClick");
+            TownSession.Tap(GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>().ButtonEquip);
             FrameLoop.RunFrames(15);
             Assert.True(row.ItemEquipObject.activeSelf);
 
@@ -221,7 +221,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Transform cell = left.transform.Find(((int)EquipPosType.AccNeck).ToString());
             Assert.Equal(Localization.Get("N" + Ring), cell.Find("Name").GetComponent<UILabel>().text);
-            cell.SendMessage("OnClick");
+            TownSession.Tap(cell);
             FrameLoop.RunFrames(15);
             AccessoryItemInfo detail = main.Manager.GetComponentInChildren<AccessoryRight>().AccessoryItemInfo;
             Assert.Equal(ItemDataUtility.GetItemName(Ring), detail.ItemName.text);
@@ -245,7 +245,7 @@ namespace Game.Tests
             const int OtherRing = 20010003;
             UIObjItemList bag = OpenBag(TownSession.EnterTown("swapper"), "additem " + Ring, "additem " + OtherRing);
             Press(bag, Ring);
-            GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>().ButtonEquip.SendMessage("OnClick");
+            TownSession.Tap(GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>().ButtonEquip);
             FrameLoop.RunFrames(15);
 
             Press(bag, OtherRing);
@@ -263,11 +263,11 @@ namespace Game.Tests
         {
             UIObjItemList bag = OpenBag(TownSession.EnterTown("dropper"), "additem " + Potion + " 3");
             Press(bag, Potion);
-            GameObject.Find("UI Root/ItemInfo(Clone)").GetComponent<StackableItemInfo>().ButtonDrop.SendMessage("OnClick");
+            TownSession.Tap(GameObject.Find("UI Root/ItemInfo(Clone)").GetComponent<StackableItemInfo>().ButtonDrop);
             FrameLoop.RunFrames(15);
             InputValueController count = UnityEngine.Object.FindObjectOfType<InputValueController>();
             count.InputController.value = "2";
-            count.GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            TownSession.Tap(count.GetComponentInParent<InputBaseController>().NextButton.gameObject);
             FrameLoop.RunFrames(15);
             Confirm();
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));

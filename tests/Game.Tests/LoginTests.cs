@@ -31,7 +31,7 @@ namespace Game.Tests
 
         private static void Tap(GameObject button)
         {
-            button.SendMessage("OnClick");
+            TownSession.Tap(button);
             FrameLoop.RunFrames(1);
         }
 

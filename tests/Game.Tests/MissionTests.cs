@@ -31,7 +31,7 @@ namespace Game.Tests
 
         internal static void Click(GameObject button, int frames = 15)
         {
-            button.SendMessage("OnClick");
+            TownSession.Tap(button);
             FrameLoop.RunFrames(frames);
         }
 
@@ -116,7 +116,7 @@ namespace Game.Tests
             Assert.Equal(0, UIMissionInformation.Instance.Option.MissionElementIndex);
             // A tap plays its next cue; the skip button ends it, the client reports it over and
             // the quest starts: the panel shows the kill target, none of three yet.
-            DramaManager.Instance.DramaTrigger.gameObject.SendMessage("OnClick");
+            TownSession.Tap(DramaManager.Instance.DramaTrigger.gameObject);
             Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State == DramaManager.DramaState.Pause, 300));
             Assert.True(Server.Battle.Instances.Values.Single().Members.Single().WatchingOpening);
             Click(DramaManager.Instance.SkipButton.gameObject);
@@ -310,7 +310,8 @@ namespace Game.Tests
 
         /// <summary>
         /// Slash learnt, a party made on the mission screen for the quest, another player joined
-        /// and ready; the HUD's party panel starts it and the opening drama is skipped.
+        /// and ready; the HUD's party panel readies the captain and starts it, and the opening
+        /// drama is skipped.
         /// </summary>
         private void StartParty(string account)
         {
@@ -320,6 +321,8 @@ namespace Game.Tests
             Click(screen.QuestCheckedBtn);
             Answer(true);
             JoinReady(account + "-mate");
+            Click(UIMissionPartyRootContriller.Instance.PartySetReadyButton.gameObject);
+            Answer(true);
             Click(UIMissionPartyRootContriller.Instance.PartyStartQuestButton.gameObject);
             Answer(true);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap

@@ -71,7 +71,7 @@ namespace Game.Tests
             Assert.InRange(left, 80, 90);
 
             // Given up, back in the town: the raid shows the HP its boss has left.
-            GameObject.Find("QuestGiveUpButton").SendMessage("OnClick");
+            TownSession.Tap(GameObject.Find("QuestGiveUpButton"));
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
             MissionTests.Answer(true);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town

@@ -97,7 +97,7 @@ namespace Game.Tests
             InputKakinController check = Shown<InputKakinController>();
             Assert.Equal("500", check.CostWidget.ValueLabel.text);
             Assert.Equal("3600", check.OwnWidget.ValueLabel.text);
-            check.GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            TownSession.Tap(check.GetComponentInParent<InputBaseController>().NextButton.gameObject);
 
             // The server takes the price and opens the box: its prizes pop up one by one.
             GiftBoxRoot box = Shown<GiftBoxRoot>();
@@ -109,7 +109,7 @@ namespace Game.Tests
             // Ten draws: the gacha plays, skipping shows the ten prizes drawn from the capsule.
             Click(Row(page, Gacha));
             Press(pay, "TwoButtons/TenRound");
-            Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            TownSession.Tap(Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
             Press(Shown<GachaAnimationScript>(), "Skip");
             GachaUIRewardScript reward = Shown<GachaUIRewardScript>();
             Assert.True(reward.gameObject.activeInHierarchy);
@@ -127,7 +127,7 @@ namespace Game.Tests
             check = UnityEngine.Object.FindObjectOfType<InputKakinController>();
             Assert.Equal(Localization.Get("657"), check.ContentLabel.text);
             Assert.Equal(Color.red, check.CostWidget.ValueLabel.color);
-            check.GetComponentInParent<InputBaseController>().PrevButton.gameObject.SendMessage("OnClick");
+            TownSession.Tap(check.GetComponentInParent<InputBaseController>().PrevButton.gameObject);
 
             // Back to the main page; opened again, the page no longer lists the gift box bought.
             Press(page.TopLeftObj, "Return");
@@ -151,7 +151,7 @@ namespace Game.Tests
             // The town's store NPC opens its store: its talker, then the buy group listing the store's goods.
             MenuToggle npc = TownMainPage.WalkToNpc(GameScenes.StoreNpcID);
             Assert.Same(npc, AvatarHelper.Instance.UIInteractiveMenuToggle);
-            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            TownSession.Tap(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
             UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
             Assert.True(BusinessMenu.IsOpen);
             Assert.Equal(Localization.Get("NPC_50000001"), talker.NPCNameLabel.text);
@@ -163,10 +163,10 @@ namespace Game.Tests
             Assert.Equal("50", money.text);
 
             // The item's page, its count dialog, and the server's answer on the result page.
-            cells[0].gameObject.SendMessage("OnClick");
+            TownSession.Tap(cells[0].gameObject);
             UIObjStoreItemPage item = Shown<UIObjStoreItemPage>();
             Press(item, "ItemInfo/Confirm");
-            Shown<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject.SendMessage("OnClick");
+            TownSession.Tap(Shown<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
             FrameLoop.RunFrames(30);
             UIObjStoreConfirmPage result = talker.Manager.GetComponentInChildren<UIObjStoreConfirmPage>();
             Assert.Equal(string.Format("Bought {0} x1.", ItemDataUtility.GetItemName(Potion)), result.transform.Find("Info/Label").GetComponent<UILabel>().text);

@@ -55,7 +55,7 @@ namespace Game.Tests
             // The faction's first skill button holds the learned skill and is chosen.
             Assert.Equal(Slash, page.SlotRight.SkillID);
 
-            page.SlotRight.ConfirmBtn.SendMessage("OnClick");
+            TownSession.Tap(page.SlotRight.ConfirmBtn);
             FrameLoop.RunFrames(30);
             Assert.Equal(Slash, Server.Skills.BookOf(Server.FindAccount("slotter").PlayingRole).SkillSlots[0]);
             Assert.Equal(Slash, page.SlotLeft.LeftSlots[0].SkillID);
@@ -71,7 +71,7 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("exclusive");
             UIObjSkillSlotPageUnite page = OpenSlotPage();
             // Nothing learned: every button is locked, confirming only warns.
-            page.SlotRight.ConfirmBtn.SendMessage("OnClick");
+            TownSession.Tap(page.SlotRight.ConfirmBtn);
             Assert.Equal("This skill is not learned yet.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
             // The server refuses it too.
@@ -85,15 +85,15 @@ namespace Game.Tests
             // takes the first skill out of slot 1.
             Learn(player, Slash, Derived);
             page = OpenSlotPage();
-            page.SlotRight.ConfirmBtn.SendMessage("OnClick");
+            TownSession.Tap(page.SlotRight.ConfirmBtn);
             FrameLoop.RunFrames(30);
             // The empty second slot opens faction 2; the arrow turns back to faction 1.
-            page.SlotLeft.LeftSlots[1].SendMessage("OnClick");
+            TownSession.Tap(page.SlotLeft.LeftSlots[1]);
             TownSession.Press(page.SlotRight, "FactionLeft");
             FrameLoop.RunFrames(30);
-            page.SlotRight.RightBtns[1].SendMessage("OnClick");
+            TownSession.Tap(page.SlotRight.RightBtns[1]);
             Assert.Equal(Derived, page.SlotRight.SkillID);
-            page.SlotRight.ConfirmBtn.SendMessage("OnClick");
+            TownSession.Tap(page.SlotRight.ConfirmBtn);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
                 && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
             Assert.Equal("Only one Sword skill can be slotted. Replace it?", Message2ButtonManager.Instance.Message.text);
@@ -118,19 +118,19 @@ namespace Game.Tests
             // The skill list's cell of the learned skill, whose derived skill is learnable: its
             // learn button opens the pashan page on the derived skills' list.
             Click(GrowthTests.SkillCell(info, Derived));
-            info.LearnBtnController.Button.SendMessage("OnClick");
+            TownSession.Tap(info.LearnBtnController.Button);
             PashanInfoPage pashan = info.LearnBtnController.PashanInfoPage;
             Assert.True(pashan.gameObject.activeSelf);
             Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<PashanCellBehavior>() != null, 300));
             PashanCellBehavior cell = info.GetComponentInChildren<PashanCellBehavior>();
             Assert.Equal(Pashan, cell.SkillID);
 
-            cell.SendMessage("OnClick");
+            TownSession.Tap(cell);
             Assert.Equal(Localization.Get("N" + Pashan), pashan.PashNameLabel.text);
-            pashan.OkBtnController.Button.SendMessage("OnClick");
+            TownSession.Tap(pashan.OkBtnController.Button);
             CheckPage check = (CheckPage)info.LearnBtnController.LearnPages[1];
             Assert.True(check.gameObject.activeSelf);
-            check.CheckOKBtnController.Button.SendMessage("OnClick");
+            TownSession.Tap(check.CheckOKBtnController.Button);
             FrameLoop.RunFrames(30);
             Assert.Contains(Pashan, skills.GetUsableSkills().ToArray());
             Assert.Contains(Pashan, Server.Skills.BookOf(Server.FindAccount("deriver").PlayingRole).Learned);
@@ -170,12 +170,12 @@ namespace Game.Tests
             // The upper body's button (empty): its sub-avatar page, whose button opens the list of
             // its sub-avatar slots (AvatarSub); the first slot opens the piece selection.
             UIAvatarPosLeft left = main.Manager.GetComponentInChildren<UIAvatarPosLeft>();
-            left.transform.Find("BodyUpper").SendMessage("OnClick");
+            TownSession.Tap(left.transform.Find("BodyUpper"));
             FrameLoop.RunFrames(30);
             Assert.Equal("SubAvatarEmptyCheckEquipPage", main.Manager.NowGroup);
             TownSession.Press(main.Manager.GetComponentInChildren<UIAvatarPosRight>(), "SubButton");
             Assert.True(FrameLoop.RunUntil(() => Object.FindObjectOfType<SubAvatarCell>() != null, 300));
-            Object.FindObjectOfType<SubAvatarCell>().gameObject.SendMessage("OnClick");
+            TownSession.Tap(Object.FindObjectOfType<SubAvatarCell>().gameObject);
             FrameLoop.RunFrames(30);
             Assert.Equal("SubAvatarEquipSelectPage", main.Manager.NowGroup);
 

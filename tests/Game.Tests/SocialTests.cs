@@ -584,7 +584,7 @@ namespace Game.Tests
             UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
             Assert.True(week.RewardTakeObject[0].activeSelf);
             Assert.True(week.RewardTakeObject[1].activeSelf);
-            week.transform.Find("1").SendMessage("OnClick");
+            TownSession.Tap(week.transform.Find("1"));
             Assert.Equal(" 320/300", week.StageRpInfo.text);
 
             // Both stages (100: 500 money; 300: 1000 money and two of item 20000001) are given ...
@@ -650,7 +650,7 @@ namespace Game.Tests
             box.InputController.value = name;
             EventDelegate.Execute(box.InputController.onSubmit);
             InputBaseController dialog = GameObject.Find("UI Root/InputValueInfo(Clone)").GetComponent<InputBaseController>();
-            dialog.NextButton.gameObject.SendMessage("OnClick");
+            TownSession.Tap(dialog.NextButton.gameObject);
             FrameLoop.RunFrames(30);
         }
 

@@ -214,9 +214,9 @@ namespace Game.Tests
 
             Server.Status.GrantFragments(role, fragment1, 1);
             FrameLoop.RunFrames(15);
-            info.GetComponentInChildren<UIAwakeVertex>().gameObject.SendMessage("OnClick");
+            TownSession.Tap(info.GetComponentInChildren<UIAwakeVertex>().gameObject);
             Assert.True(info.AwakeButton.gameObject.activeSelf);
-            info.AwakeButton.gameObject.SendMessage("OnClick");
+            TownSession.Tap(info.AwakeButton.gameObject);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
                 && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
@@ -229,7 +229,7 @@ namespace Game.Tests
 
             // The vertex's skill info lists the skill's levels; closing every screen closes the
             // page with it.
-            info.SkillInfoButton.gameObject.SendMessage("OnClick");
+            TownSession.Tap(info.SkillInfoButton.gameObject);
             Assert.True(FrameLoop.RunUntil(() => page.SkillInfoPage.GetComponentInChildren<UIAwakeSkillCell>() != null, 300));
             UIStateRecorder.Instance.TurnOffAllOpenedUI();
             FrameLoop.RunFrames(30);

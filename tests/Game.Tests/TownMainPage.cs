@@ -16,7 +16,7 @@ namespace Game.Tests
 
         public TownMainPage()
         {
-            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnMainUI").SendMessage("OnClick");
+            TownSession.Tap(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnMainUI"));
             FrameLoop.RunFrames(30);
             Manager = UIMgrMainUI.Instance;
             Buttons = Manager.GetComponentInChildren<UIObjMainPageButtons>();

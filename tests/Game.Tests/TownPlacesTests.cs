@@ -38,12 +38,12 @@ namespace Game.Tests
             Assert.Same(smith, AvatarHelper.Instance.UIInteractiveMenuToggle);
 
             // The task menu shows the smith's one option; closing it opens nothing and hides it.
-            UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").SendMessage("OnClick");
+            TownSession.Tap(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find(Menu + "Buttons/Button1") != null, 300));
             Assert.Equal("Smith", GameObject.Find(Menu + "Buttons/Button1/Name").GetComponent<UILabel>().text);
             Assert.Null(GameObject.Find(Menu + "Buttons/Button2"));
             Assert.True(BusinessMenu.IsOpen);
-            GameObject.Find(Menu + "Close").SendMessage("OnClick");
+            TownSession.Tap(GameObject.Find(Menu + "Close"));
             FrameLoop.RunFrames(15);
             Assert.False(UIAllTaskMenuController.IsOpen);
             Assert.False(BusinessMenu.IsOpen);

@@ -58,14 +58,31 @@ namespace Game.Tests
         /// <summary>Clicks the button as a tap does, then lets the answers come back.</summary>
         protected static void Click(Component button)
         {
-            button.gameObject.SendMessage("OnClick");
+            Tap(button.gameObject);
             FrameLoop.RunFrames(15);
+        }
+
+        /// <summary>
+        /// A tap: NGUI's camera sends OnClick to the shown object whose collider it hits, so only
+        /// an object that is shown and has a collider can be tapped (a player waits a few seconds
+        /// for it to show).
+        /// </summary>
+        internal static void Tap(Component button)
+        {
+            Tap(button.gameObject);
+        }
+
+        internal static void Tap(GameObject button)
+        {
+            FrameLoop.RunUntil(() => button.activeInHierarchy, 150);
+            Assert.True(button.activeInHierarchy && button.GetComponent<Collider>() != null, button.name + " can't be tapped");
+            button.SendMessage("OnClick");
         }
 
         /// <summary>Taps the named button under the object, as a player taps a dialog's or a page's button.</summary>
         internal static void Press(Component parent, string button)
         {
-            parent.transform.Find(button).gameObject.SendMessage("OnClick");
+            Tap(parent.transform.Find(button).gameObject);
         }
 
         public static IServerServices Services
@@ -85,7 +102,7 @@ namespace Game.Tests
             LoginUIController loginUI = UnityEngine.Object.FindObjectOfType<LoginUIController>();
             loginUI.InputID.value = account;
             loginUI.InputPassword.value = password;
-            loginUI.StartButton.SendMessage("OnClick");
+            TownSession.Tap(loginUI.StartButton);
             FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RoleSelect
                 && SceneManager.State == SceneControllerState.InGame, 900);
             FrameLoop.RunFrames(30);

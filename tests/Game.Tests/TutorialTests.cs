@@ -119,7 +119,7 @@ namespace Game.Tests
         {
             for (int taps = 0; taps < 60 && !until(); taps++)
             {
-                skillIcon.gameObject.SendMessage("OnClick");
+                TownSession.Tap(skillIcon.gameObject);
                 FrameLoop.RunFrames(2, 1f);
             }
             Assert.True(until());
@@ -299,7 +299,7 @@ namespace Game.Tests
                     taps.Step();
                     return prompt.gameObject.activeInHierarchy;
                 }, 3000));
-                prompt.LoginCancelBtnController.gameObject.SendMessage("OnClick");
+                TownSession.Tap(prompt.LoginCancelBtnController.gameObject);
                 string town = GameServer.TownSceneID.ToString();
                 Assert.True(FrameLoop.RunUntil(() => SceneManager.NextSceneName == town || SceneManager.Instance.CurrentSceneName == town, 900));
 

@@ -217,7 +217,7 @@ namespace Game.Tests
             Assert.Equal("Empty", main.Manager.NowGroup);
             Assert.False(main.Shows(main.Buttons));
 
-            menu.transform.Find("ReturnButton").gameObject.SendMessage("OnClick");
+            TownSession.Tap(menu.transform.Find("ReturnButton").gameObject);
             FrameLoop.RunFrames(30);
             Assert.Null(GameObject.Find("UI Root/OptionMainMenu(Clone)"));
             Assert.Equal("MainPage", main.Manager.NowGroup);
