@@ -221,6 +221,7 @@ namespace Player
                 left.AvatarPosLabel[i] = Child(button, "Label").AddComponent<UILabel>();
                 Child(button, "Item_Toggle");
                 Child(button, "Item_Label").AddComponent<UILabel>();
+                button.AddComponent<BoxCollider>();
                 left.AvatarButton[i] = button.AddComponent<UIAvatarPosButton>();
             }
             Wire(left);

@@ -480,6 +480,7 @@ namespace Player
             for (int i = 0; i < 5; i++)
             {
                 GameObject stage = Child(go, i.ToString());
+                stage.AddComponent<BoxCollider>();
                 stage.AddComponent<UIClassRpStageButton>();
                 week.RpIcon[i] = Child(stage, "Icon").AddComponent<UISprite>();
                 week.RewardTakeObject[i] = Child(stage, "Taken");

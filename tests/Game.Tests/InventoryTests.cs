@@ -263,7 +263,11 @@ namespace Game.Tests
         {
             UIObjItemList bag = OpenBag(TownSession.EnterTown("dropper"), "additem " + Potion + " 3");
             Press(bag, Potion);
-            TownSession.Tap(GameObject.Find("UI Root/ItemInfo(Clone)").GetComponent<StackableItemInfo>().ButtonDrop);
+            // The first potion went onto the empty quick slot, which offers no drop: it comes off first.
+            StackableItemInfo info = GameObject.Find("UI Root/ItemInfo(Clone)").GetComponent<StackableItemInfo>();
+            Assert.False(info.ButtonDrop.gameObject.activeSelf);
+            Click(info.ButtonSet);
+            TownSession.Tap(info.ButtonDrop);
             FrameLoop.RunFrames(15);
             InputValueController count = UnityEngine.Object.FindObjectOfType<InputValueController>();
             count.InputController.value = "2";
