@@ -218,11 +218,13 @@ namespace Player
             page.Title = Child(go, "Title").AddComponent<UILabel>();
             page.Info = Child(go, "Info").AddComponent<UILabel>();
             GameObject ok = Child(go, "OKButton");
+            ok.AddComponent<BoxCollider>();
             page.LoginOKBtnController = ok.AddComponent<LoginOKBtnController>();
             page.LoginOKBtnController.Button = ok.AddComponent<UIButton>();
             page.LoginOKBtnController.EnableSprite = Child(ok, "Enable").AddComponent<UISprite>();
             page.LoginOKBtnController.Label = Child(ok, "Label").AddComponent<UILabel>();
             GameObject cancel = Child(go, "CancelButton");
+            cancel.AddComponent<BoxCollider>();
             page.LoginCancelBtnController = cancel.AddComponent<LoginCancelBtnController>();
             page.LoginCancelBtnController.Button = cancel.AddComponent<UIButton>();
             page.LoginCancelBtnController.EnableSprite = Child(cancel, "Enable").AddComponent<UISprite>();

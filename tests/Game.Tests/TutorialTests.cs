@@ -205,11 +205,12 @@ namespace Game.Tests
                 Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnSaviorOn"));
                 UseSkillUntil(skill.SkillIcon, () => !savior.gameObject.activeSelf);
 
-                // Lesson 8: the server brings the last mob; the skill brings it down, and after
-                // the success animation the closing drama ends the tutorial.
+                // Lesson 8: the server brings the last mob; the skill brings it down (the button
+                // hides for the success animation), and then the closing drama ends the tutorial.
                 KillPage kill = PlayLessonDrama<KillPage>(Localization.Get("90000531-2"));
                 Assert.Equal(8, controller.Progress);
-                UseSkillUntil(skill.SkillIcon, () => DramaManager.Instance.State != DramaManager.DramaState.Idle);
+                Assert.True(skill.SkillIcon.gameObject.activeInHierarchy);
+                UseSkillUntil(skill.SkillIcon, () => !skill.SkillIcon.gameObject.activeSelf);
                 TapThroughDrama();
 
                 // Lesson 9: the tutorial's gacha, a free draw through the mall command; skipped to
