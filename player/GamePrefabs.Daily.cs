@@ -305,6 +305,7 @@ namespace Player
             assigning.View = Child(parent, "View").AddComponent<UITableController>();
             assigning.View.Table = Child(assigning.View.gameObject, "Table").AddComponent<UITable>();
             GameObject cell = Child(parent, "MasteryCell");
+            cell.AddComponent<BoxCollider>();
             Child(cell, "Name").AddComponent<UILabel>();
             Child(cell, "LV").AddComponent<UILabel>();
             Child(cell, "Icon").AddComponent<UISprite>();

@@ -421,8 +421,8 @@ namespace Player
 
         /// <summary>
         /// Gives each widget, object and widget array the component names (public or serialized)
-        /// and leaves empty a child of that name holding it (arrays ten children), as the prefab's
-        /// inspector links them.
+        /// and leaves empty a child of that name holding it (arrays ten children; a button with its
+        /// collider), as the prefab's inspector links them.
         /// </summary>
         public static void Wire(Component page)
         {
@@ -460,6 +460,10 @@ namespace Player
 
         private static UnityEngine.Object Widget(GameObject parent, string name, Type type)
         {
+            if (type == typeof(UIButton))
+            {
+                return Button(parent, name);
+            }
             GameObject child = Child(parent, name);
             return type == typeof(GameObject) ? (UnityEngine.Object)child : child.AddComponent(type);
         }
