@@ -183,6 +183,7 @@ namespace Game.Tests
             row.ItemButton.gameObject.SendMessage("OnPress", true);
             row.ItemButton.gameObject.SendMessage("OnPress", false);
             Assert.True(row.ItemSelectObject.activeSelf);
+            Assert.Equal(("1", "1"), (row.OrderNumber.text, row.ItemQuantity.text));
             Assert.Equal("20", talker.Manager.transform.Find("SellBottom/soldLabel").GetComponent<UILabel>().text);
             Press(talker.Manager, "SellBottom/Sell");
             UISellItemPage sell = Shown<UISellItemPage>();

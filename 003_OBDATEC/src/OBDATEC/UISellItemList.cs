@@ -318,7 +318,7 @@ namespace OBDATEC
             // Unity's null check also skips components that were already destroyed.
             if (itemBehaviour)
             {
-                itemBehaviour.SetOrderAndQuantity(order, quantity);
+                itemBehaviour.SetOrderAndQuantity(order - 1, quantity);
             }
         }
 
