@@ -1,5 +1,5 @@
 // Stand-in for the game server (not part of the game's scripts): the player's backpack and worn
-// equips, kept in memory per connected client. It adds items (ItemAdd) on a GM "additem" command or
+// equips, kept in memory per connected client and sent again on each map. It adds items (ItemAdd) on a GM "additem" command or
 // when a caller gives them, and answers the client's item calls from their arguments: EquipOperation
 // (EquipSlotUpdate), DropItem (ItemRemove, or ItemAdd with the smaller stack), UseItem (one of the
 // stack used up) and DecomposeAvatar (the avatar piece broken down: ItemRemove).
@@ -56,7 +56,25 @@ namespace GameServerStandIn
             server.PlayerRPCs[PlayerInfoRPC.UseItem] = inventory.OnUseItem;
             server.PlayerRPCs[PlayerInfoRPC.DecomposeAvatar] = (client, args) => inventory.OnDecomposeAvatar(server, client, args);
             server.PlayerAssured += client => client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, BaggageNum);
+            server.PlayerAssured += inventory.SendBag;
             return inventory;
+        }
+
+        /// <summary>
+        /// On each map the client's backpack and worn equips start empty: every item is sent again
+        /// (ItemAdd), then each worn equip (EquipSlotUpdate, which marks the item worn on the client).
+        /// </summary>
+        private void SendBag(GameServer.Client client)
+        {
+            Bag bag = BagOf(client);
+            foreach (int pos in bag.Items.Keys)
+            {
+                SendItem(client, new Bag { Items = bag.Items }, pos);
+            }
+            foreach (KeyValuePair<int, int> slot in bag.Worn)
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.EquipSlotUpdate, ((EquipPosType)slot.Key).ToString(), slot.Value);
+            }
         }
 
         public Bag BagOf(GameServer.Client client)

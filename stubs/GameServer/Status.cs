@@ -208,10 +208,14 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// At entry, the role's sub-avatar slots of every avatar position but the weapon's.
+        /// At entry, the role's worn avatar pieces and sub-avatar slots of every avatar position but the weapon's.
         /// </summary>
         private void SendSubAvatars(GameServer.Client client)
         {
+            foreach (KeyValuePair<string, int> worn in AvatarsOf(client.Role))
+            {
+                client.SendPlayerRPC(PlayerInfoRPC.AvatarSlotUpdate, worn.Key, worn.Value);
+            }
             Dictionary<string, object> update = new Dictionary<string, object>();
             foreach (string pos in AvatarDataType.MapKeyToPosType.Keys)
             {

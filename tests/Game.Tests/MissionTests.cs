@@ -3,6 +3,7 @@ using LitJson;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
+using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
 using Player;
 using UnityEngine;
@@ -365,6 +366,30 @@ namespace Game.Tests
             Answer(true);
             Assert.Equal(new[] { "winner-mate" }, Server.Battle.Matches.Single().Members.Select(m => m.Role.Name));
             Assert.Null(Services.View.MainPlayer.TeamData);
+        }
+
+        [Fact]
+        public void TheBagAndTheWornEquipAreThereAgainBackInTheTown()
+        {
+            const int Ring = 20010001;
+            PlayerInfo player = BattleMapTests.EnterBattleMap("packer");
+            player.SendRPCSendGMCommand("additem " + Ring);
+            player.SendRPCSendGMCommand("additem " + Potion + " 3");
+            FrameLoop.RunFrames(15);
+            ContainerMediator bag = BasePlayerInfoMediator<ContainerMediator>.Instance;
+            BasePlayerInfoMediator<EquipMediator>.Instance.SendEquipOperation(EquipOperation.On, (Equip)bag.GetItem(ContainerMediator.BackPack, 0));
+            FrameLoop.RunFrames(15);
+            // The quest panel's give-up button, yes, and back in the town.
+            Click(GameObject.Find("QuestGiveUpButton"));
+            Answer(true);
+            WaitForTown();
+            TownMainPage main = new TownMainPage();
+            main.Press("BtnItem");
+            FrameLoop.RunFrames(30);
+            Assert.Equal(new[] { Ring.ToString(), Potion.ToString() }, Object.FindObjectOfType<UIObjItemList>().GetComponentsInChildren<BackPackItemBehaviorNew>()
+                .OrderBy(row => row.ItemDataIndex).Select(row => row.ItemID));
+            Equip ring = BasePlayerInfoMediator<EquipMediator>.Instance.GetEquipInPos((EquipPosType)EquipData.Data[Ring].EquipPos);
+            Assert.Equal(new[] { ((EquipPosType)EquipData.Data[Ring].EquipPos).ToString() }, ring.EquipingPos);
         }
 
         [Fact]
