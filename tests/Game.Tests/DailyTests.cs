@@ -509,16 +509,16 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("student", 1);
             GameTables.Reload();
-            // Course 1 takes one 20200001.
+            // Course 10801000 takes one 20200001.
             player.SendRPCSendGMCommand("additem 20200001 1");
             FrameLoop.RunFrames(15);
 
-            // The course groups, then group 1's courses (course 2 needs level 2), then course 1.
+            // The course groups, then group 10801000's courses (10801001 needs level 2), then course 10801000.
             UILearningController learning = BaitoTests.OpenNpcOption<UILearningController>(2);
-            TownSession.Tap(learning.CourseView.Table.transform.Find("1/Button"));
+            TownSession.Tap(learning.CourseView.Table.transform.Find("10801000/Button"));
             FrameLoop.RunFrames(5);
-            Assert.Null(learning.CourseView.Table.transform.Find("2"));
-            Transform course = learning.CourseView.Table.transform.Find("1");
+            Assert.Null(learning.CourseView.Table.transform.Find("10801001"));
+            Transform course = learning.CourseView.Table.transform.Find("10801000");
             TownSession.Tap(course.Find("Button"));
             Assert.Equal(":" + ItemDataUtility.GetItemName(20200001) + " * 1", course.GetComponent<UILearningCourseItem>().ConsumeContent.text);
             Assert.Equal("1", learning.DecisionButtonLabel.text);
@@ -528,7 +528,7 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => !UILearningController.IsInitSelf && UILearningController.Instance.LearningState == UILearningController.LearningStateIndex.Start, 300));
             FrameLoop.RunFrames(5);
             UILearningController running = UILearningController.Instance;
-            Assert.Equal(Localization.Get("N1"), running.OnCourseTitleText.text);
+            Assert.Equal("Basic Training", running.OnCourseTitleText.text);
             Assert.StartsWith("00:29:", running.ProgerssLabel.text);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(20200001, ItemFilterType.All));
 
@@ -566,17 +566,17 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("truant", 1);
             GameTables.Reload();
             // Without its item nothing starts.
-            player.SendRPCLearning(new long[] { 0 }, StartCourse(1));
+            player.SendRPCLearning(new long[] { 0 }, StartCourse(10801000));
             FrameLoop.RunFrames(15);
 
             player.SendRPCSendGMCommand("additem 20200001 2");
-            player.SendRPCLearning(new long[] { 0 }, StartCourse(1));
-            player.SendRPCLearning(new long[] { 0 }, StartCourse(1));
+            player.SendRPCLearning(new long[] { 0 }, StartCourse(10801000));
+            player.SendRPCLearning(new long[] { 0 }, StartCourse(10801000));
             FrameLoop.RunFrames(15);
             // One taken: the first start without it was refused, the third while the second runs.
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(20200001, ItemFilterType.All));
 
-            player.SendRPCLearning(new long[] { 1 }, StartCourse(1));
+            player.SendRPCLearning(new long[] { 1 }, StartCourse(10801000));
             FrameLoop.RunFrames(30);
             Assert.Equal(UILearningController.LearningStateIndex.Over, UILearningController.Instance.LearningState);
             Assert.Equal(0, (int)player.CurrentLearningData["Exp"]);

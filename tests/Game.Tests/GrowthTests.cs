@@ -357,8 +357,8 @@ namespace Game.Tests
             TownSession.Press(enchant.Confrim, "EnchantButtom");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => enchant.IsEnchantEnd, 600));
-            Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
-            Assert.Equal("New ability: " + Localization.Get("N1") + ".", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal(20300001, ClientItem(0).EnchantOnEquipData[0].EnchantID);
+            Assert.Equal("New ability: Power.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal("1/0", enchant.Confrim.TicketLabel.text);
             Assert.Equal(0, hub.Money);
         }
@@ -475,7 +475,7 @@ namespace Game.Tests
         [Fact]
         public void EnchantDrawnForAFullEquipReplacesTheSlotThePlayerPicks()
         {
-            // This ring comes with enchant 2 in its only slot; its group draws enchant 1.
+            // This ring comes with enchant 20300002 in its only slot; its group draws 20300001.
             const int initRing = 20010003;
             PlayerInfo player = EnterTown("picker");
             GiveItems(player, initRing.ToString(), Stone.ToString());
@@ -488,13 +488,13 @@ namespace Game.Tests
             Confirm();
             // The change page opens with the new enchant; the player picks the slot and accepts.
             Assert.True(FrameLoop.RunUntil(() => enchant.Change.gameObject.activeSelf && enchant.IsEnchantEnd, 600));
-            Assert.Equal(2, ClientItem(0).EnchantOnEquipData[0].EnchantID);
+            Assert.Equal(20300002, ClientItem(0).EnchantOnEquipData[0].EnchantID);
             TownSession.Press(enchant.Change, "Cell0");
             TownSession.Press(enchant.Change, "Accept");
             Confirm();
             Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance.gameObject.activeSelf, 300));
-            Assert.Equal("The ability became " + Localization.Get("N1") + ".", UIWarningInfo.Instance.DialogueLabel.text);
-            Assert.Equal(1, ClientItem(0).EnchantOnEquipData[0].EnchantID);
+            Assert.Equal("The ability became Power.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Equal(20300001, ClientItem(0).EnchantOnEquipData[0].EnchantID);
             Assert.Single(ClientItem(0).EnchantOnEquipData);
         }
 
