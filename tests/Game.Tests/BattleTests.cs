@@ -132,7 +132,14 @@ namespace Game.Tests
             FrameLoop.RunFrames(5);
             BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, Slash);
             FrameLoop.RunFrames(5);
-            // The town's gate to the quest map; the player steps on it.
+            return StepOnQuestGate();
+        }
+
+        /// <summary>
+        /// The player steps on the town's gate to the quest map.
+        /// </summary>
+        internal static PlayerInfo StepOnQuestGate()
+        {
             CityTeleportPoint point = GameObject.Find(GameScenes.QuestGate).GetComponent<CityTeleportPoint>();
             Collider body = MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
             point.SendMessage("OnTriggerEnter", body);
@@ -350,6 +357,37 @@ namespace Game.Tests
             Assert.Empty(Server.Battle.Instances);
             Assert.False(player.IsFinishedNormal(Quest));
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
+        }
+
+        [Fact]
+        public void TheHPBarsOfMobsKilledInAQuestMapPlayedAgainGo()
+        {
+            BattleMapTests.EnterBattleMap("again");
+            GameObject slot = GameObject.Find("BtnSkillSlot1");
+            KillMobsDownTo(slot, 2);
+            TownSession.Tap(GameObject.Find("QuestGiveUpButton"));
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            FrameLoop.RunFrames(15);
+            // A mob of the second play gets the bar the killed mob gave back to the pool; it goes
+            // back again when that mob is killed.
+            BattleMapTests.StepOnQuestGate();
+            Assert.Equal(3, Object.FindObjectsOfType<OBDATEC.UITargetHPBar>().Length);
+            KillMobsDownTo(GameObject.Find("BtnSkillSlot1"), 0);
+            Assert.Empty(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
+        }
+
+        private static void KillMobsDownTo(GameObject slot, int left)
+        {
+            for (int i = 0; i < 60 && Singleton<UnitySpawnContainer>.Instance.MobComponents.Count > left; i++)
+            {
+                slot.SendMessage("OnPress", true);
+                slot.SendMessage("OnPress", false);
+                FrameLoop.RunFrames(4, 1f);
+            }
+            Assert.Equal(left, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
         }
     }
 

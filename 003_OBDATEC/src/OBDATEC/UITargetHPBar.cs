@@ -114,6 +114,7 @@ namespace OBDATEC
         public override void TurnOn(Renderer render)
         {
             IsOpenNameLabel = true;
+            _isStartRelease = false;
             var bloodParentTrans = Owner;
             
             Initialize();
