@@ -16,8 +16,20 @@ namespace Player
             return displayer;
         }
 
+        /// <summary>A row of one-character labels (the floating text's digits).</summary>
+        private static UILabel[] Labels(GameObject set, int count)
+        {
+            UILabel[] labels = new UILabel[count];
+            for (int i = 0; i < count; i++)
+            {
+                labels[i] = Child(set, set.name + i).AddComponent<UILabel>();
+            }
+            return labels;
+        }
+
         public const string MissionInformation = "ResourcesAB/CommonUINew/MissionInformation";
         public const string TargetHPBar = "ResourcesAB/CommonUI/UITargetHPBar";
+        public const string DamageLabel = "ResourcesAB/CommonUI/Damage Label";
         public const string MobModel = "ResourcesAB/Mob/50000101";
         public const string MissionReward = "ResourcesAB/CommonUINew/UIMissionReward";
         public const string MissionRewardIcon = "ResourcesAB/CommonUINew/UIMissionRewardIcon";
@@ -93,6 +105,46 @@ namespace Player
                 bar.TutorialMarkGroup = new System.Collections.Generic.List<GameObject>();
                 bar.ExclamationIcon = Child(root, "ExclamationIcon");
                 bar.InteractiveIcon = Child(root, "InteractiveIcon");
+            });
+
+            // The floating text over an actor: six digit labels, the critical tag's labels, seven
+            // critical digit labels and the buff's label, icon and back, each set fading and rising
+            // in its tween group (1 digit, 2 critical tag, 3 buff, 4 critical digit) played by the
+            // UIPlayTween, whose end puts the label back; the UIFollowTarget keeps it over its target.
+            Resources.AddPrefab(DamageLabel, root =>
+            {
+                OBDATEC.UIFloatingTweenVersion label = root.AddComponent<OBDATEC.UIFloatingTweenVersion>();
+                label.FollowWidget = root.AddComponent<OBDATEC.UIFollowTarget>();
+                label.TweenController = root.AddComponent<UIPlayTween>();
+                label.TweenController.includeChildren = true;
+                label.TweenController.resetOnPlay = true;
+                label.TweenController.onFinished.Add(new EventDelegate(label, "OnEndAction"));
+                GameObject[] sets = { Child(root, "Digit"), Child(root, "Critical"), Child(root, "Buff"), Child(root, "CriticalDigit") };
+                label.DigitLabel = Labels(sets[0], 6);
+                label.CriticalLabel = Labels(sets[1], 2);
+                label.CriticalDigitLabel = Labels(sets[3], 7);
+                label.Buff = sets[2].AddComponent<UIWidget>();
+                label.BuffLabel = Child(sets[2], "BuffLabel").AddComponent<UILabel>();
+                label.BuffIcon = Child(sets[2], "BuffIcon").AddComponent<UISprite>();
+                label.BuffBG = Child(sets[2], "BuffBG").AddComponent<UISprite>();
+                TweenAlpha[] alphas = new TweenAlpha[sets.Length];
+                TweenPosition[] positions = new TweenPosition[sets.Length];
+                for (int i = 0; i < sets.Length; i++)
+                {
+                    alphas[i] = sets[i].AddComponent<TweenAlpha>();
+                    alphas[i].to = 0f;
+                    positions[i] = sets[i].AddComponent<TweenPosition>();
+                    positions[i].to = new Vector3(0f, 60f, 0f);
+                    alphas[i].tweenGroup = positions[i].tweenGroup = i + 1;
+                    alphas[i].enabled = positions[i].enabled = false;
+                }
+                TweenScale scale = sets[3].AddComponent<TweenScale>();
+                scale.from = new Vector3(2f, 2f, 1f);
+                scale.tweenGroup = 4;
+                scale.enabled = false;
+                Set(label, "_allTweenAlpha", alphas);
+                Set(label, "_allTweenPos", positions);
+                Set(label, "_allTweenScale", new[] { scale });
             });
 
             // The result screen: title, rank, page 1 (the counted values: eleven elements, each with

@@ -423,12 +423,13 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The mob's HP and max HP, as the HP bars read them (ActorInfoRPC.UpdateCombatInfo).
+        /// The mob's HP and max HP, as the HP bars read them (ActorInfoRPC.UpdateCombatInfo); a hit
+        /// also asks for its number to show (SHOW_DIGIT).
         /// </summary>
-        internal static void SendHP(GameServer.Client client, Mob mob)
+        internal static void SendHP(GameServer.Client client, Mob mob, bool hit = false)
         {
             client.SendEntityRPC(mob.ActorEntityID, (byte)ActorInfoRPC.UpdateCombatInfo,
-                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", mob.HP }, { "HP_MAX", MobMainData.Data[mob.MobID].HPMax } }));
+                JsonMapper.ToJson(new Dictionary<string, int> { { "HP_CUR", mob.HP }, { "HP_MAX", MobMainData.Data[mob.MobID].HPMax }, { "SHOW_DIGIT", hit ? 1 : 0 } }));
         }
 
         /// <summary>
@@ -520,7 +521,7 @@ namespace GameServerStandIn
             RaidBossHit(instance, target);
             foreach (GameServer.Client other in Loaded(instance))
             {
-                SendHP(other, target);
+                SendHP(other, target, true);
             }
             if (target.HP > 0)
             {

@@ -196,7 +196,7 @@ namespace GameServerStandIn
                 damage = skill.MinMainDamage;
             }
             target.HP = Math.Max(0, target.HP - damage);
-            Battle.SendHP(client, target);
+            Battle.SendHP(client, target, true);
             FillSavior(client, target);
             if (target.HP == 0)
             {

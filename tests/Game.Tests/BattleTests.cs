@@ -365,18 +365,49 @@ namespace Game.Tests
             BattleMapTests.EnterBattleMap("again");
             GameObject slot = GameObject.Find("BtnSkillSlot1");
             KillMobsDownTo(slot, 2);
+            // A mob of the second play gets the bar the killed mob gave back to the pool; it goes
+            // back again when that mob is killed.
+            GiveUpAndPlayAgain();
+            Assert.Equal(3, Object.FindObjectsOfType<OBDATEC.UITargetHPBar>().Length);
+            KillMobsDownTo(GameObject.Find("BtnSkillSlot1"), 0);
+            Assert.Empty(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
+        }
+
+        [Fact]
+        public void AHitShowsItsDamageAsFloatingTextInTheQuestMapPlayedAgainToo()
+        {
+            BattleMapTests.EnterBattleMap("struck");
+            HitShowsItsDamage();
+            // The label's tweens end and it goes back to its pool, which outlives the map.
+            FrameLoop.RunFrames(6, 1f);
+            GiveUpAndPlayAgain();
+            HitShowsItsDamage();
+        }
+
+        /// <summary>
+        /// A tap on the skill slot hits a mob; its HP lost shows over it in the floating label's digits.
+        /// </summary>
+        private void HitShowsItsDamage()
+        {
+            int before = MobHP();
+            GameObject.Find("BtnSkillSlot1").SendMessage("OnPress", true);
+            FrameLoop.RunFrames(5);
+            UILabel[] digits = Assert.Single(Object.FindObjectsOfType<OBDATEC.UIFloatingTweenVersion>()).DigitLabel;
+            Assert.Equal((before - MobHP()).ToString(), string.Concat(digits.Select(l => l.text)));
+        }
+
+        /// <summary>
+        /// The quest panel's give-up button, yes, back in the town, then the quest gate again.
+        /// </summary>
+        private static void GiveUpAndPlayAgain()
+        {
             TownSession.Tap(GameObject.Find("QuestGiveUpButton"));
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Town
                 && SceneManager.State == SceneControllerState.InGame, 900));
             FrameLoop.RunFrames(15);
-            // A mob of the second play gets the bar the killed mob gave back to the pool; it goes
-            // back again when that mob is killed.
             BattleMapTests.StepOnQuestGate();
-            Assert.Equal(3, Object.FindObjectsOfType<OBDATEC.UITargetHPBar>().Length);
-            KillMobsDownTo(GameObject.Find("BtnSkillSlot1"), 0);
-            Assert.Empty(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
         }
 
         private static void KillMobsDownTo(GameObject slot, int left)

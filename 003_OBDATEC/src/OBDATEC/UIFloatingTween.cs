@@ -105,8 +105,7 @@ namespace OBDATEC
 
         public void OnEndAction()
         {
-            // This dereferences _labelParent, so it assumes GetThisObject found a UIRoot.
-            PoolHelper.Despawn("CommonUI", this.gameObject, (_labelParent.gameObject));
+            PoolHelper.Despawn("CommonUI", this.gameObject);
             _isTimerOpened = false;
         }
 
@@ -121,7 +120,7 @@ namespace OBDATEC
                 _timerCount += Time.deltaTime;
                 if (_timerCount > 5)
                 {
-                    PoolHelper.Despawn("CommonUI", this.gameObject, (_labelParent.gameObject));
+                    PoolHelper.Despawn("CommonUI", this.gameObject);
                     _timerCount = 0;
                     _isTimerOpened = false;
                 }
