@@ -98,7 +98,7 @@ namespace Game.Tests
             GameServerStandIn.Town.LastCompletedMainStory["pilot"] = Quest - 1;
             PlayerInfo player = TownSession.EnterTown("pilot");
             UIMissionPartyController screen = OpenMissionScreen();
-            Assert.Equal("CH1", screen.Chapter.Grid.transform.GetChild(0).GetComponentInChildren<UILabel>().text);
+            Assert.Equal(Localization.Get("CH1"), screen.Chapter.Grid.transform.GetChild(0).GetComponentInChildren<UILabel>().text);
             PickQuest(screen, Quest);
             Assert.Equal(Quest, SceneSwitcher.Instance.NextMapID);
 

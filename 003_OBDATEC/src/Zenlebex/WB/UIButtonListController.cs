@@ -24,7 +24,7 @@ namespace Zenlebex.WB
             UILabel[] labels = button.GetComponentsInChildren<UILabel>(true);
             for (int i = 0; i < texts.Length && i < labels.Length; i++)
             {
-                labels[i].text = texts[i];
+                labels[i].text = Localization.Get(texts[i]);
             }
             if (onClick != null)
             {
