@@ -703,10 +703,7 @@ namespace Game.Tests
         [Fact]
         public void TheLeaderTakesAnApplierInPromotesAndPutsHimOutFromTheMemberList()
         {
-            PlayerInfo player = TownSession.EnterTown("boss", 1);
-            GameTables.Reload();
-            Server.Shops.Grant(Server.FindRole("boss"), CoinType.GameCoin, 10);
-            player.SendRPCGuildCreate("Owls");
+            EnterAsLeader("boss");
             OtherClient newbie = new OtherClient("newbie");
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
 
@@ -750,6 +747,15 @@ namespace Game.Tests
             player.SendRPCGuildCreate("Owls");
             FrameLoop.RunFrames(15);
             return player;
+        }
+
+        /// <summary>Another player's class "Owls", made as his class page's create button does.</summary>
+        private OtherClient FoundedByAnother(string name)
+        {
+            OtherClient founder = new OtherClient(name);
+            Server.Shops.Grant(Server.FindRole(name), CoinType.GameCoin, 10);
+            founder.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
+            return founder;
         }
 
         [Fact]
@@ -821,9 +827,7 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("newbie", 1);
             GameTables.Reload();
-            OtherClient boss = new OtherClient("boss");
-            Server.Shops.Grant(Server.FindRole("boss"), CoinType.GameCoin, 10);
-            boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
+            OtherClient boss = FoundedByAnother("boss");
             boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildEditApplySetting, new long[] { (long)global::Protocol.GuildApplySetting.AutoJoin }, null);
             player.SendRPCGuildApply("Owls");
             FrameLoop.RunFrames(15);
@@ -852,9 +856,7 @@ namespace Game.Tests
             player.SendRPCGuildCreate("Larks");
             // RP the class's member gathers (what a raid would give); another class has more.
             player.SendRPCSendGMCommand("raidpoint 40");
-            OtherClient owner = new OtherClient("owner");
-            Server.Shops.Grant(Server.FindRole("owner"), CoinType.GameCoin, 10);
-            owner.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
+            OtherClient owner = FoundedByAnother("owner");
             Server.Guild.AddRP("owner", 50);
             FrameLoop.RunFrames(15);
 
