@@ -331,18 +331,7 @@ namespace GameServerStandIn
             {
                 return;
             }
-            Dictionary<byte, object> update = new Dictionary<byte, object>
-            {
-                { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object> { { (byte)prop, itemID } } },
-            };
-            client.SendEvent(EventCode.SyncUpdateEntity, update);
-            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in _server.Shown)
-            {
-                if (viewer.Value.ContainsKey(client))
-                {
-                    viewer.Key.SendEvent(EventCode.SyncUpdateEntity, update);
-                }
-            }
+            _server.SendUpdateToSeers(client, client.PlayerEntityID, new Dictionary<byte, object> { { (byte)prop, itemID } });
         }
 
         /// <summary>

@@ -24,6 +24,23 @@ namespace GameServerStandIn
         /// Where each player last headed (its actor's position for those who see it arrive).
         /// </summary>
         internal readonly Dictionary<Client, Vector3> Positions = new Dictionary<Client, Vector3>();
+
+        /// <summary>
+        /// An entity of the player changed (SyncUpdateEntity): for its own client and for every
+        /// client it is shown to.
+        /// </summary>
+        internal void SendUpdateToSeers(Client client, int entityID, Dictionary<byte, object> props)
+        {
+            Dictionary<byte, object> update = new Dictionary<byte, object> { { 0, (int)ViewType.Game }, { 1, entityID }, { 2, props } };
+            client.SendEvent(EventCode.SyncUpdateEntity, update);
+            foreach (KeyValuePair<Client, Dictionary<Client, int[]>> viewer in Shown)
+            {
+                if (viewer.Value.ContainsKey(client))
+                {
+                    viewer.Key.SendEvent(EventCode.SyncUpdateEntity, update);
+                }
+            }
+        }
     }
 
     public static class Town
@@ -135,23 +152,12 @@ namespace GameServerStandIn
             }
             GameServer server = (GameServer)client.Connection.Server;
             server.Positions[client] = (Vector3)args[1];
-            Dictionary<byte, object> update = new Dictionary<byte, object>
+            server.SendUpdateToSeers(client, client.ActorEntityID, new Dictionary<byte, object>
             {
-                { 0, (int)ViewType.Game }, { 1, client.ActorEntityID }, { 2, new Dictionary<byte, object>
-                {
-                    { (byte)ActorInfoProp.Position, (Vector3)args[0] },
-                    { (byte)ActorInfoProp.TargetPosition, (Vector3)args[1] },
-                    { (byte)ActorInfoProp.FaceTo, (Vector3)args[2] },
-                } },
-            };
-            client.SendEvent(EventCode.SyncUpdateEntity, update);
-            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in server.Shown)
-            {
-                if (viewer.Value.ContainsKey(client))
-                {
-                    viewer.Key.SendEvent(EventCode.SyncUpdateEntity, update);
-                }
-            }
+                { (byte)ActorInfoProp.Position, (Vector3)args[0] },
+                { (byte)ActorInfoProp.TargetPosition, (Vector3)args[1] },
+                { (byte)ActorInfoProp.FaceTo, (Vector3)args[2] },
+            });
         }
 
         /// <summary>
@@ -166,7 +172,7 @@ namespace GameServerStandIn
             {
                 foreach (int[] ids in seen.Values)
                 {
-                    Remove(client, ids);
+                    client.SendRemoveEntities(ids);
                 }
             }
             server.Shown[client] = new Dictionary<GameServer.Client, int[]>();
@@ -207,7 +213,7 @@ namespace GameServerStandIn
                 int[] ids;
                 if (viewer.Key != client && viewer.Value.TryGetValue(client, out ids))
                 {
-                    Remove(viewer.Key, ids);
+                    viewer.Key.SendRemoveEntities(ids);
                     viewer.Value.Remove(client);
                 }
             }
@@ -220,11 +226,6 @@ namespace GameServerStandIn
             viewer.SendCreateEntity(player.PlayerEntityID, EntityType.PlayerInfo, server.PlayerProps(player));
             viewer.SendCreateEntity(player.ActorEntityID, EntityType.ActorInfo, GameServer.ActorProps(player.PlayerEntityID, position, 5f, Vector3.forward));
             server.Shown[viewer][player] = new[] { player.PlayerEntityID, player.ActorEntityID };
-        }
-
-        private static void Remove(GameServer.Client viewer, int[] ids)
-        {
-            viewer.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object> { { 0, (int)ViewType.Game }, { 1, ids } });
         }
 
         /// <summary>
