@@ -237,10 +237,7 @@ namespace GameServerStandIn
             }
             if (instance.MemberOf(client).Loaded && instance.Mobs.Count > 0)
             {
-                client.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
-                {
-                    { 0, (int)ViewType.Game }, { 1, instance.Mobs.SelectMany(m => new[] { m.EntityID, m.ActorEntityID }).ToArray() },
-                });
+                client.SendRemoveEntities(instance.Mobs.SelectMany(m => new[] { m.EntityID, m.ActorEntityID }).ToArray());
             }
             instance.Members.Remove(instance.MemberOf(client));
             Instances.Remove(client);
@@ -531,10 +528,7 @@ namespace GameServerStandIn
             instance.Mobs.Remove(target);
             foreach (GameServer.Client other in Loaded(instance))
             {
-                other.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
-                {
-                    { 0, (int)ViewType.Game }, { 1, new[] { target.EntityID, target.ActorEntityID } },
-                });
+                other.SendRemoveEntities(target.EntityID, target.ActorEntityID);
             }
             if (target.MobID != instance.TargetMobID || instance.Kills >= instance.TargetCount)
             {

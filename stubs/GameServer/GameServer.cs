@@ -44,6 +44,12 @@ namespace GameServerStandIn
                 Connection.SendEvent(new EventData { Code = (byte)code, Parameters = parameters });
             }
 
+            /// <summary>The entities go from the client's view (SyncRemoveEntities).</summary>
+            public void SendRemoveEntities(params int[] ids)
+            {
+                SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object> { { 0, (int)ViewType.Game }, { 1, ids } });
+            }
+
             public void SendLoginEvent(EventCode code, int result, string data, string extra)
             {
                 Dictionary<byte, object> parameters = new Dictionary<byte, object>();
@@ -69,10 +75,7 @@ namespace GameServerStandIn
             {
                 if (PlayerEntityID != 0)
                 {
-                    SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
-                    {
-                        { 0, (int)ViewType.Game }, { 1, new[] { MapEntityID, PlayerEntityID, ActorEntityID } },
-                    });
+                    SendRemoveEntities(MapEntityID, PlayerEntityID, ActorEntityID);
                     PlayerEntityID = 0;
                 }
             }

@@ -201,10 +201,7 @@ namespace GameServerStandIn
             if (target.HP == 0)
             {
                 mobs.Remove(target);
-                client.SendEvent(EventCode.SyncRemoveEntities, new Dictionary<byte, object>
-                {
-                    { 0, (int)ViewType.Game }, { 1, new[] { target.EntityID, target.ActorEntityID } },
-                });
+                client.SendRemoveEntities(target.EntityID, target.ActorEntityID);
             }
             return true;
         }
