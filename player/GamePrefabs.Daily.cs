@@ -98,8 +98,7 @@ namespace Player
                 {
                     GameObject tab = Child(page, type + "Tab");
                     EventListUITab tabScript = tab.AddComponent<EventListUITab>();
-                    tab.AddComponent<BoxCollider>();
-                    tab.AddComponent<UIButton>().onClick.Add(new EventDelegate(tabScript, "OnClickTab"));
+                    Tappable(tab, tabScript, "OnClickTab");
                     Set(tabScript, "_tabType", type);
                     Set(tabScript, "_tabCalendarTypes", new CalendarType[0]);
                     Wire(tabScript);

@@ -51,8 +51,7 @@ namespace Player
                 cell.DisplaySet = root.AddComponent<UIWidget>();
                 cell.Displayers = new BaseItemCell[0];
                 Wire(cell);
-                root.AddComponent<BoxCollider>();
-                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "CellClicked"));
+                Tappable(root, cell, "CellClicked");
             });
             Resources.AddPrefab(SmithMenu, root =>
             {
@@ -362,17 +361,14 @@ namespace Player
             for (int i = 0; i < 9; i++)
             {
                 Button(info.Deploy.gameObject, "btn" + i, info.Deploy, "OnClickbtn" + i);
-                info.Deploy.SpriteName[i].gameObject.AddComponent<BoxCollider>();
-                info.Deploy.SpriteName[i].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(info.Deploy, "OnClickSkill" + i));
+                Tappable(info.Deploy.SpriteName[i].gameObject, info.Deploy, "OnClickSkill" + i);
             }
             for (int i = 1; i <= 3; i++)
             {
                 Button(info.Deploy.gameObject, "BtnPage" + i, info.Deploy, "OnClickPage" + i);
             }
-            info.Equip.AddComponent<BoxCollider>();
-            info.Equip.AddComponent<UIButton>().onClick.Add(new EventDelegate(info, "EquipSkill"));
-            info.UnEquip.AddComponent<BoxCollider>();
-            info.UnEquip.AddComponent<UIButton>().onClick.Add(new EventDelegate(info, "UnEquipSkill"));
+            Tappable(info.Equip, info, "EquipSkill");
+            Tappable(info.UnEquip, info, "UnEquipSkill");
             Group(mainUI, "SkillSlotPage1", info.Deploy);
             Group(mainUI, "SkillSlotPage2", info.SkillLearnList, info);
         }
@@ -391,8 +387,7 @@ namespace Player
                 cell.DisplaySet = root.AddComponent<UIWidget>();
                 cell.ToggleAlpha = Child(root, "Toggle").AddComponent<TweenAlpha>();
                 Wire(cell);
-                root.AddComponent<BoxCollider>();
-                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnCellClicked"));
+                Tappable(root, cell, "OnCellClicked");
             });
             UIObjSkillLearnList list = Page<UIObjSkillLearnList>(mainUI, "SkillLearnList");
             list.SkillPopulator = List(list.gameObject, cellPrefab);

@@ -135,8 +135,7 @@ namespace Player
                 root.tag = "ListItem";
                 InfiniteKaKinBehavior cell = root.AddComponent<InfiniteKaKinBehavior>();
                 cell.DisplaySet = root.AddComponent<UIWidget>();
-                root.AddComponent<BoxCollider>();
-                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnClickKaKinBottom"));
+                Tappable(root, cell, "OnClickKaKinBottom");
                 Child(root, "KaKinName").AddComponent<UILabel>();
                 Child(root, "Description").AddComponent<UILabel>();
                 foreach (string name in new[] { "IsNew", "IsHot", "IsTime", "Icon", "Toggle" })
@@ -324,7 +323,6 @@ namespace Player
                 BackPackItemBehaviorNew cell = root.AddComponent<BackPackItemBehaviorNew>();
                 cell.DisplaySet = root.AddComponent<UIWidget>();
                 root.AddComponent<BoxCollider>();
-                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnClickKaKinBottom"));
                 cell.Tweener = root.AddComponent<TweenPosition>();
                 cell.PlayTween = root.AddComponent<UIPlayTween>();
                 cell.ItemName = Child(root, "Name").AddComponent<UILabel>();

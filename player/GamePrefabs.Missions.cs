@@ -51,8 +51,7 @@ namespace Player
                 UIMissionPartyBehavior cell = root.AddComponent<UIMissionPartyBehavior>();
                 cell.DisplaySet = root.AddComponent<UIWidget>();
                 cell.PartyDisplayer = PartyDisplay(root, "Party");
-                root.AddComponent<BoxCollider>();
-                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnQuestCellClicked"));
+                Tappable(root, cell, "OnQuestCellClicked");
             });
 
             // The mission screen: title and AP, the chapter grid and quest table, the selected

@@ -69,8 +69,7 @@ namespace Player
                 for (int i = 0; i < 4; i++)
                 {
                     UIObjSkillSlotLeftSlot slot = Wired<UIObjSkillSlotLeftSlot>(page.SlotLeft.gameObject, "Slot" + (i + 1));
-                    slot.gameObject.AddComponent<BoxCollider>();
-                    slot.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(slot, "OnBtnClick"));
+                    Tappable(slot.gameObject, slot, "OnBtnClick");
                     slot.Owner = page.SlotLeft;
                     slot.SlotID = i + 1;
                     page.SlotLeft.LeftSlots[i] = slot;
@@ -94,8 +93,7 @@ namespace Player
                 for (int i = 0; i < 10; i++)
                 {
                     UIObjSkillSlotRightBtn button = Wired<UIObjSkillSlotRightBtn>(right.gameObject, "Btn" + (i + 1));
-                    button.gameObject.AddComponent<BoxCollider>();
-                    button.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(button, "OnBtnClick"));
+                    Tappable(button.gameObject, button, "OnBtnClick");
                     button.Owner = right;
                     button.BtnID = i + 1;
                     right.RightBtns[i] = button;
@@ -141,8 +139,7 @@ namespace Player
                 cell.PashanCellInfo = Child(root, "Info").AddComponent<UILabel>();
                 cell.IconSprite = Child(root, "Icon").AddComponent<UISprite>();
                 cell.ToggleAlpha = Child(root, "Toggle").AddComponent<TweenAlpha>();
-                root.AddComponent<BoxCollider>();
-                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnCellClicked"));
+                Tappable(root, cell, "OnCellClicked");
             });
             pashan.PashanListController = pashan.gameObject.AddComponent<PashanListController>();
             // The list stands beside the page (a cell finds the page as "PashanInfo" there), so
@@ -225,8 +222,7 @@ namespace Player
                 left.AvatarButton[i] = button.AddComponent<UIAvatarPosButton>();
             }
             Wire(left);
-            right.SubButton.AddComponent<BoxCollider>();
-            right.SubButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(right, "OnClickSubButton"));
+            Tappable(right.SubButton, right, "OnClickSubButton");
             UISubAvatarPosRight subRight = Page<UISubAvatarPosRight>(mainUI, "SubAvatarPosRight");
             SubAvatarItemInfo subInfo = Wired<SubAvatarItemInfo>(subRight.gameObject, "SubAvatarItemInfo");
             Set(subRight, "_subAvatarItemInfo", subInfo);
@@ -251,8 +247,7 @@ namespace Player
                 SubAvatarCell cell = root.AddComponent<SubAvatarCell>();
                 cell.DisplaySet = root.AddComponent<UIWidget>();
                 Wire(cell);
-                root.AddComponent<BoxCollider>();
-                root.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnClickSlot"));
+                Tappable(root, cell, "OnClickSlot");
             });
             Resources.AddPrefab(AvatarSub, root =>
             {

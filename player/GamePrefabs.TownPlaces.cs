@@ -33,16 +33,14 @@ namespace Player
                 for (int i = 0; i < menu.MenuButton.Length; i++)
                 {
                     menu.MenuButton[i] = Child(buttons, "Button" + (i + 1));
-                    menu.MenuButton[i].AddComponent<BoxCollider>();
-                    menu.MenuButton[i].AddComponent<UIButton>().onClick.Add(new EventDelegate(menu, "OnClickButton" + (i + 1)));
+                    Tappable(menu.MenuButton[i], menu, "OnClickButton" + (i + 1));
                     menu.ButtonNames[i] = menu.MenuButton[i].AddComponent<OBDATEC.AbilityDisplayerPlus>();
                     menu.ButtonNames[i].Labels = new[] { Child(menu.MenuButton[i], "Name").AddComponent<UILabel>() };
                 }
                 menu.NPC = Child(panel, "NPC").AddComponent<UITexture>();
                 menu.Background = Child(panel, "Background").AddComponent<UITexture>();
                 GameObject close = Child(panel, "Close");
-                close.AddComponent<BoxCollider>();
-                close.AddComponent<UIButton>().onClick.Add(new EventDelegate(menu, "OnClose"));
+                Tappable(close, menu, "OnClose");
             });
         }
     }

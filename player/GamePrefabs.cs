@@ -53,7 +53,12 @@ namespace Player
         /// </summary>
         internal static UIButton Button(GameObject parent, string name, MonoBehaviour target = null, string handler = null, params object[] parameters)
         {
-            GameObject go = Child(parent, name);
+            return Tappable(Child(parent, name), target, handler, parameters);
+        }
+
+        /// <summary>The object made a button a tap reaches, as <see cref="Button"/> makes a child one.</summary>
+        internal static UIButton Tappable(GameObject go, MonoBehaviour target = null, string handler = null, params object[] parameters)
+        {
             go.AddComponent<BoxCollider>();
             UIButton button = go.AddComponent<UIButton>();
             if (target != null)
