@@ -56,20 +56,28 @@ namespace Player
                 }
             });
 
-            // The serial code page: the typed code in "Label625", the decision button.
+            // The serial code page: the input box, which shows the typed code on its label
+            // "Label625", the decision button.
             Resources.AddPrefab(CommonUINew + "SerialNumber", root =>
             {
                 root.AddComponent<OptionSerial>();
-                Child(root, "Label625").AddComponent<UILabel>();
+                GameObject input = Child(root, "Input");
+                input.AddComponent<BoxCollider>();
+                input.AddComponent<UIInput>().label = Child(input, "Label625").AddComponent<UILabel>();
                 Button(root, "DecisionButton");
                 Button(root, "PrePageButton");
             });
 
-            // The FAQ page: its decision button leads to the GM report form.
+            // The FAQ page: its title and questions with their answers (labels named "<key>Label",
+            // which the page fills); its decision button leads to the GM report form.
             Resources.AddPrefab(CommonUINew + "FAQ", root =>
             {
                 root.AddComponent<OptionFAQ>();
-                Button(root, "DecisionButton");
+                foreach (string key in new[] { "FAQ_TITLE", "FAQ_Q1", "FAQ_A1", "FAQ_Q2", "FAQ_A2", "FAQ_Q3", "FAQ_A3" })
+                {
+                    Child(root, key + "Label").AddComponent<UILabel>();
+                }
+                Child(Button(root, "DecisionButton").gameObject, "FAQ_CONTACTLabel").AddComponent<UILabel>();
                 Button(root, "PrePageButton");
             });
 
@@ -165,6 +173,8 @@ namespace Player
                 page.LeftObj.Owner = page;
                 page.LeftObj.GachaPopUpList = Child(page.LeftObj.gameObject, "GachaFilter").AddComponent<UIPopupList>();
                 page.LeftObj.ItemPopUpList = Child(page.LeftObj.gameObject, "ItemFilter").AddComponent<UIPopupList>();
+                Button(page.LeftObj.gameObject, "GachaTab", page.LeftObj, "OnGachaClick");
+                Button(page.LeftObj.gameObject, "ItemTab", page.LeftObj, "OnItemClick");
                 GameObject list = Child(page.LeftObj.gameObject, "List");
                 list.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 600);
                 page.LeftObj.ScrollView = list.AddComponent<InfiniteScrollView>();
@@ -262,7 +272,8 @@ namespace Player
                 reward.GachaItemList = new GameObject[10];
                 for (int i = 0; i < reward.GachaItemList.Length; i++)
                 {
-                    GameObject cell = Child(result.GachaUIRewardObj, "Item" + i);
+                    GameObject cell = Button(result.GachaUIRewardObj, "Item" + i, reward, "OnItemClick").gameObject;
+                    Child(cell, "Item_glow").SetActive(false);
                     Child(cell, "Item_Sprite").AddComponent<UISprite>();
                     Child(cell, "Item_Label").AddComponent<UILabel>();
                     Child(cell, "Quantity_Label").AddComponent<UILabel>();
@@ -595,14 +606,18 @@ namespace Player
             return money;
         }
 
-        /// <summary>A volume slider: title, max label, the slider and its thumb, both listening for presses.</summary>
+        /// <summary>A volume slider: title, max label, the slider (its foreground) and its thumb, both dragged and listening for presses.</summary>
         private static UIVolumnTuner MenusVolume(GameObject parent, string name, UIVolumnTuner.SoundType type)
         {
             GameObject go = Child(parent, name);
             UIVolumnTuner tuner = go.AddComponent<UIVolumnTuner>();
             UISlider slider = Child(go, "Slider").AddComponent<UISlider>();
+            slider.gameObject.AddComponent<BoxCollider>();
             slider.gameObject.AddComponent<UIEventListener>();
+            slider.foregroundWidget = Child(slider.gameObject, "Foreground").AddComponent<UISprite>();
+            slider.foregroundWidget.width = 300;
             slider.thumb = Child(slider.gameObject, "Thumb").transform;
+            slider.thumb.gameObject.AddComponent<BoxCollider>();
             slider.thumb.gameObject.AddComponent<UIEventListener>();
             Set(tuner, "_title", Child(go, "Title").AddComponent<UILabel>());
             Set(tuner, "_max", Child(go, "Max").AddComponent<UILabel>());

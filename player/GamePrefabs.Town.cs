@@ -20,10 +20,9 @@ namespace Player
             "Moroha_LoginVoice", "Satsuki_LoginVoice", "Shizuno_LoginVoice" };
 
         /// <summary>
-        /// The main menu's groups that hold no page yet (the bag pages load theirs by prefab), and
-        /// the empty group the menu switches to while a page opened over it is up.
+        /// The main menu's groups that hold no page yet (the bag pages load theirs by prefab).
         /// </summary>
-        public static readonly string[] MainUIGroups = { "BagPage", "JewelryPage", "CommunityPage", "Empty" };
+        public static readonly string[] MainUIGroups = { "BagPage", "JewelryPage", "CommunityPage" };
 
         private static void RegisterTown()
         {
@@ -81,6 +80,9 @@ namespace Player
                 {
                     Group(root, name);
                 }
+                // The empty group's page shows nothing; turned off, it lets the menu close from
+                // there (as a page opened over the menu closes it).
+                Group(root, "Empty", Piece<UIObject>(root, "EmptyPage"));
                 AddSkillAndCostumePages(root);
                 AddJewelryPages(root);
             });

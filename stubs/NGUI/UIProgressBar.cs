@@ -1,5 +1,7 @@
 // Stand-in for NGUI's UIProgressBar, UISlider and UIScrollBar: a 0..1 value that raises onChange when
-// it changes; its thumb follows the value along the foreground widget.
+// it changes; its thumb follows the value along the foreground widget. A slider is dragged on its
+// collider or its thumb's (the drags their UIEventListeners get); with no layout, a drag moves the
+// value by the distance dragged across the foreground's width.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -46,7 +48,26 @@ public class UIProgressBar : UIWidgetContainer
     }
 }
 
-public class UISlider : UIProgressBar { }
+public class UISlider : UIProgressBar
+{
+    // NGUI's OnStart: the slider's own object and a thumb with a collider listen for drags.
+    private void Start()
+    {
+        UIEventListener.Get(gameObject).onDrag += OnDragged;
+        if (thumb != null && thumb.GetComponent<Collider>() != null)
+        {
+            UIEventListener.Get(thumb.gameObject).onDrag += OnDragged;
+        }
+    }
+
+    private void OnDragged(GameObject go, Vector2 delta)
+    {
+        if (foregroundWidget != null && foregroundWidget.width > 0)
+        {
+            value += delta.x / foregroundWidget.width;
+        }
+    }
+}
 
 public class UIScrollBar : UIProgressBar
 {

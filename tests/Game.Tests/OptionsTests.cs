@@ -33,28 +33,39 @@ namespace Game.Tests
             return Page<OptionMainMenu>("OptionMainMenu");
         }
 
+        /// <summary>A drag as NGUI's camera sends it to the pressed object: the press, the move, the release.</summary>
+        private static void Drag(Transform handle, Vector2 delta)
+        {
+            Assert.True(handle.gameObject.activeInHierarchy && handle.GetComponent<Collider>() != null, handle.name + " can't be dragged");
+            handle.gameObject.SendMessage("OnPress", true);
+            handle.gameObject.SendMessage("OnDrag", delta);
+            handle.gameObject.SendMessage("OnPress", false);
+        }
+
         [Fact]
         public void OptionMenuSavesSettingsAndSendsTheSerialCodeAndTheReport()
         {
             EnterTown("optioner");
             OptionMainMenu menu = OpenOptions();
 
-            // Camera assist switched and saved; the volume saved when the slider is let go.
+            // Camera assist switched and saved; the volume dragged down and saved when the thumb is let go.
             bool autoTarget = AvatarHelper.Instance.IsLookNextMob;
             Click(menu.CameraAutoTargetBtn);
             Assert.Equal(!autoTarget, AvatarHelper.Instance.IsLookNextMob);
             Assert.Equal(autoTarget ? 0 : 1, PlayerPrefs.GetInt("IsCameraAutoTarget"));
             Assert.Equal(!autoTarget, menu.CameraAutoTargetBtn.transform.Find("ON").gameObject.activeSelf);
             UISlider bgm = menu.BGM.GetComponentInChildren<UISlider>();
-            bgm.value = 0.25f;
-            bgm.gameObject.SendMessage("OnPress", false);
+            Assert.Equal(1f, bgm.value);
+            Drag(bgm.thumb, new Vector2(-225, 0));
+            Assert.Equal(0.25f, bgm.value);
             Assert.Equal(0.25f, PlayerPrefs.GetFloat("BGMVolumn"));
 
-            // The serial code page converts the typed kana and sends them; the answer is shown.
+            // The serial code page converts the kana typed in its box and sends them; the answer is shown.
             Server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
             Click(menu.SerialCodeBtn);
             OptionSerial serial = Page<OptionSerial>("SerialNumber");
-            serial.transform.Find("Label625").GetComponent<UILabel>().text = "きゃあいう";
+            TownSession.Press(serial, "Input");
+            serial.transform.Find("Input").GetComponent<UIInput>().value = "きゃあいう";
             Click(serial.transform.Find("DecisionButton"));
             Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
@@ -65,6 +76,8 @@ namespace Game.Tests
             Assert.True(menu.OthersPage.activeSelf);
             Click(menu.OthersPageBtns[0]);
             OptionFAQ faq = Page<OptionFAQ>("FAQ");
+            Assert.Equal("Frequently Asked Questions", faq.transform.Find("FAQ_TITLELabel").GetComponent<UILabel>().text);
+            Assert.Equal("Contact us", faq.transform.Find("DecisionButton/FAQ_CONTACTLabel").GetComponent<UILabel>().text);
             Click(faq.transform.Find("DecisionButton"));
             OptionGMReport report = Page<OptionGMReport>("GMReport");
             Assert.Equal("optioner", report.transform.Find("PlayerName").GetComponent<UILabel>().text);

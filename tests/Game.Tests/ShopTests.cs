@@ -87,6 +87,14 @@ namespace Game.Tests
             Assert.Equal(Localization.Get("MALL_20900404"), Row(page, GiftBox).transform.Find("KaKinName").GetComponent<UILabel>().text);
             Assert.Null(Row(page, Potion));
 
+            // The item tab lists the item page's goods, the gacha tab the machines again.
+            Click(page.LeftObj.transform.Find("ItemTab"));
+            Assert.NotNull(Row(page, Potion));
+            Assert.Null(Row(page, Gacha));
+            Click(page.LeftObj.transform.Find("GachaTab"));
+            Assert.NotNull(Row(page, GiftBox));
+            Assert.Null(Row(page, Potion));
+
             // The gift box's side shows its price and the one buy left; buying asks first.
             Click(Row(page, GiftBox));
             UIGachaPay pay = page.RightObj.GachaPay;
@@ -120,6 +128,15 @@ namespace Game.Tests
             }
             Assert.Equal("100", page.TopRightObj.DiamondLabel.text);
             Assert.Equal(100, PurseOf("mallgoer")[CoinType.Diamond]);
+
+            // A prize's cell glows and opens the prize's details, which their button closes.
+            GameObject first = reward.GachaItemList[0];
+            Click(first.transform);
+            Assert.True(first.transform.Find("Item_glow").gameObject.activeSelf);
+            StackableItemInfo info = Shown<StackableItemInfo>();
+            Assert.Equal(first.transform.Find("Item_Label").GetComponent<UILabel>().text, info.ItemName.text);
+            Click(info.ButtonObject.transform);
+            Assert.False(info.gameObject.activeSelf);
 
             // Ten more cost more than the 100 left: the dialog offers diamonds instead of the draw.
             Press(pay, "TwoButtons/TenRound");
@@ -291,11 +308,21 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.Null(UnityEngine.Object.FindObjectOfType<UIObjKaKinDiamondList>());
 
-            // The premium page's diamond button opens it again, and so does the town's top bar.
+            // The premium page's diamond button opens it again. Back on the main page after it,
+            // the premium page opens over the main page again, and its close closes the menu.
             Click(page.TopRightObj.DiamondPlusButtom.transform);
             Press(Shown<UIObjKaKinDiamondList>(), "Close");
+            FrameLoop.RunFrames(30);
+            Press(page.TopLeftObj, "Return");
+            FrameLoop.RunFrames(15);
+            main.Press("BtnKakin");
+            page = Shown<UIObjKakinPageUnite>();
+            Assert.Equal("Empty", main.Manager.NowGroup);
             Click(page.TopRightObj.CloseObj.transform);
             FrameLoop.RunFrames(30);
+            Assert.False(main.Manager.IsOpened);
+
+            // The town's top bar opens the diamond shop too.
             Click(GameObject.Find("UI Root/TopInfomation/Diamond/BtnPlus").transform);
             Assert.NotNull(Shown<DiamondBehaviour>());
 

@@ -110,6 +110,8 @@ namespace OBDATEC
         private DateTime _aprecoverTime = DateTime.MinValue;
 
         private GameObject menuObject;
+        // The group manager open under the diamond shop: its Open takes GroupManager, its close gives it back.
+        private UIGroupManager _groupManagerUnderDiamond;
         private GameObject _kakinObject;
 
         // current Item Which is Selected;
@@ -894,6 +896,7 @@ namespace OBDATEC
         {
             menuObject.GetComponent<UIMgrMenu>().OnMenuClosed -= new UIMgrMenu.OnMenuClosedEvent(CloseDiamondMenu);
             Zenlebex.Framework.Singleton<UIPrefabManager>.Instance.DestroyPrefabObj(menuObject);
+            GroupManager = _groupManagerUnderDiamond;
 
             if (OnCloseBuyDiamondList != null)
             {
@@ -1143,6 +1146,7 @@ namespace OBDATEC
         {
             if (menuObject == null)
             {
+                _groupManagerUnderDiamond = GroupManager;
                 Zenlebex.Framework.Singleton<BlockingPanel>.Instance.TurnOn(BlockingPanel.BlockingType.LoadUI);
                 yield return StartCoroutine(Zenlebex.Framework.Singleton<UIPrefabManager>.Instance.InstancePrefabAsync(this.gameObject, _openDiamondCallBack, "ResourcesAB/CommonUINew/Buy_Diamond"));
             }
