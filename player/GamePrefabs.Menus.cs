@@ -297,7 +297,8 @@ namespace Player
                 });
             }
 
-            // The gift box opening: the box's text and the prize icons, each popping in.
+            // The gift box opening: the box's text and the prize icons, each popping in (a tap on
+            // one shows its details), and the background whose tap closes it.
             Resources.AddPrefab(CommonUINew + "GiftboxUI", root =>
             {
                 GiftBoxRoot box = root.AddComponent<GiftBoxRoot>();
@@ -308,13 +309,14 @@ namespace Player
                 for (int i = 0; i < box.Items.Length; i++)
                 {
                     GameObject item = Child(box.ItemIconBase, "Item" + i);
+                    item.AddComponent<BoxCollider>();
                     item.AddComponent<TweenAlpha>();
                     item.AddComponent<TweenScale>();
                     box.Items[i] = item.AddComponent<UIMissionRewardIconController>();
                     box.Items[i].IconSprite = Child(item, "Icon").AddComponent<UISprite>();
                     item.SetActive(false);
                 }
-                Button(root, "Background");
+                Button(root, "Background", box, "OnClickBackGroundButton");
             });
         }
 

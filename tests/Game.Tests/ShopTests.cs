@@ -114,6 +114,17 @@ namespace Game.Tests
             Assert.Equal(1, box.Items[0].ItemCount);
             Assert.Equal("3100", page.TopRightObj.DiamondLabel.text);
 
+            // A prize opens its details, which their button closes; the background closes the box.
+            Click(box.Items[0]);
+            StackableItemInfo info = Shown<StackableItemInfo>();
+            Assert.Equal(ItemDataUtility.GetItemName(Potion), info.ItemName.text);
+            Click(info.ButtonObject.transform);
+            Assert.False(info.gameObject.activeSelf);
+            FrameLoop.RunFrames(60);
+            Press(box, "Background");
+            FrameLoop.RunFrames(2);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<GiftBoxRoot>());
+
             // Ten draws: the gacha plays, skipping shows the ten prizes drawn from the capsule.
             Click(Row(page, Gacha));
             Press(pay, "TwoButtons/TenRound");
@@ -133,7 +144,7 @@ namespace Game.Tests
             GameObject first = reward.GachaItemList[0];
             Click(first.transform);
             Assert.True(first.transform.Find("Item_glow").gameObject.activeSelf);
-            StackableItemInfo info = Shown<StackableItemInfo>();
+            info = Shown<StackableItemInfo>();
             Assert.Equal(first.transform.Find("Item_Label").GetComponent<UILabel>().text, info.ItemName.text);
             Click(info.ButtonObject.transform);
             Assert.False(info.gameObject.activeSelf);
