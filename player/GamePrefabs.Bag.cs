@@ -17,6 +17,10 @@ namespace Player
         public const string AccessoryCompared = "ResourcesAB/CommonUINew/AccessoryComparedController";
         public const string AvatarInfo = "ResourcesAB/CommonUINew/ItemInfo_avatar";
 
+        /// <summary>The main menu's groups that show the top bar (UIObjPlayerInfoTop names their titles).</summary>
+        private static readonly string[] TopBarGroups = { "BagPage", "JewelryPage", "JewelryItemPage", "AvatarPosPage", "AvatarEquipPage", "SubAvatarCheckEquipPage",
+            "SubAvatarEmptyCheckEquipPage", "SubAvatarEquipSelectPage", "SubAvatarEquipPage", "PlayerInfoPage", "SkillInfoPage", "SkillSlotPage1", "SkillSlotPage2", "Exmemory" };
+
         private static void RegisterBag()
         {
             // The item page: its tween (no tweens: it ends at once), the filter (the sort list,
@@ -83,6 +87,7 @@ namespace Player
                 AvatarItemInfoNew info = root.AddComponent<AvatarItemInfoNew>();
                 info.Type = InfoUIType.Avatar;
                 info.PlayTween = root.AddComponent<UIPlayTween>();
+                info.PlayTween.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
                 info.ButtonEquip = Button(root, "ButtonEquip", info, "OnEquipItemClicked");
                 info.ButtonDrop = Button(root, "ButtonDrop", info, "OnDecomposeAvatarClicked");
                 info.ButtonObject = Button(root, "ButtonObject").gameObject;
@@ -115,6 +120,7 @@ namespace Player
         private static void AddJewelryPages(GameObject mainUI)
         {
             AccessoryLeft left = Piece<AccessoryLeft>(mainUI, "AccessoryLeft");
+            left.LeftTitleID = "291";
             left.LeftTitle = Child(left.gameObject, "Title").AddComponent<UILabel>();
             left.LeftCells = new AccessoryLeftCell[5];
             for (int i = 0; i < 5; i++)
@@ -143,11 +149,7 @@ namespace Player
                 right.AbilityInfoSeek.Abilitys[i] = Wired<AbilityDisplayerPlus>(right.AbilityInfoSeek.gameObject, ((UIObjAbliltyInfoSeek.Index)i).ToString());
                 right.AbilityInfoSeek.AbilityLocalize[i] = ((UIObjAbliltyInfoSeek.Index)i).ToString();
             }
-            UIObjPlayerInfoTop top = Piece<UIObjPlayerInfoTop>(mainUI, "PlayerInfoTop");
-            Button(top.gameObject, "ReturnButton", top, "OnReturnBtnPressed");
-            Button(top.gameObject, "CloseButton", top, "OnClosedBtnClicked");
-            Wire(top);
-            Button(top.TopRightSet, "PlusButton", top, "OnClickPlus");
+            UIObjPlayerInfoTop top = PlayerInfoTop(mainUI);
             foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
             {
                 if (group.GroupName == "JewelryPage")
@@ -155,11 +157,26 @@ namespace Player
                     group.UIObjects = new List<UIObject>(group.UIObjects) { left, right }.ToArray();
                     Group(mainUI, "JewelryItemPage", group.UIObjects[0], left);
                 }
-                else if (group.GroupName == "BagPage")
+            }
+            // The top bar is up in each page its titles name.
+            foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
+            {
+                if (System.Array.IndexOf(TopBarGroups, group.GroupName) >= 0)
                 {
-                    group.UIObjects = new UIObject[] { top };
+                    group.UIObjects = new List<UIObject>(group.UIObjects) { top }.ToArray();
                 }
             }
+        }
+
+        /// <summary>A page's top bar: its title, the return and close buttons and the top-right set (bag count, plus).</summary>
+        private static UIObjPlayerInfoTop PlayerInfoTop(GameObject parent)
+        {
+            UIObjPlayerInfoTop top = Piece<UIObjPlayerInfoTop>(parent, "PlayerInfoTop");
+            Button(top.gameObject, "ReturnButton", top, "OnReturnBtnPressed");
+            Button(top.gameObject, "CloseButton", top, "OnClosedBtnClicked");
+            Wire(top);
+            Button(top.TopRightSet, "PlusButton", top, "OnClickPlus");
+            return top;
         }
     }
 }

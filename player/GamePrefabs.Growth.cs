@@ -155,7 +155,10 @@ namespace Player
                 Button(recastMain.gameObject, "SelectMaterial", bottom, "OnClickSelectMaterial2");
                 Group(root, "RecastingMenu", enhance, bottom, recastMain);
                 Group(root, "StrengSuccess", enhance, bottom);
-                Group(root, "MaxUpTopNew", enhance);
+                // The max-up page's top bar: its title, the purse (CPLabel), return and close.
+                UIObjPlayerInfoTop top = PlayerInfoTop(root);
+                Child(top.TopRightSet, "CPLabel").AddComponent<UILabel>();
+                Group(root, "MaxUpTopNew", top);
                 Group(root, "ManufactureMenu", entry);
                 Group(root, "CreateSelectItem", manufacture);
                 Group(root, "EvolutionSelectItem", manufacture);
@@ -170,6 +173,7 @@ namespace Player
                 info.ButtonEquip = Button(root, "ButtonEquip");
                 info.ButtonDrop = Button(root, "ButtonDrop");
                 info.ButtonPage = Button(root, "ButtonPage", info, "OnClickedChangeUI");
+                info.ButtonObject = Button(root, "ButtonObject").gameObject;
                 Wire(info);
             });
 
@@ -232,6 +236,8 @@ namespace Player
                 maxUp.SourceConfrim.gameObject.SetActive(false);
                 maxUp.Result = Wired<MaxUpResult>(root, "Result");
                 maxUp.Result.Root = maxUp;
+                maxUp.Result.TweenController = Tweens(maxUp.Result.gameObject);
+                maxUp.Result.BlackButton.AddComponent<BoxCollider>();
                 maxUp.Result.gameObject.SetActive(false);
             });
 
@@ -267,6 +273,9 @@ namespace Player
                 enchant.Check = Wired<EnchantCheck>(root, "Check");
                 enchant.SourceSelect = Wired<EnchantSourceSelect>(root, "SourceSelect");
                 enchant.SourceSelect.Root = enchant;
+                enchant.SourceSelect.TweenController = Tweens(enchant.SourceSelect.gameObject);
+                Button(root, "Return", enchant, "OnReturnClick");
+                Button(root, "Close", enchant, "OnCloseClick");
             });
         }
 

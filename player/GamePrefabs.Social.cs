@@ -200,11 +200,13 @@ namespace Player
                 viewer.CloseButton = Button(root, "CloseButton");
             });
 
-            // The login bonus (LoginBounsRoot loads it): the board of 14 days' cells (icon, stamp,
-            // count), the dialogue and its faces.
+            // The login bonus (LoginBounsRoot loads it): the screen-wide tap area that takes the
+            // board on (ClickEvent), the board of 14 days' cells (icon, stamp, count), the dialogue
+            // and its faces.
             Resources.AddPrefab(LoginBonusUI, root =>
             {
                 LoginBounsRoot bonus = root.AddComponent<LoginBounsRoot>();
+                Button(root, "ClickArea", bonus, "ClickEvent");
                 GameObject panelObject = Child(root, "Panel");
                 panelObject.AddComponent<UIPanel>();
                 bonus.BounsPanel = panelObject.AddComponent<LoginBounsPanel>();

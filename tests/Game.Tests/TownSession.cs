@@ -174,9 +174,10 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() =>
             {
                 // A tap a second, as a player taps through the board.
-                if (++frame % 30 == 0 && GameObject.Find("UI Root/LoginBonusUI(Clone)") != null)
+                GameObject board = GameObject.Find("UI Root/LoginBonusUI(Clone)/ClickArea");
+                if (++frame % 30 == 0 && board != null)
                 {
-                    LoginBounsRoot.Instance.ClickEvent();
+                    Tap(board);
                 }
                 return AvatarHelper.Instance.IntroCheckWeaponState != -1 && ((BaseUIEventMeditaor)UserInputManager.Instance.UIEvent).IsActive;
             }, 3000));
