@@ -147,7 +147,7 @@ namespace Player
 
             // The part-time job's game: the timer, the power bar (600 wide, its thumb and three
             // success areas of 60 on it), the bonus bar, the counts, the animations' objects, the
-            // countdown, the pause dialog's background and the finish and result panels.
+            // countdown, the pause dialog's background and the finish and result panels (its quit button).
             Resources.AddPrefab(BaitoGame, root =>
             {
                 BaitoUIMain game = root.AddComponent<BaitoUIMain>();
@@ -212,6 +212,7 @@ namespace Player
                 game.ComboText = Child(game.BaitoResult, "Combo").AddComponent<UILabel>();
                 game.ComboMultiplierText = Child(game.BaitoResult, "ComboMultiplier").AddComponent<UILabel>();
                 game.CoinText = Child(game.BaitoResult, "Coin").AddComponent<UILabel>();
+                Button(game.BaitoResult, "QuitButton", game, "QuitGame");
                 game.SoundClips = new BaitoUIMain.BaitoSoundClips();
             });
         }
@@ -220,7 +221,7 @@ namespace Player
         /// The learning screen (UILearningController): the learning and assigning views
         /// (LearningMainObject 0 and 1), the top, center and right groups each with its Start and
         /// Over parts, the result panel (OverInfo 0: "EXP/Label", then the property's name label
-        /// holding its value label), the course list; on the assigning view (UILearningAssigning)
+        /// holding its value label, its close button), the course list; on the assigning view (UILearningAssigning)
         /// its four tweens (the Info one holding the current and next level's LV and description
         /// labels), the mastery list with its cell (name, LV, icon, selection mark), the info
         /// parts and the confirm and notice windows.
@@ -239,11 +240,14 @@ namespace Player
                 Child(main, "Over");
                 learning.MainObject[(int)group] = main;
             }
+            // A tap on the finished course's centre shows its result panel.
+            Button(learning.MainObject[(int)UILearningController.GroupIndex.Center].transform.Find("Over").gameObject, "ResultButton", learning, "OnOpenLearningUIOverInfo");
             GameObject over = Child(root, "OverInfo");
             Child(Child(over, "EXP"), "Label").AddComponent<UILabel>();
             Child(over, "Icon");
             UILabel property = Child(over, "Property").AddComponent<UILabel>();
             Child(property.gameObject, "Value").AddComponent<UILabel>();
+            Button(over, "CloseButton", learning, "OnClose");
             learning.OverInfo = new[] { over };
             GameObject progress = Child(root, "Progress");
             learning.ProgerssBar = progress.AddComponent<UIProgressBar>();

@@ -117,12 +117,13 @@ namespace Player
                 lines.AddComponent<UITextList>().textLabel = lines.AddComponent<UILabel>();
             });
 
-            // The news page's web view, with its frame.
+            // The news page's web view, with its frame and the frame's close button.
             Resources.AddPrefab(CommonUINew + "WebViewController", root =>
             {
                 WebViewController view = root.AddComponent<WebViewController>();
                 view.InfoBK = Child(root, "InfoBK").AddComponent<UISprite>();
                 view.Title = Child(root, "Title").AddComponent<UILabel>();
+                Button(root, "CloseButton", view, "TurnOffWebView");
                 root.AddComponent<Camera>();
             });
         }
@@ -286,7 +287,8 @@ namespace Player
                 });
             }
 
-            // The gift box opening: the box's text and the prize icons, each popping in.
+            // The gift box opening: the box's text and the prize icons, each popping in; the
+            // background closes it.
             Resources.AddPrefab(CommonUINew + "GiftboxUI", root =>
             {
                 GiftBoxRoot box = root.AddComponent<GiftBoxRoot>();
@@ -303,7 +305,7 @@ namespace Player
                     box.Items[i].IconSprite = Child(item, "Icon").AddComponent<UISprite>();
                     item.SetActive(false);
                 }
-                Button(root, "Background");
+                Button(root, "Background", box, "OnClickBackGroundButton");
             });
         }
 

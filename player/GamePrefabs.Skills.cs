@@ -298,7 +298,7 @@ namespace Player
 
         /// <summary>
         /// The awake page's skill info: the skill's levels on a slider (a cell a level, its index
-        /// points below), shown through its tween group.
+        /// points below), shown through its tween group, and its close button.
         /// </summary>
         private static UIAwakeSkillInfo AwakeSkillInfo(GameObject page)
         {
@@ -323,6 +323,7 @@ namespace Player
                 Wire(cell.AddComponent<UIAwakeSkillCell>());
                 cell.GetComponent<UIAwakeSkillCell>().DamageInfo = Wired<UIObjSkillSlotRightDamageInfo>(cell, "DamageInfo");
             }).transform;
+            Button(info.DisplaySet, "CloseButton", info, "TurnOff");
             info.DisplaySet.SetActive(false);
             return info;
         }

@@ -114,7 +114,8 @@ namespace Player
             });
 
             // The mail page (the top bar's mail button loads it): the box's list, the two boxes'
-            // buttons, the take-all button with its text; a row's take button with its text.
+            // buttons, the take-all button with its text, the close button; a row's take button
+            // with its text.
             GameObject mailCell = Resources.AddPrefab(MailCell, root =>
             {
                 root.tag = "ListItem";
@@ -142,6 +143,7 @@ namespace Player
                 Set(page, "accountBtnLabel", Child(root, "AccountLabel").AddComponent<UILabel>());
                 Set(page, "getItemsButtonText", Child(Button(root, "GetItemsButton", page, "BatchGetItem").gameObject, "Label").AddComponent<UILabel>());
                 Set(page, "mailBoxEmptyMessage", Child(root, "EmptyMessage").AddComponent<UILabel>());
+                Button(root, "CloseButton", page, "CloseUI");
             });
 
             // The billboards (BillboardController loads RankUI): the ranking on the left, one
@@ -290,7 +292,7 @@ namespace Player
             });
 
             // The daily quest page (KatuyakuUIMain loads it): one cell a task line, copied from
-            // the page's cell template; the page's own warning dialog.
+            // the page's cell template, the close button; the page's own warning dialog.
             Resources.AddPrefab(KatuyakuUI, root =>
             {
                 Zenlebex.WB.KatuyakuUIMain main = root.AddComponent<Zenlebex.WB.KatuyakuUIMain>();
@@ -326,6 +328,7 @@ namespace Player
                 cell.ActiveButtonLabel = Child(cell.ActiveButton.gameObject, "Label").AddComponent<UILabel>();
                 cell.FinishedMask = Child(cellObject, "FinishedMask");
                 page.KatuyakuTypeCell = cell;
+                Button(pageObject, "CloseButton", page, "ClosePage");
                 main.KatuyakuPage = page;
                 GameObject warning = Child(root, "Warning");
                 main.KatuyakuWarning = warning.AddComponent<UIWarningInfo>();

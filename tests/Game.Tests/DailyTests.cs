@@ -222,6 +222,10 @@ namespace Game.Tests
             TownSession.Press(page, "GetItemsButton");
             FrameLoop.RunFrames(15);
             Assert.Equal("The mail box is empty.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
+            TownSession.Press(page, "CloseButton");
+            FrameLoop.RunFrames(15);
+            Assert.False(page.gameObject.activeSelf);
         }
 
         [Fact]
@@ -281,6 +285,9 @@ namespace Game.Tests
             Assert.True(cell.FinishedMask.activeSelf);
             Assert.Equal(20000001, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).ItemID);
             Assert.False(button.IncomingNotice.activeSelf);
+            TownSession.Press(page.KatuyakuPage, "CloseButton");
+            FrameLoop.RunFrames(5);
+            Assert.Null(GameObject.Find("UI Root/KatuyakuUI(Clone)"));
         }
     }
     /// <summary>
@@ -401,7 +408,7 @@ namespace Game.Tests
             Assert.Equal((items * 10 + combo * 2).ToString(), game.CoinText.text);
             Assert.Equal(items * 10 + combo * 2, MainUIMediator.Instance.Money);
 
-            game.QuitGame();
+            TownSession.Press(game.BaitoResult.transform, "QuitButton");
             FrameLoop.RunFrames(5);
             Assert.Null(BaitoUIMain.Instance);
         }
@@ -558,6 +565,11 @@ namespace Game.Tests
             Assert.Equal("100", running.OverInfo[0].transform.Find("EXP/Label").GetComponent<UILabel>().text);
             Assert.Equal("10", running.OverInfo[0].transform.Find("Property/Value").GetComponent<UILabel>().text);
             Assert.Equal(100, player.GetCurPropVal("Exp"));
+            TownSession.Press(running.transform, "Center/Over/ResultButton");
+            TownSession.Press(running.OverInfo[0].transform, "CloseButton");
+            FrameLoop.RunFrames(5);
+            Assert.True(running == null);
+            Assert.True(((BaseUIEventMeditaor)UserInputManager.Instance.UIEvent).IsActive);
         }
 
         [Fact]

@@ -84,7 +84,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NewsOpensItsWebViewAndClosesWithTheOtherScreens()
+        public void NewsOpensItsWebViewAndItsCloseButtonClosesIt()
         {
             EnterTown("reader");
             TownSession.Press(UIRootUISkillController.Instance, "WebViewToggle");
@@ -92,8 +92,9 @@ namespace Game.Tests
             WebViewObject web = view.GetComponent<WebViewObject>();
             Assert.True(web.visibility);
 
-            UIStateRecorder.Instance.TurnOffAllOpenedUI();
+            TownSession.Press(view, "CloseButton");
             Assert.False(web.visibility);
+            Assert.True(view.MainCamera.gameObject.activeSelf);
         }
     }
 }

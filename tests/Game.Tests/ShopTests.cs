@@ -105,6 +105,10 @@ namespace Game.Tests
             Assert.Equal(Potion, box.Items[0].ItemID);
             Assert.Equal(1, box.Items[0].ItemCount);
             Assert.Equal("3100", page.TopRightObj.DiamondLabel.text);
+            // Every prize out, a tap on the background closes the box.
+            TownSession.Press(box, "Background");
+            FrameLoop.RunFrames(5);
+            Assert.True(box == null);
 
             // Ten draws: the gacha plays, skipping shows the ten prizes drawn from the capsule.
             Click(Row(page, Gacha));

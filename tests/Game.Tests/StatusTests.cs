@@ -227,11 +227,10 @@ namespace Game.Tests
             // The vertex list lights the opened inner vertex.
             Assert.True(page.AwakeVertexList.InfoParentTrans.Find("11").GetComponent<UIAwakeVertex>().IsOpen);
 
-            // The vertex's skill info lists the skill's levels; closing every screen closes the
-            // page with it.
+            // The vertex's skill info lists the skill's levels; its close button closes it.
             TownSession.Tap(info.SkillInfoButton.gameObject);
             Assert.True(FrameLoop.RunUntil(() => page.SkillInfoPage.GetComponentInChildren<UIAwakeSkillCell>() != null, 300));
-            UIStateRecorder.Instance.TurnOffAllOpenedUI();
+            TownSession.Press(page.SkillInfoPage.DisplaySet.transform, "CloseButton");
             FrameLoop.RunFrames(30);
             Assert.False(page.SkillInfoPage.DisplaySet.activeSelf);
         }
