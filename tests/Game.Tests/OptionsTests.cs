@@ -84,6 +84,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BackToCharactersLeavesTheTownAndTheOptionsOpenAgainOnReentry()
+        {
+            EnterTown("returner");
+            OptionMainMenu menu = OpenOptions();
+            Click(menu.BackToCharactersBtn);
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
+            Assert.True(FrameLoop.RunUntil(() => AvatarHelper.Instance.UICreate, 900));
+            FrameLoop.RunFrames(30);
+            EnterWithRole("returner");
+            LoadTownMap();
+            Assert.NotNull(OpenOptions());
+        }
+
+        [Fact]
         public void NewsOpensItsWebViewAndItsCloseButtonClosesIt()
         {
             EnterTown("reader");
