@@ -325,6 +325,18 @@ namespace Game.Tests
             Assert.Equal(1, ClientItem(0).ReforgeNum);
             Assert.Null(ClientItem(1));
             Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
+
+            // The result's background closes it; the confirm page's cancel goes back to the
+            // list, and the top bar's return leaves the page for the smith's menu.
+            TownSession.Tap(maxUp.Result.BlackButton);
+            FrameLoop.RunFrames(15);
+            Assert.False(maxUp.Result.gameObject.activeSelf);
+            TownSession.Press(maxUp.SourceConfrim, "Cancel");
+            FrameLoop.RunFrames(30);
+            UIGroupManager smith = GameObject.Find("UI Root/SmithMenu(Clone)").GetComponent<UIGroupManager>();
+            Click(smith.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("ReturnButton"));
+            Assert.True(maxUp == null);
+            Assert.Equal("EnhaneMenu", smith.NowGroup);
         }
 
         /// <summary>
@@ -361,6 +373,14 @@ namespace Game.Tests
             Assert.Equal("New ability: Power.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal("1/0", enchant.Confrim.TicketLabel.text);
             Assert.Equal(0, hub.Money);
+
+            // Return goes from the confirm page back to the list; close leaves the page.
+            TownSession.Press(enchant, "Return");
+            FrameLoop.RunFrames(30);
+            Assert.False(enchant.Confrim.gameObject.activeSelf);
+            TownSession.Press(enchant, "Close");
+            FrameLoop.RunFrames(30);
+            Assert.True(enchant == null);
         }
 
         /// <summary>
@@ -405,6 +425,9 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/ItemInfo_accessory(Clone)") != null, 600));
             AccessoryItemInfo made = GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>();
             Assert.Equal(ItemDataUtility.GetItemName(Ring), made.ItemName.text);
+            TownSession.Tap(made.ButtonObject);
+            FrameLoop.RunFrames(15);
+            Assert.False(made.gameObject.activeSelf);
             Assert.Equal(Ring, ClientItem(0).ItemID);
             Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Stone, ItemFilterType.Material));
             Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);

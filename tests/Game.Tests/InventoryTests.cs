@@ -211,14 +211,21 @@ namespace Game.Tests
             row.ItemButton.gameObject.SendMessage("OnPress", true);
             row.ItemButton.gameObject.SendMessage("OnPress", false);
             FrameLoop.RunFrames(15);
-            TownSession.Tap(GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>().ButtonEquip);
+            AccessoryItemInfo picked = GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>();
+            TownSession.Tap(picked.ButtonEquip);
             FrameLoop.RunFrames(15);
             Assert.True(row.ItemEquipObject.activeSelf);
+            // The detail's background closes it.
+            TownSession.Tap(picked.ButtonObject);
+            FrameLoop.RunFrames(15);
+            Assert.False(picked.gameObject.activeSelf);
 
-            // Back on the jewelry page the position's cell names the worn ring; pressed, the
-            // right side shows its detail.
-            TownSession.Press(main.Manager.GetComponentInChildren<UIObjItemPageButtons>(), "BtnJewelry");
-            FrameLoop.RunFrames(30);
+            // The top bar's return leads back to the jewelry page, where the position's cell
+            // names the worn ring; pressed, the right side shows its detail.
+            Transform top = main.Manager.GetComponentInChildren<UIObjPlayerInfoTop>().transform;
+            Click(top.Find("ReturnButton"));
+            Assert.Equal("JewelryPage", main.Manager.NowGroup);
+            Assert.Equal(Localization.Get("291"), left.LeftTitle.text);
             Transform cell = left.transform.Find(((int)EquipPosType.AccNeck).ToString());
             Assert.Equal(Localization.Get("N" + Ring), cell.Find("Name").GetComponent<UILabel>().text);
             TownSession.Tap(cell);
@@ -226,6 +233,8 @@ namespace Game.Tests
             AccessoryItemInfo detail = main.Manager.GetComponentInChildren<AccessoryRight>().AccessoryItemInfo;
             Assert.Equal(ItemDataUtility.GetItemName(Ring), detail.ItemName.text);
             Assert.True(detail.EquippingLabel.activeSelf);
+            Click(top.Find("ReturnButton"));
+            Assert.Equal("MainPage", main.Manager.NowGroup);
         }
     
         [Fact]
@@ -309,6 +318,11 @@ namespace Game.Tests
             Assert.Equal(ownShirt, player.AvatarBodyUpper);
             Assert.Equal(AvatarGroupData.GetAvatarDataByGender(ownShirt, player.PlayerGender).PrefabID.ToString(), wornPart());
             Assert.False(info.EquippingLabel.activeSelf);
+            // The background closes the detail; the row opens it again.
+            Click(info.ButtonObject.transform);
+            Assert.False(info.gameObject.activeSelf);
+            Press(bag, Shirt);
+            Assert.True(info.gameObject.activeSelf);
 
             Click(info.ButtonDrop);
             Confirm();

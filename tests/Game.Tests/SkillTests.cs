@@ -202,6 +202,10 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(-1, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);
             Assert.Equal(Server.FindAccount("wearer").PlayingRole.BodyUpper, player.AvatarBodyUpper);
+
+            // The top bar's close leaves the menu.
+            Click(main.Manager.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("CloseButton"));
+            Assert.True(FrameLoop.RunUntil(() => !main.Manager.IsOpened, 150));
         }
     }
 }

@@ -181,6 +181,10 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.Equal("30", status.LightAtk.ValueLabel.text);
             Assert.Equal("10", status.LightDef.ValueLabel.text);
+
+            // The top bar's close leaves the menu.
+            Click(UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("CloseButton"));
+            Assert.True(FrameLoop.RunUntil(() => !UIMgrMainUI.Instance.IsOpened, 150));
         }
 
         [Fact]
