@@ -237,6 +237,9 @@ namespace Game.Tests
             TownSession.Press(page.SkillInfoPage.DisplaySet.transform, "CloseButton");
             FrameLoop.RunFrames(30);
             Assert.False(page.SkillInfoPage.DisplaySet.activeSelf);
+            // The page's close leaves it and the menu.
+            Click(page.AwakeTop.CloseButton);
+            Assert.True(page == null);
         }
 
         [Fact]
