@@ -213,13 +213,14 @@ namespace Player
             {
                 MaxUpRoot maxUp = root.AddComponent<MaxUpRoot>();
                 // The source list's place (its page loads the bag list there), the source's detail
-                // with its max-up button, and the material list's place with its close button; the
-                // three stand off until a tap opens them.
+                // with its max-up button and its background, and the material list's place with its
+                // close button; the three stand off until a tap opens them.
                 maxUp.SourceSelect = Child(root, "SourceSelect").AddComponent<MaxUpSourceSelect>();
                 maxUp.SourceSelect.Root = maxUp;
                 maxUp.SourceCheck = Child(root, "SourceCheck").AddComponent<MaxUpSourceCheck>();
                 maxUp.SourceCheck.Root = maxUp;
                 maxUp.SourceCheck.MaxUpButtom = Button(maxUp.SourceCheck.gameObject, "MaxUpButtom", maxUp.SourceCheck, "OnClickMaxUpBtn").gameObject;
+                maxUp.SourceCheck.ButtonObject = Button(maxUp.SourceCheck.gameObject, "ButtonObject").gameObject;
                 Wire(maxUp.SourceCheck);
                 maxUp.SourceCheck.gameObject.SetActive(false);
                 maxUp.MaterialSelect = Wired<MaxUpMaterialSelect>(root, "MaterialSelect");
