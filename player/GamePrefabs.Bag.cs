@@ -3,7 +3,7 @@
 // the list of backpack rows; the page's loader adds the list's script), the stackable item's
 // detail (ItemInfo), the avatar piece's (ItemInfo_avatar) and the equip compare screen (AccessoryComparedController); the main menu's
 // jewelry page (the worn equip of each position on the left, the chosen one's detail on the
-// right) and its equip list group, and the bag page's top bar.
+// right) and its equip list group, and the top bar of the menu's pages.
 using System.Collections.Generic;
 using OBDATEC;
 using UnityEngine;
@@ -114,8 +114,8 @@ namespace Player
         /// tab): the left column's cells, one an equip position, each named by its position and
         /// pressed as its filter index (UIJewerlyPageButton), and the right's status and detail of
         /// the worn equip pressed; JewelryItemPage, where an empty cell's list of equips opens; the
-        /// bag page's top bar (title, bag count, the return and close buttons, the plus button
-        /// that buys bag room).
+        /// top bar of the pages its titles name (title, bag count, the return and close buttons,
+        /// the plus button that buys bag room).
         /// </summary>
         private static void AddJewelryPages(GameObject mainUI)
         {

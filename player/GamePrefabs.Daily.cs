@@ -147,7 +147,8 @@ namespace Player
 
             // The part-time job's game: the timer, the power bar (600 wide, its thumb and three
             // success areas of 60 on it), the bonus bar, the counts, the animations' objects, the
-            // countdown, the pause dialog's background and the finish and result panels (its quit button).
+            // countdown, the pause dialog's background and the finish and result panels (the
+            // result's quit button).
             Resources.AddPrefab(BaitoGame, root =>
             {
                 BaitoUIMain game = root.AddComponent<BaitoUIMain>();
@@ -220,10 +221,11 @@ namespace Player
         /// <summary>
         /// The learning screen (UILearningController): the learning and assigning views
         /// (LearningMainObject 0 and 1), the top, center and right groups each with its Start and
-        /// Over parts, the result panel (OverInfo 0: "EXP/Label", then the property's name label
-        /// holding its value label, its close button), the course list; on the assigning view (UILearningAssigning)
-        /// its four tweens (the Info one holding the current and next level's LV and description
-        /// labels), the mastery list with its cell (name, LV, icon, selection mark), the info
+        /// Over parts (the centre's shows the result panel), the result panel (OverInfo 0:
+        /// "EXP/Label", then the property's name label holding its value label, its close
+        /// button), the course list; on the assigning view (UILearningAssigning) its four tweens
+        /// (the Info one holding the current and next level's LV and description labels), the
+        /// mastery list with its cell (name, LV, icon, selection mark), the info
         /// parts and the confirm and notice windows.
         /// </summary>
         private static void BuildLearning(GameObject root)
