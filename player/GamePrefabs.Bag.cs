@@ -3,7 +3,7 @@
 // the list of backpack rows; the page's loader adds the list's script), the stackable item's
 // detail (ItemInfo), the avatar piece's (ItemInfo_avatar) and the equip compare screen (AccessoryComparedController); the main menu's
 // jewelry page (the worn equip of each position on the left, the chosen one's detail on the
-// right) and its equip list group, and the bag page's top bar.
+// right) and its equip list group, and the top bar of the menu's pages.
 using System.Collections.Generic;
 using OBDATEC;
 using UnityEngine;
@@ -16,6 +16,10 @@ namespace Player
         public const string StackableInfo = "ResourcesAB/CommonUINew/ItemInfo";
         public const string AccessoryCompared = "ResourcesAB/CommonUINew/AccessoryComparedController";
         public const string AvatarInfo = "ResourcesAB/CommonUINew/ItemInfo_avatar";
+
+        /// <summary>The main menu's groups that show the top bar (UIObjPlayerInfoTop names their titles).</summary>
+        private static readonly string[] TopBarGroups = { "BagPage", "JewelryPage", "JewelryItemPage", "AvatarPosPage", "AvatarEquipPage", "SubAvatarCheckEquipPage",
+            "SubAvatarEmptyCheckEquipPage", "SubAvatarEquipSelectPage", "SubAvatarEquipPage", "PlayerInfoPage", "SkillInfoPage", "SkillSlotPage1", "SkillSlotPage2", "Exmemory" };
 
         private static void RegisterBag()
         {
@@ -83,6 +87,7 @@ namespace Player
                 AvatarItemInfoNew info = root.AddComponent<AvatarItemInfoNew>();
                 info.Type = InfoUIType.Avatar;
                 info.PlayTween = root.AddComponent<UIPlayTween>();
+                info.PlayTween.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
                 info.ButtonEquip = Button(root, "ButtonEquip", info, "OnEquipItemClicked");
                 info.ButtonDrop = Button(root, "ButtonDrop", info, "OnDecomposeAvatarClicked");
                 info.ButtonObject = Button(root, "ButtonObject").gameObject;
@@ -109,12 +114,13 @@ namespace Player
         /// tab): the left column's cells, one an equip position, each named by its position and
         /// pressed as its filter index (UIJewerlyPageButton), and the right's status and detail of
         /// the worn equip pressed; JewelryItemPage, where an empty cell's list of equips opens; the
-        /// bag page's top bar (title, bag count, the return and close buttons, the plus button
-        /// that buys bag room).
+        /// top bar of the pages its titles name (title, bag count, the return and close buttons,
+        /// the plus button that buys bag room).
         /// </summary>
         private static void AddJewelryPages(GameObject mainUI)
         {
             AccessoryLeft left = Piece<AccessoryLeft>(mainUI, "AccessoryLeft");
+            left.LeftTitleID = "291";
             left.LeftTitle = Child(left.gameObject, "Title").AddComponent<UILabel>();
             left.LeftCells = new AccessoryLeftCell[5];
             for (int i = 0; i < 5; i++)
@@ -143,11 +149,7 @@ namespace Player
                 right.AbilityInfoSeek.Abilitys[i] = Wired<AbilityDisplayerPlus>(right.AbilityInfoSeek.gameObject, ((UIObjAbliltyInfoSeek.Index)i).ToString());
                 right.AbilityInfoSeek.AbilityLocalize[i] = ((UIObjAbliltyInfoSeek.Index)i).ToString();
             }
-            UIObjPlayerInfoTop top = Piece<UIObjPlayerInfoTop>(mainUI, "PlayerInfoTop");
-            Button(top.gameObject, "ReturnButton", top, "OnReturnBtnPressed");
-            Button(top.gameObject, "CloseButton", top, "OnClosedBtnClicked");
-            Wire(top);
-            Button(top.TopRightSet, "PlusButton", top, "OnClickPlus");
+            UIObjPlayerInfoTop top = PlayerInfoTop(mainUI);
             foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
             {
                 if (group.GroupName == "JewelryPage")
@@ -155,11 +157,26 @@ namespace Player
                     group.UIObjects = new List<UIObject>(group.UIObjects) { left, right }.ToArray();
                     Group(mainUI, "JewelryItemPage", group.UIObjects[0], left);
                 }
-                else if (group.GroupName == "BagPage")
+            }
+            // The top bar is up in each page its titles name.
+            foreach (UIGroup group in mainUI.GetComponents<UIGroup>())
+            {
+                if (System.Array.IndexOf(TopBarGroups, group.GroupName) >= 0)
                 {
-                    group.UIObjects = new UIObject[] { top };
+                    group.UIObjects = new List<UIObject>(group.UIObjects) { top }.ToArray();
                 }
             }
+        }
+
+        /// <summary>A page's top bar: its title, the return and close buttons and the top-right set (bag count, plus).</summary>
+        private static UIObjPlayerInfoTop PlayerInfoTop(GameObject parent)
+        {
+            UIObjPlayerInfoTop top = Piece<UIObjPlayerInfoTop>(parent, "PlayerInfoTop");
+            Button(top.gameObject, "ReturnButton", top, "OnReturnBtnPressed");
+            Button(top.gameObject, "CloseButton", top, "OnClosedBtnClicked");
+            Wire(top);
+            Button(top.TopRightSet, "PlusButton", top, "OnClickPlus");
+            return top;
         }
     }
 }

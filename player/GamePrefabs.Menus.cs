@@ -125,12 +125,13 @@ namespace Player
                 lines.AddComponent<UITextList>().textLabel = lines.AddComponent<UILabel>();
             });
 
-            // The news page's web view, with its frame.
+            // The news page's web view, with its frame and the frame's close button.
             Resources.AddPrefab(CommonUINew + "WebViewController", root =>
             {
                 WebViewController view = root.AddComponent<WebViewController>();
                 view.InfoBK = Child(root, "InfoBK").AddComponent<UISprite>();
                 view.Title = Child(root, "Title").AddComponent<UILabel>();
+                Button(root, "CloseButton", view, "TurnOffWebView");
                 root.AddComponent<Camera>();
             });
         }

@@ -97,7 +97,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NewsOpensItsWebViewAndClosesWithTheOtherScreens()
+        public void BackToCharactersLeavesTheTownAndTheOptionsOpenAgainOnReentry()
+        {
+            EnterTown("returner");
+            OptionMainMenu menu = OpenOptions();
+            Click(menu.BackToCharactersBtn);
+            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
+            Assert.True(FrameLoop.RunUntil(() => AvatarHelper.Instance.UICreate, 900));
+            FrameLoop.RunFrames(30);
+            EnterWithRole("returner");
+            LoadTownMap();
+            Assert.NotNull(OpenOptions());
+        }
+
+        [Fact]
+        public void NewsOpensItsWebViewAndItsCloseButtonClosesIt()
         {
             EnterTown("reader");
             TownSession.Press(UIRootUISkillController.Instance, "WebViewToggle");
@@ -105,8 +119,9 @@ namespace Game.Tests
             WebViewObject web = view.GetComponent<WebViewObject>();
             Assert.True(web.visibility);
 
-            UIStateRecorder.Instance.TurnOffAllOpenedUI();
+            TownSession.Press(view, "CloseButton");
             Assert.False(web.visibility);
+            Assert.True(view.MainCamera.gameObject.activeSelf);
         }
     }
 }

@@ -113,7 +113,6 @@ namespace Game.Tests
             Assert.Equal(Potion, box.Items[0].ItemID);
             Assert.Equal(1, box.Items[0].ItemCount);
             Assert.Equal("3100", page.TopRightObj.DiamondLabel.text);
-
             // A prize opens its details, which their button closes; the background closes the box.
             Click(box.Items[0]);
             StackableItemInfo info = Shown<StackableItemInfo>();

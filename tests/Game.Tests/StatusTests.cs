@@ -181,6 +181,10 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.Equal("30", status.LightAtk.ValueLabel.text);
             Assert.Equal("10", status.LightDef.ValueLabel.text);
+
+            // The top bar's close leaves the menu.
+            Click(UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("CloseButton"));
+            Assert.True(FrameLoop.RunUntil(() => !UIMgrMainUI.Instance.IsOpened, 150));
         }
 
         [Fact]
@@ -227,13 +231,15 @@ namespace Game.Tests
             // The vertex list lights the opened inner vertex.
             Assert.True(page.AwakeVertexList.InfoParentTrans.Find("11").GetComponent<UIAwakeVertex>().IsOpen);
 
-            // The vertex's skill info lists the skill's levels; closing every screen closes the
-            // page with it.
+            // The vertex's skill info lists the skill's levels; its close button closes it.
             TownSession.Tap(info.SkillInfoButton.gameObject);
             Assert.True(FrameLoop.RunUntil(() => page.SkillInfoPage.GetComponentInChildren<UIAwakeSkillCell>() != null, 300));
-            UIStateRecorder.Instance.TurnOffAllOpenedUI();
+            TownSession.Press(page.SkillInfoPage.DisplaySet.transform, "CloseButton");
             FrameLoop.RunFrames(30);
             Assert.False(page.SkillInfoPage.DisplaySet.activeSelf);
+            // The page's close leaves it and the menu.
+            Click(page.AwakeTop.CloseButton);
+            Assert.True(page == null);
         }
 
         [Fact]
