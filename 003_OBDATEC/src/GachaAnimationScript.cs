@@ -681,12 +681,17 @@ public class GachaAnimationScript : MonoBehaviour
     
     /// <summary>
     /// Clears every scene animation from testAnimation1 to specialAnimationFinal for each item's
-    /// set, plus the light-ball and root animation prefabs.
+    /// set, plus the light-ball and root animation prefabs. An item whose set was never picked
+    /// (the draw torn down by SelfDestory first) has nothing to clear.
     /// </summary>
     private void ReleaseFromResourceStore()
     {
         foreach (GachaAnimationSet animationSet in _gachaAnimationSetList)
         {
+            if (animationSet == null)
+            {
+                continue;
+            }
             for (int i = (int)GachaScene.testAnimation1; i <= (int)GachaScene.specialAnimationFinal; i++)
             {
                 string animationName = animationSet.GachaAnimationName[i];

@@ -232,9 +232,9 @@ namespace Game.Tests
         [Fact]
         public void MallTakesThePriceAndGivesTheGoods()
         {
-            PlayerInfo player = EnterTown("shopper");
+            EnterTown("shopper");
             Shops.Purse purse = PurseOf("shopper");
-            Server.Shops.Grant(Server.FindAccount("shopper").PlayingRole, CoinType.Diamond, 3800);
+            Server.Shops.Grant(Server.FindAccount("shopper").PlayingRole, CoinType.Diamond, 300);
 
             // The premium page lists the mall table's goods (with the tutorial's free gacha
             // 20900600), ordered as the page sorts them.
@@ -247,13 +247,24 @@ namespace Game.Tests
             list.Sort(new MallTableComparer());
             Assert.Equal(new object[] { Gacha, 20900600, GiftBox, Potion }, Array.ConvertAll(list.ToArray(), g => (object)((MallTableList)g).ID));
 
-            BuyInMall(player, (int)CoinType.Diamond, Gacha, 1);
-            Assert.Equal(3500, purse[CoinType.Diamond]);
-            BuyInMall(player, (int)CoinType.Diamond, Gacha, 10);
-            Assert.Equal(500, purse[CoinType.Diamond]);
-            BuyInMall(player, (int)CoinType.Diamond, GiftBox, 1);
+            // One draw from the machine's row: the price taken, the prize put in the bag, and the
+            // result's Decision ends the draw.
+            TownMainPage main = new TownMainPage();
+            main.Press("BtnKakin");
+            UIObjKakinPageUnite page = Shown<UIObjKakinPageUnite>();
+            Click(Row(page, Gacha));
+            Press(page.RightObj.GachaPay, "TwoButtons/OneRound");
+            TownSession.Tap(Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
+            GachaAnimationScript draw = Shown<GachaAnimationScript>();
+            Press(draw, "Skip");
+            GachaUIRewardScript reward = Shown<GachaUIRewardScript>();
             Assert.Equal(0, purse[CoinType.Diamond]);
-            Assert.Equal(11, purse.Bought[Gacha]);
+            Assert.Equal(1, purse.Bought[Gacha]);
+            ContainerMediator bag = BasePlayerInfoMediator<ContainerMediator>.Instance;
+            Assert.Equal(1, bag.GetItemNum(Potion, ItemFilterType.All) + bag.GetItemNum(20200001, ItemFilterType.All));
+            Press(reward, "Decision");
+            FrameLoop.RunFrames(2);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<GachaAnimationScript>());
         }
 
         [Fact]
