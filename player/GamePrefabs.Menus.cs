@@ -87,10 +87,14 @@ namespace Player
             {
                 root.AddComponent<OptionGMReport>();
                 Child(root, "PlayerName").AddComponent<UILabel>();
-                Child(root, "Popup List").AddComponent<UIPopupList>();
+                GameObject popup = Child(root, "Popup List");
+                popup.AddComponent<BoxCollider>();
+                popup.AddComponent<UIPopupList>();
                 foreach (string name in new[] { "Input1", "Input2", "Input3" })
                 {
-                    Child(root, name).AddComponent<UIInput>();
+                    GameObject input = Child(root, name);
+                    input.AddComponent<BoxCollider>();
+                    input.AddComponent<UIInput>();
                 }
                 foreach (string name in new[] { "Checkbutton", "Infobutton", "Revisebutton", "Sendbutton", "PrePageButton" })
                 {
@@ -171,8 +175,8 @@ namespace Player
 
                 page.LeftObj = Child(root, "Left").AddComponent<UIObjKakinLeft>();
                 page.LeftObj.Owner = page;
-                page.LeftObj.GachaPopUpList = Child(page.LeftObj.gameObject, "GachaFilter").AddComponent<UIPopupList>();
-                page.LeftObj.ItemPopUpList = Child(page.LeftObj.gameObject, "ItemFilter").AddComponent<UIPopupList>();
+                page.LeftObj.GachaPopUpList = MenusFilter(page.LeftObj, "GachaFilter", "129", "873", "651", "874", "875", "876", "N20900200", "877");
+                page.LeftObj.ItemPopUpList = MenusFilter(page.LeftObj, "ItemFilter", "129", "876", "878", "879");
                 Button(page.LeftObj.gameObject, "GachaTab", page.LeftObj, "OnGachaClick");
                 Button(page.LeftObj.gameObject, "ItemTab", page.LeftObj, "OnItemClick");
                 GameObject list = Child(page.LeftObj.gameObject, "List");
@@ -562,6 +566,22 @@ namespace Player
             group.NeedTweenerForwardCallbackObjects = new UIObject[0];
             group.NeedTweenerReverseCallbackObjects = new UIObject[0];
             return group;
+        }
+
+        /// <summary>
+        /// A premium page filter: its items are the keys the page's filter tables read (shown
+        /// translated), the first (all) chosen; a pick reaches UIObjKakinLeft.OnFilterValueChanged.
+        /// </summary>
+        private static UIPopupList MenusFilter(UIObjKakinLeft left, string name, params string[] items)
+        {
+            GameObject go = Child(left.gameObject, name);
+            go.AddComponent<BoxCollider>();
+            UIPopupList list = go.AddComponent<UIPopupList>();
+            list.items.AddRange(items);
+            list.isLocalized = true;
+            list.value = items[0];
+            list.onChange.Add(new EventDelegate(left, "OnFilterValueChanged"));
+            return list;
         }
 
         /// <summary>A machine's buy side: title, rules, one/ten buttons with price, sale and remaining marks.</summary>

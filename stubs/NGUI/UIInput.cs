@@ -125,6 +125,11 @@ public class UIPopupList : UIWidgetContainer
     [SerializeField]
     private string mSelectedItem;
 
+    // A tap opens the list of items, drawn nowhere here; the pick of one of them sets value.
+    private void OnClick()
+    {
+    }
+
     public string value
     {
         get { return mSelectedItem; }

@@ -42,6 +42,13 @@ namespace Game.Tests
             handle.gameObject.SendMessage("OnPress", false);
         }
 
+        /// <summary>Taps the page's input box, then types the text into it.</summary>
+        private static void Type(Component page, string input, string text)
+        {
+            TownSession.Press(page, input);
+            page.transform.Find(input).GetComponent<UIInput>().value = text;
+        }
+
         [Fact]
         public void OptionMenuSavesSettingsAndSendsTheSerialCodeAndTheReport()
         {
@@ -64,8 +71,7 @@ namespace Game.Tests
             Server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
             Click(menu.SerialCodeBtn);
             OptionSerial serial = Page<OptionSerial>("SerialNumber");
-            TownSession.Press(serial, "Input");
-            serial.transform.Find("Input").GetComponent<UIInput>().value = "きゃあいう";
+            Type(serial, "Input", "きゃあいう");
             Click(serial.transform.Find("DecisionButton"));
             Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
@@ -81,15 +87,16 @@ namespace Game.Tests
             Click(faq.transform.Find("DecisionButton"));
             OptionGMReport report = Page<OptionGMReport>("GMReport");
             Assert.Equal("optioner", report.transform.Find("PlayerName").GetComponent<UILabel>().text);
+            TownSession.Press(report, "Popup List");
             report.transform.Find("Popup List").GetComponent<UIPopupList>().value = "743";
-            report.transform.Find("Input1").GetComponent<UIInput>().value = "me@example";
-            report.transform.Find("Input3").GetComponent<UIInput>().value = "I cannot log in.";
+            Type(report, "Input1", "me@example");
+            Type(report, "Input3", "I cannot log in.");
             Click(report.transform.Find("Checkbutton"));
             Click(report.transform.Find("Sendbutton"));
             Assert.Equal("The e-mail address is not valid.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Empty(Server.Status.Reports);
             TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
-            report.transform.Find("Input1").GetComponent<UIInput>().value = "me@example.com";
+            Type(report, "Input1", "me@example.com");
             Click(report.transform.Find("Sendbutton"));
             Assert.Equal("Thank you for your report.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(ReportServiceCategory.Account, Server.Status.Reports[0].Category);

@@ -95,6 +95,18 @@ namespace Game.Tests
             Assert.NotNull(Row(page, GiftBox));
             Assert.Null(Row(page, Potion));
 
+            // The machine filter: the CP gacha's lists the gift box alone, All every machine again.
+            UIPopupList filter = page.LeftObj.GachaPopUpList;
+            Click(filter);
+            filter.value = "N20900200";
+            FrameLoop.RunFrames(15);
+            Assert.NotNull(Row(page, GiftBox));
+            Assert.Null(Row(page, Gacha));
+            Click(filter);
+            filter.value = "129";
+            FrameLoop.RunFrames(15);
+            Assert.NotNull(Row(page, Gacha));
+
             // The gift box's side shows its price and the one buy left; buying asks first.
             Click(Row(page, GiftBox));
             UIGachaPay pay = page.RightObj.GachaPay;
