@@ -78,7 +78,7 @@ public class GachaUIRewardScript : MonoBehaviour
 	{
 		if (itemID != 0)
 		{
-			OBDATEC.ItemDataUtility.TurnOnItemInfoUIAysnc( itemID, 1, Localization.Get("285"), this);
+			OBDATEC.ItemDataUtility.TurnOnItemInfoUIAysnc( itemID, 1, "285", this);
 		}
 		
     }

@@ -61,7 +61,7 @@ public class GiftBoxRoot : MonoBehaviour {
     }
 
     public void OnClickItemButton(int itemID, int itemCount) {
-        OBDATEC.ItemDataUtility.TurnOnItemInfoUIAysnc(itemID, itemCount, Localization.Get("285"), this);
+        OBDATEC.ItemDataUtility.TurnOnItemInfoUIAysnc(itemID, itemCount, "285", this);
     }
 
     public void OnClickBackGroundButton() {

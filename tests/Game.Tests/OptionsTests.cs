@@ -71,6 +71,7 @@ namespace Game.Tests
             Server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
             Click(menu.SerialCodeBtn);
             OptionSerial serial = Page<OptionSerial>("SerialNumber");
+            Assert.Equal("Tap to enter", serial.transform.Find("Input/Label625").GetComponent<UILabel>().text);
             Type(serial, "Input", "きゃあいう");
             Click(serial.transform.Find("DecisionButton"));
             Assert.Equal("The serial code was accepted.", UIWarningInfo.Instance.DialogueLabel.text);

@@ -130,6 +130,7 @@ namespace Game.Tests
             Click(box.Items[0]);
             StackableItemInfo info = Shown<StackableItemInfo>();
             Assert.Equal(ItemDataUtility.GetItemName(Potion), info.ItemName.text);
+            Assert.Equal("Obtained 1", info.ItemStack.text);
             Click(info.ButtonObject.transform);
             Assert.False(info.gameObject.activeSelf);
             FrameLoop.RunFrames(60);
