@@ -1,6 +1,6 @@
 // Stand-in for the game server's daily quests (katuyaku), not part of the game's scripts: each
 // role's progress on the tasks of the daily quest table (30000000_Mission_Active), sent to the
-// player as it changes, and the reward of a finished task given once into the backpack. The GM
+// player at each entry and as it changes, and the reward of a finished task given once into the backpack. The GM
 // command "dailyquest <target type> <times>" counts progress (what counts in play, a cleared
 // mission, a baito, …, is the game's) and answers with the tasks' counts; other GM commands go on
 // to the items' handler. Also the weekly RP reward track (RP stages of 00000000_RpPresent): each
@@ -54,6 +54,13 @@ namespace GameServerStandIn
             Daily daily = new Daily(server);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire] = daily.OnGetReward;
             server.PlayerRPCs[PlayerInfoRPC.CheckRaidPointReward] = (client, args) => daily.OnCheckRaidPointReward(client);
+            server.PlayerAssured += client =>
+            {
+                foreach (DailyQuestData quest in BaseData<int, DailyQuestData>.Data.Values)
+                {
+                    SendCounter(client, quest.ID, daily.TaskOf(client.Role, quest.ID));
+                }
+            };
             daily._mailbox = new Mailbox(server);
             daily._baito = new Baito(server);
             daily._learning = new Learning(server);

@@ -47,6 +47,9 @@ namespace UnityEngine
         /// <summary>Runs one frame of dt seconds (scaled by Time.timeScale).</summary>
         public static void Tick(float dt)
         {
+            // A Destroy called between frames (a test's tap stands for input inside the last frame)
+            // is done at that frame's end: the object gets no Start.
+            RunDestroys(false);
             Time.Advance(dt);
             foreach (MonoBehaviour mb in LiveBehaviours())
             {

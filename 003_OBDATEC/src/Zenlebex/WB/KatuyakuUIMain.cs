@@ -255,8 +255,8 @@ namespace Zenlebex.WB
         }
 
         /// <summary>
-        /// Unsubscribes and clears both the instance and Isloaded, so the next Instance access
-        /// loads the prefab again.
+        /// Unsubscribes; the instance (not the placeholder the loaded page replaced) also clears
+        /// itself and Isloaded, so the next Instance access loads the prefab again.
         /// </summary>
         void OnDestroy()
         {
@@ -267,9 +267,12 @@ namespace Zenlebex.WB
             Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.
                 Instance.UIEvent.RemoveUIVisiableEvent(OnUIVisible);
 
-            _instance = null;
+            if (_instance == this)
+            {
+                _instance = null;
 
-            KatuyakuUIMain.Isloaded = false;
+                KatuyakuUIMain.Isloaded = false;
+            }
         }
         #endregion MonoBehaviour
     }
