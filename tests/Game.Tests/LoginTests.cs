@@ -216,9 +216,19 @@ namespace Game.Tests
             LoadTownMap();
             LeaveToLoginScene();
 
+            // A wrong password, then an empty ID: back in the login scene the message says why,
+            // and its OK closes it.
             LogIn("bob", "wrong");
             Assert.False(Services.IsConnected());
             Assert.Empty(RoleNames());
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Login, 300));
+            Assert.Equal(Message(SystemMessageType.ErrorPassword), WarningText);
+            Press(UIWarningInfo.Instance, "DecisionButton");
+            Assert.Null(WarningText);
+            LogIn("", "right");
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.Login, 300));
+            Assert.Equal(Message(SystemMessageType.InvaildAccount), WarningText);
+            Press(UIWarningInfo.Instance, "DecisionButton");
 
             // The listed role is chosen in its slot and the start button takes it into the game.
             LogIn("bob", "right");

@@ -522,7 +522,7 @@ namespace Game.Tests
             seller.Call(PlayerInfoRPC.DropItem, "BackPack", 0, 0);
             seller.Call(PlayerInfoRPC.TradeConfirm, "buyer");
 
-            Assert.Equal("The other player no longer has an item of the trade.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The other player no longer has an item of the trade.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.False(page.SelfList.Lock.activeSelf);
             Assert.False(page.ConfirmBtnCollider.enabled);
             Assert.Null(ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0));
@@ -550,7 +550,7 @@ namespace Game.Tests
             seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeCancel, null, "buyer");
             FrameLoop.RunFrames(15);
             Assert.True(page == null);
-            Assert.Equal("The trade has been cancelled.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The trade has been cancelled.", UIWarningInfo.Instance.DialogueLabel.text);
         }
     }
 
@@ -592,7 +592,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(1500, MainUIMediator.Instance.Money);
             Assert.Equal(2, ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0).GetItemNum());
-            Assert.Equal("The class RP rewards were received.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The class RP rewards were received.", UIWarningInfo.Instance.DialogueLabel.text);
 
             // ... and not again.
             Click(week.transform.Find("RewardButton"));
@@ -673,7 +673,7 @@ namespace Game.Tests
 
             // A name with a blank is refused by the client; a valid one makes the class.
             TypeClassName(join, "Night Owls");
-            Assert.Equal("Enter a valid class name.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("Enter a valid class name.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(string.Empty, MainUIMediator.Instance.PlayerGuildData ?? string.Empty);
             TypeClassName(join, "Owls");
             global::Protocol.GuildData guild = global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData);

@@ -17,7 +17,8 @@ public class UIWarningInfo : MonoBehaviour
 	bool ischangeBusinessMenu = true; 
 	
 	/// <summary>
-	/// On first access the prefab is instantiated under "UI Root". Later calls return the same
+	/// On first access the prefab is spawned in the CommonUI pool, which is kept across scene
+	/// loads, so a message shown as the scene changes stays up. Later calls return the same
 	/// instance.
 	/// </summary>
 	public static UIWarningInfo Instance
@@ -26,7 +27,7 @@ public class UIWarningInfo : MonoBehaviour
 		{
 			if(_instance == null) 
 			{
-				GameObject go = Singleton<UIPrefabManager>.Instance.InstancePrefab("ResourcesAB/CommonUINew/UIWarningInfo", "UI Root");
+				GameObject go = PoolHelper.Spawn("CommonUI", "ResourcesAB/CommonUINew/UIWarningInfo");
 				_instance = go.GetComponent<UIWarningInfo>();
 			}
 			return _instance;
