@@ -76,7 +76,7 @@ namespace Player
         /// <summary>
         /// The HUD's top bar (UIRootTopInfomation): the mail, event and social buttons, the mail
         /// and event badges, the money, diamond and AP counts with the diamond and AP plus
-        /// buttons, and the daily quest page's launch button; each button's click calls its handler.
+        /// buttons, the daily quest page's launch button and the walking sign; each button's click calls its handler.
         /// </summary>
         private static void TopBar(GameObject uiRoot)
         {
@@ -110,6 +110,9 @@ namespace Player
                 "_diamondLabel", Child(bar, "DiamondLabel").AddComponent<UILabel>(),
                 "_apobject", ap,
                 "_aplabel", Child(bar, "APLabel").AddComponent<UILabel>(), "_aptimeLabel", Child(bar, "APTime").AddComponent<UILabel>());
+            // The walking sign (AutoGuidePlay): its play object shows while the player walks to a target.
+            GameObject guide = Child(bar, "AutoGuidePlay");
+            Script(guide, "OBDATEC.AutoGuidePlay", "_playObject", Child(guide, "Play"));
             mail.onClick.Add(new EventDelegate(top, "OnClickMailButton"));
             events.onClick.Add(new EventDelegate(top, "OnClickEventButton"));
             social.onClick.Add(new EventDelegate(top, "OnClickSocialButton"));

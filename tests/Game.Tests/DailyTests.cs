@@ -221,7 +221,7 @@ namespace Game.Tests
             // An empty box has nothing to take.
             TownSession.Press(page, "GetItemsButton");
             FrameLoop.RunFrames(15);
-            Assert.Equal("The mail box is empty.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The mail box is empty.", UIWarningInfo.Instance.DialogueLabel.text);
         }
 
         [Fact]
@@ -241,7 +241,7 @@ namespace Game.Tests
             TownSession.Press(row, "GetItemButton");
             FrameLoop.RunFrames(30);
 
-            Assert.Equal("The backpack is full.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("The backpack is full.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(1, player.MailPersonalCount);
         }
     }
@@ -262,15 +262,22 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("diligent", 1);
             GameTables.Reload();
-            // Task 1 done its 3 times (what counts in play, through the debug window).
-            player.SendRPCSendGMCommand("dailyquest 1 3");
-            FrameLoop.RunFrames(15);
+            List<string> exceptions = new List<string>();
+            Action<string, LogType> listener = (text, type) => { if (type == LogType.Exception) { exceptions.Add(text); } };
+            Debug.LogWritten += listener;
 
+            // The page is open (the tap and the frame it loads in) while the task gets done.
             KatuyakuUILaunchButton button = GameObject.Find("UI Root/TopInfomation/KatuyakuButton").GetComponent<KatuyakuUILaunchButton>();
             TownSession.Tap(button);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/KatuyakuUI(Clone)") != null, 300));
             FrameLoop.RunFrames(15);
             KatuyakuUIMain page = GameObject.Find("UI Root/KatuyakuUI(Clone)").GetComponent<KatuyakuUIMain>();
+            // Task 1 done its 3 times (what counts in play, through the debug window).
+            player.SendRPCSendGMCommand("dailyquest 1 3");
+            FrameLoop.RunFrames(15);
+            Debug.LogWritten -= listener;
+            Assert.Empty(exceptions);
+            Assert.Same(page, KatuyakuUIMain.Instance);
             KatuyakuUITypeCell cell = page.KatuyakuPage.TypeCellGrid.GetComponentInChildren<KatuyakuUITypeCell>();
             Assert.Equal(1, cell.TaskID);
             Assert.True(cell.IsComplete);
@@ -673,11 +680,17 @@ namespace Game.Tests
         public void ARowsWalkButtonWalksThePlayerToItsNpc()
         {
             // The player walks to the mission's NPC (the object named by its model ID, the store
-            // NPC) and stops within reach.
+            // NPC) and stops within reach; the list closes, the top bar's walking sign shows on
+            // the way and the list opened again shows the row walking.
             TownSession.Press(OpenListOnMonday("wanderer"), "WalkButton");
             Transform npc = GameObject.Find(GameScenes.StoreNpcID).transform;
             Transform me = MainPlayerInfoComponent.Current.transform;
             Assert.True(Vector3.Distance(npc.position, me.position) > 5f);
+            FrameLoop.RunFrames(15);
+            Assert.False(EventListUIController.Instance.transform.Find("EventListPage").gameObject.activeSelf);
+            Assert.True(AutoGuidePlay.Instance.transform.Find("Play").gameObject.activeSelf);
+            Assert.True(OpenList().transform.Find("_walkingDisplay").gameObject.activeSelf);
+            TownSession.Press(EventListUIController.Instance, "EventListPage/CloseButton");
             Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(npc.position, me.position) <= 1.5f && !UserInputManager.Instance.JoystickMediator.IsAutoWalk, 900));
             FrameLoop.RunFrames(30);
             Assert.InRange(Vector3.Distance(npc.position, me.position), 1f, 1.5f);
