@@ -432,7 +432,7 @@ namespace GameServerStandIn
     /// ActionPoint of 00000100_Character_Main_Data; "ap <points>" sets them, standing for what
     /// missions spend). Below full, AP comes back as the HUD adds it (UIRootTopInfomation): a point
     /// every "Aprecover" seconds of the constant table, counted from when it fell below full
-    /// ("appass <minutes>" lets minutes pass). BaitoStart spends the job's ActionPoint when the role has it and marks the
+    /// ("appass <minutes>" lets minutes pass); each entry tells the player its AP. BaitoStart spends the job's ActionPoint when the role has it and marks the
     /// job started (MiscAck BaitoAPSpend: AP spent, 0 when there were not enough, and AP left);
     /// BaitoResult (items finished, best combo) of a started job pays, into the purse, the job's pay
     /// per item (OtherCondition "1") and its combo rate (OtherCondition "0", "x2") per combo, once
@@ -451,6 +451,7 @@ namespace GameServerStandIn
         public Baito(GameServer server)
         {
             _server = server;
+            server.PlayerAssured += SendAP;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BaitoStart] = (c, a, j) => Start(c);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BaitoResult] = (c, a, j) => Result(c, a);
         }
@@ -475,6 +476,17 @@ namespace GameServerStandIn
             _ap[role] = Math.Min(max, ap + points);
             _recoveringSince[role] = since.AddSeconds(points * seconds);
             return _ap[role];
+        }
+
+        /// <summary>
+        /// The role's AP and the seconds since its last point came back (MiscAck ActionPointTick),
+        /// at each entry.
+        /// </summary>
+        private void SendAP(GameServer.Client client)
+        {
+            int ap = APOf(client.Role);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.ActionPointTick,
+                new long[] { ap, (long)(DateTime.Now - _recoveringSince[client.Role]).TotalSeconds }, string.Empty);
         }
 
         public bool OnGMCommand(GameServer.Client client, string[] words)

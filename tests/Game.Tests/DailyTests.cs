@@ -421,16 +421,26 @@ namespace Game.Tests
             StartJob().QuitGame();
             FrameLoop.RunFrames(5);
 
+            // Missions spend all but four ("ap 4"): entered again, the HUD shows the server's four,
+            // the next point five minutes off.
+            player.SendRPCSendGMCommand("ap 4");
+            FrameLoop.RunFrames(15);
+            TownSession.ReturnToRoleScreen();
+            TownSession.EnterWithRole("rested", 1);
+            player = TownSession.LoadTownMap();
+            UILabel ap = GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>();
+            Assert.Equal("4/110", ap.text);
+            Assert.Matches("^0[45]:[0-5][0-9]$", GameObject.Find("UI Root/TopInfomation/APTime").GetComponent<UILabel>().text);
+
             // Ten minutes pass: the server lets them pass ("appass"), the HUD's AP clock goes back
-            // as far. Both give back two points (Aprecover 300), and the next job spends from 107.
+            // as far. Both give back two points (Aprecover 300), and the next job spends from 6.
             player.SendRPCSendGMCommand("appass 10");
             MainUIMediator.Instance.APNoticeTime = MainUIMediator.Instance.APNoticeTime.AddMinutes(-10);
             MainUIMediator.Instance.APRecoverTime = MainUIMediator.Instance.APRecoverTime.AddMinutes(-10);
             FrameLoop.RunFrames(15);
-            UILabel ap = GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>();
-            Assert.Equal("107/110", ap.text);
+            Assert.Equal("6/110", ap.text);
             StartJob();
-            Assert.Equal("102/110", ap.text);
+            Assert.Equal("1/110", ap.text);
         }
 
         [Fact]

@@ -44,6 +44,7 @@ namespace OBDATEC.ClientPlugin
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.ServerTime, (args, data) => CalendarComponent.Instance.ServerDateTime = new DateTime(args[0]));
             SetMailHandlers();
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.BaitoAPSpend, OnBaitoAPSpend);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.ActionPointTick, OnActionPointTick);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.Learning, OnLearning);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.BaitoEarning, (args, data) =>
             {
@@ -79,6 +80,24 @@ namespace OBDATEC.ClientPlugin
             {
                 BaitoUIMain.Instance.QuitGame();
             }
+        }
+
+        /// <summary>
+        /// The AP the server holds (at entry): the points, and the seconds since the last point
+        /// came back. The HUD's top bar counts the next points on from then (APNoticeTime), the
+        /// next one due a recovery time ("Aprecover") after it (APRecoverTime).
+        /// </summary>
+        private void OnActionPointTick(long[] args, string jsonData)
+        {
+            if (args == null || args.Length < 2)
+            {
+                return;
+            }
+            MainUIMediator mediator = MainUIMediator.Instance;
+            mediator.ActionPointCounter = 0;
+            mediator.APNoticeTime = DateTime.Now.AddSeconds(-args[1]);
+            mediator.APRecoverTime = mediator.APNoticeTime.AddSeconds(BaseData<string, Constant>.Data["Aprecover"].Value01);
+            mediator.ReceiveUpdateAP((int)args[0]);
         }
 
         /// <summary>
