@@ -27,14 +27,13 @@ namespace Game.Tests
         public void DialogsOpenFromTheirPrefabsAndCloseByHandOrAllAtOnce()
         {
             BootToLogin();
-            GameObject uiRoot = GameObject.Find("UI Root");
 
             // A system message: its text is read through the message table, shown in the
-            // one-button dialog under UI Root; showing it drops every blocking.
+            // one-button dialog of the CommonUI pool (kept across scenes); showing it drops every blocking.
             Singleton<BlockingPanel>.Instance.TurnOn(BlockingPanel.BlockingType.LoadUI, 50);
             MessageManager.Instance.SendMessage(SystemMessageType.PressEnter);
             UIWarningInfo warning = UIWarningInfo.Instance;
-            Assert.Same(uiRoot.transform, warning.transform.parent);
+            Assert.Same(PathologicalGames.PoolManager.Pools["CommonUI"].transform, warning.transform.parent);
             Assert.True(warning.gameObject.activeInHierarchy);
             Assert.Equal("Press Enter.", warning.DialogueLabel.text);
             Assert.Equal("OK", warning.BtnLabel.text);
