@@ -432,7 +432,7 @@ namespace GameServerStandIn
     /// ActionPoint of 00000100_Character_Main_Data; "ap <points>" sets them, standing for what
     /// missions spend). Below full, AP comes back as the HUD adds it (UIRootTopInfomation): a point
     /// every "Aprecover" seconds of the constant table, counted from when it fell below full
-    /// ("appass <minutes>" lets minutes pass); each entry tells the player its AP. BaitoStart spends the job's ActionPoint when the role has it and marks the
+    /// ("appass <minutes>" lets minutes pass); each entry and spend tells the player its AP. BaitoStart spends the job's ActionPoint when the role has it and marks the
     /// job started (MiscAck BaitoAPSpend: AP spent, 0 when there were not enough, and AP left);
     /// BaitoResult (items finished, best combo) of a started job pays, into the purse, the job's pay
     /// per item (OtherCondition "1") and its combo rate (OtherCondition "0", "x2") per combo, once
@@ -480,7 +480,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The role's AP and the seconds since its last point came back (MiscAck ActionPointTick),
-        /// at each entry.
+        /// at each entry and after a spend (a spend from full starts the recovery clock).
         /// </summary>
         private void SendAP(GameServer.Client client)
         {
@@ -523,6 +523,7 @@ namespace GameServerStandIn
             _ap[client.Role] = ap - job.ActionPoint;
             _started.Add(client.Role);
             client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { job.ActionPoint, ap - job.ActionPoint }, string.Empty);
+            SendAP(client);
         }
 
         private void Result(GameServer.Client client, long[] args)

@@ -418,8 +418,12 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("rested", 1);
             GameTables.Reload();
+            // Ten minutes at full AP give nothing back: the first job spends from 110.
+            MainUIMediator.Instance.APNoticeTime = MainUIMediator.Instance.APNoticeTime.AddMinutes(-10);
+            MainUIMediator.Instance.APRecoverTime = MainUIMediator.Instance.APRecoverTime.AddMinutes(-10);
             StartJob().QuitGame();
             FrameLoop.RunFrames(5);
+            Assert.Equal("105/110", GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>().text);
 
             // Missions spend all but four ("ap 4"): entered again, the HUD shows the server's four,
             // the next point five minutes off.

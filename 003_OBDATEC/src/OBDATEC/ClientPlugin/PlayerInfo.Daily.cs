@@ -83,7 +83,7 @@ namespace OBDATEC.ClientPlugin
         }
 
         /// <summary>
-        /// The AP the server holds (at entry): the points, and the seconds since the last point
+        /// The AP the server holds (at entry and after a spend): the points, and the seconds since the last point
         /// came back. The HUD's top bar counts the next points on from then (APNoticeTime), the
         /// next one due a recovery time ("Aprecover") after it (APRecoverTime).
         /// </summary>
