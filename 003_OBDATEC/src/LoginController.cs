@@ -97,6 +97,7 @@ public class LoginController : BaseSceneController
     private bool _isConnecting;
     private bool _wasConnected;
     private bool _manualDisconnect;
+    private int? _loginFailedResult;
 
     public override SceneType Type
     {
@@ -164,6 +165,12 @@ public class LoginController : BaseSceneController
     /// </summary>
     private void OnSceneInit(bool isReConnect)
     {
+        if (SceneManager.Instance.CurrentSceneName == _loginSceneName && _loginFailedResult != null)
+        {
+            // A refused login shows why once back in the login scene.
+            ShowLoginFailedMsg(_loginFailedResult.Value);
+            _loginFailedResult = null;
+        }
         if (SceneManager.Instance.CurrentSceneName != _loginSceneName
             && !string.IsNullOrEmpty(AccountInfo) && !Services.IsConnected() && !_isConnecting)
         {
@@ -268,8 +275,8 @@ public class LoginController : BaseSceneController
             case EventCode.LoginFailed:
             case EventCode.GameLoginFailed:
                 // Back to the login scene, where the ID and password can be given again.
+                _loginFailedResult = GetParam<int>(parameters, LoginEventParam.Code);
                 ManualDisconected();
-                ShowLoginFailedMsg(GetParam<int>(parameters, LoginEventParam.Code));
                 break;
             case EventCode.LoginRoleList:
                 SetRoleList(GetParam<string>(parameters, LoginEventParam.Data));

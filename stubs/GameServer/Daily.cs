@@ -1,6 +1,6 @@
 // Stand-in for the game server's daily quests (katuyaku), not part of the game's scripts: each
 // role's progress on the tasks of the daily quest table (30000000_Mission_Active), sent to the
-// player as it changes, and the reward of a finished task given once into the backpack. The GM
+// player at each entry and as it changes, and the reward of a finished task given once into the backpack. The GM
 // command "dailyquest <target type> <times>" counts progress (what counts in play, a cleared
 // mission, a baito, …, is the game's) and answers with the tasks' counts; other GM commands go on
 // to the items' handler. Also the weekly RP reward track (RP stages of 00000000_RpPresent): each
@@ -54,6 +54,13 @@ namespace GameServerStandIn
             Daily daily = new Daily(server);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire] = daily.OnGetReward;
             server.PlayerRPCs[PlayerInfoRPC.CheckRaidPointReward] = (client, args) => daily.OnCheckRaidPointReward(client);
+            server.PlayerAssured += client =>
+            {
+                foreach (DailyQuestData quest in BaseData<int, DailyQuestData>.Data.Values)
+                {
+                    SendCounter(client, quest.ID, daily.TaskOf(client.Role, quest.ID));
+                }
+            };
             daily._mailbox = new Mailbox(server);
             daily._baito = new Baito(server);
             daily._learning = new Learning(server);
@@ -425,7 +432,7 @@ namespace GameServerStandIn
     /// ActionPoint of 00000100_Character_Main_Data; "ap <points>" sets them, standing for what
     /// missions spend). Below full, AP comes back as the HUD adds it (UIRootTopInfomation): a point
     /// every "Aprecover" seconds of the constant table, counted from when it fell below full
-    /// ("appass <minutes>" lets minutes pass). BaitoStart spends the job's ActionPoint when the role has it and marks the
+    /// ("appass <minutes>" lets minutes pass); each entry and spend tells the player its AP. BaitoStart spends the job's ActionPoint when the role has it and marks the
     /// job started (MiscAck BaitoAPSpend: AP spent, 0 when there were not enough, and AP left);
     /// BaitoResult (items finished, best combo) of a started job pays, into the purse, the job's pay
     /// per item (OtherCondition "1") and its combo rate (OtherCondition "0", "x2") per combo, once
@@ -444,6 +451,7 @@ namespace GameServerStandIn
         public Baito(GameServer server)
         {
             _server = server;
+            server.PlayerAssured += SendAP;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BaitoStart] = (c, a, j) => Start(c);
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BaitoResult] = (c, a, j) => Result(c, a);
         }
@@ -468,6 +476,17 @@ namespace GameServerStandIn
             _ap[role] = Math.Min(max, ap + points);
             _recoveringSince[role] = since.AddSeconds(points * seconds);
             return _ap[role];
+        }
+
+        /// <summary>
+        /// The role's AP and the seconds since its last point came back (MiscAck ActionPointTick),
+        /// at each entry and after a spend (a spend from full starts the recovery clock).
+        /// </summary>
+        private void SendAP(GameServer.Client client)
+        {
+            int ap = APOf(client.Role);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.ActionPointTick,
+                new long[] { ap, (long)(DateTime.Now - _recoveringSince[client.Role]).TotalSeconds }, string.Empty);
         }
 
         public bool OnGMCommand(GameServer.Client client, string[] words)
@@ -504,6 +523,7 @@ namespace GameServerStandIn
             _ap[client.Role] = ap - job.ActionPoint;
             _started.Add(client.Role);
             client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { job.ActionPoint, ap - job.ActionPoint }, string.Empty);
+            SendAP(client);
         }
 
         private void Result(GameServer.Client client, long[] args)
