@@ -19,6 +19,7 @@ namespace Player
         public const string RankCell = "ResourcesAB/CommonUINew/RankCell";
         public const string RuleUI = "ResourcesAB/CommonUINew/RuleUI";
         public const string ClassMemberCell = "ResourcesAB/CommonUINew/ClassMemberCell";
+        public const string ClassListCell = "ResourcesAB/CommonUINew/ClassListCell";
         public const string RewardUI = "ResourcesAB/CommonUINew/RewardUI";
         public const string RewardCell = "ResourcesAB/CommonUINew/RewardCell";
         public const string LoginBonusUI = "ResourcesAB/CommonUINew/LoginBonusUI";
@@ -69,8 +70,7 @@ namespace Player
                 Button(root, "ReturnButton", profile, "OnClickReturn");
             });
 
-            // The community page (the top bar's social button loads it): its menu's pages by
-            // CommunityType; search (by name or nearby) and the friend/block lists.
+            // The community page (the top bar's social button loads it): its tabs to its menu's pages.
             Resources.AddPrefab(CommunityPage, root =>
             {
                 CommunityPageController page = root.AddComponent<CommunityPageController>();
@@ -79,38 +79,8 @@ namespace Player
                 Button(root, "CloseButton", page, "OnClickCloseUI");
                 Button(root, "SearchTab", page, "OnSearchPressed");
                 Button(root, "FriendTab", page, "OnFriendPressed");
-                CommunityMenu menu = Child(root, "Menu").AddComponent<CommunityMenu>();
-                menu.Pages = new GameObject[5];
-
-                GameObject search = Child(menu.gameObject, "Search");
-                search.AddComponent<TweenAlpha>().duration = 0.1f;
-                UIObjPlayerInfoList searchList = search.AddComponent<UIObjPlayerInfoList>();
-                searchList.ItemPopulator = List(search, playerCell);
-                searchList.Input = Child(search, "Input").AddComponent<UIInput>();
-                searchList.AreaButton = Button(search, "AreaButton", searchList, "OnClickArea");
-                searchList.FriendButton = Button(search, "FriendButton", searchList, "OnClickFriend");
-                Button(search, "SearchButton", searchList, "OnClickSearch");
-                menu.Pages[(int)CommunityType.Search] = search;
-
-                GameObject friends = Child(menu.gameObject, "Friend");
-                friends.AddComponent<TweenAlpha>().duration = 0.1f;
-                UIObjFriendList friendList = friends.AddComponent<UIObjFriendList>();
-                friendList.ItemPopulator = List(friends, playerCell);
-                friendList.MyInput = Child(friends, "Input").AddComponent<UIInput>();
-                friendList.FriendBtn = Button(friends, "FriendButton", friendList, "OnClickFriend");
-                friendList.BlackBtn = Button(friends, "BlackButton", friendList, "OnClickBlack");
-                Button(friends, "SearchButton", friendList, "OnClickSearch");
-                Button(friends, "EditButton", friendList, "OnEdit");
-                friendList.Inputlabel = Child(friends, "Mood").AddComponent<UILabel>();
-                friendList.Label = Child(friends, "Label").AddComponent<UILabel>();
-                menu.Pages[(int)CommunityType.Friend] = friends;
-                foreach (GameObject tab in menu.Pages)
-                {
-                    if (tab != null)
-                    {
-                        tab.SetActive(false);
-                    }
-                }
+                Button(root, "ClassTab", page, "OnClassPressed");
+                AddCommunityMenu(root, playerCell);
             });
 
             // The mail page (the top bar's mail button loads it): the box's list, the two boxes'
@@ -369,15 +339,92 @@ namespace Player
         }
 
         /// <summary>
-        /// The class pages' groups of the main UI (its UIGroupManager on mainUI, whose buttons
-        /// change to them by name): "ClassMain", the class page's top right buttons (class list,
-        /// rankings, management), the RP medal (the week's RP, the reward boards) and the class's
-        /// info bar (leaving, the message board's button); "ClassJoinList", creating or finding a
-        /// class; "ClassManage", the members and appliers (and the settings' button);
-        /// "RewardThisWeek", the weekly RP reward track; "ClassSetting" and "MessageBoard".
+        /// The community menu's pages by CommunityType (the top bar's community page and the main
+        /// menu's community group each hold one): search (by name or nearby), the class page (its
+        /// groups, AddClassGroups) and the friend/block lists.
         /// </summary>
-        private static void AddClassGroups(GameObject mainUI)
+        private static CommunityMenu AddCommunityMenu(GameObject parent, GameObject playerCell)
         {
+            CommunityMenu menu = Child(parent, "Menu").AddComponent<CommunityMenu>();
+            menu.Pages = new GameObject[5];
+
+            GameObject search = Child(menu.gameObject, "Search");
+            search.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIObjPlayerInfoList searchList = search.AddComponent<UIObjPlayerInfoList>();
+            searchList.ItemPopulator = List(search, playerCell);
+            searchList.Input = Child(search, "Input").AddComponent<UIInput>();
+            searchList.AreaButton = Button(search, "AreaButton", searchList, "OnClickArea");
+            searchList.FriendButton = Button(search, "FriendButton", searchList, "OnClickFriend");
+            Button(search, "SearchButton", searchList, "OnClickSearch");
+            menu.Pages[(int)CommunityType.Search] = search;
+
+            GameObject classPage = Child(menu.gameObject, "Class");
+            AddClassGroups(classPage);
+            AddClassGroupButtons(classPage);
+            menu.Pages[(int)CommunityType.Class] = classPage;
+
+            GameObject friends = Child(menu.gameObject, "Friend");
+            friends.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIObjFriendList friendList = friends.AddComponent<UIObjFriendList>();
+            friendList.ItemPopulator = List(friends, playerCell);
+            friendList.MyInput = Child(friends, "Input").AddComponent<UIInput>();
+            friendList.FriendBtn = Button(friends, "FriendButton", friendList, "OnClickFriend");
+            friendList.BlackBtn = Button(friends, "BlackButton", friendList, "OnClickBlack");
+            Button(friends, "SearchButton", friendList, "OnClickSearch");
+            Button(friends, "EditButton", friendList, "OnEdit");
+            friendList.Inputlabel = Child(friends, "Mood").AddComponent<UILabel>();
+            friendList.Label = Child(friends, "Label").AddComponent<UILabel>();
+            menu.Pages[(int)CommunityType.Friend] = friends;
+            foreach (GameObject tab in menu.Pages)
+            {
+                if (tab != null)
+                {
+                    tab.SetActive(false);
+                }
+            }
+            return menu;
+        }
+
+        /// <summary>
+        /// The main menu's "CommunityPage" group (its main page's community button): the top bar
+        /// (title 221, return and close) and the community buttons (UIObjCommunityButton: a tab a
+        /// page of the menu they hold, and return).
+        /// </summary>
+        private static void AddCommunityGroup(GameObject mainUI)
+        {
+            UIObjCommunityButton buttons = Piece<UIObjCommunityButton>(mainUI, "CommunityButtons");
+            string[] tabs = { "Search", "OnSearchPressed", "Class", "OnClassPressed", "ClassChatBoard", "OnClassChatBoardPressed",
+                "Friend", "OnFriendPressed", "Team", "OnTeamPressed", "ReturnButton", "OnReturnPressed" };
+            for (int i = 0; i < tabs.Length; i += 2)
+            {
+                Button(buttons.gameObject, tabs[i], buttons, tabs[i + 1]);
+            }
+            AddCommunityMenu(buttons.gameObject, (GameObject)Resources.Load(PlayerCell));
+            UIObjPlayerInfoTop top = mainUI.GetComponentInChildren<UIObjPlayerInfoTop>(true);
+            System.Array.Find(mainUI.GetComponents<UIGroup>(), g => g.GroupName == "CommunityPage").UIObjects = new UIObject[] { top, buttons };
+        }
+
+        /// <summary>
+        /// The class page's groups (its UIGroupManager on the community menu's class page, opened
+        /// with it; its buttons change to them by name): "InitMenu" (the start) and "ClassMain",
+        /// the class page's top right buttons (class list,
+        /// rankings, management), the RP medal (the week's RP, the reward boards) and the class's
+        /// info bar (leaving, the message board's button); "ClassJoinList", creating a class, the
+        /// classes to apply to and finding one; "ClassManage", the members and appliers (and the
+        /// settings' button); "RewardThisWeek", the weekly RP reward track; "ClassSetting" and
+        /// "MessageBoard"; "Empty" while a board opened over it is up. The list, management and
+        /// settings groups show the top bar (its title and close back to "InitMenu").
+        /// </summary>
+        private static void AddClassGroups(GameObject classPage)
+        {
+            UIGroupManager pages = classPage.AddComponent<UIGroupManager>();
+            pages.Name = "ClassPage";
+            pages.StartGroup = "InitMenu";
+            pages.ReturnGroup = "InitMenu";
+            pages.EmptyGroup = "Empty";
+            UIClassManageTop top = Piece<UIClassManageTop>(classPage, "ClassManageTop");
+            top.ClassManageTitle = Child(top.gameObject, "Title").AddComponent<UILabel>();
+            Button(top.gameObject, "CloseButton", top, "CloseButtonClicked");
             GameObject memberCell = Resources.AddPrefab(ClassMemberCell, root =>
             {
                 root.tag = "ListItem";
@@ -410,14 +457,14 @@ namespace Player
                 Button(cell.ApplierSubMenu, "CancelButton", cell, "SendApplierCancel");
                 root.AddComponent<BoxCollider>();
             });
-            GameObject membersObject = Child(mainUI, "ClassManageMemberList");
+            GameObject membersObject = Child(classPage, "ClassManageMemberList");
             membersObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassManageMemberList members = membersObject.AddComponent<UIClassManageMemberList>();
             members.ItemPopulator = List(membersObject, memberCell);
-            Group(mainUI, "ClassManage", members);
-            AddClassSettingAndBoard(mainUI);
+            Group(classPage, "ClassManage", top, members);
+            AddClassSettingAndBoard(classPage, top);
 
-            GameObject topRightObject = Child(mainUI, "ClassTopRight");
+            GameObject topRightObject = Child(classPage, "ClassTopRight");
             topRightObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassManageTopRight topRight = topRightObject.AddComponent<UIClassManageTopRight>();
             topRight.TopRightTitle = Child(topRightObject, "Title").AddComponent<UILabel>();
@@ -426,7 +473,7 @@ namespace Player
             topRight.ClassRankButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassRank", topRight, "ClassRankButtonClicked").gameObject.AddComponent<UILabel>();
             topRight.ClassManagerButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassManage", topRight, "ClassManageButtonClicked");
             Button(topRightObject, "CloseButton", topRight, "CloseButtonClicked");
-            GameObject medalObject = Child(mainUI, "RPMedal");
+            GameObject medalObject = Child(classPage, "RPMedal");
             medalObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIRPMedalAll medal = medalObject.AddComponent<UIRPMedalAll>();
             medal.RewardIcon = Child(medalObject, "Icon").AddComponent<UISprite>();
@@ -438,7 +485,7 @@ namespace Player
             medal.TakeAllObject = Child(medalObject, "TakeAll");
             medal.RPButtonCollider = medalObject.AddComponent<BoxCollider>();
             medalObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(medal, "OnPressRewardBK"));
-            GameObject infoObject = Child(mainUI, "ClassInfo");
+            GameObject infoObject = Child(classPage, "ClassInfo");
             infoObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIRPClassInfoBar info = infoObject.AddComponent<UIRPClassInfoBar>();
             info.GuildTitle = Child(infoObject, "Title").AddComponent<UILabel>();
@@ -448,18 +495,33 @@ namespace Player
             info.GuildLevelSprite = Child(infoObject, "RankIcon").AddComponent<UISprite>();
             info.ClassMemberCount = Child(infoObject, "MemberTitle").AddComponent<UILabel>();
             Button(infoObject, "LeaveButton", info, "OnPressLeaveClass");
-            Group(mainUI, "ClassMain", topRight, medal, info);
+            Group(classPage, "InitMenu", topRight, medal, info);
+            Group(classPage, "ClassMain", topRight, medal, info);
+            Group(classPage, "Empty");
 
-            GameObject joinObject = Child(mainUI, "ClassJoinButton");
+            GameObject joinObject = Child(classPage, "ClassJoinButton");
             joinObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassJoinButton join = joinObject.AddComponent<UIClassJoinButton>();
             join.SearchInput = Child(joinObject, "SearchInput").AddComponent<UIInput>();
             Button(joinObject, "SetupButton", join, "OnSetupClicked");
             Button(joinObject, "SearchButton", join, "OnSearchClicked");
             Button(joinObject, "UpdateButton", join, "OnUpdateClicked");
-            Group(mainUI, "ClassJoinList", join);
+            GameObject classCell = Resources.AddPrefab(ClassListCell, root =>
+            {
+                root.tag = "ListItem";
+                UIClassListBehavior cell = root.AddComponent<UIClassListBehavior>();
+                cell.DisplaySet = root.AddComponent<UIWidget>();
+                Wire(cell);
+                cell.JoinButton.onClick.Add(new EventDelegate(cell, "OnCellButtonClicked"));
+                root.AddComponent<BoxCollider>();
+            });
+            GameObject listObject = Child(classPage, "ClassJoinList");
+            listObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassJoinList list = listObject.AddComponent<UIClassJoinList>();
+            list.ItemPopulator = List(listObject, classCell);
+            Group(classPage, "ClassJoinList", top, join, list);
 
-            GameObject go = Child(mainUI, "RewardThisWeek");
+            GameObject go = Child(classPage, "RewardThisWeek");
             UIRewardThisWeek week = go.AddComponent<UIRewardThisWeek>();
             go.AddComponent<TweenAlpha>().duration = 0.1f;
             week.WeekRPTitle = Child(go, "Title").AddComponent<UILabel>();
@@ -489,23 +551,22 @@ namespace Player
                 week.RewardSelect[i] = Child(stage, "Select");
                 week.RewardSelect[i].SetActive(false);
             }
-            Group(mainUI, "RewardThisWeek", week);
+            Group(classPage, "RewardThisWeek", week);
         }
 
         /// <summary>
-        /// The taps into the class groups that no code names: the main page's class button changes
-        /// the main UI to "ClassMain", the RP medal's week button there to "RewardThisWeek", the
+        /// The taps into the class groups that no code names: the RP medal's week button changes
+        /// the class page to "RewardThisWeek", the
         /// class info bar's board button to "MessageBoard", the member list's settings button to
         /// "ClassSetting" (the class page's top right buttons lead on to "ClassJoinList" and
         /// "ClassManage").
         /// </summary>
-        private static void AddClassGroupButtons(GameObject mainUI)
+        private static void AddClassGroupButtons(GameObject classPage)
         {
-            UIGroupManager menu = mainUI.GetComponent<UIGroupManager>();
-            Button(mainUI.transform.Find("MainPage/Buttons").gameObject, "BtnClass", menu, "Change", "ClassMain");
-            Button(mainUI.transform.Find("RPMedal").gameObject, "BtnWeek", menu, "Change", "RewardThisWeek");
-            Button(mainUI.transform.Find("ClassInfo").gameObject, "MessageBoardButton", menu, "Change", "MessageBoard");
-            Button(mainUI.transform.Find("ClassManageMemberList").gameObject, "SettingButton", menu, "Change", "ClassSetting");
+            UIGroupManager menu = classPage.GetComponent<UIGroupManager>();
+            Button(classPage.transform.Find("RPMedal").gameObject, "BtnWeek", menu, "Change", "RewardThisWeek");
+            Button(classPage.transform.Find("ClassInfo").gameObject, "MessageBoardButton", menu, "Change", "MessageBoard");
+            Button(classPage.transform.Find("ClassManageMemberList").gameObject, "SettingButton", menu, "Change", "ClassSetting");
         }
 
         /// <summary>
@@ -514,9 +575,9 @@ namespace Player
         /// ("MessageBoard", from the class page's button: the notice, the posts, the close button
         /// back to the class page).
         /// </summary>
-        private static void AddClassSettingAndBoard(GameObject mainUI)
+        private static void AddClassSettingAndBoard(GameObject classPage, UIClassManageTop top)
         {
-            GameObject settingObject = Child(mainUI, "ClassManageSetting");
+            GameObject settingObject = Child(classPage, "ClassManageSetting");
             settingObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassManageSetting setting = settingObject.AddComponent<UIClassManageSetting>();
             setting.DescriptionLabel = Child(settingObject, "Description").AddComponent<UILabel>();
@@ -530,9 +591,9 @@ namespace Player
                 setting.Toggle[i] = toggle.AddComponent<UIToggle>();
                 setting.Toggle[i].group = 11;
             }
-            Group(mainUI, "ClassSetting", setting);
+            Group(classPage, "ClassSetting", top, setting);
 
-            GameObject boardObject = Child(mainUI, "ClassMessageBoard");
+            GameObject boardObject = Child(classPage, "ClassMessageBoard");
             boardObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassMessageBoardList board = boardObject.AddComponent<UIClassMessageBoardList>();
             GameObject sticky = Child(boardObject, "StickyPost");
@@ -563,7 +624,7 @@ namespace Player
             UICloseButton close = closeObject.AddComponent<UICloseButton>();
             closeObject.AddComponent<TweenAlpha>().duration = 0.1f;
             Button(closeObject, "CloseButton", close, "OnCloseButtonClicked");
-            Group(mainUI, "MessageBoard", board, close);
+            Group(classPage, "MessageBoard", board, close);
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace Player
             // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its
             // main page holds the top info (name, level, the option and close buttons) and the
             // buttons to the other pages; the status button's group holds the skill page's tab bar
-            // (to the skill-info, slot and exmemory groups) and the status panel; the class pages' groups.
+            // (to the skill-info, slot and exmemory groups) and the status panel; the community group.
             Resources.AddPrefab(MainUI, root =>
             {
                 root.layer = LayerMask.NameToLayer("UI");
@@ -75,14 +75,13 @@ namespace Player
                 AddSkillInfoGroup(root);
                 AddExmemoryGroup(root);
                 AddSkillPageButtons(root);
-                AddClassGroups(root);
-                AddClassGroupButtons(root);
                 foreach (string name in MainUIGroups)
                 {
                     Group(root, name);
                 }
                 AddSkillAndCostumePages(root);
                 AddJewelryPages(root);
+                AddCommunityGroup(root);
             });
 
             Resources.AddPrefab(PlayerTargetHPBar, root =>

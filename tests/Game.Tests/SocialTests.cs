@@ -277,7 +277,7 @@ namespace Game.Tests
         {
             // The top bar's social button opens the page and asks for the lists.
             TownSession.Press(UIRootTopInfomation.Instance, "BtnSocial");
-            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
+            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null && CommunityMenu.Instance.GetComponentInParent<CommunityPageController>() != null, 300));
             FrameLoop.RunFrames(15);
             CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
             Click(page.transform.Find("SearchTab"));
@@ -578,8 +578,8 @@ namespace Game.Tests
             Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
 
             // The main menu from the HUD, its class button, then the RP medal's week button.
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("RPMedal/BtnWeek");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("RPMedal/BtnWeek");
             FrameLoop.RunFrames(15);
             UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
             Assert.True(week.RewardTakeObject[0].activeSelf);
@@ -609,8 +609,8 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("raidpoint 120");
             FrameLoop.RunFrames(15);
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage();
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage();
             FrameLoop.RunFrames(15);
             UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
             Assert.Equal("120/300", medal.WeekRP.text);
@@ -666,8 +666,8 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(10, MainUIMediator.Instance.Money);
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassList");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassList");
             FrameLoop.RunFrames(15);
             UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
 
@@ -707,8 +707,8 @@ namespace Game.Tests
             OtherClient newbie = new OtherClient("newbie");
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
             FrameLoop.RunFrames(60);
             UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
             Assert.Equal(new List<string> { "newbie", "boss" }, Rows(page));
@@ -762,8 +762,8 @@ namespace Game.Tests
         public void TheLeaderSetsTheJoinSettingAndTheDescriptionOnTheSettingsPage()
         {
             EnterAsLeader("boss");
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
             Click(manager.transform.Find("ClassManageMemberList/SettingButton"));
             UIClassManageSetting setting = manager.GetComponentInChildren<UIClassManageSetting>();
             Assert.True(setting.Toggle[(int)global::Protocol.GuildApplySetting.NeedApply].value);
@@ -784,8 +784,8 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterAsLeader("boss");
             player.SendRPCGuildEditApplySetting(global::Protocol.GuildApplySetting.AutoJoin);
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
             UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
 
             new OtherClient("newbie").MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
@@ -802,8 +802,8 @@ namespace Game.Tests
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildSendMsg, null, "hello all");
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassInfo/MessageBoardButton");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassInfo/MessageBoardButton");
             UIClassMessageBoardList board = manager.GetComponentInChildren<UIClassMessageBoardList>();
             board.MessageInput.value = "welcome";
             Click(board.transform.Find("SendButton"));
@@ -834,8 +834,8 @@ namespace Game.Tests
             boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildDataRetrieve, null, null);
             Assert.Equal(2, global::Protocol.GuildData.Decode(boss.ClassData).MemberDict.Count);
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage();
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage();
             UIRPClassInfoBar info = manager.GetComponentInChildren<UIRPClassInfoBar>();
             Assert.Equal("2/30", info.GuildMemberNum.text);
             Click(info.transform.Find("LeaveButton"));
@@ -861,8 +861,8 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             // The class page shows the class's place (the second's icon), its button the ranking.
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassRank");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassRank");
             Assert.Equal("60670011", manager.GetComponentInChildren<UIRPClassInfoBar>(true).GuildLevelSprite.spriteName);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RankUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);

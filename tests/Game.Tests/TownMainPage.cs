@@ -6,7 +6,7 @@ namespace Game.Tests
     /// <summary>
     /// The town's main menu as the HUD's menu button opens it (UIMgrMainUI from the CommonUI pool):
     /// its main page's top info (option and close buttons: BtnOption, BtnClose) and page buttons
-    /// (BtnEquip, BtnPlayerInfo, BtnSkill, BtnItem, BtnCommunity, BtnKakin, BtnAwake, BtnClass).
+    /// (BtnEquip, BtnPlayerInfo, BtnSkill, BtnItem, BtnCommunity, BtnKakin, BtnAwake).
     /// </summary>
     internal class TownMainPage
     {
@@ -30,20 +30,26 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Taps the open main page's class button (to the class page, ClassMain), then there the
-        /// button at that path, if given: the top right's "ClassTopRight/Buttons/ClassList",
-        /// ".../ClassRank" or ".../ClassManage", or the RP medal's "RPMedal/BtnWeek" (RewardThisWeek).
+        /// Taps the open main page's community button, there the class tab (the community menu's
+        /// class page, on its first group, InitMenu), then on the class page the button at that
+        /// path, if given: the top right's "ClassTopRight/Buttons/ClassList", ".../ClassRank" or
+        /// ".../ClassManage", or the RP medal's "RPMedal/BtnWeek" (RewardThisWeek). Returns the
+        /// class page's group manager.
         /// </summary>
-        public static void OpenClassPage(string button = null)
+        public static UIGroupManager OpenClassPage(string button = null)
         {
             Transform menu = UIMgrMainUI.Instance.transform;
-            TownSession.Press(menu, "MainPage/Buttons/BtnClass");
+            TownSession.Press(menu, "MainPage/Buttons/BtnCommunity");
             FrameLoop.RunFrames(15);
+            TownSession.Press(menu, "CommunityButtons/Class");
+            FrameLoop.RunFrames(15);
+            Transform classPage = menu.Find("CommunityButtons/Menu/Class");
             if (button != null)
             {
-                TownSession.Press(menu, button);
+                TownSession.Press(classPage, button);
                 FrameLoop.RunFrames(15);
             }
+            return classPage.GetComponent<UIGroupManager>();
         }
 
         /// <summary>

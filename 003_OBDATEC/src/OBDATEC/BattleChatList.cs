@@ -89,7 +89,6 @@ namespace OBDATEC
 
 		void Start ()
         {
-            BasePlayerInfoMediator<ChatMediator>.Instance.NewChatCallback = (channel, talker, tarName, talkString) => { };
             BasePlayerInfoMediator<ChatMediator>.Instance.NewChatCallback += OnNewChat;
         
             _instance = this;

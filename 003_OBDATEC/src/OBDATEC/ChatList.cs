@@ -84,10 +84,8 @@ namespace OBDATEC
                 ResidentLogRoot.SetActive(!_istmptyResidentLog);
             }
 
-            // Assigning replaces any handlers already on the callback with an empty delegate
-            // before OnNewChat is added. The empty delegate keeps the callback non-null after
-            // OnDestroy removes OnNewChat.
-            BasePlayerInfoMediator<ChatMediator>.Instance.NewChatCallback = (channel, talker, tarName, talkString) =>   {  };
+            // Added to the callback's empty delegate beside the battle chat's OnNewChat; OnDestroy
+            // removes it.
             BasePlayerInfoMediator<ChatMediator>.Instance.NewChatCallback += OnNewChat;
             // Channel holds the ids of displayed channels. Each key defaults to 1, so a channel is
             // shown unless it was switched off.
@@ -586,8 +584,8 @@ namespace OBDATEC
 
                 switch (data.Channel)
                 {
-                // Own whispers show as "> target:text" using the field TarName, not the stored
-                // message's target. They appear only while SecretTo is also enabled.
+                // Own whispers show as "> target:text" with the stored message's target. They
+                // appear only while SecretTo is also enabled.
                 case Chat.ChatChannelSecretFrom:
                     // private
                     if (Channel.Contains(Chat.ChatChannelSecretTo))
@@ -597,7 +595,7 @@ namespace OBDATEC
                         // Colour prefixes come from the Constant table; "[-]" closes the NGUI
                         // colour tag that the prefix opens.
                         text = Constant.Data["ChatTextColor"].Value09 + "> ";
-                        text = text + TarName + ":" + data.TalkString + "[-]";
+                        text = text + data.TarName + ":" + data.TalkString + "[-]";
                     }
                     else
                     {

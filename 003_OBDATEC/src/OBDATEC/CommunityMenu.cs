@@ -4,7 +4,9 @@ namespace OBDATEC
 {
     /// <summary>
     /// The community menu of the main interface: one page object per CommunityType, of which Open
-    /// shows one and Close hides all. Instance is the menu in the scene, null while there is none.
+    /// shows one and Close hides all; a page of pages (the class page) has its UIGroupManager
+    /// opened and closed with it. Instance is the menu shown last (the community page's, or the
+    /// main menu's), null while there is none.
     /// </summary>
     public class CommunityMenu : MonoBehaviour
     {
@@ -34,7 +36,7 @@ namespace OBDATEC
         /// </summary>
         public string Parameter = string.Empty;
 
-        private void Awake()
+        private void OnEnable()
         {
             Instance = this;
         }
@@ -89,6 +91,15 @@ namespace OBDATEC
             foreach (UIObject uiObject in Pages[page].GetComponents<UIObject>())
             {
                 uiObject.Turn(turnOn);
+            }
+            UIGroupManager pages = Pages[page].GetComponent<UIGroupManager>();
+            if (pages != null && turnOn)
+            {
+                pages.Open();
+            }
+            else if (pages != null)
+            {
+                pages.Close();
             }
         }
     }

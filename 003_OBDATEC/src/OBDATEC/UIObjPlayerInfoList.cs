@@ -24,12 +24,11 @@ namespace OBDATEC
 
         public void OnClickSearch()
         {
-            _isNeedShowMessageIfIsEmpty = true;
-
             // Area mode filters locally and at once. Friend mode clears the results and waits for
-            // SearchCallBack.
+            // SearchCallBack, which shows its own message for a name not found.
             if (_stype == SearchType.Area)
             {
+                _isNeedShowMessageIfIsEmpty = true;
                 Refresh(Input.value);
             }
             else if (_stype == SearchType.Friend)
@@ -86,6 +85,7 @@ namespace OBDATEC
         public void RefreshClean()
         {
             _showList = new ArrayList();
+            RefreshSearch();
         }
 
         /// <summary>
