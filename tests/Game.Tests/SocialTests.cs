@@ -308,6 +308,11 @@ namespace Game.Tests
             // The page opens on the players nearby (mate's row first); each search fills that row
             // again, and its buttons act on the player it shows.
             Search("mate");
+            UIObjPlayerInfoList search = CommunityMenu.Instance.Pages[(int)CommunityType.Search].GetComponent<UIObjPlayerInfoList>();
+            search.Input.value = "nobody";
+            Click(search.transform.Find("SearchButton"));
+            Assert.Empty(Shown(search.ItemPopulator));
+            Assert.Equal("Nobody of that name was found.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
             PlayerInfoCellButton actions = Search("pal");
 
             // The row's profile button shows him as the server knows him.
@@ -349,8 +354,11 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             Assert.Equal("pal", GameObject.Find("UI Root/BattleChat/ChatMain/Whisper/Target").GetComponent<UIInput>().value);
-            // The server tells the talker of a whisper it passed on.
+            // The server tells the talker of a whisper it passed on; the chat panel and the town's
+            // chat box show it to him.
             Assert.Equal(new List<string> { "SecretFrom|whisperer|pal|psst" }, lines);
+            Assert.EndsWith("> pal:psst[-]", GameObject.Find("UI Root/BattleChat/ChatMain/Log").GetComponent<UITextList>().textLabel.text);
+            Assert.EndsWith("> pal:psst[-]", GameObject.Find("UI Root/ChatList").GetComponent<ChatList>().Chatlist.textLabel.text);
         }
     }
 
@@ -845,6 +853,133 @@ namespace Game.Tests
             Assert.Equal(string.Empty, MainUIMediator.Instance.PlayerGuildData);
             boss.Pump();
             Assert.Equal(new List<string> { "boss" }, new List<string>(global::Protocol.GuildData.Decode(boss.ClassData).MemberDict.Keys));
+        }
+
+        [Fact]
+        public void AClassFoundOnTheClassListIsJoinedFromItsRow()
+        {
+            PlayerInfo player = TownSession.EnterTown("newbie", 1);
+            GameTables.Reload();
+            OtherClient boss = FoundedByAnother("boss");
+            boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildEditApplySetting, new long[] { (long)global::Protocol.GuildApplySetting.AutoJoin }, null);
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassList");
+            Assert.Equal("Class List", manager.GetComponentInChildren<UIClassManageTop>().ClassManageTitle.text);
+            UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
+            UIClassJoinList list = manager.GetComponentInChildren<UIClassJoinList>();
+
+            // A name no class has is said so; a part of one finds it.
+            join.SearchInput.value = "Larks";
+            Click(join.transform.Find("SearchButton"));
+            FrameLoop.RunFrames(30);
+            Assert.Equal("That class does not exist.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            join.SearchInput.value = "Ow";
+            Click(join.transform.Find("SearchButton"));
+            FrameLoop.RunFrames(30);
+            List<UIClassListBehavior> rows = list.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (UIClassListBehavior)c);
+            Assert.Equal(new List<string> { "Owls 1" }, rows.ConvertAll(r => r.GuildNameLabel.text + " " + r.GuildMemberCountLabel.text));
+
+            // The row's join button: the class takes him at once.
+            Click(rows[0].JoinButton);
+            Assert.Equal("You joined Owls.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("Owls", Server.Guild.ClassOf("newbie"));
+            Assert.Equal("Owls", global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData).GuildName);
+            Assert.False(rows[0].JoinButton.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheLeaderHandsTheClassOverAndLeavesItFromTheClassPage()
+        {
+            PlayerInfo player = EnterAsLeader("boss");
+            player.SendRPCGuildEditApplySetting(global::Protocol.GuildApplySetting.AutoJoin);
+            new OtherClient("newbie").MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            FrameLoop.RunFrames(60);
+            UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
+
+            // The member's row: made leader; the page goes back to the class's first page.
+            UIClassManageMemeberListBehavior row = Row(page, "newbie");
+            Click(row);
+            Click(row.Toggle[(int)global::Protocol.GuildPosition.Leader]);
+            Confirm();
+            Assert.Equal("InitMenu", manager.NowGroup);
+            Assert.Equal((int)global::Protocol.GuildPosition.Leader, (int)global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData).MemberDict["newbie"]["guild_pos"]);
+
+            // Left from the info bar: the community menu leaves the class page for the friends.
+            Click(manager.transform.Find("ClassInfo/LeaveButton"));
+            Confirm();
+            Assert.Null(Server.Guild.ClassOf("boss"));
+            CommunityMenu menu = manager.GetComponentInParent<CommunityMenu>();
+            Assert.False(menu.Pages[(int)CommunityType.Class].activeSelf);
+            Assert.True(menu.Pages[(int)CommunityType.Friend].activeSelf);
+        }
+
+        [Fact]
+        public void TheCommunityAndClassPagesAreEachLeftByTheirOwnButtons()
+        {
+            EnterAsLeader("boss");
+            // The top bar's community page: its class tab shows the class page; its close leaves.
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnSocial");
+            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null && CommunityMenu.Instance.GetComponentInParent<CommunityPageController>() != null, 300));
+            FrameLoop.RunFrames(15);
+            CommunityPageController social = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
+            Click(social.transform.Find("ClassTab"));
+            Assert.Equal("Owls", social.GetComponentInChildren<UIRPClassInfoBar>().GuildTitle.text);
+            Click(social.transform.Find("CloseButton"));
+            Assert.False(social.gameObject.activeSelf);
+
+            // The main menu's community group: the top bar's title, the search page; return.
+            TownMainPage main = new TownMainPage();
+            main.Press("BtnCommunity");
+            FrameLoop.RunFrames(15);
+            Transform community = main.Manager.transform.Find("CommunityButtons");
+            Assert.Equal("Community", main.Manager.GetComponentInChildren<UIObjPlayerInfoTop>().InfoLabel.text);
+            Assert.True(community.GetComponentInChildren<CommunityMenu>().Pages[(int)CommunityType.Search].activeSelf);
+            TownSession.Press(community, "ReturnButton");
+            FrameLoop.RunFrames(15);
+            Assert.Equal("MainPage", main.Manager.NowGroup);
+
+            // Each class page's own close or return leads back (a tap, then the group it shows).
+            UIGroupManager manager = TownMainPage.OpenClassPage();
+            string[] taps =
+            {
+                "ClassTopRight/Buttons/ClassList", "ClassJoinList", "ClassManageTop/CloseButton", "InitMenu",
+                "ClassTopRight/Buttons/ClassManage", "ClassManage", "ClassManageMemberList/SettingButton", "ClassSetting",
+                "ClassManageTop/CloseButton", "InitMenu", "ClassInfo/MessageBoardButton", "MessageBoard",
+                "ClassMessageBoard/Close/CloseButton", "ClassMain", "RPMedal/BtnWeek", "RewardThisWeek",
+                "RewardThisWeek/ReturnButton", "ClassMain",
+            };
+            for (int i = 0; i < taps.Length; i += 2)
+            {
+                TownSession.Press(manager, taps[i]);
+                FrameLoop.RunFrames(60);
+                Assert.Equal(taps[i + 1], manager.NowGroup);
+            }
+            TownSession.Press(manager, "ClassTopRight/CloseButton");
+            FrameLoop.RunFrames(30);
+            Assert.False(manager.transform.Find("ClassTopRight").gameObject.activeSelf);
+
+            // The reward board opened over the class page: its close closes the whole menu.
+            TownSession.Press(community, "Search");
+            FrameLoop.RunFrames(15);
+            TownSession.Press(community, "Class");
+            FrameLoop.RunFrames(15);
+            Assert.Equal("InitMenu", manager.NowGroup);
+            Click(manager.transform.Find("RPMedal"));
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RewardUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            TownSession.Press(GameObject.Find("UI Root/RewardUI(Clone)").transform, "CloseButton");
+            FrameLoop.RunFrames(60);
+            Assert.False(main.Manager.IsOpened);
+
+            // The community group's top bar closes the menu.
+            main = new TownMainPage();
+            main.Press("BtnCommunity");
+            FrameLoop.RunFrames(15);
+            TownSession.Press(main.Manager, "PlayerInfoTop/CloseButton");
+            FrameLoop.RunFrames(60);
+            Assert.False(main.Manager.IsOpened);
         }
 
         [Fact]
