@@ -360,6 +360,26 @@ namespace Game.Tests
             Assert.EndsWith("> pal:psst[-]", GameObject.Find("UI Root/BattleChat/ChatMain/Log").GetComponent<UITextList>().textLabel.text);
             Assert.EndsWith("> pal:psst[-]", GameObject.Find("UI Root/ChatList").GetComponent<ChatList>().Chatlist.textLabel.text);
         }
+
+        [Fact]
+        public void AWhisperFromTheMainMenusSearchRowClosesTheMenuForTheChat()
+        {
+            PlayerInfo player = TownSession.EnterTown("whisperer", 1);
+            GameTables.Reload();
+            new OtherClient("pal");
+            TownMainPage main = new TownMainPage();
+            main.Press("BtnCommunity");
+            FrameLoop.RunFrames(15);
+            UIObjPlayerInfoList search = main.Manager.GetComponentInChildren<UIObjPlayerInfoList>();
+            Click(search.AreaButton);
+            search.Input.value = "pal";
+            Click(search.transform.Find("SearchButton"));
+
+            Click(search.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).transform.Find("Buttons/Talk"));
+            FrameLoop.RunFrames(30);
+            Assert.False(main.Manager.IsOpened);
+            Assert.Equal("pal", GameObject.Find("UI Root/BattleChat/ChatMain/Whisper/Target").GetComponent<UIInput>().value);
+        }
     }
 
     /// <summary>

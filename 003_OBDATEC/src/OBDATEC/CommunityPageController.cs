@@ -85,6 +85,12 @@ namespace OBDATEC
 
         public void OnClickCloseUI()
         {
+            // The placeholder (no page loaded yet: a whisper from the main menu's community
+            // group) has nothing to close.
+            if (_instance == null)
+            {
+                return;
+            }
             _isOpen = false;
             _tweenController.SetOnFinishedEvent(delegate 
             {
