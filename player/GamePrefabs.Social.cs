@@ -407,13 +407,13 @@ namespace Player
         /// <summary>
         /// The class page's groups (its UIGroupManager on the community menu's class page, opened
         /// with it; its buttons change to them by name): "InitMenu" (the start) and "ClassMain",
-        /// the class page's top right buttons (class list,
-        /// rankings, management), the RP medal (the week's RP, the reward boards) and the class's
-        /// info bar (leaving, the message board's button); "ClassJoinList", creating a class, the
-        /// classes to apply to and finding one; "ClassManage", the members and appliers (and the
-        /// settings' button); "RewardThisWeek", the weekly RP reward track; "ClassSetting" and
-        /// "MessageBoard"; "Empty" while a board opened over it is up. The list, management and
-        /// settings groups show the top bar (its title and close back to "InitMenu").
+        /// the top right buttons (class list, rankings, management), the RP medal (the week's RP,
+        /// the reward boards) and the class's info bar (leaving, the message board's button);
+        /// "ClassJoinList", creating a class, the classes to apply to and finding one;
+        /// "ClassManage", the members and appliers (and the settings' button); "RewardThisWeek",
+        /// the weekly RP reward track; "ClassSetting" and "MessageBoard"; "Empty" while a board
+        /// opened over it is up. The list, management and settings groups show the top bar (its
+        /// title and close back to "InitMenu").
         /// </summary>
         private static void AddClassGroups(GameObject classPage)
         {
@@ -556,10 +556,9 @@ namespace Player
 
         /// <summary>
         /// The taps into the class groups that no code names: the RP medal's week button changes
-        /// the class page to "RewardThisWeek", the
-        /// class info bar's board button to "MessageBoard", the member list's settings button to
-        /// "ClassSetting" (the class page's top right buttons lead on to "ClassJoinList" and
-        /// "ClassManage").
+        /// the class page to "RewardThisWeek", the class info bar's board button to "MessageBoard",
+        /// the member list's settings button to "ClassSetting" (the class page's top right buttons
+        /// lead on to "ClassJoinList" and "ClassManage").
         /// </summary>
         private static void AddClassGroupButtons(GameObject classPage)
         {

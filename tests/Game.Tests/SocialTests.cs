@@ -1000,6 +1000,14 @@ namespace Game.Tests
             TownSession.Press(main.Manager, "PlayerInfoTop/CloseButton");
             FrameLoop.RunFrames(60);
             Assert.False(main.Manager.IsOpened);
+
+            // Back from the class page, a page opened over the main menu still sets it aside.
+            main = new TownMainPage();
+            TownMainPage.OpenClassPage();
+            TownSession.Press(community, "ReturnButton");
+            FrameLoop.RunFrames(15);
+            main.Press("BtnKakin");
+            Assert.True(FrameLoop.RunUntil(() => main.Manager.NowGroup == "Empty", 300));
         }
 
         [Fact]

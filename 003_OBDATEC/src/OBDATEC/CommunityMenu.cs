@@ -95,7 +95,11 @@ namespace OBDATEC
             UIGroupManager pages = Pages[page].GetComponent<UIGroupManager>();
             if (pages != null && turnOn)
             {
+                // Its groups change within the menu: the pages opened over the main UI keep
+                // taking the main UI's manager from the mediator.
+                UIGroupManager shown = MainUIMediator.Instance.GroupManager;
                 pages.Open();
+                MainUIMediator.Instance.GroupManager = shown;
             }
             else if (pages != null)
             {
