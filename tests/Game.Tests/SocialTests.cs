@@ -897,7 +897,7 @@ namespace Game.Tests
             Click(join.transform.Find("SearchButton"));
             FrameLoop.RunFrames(30);
             List<UIClassListBehavior> rows = list.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (UIClassListBehavior)c);
-            Assert.Equal(new List<string> { "Owls 1" }, rows.ConvertAll(r => r.GuildNameLabel.text + " " + r.GuildMemberCountLabel.text));
+            Assert.Equal(new List<string> { "Owls 1 Open to all" }, rows.ConvertAll(r => r.GuildNameLabel.text + " " + r.GuildMemberCountLabel.text + " " + r.ApplicationLabel.text));
 
             // The row's join button: the class takes him at once.
             Click(rows[0].JoinButton);
