@@ -1033,6 +1033,11 @@ namespace Game.Tests
             List<BillboardViewerBehavior> rows = viewer.ViewerLeft.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (BillboardViewerBehavior)c);
             Assert.Equal(new List<string> { "Owls 50", "Larks 40" }, rows.ConvertAll(r => r.CellName.text + " " + r.Point.text));
             Assert.Equal("40", viewer.VierwerRight.CurrentRoint.text);
+
+            // Its return goes back to the class page.
+            Click(viewer.ReturnButton);
+            Assert.Equal("InitMenu", manager.NowGroup);
+            Assert.True(manager.transform.Find("ClassTopRight").gameObject.activeSelf);
         }
     }
 
