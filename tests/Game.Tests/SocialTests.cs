@@ -583,7 +583,8 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The weekly RP reward track (J11) as the class page's button opens it in the main UI.
+    /// The weekly RP reward track (J11) as the class page's button opens it (the main menu's
+    /// community group, its class tab).
     /// </summary>
     [Collection("Tables")]
     public class RaidPointRewardTests : TownSession
@@ -605,7 +606,7 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
 
-            // The main menu from the HUD, its class button, then the RP medal's week button.
+            // The main menu from the HUD, its community button's class tab, then the RP medal's week button.
             new TownMainPage();
             UIGroupManager manager = TownMainPage.OpenClassPage("RPMedal/BtnWeek");
             FrameLoop.RunFrames(15);
@@ -657,8 +658,9 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// A class created from the class page's button (J11): the cost asked, the name typed in the
-    /// input dialog, checked by the client, then made by the server.
+    /// The class pages (J11), the community menu's class page from the main menu's community
+    /// group: a class created for its cost, found and joined, managed, handed over and left, and
+    /// each page left by its own button.
     /// </summary>
     [Collection("Tables")]
     public class ClassPageTests : TownSession
