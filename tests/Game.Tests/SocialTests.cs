@@ -277,7 +277,7 @@ namespace Game.Tests
         {
             // The top bar's social button opens the page and asks for the lists.
             TownSession.Press(UIRootTopInfomation.Instance, "BtnSocial");
-            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null, 300));
+            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null && CommunityMenu.Instance.GetComponentInParent<CommunityPageController>() != null, 300));
             FrameLoop.RunFrames(15);
             CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
             Click(page.transform.Find("SearchTab"));
@@ -308,6 +308,11 @@ namespace Game.Tests
             // The page opens on the players nearby (mate's row first); each search fills that row
             // again, and its buttons act on the player it shows.
             Search("mate");
+            UIObjPlayerInfoList search = CommunityMenu.Instance.Pages[(int)CommunityType.Search].GetComponent<UIObjPlayerInfoList>();
+            search.Input.value = "nobody";
+            Click(search.transform.Find("SearchButton"));
+            Assert.Empty(Shown(search.ItemPopulator));
+            Assert.Equal("Nobody of that name was found.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
             PlayerInfoCellButton actions = Search("pal");
 
             // The row's profile button shows him as the server knows him.
@@ -349,8 +354,31 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             Assert.Equal("pal", GameObject.Find("UI Root/BattleChat/ChatMain/Whisper/Target").GetComponent<UIInput>().value);
-            // The server tells the talker of a whisper it passed on.
+            // The server tells the talker of a whisper it passed on; the chat panel and the town's
+            // chat box show it to him.
             Assert.Equal(new List<string> { "SecretFrom|whisperer|pal|psst" }, lines);
+            Assert.EndsWith("> pal:psst[-]", GameObject.Find("UI Root/BattleChat/ChatMain/Log").GetComponent<UITextList>().textLabel.text);
+            Assert.EndsWith("> pal:psst[-]", GameObject.Find("UI Root/ChatList").GetComponent<ChatList>().Chatlist.textLabel.text);
+        }
+
+        [Fact]
+        public void AWhisperFromTheMainMenusSearchRowClosesTheMenuForTheChat()
+        {
+            PlayerInfo player = TownSession.EnterTown("whisperer", 1);
+            GameTables.Reload();
+            new OtherClient("pal");
+            TownMainPage main = new TownMainPage();
+            main.Press("BtnCommunity");
+            FrameLoop.RunFrames(15);
+            UIObjPlayerInfoList search = main.Manager.GetComponentInChildren<UIObjPlayerInfoList>();
+            Click(search.AreaButton);
+            search.Input.value = "pal";
+            Click(search.transform.Find("SearchButton"));
+
+            Click(search.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).transform.Find("Buttons/Talk"));
+            FrameLoop.RunFrames(30);
+            Assert.False(main.Manager.IsOpened);
+            Assert.Equal("pal", GameObject.Find("UI Root/BattleChat/ChatMain/Whisper/Target").GetComponent<UIInput>().value);
         }
     }
 
@@ -555,7 +583,8 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The weekly RP reward track (J11) as the class page's button opens it in the main UI.
+    /// The weekly RP reward track (J11) as the class page's button opens it (the main menu's
+    /// community group, its class tab).
     /// </summary>
     [Collection("Tables")]
     public class RaidPointRewardTests : TownSession
@@ -577,9 +606,9 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
 
-            // The main menu from the HUD, its class button, then the RP medal's week button.
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("RPMedal/BtnWeek");
+            // The main menu from the HUD, its community button's class tab, then the RP medal's week button.
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("RPMedal/BtnWeek");
             FrameLoop.RunFrames(15);
             UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
             Assert.True(week.RewardTakeObject[0].activeSelf);
@@ -609,8 +638,8 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("raidpoint 120");
             FrameLoop.RunFrames(15);
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage();
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage();
             FrameLoop.RunFrames(15);
             UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
             Assert.Equal("120/300", medal.WeekRP.text);
@@ -629,8 +658,9 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// A class created from the class page's button (J11): the cost asked, the name typed in the
-    /// input dialog, checked by the client, then made by the server.
+    /// The class pages (J11), the community menu's class page from the main menu's community
+    /// group: a class created for its cost, found and joined, managed, handed over and left, and
+    /// each page left by its own button.
     /// </summary>
     [Collection("Tables")]
     public class ClassPageTests : TownSession
@@ -666,8 +696,8 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(10, MainUIMediator.Instance.Money);
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassList");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassList");
             FrameLoop.RunFrames(15);
             UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
 
@@ -707,8 +737,8 @@ namespace Game.Tests
             OtherClient newbie = new OtherClient("newbie");
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
             FrameLoop.RunFrames(60);
             UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
             Assert.Equal(new List<string> { "newbie", "boss" }, Rows(page));
@@ -762,8 +792,8 @@ namespace Game.Tests
         public void TheLeaderSetsTheJoinSettingAndTheDescriptionOnTheSettingsPage()
         {
             EnterAsLeader("boss");
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
             Click(manager.transform.Find("ClassManageMemberList/SettingButton"));
             UIClassManageSetting setting = manager.GetComponentInChildren<UIClassManageSetting>();
             Assert.True(setting.Toggle[(int)global::Protocol.GuildApplySetting.NeedApply].value);
@@ -784,8 +814,8 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterAsLeader("boss");
             player.SendRPCGuildEditApplySetting(global::Protocol.GuildApplySetting.AutoJoin);
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
             UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
 
             new OtherClient("newbie").MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
@@ -802,8 +832,8 @@ namespace Game.Tests
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
             newbie.MiscCmd(PlayerInfoRPC_MiscCmd.GuildSendMsg, null, "hello all");
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassInfo/MessageBoardButton");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassInfo/MessageBoardButton");
             UIClassMessageBoardList board = manager.GetComponentInChildren<UIClassMessageBoardList>();
             board.MessageInput.value = "welcome";
             Click(board.transform.Find("SendButton"));
@@ -834,8 +864,8 @@ namespace Game.Tests
             boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildDataRetrieve, null, null);
             Assert.Equal(2, global::Protocol.GuildData.Decode(boss.ClassData).MemberDict.Count);
 
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage();
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage();
             UIRPClassInfoBar info = manager.GetComponentInChildren<UIRPClassInfoBar>();
             Assert.Equal("2/30", info.GuildMemberNum.text);
             Click(info.transform.Find("LeaveButton"));
@@ -845,6 +875,141 @@ namespace Game.Tests
             Assert.Equal(string.Empty, MainUIMediator.Instance.PlayerGuildData);
             boss.Pump();
             Assert.Equal(new List<string> { "boss" }, new List<string>(global::Protocol.GuildData.Decode(boss.ClassData).MemberDict.Keys));
+        }
+
+        [Fact]
+        public void AClassFoundOnTheClassListIsJoinedFromItsRow()
+        {
+            PlayerInfo player = TownSession.EnterTown("newbie", 1);
+            GameTables.Reload();
+            OtherClient boss = FoundedByAnother("boss");
+            boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildEditApplySetting, new long[] { (long)global::Protocol.GuildApplySetting.AutoJoin }, null);
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassList");
+            Assert.Equal("Class List", manager.GetComponentInChildren<UIClassManageTop>().ClassManageTitle.text);
+            UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
+            UIClassJoinList list = manager.GetComponentInChildren<UIClassJoinList>();
+
+            // A name no class has is said so; a part of one finds it.
+            join.SearchInput.value = "Larks";
+            Click(join.transform.Find("SearchButton"));
+            FrameLoop.RunFrames(30);
+            Assert.Equal("That class does not exist.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            join.SearchInput.value = "Ow";
+            Click(join.transform.Find("SearchButton"));
+            FrameLoop.RunFrames(30);
+            List<UIClassListBehavior> rows = list.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (UIClassListBehavior)c);
+            Assert.Equal(new List<string> { "Owls 1 Open to all" }, rows.ConvertAll(r => r.GuildNameLabel.text + " " + r.GuildMemberCountLabel.text + " " + r.ApplicationLabel.text));
+
+            // The row's join button: the class takes him at once.
+            Click(rows[0].JoinButton);
+            Assert.Equal("You joined Owls.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Equal("Owls", Server.Guild.ClassOf("newbie"));
+            Assert.Equal("Owls", global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData).GuildName);
+            Assert.False(rows[0].JoinButton.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheLeaderHandsTheClassOverAndLeavesItFromTheClassPage()
+        {
+            PlayerInfo player = EnterAsLeader("boss");
+            player.SendRPCGuildEditApplySetting(global::Protocol.GuildApplySetting.AutoJoin);
+            new OtherClient("newbie").MiscCmd(PlayerInfoRPC_MiscCmd.GuildApply, null, "Owls");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassManage");
+            FrameLoop.RunFrames(60);
+            UIClassManageMemberList page = manager.GetComponentInChildren<UIClassManageMemberList>();
+
+            // The member's row: made leader; the page goes back to the class's first page.
+            UIClassManageMemeberListBehavior row = Row(page, "newbie");
+            Click(row);
+            Click(row.Toggle[(int)global::Protocol.GuildPosition.Leader]);
+            Confirm();
+            Assert.Equal("InitMenu", manager.NowGroup);
+            Assert.Equal((int)global::Protocol.GuildPosition.Leader, (int)global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData).MemberDict["newbie"]["guild_pos"]);
+
+            // Left from the info bar: the community menu leaves the class page for the friends.
+            Click(manager.transform.Find("ClassInfo/LeaveButton"));
+            Confirm();
+            Assert.Null(Server.Guild.ClassOf("boss"));
+            CommunityMenu menu = manager.GetComponentInParent<CommunityMenu>();
+            Assert.False(menu.Pages[(int)CommunityType.Class].activeSelf);
+            Assert.True(menu.Pages[(int)CommunityType.Friend].activeSelf);
+        }
+
+        [Fact]
+        public void TheCommunityAndClassPagesAreEachLeftByTheirOwnButtons()
+        {
+            EnterAsLeader("boss");
+            // The top bar's community page: its class tab shows the class page; its close leaves.
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnSocial");
+            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null && CommunityMenu.Instance.GetComponentInParent<CommunityPageController>() != null, 300));
+            FrameLoop.RunFrames(15);
+            CommunityPageController social = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
+            Click(social.transform.Find("ClassTab"));
+            Assert.Equal("Owls", social.GetComponentInChildren<UIRPClassInfoBar>().GuildTitle.text);
+            Click(social.transform.Find("CloseButton"));
+            Assert.False(social.gameObject.activeSelf);
+
+            // The main menu's community group: the top bar's title, the search page; return.
+            TownMainPage main = new TownMainPage();
+            main.Press("BtnCommunity");
+            FrameLoop.RunFrames(15);
+            Transform community = main.Manager.transform.Find("CommunityButtons");
+            Assert.Equal("Community", main.Manager.GetComponentInChildren<UIObjPlayerInfoTop>().InfoLabel.text);
+            Assert.True(community.GetComponentInChildren<CommunityMenu>().Pages[(int)CommunityType.Search].activeSelf);
+            TownSession.Press(community, "ReturnButton");
+            FrameLoop.RunFrames(15);
+            Assert.Equal("MainPage", main.Manager.NowGroup);
+
+            // Each class page's own close or return leads back (a tap, then the group it shows).
+            UIGroupManager manager = TownMainPage.OpenClassPage();
+            string[] taps =
+            {
+                "ClassTopRight/Buttons/ClassList", "ClassJoinList", "ClassManageTop/CloseButton", "InitMenu",
+                "ClassTopRight/Buttons/ClassManage", "ClassManage", "ClassManageMemberList/SettingButton", "ClassSetting",
+                "ClassManageTop/CloseButton", "InitMenu", "ClassInfo/MessageBoardButton", "MessageBoard",
+                "ClassMessageBoard/Close/CloseButton", "ClassMain", "RPMedal/BtnWeek", "RewardThisWeek",
+                "RewardThisWeek/ReturnButton", "ClassMain",
+            };
+            for (int i = 0; i < taps.Length; i += 2)
+            {
+                TownSession.Press(manager, taps[i]);
+                FrameLoop.RunFrames(60);
+                Assert.Equal(taps[i + 1], manager.NowGroup);
+            }
+            TownSession.Press(manager, "ClassTopRight/CloseButton");
+            FrameLoop.RunFrames(30);
+            Assert.False(manager.transform.Find("ClassTopRight").gameObject.activeSelf);
+
+            // The reward board opened over the class page: its close closes the whole menu.
+            TownSession.Press(community, "Search");
+            FrameLoop.RunFrames(15);
+            TownSession.Press(community, "Class");
+            FrameLoop.RunFrames(15);
+            Assert.Equal("InitMenu", manager.NowGroup);
+            Click(manager.transform.Find("RPMedal"));
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RewardUI(Clone)") != null, 300));
+            FrameLoop.RunFrames(30);
+            TownSession.Press(GameObject.Find("UI Root/RewardUI(Clone)").transform, "CloseButton");
+            FrameLoop.RunFrames(60);
+            Assert.False(main.Manager.IsOpened);
+
+            // The community group's top bar closes the menu.
+            main = new TownMainPage();
+            main.Press("BtnCommunity");
+            FrameLoop.RunFrames(15);
+            TownSession.Press(main.Manager, "PlayerInfoTop/CloseButton");
+            FrameLoop.RunFrames(60);
+            Assert.False(main.Manager.IsOpened);
+
+            // Back from the class page, a page opened over the main menu still sets it aside.
+            main = new TownMainPage();
+            TownMainPage.OpenClassPage();
+            TownSession.Press(community, "ReturnButton");
+            FrameLoop.RunFrames(15);
+            main.Press("BtnKakin");
+            Assert.True(FrameLoop.RunUntil(() => main.Manager.NowGroup == "Empty", 300));
         }
 
         [Fact]
@@ -861,8 +1026,8 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
 
             // The class page shows the class's place (the second's icon), its button the ranking.
-            UIGroupManager manager = new TownMainPage().Manager;
-            TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassRank");
+            new TownMainPage();
+            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassRank");
             Assert.Equal("60670011", manager.GetComponentInChildren<UIRPClassInfoBar>(true).GuildLevelSprite.spriteName);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RankUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
@@ -870,6 +1035,11 @@ namespace Game.Tests
             List<BillboardViewerBehavior> rows = viewer.ViewerLeft.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (BillboardViewerBehavior)c);
             Assert.Equal(new List<string> { "Owls 50", "Larks 40" }, rows.ConvertAll(r => r.CellName.text + " " + r.Point.text));
             Assert.Equal("40", viewer.VierwerRight.CurrentRoint.text);
+
+            // Its return goes back to the class page.
+            Click(viewer.ReturnButton);
+            Assert.Equal("InitMenu", manager.NowGroup);
+            Assert.True(manager.transform.Find("ClassTopRight").gameObject.activeSelf);
         }
     }
 
