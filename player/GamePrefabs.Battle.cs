@@ -221,6 +221,45 @@ namespace Player
         }
 
         /// <summary>
+        /// The battle HUD's state parts beside its skill slots (children of the action UI that
+        /// UISkills looks up by name): the EXP bar, the state background, the HP, MP and SG bars
+        /// (UISlider) with the HP and MP titles and values, the level label and the near-death
+        /// marks, which UIUserState fills from the player's state; and the reset, skill page
+        /// (left and right) and trace buttons.
+        /// </summary>
+        public static void AddStateParts(GameObject actionUI, MonoBehaviour skills)
+        {
+            Child(actionUI, "EXPBar").AddComponent<UISlider>();
+            Child(actionUI, "BGTotalState").AddComponent<UISprite>();
+            foreach (string bar in new[] { "HPBar", "MPBar", "SGBar" })
+            {
+                Child(actionUI, bar).AddComponent<UISlider>().gameObject.AddComponent<UISprite>();
+            }
+            Child(actionUI, "LabelHP").AddComponent<UILabel>().text = "HP";
+            Child(actionUI, "LabelMP").AddComponent<UILabel>().text = "MP";
+            GameObject nearDeath = Child(actionUI, "NearDeath");
+            GameObject nearDeathFrame = Child(actionUI, "NearDeathFrame");
+            GameObject nearDeathBar = Child(actionUI, "NearDeathBar");
+            Zenlebex.Framework.UIUserState state = actionUI.AddComponent<Zenlebex.Framework.UIUserState>();
+            state.HPValue = Child(actionUI, "HPValue").AddComponent<UILabel>();
+            state.MPValue = Child(actionUI, "MPValue").AddComponent<UILabel>();
+            state.SGValue = Child(actionUI, "SGValue").AddComponent<UILabel>();
+            state.LVValue = Child(actionUI, "LVValue").AddComponent<UILabel>();
+            state.NearDeathTweener = nearDeath.AddComponent<TweenAlpha>();
+            state.NearDeathTweenerWidget = nearDeath.AddComponent<UIWidget>();
+            state.NearDeathRootFrameUI = nearDeathFrame;
+            state.NearDeathRootFrameWidget = nearDeathFrame.AddComponent<UIWidget>();
+            state.NearDeathSilder = nearDeathBar.AddComponent<UISlider>();
+            state.NearDeathSilderTweener = nearDeathBar.AddComponent<TweenColor>();
+            state.NearDeathSilderFrameTweener = nearDeathBar.AddComponent<TweenAlpha>();
+            state.NearDeathTweener.enabled = state.NearDeathSilderTweener.enabled = state.NearDeathSilderFrameTweener.enabled = false;
+            Button(actionUI, "BtnReset");
+            Button(actionUI, "BtnSkillPrev", skills, "ClickLeft1Button");
+            Button(actionUI, "BtnSkillNext", skills, "ClickRight1Button");
+            Button(actionUI, "BtnTrace");
+        }
+
+        /// <summary>
         /// A mob's model: its body (with the shader controller over it), the head mount the HP bar
         /// follows (Root/A_Icon) and the shadow under it.
         /// </summary>

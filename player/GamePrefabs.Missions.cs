@@ -25,7 +25,7 @@ namespace Player
                 root.AddComponent<UIObjectController>().NewTag = Child(root, "New");
             });
             GameObject lockedChapter = Resources.AddPrefab("ResourcesAB/CommonUINew/MissionChapterLocked", root => Child(root, "Label").AddComponent<UILabel>());
-            GameObject questCell = Resources.AddPrefab("ResourcesAB/CommonUINew/MissionQuestCell", root =>
+            System.Action<GameObject> buildQuestCell = root =>
             {
                 Child(root, "Name").AddComponent<UILabel>();
                 Child(root, "Level").AddComponent<UILabel>();
@@ -36,11 +36,17 @@ namespace Player
                     info.Labels[i] = Child(root, "Info" + i).AddComponent<UILabel>();
                 }
                 root.AddComponent<UIObjectController>().NewTag = Child(root, "New");
-                AddRaidParts(root);
                 GameObject button = Child(Child(root, "Frame"), "Button");
                 button.AddComponent<BoxCollider>();
                 button.AddComponent<UIButton>();
                 button.AddComponent<UIPlayTween>();
+            };
+            GameObject questCell = Resources.AddPrefab("ResourcesAB/CommonUINew/MissionQuestCell", buildQuestCell);
+            // A raid's cell: a quest's, with the raid parts.
+            GameObject raidCell = Resources.AddPrefab("ResourcesAB/CommonUINew/MissionRaidCell", root =>
+            {
+                buildQuestCell(root);
+                AddRaidParts(root);
             });
             GameObject lockedQuest = Resources.AddPrefab("ResourcesAB/CommonUINew/MissionQuestLocked", root => Child(root, "Name").AddComponent<UILabel>());
 
@@ -72,6 +78,7 @@ namespace Player
                 menu.Chapter.Grid = Child(missions, "Chapters").AddComponent<UIGrid>();
                 menu.Quest = missions.AddComponent<UITableController>();
                 menu.Quest.Table = Child(missions, "Quests").AddComponent<UITable>();
+                menu.Quest.RaidButton = raidCell;
                 menu.ChapterPlayableSlot = chapterSlot;
                 menu.ChapterNonePlayableSlot = lockedChapter;
                 menu.StoryPlayableCarrout = questCell;

@@ -27,7 +27,8 @@ namespace Player
         /// whose action UI (UISkills) holds the town's buttons (attack, interact, hide, savior, main
         /// menu), the savior button's gauge (SaviorButtonController: the button's sprite, its fill,
         /// the full and click effects) and the nine skill-slot buttons (BtnSkillSlot1..9, each
-        /// calling ClickSkillSlotN when pressed), the death menu and the quest panel. The mission
+        /// calling ClickSkillSlotN when pressed) with the state bars and buttons beside them
+        /// (GamePrefabs.AddStateParts), the death menu and the quest panel. The mission
         /// panel (MissionInformation), the result screen and the mobs' HP bars load into the UI
         /// root.
         /// </summary>
@@ -52,6 +53,7 @@ namespace Player
                 GeneralSkillButton skillButton = button.AddComponent<GeneralSkillButton>();
                 skillButton.onClick.Add(new EventDelegate(skills, "ClickSkillSlot" + slot));
             }
+            GamePrefabs.AddStateParts(actionUI, skills);
             Script(uiRoot, "OBDATEC.UIRootUISkillController", "_actionUI", skills);
             BuildDeadMenu(uiRoot);
             BuildQuestRoot(uiRoot);

@@ -199,8 +199,9 @@ public class RaidMissionBtnController : MonoBehaviour
 
         if (HpPercent != null)
         {
-            // Truncated, not rounded: 999/1000 shows "99%".
-            HpPercent.text = ((int)(currValue * 100.0f)).ToString() + "%";
+            // Truncated, not rounded: 999/1000 shows "99%" (worked in whole numbers: the float
+            // ratio times 100 falls short, 59/100 giving 58).
+            HpPercent.text = (max > 0 ? (long)curr * 100 / max : 0).ToString() + "%";
         }
 
         // Fill uses the same 0 to 1 ratio as the percent label.

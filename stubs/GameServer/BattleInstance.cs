@@ -193,7 +193,9 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The players go to the map together, one instance for all; a player who has finished
-        /// a main-story quest cannot play it again and stays (SystemMsg NotAbleToQuest).
+        /// a main-story quest cannot play it again and stays (SystemMsg NotAbleToQuest), as does one
+        /// without the quest's AP (its first-time AP until finished, if it has one; SystemMsg
+        /// APNotEnough). Those who go spend it, and a raid's play is counted (Raid.cs).
         /// </summary>
         private void Start(IEnumerable<GameServer.Client> clients, SceneMain scene, int mapID)
         {
@@ -217,6 +219,12 @@ namespace GameServerStandIn
                     client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.NotAbleToQuest);
                     continue;
                 }
+                if (!_server.AP.Spend(client.Role, scene.APFirstTime > 0 && !IsCompleted(client, scene.ID) ? scene.APFirstTime : scene.AP))
+                {
+                    client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.APNotEnough);
+                    continue;
+                }
+                RaidPlayed(client, scene.ID);
                 Remove(client);
                 instance.Members.Add(new Member { Client = client });
                 Instances[client] = instance;

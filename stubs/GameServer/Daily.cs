@@ -55,7 +55,7 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.DailyQuestGetRewardRequire] = daily.OnGetReward;
             server.PlayerRPCs[PlayerInfoRPC.CheckRaidPointReward] = (client, args) => daily.OnCheckRaidPointReward(client);
             daily._mailbox = new Mailbox(server);
-            daily._baito = new Baito(server);
+            daily._baito = server.AP = new Baito(server);
             daily._learning = new Learning(server);
             Action<GameServer.Client, long[], string> versionCheck;
             server.MiscCmds.TryGetValue(PlayerInfoRPC_MiscCmd.VersionCheck, out versionCheck);
@@ -468,6 +468,20 @@ namespace GameServerStandIn
             _ap[role] = Math.Min(max, ap + points);
             _recoveringSince[role] = since.AddSeconds(points * seconds);
             return _ap[role];
+        }
+
+        /// <summary>
+        /// Spends the points when the role has them (a quest's start, Battle.Start); false when not.
+        /// </summary>
+        public bool Spend(WBAvatarData role, int points)
+        {
+            int ap = APOf(role);
+            if (ap < points)
+            {
+                return false;
+            }
+            _ap[role] = ap - points;
+            return true;
         }
 
         public bool OnGMCommand(GameServer.Client client, string[] words)

@@ -158,6 +158,11 @@ namespace GameServerStandIn
         /// </summary>
         public readonly Skills Skills;
 
+        /// <summary>
+        /// The roles' action points (Daily.cs), which jobs and quests spend.
+        /// </summary>
+        public Baito AP;
+
         private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         private readonly Dictionary<ServerConnection, Client> _clients = new Dictionary<ServerConnection, Client>();
         private readonly Dictionary<OpCode, Action<Client, Dictionary<byte, object>>> _operations = new Dictionary<OpCode, Action<Client, Dictionary<byte, object>>>();

@@ -1,7 +1,9 @@
 // Stand-in for the game server's raids (not part of the game's scripts): a raid quest (its scene's
 // QuestBehavior RaidBoss) has one boss, the kill target of its mission element, whose HP all the
 // raid's instances share; the boss HP answer (GetRaidBossHp) reads it. The free tickets answer
-// (GetRaidBossFreeTicket) gives a raid's free plays: none (no table names a number).
+// (GetRaidBossFreeTicket) gives how many of a raid's free plays the role has used: each start of
+// the raid uses one (the client shows the constant LargeRaid's Value03 less these).
+using System.Collections.Generic;
 using OBDATEC;
 using OBDATEC.Common;
 using OBDATEC.Protocol.EntityBase;
@@ -43,15 +45,31 @@ namespace GameServerStandIn
         public const string RaidFreeTicketKey = "RaidFreeTicket";
 
         /// <summary>
-        /// Free plays of a raid a player has (no table names a number; a guess).
+        /// The plays of each raid each role has started, by role name and raid ("name/raid").
         /// </summary>
-        public const int RaidFreeTickets = 0;
+        public readonly Dictionary<string, int> RaidPlays = new Dictionary<string, int>();
 
         private void OnGetRaidBossFreeTicket(GameServer.Client client, long[] args, string jsonData)
         {
             if (args.Length == 1 && RaidBossHp((int)args[0]) != null)
             {
-                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { RaidFreeTickets }, RaidFreeTicketKey);
+                int used;
+                RaidPlays.TryGetValue(client.Role.Name + "/" + args[0], out used);
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { used }, RaidFreeTicketKey);
+            }
+        }
+
+        /// <summary>
+        /// A start of a raid is one more play of it for the role.
+        /// </summary>
+        private void RaidPlayed(GameServer.Client client, int questID)
+        {
+            if (RaidBossHp(questID) != null)
+            {
+                string key = client.Role.Name + "/" + questID;
+                int used;
+                RaidPlays.TryGetValue(key, out used);
+                RaidPlays[key] = used + 1;
             }
         }
 

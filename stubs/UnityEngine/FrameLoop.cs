@@ -109,6 +109,7 @@ namespace UnityEngine
             List<GameObject> roots;
             while ((roots = GameObject.s_all.FindAll(go => !go._destroyed && go.transform.parent == null)).Count > 0)
             {
+                roots.ForEach(Unload);
                 foreach (GameObject go in roots) { DestroyNow(go); }
             }
             GameObject.s_all.Clear();
@@ -150,9 +151,12 @@ namespace UnityEngine
 
         private static void ApplyLevel(string name, bool loaded = true)
         {
-            foreach (GameObject go in GameObject.s_all.ToArray())
+            // As the engine unloads a scene: every object of it is disabled first, then destroyed.
+            List<GameObject> scene = GameObject.s_all.FindAll(go => !go._destroyed && go.transform.parent == null && !go._dontDestroyOnLoad);
+            scene.ForEach(Unload);
+            foreach (GameObject go in scene)
             {
-                if (!go._destroyed && go.transform.parent == null && !go._dontDestroyOnLoad) { DestroyNow(go); }
+                DestroyNow(go);
             }
             int index = SceneIndex(name);
             Application.s_loadedLevelName = name;
@@ -239,12 +243,25 @@ namespace UnityEngine
             foreach (KeyValuePair<Object, float> p in due) { DestroyNow(p.Key); }
         }
 
+        /// <summary>
+        /// The engine's first step in destroying an object: it and its children go inactive
+        /// (OnDisable, their coroutines stop, none can start) before any OnDestroy is sent.
+        /// </summary>
+        private static void Unload(GameObject go)
+        {
+            if (go._unloading) { return; }
+            bool wasActive = go.activeInHierarchy;
+            go._unloading = true;
+            if (wasActive) { HierarchyActivityChanged(go, false); }
+        }
+
         internal static void DestroyNow(Object obj)
         {
             if (obj._destroyed) { return; }
             GameObject go = obj as GameObject;
             if (go != null)
             {
+                Unload(go);
                 foreach (Transform child in go.transform._children.ToArray()) { DestroyNow(child.gameObject); }
                 foreach (Component c in go._components.ToArray())
                 {

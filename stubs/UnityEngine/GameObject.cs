@@ -15,6 +15,8 @@ namespace UnityEngine
         private Transform _transform;
         private bool _activeSelf = true;
         internal bool _dontDestroyOnLoad;
+        /// <summary>Being destroyed: inactive from then on, as the engine deactivates it before OnDestroy.</summary>
+        internal bool _unloading;
         public int layer;
         public string tag = "Untagged";
         public HideFlags hideFlags;
@@ -37,7 +39,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!_activeSelf) { return false; }
+                if (!_activeSelf || _unloading) { return false; }
                 Transform p = _transform.parent;
                 return p == null || p.gameObject.activeInHierarchy;
             }

@@ -382,6 +382,8 @@ namespace Game.Tests
             FrameLoop.RunFrames(6, 1f);
             GiveUpAndPlayAgain();
             HitShowsItsDamage();
+            FrameLoop.RunFrames(2);
+            Assert.Empty(LoggedExceptions);
         }
 
         /// <summary>

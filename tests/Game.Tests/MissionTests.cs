@@ -130,6 +130,35 @@ namespace Game.Tests
         }
     
 
+        [Fact]
+        public void AQuestIsRefusedWithoutItsAPAndSpendsItWhenStarted()
+        {
+            GameServerStandIn.Town.LastCompletedMainStory["tired"] = Quest - 1;
+            PlayerInfo player = TownSession.EnterTown("tired");
+            // Play has left 3 AP ("ap" stands for what play spends); the quest costs 5.
+            player.SendRPCSendGMCommand("ap 3");
+            FrameLoop.RunFrames(15);
+            UIMissionPartyController screen = OpenMissionScreen();
+            PickQuest(screen, Quest);
+            Click(screen.QuestCheckedBtn);
+            Answer(false);
+            Answer(true);
+            Assert.Equal("Not enough AP.", GameObject.Find("UI Root/UIWarningInfo(Clone)/Info").GetComponent<UILabel>().text);
+            Assert.Empty(Server.Battle.Instances);
+            Assert.Equal(GameScenes.Town, SceneManager.Instance.CurrentSceneName);
+
+            // With 7 AP it starts and leaves 2.
+            player.SendRPCSendGMCommand("ap 7");
+            FrameLoop.RunFrames(15);
+            screen = OpenMissionScreen();
+            PickQuest(screen, Quest);
+            Click(screen.QuestCheckedBtn);
+            Answer(false);
+            Answer(true);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap, 900));
+            Assert.Equal(2, Server.AP.APOf(Server.FindAccount("tired").PlayingRole));
+        }
+
         /// <summary>
         /// Slash learnt and set in the first skill slot, as the skill pages do.
         /// </summary>
@@ -184,17 +213,31 @@ namespace Game.Tests
             PlayerInfo player = LearnSlash(TownSession.EnterTown("story"));
             UIMissionPartyController screen = OpenMissionScreen();
             PickQuest(screen, Quest);
+            // The story quest's cell shows no raid boss HP.
+            Assert.DoesNotContain(screen.Quest.Table.transform.Find(Quest.ToString()).GetComponentsInChildren<UILabel>(), l => l.text.EndsWith("%"));
             Click(screen.QuestCheckedBtn);
             Answer(false);
             Answer(true);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
             SkipOpeningDrama();
-            ClearQuest(player);
+            // The quest's start animation over, the attack button, tapped until its mobs are down.
+            FrameLoop.RunFrames(5, 1f);
+            Transform attack = UIRootUISkillController.Instance.ActionUI.transform.Find("BtnAttack");
+            for (int i = 0; i < 100 && !player.IsFinishedNormal(Quest); i++)
+            {
+                Click(attack.gameObject);
+            }
+            // The HUD shows the player's HP as the server has it, the mobs' hits taken.
+            GameServerStandIn.Battle.Member self = Server.Battle.Instances.Values.Single().Members.Single();
+            Assert.True(self.HP < self.HPMax);
+            Assert.Equal(self.HP + "/" + self.HPMax, UIRootUISkillController.Instance.ActionUI.transform.Find("HPValue").GetComponent<UILabel>().text);
             // The result screen counts the quest's money; its confirm button shows its item
-            // (Mission_Reward 70000001: 100 money, a potion), which the player now holds.
+            // (Mission_Reward 70000001: 100 money, a potion), which the player now holds. Cleared
+            // within the scene's RankS seconds, the quest ranks S.
             UIMissionReward result = WaitForResult();
             Assert.Equal("Mission Result", result.Title.text);
+            Assert.Equal("shareUI_word_S", result.Rank.spriteName);
             Assert.Equal(new[] { "Money", "100" }, new[] { result.RewardDisplayerPage1[1].NameLabel.text, result.RewardDisplayerPage1[1].ValueLabel.text });
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
             Assert.Equal(200, Server.Shops.PurseOf(Server.FindAccount("story").PlayingRole)[OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType.GameCoin]);
@@ -217,6 +260,10 @@ namespace Game.Tests
             FrameLoop.RunFrames(5, 1f);
             Assert.Single(Singleton<UnitySpawnContainer>.Instance.MobComponents);
             Assert.Single(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
+            // A hit in this second quest map shows its damage too; nothing went wrong on the way.
+            GameObject.Find("BtnSkillSlot1").SendMessage("OnPress", true);
+            FrameLoop.RunFrames(6, 1f);
+            Assert.Empty(LoggedExceptions);
         }
 
         [Fact]
@@ -366,6 +413,7 @@ namespace Game.Tests
             Answer(true);
             Assert.Equal(new[] { "winner-mate" }, Server.Battle.Matches.Single().Members.Select(m => m.Role.Name));
             Assert.Null(Services.View.MainPlayer.TeamData);
+            Assert.Empty(LoggedExceptions);
         }
 
         [Fact]

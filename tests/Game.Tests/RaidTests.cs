@@ -11,8 +11,9 @@ namespace Game.Tests
 {
     /// <summary>
     /// A raid (J03) from the town: the mission NPC's raid boss button opens the mission screen on
-    /// the raid tab, whose raid shows its boss's HP from the server's answer (GetRaidBossHp); the
-    /// raid played, its boss hit and the raid given up, the raid shows the HP the boss has left.
+    /// the raid tab, whose raid shows its boss's HP from the server's answer (GetRaidBossHp) and,
+    /// picked, its free plays left (GetRaidBossFreeTicket); the raid played, its boss hit and the
+    /// raid given up, the raid shows the HP the boss has left and one free play fewer.
     /// </summary>
     [Collection("Tables")]
     public class RaidTests : TownSession
@@ -39,7 +40,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheRaidShowsItsBossHpFromTheServersAnswer()
+        public void TheRaidShowsItsBossHpAndFreePlaysFromTheServersAnswers()
         {
             // The story's quests are done: no guided quest holds the mission screen to itself.
             GameServerStandIn.Town.LastCompletedMainStory["raider"] = 40101001;
@@ -48,29 +49,27 @@ namespace Game.Tests
             // finished quests is empty at entry) and does not ask the server: the test asks it.
             player.SendRPCGetValue("NextGuideQuestID");
             FrameLoop.RunFrames(15);
-            player.SendRPCLearnSkill(BattleMapTests.Slash);
-            FrameLoop.RunFrames(5);
-            BasePlayerInfoMediator<SkillMediator>.Instance.SendChangeSkillSlot(0, BattleMapTests.Slash);
-            FrameLoop.RunFrames(5);
+            // The boss has 69 of its 100 HP left.
+            Server.Battle.RaidBosses[Raid] = new long[] { 69, 100 };
             RaidMissionBtnController raid = OpenRaidTab();
-            Assert.Equal("100/100", raid.HpLabel.text);
+            Assert.Equal("69/100", raid.HpLabel.text);
 
-            // A raid starts at once, alone; its boss is hit once.
+            // Picked, the raid shows its free plays from the server's answer: none used of the
+            // constant LargeRaid's 20. It starts at once, alone; the attack button hits its boss.
             MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
-            // Picked, the raid shows its free tickets from the server's answer.
-            Assert.Equal(GameServerStandIn.Battle.RaidFreeTickets, AvatarHelper.Instance.RaidFreeTicket);
-            MissionTests.Click(Object.FindObjectOfType<UIMissionPartyController>().QuestCheckedBtn);
+            UIMissionPartyController screen = Object.FindObjectOfType<UIMissionPartyController>();
+            Assert.Equal("20/20", screen.APCostLabel.text);
+            MissionTests.Click(screen.QuestCheckedBtn);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
             FrameLoop.RunFrames(5, 1f);
             // The boss stands with its HP bar.
             Assert.Single(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
-            GameObject.Find("BtnSkillSlot1").SendMessage("OnPress", true);
-            FrameLoop.RunFrames(10);
-            long left = Server.Battle.RaidBosses[Raid][0];
-            Assert.InRange(left, 80, 90);
+            MissionTests.Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnAttack").gameObject);
+            Assert.Equal(59, Server.Battle.RaidBosses[Raid][0]);
 
-            // Given up, back in the town: the raid shows the HP its boss has left.
+            // Given up, back in the town: the raid shows the HP its boss has left, and one free
+            // play used, picked again too.
             TownSession.Tap(GameObject.Find("QuestGiveUpButton"));
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
             MissionTests.Answer(true);
@@ -79,8 +78,16 @@ namespace Game.Tests
             // The raid's mobs went with its map.
             Assert.Empty(Singleton<UnitySpawnContainer>.Instance.MobComponents);
             raid = OpenRaidTab();
-            Assert.Equal(left + "/100", raid.HpLabel.text);
-            Assert.Equal(left + "%", raid.HpPercent.text);
+            Assert.Equal("59/100", raid.HpLabel.text);
+            Assert.Equal("59%", raid.HpPercent.text);
+            screen = Object.FindObjectOfType<UIMissionPartyController>();
+            MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
+            Assert.Equal("19/20", screen.APCostLabel.text);
+            MissionTests.Click(screen.QuestReturnBtn);
+            MissionTests.Click(screen.Chapter.Grid.transform.GetChild(0).gameObject);
+            MissionTests.Click(screen.Quest.Table.transform.Find(Raid + "/Frame/Button").gameObject);
+            Assert.Equal("19/20", screen.APCostLabel.text);
+            Assert.Empty(LoggedExceptions);
         }
     }
 }

@@ -23,6 +23,8 @@ namespace Game.Tests
     {
         private readonly string _address;
         protected readonly GameServer Server;
+        /// <summary>The exceptions the game logs during the test (after its start).</summary>
+        protected readonly List<string> LoggedExceptions = new List<string>();
 
         /// <param name="dataName">Prefix of the fresh persistent-data folder.</param>
         /// <param name="beforeServer">Run after the frame loop is reset, before the server starts.</param>
@@ -42,10 +44,20 @@ namespace Game.Tests
             GameScenes.Register();
             FrameLoop.LoadFirstScene();
             Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == GameScenes.Login, 900));
+            Debug.LogWritten += OnLogWritten;
+        }
+
+        private void OnLogWritten(string text, LogType type)
+        {
+            if (type == LogType.Exception)
+            {
+                LoggedExceptions.Add(text);
+            }
         }
 
         public virtual void Dispose()
         {
+            Debug.LogWritten -= OnLogWritten;
             // ChatMediator lets go of the ResourceManager in OnDestroy; it goes first, while that
             // one is still there (else the teardown would make a new, unready one for the next test).
             if (BasePlayerInfoMediator<ChatMediator>.IsExistInstance)

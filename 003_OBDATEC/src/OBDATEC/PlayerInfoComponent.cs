@@ -2545,11 +2545,11 @@ namespace OBDATEC
 
         /// <summary>
         /// Unsubscribes itself from IntroLastEndDelegate, so a deferred take-out runs only once per
-        /// CheckWeaponState.
+        /// CheckWeaponState. A component whose player is gone (ReleaseInfo) takes nothing out.
         /// </summary>
         private void RunSwitchTakeOutWeaponMotion()
         {
-            if (gameObject == null)
+            if (gameObject == null || _info == null)
             {
                 return;
             }

@@ -138,6 +138,8 @@ namespace OBDATEC
                 _worldCamera = Camera.main;
             }
             FollowWidget.GameCamera = _worldCamera;
+            // The UI camera too: the pool outlives the map whose camera the label first found.
+            FollowWidget.UiCamera = NGUITools.FindCameraForLayer(gameObject.layer);
 
             ResetAllSetting();
             this.enabled = true;

@@ -541,8 +541,10 @@ namespace Zenlebex.WB
                 // -1 marks the free-play count as unknown until the RPC below answers.
                 // setRaidConfirmBtn ignores negative values, so the button keeps the ticket count
                 // meanwhile. For a quest that is not a world boss, no RPC is sent and the value
-                // stays -1.
+                // stays -1. The polling Update is told too, so that an answer equal to the last
+                // one (within the frame) still refreshes the label.
                 AvatarHelper.Instance.RaidFreeTicket = -1;
+                this._raidFreePlayCounterCache = -1;
                 if (this.IsWorldBoss(sceneMain) && sceneMain.AP == 0 && sceneMain.APFirstTime == 0)
                 {
                     // The ticket item ID comes from Value02 of the LargeRaid constant, with this

@@ -17,10 +17,12 @@ namespace Zenlebex.Framework.Util
 
     /// <summary>
     /// A mission grade, as the result screen indexes its sprites (1 S, 2 A, 3 B, 4 C; 0 none).
+    /// RANKFAIL is the grade the ranking starts from and keeps within the RankS threshold (and
+    /// for a scene ranked by nothing): the code's name for S.
     /// </summary>
     public enum RankType
     {
-        RANKFAIL = 0,
+        RANKFAIL = 1,
         RANKA = 2,
         RANKB = 3,
         RANKC = 4,
