@@ -62,7 +62,7 @@ namespace GameServerStandIn
                 }
             };
             daily._mailbox = new Mailbox(server);
-            daily._baito = new Baito(server);
+            daily._baito = server.AP = new Baito(server);
             daily._learning = new Learning(server);
             Action<GameServer.Client, long[], string> versionCheck;
             server.MiscCmds.TryGetValue(PlayerInfoRPC_MiscCmd.VersionCheck, out versionCheck);
@@ -487,6 +487,22 @@ namespace GameServerStandIn
             int ap = APOf(client.Role);
             client.SendMiscAck(PlayerInfoRPC_MiscAck.ActionPointTick,
                 new long[] { ap, (long)(DateTime.Now - _recoveringSince[client.Role]).TotalSeconds }, string.Empty);
+        }
+
+        /// <summary>
+        /// Spends the points when the role has them (a quest's start, Battle.Start) and tells the
+        /// client; false when not.
+        /// </summary>
+        public bool Spend(GameServer.Client client, int points)
+        {
+            int ap = APOf(client.Role);
+            if (ap < points)
+            {
+                return false;
+            }
+            _ap[client.Role] = ap - points;
+            SendAP(client);
+            return true;
         }
 
         public bool OnGMCommand(GameServer.Client client, string[] words)
