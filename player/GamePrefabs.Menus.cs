@@ -455,6 +455,8 @@ namespace Player
                 // The sell group: the backpack's stacks to pick (UISellItemList, as the bag lists
                 // them), the purse and the picks, and the page that sums the picks up and sells.
                 UIObject sellObject = StorePage<UIObject>(root, "SellList");
+                // Off in the prefab: the list builds from the bag when the Sell group shows it.
+                sellObject.gameObject.SetActive(false);
                 UISellItemList sellList = sellObject.gameObject.AddComponent<UISellItemList>();
                 top.SellList = sellList;
                 sellList.ItemTweener = sellObject.gameObject.AddComponent<UIPlayTween>();

@@ -2,7 +2,7 @@
 // equips, kept in memory per connected client and sent again on each map. It adds items (ItemAdd) on a GM "additem" command or
 // when a caller gives them, and answers the client's item calls from their arguments: EquipOperation
 // (EquipSlotUpdate), DropItem (ItemRemove, or ItemAdd with the smaller stack), UseItem (one of the
-// stack used up) and DecomposeAvatar (the avatar piece broken down: ItemRemove).
+// stack used up) and DecomposeAvatar (the avatar piece broken down: ItemRemove, its exchange points granted).
 using System;
 using System.Collections.Generic;
 using LitJson;
@@ -232,6 +232,9 @@ namespace GameServerStandIn
                 return;
             }
             Take(client, bag, (int)args[1], 1);
+            int gender = AvatarGroupData.GetAvatarGender(item.ItemID);
+            server.Shops.Grant(client.Role, PlayerAccumulatePropBase.CoinType.Exchange,
+                AvatarGroupData.GetAvatarDataByGender(item.ItemID, gender == 2 ? client.Role.Gender : gender).DecomposeNum);
         }
 
         /// <summary>

@@ -77,6 +77,7 @@ namespace GameServerStandIn
             {
                 SendCoin(client, shops.PurseOf(client.Role), CoinType.GameCoin);
                 SendCoin(client, shops.PurseOf(client.Role), CoinType.Diamond);
+                SendCoin(client, shops.PurseOf(client.Role), CoinType.Exchange);
             };
             return shops;
         }

@@ -50,7 +50,7 @@ namespace UnityEngine
             Time.Advance(dt);
             foreach (MonoBehaviour mb in LiveBehaviours())
             {
-                if (!mb._started && mb.isActiveAndEnabled && !mb._destroyed)
+                if (!mb._started && (mb.isActiveAndEnabled || mb._startAtLoad) && !mb._destroyed)
                 {
                     mb._started = true;
                     IEnumerator routine = CallMethod(mb, "Start", null) as IEnumerator;
@@ -197,6 +197,18 @@ namespace UnityEngine
             {
                 mb._onEnableCalled = false;
                 CallMethod(mb, "OnDisable", null);
+            }
+        }
+
+        /// <summary>
+        /// A loaded prefab's behaviours that came up active start in the next frame's starts, as
+        /// Unity starts them at load, even if something hides them before then.
+        /// </summary>
+        internal static void StartAtLoad(GameObject go)
+        {
+            foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                mb._startAtLoad = mb._onEnableCalled;
             }
         }
 

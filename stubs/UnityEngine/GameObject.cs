@@ -227,7 +227,11 @@ namespace UnityEngine
             {
                 if (pair.Value is Component && !(pair.Value is Transform)) { RemapFields(pair.Value, map); }
             }
-            if (copy.activeInHierarchy) { FrameLoop.HierarchyActivityChanged(copy, true); }
+            if (copy.activeInHierarchy)
+            {
+                FrameLoop.HierarchyActivityChanged(copy, true);
+                FrameLoop.StartAtLoad(copy);
+            }
             return copy;
         }
         private static GameObject CloneObjects(GameObject original, Transform parent, Dictionary<Object, Object> map)

@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         internal bool _awoken;
         internal bool _started;
+        internal bool _startAtLoad;
         internal bool _onEnableCalled;
 
         public bool useGUILayout = true;
@@ -18,6 +19,7 @@ namespace UnityEngine
             MonoBehaviour c = (MonoBehaviour)base.CloneFor(owner);
             c._awoken = false;
             c._started = false;
+            c._startAtLoad = false;
             c._onEnableCalled = false;
             return c;
         }

@@ -313,6 +313,9 @@ namespace Game.Tests
             Click(info.ButtonDrop);
             Confirm();
             Assert.Equal(new[] { Hat }, RowIDs(bag));
+            // The exchange points the dialog promised are the player's.
+            Assert.Equal(1, AvatarGroupData.GetAvatarDataByGender(Shirt, player.PlayerGender).DecomposeNum);
+            Assert.Equal(1, BasePlayerInfoMediator<MainUIMediator>.Instance.Exchange);
         }
 
         /// <summary>

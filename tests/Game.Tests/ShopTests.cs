@@ -24,6 +24,7 @@ namespace Game.Tests
         private const int Gacha = 20900403;
         private const int GiftBox = 20900404;
         private const int Potion = 20000001;
+        private const int Stone = 20200001;
 
         private readonly List<long[]> _storeResults = new List<long[]>();
 
@@ -143,7 +144,7 @@ namespace Game.Tests
         [Fact]
         public void AStoreNpcOpensItsStoreWhereABuyAndASellAreAnsweredByTheServer()
         {
-            TownSession.EnterTown("customer");
+            TownSession.EnterTown("customer").SendRPCSendGMCommand("additem " + Stone);
             SpendEntryMoney("customer");
             Server.Shops.Grant(Server.FindAccount("customer").PlayingRole, CoinType.GameCoin, 50);
             FrameLoop.RunFrames(15);
@@ -173,26 +174,31 @@ namespace Game.Tests
             Assert.Equal("30", money.text);
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
 
-            // Selling it back: the backpack's stacks, the pick, the page summing it up, the answer.
+            // Selling it back with the stone: the backpack's two stacks, the picks, the page
+            // summing them up, the answer.
             Press(result, "Bottom/OK");
             UIObjStoreTopInfo top = talker.Manager.GetComponentInChildren<UIObjStoreTopInfo>();
             Click(top.transform.Find("Close"));
             Click(talker.transform.Find("Sell"));
-            BackPackItemBehaviorNew row = talker.Manager.GetComponentInChildren<BackPackItemBehaviorNew>();
-            Assert.Equal(Potion.ToString(), row.ItemID);
-            row.ItemButton.gameObject.SendMessage("OnPress", true);
-            row.ItemButton.gameObject.SendMessage("OnPress", false);
-            Assert.True(row.ItemSelectObject.activeSelf);
-            Assert.Equal(("1", "1"), (row.OrderNumber.text, row.ItemQuantity.text));
-            Assert.Equal("20", talker.Manager.transform.Find("SellBottom/soldLabel").GetComponent<UILabel>().text);
+            BackPackItemBehaviorNew[] rows = talker.Manager.GetComponentsInChildren<BackPackItemBehaviorNew>();
+            Assert.Equal(new[] { Stone.ToString(), Potion.ToString() }, Array.ConvertAll(rows, r => r.ItemID));
+            for (int i = 0; i < rows.Length; i++)
+            {
+                rows[i].ItemButton.gameObject.SendMessage("OnPress", true);
+                rows[i].ItemButton.gameObject.SendMessage("OnPress", false);
+                Assert.True(rows[i].ItemSelectObject.activeSelf);
+                Assert.Equal(((i + 1).ToString(), "1"), (rows[i].OrderNumber.text, rows[i].ItemQuantity.text));
+            }
+            string value = (20 + ItemDataUtility.GetItemSellSinglePrice(Stone)).ToString();
+            Assert.Equal(value, talker.Manager.transform.Find("SellBottom/soldLabel").GetComponent<UILabel>().text);
             Press(talker.Manager, "SellBottom/Sell");
             UISellItemPage sell = Shown<UISellItemPage>();
-            Assert.Equal("20", sell.transform.Find("Bottom/sellingValue").GetComponent<UILabel>().text);
+            Assert.Equal(value, sell.transform.Find("Bottom/sellingValue").GetComponent<UILabel>().text);
             Press(sell, "Bottom/Confirm");
             FrameLoop.RunFrames(30);
             Assert.Equal("Sold.", result.transform.Find("Info/Label").GetComponent<UILabel>().text);
-            Assert.Equal("50", talker.Manager.transform.Find("SellBottom/currentMoneyLabel").GetComponent<UILabel>().text);
-            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+            Assert.Equal((30 + int.Parse(value)).ToString(), talker.Manager.transform.Find("SellBottom/currentMoneyLabel").GetComponent<UILabel>().text);
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemCount(ContainerMediator.BackPack));
 
             // Back to the talker, and leaving closes the store.
             Press(result, "Bottom/OK");

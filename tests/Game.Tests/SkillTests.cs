@@ -189,9 +189,11 @@ namespace Game.Tests
             TownSession.Press(SubAvatarCompareController.Instance, "EquipButton");
             FrameLoop.RunFrames(15);
             Assert.Equal(0, player.NewSubAvaterData["SubAvatarBodyUpper"]["SubAvatar0"].ItemPos);
+            // The bag marks the piece as sub-slotted.
+            AvatarEquip shirt = (AvatarEquip)BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0);
+            Assert.True(ItemDataUtility.IsSubEquipping(shirt));
 
             // Worn as the main upper body (the avatar page's equip): the player's property follows.
-            AvatarEquip shirt = (AvatarEquip)BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0);
             BasePlayerInfoMediator<AvatarMediator>.Instance.SendEquipOperation(EquipOperation.On, shirt);
             FrameLoop.RunFrames(15);
             Assert.Equal(0, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);

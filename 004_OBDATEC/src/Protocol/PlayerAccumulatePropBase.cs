@@ -26,6 +26,7 @@ namespace OBDATEC.Protocol
             NormalGachaTicket = 4,
             ArenaPoint = 6,
             Bronze = 7,
+            Exchange = 20,
             DailyPoint = 50,
         }
 

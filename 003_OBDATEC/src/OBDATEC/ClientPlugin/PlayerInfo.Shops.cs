@@ -99,6 +99,9 @@ namespace OBDATEC.ClientPlugin
                 case PlayerAccumulatePropBase.CoinType.GameCoin:
                     BasePlayerInfoMediator<MainUIMediator>.Instance.ReceiveUpdateMoney(amount);
                     break;
+                case PlayerAccumulatePropBase.CoinType.Exchange:
+                    BasePlayerInfoMediator<MainUIMediator>.Instance.ReceiveUpdateExchange(amount);
+                    break;
             }
         }
     }

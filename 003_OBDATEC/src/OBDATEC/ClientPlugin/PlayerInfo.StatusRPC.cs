@@ -48,6 +48,10 @@ namespace OBDATEC.ClientPlugin
                 }
                 NewSubAvaterData[pos.Key] = slots;
             }
+            if (IsMainPlayer)
+            {
+                ItemDataUtility.CurrentSubAvatarData = NewSubAvaterData;
+            }
             BasePlayerInfoMediator<MainUIMediator>.Instance.OnSubAvatarUpdate();
         }
     }
