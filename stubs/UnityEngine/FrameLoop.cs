@@ -50,7 +50,7 @@ namespace UnityEngine
             Time.Advance(dt);
             foreach (MonoBehaviour mb in LiveBehaviours())
             {
-                if (!mb._started && (mb.isActiveAndEnabled || mb._startAtLoad) && !mb._destroyed)
+                if (!mb._started && (mb.isActiveAndEnabled || (mb._startAtLoad && mb.enabled)) && !mb._destroyed)
                 {
                     mb._started = true;
                     IEnumerator routine = CallMethod(mb, "Start", null) as IEnumerator;

@@ -335,14 +335,20 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A potion picked up goes into the item slot of its kind (HP first) when that is empty;
+        /// A potion picked up goes into the item slot of its kind (HP first) when that is empty
+        /// (and into the open bag's list);
         /// its detail's quick-slot button takes it out and, tapped again, puts it back, and the
         /// server's slot holds what the detail shows.
         /// </summary>
         [Fact]
         public void APotionsDetailTakesItOutOfItsItemSlotAndPutsItBack()
         {
-            UIObjItemList bag = OpenBag(TownSession.EnterTown("slotter"), "additem " + Potion + " 3");
+            // Picked up while the bag is open: the list shows it.
+            PlayerInfo player = TownSession.EnterTown("slotter");
+            UIObjItemList bag = OpenBag(player);
+            player.SendRPCSendGMCommand("additem " + Potion + " 3");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { Potion }, RowIDs(bag));
             int[] slots = Server.Skills.BookOf(Server.FindAccount("slotter").PlayingRole).ItemSlots;
             Assert.Equal(Potion, slots[(int)PotionType.HPPotion]);
             Press(bag, Potion);

@@ -87,6 +87,7 @@ namespace OBDATEC
             if (value)
             {
                 BasePlayerInfoMediator<ContainerMediator>.Instance.RemoveItemCallbackNew += RemoveItemCallback;
+                BasePlayerInfoMediator<ContainerMediator>.Instance.AddItemCallback += AddItemCallback;
                 BasePlayerInfoMediator<AvatarMediator>.Instance.OnAvatarEquipSlotUpdateCallback += OnSlotUpdateCallback;
                 BasePlayerInfoMediator<EquipMediator>.Instance.OnEquipSlotUpdateIncludeItemPosCallback += OnEquipSlotUpdateCallback;
                 BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotPosChangedCallback += OnSlotItemPosChange;
@@ -94,6 +95,7 @@ namespace OBDATEC
             }
             else {
                 BasePlayerInfoMediator<ContainerMediator>.Instance.RemoveItemCallbackNew -= RemoveItemCallback;
+                BasePlayerInfoMediator<ContainerMediator>.Instance.AddItemCallback -= AddItemCallback;
                 BasePlayerInfoMediator<AvatarMediator>.Instance.OnAvatarEquipSlotUpdateCallback -= OnSlotUpdateCallback;
                 BasePlayerInfoMediator<EquipMediator>.Instance.OnEquipSlotUpdateIncludeItemPosCallback -= OnEquipSlotUpdateCallback;
                 BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotPosChangedCallback -= OnSlotItemPosChange;
@@ -219,6 +221,16 @@ namespace OBDATEC
         /// Example: holding 5 and dropping 5 removes the row. Dropping 2 of 5 keeps the row and
         /// refreshes it.
         /// </summary>
+        /// <summary>
+        /// An item the bag receives while the list is open (a pick-up, a grant) joins the list
+        /// before its item slot, if any, is reported.
+        /// </summary>
+        private void AddItemCallback()
+        {
+            CastArrayListToItemBase(BackPack.GetItemList(ListType));
+            OnItemListAllButtonClicked();
+        }
+
         private void RemoveItemCallback(int itemID, int itemNum, int dropNum)
         {
             // 若丟棄數量為0 或 丟棄數量等於玩家物品欄擁有數，則刪除該物品並刷新資料
