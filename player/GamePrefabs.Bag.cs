@@ -160,6 +160,10 @@ namespace Player
                     group.UIObjects = new UIObject[] { top };
                 }
             }
+            // The item-set pages the tab bar's BtnItemSet opens (the top bar's return leads from
+            // the second back to the first).
+            Group(mainUI, "ItemSlotPage1", top, mainUI.GetComponentInChildren<UIObjItemPageButtons>(true));
+            Group(mainUI, "ItemSlotPage2", top);
         }
     }
 }

@@ -52,9 +52,35 @@ namespace Player
                 GeneralSkillButton skillButton = button.AddComponent<GeneralSkillButton>();
                 skillButton.onClick.Add(new EventDelegate(skills, "ClickSkillSlot" + slot));
             }
-            Script(uiRoot, "OBDATEC.UIRootUISkillController", "_actionUI", skills);
+            Script(uiRoot, "OBDATEC.UIRootUISkillController", "_actionUI", skills, "_itemUI", ItemBar(uiRoot));
             BuildDeadMenu(uiRoot);
             BuildQuestRoot(uiRoot);
+        }
+
+        /// <summary>
+        /// The HUD's item bar (ItemUI, a UISkills): the item buttons BtnItem0..2 (UseItemButton:
+        /// its icon, cool-down mask and count; a tap, or the bracket keys for the first two, uses
+        /// the item its slot holds) and the potion arrows BtnPotionPrev/Next, which UISkills finds
+        /// by name.
+        /// </summary>
+        private static UISkills ItemBar(GameObject uiRoot)
+        {
+            GameObject bar = Child(uiRoot, "ItemUI");
+            bar.AddComponent<UIWidget>();
+            UISkills items = bar.AddComponent<UISkills>();
+            for (int slot = 0; slot < 3; slot++)
+            {
+                GameObject button = Child(bar, "BtnItem" + slot);
+                button.AddComponent<BoxCollider>();
+                button.AddComponent<UISprite>();
+                Child(button, "CDMask").AddComponent<UISprite>();
+                Child(button, "Count").AddComponent<UILabel>();
+                UseItemButton use = button.AddComponent<UseItemButton>();
+                use.onClick.Add(new EventDelegate(use, "ClickAction"));
+            }
+            Child(bar, "BtnPotionPrev");
+            Child(bar, "BtnPotionNext");
+            return items;
         }
 
         /// <summary>

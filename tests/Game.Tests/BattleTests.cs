@@ -204,6 +204,24 @@ namespace Game.Tests
             MissionTests.ConfirmResult(result);
             Assert.True(FrameLoop.RunUntil(() => LoginController.Instance.TeleportSceneID == 40000007, 10, 1f));
         }
+
+        /// <summary>
+        /// A potion picked up goes into its item slot (the potion's detail sets it there too); in
+        /// the quest map the HUD's first item button holds it and a tap uses one.
+        /// </summary>
+        [Fact]
+        public void ThePotionInItsItemSlotIsOnTheHudsItemButtonWhoseTapUsesOne()
+        {
+            const int Potion = 20000001;
+            TownSession.EnterTown("drinker").SendRPCSendGMCommand("additem " + Potion + " 3");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(Potion, BasePlayerInfoMediator<SkillMediator>.Instance.GetItemBySlot(0));
+            StepOnQuestGate();
+            TownSession.Tap(GameObject.Find("UI Root/ItemUI/BtnItem0"));
+            FrameLoop.RunFrames(15);
+            Assert.Equal(2, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
+            Assert.Equal("2", GameObject.Find("UI Root/ItemUI/BtnItem0/Count").GetComponent<UILabel>().text);
+        }
     }
 
     /// <summary>

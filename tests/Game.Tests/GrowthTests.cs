@@ -429,22 +429,22 @@ namespace Game.Tests
             ConfirmInfoPage confirm = (ConfirmInfoPage)learnPages[0];
 
             // The skill list (UIObjSkillLearnList) fills from the showable skills; the tap on its
-            // cell shows the skill; then learn, OK on what it needs, OK on the check (taps in a
-            // row: the learn pages turn themselves off in their first Start).
+            // cell shows the skill; then learn, OK on what it needs (the confirm page stays up
+            // until tapped), OK on the check.
             Click(SkillCell(info, Slash));
-            TownSession.Tap(info.LearnBtnController.Button);
+            Click(info.LearnBtnController.Button);
             Assert.True(confirm.gameObject.activeSelf);
             TownSession.Tap(confirm.OkBtnController.Button);
             Assert.True(learnPages[1].gameObject.activeSelf);
-            TownSession.Tap(((CheckPage)learnPages[1]).CheckOKBtnController.Button);
+            Click(((CheckPage)learnPages[1]).CheckOKBtnController.Button);
             FrameLoop.RunFrames(30);
             Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
             Assert.Contains(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetUsableSkills().ToArray());
 
             // Its next level needs player level 3: the confirm page's OK opens the fail page.
             Click(SkillCell(info, Slash));
-            TownSession.Tap(info.LearnBtnController.Button);
-            TownSession.Tap(confirm.OkBtnController.Button);
+            Click(info.LearnBtnController.Button);
+            Click(confirm.OkBtnController.Button);
             Assert.True(learnPages[2].gameObject.activeSelf);
             Assert.False(SkillLearnInfo.LearnInfoMap[Slash2].Learned);
         }

@@ -163,6 +163,9 @@ namespace Game.Tests
             main.Press("BtnEquip");
             FrameLoop.RunFrames(30);
             UIObjItemPageButtons tabs = main.Manager.GetComponentInChildren<UIObjItemPageButtons>();
+            // The item-set tab opens its page; the avatar tab leads on.
+            Click(tabs.transform.Find("BtnItemSet"));
+            Assert.Equal("ItemSlotPage1", main.Manager.NowGroup);
             Click(tabs.transform.Find("BtnAvatar"));
             FrameLoop.RunFrames(15);
             Assert.Equal("AvatarPosPage", main.Manager.NowGroup);

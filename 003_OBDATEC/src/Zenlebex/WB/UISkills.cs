@@ -252,6 +252,40 @@ namespace Zenlebex.WB
 			_uiEvent = UserInputManager.Instance.UIEvent;
 			_setUpTransformUI();
 			_setUpSkillSlots();
+			_setUpItemSlots();
+			BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotChangedCallback += _onItemSlotChanged;
+		}
+
+		void OnDestroy()
+		{
+			if (BasePlayerInfoMediator<SkillMediator>.IsExistInstance)
+			{
+				BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotChangedCallback -= _onItemSlotChanged;
+			}
+		}
+
+		private void _onItemSlotChanged(int slotID, int itemID)
+		{
+			_setUpItemSlots();
+		}
+
+		/// <summary>
+		/// Puts each item slot's item (SkillMediator, set from a potion's detail) on its item
+		/// button (BtnItem0..2, a UseItemButton) with its icon, as the skill slots are set up.
+		/// </summary>
+		private void _setUpItemSlots()
+		{
+			Transform[] buttons = { TransformUI.BtnItem0, TransformUI.BtnItem1, TransformUI.BtnItem2 };
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				UseItemButton button = buttons[i] != null ? buttons[i].GetComponent<UseItemButton>() : null;
+				if (button != null)
+				{
+					int itemID = BasePlayerInfoMediator<SkillMediator>.Instance.GetItemBySlot(i);
+					button.Start();
+					button.SetSkillName(itemID, ItemDataUtility.GetIconSpriteName(itemID), "0", 0f, 0f);
+				}
+			}
 		}
 
 		/// <summary>
