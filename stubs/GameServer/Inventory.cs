@@ -43,6 +43,11 @@ namespace GameServerStandIn
             /// The backpack slot worn at each equip position (EquipPosType).
             /// </summary>
             public Dictionary<int, int> Worn = new Dictionary<int, int>();
+
+            /// <summary>
+            /// The backpack's slots: BaggageNum, more once the bag's plus is bought (Shops).
+            /// </summary>
+            public int Size = BaggageNum;
         }
 
         private readonly Dictionary<GameServer.Client, Bag> _bags = new Dictionary<GameServer.Client, Bag>();
@@ -55,7 +60,7 @@ namespace GameServerStandIn
             server.PlayerRPCs[PlayerInfoRPC.DropItem] = inventory.OnDropItem;
             server.PlayerRPCs[PlayerInfoRPC.UseItem] = inventory.OnUseItem;
             server.PlayerRPCs[PlayerInfoRPC.DecomposeAvatar] = (client, args) => inventory.OnDecomposeAvatar(server, client, args);
-            server.PlayerAssured += client => client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, BaggageNum);
+            server.PlayerAssured += client => client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, inventory.BagOf(client).Size);
             server.PlayerAssured += inventory.SendBag;
             return inventory;
         }

@@ -1,8 +1,9 @@
 // Stand-in for the game server's shops (not part of the game's scripts): each role's purse
 // (diamonds and money) kept in memory, and the answers to the premium mall (MiscCmd MallKakin: a
 // gacha draw, a gift box or an item), the NPC store (StoreShop, StoreSell) and store receipts
-// (ReceivePurchase). Every answer is worked out from the request, the shipped tables and the purse:
-// the price is checked and taken here, a gacha draws from the capsule table with a random roll.
+// (ReceivePurchase) and the bag's plus (MallKakin BaggageSize). Every answer is worked out from
+// the request, the shipped tables and the purse: the price is checked and taken here, a gacha
+// draws from the capsule table with a random roll.
 // There is no store to verify a receipt with, so no receipt is ever paid out: diamonds come only
 // from Grant, which only a test calls for them.
 using System;
@@ -181,6 +182,11 @@ namespace GameServerStandIn
         /// </summary>
         private void OnMallKakin(GameServer.Client client, long[] args, string json)
         {
+            if (args != null && args.Length == 1 && args[0] == (long)Const.KakinService.BaggageSize)
+            {
+                ExpandBag(client);
+                return;
+            }
             MallTable good;
             if (args == null || args.Length < 4 || !BaseData<int, MallTable>.Data.TryGetValue((int)args[2], out good))
             {
@@ -400,6 +406,25 @@ namespace GameServerStandIn
         /// <summary>
         /// The purse's new amount of the currency (PropMiscUpdate: coin type, amount).
         /// </summary>
+        /// <summary>
+        /// The bag's plus (the mall service BaggageSize, its only number): the service's price
+        /// buys its GoodsCount more backpack slots, while the bag is under the Constant
+        /// Baggagenumber's Value02; the client is told the new size (BaggageNum).
+        /// </summary>
+        private void ExpandBag(GameServer.Client client)
+        {
+            MallTable good = BaseData<int, MallTable>.Data[(int)Const.KakinService.BaggageSize];
+            Inventory.Bag bag = _server.Items.BagOf(client);
+            if (bag.Size >= BaseData<string, Constant>.Data["Baggagenumber"].Value02 || PurseOf(client.Role)[good.CurrencyType] < good.CurrencyValue)
+            {
+                Debug.LogWarning("[GameServer] MallKakin: the bag is at its cap or the player lacks the price");
+                return;
+            }
+            Grant(client.Role, good.CurrencyType, -good.CurrencyValue);
+            bag.Size += good.GoodsCount;
+            client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, bag.Size);
+        }
+
         private static void SendCoin(GameServer.Client client, Purse purse, CoinType coin)
         {
             client.SendPlayerRPC(PlayerInfoRPC.PropMiscUpdate, (int)coin, purse[coin]);

@@ -319,6 +319,31 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The bag's plus asks to buy more slots for diamonds; the dialog's Next buys them and the
+        /// top bar counts the new size.
+        /// </summary>
+        [Fact]
+        public void TheBagsPlusBuysMoreSlotsForDiamonds()
+        {
+            PlayerInfo player = TownSession.EnterTown("packer");
+            MallTable plus = BaseData<int, MallTable>.Data[(int)Const.KakinService.BaggageSize];
+            Server.Shops.Grant(Server.FindAccount("packer").PlayingRole, PlayerAccumulatePropBase.CoinType.Diamond, plus.CurrencyValue);
+            OpenBag(player);
+            UIObjPlayerInfoTop top = UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>();
+            Click(top.TopRightSet.transform.Find("PlusButton"));
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<InputKakinController>() != null, 300));
+            FrameLoop.RunFrames(15);
+            InputKakinController check = UnityEngine.Object.FindObjectOfType<InputKakinController>();
+            Assert.Equal(string.Format(Localization.Get("SYS000956"), plus.GoodsCount), check.ContentLabel.text);
+            TownSession.Tap(check.GetComponentInParent<InputBaseController>().NextButton.gameObject);
+            FrameLoop.RunFrames(15);
+            int size = GameServerStandIn.Inventory.BaggageNum + plus.GoodsCount;
+            Assert.Equal(size, BasePlayerInfoMediator<ContainerMediator>.Instance.BaggageNum);
+            Assert.Equal("0/" + size, top.BagItemCountLabel.text);
+            Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Diamond);
+        }
+
+        /// <summary>
         /// A player who enters the town after another has put on an avatar piece sees him in it.
         /// </summary>
         [Fact]
