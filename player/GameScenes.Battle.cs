@@ -29,7 +29,8 @@ namespace Player
         /// the full and click effects) and the nine skill-slot buttons (BtnSkillSlot1..9, each
         /// calling ClickSkillSlotN when pressed), the death menu and the quest panel. The mission
         /// panel (MissionInformation), the result screen and the mobs' HP bars load into the UI
-        /// root.
+        /// root; the item bar (ItemUI) and the keyboard controller (its bracket keys use the item
+        /// buttons).
         /// </summary>
         private static void BuildBattleMap()
         {
@@ -53,6 +54,7 @@ namespace Player
                 skillButton.onClick.Add(new EventDelegate(skills, "ClickSkillSlot" + slot));
             }
             Script(uiRoot, "OBDATEC.UIRootUISkillController", "_actionUI", skills, "_itemUI", ItemBar(uiRoot));
+            uiRoot.AddComponent<KeybroadController>();
             BuildDeadMenu(uiRoot);
             BuildQuestRoot(uiRoot);
         }

@@ -207,7 +207,7 @@ namespace Game.Tests
 
         /// <summary>
         /// A potion picked up goes into its item slot (the potion's detail sets it there too); in
-        /// the quest map the HUD's first item button holds it and a tap uses one.
+        /// the quest map the HUD's first item button holds it and a tap (or its key) uses one.
         /// </summary>
         [Fact]
         public void ThePotionInItsItemSlotIsOnTheHudsItemButtonWhoseTapUsesOne()
@@ -221,6 +221,11 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(2, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
             Assert.Equal("2", GameObject.Find("UI Root/ItemUI/BtnItem0/Count").GetComponent<UILabel>().text);
+            // The left bracket key uses the first item button's too.
+            Input.PressKey(KeyCode.LeftBracket);
+            Input.ReleaseKey(KeyCode.LeftBracket);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
         }
     }
 
