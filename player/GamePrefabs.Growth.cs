@@ -341,17 +341,19 @@ namespace Player
             check.FadeForPage.TweenAlpha = check.gameObject.AddComponent<TweenAlpha>();
             FailPage fail = Wired<FailPage>(info.gameObject, "FailPage");
             fail.FailBtnController = Wired<FailBtnController>(fail.gameObject, "OK");
-            BaseSkillPage[] pages = { confirm, check, fail };
-            info.LearnBtnController.LearnPages = pages;
+            // The learn button shows or hides the confirm and fail pages; each page's own buttons
+            // turn that page off. The check page (which fades out, then hides) is turned off only
+            // by its own buttons, while it shows, as its cancel button's default list holds it.
+            info.LearnBtnController.LearnPages = new BaseSkillPage[] { confirm, fail };
             info.SkillLearnList = SkillLearnList(mainUI);
             info.LearnBtnController.SkillLearnList = info.SkillLearnList;
             confirm.OkBtnController.LearnPages = new BaseSkillPage[] { confirm };
             confirm.OkBtnController.CheckPage = check;
             confirm.OkBtnController.FailPage = fail;
-            confirm.CancelBtnController.LearnPages = pages;
-            check.CheckOKBtnController.LearnPages = pages;
-            check.CheckCancelBtnController.LearnPages = pages;
-            fail.FailBtnController.LearnPages = pages;
+            confirm.CancelBtnController.LearnPages = new BaseSkillPage[] { confirm };
+            check.CheckOKBtnController.LearnPages = new BaseSkillPage[] { check };
+            check.CheckCancelBtnController.LearnPages = new BaseSkillPage[] { check };
+            fail.FailBtnController.LearnPages = new BaseSkillPage[] { fail };
             Group(mainUI, "SkillInfoPage", info.SkillLearnList, info);
 
             // The slot pages: the nine slots (SkillSlotPage1: a slot's button picks it, its icon

@@ -111,12 +111,12 @@ namespace Player
         private static void AddPashanPages(GameObject mainUI)
         {
             UIObjSkillLearnInfo info = mainUI.GetComponentInChildren<UIObjSkillLearnInfo>(true);
-            BaseSkillPage[] learnPages = info.LearnBtnController.LearnPages;
+            OkBtnController confirmOk = ((ConfirmInfoPage)info.LearnBtnController.LearnPages[0]).OkBtnController;
             PashanInfoPage pashan = Wired<PashanInfoPage>(info.gameObject, "PashanInfo");
             pashan.OkBtnController = Wired<OkBtnController>(pashan.gameObject, "OK");
             pashan.OkBtnController.LearnPages = new BaseSkillPage[] { pashan };
-            pashan.OkBtnController.CheckPage = (CheckPage)learnPages[1];
-            pashan.OkBtnController.FailPage = (FailPage)learnPages[2];
+            pashan.OkBtnController.CheckPage = confirmOk.CheckPage;
+            pashan.OkBtnController.FailPage = confirmOk.FailPage;
             pashan.CancelBtnController = Wired<CancelBtnController>(pashan.gameObject, "Cancel");
             pashan.CancelBtnController.LearnPages = new BaseSkillPage[] { pashan };
             pashan.RequestController = Wired<SkillNeedController>(pashan.gameObject, "Needs");

@@ -425,18 +425,17 @@ namespace Game.Tests
             UIGroupManager pages = UIMgrMainUI.Instance;
             FrameLoop.RunFrames(30);
             UIObjSkillLearnInfo info = pages.GetComponentInChildren<UIObjSkillLearnInfo>();
-            BaseSkillPage[] learnPages = info.LearnBtnController.LearnPages;
-            ConfirmInfoPage confirm = (ConfirmInfoPage)learnPages[0];
+            ConfirmInfoPage confirm = (ConfirmInfoPage)info.LearnBtnController.LearnPages[0];
 
             // The skill list (UIObjSkillLearnList) fills from the showable skills; the tap on its
-            // cell shows the skill; then learn, OK on what it needs (the confirm page stays up
-            // until tapped), OK on the check.
+            // cell shows the skill; then learn, OK on what it needs, OK on the check (each page
+            // stays up until tapped).
             Click(SkillCell(info, Slash));
             Click(info.LearnBtnController.Button);
             Assert.True(confirm.gameObject.activeSelf);
-            TownSession.Tap(confirm.OkBtnController.Button);
-            Assert.True(learnPages[1].gameObject.activeSelf);
-            Click(((CheckPage)learnPages[1]).CheckOKBtnController.Button);
+            Click(confirm.OkBtnController.Button);
+            Assert.True(confirm.OkBtnController.CheckPage.gameObject.activeSelf);
+            Click(confirm.OkBtnController.CheckPage.CheckOKBtnController.Button);
             FrameLoop.RunFrames(30);
             Assert.True(SkillLearnInfo.LearnInfoMap[Slash].Learned);
             Assert.Contains(Slash, BasePlayerInfoMediator<SkillMediator>.Instance.GetUsableSkills().ToArray());
@@ -445,7 +444,7 @@ namespace Game.Tests
             Click(SkillCell(info, Slash));
             Click(info.LearnBtnController.Button);
             Click(confirm.OkBtnController.Button);
-            Assert.True(learnPages[2].gameObject.activeSelf);
+            Assert.True(confirm.OkBtnController.FailPage.gameObject.activeSelf);
             Assert.False(SkillLearnInfo.LearnInfoMap[Slash2].Learned);
         }
 

@@ -128,7 +128,7 @@ namespace Game.Tests
             TownSession.Tap(cell);
             Assert.Equal(Localization.Get("N" + Pashan), pashan.PashNameLabel.text);
             TownSession.Tap(pashan.OkBtnController.Button);
-            CheckPage check = (CheckPage)info.LearnBtnController.LearnPages[1];
+            CheckPage check = pashan.OkBtnController.CheckPage;
             Assert.True(check.gameObject.activeSelf);
             TownSession.Tap(check.CheckOKBtnController.Button);
             FrameLoop.RunFrames(30);
