@@ -218,10 +218,6 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Example: holding 5 and dropping 5 removes the row. Dropping 2 of 5 keeps the row and
-        /// refreshes it.
-        /// </summary>
-        /// <summary>
         /// An item the bag receives while the list is open (a pick-up, a grant) joins the list
         /// before its item slot, if any, is reported.
         /// </summary>
@@ -231,6 +227,10 @@ namespace OBDATEC
             OnItemListAllButtonClicked();
         }
 
+        /// <summary>
+        /// Example: holding 5 and dropping 5 removes the row. Dropping 2 of 5 keeps the row and
+        /// refreshes it.
+        /// </summary>
         private void RemoveItemCallback(int itemID, int itemNum, int dropNum)
         {
             // 若丟棄數量為0 或 丟棄數量等於玩家物品欄擁有數，則刪除該物品並刷新資料
