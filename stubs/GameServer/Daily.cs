@@ -269,7 +269,7 @@ namespace GameServerStandIn
         {
             int itemID;
             int items = stage.RewardList.FindAll(r => int.TryParse(r.RewardKey, out itemID)).Count;
-            if (Inventory.BaggageNum - _server.Items.BagOf(client).Items.Count < items)
+            if (_server.Items.BagOf(client).Size - _server.Items.BagOf(client).Items.Count < items)
             {
                 return false;
             }

@@ -417,7 +417,7 @@ namespace GameServerStandIn
             {
                 return;
             }
-            if (bag.Items.Count >= Inventory.BaggageNum)
+            if (bag.Items.Count >= bag.Size)
             {
                 Refuse(client, SystemMessageType.BackPackNotEnough, "manufacture");
                 return;

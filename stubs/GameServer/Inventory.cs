@@ -345,7 +345,7 @@ namespace GameServerStandIn
 
         private static int FreeSlot(Bag bag)
         {
-            for (int pos = 0; pos < BaggageNum; pos++)
+            for (int pos = 0; pos < bag.Size; pos++)
             {
                 if (!bag.Items.ContainsKey(pos))
                 {

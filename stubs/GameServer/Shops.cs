@@ -247,7 +247,7 @@ namespace GameServerStandIn
                 given.Add(good.ID);
             }
             // Room for every prize in a slot of its own, as if none joined a stack.
-            if (_server.Items.BagOf(client).Items.Count + given.Count > Inventory.BaggageNum)
+            if (_server.Items.BagOf(client).Items.Count + given.Count > _server.Items.BagOf(client).Size)
             {
                 Debug.LogWarning("[GameServer] MallKakin: the backpack has no room for " + given.Count + " items");
                 return;

@@ -597,7 +597,7 @@ namespace GameServerStandIn
 
         private int FreeSlots(GameServer.Client client)
         {
-            return Inventory.BaggageNum - _server.Items.BagOf(client).Items.Count;
+            return _server.Items.BagOf(client).Size - _server.Items.BagOf(client).Items.Count;
         }
 
         private void Exchange(Offer offer)
