@@ -166,6 +166,10 @@ namespace Player
                     group.UIObjects = new List<UIObject>(group.UIObjects) { top }.ToArray();
                 }
             }
+            // The item-set pages the tab bar's BtnItemSet opens (the top bar's return leads from
+            // the second back to the first).
+            Group(mainUI, "ItemSlotPage1", top, mainUI.GetComponentInChildren<UIObjItemPageButtons>(true));
+            Group(mainUI, "ItemSlotPage2", top);
         }
 
         /// <summary>A page's top bar: its title, the return and close buttons and the top-right set (bag count, plus).</summary>

@@ -2,7 +2,7 @@
 // equips, kept in memory per connected client and sent again on each map. It adds items (ItemAdd) on a GM "additem" command or
 // when a caller gives them, and answers the client's item calls from their arguments: EquipOperation
 // (EquipSlotUpdate), DropItem (ItemRemove, or ItemAdd with the smaller stack), UseItem (one of the
-// stack used up) and DecomposeAvatar (the avatar piece broken down: ItemRemove).
+// stack used up) and DecomposeAvatar (the avatar piece broken down: ItemRemove, its exchange points granted).
 using System;
 using System.Collections.Generic;
 using LitJson;
@@ -43,6 +43,11 @@ namespace GameServerStandIn
             /// The backpack slot worn at each equip position (EquipPosType).
             /// </summary>
             public Dictionary<int, int> Worn = new Dictionary<int, int>();
+
+            /// <summary>
+            /// The backpack's slots: BaggageNum, more once the bag's plus is bought (Shops).
+            /// </summary>
+            public int Size = BaggageNum;
         }
 
         private readonly Dictionary<GameServer.Client, Bag> _bags = new Dictionary<GameServer.Client, Bag>();
@@ -55,7 +60,7 @@ namespace GameServerStandIn
             server.PlayerRPCs[PlayerInfoRPC.DropItem] = inventory.OnDropItem;
             server.PlayerRPCs[PlayerInfoRPC.UseItem] = inventory.OnUseItem;
             server.PlayerRPCs[PlayerInfoRPC.DecomposeAvatar] = (client, args) => inventory.OnDecomposeAvatar(server, client, args);
-            server.PlayerAssured += client => client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, BaggageNum);
+            server.PlayerAssured += client => client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, inventory.BagOf(client).Size);
             server.PlayerAssured += inventory.SendBag;
             return inventory;
         }
@@ -232,6 +237,9 @@ namespace GameServerStandIn
                 return;
             }
             Take(client, bag, (int)args[1], 1);
+            int gender = AvatarGroupData.GetAvatarGender(item.ItemID);
+            server.Shops.Grant(client.Role, PlayerAccumulatePropBase.CoinType.Exchange,
+                AvatarGroupData.GetAvatarDataByGender(item.ItemID, gender == 2 ? client.Role.Gender : gender).DecomposeNum);
         }
 
         /// <summary>
@@ -337,7 +345,7 @@ namespace GameServerStandIn
 
         private static int FreeSlot(Bag bag)
         {
-            for (int pos = 0; pos < BaggageNum; pos++)
+            for (int pos = 0; pos < bag.Size; pos++)
             {
                 if (!bag.Items.ContainsKey(pos))
                 {

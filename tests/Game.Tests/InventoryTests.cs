@@ -327,6 +327,34 @@ namespace Game.Tests
             Click(info.ButtonDrop);
             Confirm();
             Assert.Equal(new[] { Hat }, RowIDs(bag));
+            // The exchange points the dialog promised are the player's.
+            Assert.Equal(1, AvatarGroupData.GetAvatarDataByGender(Shirt, player.PlayerGender).DecomposeNum);
+            Assert.Equal(1, BasePlayerInfoMediator<MainUIMediator>.Instance.Exchange);
+        }
+
+        /// <summary>
+        /// The bag's plus asks to buy more slots for diamonds; the dialog's Next buys them and the
+        /// top bar counts the new size.
+        /// </summary>
+        [Fact]
+        public void TheBagsPlusBuysMoreSlotsForDiamonds()
+        {
+            PlayerInfo player = TownSession.EnterTown("packer");
+            MallTable plus = BaseData<int, MallTable>.Data[(int)Const.KakinService.BaggageSize];
+            Server.Shops.Grant(Server.FindAccount("packer").PlayingRole, PlayerAccumulatePropBase.CoinType.Diamond, plus.CurrencyValue);
+            OpenBag(player);
+            UIObjPlayerInfoTop top = UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>();
+            Click(top.TopRightSet.transform.Find("PlusButton"));
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<InputKakinController>() != null, 300));
+            FrameLoop.RunFrames(15);
+            InputKakinController check = UnityEngine.Object.FindObjectOfType<InputKakinController>();
+            Assert.Equal(string.Format(Localization.Get("SYS000956"), plus.GoodsCount), check.ContentLabel.text);
+            TownSession.Tap(check.GetComponentInParent<InputBaseController>().NextButton.gameObject);
+            FrameLoop.RunFrames(15);
+            int size = GameServerStandIn.Inventory.BaggageNum + plus.GoodsCount;
+            Assert.Equal(size, BasePlayerInfoMediator<ContainerMediator>.Instance.BaggageNum);
+            Assert.Equal("0/" + size, top.BagItemCountLabel.text);
+            Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Diamond);
         }
 
         /// <summary>
@@ -346,14 +374,20 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A potion picked up goes into the item slot of its kind (HP first) when that is empty;
+        /// A potion picked up goes into the item slot of its kind (HP first) when that is empty
+        /// (and into the open bag's list);
         /// its detail's quick-slot button takes it out and, tapped again, puts it back, and the
         /// server's slot holds what the detail shows.
         /// </summary>
         [Fact]
         public void APotionsDetailTakesItOutOfItsItemSlotAndPutsItBack()
         {
-            UIObjItemList bag = OpenBag(TownSession.EnterTown("slotter"), "additem " + Potion + " 3");
+            // Picked up while the bag is open: the list shows it.
+            PlayerInfo player = TownSession.EnterTown("slotter");
+            UIObjItemList bag = OpenBag(player);
+            player.SendRPCSendGMCommand("additem " + Potion + " 3");
+            FrameLoop.RunFrames(15);
+            Assert.Equal(new[] { Potion }, RowIDs(bag));
             int[] slots = Server.Skills.BookOf(Server.FindAccount("slotter").PlayingRole).ItemSlots;
             Assert.Equal(Potion, slots[(int)PotionType.HPPotion]);
             Press(bag, Potion);

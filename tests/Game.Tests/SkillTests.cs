@@ -128,7 +128,7 @@ namespace Game.Tests
             TownSession.Tap(cell);
             Assert.Equal(Localization.Get("N" + Pashan), pashan.PashNameLabel.text);
             TownSession.Tap(pashan.OkBtnController.Button);
-            CheckPage check = (CheckPage)info.LearnBtnController.LearnPages[1];
+            CheckPage check = pashan.OkBtnController.CheckPage;
             Assert.True(check.gameObject.activeSelf);
             TownSession.Tap(check.CheckOKBtnController.Button);
             FrameLoop.RunFrames(30);
@@ -163,6 +163,9 @@ namespace Game.Tests
             main.Press("BtnEquip");
             FrameLoop.RunFrames(30);
             UIObjItemPageButtons tabs = main.Manager.GetComponentInChildren<UIObjItemPageButtons>();
+            // The item-set tab opens its page; the avatar tab leads on.
+            Click(tabs.transform.Find("BtnItemSet"));
+            Assert.Equal("ItemSlotPage1", main.Manager.NowGroup);
             Click(tabs.transform.Find("BtnAvatar"));
             FrameLoop.RunFrames(15);
             Assert.Equal("AvatarPosPage", main.Manager.NowGroup);
@@ -189,9 +192,11 @@ namespace Game.Tests
             TownSession.Press(SubAvatarCompareController.Instance, "EquipButton");
             FrameLoop.RunFrames(15);
             Assert.Equal(0, player.NewSubAvaterData["SubAvatarBodyUpper"]["SubAvatar0"].ItemPos);
+            // The bag marks the piece as sub-slotted.
+            AvatarEquip shirt = (AvatarEquip)BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0);
+            Assert.True(ItemDataUtility.IsSubEquipping(shirt));
 
             // Worn as the main upper body (the avatar page's equip): the player's property follows.
-            AvatarEquip shirt = (AvatarEquip)BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(ContainerMediator.BackPack, 0);
             BasePlayerInfoMediator<AvatarMediator>.Instance.SendEquipOperation(EquipOperation.On, shirt);
             FrameLoop.RunFrames(15);
             Assert.Equal(0, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);

@@ -87,6 +87,7 @@ namespace OBDATEC
             if (value)
             {
                 BasePlayerInfoMediator<ContainerMediator>.Instance.RemoveItemCallbackNew += RemoveItemCallback;
+                BasePlayerInfoMediator<ContainerMediator>.Instance.AddItemCallback += AddItemCallback;
                 BasePlayerInfoMediator<AvatarMediator>.Instance.OnAvatarEquipSlotUpdateCallback += OnSlotUpdateCallback;
                 BasePlayerInfoMediator<EquipMediator>.Instance.OnEquipSlotUpdateIncludeItemPosCallback += OnEquipSlotUpdateCallback;
                 BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotPosChangedCallback += OnSlotItemPosChange;
@@ -94,6 +95,7 @@ namespace OBDATEC
             }
             else {
                 BasePlayerInfoMediator<ContainerMediator>.Instance.RemoveItemCallbackNew -= RemoveItemCallback;
+                BasePlayerInfoMediator<ContainerMediator>.Instance.AddItemCallback -= AddItemCallback;
                 BasePlayerInfoMediator<AvatarMediator>.Instance.OnAvatarEquipSlotUpdateCallback -= OnSlotUpdateCallback;
                 BasePlayerInfoMediator<EquipMediator>.Instance.OnEquipSlotUpdateIncludeItemPosCallback -= OnEquipSlotUpdateCallback;
                 BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotPosChangedCallback -= OnSlotItemPosChange;
@@ -213,6 +215,16 @@ namespace OBDATEC
 
             AvatarEquip avatarEquip = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem(_backPackName, _filterItemList[SelectItemIndex].Container.ContainerPos) as AvatarEquip;
             _itemInfo[_clikedUIType].OnInfoUpdate(new AvatarInfoData(avatarEquip.IsEquiping(), operation));
+        }
+
+        /// <summary>
+        /// An item the bag receives while the list is open (a pick-up, a grant) joins the list
+        /// before its item slot, if any, is reported.
+        /// </summary>
+        private void AddItemCallback()
+        {
+            CastArrayListToItemBase(BackPack.GetItemList(ListType));
+            OnItemListAllButtonClicked();
         }
 
         /// <summary>
