@@ -29,11 +29,12 @@ namespace Player
                 UIItemFilterNew filter = filterGo.AddComponent<UIItemFilterNew>();
                 filter.PopList = Button(filterGo, "PopList", filter, "OnPoplistClicked").gameObject.AddComponent<UIPopupList>();
                 filter.PopList.isLocalized = true;
+                filter.PopList.textLabel = Child(filter.PopList.gameObject, "Label").AddComponent<UILabel>();
                 filter.FilterBtnGrid = Child(filterGo, "Buttons").AddComponent<UIGrid>();
                 filter.AllButton = Child(filterGo, "-1");
                 filter.AllButton.AddComponent<UIJewerlyPageButton>();
                 filter.AllButtonCollider = filter.AllButton.AddComponent<BoxCollider>();
-                filter.AllButtonLabel = Child(filter.AllButton, "Label").AddComponent<UILabel>();
+                filter.AllButtonLabel = Caption(Child(filter.AllButton, "Label").AddComponent<UILabel>(), "FILTER_ALL");
                 filter.AllButtonSelction = Child(filter.AllButton, "Selection");
                 filter.FilterButton = new GameObject[6];
                 filter.FilterButtonSprite = new UISprite[6];

@@ -213,6 +213,7 @@ namespace Player
                 reward.ItemPlayTween.onFinished.Add(new EventDelegate(reward, "OnItemShowFinished"));
                 reward.ItemNormalIcon = reward.ItemRareIcon = rewardIcon;
                 reward.Page2TitleLabel = new UILabel[3];
+                reward.Page2TitleLocalize = new[] { "507", "RESULT_ITEMS", "RESULT_BONUS_ITEMS" };
                 for (int i = 0; i < reward.Page2TitleLabel.Length; i++)
                 {
                     reward.Page2TitleLabel[i] = Child(Child(page2, "Section" + i), "Title").AddComponent<UILabel>();

@@ -79,7 +79,9 @@ namespace Player
             {
                 root.AddComponent<OptionGMReport>();
                 Child(root, "PlayerName").AddComponent<UILabel>();
-                Child(root, "Popup List").AddComponent<UIPopupList>();
+                UIPopupList categories = Child(root, "Popup List").AddComponent<UIPopupList>();
+                categories.isLocalized = true;
+                categories.textLabel = Child(categories.gameObject, "Label").AddComponent<UILabel>();
                 foreach (string name in new[] { "Input1", "Input2", "Input3" })
                 {
                     Child(root, name).AddComponent<UIInput>();
@@ -234,9 +236,9 @@ namespace Player
                 frame.PlayTween = root.AddComponent<UIPlayTween>();
                 frame.Title = Child(root, "Title").AddComponent<UILabel>();
                 frame.NextButton = Button(root, "NextButton");
-                Child(frame.NextButton.gameObject, "Label").AddComponent<UILabel>();
+                Caption(Child(frame.NextButton.gameObject, "Label").AddComponent<UILabel>(), "823");
                 frame.PrevButton = Button(root, "PrevButton");
-                Child(frame.PrevButton.gameObject, "Label").AddComponent<UILabel>();
+                Caption(Child(frame.PrevButton.gameObject, "Label").AddComponent<UILabel>(), "1056");
                 frame.CenterSetParent = Child(root, "Center").transform;
             });
             Resources.AddPrefab(CommonUINew + "KakinCheckInfo", root =>

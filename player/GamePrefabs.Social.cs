@@ -422,8 +422,8 @@ namespace Player
             UIClassManageTopRight topRight = topRightObject.AddComponent<UIClassManageTopRight>();
             topRight.TopRightTitle = Child(topRightObject, "Title").AddComponent<UILabel>();
             topRight.TopRightButtonGrid = Child(topRightObject, "Buttons").AddComponent<UIGrid>();
-            topRight.ClassListButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassList", topRight, "ClassListButtonClicked").gameObject.AddComponent<UILabel>();
-            topRight.ClassRankButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassRank", topRight, "ClassRankButtonClicked").gameObject.AddComponent<UILabel>();
+            topRight.ClassListButton = Caption(Button(topRight.TopRightButtonGrid.gameObject, "ClassList", topRight, "ClassListButtonClicked").gameObject.AddComponent<UILabel>(), "CLASS_LIST");
+            topRight.ClassRankButton = Caption(Button(topRight.TopRightButtonGrid.gameObject, "ClassRank", topRight, "ClassRankButtonClicked").gameObject.AddComponent<UILabel>(), "467");
             topRight.ClassManagerButton = Button(topRight.TopRightButtonGrid.gameObject, "ClassManage", topRight, "ClassManageButtonClicked");
             Button(topRightObject, "CloseButton", topRight, "CloseButtonClicked");
             GameObject medalObject = Child(mainUI, "RPMedal");

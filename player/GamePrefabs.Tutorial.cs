@@ -94,8 +94,10 @@ namespace Player
             kill.SkillIcon = skillIcon;
             kill.SkillPage = skill;
 
-            // The tutorial's gacha, a free draw.
+            // The tutorial's gacha, a free draw, with its dramas before and after the draw.
             GachaPage gacha = Lesson<GachaPage>(root, "Step_Gacha", title);
+            gacha.DramaID = 91200120;
+            gacha.PostDramaID = 91200130;
 
             EventController controller = root.AddComponent<EventController>();
             controller.EventList = new BaseStep[] { Step(change), Step(zoom), Step(move), Step(dialog), Step(attack), Step(avoid), Step(skill), Step(savior), Step(kill), Step(gacha) };

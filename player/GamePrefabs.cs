@@ -76,5 +76,12 @@ namespace Player
             go.transform.SetParent(parent.transform, false);
             return go;
         }
+
+        /// <summary>The label's fixed caption, a key the label shows localized (UILabelLocalize).</summary>
+        private static UILabel Caption(UILabel label, string key)
+        {
+            label.gameObject.AddComponent<UILabelLocalize>().KeyForEditor = key;
+            return label;
+        }
     }
 }

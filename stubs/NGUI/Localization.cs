@@ -1,6 +1,7 @@
 // Stand-in for NGUI's Localization: a key table read from a CSV text asset (first line "KEY,<language
 // names>", then one key per line), by default Resources/Localization.txt through Resources.Load.
-// Get answers the text of the chosen language, or the key itself when the key is unknown.
+// Get answers the text of the chosen language, or the key itself when the key is unknown; as NGUI does
+// in the editor, an unknown key is logged as a warning (once a key).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -12,6 +13,7 @@ public static class Localization
     private static string[] mLanguages = new string[0];
     private static string mLanguage;
     private static int mIndex;
+    private static HashSet<string> mMissing = new HashSet<string>();
 
     public static string language
     {
@@ -70,6 +72,10 @@ public static class Localization
         if (key != null && mDictionary.TryGetValue(key, out values) && mIndex < values.Length)
         {
             return values[mIndex];
+        }
+        if (!string.IsNullOrEmpty(key) && mMissing.Add(key))
+        {
+            Debug.LogWarning("Localization key not found: '" + key + "' for language " + mLanguage);
         }
         return key;
     }

@@ -120,6 +120,8 @@ public class UIPopupList : UIWidgetContainer
 
     public List<string> items = new List<string>();
     public bool isLocalized;
+    // The label that shows the chosen item (its text when the list is localized).
+    public UILabel textLabel;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     [SerializeField]
@@ -135,6 +137,10 @@ public class UIPopupList : UIWidgetContainer
                 return;
             }
             mSelectedItem = value;
+            if (textLabel != null)
+            {
+                textLabel.text = isLocalized ? Localization.Get(value) : value;
+            }
             UIPopupList previous = current;
             current = this;
             EventDelegate.Execute(onChange);

@@ -53,7 +53,7 @@ namespace Game.Tests
             Assert.Equal(2, BaseData<int, EquipData>.Data[20010002].CareerLimit);
             Assert.Equal((int)OBDATEC.Protocol.ItemType.Avatar, AllItemTypes.Data[60400001].ItemType);
             Assert.Equal(10000201, BaseData<int, SkillMainData>.Data[10000201].GroupID);
-            Assert.Equal(new List<int> { 10000101, 10000102 }, SkillMainData.GroupIDToSkillIDList[10000101]);
+            Assert.Equal(new List<int> { 10000101, 10000102, 10000103, 10000104, 10000105 }, SkillMainData.GroupIDToSkillIDList[10000101]);
             Assert.Equal(110, CharAttrMainData.DataDict[1][1].ActionPoint);
             // Each class has its attributes at every level the experience table names, the level a
             // trade needs among them.

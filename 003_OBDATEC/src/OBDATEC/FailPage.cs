@@ -15,7 +15,7 @@ namespace OBDATEC
         {
             _skillID = skillID;
             
-            Info.text = Localization.Get ("SYS000012");
+            Info.text = Localization.Get ("SYS000009");
             
             base.RefreshInfo(skillID);
             FailBtnController.Refresh (skillID);

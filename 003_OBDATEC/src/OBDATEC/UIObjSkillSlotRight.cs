@@ -75,8 +75,7 @@ namespace OBDATEC
 				else {
 					// The skill sits in a different slot, so ask before moving it.
 					// _swapReturnResult clears the old slot and then fills the selected one.
-					string msg = string.Format(Localization.Get("904"), slotID);
-					Message2ButtonManager.Instance.Init(msg, "907", _swapReturnResult, string.Empty);
+					Message2ButtonManager.Instance.Init("904", "907", _swapReturnResult, slotID);
 				}
 			}
 			else if (Owner.SlotLeft.IsExclusiveFactionSkillInSlot(_skillID)) {
@@ -91,8 +90,7 @@ namespace OBDATEC
 						Debug.LogError("[UIObjSkillSlotPageUnite.OnConfirmBtn] Invalid data.GroupID in SkillGroupData. data.GroupID: " + data.GroupID);
 					}
 				}
-				string msg = string.Format(Localization.Get("905"), Localization.Get(FactionNameLocalization[_factionIDToFactionBallIndex(factionID)]));
-				Message2ButtonManager.Instance.Init(msg, "907", _exclusiveReturnResult, string.Empty);
+				Message2ButtonManager.Instance.Init("905", "907", _exclusiveReturnResult, Localization.Get(FactionNameLocalization[_factionIDToFactionBallIndex(factionID)]));
 			}
 			else {
 

@@ -99,8 +99,8 @@ namespace OBDATEC
                 Start();
             }
 
-            DialogueLabel.text = Localization.Get(dialogueText);
-            BtnLabel.text = Localization.Get(btnText);
+            DialogueLabel.text = dialogueText;
+            BtnLabel.text = btnText;
         }
 
         private void Display(bool show)

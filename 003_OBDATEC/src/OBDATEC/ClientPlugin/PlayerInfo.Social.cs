@@ -107,12 +107,13 @@ namespace OBDATEC.ClientPlugin
         }
 
         /// <summary>
-        /// Asks the player to confirm the action on targetName (a two-button dialog with the
-        /// action's label), then sends it.
+        /// Asks the player to confirm the action on targetName (a two-button dialog: the question
+        /// naming the player, "SOCIAL_" and the type, and the action's label on its button), then
+        /// sends it.
         /// </summary>
         public void OnClickInviteSocialConfirm(string targetName, SocialConfirmType type)
         {
-            Message2ButtonManager.Instance.Init(SocialConfirmLabel(type), string.Empty, result =>
+            Message2ButtonManager.Instance.Init("SOCIAL_" + type, SocialConfirmLabel(type), result =>
             {
                 if (result)
                 {
@@ -170,11 +171,12 @@ namespace OBDATEC.ClientPlugin
         }
 
         /// <summary>
-        /// Another player invites this one: the player is asked, and the answer goes back.
+        /// Another player invites this one: the player is asked ("INVITE_" and the invitation's
+        /// type, naming the inviter; Accept), and the answer goes back.
         /// </summary>
         public override void RPC_FromServer_ReceiveInvite(int inviteType, string inviterName)
         {
-            Message2ButtonManager.Instance.Init(InviteLabel(inviteType), string.Empty, result =>
+            Message2ButtonManager.Instance.Init("INVITE_" + (InviteType)inviteType, "972", result =>
             {
                 SendRPCInviteReply(inviteType, inviterName, result ? InviteReplyType.Yes : InviteReplyType.No);
             }, inviterName);
@@ -193,16 +195,6 @@ namespace OBDATEC.ClientPlugin
             if (inviteType == (int)InviteType.Friend && reply == (int)InviteReplyType.Yes)
             {
                 SendGetAllFriendList();
-            }
-        }
-
-        private static string InviteLabel(int inviteType)
-        {
-            switch ((InviteType)inviteType)
-            {
-                case InviteType.Friend: return "317";
-                case InviteType.Team: return "318";
-                default: return "316";
             }
         }
 

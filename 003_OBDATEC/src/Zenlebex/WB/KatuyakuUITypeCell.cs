@@ -274,15 +274,15 @@ namespace Zenlebex.WB
                     // If none match, the label keeps its previous text.
                     if (BaseData<int, EquipData>.Data.ContainsKey(itemID))
                     {
-                        this.CellItem.Name.text = BaseData<int, EquipData>.Data[itemID].Name;
+                        this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
                     }
                     else if (BaseData<int, UsableItemData>.Data.ContainsKey(itemID))
                     {
-                        this.CellItem.Name.text = BaseData<int, UsableItemData>.Data[itemID].Name;
+                        this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
                     }
                     else if (BaseData<int, UnUsableItemData>.Data.ContainsKey(itemID))
                     {
-                        this.CellItem.Name.text = BaseData<int, UnUsableItemData>.Data[itemID].Name;
+                        this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
                     }
 
                     this.CellItem.Icon.spriteName = BaseData<string, Icontable>.Data[itemID.ToString()].IconID;

@@ -5,7 +5,8 @@ namespace Zenlebex.WB
 {
     /// <summary>
     /// A list of buttons made from a prefab under a grid or table (the quest list's chapters and
-    /// quests): each button is named, shows its texts in its labels (first label first) and sends
+    /// quests): each button is named, shows its texts in its labels (first label first; the first
+    /// text is a key, the name's, the others are shown as given) and sends
     /// the clicks of its clickable part (the collider's object) to the given handler; the selected
     /// button is remembered.
     /// </summary>
@@ -24,7 +25,7 @@ namespace Zenlebex.WB
             UILabel[] labels = button.GetComponentsInChildren<UILabel>(true);
             for (int i = 0; i < texts.Length && i < labels.Length; i++)
             {
-                labels[i].text = Localization.Get(texts[i]);
+                labels[i].text = i == 0 ? Localization.Get(texts[i]) : texts[i];
             }
             if (onClick != null)
             {

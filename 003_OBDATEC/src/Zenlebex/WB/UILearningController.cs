@@ -392,12 +392,12 @@ namespace Zenlebex.WB
 
         public void OnClickAbandon()
         {
-            UIConfirmWindow.Instance.Show(Localization.Get("185"), Localization.Get("191"), OnAbandon, EmptyAction);
+            UIConfirmWindow.Instance.Show("185", "191", OnAbandon, EmptyAction);
         }
         
         public void OnClickPause()
         {
-            UIConfirmWindow.Instance.Show(Localization.Get("1025"), Localization.Get("SYS000950"), OnPause, EmptyAction);
+            UIConfirmWindow.Instance.Show("1025", "SYS000950", OnPause, EmptyAction);
         }
 
         public void OnClickContinue()
