@@ -274,6 +274,7 @@ namespace Game.Tests
             KatuyakuUITypeCell cell = page.KatuyakuPage.TypeCellGrid.GetComponentInChildren<KatuyakuUITypeCell>();
             Assert.Equal(1, cell.TaskID);
             Assert.True(cell.IsComplete);
+            Assert.Equal("Potion", cell.CellItem.Name.text);
             Assert.Equal(Localization.Get("680"), cell.ActiveButtonLabel.text);
 
             Click(cell.ActiveButton);
@@ -495,6 +496,11 @@ namespace Game.Tests
             Assert.Equal("5", assigning.ProfExpValue.text);
             Assert.Equal("LV 2", assigning.Infos[(int)UILearningAssigning.InfoIndex.Next].LV.text);
             Assert.True(assigning.NotifyWindow.activeSelf);
+            // The next level's question names the mastery; Cancel leaves it.
+            TownSession.Press(assigning, "NextButton");
+            Assert.Equal("Raise Support Mastery? It uses 20 Battle Exp.", assigning.CheckInfo.text);
+            TownSession.Press(assigning.CheckWindow.transform, "Cancel");
+            Assert.False(assigning.CheckWindow.activeSelf);
         }
 
         private static string StartCourse(int courseID)

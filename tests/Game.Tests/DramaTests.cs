@@ -179,7 +179,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "a", "[ff0000]b[-]", "[ff0000]c[-]", "d" }, pieces.ToArray());
         }
 
-        private static DramaDialogue FindDialogue()
+        internal static DramaDialogue FindDialogue()
         {
             Transform t = DramaManager.Instance.ActorStage == null ? null : DramaManager.Instance.ActorStage.Find("DramaActor_Dialogue(Clone)");
             return t == null ? null : t.GetComponent<DramaDialogue>();

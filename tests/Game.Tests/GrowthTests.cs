@@ -446,7 +446,10 @@ namespace Game.Tests
             TownSession.Tap(info.LearnBtnController.Button);
             TownSession.Tap(confirm.OkBtnController.Button);
             Assert.True(learnPages[2].gameObject.activeSelf);
+            Assert.Equal("The conditions are not met.", ((FailPage)learnPages[2]).Info.text);
             Assert.False(SkillLearnInfo.LearnInfoMap[Slash2].Learned);
+            // The skill Slash opens is marked learnable.
+            Assert.Equal("Can learn", SkillCell(info, 10000301).StateLable.text);
         }
 
         [Fact]

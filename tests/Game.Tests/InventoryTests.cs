@@ -138,6 +138,9 @@ namespace Game.Tests
             PlayerInfo player = TownSession.EnterTown("bagger");
             UIObjItemList bag = OpenBag(player, "additem " + Stone, "additem " + Potion + " 3", "additem " + Ring);
             Assert.Equal(new[] { Stone, Potion, Ring }, RowIDs(bag));
+            // The page shows texts, not keys: the top bar's title, the All filter, the sort.
+            Assert.Equal("Items", UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>().InfoLabel.text);
+            Assert.Equal("All", bag.ItemFilter.AllButtonLabel.text);
 
             // The filter's third button (materials) keeps the stone; All shows everything again.
             TownSession.Tap(bag.transform.Find("ItemFilter/Buttons/2"));
@@ -151,12 +154,14 @@ namespace Game.Tests
             bag.ItemFilter.PopList.value = "840";
             FrameLoop.RunFrames(15);
             Assert.Equal(new[] { Ring, Potion, Stone }, RowIDs(bag));
+            Assert.Equal("Quality", bag.ItemFilter.PopList.textLabel.text);
 
             // The potion's detail; its use button, confirmed, uses one.
             Press(bag, Potion);
             StackableItemInfo info = GameObject.Find("UI Root/ItemInfo(Clone)").GetComponent<StackableItemInfo>();
             Assert.True(info.gameObject.activeSelf);
             Assert.Equal(ItemDataUtility.GetItemName(Potion), info.ItemName.text);
+            Assert.Equal("Owned 3", info.ItemStack.text);
             TownSession.Tap(info.ButtonUse);
             Confirm();
             Assert.Equal(2, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));

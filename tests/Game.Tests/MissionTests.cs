@@ -201,6 +201,7 @@ namespace Game.Tests
             ConfirmResult(result);
             OBDATEC.UIMissionRewardIconController icon = result.ItemGrid.GetComponentInChildren<OBDATEC.UIMissionRewardIconController>();
             Assert.Equal(new[] { Potion, 1 }, new[] { icon.ItemID, icon.ItemCount });
+            Assert.Equal("Quest Items", result.Page2TitleLabel[1].text);
             Click(result.Page1Element[10]);
             WaitForTown();
 
@@ -210,6 +211,7 @@ namespace Game.Tests
             Assert.True(player.IsFinishedNormal(Quest));
             Assert.True(FrameLoop.RunUntil(() => AvatarHelper.Instance.NextGuideSceneGroupID == 0, 300));
             RaidMissionBtnController raid = RaidTests.OpenRaidTab();
+            Assert.Equal("Raid", raid.GetComponentsInChildren<UILabel>(true)[0].text);
             MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
             MissionTests.Click(Object.FindObjectOfType<UIMissionPartyController>().QuestCheckedBtn);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
@@ -363,6 +365,7 @@ namespace Game.Tests
             UIButton leave = UIMissionPartyRootContriller.Instance.PartyLeaveButton;
             Assert.True(FrameLoop.RunUntil(() => leave.isEnabled, 600));
             Click(leave.gameObject);
+            Assert.Equal(new[] { "Disband the party?", "Disband" }, new[] { Message2ButtonManager.Instance.Message.text, Message2ButtonManager.Instance.Type.text });
             Answer(true);
             Assert.Equal(new[] { "winner-mate" }, Server.Battle.Matches.Single().Members.Select(m => m.Role.Name));
             Assert.Null(Services.View.MainPlayer.TeamData);

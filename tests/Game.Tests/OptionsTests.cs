@@ -68,7 +68,9 @@ namespace Game.Tests
             Click(faq.transform.Find("DecisionButton"));
             OptionGMReport report = Page<OptionGMReport>("GMReport");
             Assert.Equal("optioner", report.transform.Find("PlayerName").GetComponent<UILabel>().text);
-            report.transform.Find("Popup List").GetComponent<UIPopupList>().value = "743";
+            UIPopupList category = report.transform.Find("Popup List").GetComponent<UIPopupList>();
+            category.value = "743";
+            Assert.Equal("Account", category.textLabel.text);
             report.transform.Find("Input1").GetComponent<UIInput>().value = "me@example";
             report.transform.Find("Input3").GetComponent<UIInput>().value = "I cannot log in.";
             Click(report.transform.Find("Checkbutton"));
@@ -81,6 +83,12 @@ namespace Game.Tests
             Assert.Equal("Thank you for your report.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(ReportServiceCategory.Account, Server.Status.Reports[0].Category);
             Assert.Equal(string.Empty, report.transform.Find("Input3").GetComponent<UIInput>().value);
+
+            // The form's rules page lists its lines.
+            Click(report.transform.Find("Infobutton"));
+            OptionAnnouncement rules = Page<OptionAnnouncement>("AnnouncementCommonPage");
+            Assert.Equal(3, rules.transform.Find("Table").childCount);
+            Assert.Equal("Write what happened and when, and the e-mail address to answer to.", rules.transform.Find("Table").GetChild(0).GetComponent<UILabel>().text);
         }
 
         [Fact]

@@ -85,6 +85,7 @@ namespace Game.Tests
             Assert.Equal("3600", page.TopRightObj.DiamondLabel.text);
             Assert.NotNull(Row(page, Gacha));
             Assert.Equal(Localization.Get("MALL_20900404"), Row(page, GiftBox).transform.Find("KaKinName").GetComponent<UILabel>().text);
+            Assert.Equal("Free Capsule", Row(page, 20900600).transform.Find("KaKinName").GetComponent<UILabel>().text);
             Assert.Null(Row(page, Potion));
 
             // The gift box's side shows its price and the one buy left; buying asks first.
@@ -166,7 +167,11 @@ namespace Game.Tests
             TownSession.Tap(cells[0].gameObject);
             UIObjStoreItemPage item = Shown<UIObjStoreItemPage>();
             Press(item, "ItemInfo/Confirm");
-            TownSession.Tap(Shown<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
+            InputValueController count = Shown<InputValueController>();
+            InputBaseController dialog = count.GetComponentInParent<InputBaseController>();
+            Assert.Equal(new[] { "Price", "Owned", "Next", "Back" }, new[] { count.CostSet.CaptionLabel.text, count.MoneySet.CaptionLabel.text,
+                dialog.NextButton.GetComponentInChildren<UILabel>().text, dialog.PrevButton.GetComponentInChildren<UILabel>().text });
+            TownSession.Tap(dialog.NextButton.gameObject);
             FrameLoop.RunFrames(30);
             UIObjStoreConfirmPage result = talker.Manager.GetComponentInChildren<UIObjStoreConfirmPage>();
             Assert.Equal(string.Format("Bought {0} x1.", ItemDataUtility.GetItemName(Potion)), result.transform.Find("Info/Label").GetComponent<UILabel>().text);

@@ -319,6 +319,7 @@ namespace Game.Tests
 
             // The row's friend button asks, after the player's yes in the dialog.
             Click(actions.transform.Find("InviteFriend"));
+            Assert.Equal(new[] { "Add pal as a friend?", "Add Friend" }, new[] { Message2ButtonManager.Instance.Message.text, Message2ButtonManager.Instance.Type.text });
             TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             FrameLoop.RunFrames(15);
             pal.Call(PlayerInfoRPC.ReplyCmd, (int)InviteType.Friend, "finder", (int)InviteReplyType.Yes);
@@ -468,6 +469,7 @@ namespace Game.Tests
 
             seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
             AnswerYes();
+            Assert.Equal("seller wants to trade with you.", Message2ButtonManager.Instance.Message.text);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
             FrameLoop.RunFrames(60);
             UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
@@ -625,6 +627,8 @@ namespace Game.Tests
             // The board's second tab shows the ranking's rewards.
             Click(board.BottomButtons[1]);
             Assert.Equal("RP Ranking", board.Title.text);
+            row = (RewardViewerBehavior)board.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            Assert.Equal("1st Class", row.RewardTitle.text);
         }
     }
 
@@ -733,6 +737,7 @@ namespace Game.Tests
             row = Row(page, "newbie");
             Click(row);
             Click(row.MemberSubMenu.transform.Find("KickButton"));
+            Assert.Equal("Remove newbie from the class?", Message2ButtonManager.Instance.Message.text);
             Confirm();
             Assert.Equal(new List<string> { "boss" }, Rows(page));
             Assert.Null(Server.Guild.ClassOf("newbie"));
@@ -863,6 +868,8 @@ namespace Game.Tests
             // The class page shows the class's place (the second's icon), its button the ranking.
             UIGroupManager manager = new TownMainPage().Manager;
             TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassRank");
+            UIClassManageTopRight buttons = manager.GetComponentInChildren<UIClassManageTopRight>(true);
+            Assert.Equal(new[] { "Class List", "Class RP Ranking" }, new[] { buttons.ClassListButton.text, buttons.ClassRankButton.text });
             Assert.Equal("60670011", manager.GetComponentInChildren<UIRPClassInfoBar>(true).GuildLevelSprite.spriteName);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RankUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);

@@ -230,7 +230,11 @@ namespace Game.Tests
             // The vertex's skill info lists the skill's levels; closing every screen closes the
             // page with it.
             TownSession.Tap(info.SkillInfoButton.gameObject);
-            Assert.True(FrameLoop.RunUntil(() => page.SkillInfoPage.GetComponentInChildren<UIAwakeSkillCell>() != null, 300));
+            Assert.True(FrameLoop.RunUntil(() => page.SkillInfoPage.GetComponentInChildren<UIAwakeSkillCell>() != null
+                && page.SkillInfoPage.GetComponentInChildren<UIAwakeSkillCell>().SkillName.text != string.Empty, 300));
+            Assert.Equal("icon_slash", page.SkillInfoPage.SkillIcon.spriteName);
+            Assert.Equal(new[] { "Slash Lv.1", "Slash Lv.2", "Slash Lv.3", "Slash Lv.4", "Slash Lv.5" },
+                Array.ConvertAll(page.SkillInfoPage.GetComponentsInChildren<UIAwakeSkillCell>(), cell => cell.SkillName.text));
             UIStateRecorder.Instance.TurnOffAllOpenedUI();
             FrameLoop.RunFrames(30);
             Assert.False(page.SkillInfoPage.DisplaySet.activeSelf);

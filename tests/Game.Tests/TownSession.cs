@@ -17,12 +17,14 @@ namespace Game.Tests
     /// <summary>
     /// Base of the town tests: each test gets the game-server stand-in started in process and the
     /// client booted to the login scene; EnterTown logs in, makes a role and enters the town through
-    /// the login and role screens. Dispose closes the in-process server.
+    /// the login and role screens. Dispose closes the in-process server and checks that no text
+    /// the test's path showed was a key the texts lack (Localization's warnings).
     /// </summary>
     public abstract class TownSession : IDisposable
     {
         private readonly string _address;
         protected readonly GameServer Server;
+        private readonly List<string> _missingTexts = new List<string>();
 
         /// <param name="dataName">Prefix of the fresh persistent-data folder.</param>
         /// <param name="beforeServer">Run after the frame loop is reset, before the server starts.</param>
@@ -30,6 +32,7 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), dataName + "-" + Guid.NewGuid().ToString("N")));
             FrameLoop.Reset();
+            Debug.LogWritten += OnLog;
             // The game's tables (a test before may have pointed some at texts of its own): the
             // town's entry builds the own avatar from them.
             GameTables.Reload();
@@ -53,6 +56,16 @@ namespace Game.Tests
                 UnityEngine.Object.DestroyImmediate(BasePlayerInfoMediator<ChatMediator>.Instance);
             }
             ExitGames.Client.Photon.InProcessServer.Close(_address);
+            Debug.LogWritten -= OnLog;
+            Assert.Empty(_missingTexts);
+        }
+
+        private void OnLog(string text, LogType type)
+        {
+            if (type == LogType.Warning && text.StartsWith("Localization key not found"))
+            {
+                _missingTexts.Add(text);
+            }
         }
 
         /// <summary>Clicks the button as a tap does, then lets the answers come back.</summary>

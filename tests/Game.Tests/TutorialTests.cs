@@ -215,6 +215,8 @@ namespace Game.Tests
 
                 // Lesson 9: the tutorial's gacha, a free draw through the mall command; skipped to
                 // the prize, its decision button leads to the closing drama.
+                Assert.True(FrameLoop.RunUntil(() => DramaTests.FindDialogue() != null
+                    && DramaTests.FindDialogue().DialogueLabel.text.StartsWith("One more thing"), 300));
                 TapThroughDrama();
                 Assert.Equal(9, controller.Progress);
                 GachaAnimationScript draw = null;
