@@ -35,5 +35,14 @@ namespace OBDATEC
             List<object> args = msgArgs == null || msgArgs.Length == 0 ? null : new List<object>(msgArgs);
             UIWarningInfo.Instance.Show(GetSysMsgID((int)type), OKButtonMsgID, null, args);
         }
+
+        /// <summary>
+        /// Shows the text of a localization key in the one-button dialog (the material list's
+        /// "665" for a worn equip).
+        /// </summary>
+        public new void SendMessage(string msgKey)
+        {
+            UIWarningInfo.Instance.Show(msgKey, OKButtonMsgID, null);
+        }
     }
 }
