@@ -270,8 +270,9 @@ namespace Zenlebex.WB
                     break;
 
                 case 2:
-                    // The name is looked up in equipment, then usable items, then unusable items.
-                    // If none match, the label keeps its previous text.
+                    // The item's name (its N key, as the other screens name items) is shown when
+                    // equipment, usable or unusable items hold the ID. If none do, the label keeps
+                    // its previous text.
                     if (BaseData<int, EquipData>.Data.ContainsKey(itemID))
                     {
                         this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
