@@ -468,7 +468,10 @@ namespace Game.Tests
             Click(info.LearnBtnController.Button);
             Click(confirm.OkBtnController.Button);
             Assert.True(confirm.OkBtnController.FailPage.gameObject.activeSelf);
+            Assert.Equal("The conditions are not met.", confirm.OkBtnController.FailPage.Info.text);
             Assert.False(SkillLearnInfo.LearnInfoMap[Slash2].Learned);
+            // The skill Slash opens is marked learnable.
+            Assert.Equal("Can learn", SkillCell(info, 10000301).StateLable.text);
         }
 
         [Fact]

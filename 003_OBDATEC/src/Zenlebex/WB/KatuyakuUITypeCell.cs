@@ -270,19 +270,20 @@ namespace Zenlebex.WB
                     break;
 
                 case 2:
-                    // The name is looked up in equipment, then usable items, then unusable items.
-                    // If none match, the label keeps its previous text.
+                    // The item's name (its N key, as the other screens name items) is shown when
+                    // equipment, usable or unusable items hold the ID. If none do, the label keeps
+                    // its previous text.
                     if (BaseData<int, EquipData>.Data.ContainsKey(itemID))
                     {
-                        this.CellItem.Name.text = BaseData<int, EquipData>.Data[itemID].Name;
+                        this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
                     }
                     else if (BaseData<int, UsableItemData>.Data.ContainsKey(itemID))
                     {
-                        this.CellItem.Name.text = BaseData<int, UsableItemData>.Data[itemID].Name;
+                        this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
                     }
                     else if (BaseData<int, UnUsableItemData>.Data.ContainsKey(itemID))
                     {
-                        this.CellItem.Name.text = BaseData<int, UnUsableItemData>.Data[itemID].Name;
+                        this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
                     }
 
                     this.CellItem.Icon.spriteName = BaseData<string, Icontable>.Data[itemID.ToString()].IconID;
