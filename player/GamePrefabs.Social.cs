@@ -2,6 +2,7 @@
 // them: the objects, their components and the inspector values the pages' code reads.
 using System.Reflection;
 using OBDATEC;
+using Zenlebex.WB;
 using UnityEngine;
 
 namespace Player
@@ -25,6 +26,7 @@ namespace Player
         public const string LoginBonusUI = "ResourcesAB/CommonUINew/LoginBonusUI";
         public const string InputValueStringSet = "ResourcesAB/CommonUINew/InputValueStringSet";
         public const string MailCell = "ResourcesAB/CommonUINew/MailCell";
+        public const string TeamMemberCell = "ResourcesAB/CommonUINew/TeamMemberCell";
 
         private static void RegisterSocial()
         {
@@ -80,6 +82,8 @@ namespace Player
                 Button(root, "SearchTab", page, "OnSearchPressed");
                 Button(root, "FriendTab", page, "OnFriendPressed");
                 Button(root, "ClassTab", page, "OnClassPressed");
+                Button(root, "ClassChatBoardTab", page, "OnClassChatBoardPressed");
+                Button(root, "TeamTab", page, "OnTeamPressed");
                 AddCommunityMenu(root, playerCell);
             });
 
@@ -346,7 +350,7 @@ namespace Player
         /// <summary>
         /// The community menu's pages by CommunityType (the top bar's community page and the main
         /// menu's community group each hold one): search (by name or nearby), the class page (its
-        /// groups, AddClassGroups) and the friend/block lists.
+        /// groups, AddClassGroups), the friend/block lists, the class board and the team page.
         /// </summary>
         private static CommunityMenu AddCommunityMenu(GameObject parent, GameObject playerCell)
         {
@@ -380,6 +384,8 @@ namespace Player
             friendList.Inputlabel = Child(friends, "Mood").AddComponent<UILabel>();
             friendList.Label = Child(friends, "Label").AddComponent<UILabel>();
             menu.Pages[(int)CommunityType.Friend] = friends;
+            menu.Pages[(int)CommunityType.ClassChatBoard] = ClassBoard(menu.gameObject, "ClassChatBoard").gameObject;
+            menu.Pages[(int)CommunityType.Team] = TeamPage(menu.gameObject);
             foreach (GameObject tab in menu.Pages)
             {
                 if (tab != null)
@@ -388,6 +394,50 @@ namespace Player
                 }
             }
             return menu;
+        }
+
+        /// <summary>
+        /// The community menu's team page (UIObjTeamPage): the title and the team's quest
+        /// (LeaderInfo), the member rows' table as its second child; a row (TeamMemberCell, its
+        /// name the member's) opens its buttons (SubInfo/BtnGrid), each to its TeamPlayerInfo handler.
+        /// </summary>
+        private static GameObject TeamPage(GameObject parent)
+        {
+            GameObject memberCell = Resources.AddPrefab(TeamMemberCell, root =>
+            {
+                root.AddComponent<BoxCollider>();
+                root.AddComponent<UIPlayTween>();
+                TeamPlayerInfo cell = root.AddComponent<TeamPlayerInfo>();
+                foreach (string label in System.Enum.GetNames(typeof(TeamPlayerInfo.LabelIndex)))
+                {
+                    if (label != "Count")
+                    {
+                        Child(root, label).AddComponent<UILabel>();
+                    }
+                }
+                Child(root, "Job").AddComponent<UISprite>();
+                GameObject grid = Child(Child(root, "SubInfo"), "BtnGrid");
+                string[] keys = { "513", "315", "317", "514", "517", "516", "316", "524", "515" };
+                for (int i = 0; i < keys.Length; i++)
+                {
+                    string button = ((TeamPlayerInfo.OperatorBtnIndex)i).ToString();
+                    cell.BtnLabel[i] = Button(grid, button + "_Button", cell, "OnClick" + button).gameObject.AddComponent<UILabel>();
+                    cell.BtnLocalize[i] = keys[i];
+                }
+            });
+            GameObject team = Child(parent, "Team");
+            team.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIObjTeamPage page = team.AddComponent<UIObjTeamPage>();
+            page.MemberInfoPrefab = memberCell;
+            GameObject leader = Child(team, "LeaderInfo");
+            page.MemberInfoList = Child(team, "MemberList").AddComponent<UITableController>();
+            page.MemberInfoList.Table = Child(page.MemberInfoList.gameObject, "Table").AddComponent<UITable>();
+            page.TeamAndMissionTitle = leader.AddComponent<AbilityDisplayer>();
+            page.TeamAndMissionTitle.NameLabel = Child(leader, "TeamName").AddComponent<UILabel>();
+            page.MissionTitle = Child(Child(Child(leader, "title02"), "bk01"), "Label");
+            page.TeamAndMissionTitle.ValueLabel = page.MissionTitle.AddComponent<UILabel>();
+            page.MissionTitleInfo = Child(leader, "Mission").AddComponent<UILabel>();
+            return team;
         }
 
         /// <summary>
@@ -597,7 +647,23 @@ namespace Player
             }
             Group(classPage, "ClassSetting", top, setting);
 
-            GameObject boardObject = Child(classPage, "ClassMessageBoard");
+            UIClassMessageBoardList board = ClassBoard(classPage, "ClassMessageBoard");
+            GameObject boardObject = board.gameObject;
+            GameObject closeObject = Child(boardObject, "Close");
+            UICloseButton close = closeObject.AddComponent<UICloseButton>();
+            closeObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            Button(closeObject, "CloseButton", close, "OnCloseButtonClicked");
+            Group(classPage, "MessageBoard", board, close);
+        }
+
+        /// <summary>
+        /// A class message board (the class page's, and the community menu's class board tab):
+        /// the notice (its input, its tap; the block over it for members), the post's input and
+        /// send button, the posts' cells.
+        /// </summary>
+        private static UIClassMessageBoardList ClassBoard(GameObject parent, string name)
+        {
+            GameObject boardObject = Child(parent, name);
             boardObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassMessageBoardList board = boardObject.AddComponent<UIClassMessageBoardList>();
             GameObject sticky = Child(boardObject, "StickyPost");
@@ -624,11 +690,7 @@ namespace Player
                 anchor.AddComponent<UIWidget>();
                 Child(anchor, "Msg_Player").AddComponent<UISprite>();
             }
-            GameObject closeObject = Child(boardObject, "Close");
-            UICloseButton close = closeObject.AddComponent<UICloseButton>();
-            closeObject.AddComponent<TweenAlpha>().duration = 0.1f;
-            Button(closeObject, "CloseButton", close, "OnCloseButtonClicked");
-            Group(classPage, "MessageBoard", board, close);
+            return board;
         }
 
         /// <summary>

@@ -115,8 +115,8 @@ public class UIClassMessageBoardList : UIObject
         _beforeString = _guildData.TopMessage;
         StickyPostInput.value = _guildData.TopMessage;
         // BlockCollider takes the notice's shape and the opposite state, so members who click the
-        // notice get _showMessageType instead.
-        StickyPostCollider.enabled = (int)_guildData.MemberDict[CurrentPlayer.PlayerName]["guild_pos"] == (int)global::Protocol.GuildPosition.Member ? false : true;
+        // notice get _showMessageType instead; so does a player in no class (not in MemberDict).
+        StickyPostCollider.enabled = !_guildData.MemberDict.ContainsKey(CurrentPlayer.PlayerName) || (int)_guildData.MemberDict[CurrentPlayer.PlayerName]["guild_pos"] == (int)global::Protocol.GuildPosition.Member ? false : true;
 
         if (BlockCollider != null)
         {

@@ -935,6 +935,17 @@ namespace Game.Tests
             CommunityMenu menu = manager.GetComponentInParent<CommunityMenu>();
             Assert.False(menu.Pages[(int)CommunityType.Class].activeSelf);
             Assert.True(menu.Pages[(int)CommunityType.Friend].activeSelf);
+
+            // The class tab opens the class page again; the class board has no notice to edit.
+            TownSession.Press(UIMgrMainUI.Instance.transform, "CommunityButtons/Class");
+            FrameLoop.RunFrames(15);
+            Assert.True(menu.Pages[(int)CommunityType.Class].activeSelf);
+            TownSession.Press(UIMgrMainUI.Instance.transform, "CommunityButtons/ClassChatBoard");
+            FrameLoop.RunFrames(15);
+            UIClassMessageBoardList board = menu.Pages[(int)CommunityType.ClassChatBoard].GetComponent<UIClassMessageBoardList>();
+            Assert.True(board.gameObject.activeSelf);
+            Assert.False(board.StickyPostCollider.enabled);
+            Assert.True(board.BlockCollider.enabled);
         }
 
         [Fact]
@@ -946,8 +957,17 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null && CommunityMenu.Instance.GetComponentInParent<CommunityPageController>() != null, 300));
             FrameLoop.RunFrames(15);
             CommunityPageController social = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
+            // It opens on the class board (the leader may edit its notice), then the team page.
+            CommunityMenu menu = social.GetComponentInChildren<CommunityMenu>();
+            Assert.Equal("Class Board", social.transform.Find("Top").GetComponent<UILabel>().text);
+            Assert.True(menu.Pages[(int)CommunityType.ClassChatBoard].GetComponent<UIClassMessageBoardList>().StickyPostCollider.enabled);
+            Click(social.transform.Find("TeamTab"));
+            Assert.Equal("No Team", menu.Pages[(int)CommunityType.Team].GetComponent<UIObjTeamPage>().TeamAndMissionTitle.NameLabel.text);
+            Assert.False(menu.Pages[(int)CommunityType.ClassChatBoard].activeSelf);
             Click(social.transform.Find("ClassTab"));
             Assert.Equal("Owls", social.GetComponentInChildren<UIRPClassInfoBar>().GuildTitle.text);
+            Click(social.transform.Find("ClassChatBoardTab"));
+            Assert.True(menu.Pages[(int)CommunityType.ClassChatBoard].activeSelf);
             Click(social.transform.Find("CloseButton"));
             Assert.False(social.gameObject.activeSelf);
 
@@ -958,6 +978,12 @@ namespace Game.Tests
             Transform community = main.Manager.transform.Find("CommunityButtons");
             Assert.Equal("Community", main.Manager.GetComponentInChildren<UIObjPlayerInfoTop>().InfoLabel.text);
             Assert.True(community.GetComponentInChildren<CommunityMenu>().Pages[(int)CommunityType.Search].activeSelf);
+            TownSession.Press(community, "ClassChatBoard");
+            FrameLoop.RunFrames(15);
+            Assert.True(community.GetComponentInChildren<CommunityMenu>().Pages[(int)CommunityType.ClassChatBoard].activeSelf);
+            TownSession.Press(community, "Team");
+            FrameLoop.RunFrames(15);
+            Assert.True(community.GetComponentInChildren<CommunityMenu>().Pages[(int)CommunityType.Team].activeSelf);
             TownSession.Press(community, "ReturnButton");
             FrameLoop.RunFrames(15);
             Assert.Equal("MainPage", main.Manager.NowGroup);

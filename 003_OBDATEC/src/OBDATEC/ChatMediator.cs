@@ -14,13 +14,13 @@ namespace OBDATEC
     public class ChatMediator : BasePlayerInfoMediator<ChatMediator>
     {
         // 消息回调.按频道分类
-        public Action<byte, string, string, string> NewChatCallback = (channel, talker, tarName, talkString) =>
-            {  };
-
         /// <summary>
         /// Subscribers can append with += without a null check, since the field starts as an empty
         /// delegate.
         /// </summary>
+        public Action<byte, string, string, string> NewChatCallback = (channel, talker, tarName, talkString) =>
+            {  };
+
         public string TargetName = string.Empty;
 
         public override void Init()

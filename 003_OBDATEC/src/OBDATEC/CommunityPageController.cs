@@ -176,6 +176,8 @@ namespace OBDATEC
         private void CheckOutClickedMenu(ref int curType, CommunityType compareType)
         {
             int iType = (int)compareType;
+            // The menu may have changed its view itself (leaving a class opens the friends).
+            curType = CommunityMenu.Instance.CurrentPage;
             // Pressing the view that is already open does not reopen the menu.
             if (curType == iType)
             {

@@ -74,6 +74,8 @@ namespace OBDATEC
         void CheckOutClickedMenu(ref int curType, CommunityType compareType)
         {
             int compareInt = (int)compareType;
+            // The menu may have changed its page itself (leaving a class opens the friends).
+            curType = CommunityMenu.Instance.CurrentPage;
             // Pressing the tab that is already open does nothing.
             if (curType == compareInt)
                 return;
