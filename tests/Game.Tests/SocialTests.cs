@@ -395,6 +395,50 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTeamPageListsThePartyJoinedAndARowsButtonsActOnItsMember()
+        {
+            GameServerStandIn.Town.LastCompletedMainStory["joiner"] = MissionTests.Quest - 1;
+            TownSession.EnterTown("joiner");
+            // Another player's party, joined from the mission screen's party tab.
+            OtherClient captain = new OtherClient("captain");
+            LitJson.JsonData accept = new LitJson.JsonData();
+            accept["SceneMainID"] = MissionTests.Quest;
+            accept["IsAutoParty"] = 0;
+            accept["MatchID"] = string.Empty;
+            captain.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, accept.ToJson());
+            UIMissionPartyController screen = MissionTests.OpenMissionScreen();
+            MissionTests.Click(screen.PartyButton.gameObject);
+            MissionTests.Click(screen.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).gameObject);
+            MissionTests.Click(screen.PartyDecisionButton.gameObject);
+            MissionTests.Answer(true);
+
+            // The community page's team tab: the team, its quest, the captain's row first.
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnSocial");
+            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null && CommunityMenu.Instance.GetComponentInParent<CommunityPageController>() != null, 300));
+            FrameLoop.RunFrames(15);
+            CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
+            Click(page.transform.Find("TeamTab"));
+            UIObjTeamPage team = CommunityMenu.Instance.Pages[(int)CommunityType.Team].GetComponent<UIObjTeamPage>();
+            Assert.Equal("My Team", team.TeamAndMissionTitle.NameLabel.text);
+            Assert.Equal(Localization.Get(SceneMain.Data[MissionTests.Quest].Name), team.MissionTitleInfo.text);
+            Zenlebex.WB.TeamPlayerInfo[] rows = team.MemberInfoList.Table.GetComponentsInChildren<Zenlebex.WB.TeamPlayerInfo>();
+            Assert.Equal(new[] { "captain", "joiner" }, Array.ConvertAll(rows, r => r.Label[(int)Zenlebex.WB.TeamPlayerInfo.LabelIndex.Name].text));
+            Assert.True(rows[0].Label[(int)Zenlebex.WB.TeamPlayerInfo.LabelIndex.Leader].gameObject.activeSelf);
+
+            // His own row offers leaving; the captain's row his profile (its return leaves it).
+            Click(rows[1]);
+            Assert.True(rows[1].OperatorBtn[(int)Zenlebex.WB.TeamPlayerInfo.OperatorBtnIndex.LeaveTeam].activeSelf);
+            Click(rows[0]);
+            Assert.False(rows[0].OperatorBtn[(int)Zenlebex.WB.TeamPlayerInfo.OperatorBtnIndex.LeaveTeam].activeSelf);
+            Click(rows[0].OperatorBtn[(int)Zenlebex.WB.TeamPlayerInfo.OperatorBtnIndex.CharacterInfo].GetComponent<UIButton>());
+            FrameLoop.RunFrames(15);
+            Assert.Equal("captain", CharacterInfoScript.Instance.Name.text);
+            Click(CharacterInfoScript.Instance.transform.Find("ReturnButton"));
+            Click(page.transform.Find("CloseButton"));
+            Assert.False(page.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void ATypedLineComesBackMaskedAndABlockedTalkerIsNotShown()
         {
             PlayerInfo player = TownSession.EnterTown("talker", 1);
