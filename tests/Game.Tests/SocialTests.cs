@@ -396,6 +396,50 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTeamPageListsThePartyJoinedAndARowsButtonsActOnItsMember()
+        {
+            GameServerStandIn.Town.LastCompletedMainStory["joiner"] = MissionTests.Quest - 1;
+            TownSession.EnterTown("joiner");
+            // Another player's party, joined from the mission screen's party tab.
+            OtherClient captain = new OtherClient("captain");
+            LitJson.JsonData accept = new LitJson.JsonData();
+            accept["SceneMainID"] = MissionTests.Quest;
+            accept["IsAutoParty"] = 0;
+            accept["MatchID"] = string.Empty;
+            captain.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, accept.ToJson());
+            UIMissionPartyController screen = MissionTests.OpenMissionScreen();
+            MissionTests.Click(screen.PartyButton.gameObject);
+            MissionTests.Click(screen.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf).gameObject);
+            MissionTests.Click(screen.PartyDecisionButton.gameObject);
+            MissionTests.Answer(true);
+
+            // The community page's team tab: the team, its quest, the captain's row first.
+            TownSession.Press(UIRootTopInfomation.Instance, "BtnSocial");
+            Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null && CommunityMenu.Instance.GetComponentInParent<CommunityPageController>() != null, 300));
+            FrameLoop.RunFrames(15);
+            CommunityPageController page = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
+            Click(page.transform.Find("TeamTab"));
+            UIObjTeamPage team = CommunityMenu.Instance.Pages[(int)CommunityType.Team].GetComponent<UIObjTeamPage>();
+            Assert.Equal("My Team", team.TeamAndMissionTitle.NameLabel.text);
+            Assert.Equal(Localization.Get(SceneMain.Data[MissionTests.Quest].Name), team.MissionTitleInfo.text);
+            Zenlebex.WB.TeamPlayerInfo[] rows = team.MemberInfoList.Table.GetComponentsInChildren<Zenlebex.WB.TeamPlayerInfo>();
+            Assert.Equal(new[] { "captain", "joiner" }, Array.ConvertAll(rows, r => r.Label[(int)Zenlebex.WB.TeamPlayerInfo.LabelIndex.Name].text));
+            Assert.True(rows[0].Label[(int)Zenlebex.WB.TeamPlayerInfo.LabelIndex.Leader].gameObject.activeSelf);
+
+            // His own row offers leaving; the captain's row his profile (its return leaves it).
+            Click(rows[1]);
+            Assert.True(rows[1].OperatorBtn[(int)Zenlebex.WB.TeamPlayerInfo.OperatorBtnIndex.LeaveTeam].activeSelf);
+            Click(rows[0]);
+            Assert.False(rows[0].OperatorBtn[(int)Zenlebex.WB.TeamPlayerInfo.OperatorBtnIndex.LeaveTeam].activeSelf);
+            Click(rows[0].OperatorBtn[(int)Zenlebex.WB.TeamPlayerInfo.OperatorBtnIndex.CharacterInfo].GetComponent<UIButton>());
+            FrameLoop.RunFrames(15);
+            Assert.Equal("captain", CharacterInfoScript.Instance.Name.text);
+            Click(CharacterInfoScript.Instance.transform.Find("ReturnButton"));
+            Click(page.transform.Find("CloseButton"));
+            Assert.False(page.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void ATypedLineComesBackMaskedAndABlockedTalkerIsNotShown()
         {
             PlayerInfo player = TownSession.EnterTown("talker", 1);
@@ -940,6 +984,17 @@ namespace Game.Tests
             CommunityMenu menu = manager.GetComponentInParent<CommunityMenu>();
             Assert.False(menu.Pages[(int)CommunityType.Class].activeSelf);
             Assert.True(menu.Pages[(int)CommunityType.Friend].activeSelf);
+
+            // The class tab opens the class page again; the class board has no notice to edit.
+            TownSession.Press(UIMgrMainUI.Instance.transform, "CommunityButtons/Class");
+            FrameLoop.RunFrames(15);
+            Assert.True(menu.Pages[(int)CommunityType.Class].activeSelf);
+            TownSession.Press(UIMgrMainUI.Instance.transform, "CommunityButtons/ClassChatBoard");
+            FrameLoop.RunFrames(15);
+            UIClassMessageBoardList board = menu.Pages[(int)CommunityType.ClassChatBoard].GetComponent<UIClassMessageBoardList>();
+            Assert.True(board.gameObject.activeSelf);
+            Assert.False(board.StickyPostCollider.enabled);
+            Assert.True(board.BlockCollider.enabled);
         }
 
         [Fact]
@@ -951,8 +1006,17 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => CommunityMenu.Instance != null && CommunityMenu.Instance.GetComponentInParent<CommunityPageController>() != null, 300));
             FrameLoop.RunFrames(15);
             CommunityPageController social = CommunityMenu.Instance.GetComponentInParent<CommunityPageController>();
+            // It opens on the class board (the leader may edit its notice), then the team page.
+            CommunityMenu menu = social.GetComponentInChildren<CommunityMenu>();
+            Assert.Equal("Class Board", social.transform.Find("Top").GetComponent<UILabel>().text);
+            Assert.True(menu.Pages[(int)CommunityType.ClassChatBoard].GetComponent<UIClassMessageBoardList>().StickyPostCollider.enabled);
+            Click(social.transform.Find("TeamTab"));
+            Assert.Equal("No Team", menu.Pages[(int)CommunityType.Team].GetComponent<UIObjTeamPage>().TeamAndMissionTitle.NameLabel.text);
+            Assert.False(menu.Pages[(int)CommunityType.ClassChatBoard].activeSelf);
             Click(social.transform.Find("ClassTab"));
             Assert.Equal("Owls", social.GetComponentInChildren<UIRPClassInfoBar>().GuildTitle.text);
+            Click(social.transform.Find("ClassChatBoardTab"));
+            Assert.True(menu.Pages[(int)CommunityType.ClassChatBoard].activeSelf);
             Click(social.transform.Find("CloseButton"));
             Assert.False(social.gameObject.activeSelf);
 
@@ -963,6 +1027,12 @@ namespace Game.Tests
             Transform community = main.Manager.transform.Find("CommunityButtons");
             Assert.Equal("Community", main.Manager.GetComponentInChildren<UIObjPlayerInfoTop>().InfoLabel.text);
             Assert.True(community.GetComponentInChildren<CommunityMenu>().Pages[(int)CommunityType.Search].activeSelf);
+            TownSession.Press(community, "ClassChatBoard");
+            FrameLoop.RunFrames(15);
+            Assert.True(community.GetComponentInChildren<CommunityMenu>().Pages[(int)CommunityType.ClassChatBoard].activeSelf);
+            TownSession.Press(community, "Team");
+            FrameLoop.RunFrames(15);
+            Assert.True(community.GetComponentInChildren<CommunityMenu>().Pages[(int)CommunityType.Team].activeSelf);
             TownSession.Press(community, "ReturnButton");
             FrameLoop.RunFrames(15);
             Assert.Equal("MainPage", main.Manager.NowGroup);
