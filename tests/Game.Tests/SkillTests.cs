@@ -203,7 +203,14 @@ namespace Game.Tests
             Assert.Equal(-1, BasePlayerInfoMediator<AvatarMediator>.Instance.AvatarEquipInfo[(int)AvatarPosType.BodyUpper]);
             Assert.Equal(Server.FindAccount("wearer").PlayingRole.BodyUpper, player.AvatarBodyUpper);
 
-            // The top bar's close leaves the menu.
+            // The top bar's return steps back to the slot list, then to the positions; its close
+            // leaves the menu.
+            Click(main.Manager.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("ReturnButton"));
+            FrameLoop.RunFrames(30);
+            Assert.Equal("SubAvatarEquipPage", main.Manager.NowGroup);
+            Click(main.Manager.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("ReturnButton"));
+            FrameLoop.RunFrames(30);
+            Assert.Equal("AvatarPosPage", main.Manager.NowGroup);
             Click(main.Manager.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("CloseButton"));
             Assert.True(FrameLoop.RunUntil(() => !main.Manager.IsOpened, 150));
         }

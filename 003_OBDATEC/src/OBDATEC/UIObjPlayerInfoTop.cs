@@ -94,11 +94,12 @@ namespace OBDATEC
         /// </summary>
         public void OnReturnBtnPressed()
         {
-            //先按页面索引打开
-            Manager.Change(_groupNameToNextPageNameDict.ContainsKey(Manager.NowGroup)? _groupNameToNextPageNameDict[Manager.NowGroup]:"MainPage");
+            // The lists of the page left go first (as the tab buttons do), so a list the next page
+            // opens at once stays.
             BasePlayerInfoMediator<MainUIMediator>.Instance.OnMainUIReturn();
             //销毁Item列表
             BasePlayerInfoMediator<MainUIMediator>.Instance.OnBaseItemListDestroy();
+            Manager.Change(_groupNameToNextPageNameDict.ContainsKey(Manager.NowGroup)? _groupNameToNextPageNameDict[Manager.NowGroup]:"MainPage");
         }
 
         /// <summary>
