@@ -109,7 +109,8 @@ namespace Player
                     }
                 }
                 Group(root, "EnhaneMenu", enhance, enchant);
-                Group(root, "Empty");
+                // As the main menu's: turned off, its page lets the menu close from there.
+                Group(root, "Empty", Piece<UIObject>(root, "EmptyPage"));
                 UIObjStrengM strengMain = Page<UIObjStrengM>(root, "StrengMain");
                 strengMain.StrengBottomSC = bottom;
                 strengMain.LevelUpMoneyDisplayer = Wired<ItemLevelUpMoneyInfo>(strengMain.gameObject, "Money");

@@ -374,13 +374,15 @@ namespace Game.Tests
             Assert.Equal("1/0", enchant.Confrim.TicketLabel.text);
             Assert.Equal(0, hub.Money);
 
-            // Return goes from the confirm page back to the list; close leaves the page.
+            // Return goes from the confirm page back to the list; close leaves the page and the
+            // smith's menu.
             TownSession.Press(enchant, "Return");
             FrameLoop.RunFrames(30);
             Assert.False(enchant.Confrim.gameObject.activeSelf);
             TownSession.Press(enchant, "Close");
             FrameLoop.RunFrames(30);
             Assert.True(enchant == null);
+            Assert.False(smith.IsOpened);
         }
 
         /// <summary>
@@ -546,6 +548,13 @@ namespace Game.Tests
             Assert.Equal("Recast done: the equip has reached its recast limit.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.NotNull(ClientItem(3));
             Assert.Equal(100, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
+
+            // The top bar's close on the confirm page leaves the page and the smith's menu.
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
+            UIGroupManager smith = GameObject.Find("UI Root/SmithMenu(Clone)").GetComponent<UIGroupManager>();
+            Click(smith.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("CloseButton"));
+            Assert.True(maxUp == null);
+            Assert.True(FrameLoop.RunUntil(() => !smith.IsOpened, 150));
         }
 
         [Fact]

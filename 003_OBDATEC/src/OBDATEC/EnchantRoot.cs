@@ -222,6 +222,8 @@ namespace OBDATEC {
         // The loaded prefab's own EnchantRoot becomes the singleton. Init on it takes the
         // already-loaded branch.
         _instance = downloadedGameObject.GetComponent<EnchantRoot>();
+        // The close action set on the placeholder while loading goes with the callback.
+        _instance.CloseAct = CloseAct;
         _instance.Init(_initCallback);
         if (_initCallback != null) {
           _initCallback();

@@ -75,6 +75,10 @@ namespace OBDATEC
             // Any removal reported by the container starts the work animation and result. The
             // handler is removed in OnDestroy.
             BasePlayerInfoMediator<ContainerMediator>.Instance.RemoveItemCallback += SetMaxUpResult;
+            // The top bar's close and return leave the page from any panel (the source list,
+            // which also takes the root down, is gone once the confirm panel opens).
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnMainUIClose += DestroyAllRoot;
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnMainUIReturn += DestroyAllRoot;
             // Registered under the object's name so the state recorder can destroy the whole root.
             UIStateRecorder.Instance.Add(new UIStateRecord(base.gameObject.name, DestroyAllRoot));
         }
@@ -82,6 +86,8 @@ namespace OBDATEC
         private void OnDestroy()
         {
             BasePlayerInfoMediator<ContainerMediator>.Instance.RemoveItemCallback -= SetMaxUpResult;
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnMainUIClose -= DestroyAllRoot;
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnMainUIReturn -= DestroyAllRoot;
             UIStateRecorder.Instance.Remove(base.gameObject.name);
         }
 
