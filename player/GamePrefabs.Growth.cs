@@ -184,10 +184,11 @@ namespace Player
             {
                 UIAwakeController awake = root.AddComponent<UIAwakeController>();
                 UIAwakeInfo info = Wired<UIAwakeInfo>(root, "AwakeInfo");
-                info.TweenController = info.gameObject.AddComponent<PlayTweenController>();
-                info.TweenController.TweenGroup = new UIPlayTween[0];
+                info.TweenController = Tweens(info.gameObject);
                 info.WeaponRoot = Wired<UIExmemoryWeaponAniInfo>(info.gameObject, "WeaponRoot");
                 info.DamageInfo = Wired<UIObjSkillSlotRightDamageInfo>(info.gameObject, "DamageInfo");
+                // Its background's tap closes it (the panel sets the listener).
+                info.BlackButton.AddComponent<BoxCollider>();
                 info.AwakePieces = new UIAwakePieceCell[3];
                 for (int i = 0; i < info.AwakePieces.Length; i++)
                 {
@@ -248,6 +249,8 @@ namespace Player
                 EnchantRoot enchant = root.AddComponent<EnchantRoot>();
                 enchant.Confrim = Wired<EnchantConfrim>(root, "Confrim");
                 enchant.Confrim.Root = enchant;
+                // Its background's tap goes back to the list (the page sets the listener).
+                enchant.Confrim.BlackButton.AddComponent<BoxCollider>();
                 enchant.Confrim.EnchantCells = new EnchantCell[4];
                 for (int i = 0; i < 4; i++)
                 {

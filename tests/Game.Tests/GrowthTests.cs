@@ -521,6 +521,13 @@ namespace Game.Tests
             Assert.Equal("The ability became Power.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Equal(20300001, ClientItem(0).EnchantOnEquipData[0].EnchantID);
             Assert.Single(ClientItem(0).EnchantOnEquipData);
+
+            // The confirm page's background goes back to the list.
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
+            TownSession.Tap(enchant.Confrim.BlackButton);
+            FrameLoop.RunFrames(30);
+            Assert.False(enchant.Confrim.gameObject.activeSelf);
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<EnchantSourceSelectList>() != null, 300));
         }
 
         [Fact]

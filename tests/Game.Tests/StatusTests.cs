@@ -237,6 +237,10 @@ namespace Game.Tests
             TownSession.Press(page.SkillInfoPage.DisplaySet.transform, "CloseButton");
             FrameLoop.RunFrames(30);
             Assert.False(page.SkillInfoPage.DisplaySet.activeSelf);
+            // The info panel's background closes it.
+            TownSession.Tap(info.BlackButton);
+            FrameLoop.RunFrames(30);
+            Assert.False(info.DisplaySet.activeSelf);
             // The page's close leaves it and the menu.
             Click(page.AwakeTop.CloseButton);
             Assert.True(page == null);
