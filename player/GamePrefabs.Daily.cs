@@ -147,8 +147,9 @@ namespace Player
 
             // The part-time job's game: the timer, the power bar (600 wide, its thumb and three
             // success areas of 60 on it), the bonus bar, the counts, the animations' objects, the
-            // countdown, the pause dialog's background and the finish and result panels (the
-            // result's quit button).
+            // countdown, the top's pause button (its dialog: OK ends the job, Cancel plays on),
+            // the pause dialog's background and the finish and result panels (the result's quit
+            // button).
             Resources.AddPrefab(BaitoGame, root =>
             {
                 BaitoUIMain game = root.AddComponent<BaitoUIMain>();
@@ -158,6 +159,7 @@ namespace Player
                 game.MeatLabel = Child(game.UITopGroup, "Meat").AddComponent<UILabel>();
                 game.BonusBar = Child(game.UITopGroup, "Bonus").AddComponent<UISlider>();
                 game.BonusThumb = Child(game.BonusBar.gameObject, "Thumb").AddComponent<UISprite>();
+                Button(game.UITopGroup, "PauseButton", game, "GamePause");
                 game.UICenterGroup = Child(root, "Center");
                 game.ItemFinish = Child(game.UICenterGroup, "ItemFinish").AddComponent<UILabel>();
                 game.ItemTotal = Child(game.UICenterGroup, "ItemTotal").AddComponent<UILabel>();

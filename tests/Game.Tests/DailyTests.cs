@@ -382,6 +382,23 @@ namespace Game.Tests
             return BaitoUIMain.Instance;
         }
 
+        /// <summary>
+        /// The opening animation's events; it shows the countdown, whose numbers' events count
+        /// down and start the game.
+        /// </summary>
+        private static void CountDown(BaitoUIMain game)
+        {
+            game.SendMessage("OpeningAnimeStart");
+            game.SendMessage("CountDownStart");
+            GameObject countDown = game.transform.Find("CountDown").gameObject;
+            countDown.SetActive(true);
+            for (int i = 0; i < 3; i++)
+            {
+                countDown.SendMessage("PlayCountDown");
+            }
+            Assert.True(game.enabled);
+        }
+
         [Fact]
         public void AJobFromTheTaskNpcIsPlayedAndPaid()
         {
@@ -392,16 +409,7 @@ namespace Game.Tests
             Assert.True(game.gameObject.activeSelf);
             Assert.Equal("105/110", GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>().text);
 
-            // The opening animation's events; it shows the countdown, whose numbers' events count down.
-            game.SendMessage("OpeningAnimeStart");
-            game.SendMessage("CountDownStart");
-            GameObject countDown = game.transform.Find("CountDown").gameObject;
-            countDown.SetActive(true);
-            for (int i = 0; i < 3; i++)
-            {
-                countDown.SendMessage("PlayCountDown");
-            }
-            Assert.True(game.enabled);
+            CountDown(game);
             Assert.True(FrameLoop.RunUntil(() => game.BaitoFinishGroup.activeSelf, 1000, 0.1f));
             // The finish animation's event sends the result.
             game.SendMessage("TryToSendBaitoResult");
@@ -428,9 +436,26 @@ namespace Game.Tests
             // Ten minutes at full AP give nothing back: the first job spends from 110.
             MainUIMediator.Instance.APNoticeTime = MainUIMediator.Instance.APNoticeTime.AddMinutes(-10);
             MainUIMediator.Instance.APRecoverTime = MainUIMediator.Instance.APRecoverTime.AddMinutes(-10);
-            StartJob().QuitGame();
-            FrameLoop.RunFrames(5);
+            BaitoUIMain game = StartJob();
             Assert.Equal("105/110", GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>().text);
+
+            // The game's pause button: its dialog's Cancel plays on, its OK ends the job; the
+            // finish animation's event sends the result, whose quit button leaves.
+            CountDown(game);
+            TownSession.Press(game.UITopGroup.transform, "PauseButton");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
+            Transform dialog = GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform;
+            Assert.False(game.enabled);
+            TownSession.Press(dialog, "CancelButton");
+            Assert.True(game.enabled);
+            TownSession.Press(game.UITopGroup.transform, "PauseButton");
+            TownSession.Press(dialog, "OKButton");
+            Assert.True(game.BaitoFinishGroup.activeSelf);
+            game.SendMessage("TryToSendBaitoResult");
+            Assert.True(FrameLoop.RunUntil(() => game.BaitoResult.activeSelf, 300));
+            TownSession.Press(game.BaitoResult.transform, "QuitButton");
+            FrameLoop.RunFrames(5);
+            Assert.Null(BaitoUIMain.Instance);
 
             // Missions spend all but four ("ap 4"): entered again, the HUD shows the server's four,
             // the next point five minutes off.
