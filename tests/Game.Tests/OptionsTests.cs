@@ -108,11 +108,8 @@ namespace Game.Tests
         public void BackToCharactersLeavesTheTownAndTheOptionsOpenAgainOnReentry()
         {
             EnterTown("returner");
-            OptionMainMenu menu = OpenOptions();
-            Click(menu.BackToCharactersBtn);
-            TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
-            Assert.True(FrameLoop.RunUntil(() => AvatarHelper.Instance.UICreate, 900));
-            FrameLoop.RunFrames(30);
+            // The options' "Back to characters" and its OK.
+            ReturnToRoleScreen();
             EnterWithRole("returner");
             LoadTownMap();
             Assert.NotNull(OpenOptions());

@@ -127,14 +127,18 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Once in the town, leaves the game for the role screen as the town's menu does
-        /// (LoginController.OnReturnCreateAvatar): the role-select scene logs in again and lists the
-        /// roles.
+        /// Once in the town, leaves the game for the role screen by the main menu's options: "Back
+        /// to characters" and its OK; the role-select scene logs in again and lists the roles.
         /// </summary>
         public static void ReturnToRoleScreen()
         {
             LoadTownMap();
-            LoginController.Instance.OnReturnCreateAvatar();
+            Press(new TownMainPage().TopInfo, "BtnOption");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/OptionMainMenu(Clone)") != null
+                && GameObject.Find("UI Root/OptionMainMenu(Clone)").activeSelf, 300));
+            Tap(GameObject.Find("UI Root/OptionMainMenu(Clone)").GetComponent<OptionMainMenu>().BackToCharactersBtn);
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null, 300));
+            Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
             Assert.True(FrameLoop.RunUntil(() => AvatarHelper.Instance.UICreate, 900));
             FrameLoop.RunFrames(30);
         }
