@@ -82,8 +82,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A tap: NGUI's camera sends OnClick to the shown object whose collider it hits, so only
-        /// an object that is shown and has a collider can be tapped (a player waits a few seconds
+        /// A tap: NGUI's camera sends OnClick to the shown object whose enabled collider it hits, so
+        /// only an object that is shown and has an enabled collider can be tapped (a player waits a few seconds
         /// for it to show).
         /// </summary>
         internal static void Tap(Component button)
@@ -93,8 +93,10 @@ namespace Game.Tests
 
         internal static void Tap(GameObject button)
         {
-            FrameLoop.RunUntil(() => button.activeInHierarchy, 150);
-            Assert.True(button.activeInHierarchy && button.GetComponent<Collider>() != null, button.name + " can't be tapped");
+            Func<bool> hit = () => button.activeInHierarchy && button.GetComponent<Collider>() != null
+                && button.GetComponent<Collider>().enabled;
+            FrameLoop.RunUntil(hit, 150);
+            Assert.True(hit(), button.name + " can't be tapped");
             button.SendMessage("OnClick");
         }
 

@@ -1,7 +1,8 @@
 namespace OBDATEC
 {
     /// <summary>
-    /// The parts of the battle HUD (UISkills) that the UI events can have shown or hidden, by number.
+    /// The parts of the battle HUD (UISkills) that the UI events can have shown or hidden, by number;
+    /// the savior button's is the channel the tutorial's savior lesson (SaviorPage) shows it by.
     /// </summary>
     public enum E_UIVisiableType
     {
@@ -17,6 +18,6 @@ namespace OBDATEC
         UIVisiable_MainUIButton,
         UIVisiable_EXPBar,
         UIVisiable_BGTotalState,
-        UIVisiable_SaviorButton,
+        UIVisiable_SaviorButton = 15,
     }
 }
