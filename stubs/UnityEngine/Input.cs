@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input (the Unity engine is not here): no device; keys, the mouse and
-// touches are whatever a test sets through the Set*/Press* members, cleared each frame for "Down/Up".
+// touches are whatever a test sets through the Set*/Press* members; "Down/Up" read true in the one frame after.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,32 +33,33 @@ namespace UnityEngine
     public static partial class Input
     {
         private static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
+        // The frame in which each key reads Down/Up.
+        private static readonly Dictionary<KeyCode, int> s_down = new Dictionary<KeyCode, int>();
+        private static readonly Dictionary<KeyCode, int> s_up = new Dictionary<KeyCode, int>();
         private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
         private static readonly List<Touch> s_touches = new List<Touch>();
-        private static int s_frame = -1;
 
         public static Vector3 mousePosition;
         public static bool multiTouchEnabled = true;
 
         /// <summary>
-        /// Down/Up hold only for the next frame after a test pressed or released the key (as a key
+        /// Down/Up hold only in the next frame after a test pressed or released the key (as a key
         /// pressed between frames is seen by the next frame's Update).
         /// </summary>
-        private static void Expire()
+        private static bool InFrame(Dictionary<KeyCode, int> keys, KeyCode key)
         {
-            if (Time.frameCount > s_frame || Time.frameCount < s_frame - 1) { s_down.Clear(); s_up.Clear(); s_frame = Time.frameCount; }
+            int frame;
+            return keys.TryGetValue(key, out frame) && frame == Time.frameCount;
         }
 
-        public static void PressKey(KeyCode key) { Expire(); s_frame = Time.frameCount + 1; s_held.Add(key); s_down.Add(key); }
-        public static void ReleaseKey(KeyCode key) { Expire(); s_frame = Time.frameCount + 1; s_held.Remove(key); s_up.Add(key); }
+        public static void PressKey(KeyCode key) { s_held.Add(key); s_down[key] = Time.frameCount + 1; }
+        public static void ReleaseKey(KeyCode key) { s_held.Remove(key); s_up[key] = Time.frameCount + 1; }
         public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
         public static void SetTouches(params Touch[] touches) { s_touches.Clear(); s_touches.AddRange(touches); }
 
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { Expire(); return s_down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { Expire(); return s_up.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return InFrame(s_down, key); }
+        public static bool GetKeyUp(KeyCode key) { return InFrame(s_up, key); }
         public static bool GetMouseButton(int button) { return s_held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
@@ -69,6 +70,6 @@ namespace UnityEngine
         public static Touch[] touches { get { return s_touches.ToArray(); } }
         public static Touch GetTouch(int index) { return s_touches[index]; }
         public static bool anyKey { get { return s_held.Count > 0; } }
-        public static bool anyKeyDown { get { Expire(); return s_down.Count > 0; } }
+        public static bool anyKeyDown { get { return s_down.ContainsValue(Time.frameCount); } }
     }
 }

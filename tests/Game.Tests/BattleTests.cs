@@ -221,8 +221,9 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(2, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
             Assert.Equal("2", GameObject.Find("UI Root/ItemUI/BtnItem0/Count").GetComponent<UILabel>().text);
-            // The left bracket key uses the first item button's too.
+            // The left bracket key, held for a frame, uses the first item button's too: one.
             Input.PressKey(KeyCode.LeftBracket);
+            FrameLoop.RunFrames(1);
             Input.ReleaseKey(KeyCode.LeftBracket);
             FrameLoop.RunFrames(15);
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
