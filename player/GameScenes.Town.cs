@@ -61,7 +61,7 @@ namespace Player
             news.AddComponent<UIToggle>().onChange.Add(new EventDelegate(webView, "TurnOnWebView"));
             Script(uiRoot, "OBDATEC.UIRootUISkillController",
                 "_actionUI", SkillBar(uiRoot, "ActionUI"),
-                "_itemUI", SkillBar(uiRoot, "ItemUI"),
+                "_itemUI", ItemBar(uiRoot),
                 "_uirootMainPageButtons", Child(uiRoot, "MainPageButtons").AddComponent<UIObjMainPageButtons>(),
                 "_weaponState", weaponState, "_webView", webView);
             GamePrefabs.AddBattleChat(uiRoot);

@@ -213,9 +213,14 @@ namespace Game.Tests
         public void ThePotionInItsItemSlotIsOnTheHudsItemButtonWhoseTapUsesOne()
         {
             const int Potion = 20000001;
-            TownSession.EnterTown("drinker").SendRPCSendGMCommand("additem " + Potion + " 3");
+            TownSession.EnterTown("drinker").SendRPCSendGMCommand("additem " + Potion + " 4");
             FrameLoop.RunFrames(15);
             Assert.Equal(Potion, BasePlayerInfoMediator<SkillMediator>.Instance.GetItemBySlot(0));
+            // In the town the HUD's item bar holds it too: its key uses one.
+            Input.PressKey(KeyCode.LeftBracket);
+            Input.ReleaseKey(KeyCode.LeftBracket);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(3, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
             StepOnQuestGate();
             TownSession.Tap(GameObject.Find("UI Root/ItemUI/BtnItem0"));
             FrameLoop.RunFrames(15);
