@@ -195,7 +195,8 @@ namespace GameServerStandIn
         /// The players go to the map together, one instance for all; a player who has finished
         /// a main-story quest cannot play it again and stays (SystemMsg NotAbleToQuest), as does one
         /// without the quest's AP (its first-time AP until finished, if it has one; SystemMsg
-        /// APNotEnough). Those who go spend it, and a raid's play is counted (Raid.cs).
+        /// APNotEnough), or a raid's once its free plays are used, without a ticket (SystemMsg
+        /// RaidTicketNotEnough). Those who go spend it, and a raid's play is counted (Raid.cs).
         /// </summary>
         private void Start(IEnumerable<GameServer.Client> clients, SceneMain scene, int mapID)
         {
@@ -217,6 +218,11 @@ namespace GameServerStandIn
                 if (scene.MissionGroup == (int)SceneMain.MissionGroupIndex.MainQuest && IsCompleted(client, scene.ID))
                 {
                     client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.NotAbleToQuest);
+                    continue;
+                }
+                if (RaidTicketNeeded(client, scene.ID) < 0)
+                {
+                    client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.RaidTicketNotEnough);
                     continue;
                 }
                 if (!_server.AP.Spend(client, scene.APFirstTime > 0 && !IsCompleted(client, scene.ID) ? scene.APFirstTime : scene.AP))

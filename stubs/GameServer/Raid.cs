@@ -1,8 +1,10 @@
 // Stand-in for the game server's raids (not part of the game's scripts): a raid quest (its scene's
 // QuestBehavior RaidBoss) has one boss, the kill target of its mission element, whose HP all the
 // raid's instances share; the boss HP answer (GetRaidBossHp) reads it. The free tickets answer
-// (GetRaidBossFreeTicket) gives how many of a raid's free plays the role has used: each start of
-// the raid uses one (the client shows the constant LargeRaid's Value03 less these).
+// (GetRaidBossFreeTicket) gives how many of a raid's free plays the role has used today: each start
+// of the raid uses one (the client shows the constant LargeRaid's Value03 less these); once they are
+// used a start takes one ticket (the item LargeRaid's Value02) or is refused (RaidTicketNotEnough).
+using System;
 using System.Collections.Generic;
 using OBDATEC;
 using OBDATEC.Common;
@@ -45,31 +47,71 @@ namespace GameServerStandIn
         public const string RaidFreeTicketKey = "RaidFreeTicket";
 
         /// <summary>
-        /// The plays of each raid each role has started, by role name and raid ("name/raid").
+        /// The plays of each raid each role has started today, by role name and raid ("name/raid").
         /// </summary>
         public readonly Dictionary<string, int> RaidPlays = new Dictionary<string, int>();
+
+        private DateTime _raidPlaysDay = DateTime.Today;
+
+        /// <summary>
+        /// The plays of the raid the role has started today (a new day gives the free plays back).
+        /// </summary>
+        private int RaidPlaysUsed(GameServer.Client client, long questID)
+        {
+            if (_raidPlaysDay != DateTime.Today)
+            {
+                RaidPlays.Clear();
+                _raidPlaysDay = DateTime.Today;
+            }
+            int used;
+            RaidPlays.TryGetValue(client.Role.Name + "/" + questID, out used);
+            return used;
+        }
 
         private void OnGetRaidBossFreeTicket(GameServer.Client client, long[] args, string jsonData)
         {
             if (args.Length == 1 && RaidBossHp((int)args[0]) != null)
             {
-                int used;
-                RaidPlays.TryGetValue(client.Role.Name + "/" + args[0], out used);
-                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { used }, RaidFreeTicketKey);
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.PlayerGetValue, new long[] { RaidPlaysUsed(client, args[0]) }, RaidFreeTicketKey);
             }
         }
 
         /// <summary>
-        /// A start of a raid is one more play of it for the role.
+        /// The backpack slot of a raid ticket the role would play the raid with once its free plays
+        /// are used (-1 if it holds none); null while a free play is left or for a quest that is not
+        /// a raid.
+        /// </summary>
+        private int? RaidTicketNeeded(GameServer.Client client, int questID)
+        {
+            Constant largeRaid;
+            if (RaidBossHp(questID) == null || !Constant.Data.TryGetValue("LargeRaid", out largeRaid) || RaidPlaysUsed(client, questID) < largeRaid.Value03)
+            {
+                return null;
+            }
+            foreach (KeyValuePair<int, Inventory.ServerItem> slot in _server.Items.BagOf(client).Items)
+            {
+                if (slot.Value.ItemID == largeRaid.Value02)
+                {
+                    return slot.Key;
+                }
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// A start of a raid is one more play of it for the role; past the free plays it takes a
+        /// ticket (RaidTicketNeeded has found one).
         /// </summary>
         private void RaidPlayed(GameServer.Client client, int questID)
         {
             if (RaidBossHp(questID) != null)
             {
-                string key = client.Role.Name + "/" + questID;
-                int used;
-                RaidPlays.TryGetValue(key, out used);
-                RaidPlays[key] = used + 1;
+                int? ticket = RaidTicketNeeded(client, questID);
+                if (ticket >= 0)
+                {
+                    Inventory.Take(client, _server.Items.BagOf(client), ticket.Value, 1);
+                }
+                RaidPlays[client.Role.Name + "/" + questID] = RaidPlaysUsed(client, questID) + 1;
             }
         }
 

@@ -13,7 +13,8 @@ namespace Game.Tests
     /// A raid (J03) from the town: the mission NPC's raid boss button opens the mission screen on
     /// the raid tab, whose raid shows its boss's HP from the server's answer (GetRaidBossHp) and,
     /// picked, its free plays left (GetRaidBossFreeTicket); the raid played, its boss hit and the
-    /// raid given up, the raid shows the HP the boss has left and one free play fewer.
+    /// raid given up, the raid shows the HP the boss has left and one free play fewer; with none
+    /// left and no ticket its start is refused.
     /// </summary>
     [Collection("Tables")]
     public class RaidTests : TownSession
@@ -87,6 +88,22 @@ namespace Game.Tests
             MissionTests.Click(screen.Chapter.Grid.transform.GetChild(0).gameObject);
             MissionTests.Click(screen.Quest.Table.transform.Find(Raid + "/Frame/Button").gameObject);
             Assert.Equal("19/20", screen.APCostLabel.text);
+
+            // With the day's free plays used up ("raider" stands for 19 more plays), the raid
+            // shows the tickets held, none, and its start is refused (back in the town, the test
+            // asks for the guided quest again, as at entry).
+            Server.Battle.RaidPlays["raider/" + Raid] = 20;
+            MainPlayerInfoComponent.Current.PlayerInfo.SendRPCGetValue("NextGuideQuestID");
+            FrameLoop.RunFrames(15);
+            MissionTests.Click(screen.QuestReturnBtn);
+            MissionTests.Click(screen.Chapter.Grid.transform.GetChild(0).gameObject);
+            MissionTests.Click(screen.Quest.Table.transform.Find(Raid + "/Frame/Button").gameObject);
+            Assert.Equal("0", screen.APCostLabel.text);
+            MissionTests.Click(screen.QuestCheckedBtn);
+            Assert.True(FrameLoop.RunUntil(() => UIWarningInfo.Instance != null && UIWarningInfo.Instance.gameObject.activeSelf, 300));
+            Assert.Equal("Not enough raid tickets.", UIWarningInfo.Instance.DialogueLabel.text);
+            Assert.Empty(Server.Battle.Instances);
+            Assert.Equal(20, Server.Battle.RaidPlays["raider/" + Raid]);
             Assert.Empty(LoggedExceptions);
         }
     }
