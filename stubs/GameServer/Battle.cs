@@ -202,7 +202,8 @@ namespace GameServerStandIn
         /// <summary>
         /// Only the captain starts, and only when every other member is ready: the count-down
         /// goes to all and the party goes to the quest's map together; otherwise the captain is
-        /// refused.
+        /// refused. A member without the quest's AP is told so (SystemMsg APNotEnough) and the
+        /// captain that not all can play (NotAllTeammemberAbleToQuest), before any count-down.
         /// </summary>
         private void OnStartQuest(GameServer.Client client, long[] args, string jsonData)
         {
@@ -221,12 +222,21 @@ namespace GameServerStandIn
                 client.SendMiscAck(PlayerInfoRPC_MiscAck.JoinMatchFailed, new long[] { match.QuestID }, string.Empty);
                 return;
             }
+            SceneMain scene;
+            SceneMain.Data.TryGetValue(match.QuestID, out scene);
+            List<GameServer.Client> tired = scene == null ? new List<GameServer.Client>()
+                : match.Members.FindAll(m => _server.AP.APOf(m.Role) < APCost(m, scene));
+            if (tired.Count > 0)
+            {
+                tired.ForEach(m => m.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.APNotEnough));
+                client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.NotAllTeammemberAbleToQuest);
+                return;
+            }
             foreach (GameServer.Client member in match.Members)
             {
                 member.SendMiscAck(PlayerInfoRPC_MiscAck.MatchStartQuestCountDown, new long[] { match.QuestID }, string.Empty);
             }
-            SceneMain scene;
-            if (SceneMain.Data.TryGetValue(match.QuestID, out scene) && scene.SceneType != 1)
+            if (scene != null && scene.SceneType != 1)
             {
                 Start(match.Members, scene, SceneSwitcher.MapOf(match.QuestID));
             }

@@ -225,7 +225,7 @@ namespace GameServerStandIn
                     client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.RaidTicketNotEnough);
                     continue;
                 }
-                if (!_server.AP.Spend(client, scene.APFirstTime > 0 && !IsCompleted(client, scene.ID) ? scene.APFirstTime : scene.AP))
+                if (!_server.AP.Spend(client, APCost(client, scene)))
                 {
                     client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.APNotEnough);
                     continue;
@@ -236,6 +236,14 @@ namespace GameServerStandIn
                 Instances[client] = instance;
                 client.SendLoginEvent(EventCode.Teleport, mapID, null, null);
             }
+        }
+
+        /// <summary>
+        /// The quest's AP for the player: its first-time AP until finished, if it has one.
+        /// </summary>
+        private int APCost(GameServer.Client client, SceneMain scene)
+        {
+            return scene.APFirstTime > 0 && !IsCompleted(client, scene.ID) ? scene.APFirstTime : scene.AP;
         }
 
         /// <summary>

@@ -334,6 +334,17 @@ namespace Game.Tests
             Answer(true);
             Assert.True(panel.PartyMemberReadySprite[0].gameObject.activeSelf);
             Assert.True(panel.PartyStartQuestButton.gameObject.activeSelf);
+            // Play has left the member 3 AP ("ap" stands for what play spends), the quest costs
+            // 5: the start is refused before any count-down; with 7 it goes.
+            member.Call(PlayerInfoRPC.SendGMCommand, "ap 3");
+            Click(panel.PartyStartQuestButton.gameObject);
+            Answer(true);
+            Assert.Equal("Not every team member can play this quest.", UIWarningInfo.Instance.DialogueLabel.text);
+            TownSession.Press(UIWarningInfo.Instance, "DecisionButton");
+            FrameLoop.RunFrames(30);
+            Assert.Empty(Server.Battle.Instances);
+            Assert.Equal(GameScenes.Town, SceneManager.Instance.CurrentSceneName);
+            member.Call(PlayerInfoRPC.SendGMCommand, "ap 7");
             Click(panel.PartyStartQuestButton.gameObject);
             Answer(true);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap

@@ -1,4 +1,5 @@
 using System;
+using LitJson;
 using OBDATEC.Protocol.EntityBase;
 using UnityEngine;
 
@@ -28,7 +29,8 @@ namespace OBDATEC.ClientPlugin
         }
 
         /// <summary>
-        /// A member's ready flag (1 ready, else not ready) with the member's name.
+        /// A member's ready flag (1 ready, else not ready) with the member's name, kept in the saved
+        /// party too (the party panel rebuilds from it when the HUD shows again).
         /// </summary>
         private void OnMatchedMemberSetReady(long[] args, string memberName)
         {
@@ -40,6 +42,19 @@ namespace OBDATEC.ClientPlugin
             if (member != null)
             {
                 member.IsReady = args[0] == 1;
+            }
+            string saved = PlayerPrefs.GetString(PlayerName + "MatchData");
+            if (!string.IsNullOrEmpty(saved))
+            {
+                JsonData json = JsonMapper.ToObject(saved);
+                for (int i = 0; json.ContainsKey("MemberList") && i < json["MemberList"].Count; i++)
+                {
+                    if ((string)json["MemberList"][i]["PlayerName"] == memberName)
+                    {
+                        json["MemberList"][i]["IsReady"] = args[0] == 1;
+                    }
+                }
+                PlayerPrefs.SetString(PlayerName + "MatchData", json.ToJson());
             }
         }
 
