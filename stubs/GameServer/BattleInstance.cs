@@ -195,7 +195,8 @@ namespace GameServerStandIn
         /// The players go to the map together, one instance for all; a player who has finished
         /// a main-story quest cannot play it again and stays (SystemMsg NotAbleToQuest), as does one
         /// without the quest's AP (its first-time AP until finished, if it has one; SystemMsg
-        /// APNotEnough). Those who go spend it, and a raid's play is counted (Raid.cs).
+        /// APNotEnough), or a raid's once its free plays are used, without a ticket (SystemMsg
+        /// RaidTicketNotEnough). Those who go spend it, and a raid's play is counted (Raid.cs).
         /// </summary>
         private void Start(IEnumerable<GameServer.Client> clients, SceneMain scene, int mapID)
         {
@@ -219,7 +220,12 @@ namespace GameServerStandIn
                     client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.NotAbleToQuest);
                     continue;
                 }
-                if (!_server.AP.Spend(client, scene.APFirstTime > 0 && !IsCompleted(client, scene.ID) ? scene.APFirstTime : scene.AP))
+                if (RaidTicketNeeded(client, scene.ID) < 0)
+                {
+                    client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.RaidTicketNotEnough);
+                    continue;
+                }
+                if (!_server.AP.Spend(client, APCost(client, scene)))
                 {
                     client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.APNotEnough);
                     continue;
@@ -230,6 +236,14 @@ namespace GameServerStandIn
                 Instances[client] = instance;
                 client.SendLoginEvent(EventCode.Teleport, mapID, null, null);
             }
+        }
+
+        /// <summary>
+        /// The quest's AP for the player: its first-time AP until finished, if it has one.
+        /// </summary>
+        private int APCost(GameServer.Client client, SceneMain scene)
+        {
+            return scene.APFirstTime > 0 && !IsCompleted(client, scene.ID) ? scene.APFirstTime : scene.AP;
         }
 
         /// <summary>

@@ -213,16 +213,22 @@ namespace Game.Tests
         public void ThePotionInItsItemSlotIsOnTheHudsItemButtonWhoseTapUsesOne()
         {
             const int Potion = 20000001;
-            TownSession.EnterTown("drinker").SendRPCSendGMCommand("additem " + Potion + " 3");
+            TownSession.EnterTown("drinker").SendRPCSendGMCommand("additem " + Potion + " 4");
             FrameLoop.RunFrames(15);
             Assert.Equal(Potion, BasePlayerInfoMediator<SkillMediator>.Instance.GetItemBySlot(0));
+            // In the town the HUD's item bar holds it too: its key uses one.
+            Input.PressKey(KeyCode.LeftBracket);
+            Input.ReleaseKey(KeyCode.LeftBracket);
+            FrameLoop.RunFrames(15);
+            Assert.Equal(3, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
             StepOnQuestGate();
             TownSession.Tap(GameObject.Find("UI Root/ItemUI/BtnItem0"));
             FrameLoop.RunFrames(15);
             Assert.Equal(2, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
             Assert.Equal("2", GameObject.Find("UI Root/ItemUI/BtnItem0/Count").GetComponent<UILabel>().text);
-            // The left bracket key uses the first item button's too.
+            // The left bracket key, held for a frame, uses the first item button's too: one.
             Input.PressKey(KeyCode.LeftBracket);
+            FrameLoop.RunFrames(1);
             Input.ReleaseKey(KeyCode.LeftBracket);
             FrameLoop.RunFrames(15);
             Assert.Equal(1, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
