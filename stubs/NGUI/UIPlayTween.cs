@@ -70,7 +70,7 @@ public class UIPlayTween : MonoBehaviour
             }
             tw.Play(dir);
             mWaiting.Add(tw);
-            EventDelegate.Add(tw.onFinished, OnTweenFinished, true);
+            EventDelegate.Add(tw.onFinished, OnFinished, true);
         }
         if (mWaiting.Count == 0)
         {
@@ -78,7 +78,8 @@ public class UIPlayTween : MonoBehaviour
         }
     }
 
-    private void OnTweenFinished()
+    // NGUI's name: each tween's onFinished calls it, and so may a SendMessage("OnFinished").
+    private void OnFinished()
     {
         if (mWaiting.Remove(UITweener.current) && mWaiting.Count == 0)
         {

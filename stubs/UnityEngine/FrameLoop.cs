@@ -18,6 +18,8 @@ namespace UnityEngine
         private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         private static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         private static readonly List<KeyValuePair<Object, float>> s_destroy = new List<KeyValuePair<Object, float>>();
+        // Hierarchies whose OnDestroy messages are being sent (their objects are not gone yet).
+        private static readonly HashSet<GameObject> s_dying = new HashSet<GameObject>();
         private static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         private static string s_pendingLevel;
         private static AsyncOperation s_pendingOp;
@@ -118,6 +120,7 @@ namespace UnityEngine
             s_coroutines.Clear();
             s_invokes.Clear();
             s_destroy.Clear();
+            s_dying.Clear();
             s_pendingLevel = null;
             s_pendingOp = null;
             s_quitRequested = false;
@@ -246,35 +249,73 @@ namespace UnityEngine
         {
             if (obj._destroyed) { return; }
             GameObject go = obj as GameObject;
-            if (go != null)
-            {
-                foreach (Transform child in go.transform._children.ToArray()) { DestroyNow(child.gameObject); }
-                foreach (Component c in go._components.ToArray())
-                {
-                    if (!(c is Transform)) { DestroyComponent(c); }
-                }
-                go.transform.SetParentRaw(null);
-                go._destroyed = true;
-                go.transform._destroyed = true;
-                GameObject.s_all.Remove(go);
-                return;
-            }
+            if (go != null) { DestroyHierarchy(go); return; }
             Component comp = obj as Component;
             if (comp is Transform) { DestroyNow(comp.gameObject); return; }
-            if (comp != null) { DestroyComponent(comp); return; }
+            // A component of an object on its way out goes with it.
+            if (comp != null) { if (!s_dying.Contains(comp.gameObject)) { DestroyComponent(comp); } return; }
             obj._destroyed = true;
+        }
+
+        /// <summary>
+        /// As Unity: the hierarchy is disabled first (OnDisable, parent first; no coroutine starts
+        /// on it from then on), then OnDestroy runs parent first, then the children; the objects
+        /// go once all had it.
+        /// </summary>
+        private static void DestroyHierarchy(GameObject go)
+        {
+            if (s_dying.Contains(go)) { return; }
+            List<GameObject> tree = new List<GameObject>();
+            CollectTree(go, tree);
+            s_dying.UnionWith(tree);
+            HierarchyActivityChanged(go, false);
+            foreach (GameObject g in tree)
+            {
+                foreach (Component c in g._components.ToArray())
+                {
+                    if (!(c is Transform)) { SendDestroy(c); }
+                }
+            }
+            foreach (GameObject g in tree)
+            {
+                foreach (Component c in g._components.ToArray())
+                {
+                    if (!(c is Transform)) { RemoveComponent(c); }
+                }
+                g._destroyed = true;
+                g.transform._destroyed = true;
+                GameObject.s_all.Remove(g);
+                s_dying.Remove(g);
+            }
+            go.transform.SetParentRaw(null);
+        }
+
+        private static void CollectTree(GameObject go, List<GameObject> tree)
+        {
+            tree.Add(go);
+            foreach (Transform child in go.transform._children.ToArray()) { CollectTree(child.gameObject, tree); }
         }
 
         private static void DestroyComponent(Component c)
         {
+            SendDestroy(c);
+            RemoveComponent(c);
+        }
+
+        private static void SendDestroy(Component c)
+        {
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null)
+            if (mb != null && !mb._destroyed)
             {
                 Deactivate(mb);
                 StopCoroutines(mb, r => true);
                 CancelInvoke(mb, null);
                 if (mb._awoken) { CallMethod(mb, "OnDestroy", null); }
             }
+        }
+
+        private static void RemoveComponent(Component c)
+        {
             c._destroyed = true;
             if (c.gameObject != null) { c.gameObject._components.Remove(c); }
         }
@@ -359,7 +400,7 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             if (routine == null) { return null; }
-            if (!owner.gameObject.activeInHierarchy)
+            if (!owner.gameObject.activeInHierarchy || s_dying.Contains(owner.gameObject))
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
