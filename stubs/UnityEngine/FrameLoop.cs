@@ -110,11 +110,13 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the loop, time and the static scene state.</summary>
         public static void Reset()
         {
-            // Objects made by OnDestroy while tearing down are torn down too.
+            // Objects made by OnDestroy while tearing down are torn down too. As when Unity quits,
+            // the scene's objects go first, then the ones kept across scenes.
             List<GameObject> roots;
             while ((roots = GameObject.s_all.FindAll(go => !go._destroyed && go.transform.parent == null)).Count > 0)
             {
-                foreach (GameObject go in roots) { DestroyNow(go); }
+                List<GameObject> scene = roots.FindAll(go => !go._dontDestroyOnLoad);
+                foreach (GameObject go in scene.Count > 0 ? scene : roots) { DestroyNow(go); }
             }
             GameObject.s_all.Clear();
             s_coroutines.Clear();
