@@ -129,7 +129,8 @@ namespace Player
                 lines.AddComponent<UITextList>().textLabel = lines.AddComponent<UILabel>();
             });
 
-            // The news page's web view, with its frame and the frame's close button.
+            // The news page's web view, with its frame and the frame's close button; its camera
+            // takes the taps (UICamera) while the UI camera is off.
             Resources.AddPrefab(CommonUINew + "WebViewController", root =>
             {
                 WebViewController view = root.AddComponent<WebViewController>();
@@ -137,6 +138,7 @@ namespace Player
                 view.Title = Child(root, "Title").AddComponent<UILabel>();
                 Button(root, "CloseButton", view, "TurnOffWebView");
                 root.AddComponent<Camera>();
+                root.AddComponent<UICamera>();
             });
         }
 
