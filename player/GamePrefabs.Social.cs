@@ -463,7 +463,8 @@ namespace Player
         /// The class page's groups (its UIGroupManager on the community menu's class page, opened
         /// with it; its buttons change to them by name): "InitMenu" (the start) and "ClassMain",
         /// the top right buttons (class list, rankings, management), the RP medal (the week's RP,
-        /// the reward boards) and the class's info bar (leaving, the message board's button);
+        /// the reward boards) and the class's info bar (leaving, the message board's button), which
+        /// sends a player in no class on to "NotJoinClass" (the top right buttons and his notice);
         /// "ClassJoinList", creating a class, the classes to apply to and finding one;
         /// "ClassManage", the members and appliers (and the settings' button); "RewardThisWeek",
         /// the weekly RP reward track; "ClassSetting" and "MessageBoard"; "Empty" while a board
@@ -550,9 +551,14 @@ namespace Player
             info.GuildLevelSprite = Child(infoObject, "RankIcon").AddComponent<UISprite>();
             info.ClassMemberCount = Child(infoObject, "MemberTitle").AddComponent<UILabel>();
             Button(infoObject, "LeaveButton", info, "OnPressLeaveClass");
-            Group(classPage, "InitMenu", topRight, medal, info);
-            Group(classPage, "ClassMain", topRight, medal, info);
+            Group(classPage, "InitMenu", topRight, medal, info).NeedTweenerForwardCallbackObjects = new UIObject[] { info };
+            Group(classPage, "ClassMain", topRight, medal, info).NeedTweenerForwardCallbackObjects = new UIObject[] { info };
             Group(classPage, "Empty");
+            GameObject notJoinObject = Child(classPage, "NotJoin");
+            notJoinObject.AddComponent<TweenAlpha>().duration = 0.1f;
+            UIClassNotJoin notJoin = notJoinObject.AddComponent<UIClassNotJoin>();
+            notJoin.NotJoinClassLabel = notJoinObject.AddComponent<UILabel>();
+            Group(classPage, UIClassHelper.NotJoinClass, topRight, notJoin);
 
             GameObject joinObject = Child(classPage, "ClassJoinButton");
             joinObject.AddComponent<TweenAlpha>().duration = 0.1f;

@@ -65,6 +65,18 @@ public class UIRPClassInfoBar : UIObject
         base.OnTurnOff();
     }
 
+    /// <summary>
+    /// A player in no class is shown the class page's NotJoinClass group instead, once this
+    /// group is up.
+    /// </summary>
+    public override void OnTweenerForwardFinished()
+    {
+        if (string.IsNullOrEmpty(CurrentPlayer.GuildName))
+        {
+            Manager.Change(_notJoinClass);
+        }
+    }
+
     private void OnLeaveClassResult(bool value)
     {
         if (value)

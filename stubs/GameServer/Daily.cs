@@ -480,7 +480,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The role's AP and the seconds since its last point came back (MiscAck ActionPointTick),
-        /// at each entry and after a spend (a spend from full starts the recovery clock).
+        /// at each entry, after a spend (a spend from full starts the recovery clock) and after
+        /// the GM command `ap`.
         /// </summary>
         private void SendAP(GameServer.Client client)
         {
@@ -521,6 +522,7 @@ namespace GameServerStandIn
             {
                 _ap[client.Role] = points;
                 _recoveringSince[client.Role] = DateTime.Now;
+                SendAP(client);
             }
             client.SendPlayerRPC(PlayerInfoRPC.ReceiveGMCommandFeedback, "ap: " + APOf(client.Role));
             return true;

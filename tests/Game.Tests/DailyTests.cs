@@ -433,13 +433,10 @@ namespace Game.Tests
             FrameLoop.RunFrames(5);
             Assert.Equal("105/110", GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>().text);
 
-            // Missions spend all but four ("ap 4"): entered again, the HUD shows the server's four,
-            // the next point five minutes off.
+            // Missions spend all but four ("ap 4"): the HUD shows the server's four at once, the
+            // next point five minutes off.
             player.SendRPCSendGMCommand("ap 4");
             FrameLoop.RunFrames(15);
-            TownSession.ReturnToRoleScreen();
-            TownSession.EnterWithRole("rested", 1);
-            player = TownSession.LoadTownMap();
             UILabel ap = GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>();
             Assert.Equal("4/110", ap.text);
             Assert.Matches("^0[45]:[0-5][0-9]$", GameObject.Find("UI Root/TopInfomation/APTime").GetComponent<UILabel>().text);

@@ -934,7 +934,14 @@ namespace Game.Tests
             OtherClient boss = FoundedByAnother("boss");
             boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildEditApplySetting, new long[] { (long)global::Protocol.GuildApplySetting.AutoJoin }, null);
             new TownMainPage();
-            UIGroupManager manager = TownMainPage.OpenClassPage("ClassTopRight/Buttons/ClassList");
+            // In no class, the class page shows so and its buttons, not a class's info; the class
+            // list's button leads on.
+            UIGroupManager manager = TownMainPage.OpenClassPage();
+            Assert.Equal("NotJoinClass", manager.NowGroup);
+            Assert.Equal("You are not in a class.", manager.transform.Find("NotJoin").GetComponent<UILabel>().text);
+            Assert.False(manager.transform.Find("ClassInfo").gameObject.activeSelf);
+            TownSession.Press(manager, "ClassTopRight/Buttons/ClassList");
+            FrameLoop.RunFrames(15);
             Assert.Equal("Class List", manager.GetComponentInChildren<UIClassManageTop>().ClassManageTitle.text);
             UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
             UIClassJoinList list = manager.GetComponentInChildren<UIClassJoinList>();
@@ -956,6 +963,11 @@ namespace Game.Tests
             Assert.Equal("Owls", Server.Guild.ClassOf("newbie"));
             Assert.Equal("Owls", global::Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData).GuildName);
             Assert.False(rows[0].JoinButton.gameObject.activeSelf);
+            // Back, the class page shows the class.
+            TownSession.Press(manager, "ClassManageTop/CloseButton");
+            FrameLoop.RunFrames(30);
+            Assert.Equal("InitMenu", manager.NowGroup);
+            Assert.Equal("Owls", manager.GetComponentInChildren<UIRPClassInfoBar>().GuildTitle.text);
         }
 
         [Fact]
