@@ -482,7 +482,9 @@ namespace Player
                 sellList.ItemTweener.tweenGroup = 1;
                 GameObject filterGo = Child(sellObject.gameObject, "ItemFilter");
                 sellList.ItemFilter = filterGo.AddComponent<UIItemFilterNew>();
-                sellList.ItemFilter.PopList = Child(filterGo, "PopList").AddComponent<UIPopupList>();
+                sellList.ItemFilter.PopList = Button(filterGo, "PopList", sellList.ItemFilter, "OnPoplistClicked").gameObject.AddComponent<UIPopupList>();
+                sellList.ItemFilter.PopList.isLocalized = true;
+                sellList.ItemFilter.PopList.textLabel = Child(sellList.ItemFilter.PopList.gameObject, "Label").AddComponent<UILabel>();
                 sellList.ItemFilter.FilterBtnGrid = Child(filterGo, "Buttons").AddComponent<UIGrid>();
                 GameObject bag = Child(sellObject.gameObject, "List");
                 bag.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 600);

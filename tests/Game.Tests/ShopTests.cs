@@ -225,6 +225,13 @@ namespace Game.Tests
             UIObjStoreTopInfo top = talker.Manager.GetComponentInChildren<UIObjStoreTopInfo>();
             Click(top.transform.Find("Close"));
             Click(talker.transform.Find("Sell"));
+            // Its sort list names its sort, and the one picked.
+            UIPopupList sort = talker.Manager.GetComponentInChildren<UISellItemList>().ItemFilter.PopList;
+            Assert.Equal("Default", sort.textLabel.text);
+            Click(sort);
+            sort.value = "840";
+            FrameLoop.RunFrames(15);
+            Assert.Equal("Quality", sort.textLabel.text);
             BackPackItemBehaviorNew[] rows = talker.Manager.GetComponentsInChildren<BackPackItemBehaviorNew>();
             Assert.Equal(new[] { Stone.ToString(), Potion.ToString() }, Array.ConvertAll(rows, r => r.ItemID));
             for (int i = 0; i < rows.Length; i++)
