@@ -14,10 +14,13 @@ namespace Player
 
         /// <summary>
         /// The audio events BGMScript plays: each map's music (its SceneElement BGM; before a map, named as the scene) and the
-        /// login scene's logo voices and the role screen's login voices. AudioResourcePathList names their prefabs.
+        /// login scene's logo voices and the role screen's login voices; the character voices (VoiceController's names, "AO_"
+        /// and the voice ID's kind and number) the role creation plays and the town's NPCs and the quest map's mobs preload.
+        /// AudioResourcePathList names their prefabs.
         /// </summary>
         public static readonly string[] AudioEvents = { "40000000", "40000001", "BGM_Login", "BGM_Town", "BGM_Battle", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice",
-            "Moroha_LoginVoice", "Satsuki_LoginVoice", "Shizuno_LoginVoice" };
+            "Moroha_LoginVoice", "Satsuki_LoginVoice", "Shizuno_LoginVoice", "AO_Male_01_MissionStart_01", "AO_Female_01_MissionStart_01",
+            "AO_NPC_01_MissionStart_01", "AO_NPC_01_Business_01" };
 
         /// <summary>
         /// The main menu's groups that hold no page yet (the bag pages load theirs by prefab).
@@ -36,7 +39,7 @@ namespace Player
             // An audio event's prefab: one Fabric audio component (silent here).
             foreach (string audio in AudioEvents)
             {
-                Resources.AddPrefab("ResourcesAB/Audio/" + (audio.Contains("Voice") ? "Voice/" : "Music/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
+                Resources.AddPrefab("ResourcesAB/Audio/" + (audio.Contains("Voice") || audio.StartsWith("AO_") ? "Voice/" : "Music/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
             }
 
             // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its
