@@ -464,7 +464,7 @@ namespace Player
         /// with it; its buttons change to them by name): "InitMenu" (the start) and "ClassMain",
         /// the top right buttons (class list, rankings, management), the RP medal (the week's RP,
         /// the reward boards) and the class's info bar (leaving, the message board's button), which
-        /// sends a player in no class on to "NotJoinClass" (the top right buttons and his notice);
+        /// sends a player in no class on to "NotJoinClass" (its notice in the bar's place);
         /// "ClassJoinList", creating a class, the classes to apply to and finding one;
         /// "ClassManage", the members and appliers (and the settings' button); "RewardThisWeek",
         /// the weekly RP reward track; "ClassSetting" and "MessageBoard"; "Empty" while a board
@@ -558,7 +558,7 @@ namespace Player
             notJoinObject.AddComponent<TweenAlpha>().duration = 0.1f;
             UIClassNotJoin notJoin = notJoinObject.AddComponent<UIClassNotJoin>();
             notJoin.NotJoinClassLabel = notJoinObject.AddComponent<UILabel>();
-            Group(classPage, UIClassHelper.NotJoinClass, topRight, notJoin);
+            Group(classPage, UIClassHelper.NotJoinClass, topRight, medal, notJoin);
 
             GameObject joinObject = Child(classPage, "ClassJoinButton");
             joinObject.AddComponent<TweenAlpha>().duration = 0.1f;
