@@ -111,6 +111,8 @@ namespace Game.Tests
             Assert.Equal("BGM_Town", AvatarHelper.Instance.NowBgmName);
             Assert.Equal(GameScenes.RoleSelect, AvatarHelper.Instance.LastBgmName);
             Assert.True(Fabric.EventManager.Instance.PostEvent("BGM_Town"));
+            // The town's store NPC's voice (NPC_01) comes loaded with the scene.
+            Assert.NotEqual(-1f, AudioPrefabController.Instance.GetLengthByEventName("AO_NPC_01_Business_01"));
         }
     }
 }
