@@ -45,6 +45,7 @@ namespace Player
             RegisterMissions();
             RegisterBag();
             RegisterRootUtil();
+            RegisterBossBar();
         }
 
         /// <summary>

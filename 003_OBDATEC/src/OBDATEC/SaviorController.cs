@@ -91,7 +91,7 @@ namespace OBDATEC
                 funParams.Enqueue(info);
 
                 FakeDownloadInstance fakeCallback = new FakeDownloadInstance();
-                fakeCallback.SetStartSetting(this, funParams, "WB", _downloadPrefabName);
+                fakeCallback.SetStartSetting(this, funParams, "OBDATEC", _downloadPrefabName);
 
                 StartCoroutine(Zenlebex.Framework.Singleton<UIPrefabManager>.Instance.InstancePrefabAsync(gameObject, fakeCallback.DownloadCallback,
                     "ResourcesAB/CommonUINew/SaviorController", DownloadParent, true));

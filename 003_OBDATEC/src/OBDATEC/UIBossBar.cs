@@ -88,7 +88,7 @@ namespace OBDATEC
 				queParams.Enqueue(isActive);
 
 				FakeDownloadInstance fakeDIns = new FakeDownloadInstance();
-				fakeDIns.SetStartSetting(this, queParams, "WB", "UIBossBar");
+				fakeDIns.SetStartSetting(this, queParams, "OBDATEC", "UIBossBar");
 				// The arguments travel in queParams to ExecuteEntryPoint, which runs once the
 				// prefab has loaded.
 				_downloadCoroutine = StartCoroutine(Singleton<UIPrefabManager>.Instance.InstancePrefabAsync(gameObject, fakeDIns.DownloadCallback,

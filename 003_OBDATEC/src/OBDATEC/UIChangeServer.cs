@@ -76,7 +76,7 @@ namespace OBDATEC
 				funParams.Enqueue(args);
 				
 				FakeDownloadInstance FDI = new FakeDownloadInstance();
-				FDI.SetStartSetting(this, funParams, "WB", "UIChangeServer");
+				FDI.SetStartSetting(this, funParams, "OBDATEC", "UIChangeServer");
 				StartCoroutine(UIPrefabManager.Instance.InstancePrefabAsync(gameObject, FDI.DownloadCallback, "ResourcesAB/CommonUINew/UIChangeServer", DownloadParent, true)); 
 				return;
 			}
