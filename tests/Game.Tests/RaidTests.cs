@@ -64,10 +64,15 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
             FrameLoop.RunFrames(5, 1f);
-            // The boss stands with its HP bar.
+            // The boss stands with its HP bar, and its head bar (UIBossBar) shows its name and HP.
             Assert.Single(Object.FindObjectsOfType<OBDATEC.UITargetHPBar>());
+            UIBossBar bossBar = Object.FindObjectOfType<UIBossBar>();
+            Assert.True(bossBar.gameObject.activeInHierarchy);
+            Assert.Equal("Raid Dummy", bossBar.NameLabel.text);
+            Assert.Equal(0.69f, bossBar.BloodSlider.value, 3);
             MissionTests.Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnAttack").gameObject);
             Assert.Equal(59, Server.Battle.RaidBosses[Raid][0]);
+            Assert.Equal(0.59f, bossBar.BloodSlider.value, 3);
 
             // Given up, back in the town: the raid shows the HP its boss has left, and one free
             // play used, picked again too.

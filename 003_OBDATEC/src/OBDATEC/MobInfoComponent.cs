@@ -389,6 +389,11 @@ namespace OBDATEC
                 }
             }
             this.SetCurrentBloodBar();
+            // A boss also shows its head bar (UIBossBar); the last boss's fall hides it.
+            if (BaseData<int, MobMainData>.Data[((MobInfo) base.Info).MobID].MobType == (int)MobType.Boss)
+            {
+                UIBossBar.Instance.SetBossBar(this, true);
+            }
             this.SetObjCtrl();
             // Adds the interaction controller only once per object.
             if (!base.gameObject.GetComponent<NpcInteractionController>())
