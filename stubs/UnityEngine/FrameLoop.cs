@@ -133,6 +133,7 @@ namespace UnityEngine
             Application.s_loadedLevelName = string.Empty;
             Application.s_loadedLevel = -1;
             Time.Reset();
+            Input.Reset();
             PlayerPrefs.Unload();
         }
 

@@ -55,6 +55,8 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { s_held.Add(key); s_down[key] = Time.frameCount + 1; }
         public static void ReleaseKey(KeyCode key) { s_held.Remove(key); s_up[key] = Time.frameCount + 1; }
         public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
+        /// <summary>No key, axis or touch left over (the frame count starts again).</summary>
+        internal static void Reset() { s_held.Clear(); s_down.Clear(); s_up.Clear(); s_axes.Clear(); s_touches.Clear(); }
         public static void SetTouches(params Touch[] touches) { s_touches.Clear(); s_touches.AddRange(touches); }
 
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
