@@ -292,7 +292,11 @@ namespace Player
             awake.AwakeVertexList.AwakeAniTexture = Child(list, "AwakeAnimation").AddComponent<UITexture>();
             awake.AwakeVertexList.AwakeInfo = awake.AwakeInfo;
             awake.AwakeVertexList.InfoParentTrans = Child(awake.AwakeInfo.gameObject, "Vertices").transform;
-            // The info's panel stands off until a vertex opens it.
+            // The info's buttons are on its panel, which stands off until a vertex opens it.
+            foreach (GameObject part in new[] { awake.AwakeInfo.AwakeButton.gameObject, awake.AwakeInfo.SkillInfoButton.gameObject, awake.AwakeInfo.BlackButton })
+            {
+                part.transform.SetParent(awake.AwakeInfo.DisplaySet.transform, false);
+            }
             awake.AwakeInfo.DisplaySet.SetActive(false);
         }
 

@@ -203,6 +203,8 @@ namespace Game.Tests
             Assert.Equal("Empty", UIMgrMainUI.Instance.NowGroup);
             UIAwakeController page = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>();
             UIAwakeInfo info = page.AwakeInfo;
+            // The info's buttons show with its panel, once a vertex opens it.
+            Assert.False(info.SkillInfoButton.gameObject.activeInHierarchy);
             Assert.True(FrameLoop.RunUntil(() => page.AwakeVertexList.ScrollView.GetComponentInChildren<UIAwakeVertex>() != null, 300));
             // The first vertex glows (nothing before it); the second waits for the first's last
             // inner vertex.
@@ -245,6 +247,7 @@ namespace Game.Tests
             TownSession.Tap(info.BlackButton);
             FrameLoop.RunFrames(30);
             Assert.False(info.DisplaySet.activeSelf);
+            Assert.False(info.SkillInfoButton.gameObject.activeInHierarchy);
             // The page's close leaves it and the menu.
             Click(page.AwakeTop.CloseButton);
             Assert.True(page == null);
