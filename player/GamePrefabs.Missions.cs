@@ -112,6 +112,11 @@ namespace Player
                 menu.PartyProgressBar = Child(party, "Progress").AddComponent<UISprite>();
                 menu.PartyProgressValue = Child(party, "ProgressValue").AddComponent<UILabel>();
                 menu.PartyProgressPercent = Child(party, "ProgressPercent").AddComponent<UILabel>();
+                // The chosen party's buttons stand off until a party is shown (OnPartyQuestCellClicked).
+                foreach (Component button in new Component[] { menu.PartyReturnButton.transform, menu.MemberListButton, menu.PartyDecisionButton })
+                {
+                    button.gameObject.SetActive(false);
+                }
             });
         }
 

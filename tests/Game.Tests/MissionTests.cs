@@ -281,8 +281,10 @@ namespace Game.Tests
             accept["MatchID"] = string.Empty;
             captain.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, accept.ToJson());
 
-            // The mission screen's party tab lists it; its cell opens it, the join button joins.
+            // The mission screen's party tab lists it; its cell opens it (its join button shows
+            // only then), the join button joins.
             UIMissionPartyController screen = OpenMissionScreen();
+            Assert.False(screen.PartyDecisionButton.gameObject.activeInHierarchy);
             Click(screen.PartyButton.gameObject);
             UIMissionPartyBehavior cell = screen.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf) as UIMissionPartyBehavior;
             Assert.Equal("captain", cell.PartyDisplayer.CaptainName.text);
