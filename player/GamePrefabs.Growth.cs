@@ -100,6 +100,12 @@ namespace Player
                 make.ButtonPositive.onClick.Add(new EventDelegate(make, "OnConfirmButtonClicked"));
                 make.ButtonNegative.gameObject.AddComponent<BoxCollider>();
                 make.ButtonNegative.onClick.Add(new EventDelegate(make, "OnReturnButtonClicked"));
+                // They sit on the panel's MakeInfo, which stands off until a row opens it (Init).
+                foreach (Component part in new Component[] { make.AccessoryInfo, make.ButtonPositive, make.ButtonNegative })
+                {
+                    part.transform.SetParent(make.MakeInfo.transform, false);
+                }
+                make.MakeInfo.SetActive(false);
                 for (int i = 0; i < 5; i++)
                 {
                     make.ItemStarTweeners[i] = Child(make.gameObject, "Star" + i).AddComponent<TweenAlpha>();

@@ -414,7 +414,10 @@ namespace Game.Tests
             GiveItems(player, Stone.ToString());
             GiveMoney("maker", 100);
             // The make list's row of the ring's recipe (no source).
-            UIManufactureInfoController make = Make(OpenManufacture(), "Create", Ring);
+            UIGroupManager smith = OpenManufacture();
+            // The make panel's buttons show only once a row opens it.
+            Assert.False(smith.GetComponentInChildren<UIManufactureInfoController>().ButtonPositive.gameObject.activeInHierarchy);
+            UIManufactureInfoController make = Make(smith, "Create", Ring);
             Assert.Equal("100", make.CashExpenseInfo.CashText.text);
             Click(make.AccessoryInfo.ButtonEquip);
             Assert.Equal("Not enough materials.", UIWarningInfo.Instance.DialogueLabel.text);
