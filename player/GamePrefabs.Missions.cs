@@ -161,6 +161,12 @@ namespace Player
             Child(quest.PartySetReadyButton.gameObject, "Bt_sprite").AddComponent<UISprite>();
             quest.PartySetReadyWidget = quest.PartySetReadyButton.gameObject.AddComponent<UIWidget>();
             quest.PartyReadyLabel = Child(quest.PartySetReadyButton.gameObject, "Label").AddComponent<UILabel>();
+            // The party's ready, start and leave buttons and the finished quest's leave button stand
+            // off until the code shows them for a party (IfClientHasQuestDataThenShowQuestMemberUI).
+            foreach (UIButton button in new[] { quest.PartySetReadyButton, quest.PartyStartQuestButton, quest.PartyLeaveButton, quest.QuestFinishedLeaveButton })
+            {
+                button.gameObject.SetActive(false);
+            }
         }
 
         /// <summary>

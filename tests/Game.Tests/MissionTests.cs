@@ -281,6 +281,8 @@ namespace Game.Tests
             accept["MatchID"] = string.Empty;
             captain.MiscCmd(PlayerInfoRPC_MiscCmd.Quest, new long[] { (long)MissionStateIndex.AcceptQuest }, accept.ToJson());
 
+            // With no party the HUD's party panel offers no leave button.
+            Assert.False(UIMissionPartyRootContriller.Instance.PartyLeaveButton.gameObject.activeInHierarchy);
             // The mission screen's party tab lists it; its cell opens it (its join button shows
             // only then), the join button joins.
             UIMissionPartyController screen = OpenMissionScreen();
