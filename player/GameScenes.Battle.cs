@@ -105,6 +105,8 @@ namespace Player
             quest.QuestFinishedLabel = Child(root, "QuestFinished").AddComponent<UILabel>();
             quest.QuestFinishedLeaveButton = GamePrefabs.Button(root, "QuestFinishedLeaveButton");
             quest.QuestFinishedLeaveButton.onClick.Add(new EventDelegate(quest, "OnQuestFinishedButtonClicked"));
+            // It stands off until the quest is finished (SetQuestFinishedSetting shows it).
+            quest.QuestFinishedLeaveButton.gameObject.SetActive(false);
         }
 
         /// <summary>

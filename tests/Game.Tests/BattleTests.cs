@@ -163,6 +163,8 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterBattleMap("hero");
             Assert.Equal(3, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
+            // The finished quest's leave button waits for the quest's end.
+            Assert.False(UIMissionPartyRootContriller.Instance.QuestFinishedLeaveButton.gameObject.activeInHierarchy);
             // The mission panel shows the kill target: none of three yet.
             Assert.Equal(30000001, UIMissionInformation.Instance.Option.MissionElementIndex);
             MissionTargetKillController kills = Object.FindObjectOfType<MissionTargetKillController>();
