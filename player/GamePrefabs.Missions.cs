@@ -173,7 +173,7 @@ namespace Player
         /// A quest party's info (UIMissionPartyDisplay): quest, goal, text, captain, server,
         /// level, members, with the quest's items shown (UICarryoutReward, one slot).
         /// </summary>
-        private static UIMissionPartyDisplay PartyDisplay(GameObject parent, string name)
+        internal static UIMissionPartyDisplay PartyDisplay(GameObject parent, string name)
         {
             GameObject go = Child(parent, name);
             UICarryoutReward reward = go.AddComponent<UICarryoutReward>();

@@ -97,7 +97,7 @@ namespace Player
             GameObject root = Child(uiRoot, "MissionPartyRoot");
             UIMissionPartyRootContriller quest = root.AddComponent<UIMissionPartyRootContriller>();
             quest.QuestTweener = root.AddComponent<UIPlayTween>();
-            quest.QuestInfoInBattleScene = Child(root, "QuestInfo").AddComponent<UIMissionPartyDisplay>();
+            quest.QuestInfoInBattleScene = GamePrefabs.PartyDisplay(root, "QuestInfo");
             quest.QuestInfoButtonInBattleScene = GamePrefabs.Button(root, "QuestInfoButton");
             quest.QuestInfoButtonInBattleScene.onClick.Add(new EventDelegate(quest, "OnQuestInfoButtonClicked"));
             quest.QuestGiveUpButton = GamePrefabs.Button(root, "QuestGiveUpButton");

@@ -165,6 +165,9 @@ namespace Game.Tests
             Assert.Equal(3, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
             // The finished quest's leave button waits for the quest's end.
             Assert.False(UIMissionPartyRootContriller.Instance.QuestFinishedLeaveButton.gameObject.activeInHierarchy);
+            // The quest info button shows the quest's description.
+            Click(UIMissionPartyRootContriller.Instance.QuestInfoButtonInBattleScene);
+            Assert.Equal("Defeat the training dummies before the time runs out.", UIMissionPartyRootContriller.Instance.QuestInfoInBattleScene.QuestDes.text);
             // The mission panel shows the kill target: none of three yet.
             Assert.Equal(30000001, UIMissionInformation.Instance.Option.MissionElementIndex);
             MissionTargetKillController kills = Object.FindObjectOfType<MissionTargetKillController>();
