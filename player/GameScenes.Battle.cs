@@ -24,8 +24,8 @@ namespace Player
 
         /// <summary>
         /// The battle map: the UI root with its camera and the battle HUD (UIRootUISkillController),
-        /// whose action UI (UISkills) holds the town's buttons (attack, interact, hide, savior, main
-        /// menu), the savior button's gauge (SaviorButtonController: the button's sprite, its fill,
+        /// whose action UI (UISkills) holds the town's buttons but the main menu's (attack, interact, hide,
+        /// savior), the savior button's gauge (SaviorButtonController: the button's sprite, its fill,
         /// the full and click effects) and the nine skill-slot buttons (BtnSkillSlot1..9, each
         /// calling ClickSkillSlotN when pressed) with the state bars and buttons beside them
         /// (GamePrefabs.AddStateParts), the death menu and the quest panel. The mission
@@ -38,6 +38,8 @@ namespace Player
             GameObject uiRoot = UIRootWithCamera();
             UISkills skills = SkillBar(uiRoot, "ActionUI");
             GameObject actionUI = skills.gameObject;
+            // No main menu off the town (there UIMgrMainUI is an empty stand-in without pages).
+            actionUI.transform.Find("BtnMainUI").gameObject.SetActive(false);
             GameObject savior = actionUI.transform.Find("BtnSaviorOn").gameObject;
             GameObject saviorSprite = Child(savior, "Button");
             GameObject clickEffect = Child(savior, "ClickEffect");

@@ -163,7 +163,8 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterBattleMap("hero");
             Assert.Equal(3, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
-            // The finished quest's leave button waits for the quest's end.
+            // The HUD offers no main menu here; the finished quest's leave button waits for the quest's end.
+            Assert.False(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnMainUI").gameObject.activeInHierarchy);
             Assert.False(UIMissionPartyRootContriller.Instance.QuestFinishedLeaveButton.gameObject.activeInHierarchy);
             // The quest info button shows the quest's description.
             Click(UIMissionPartyRootContriller.Instance.QuestInfoButtonInBattleScene);
