@@ -287,6 +287,9 @@ namespace Player
                 enchant.SourceSelect.TweenController = Tweens(enchant.SourceSelect.gameObject);
                 Button(root, "Return", enchant, "OnReturnClick");
                 Button(root, "Close", enchant, "OnCloseClick");
+                // The confirm and change pages stand off until an equip's row or a full slot opens them (TurnOn).
+                enchant.Confrim.gameObject.SetActive(false);
+                enchant.Change.gameObject.SetActive(false);
             });
         }
 

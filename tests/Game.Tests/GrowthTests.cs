@@ -347,6 +347,8 @@ namespace Game.Tests
         {
             TownSession.Press(smith.GetComponentInChildren<UIObjEnchenTop>(), "EnchantNew");
             Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
+            // The list shows alone: the confirm and change pages wait for a row.
+            Assert.False(EnchantRoot.Instance.Confrim.gameObject.activeSelf || EnchantRoot.Instance.Change.gameObject.activeSelf);
             TapRow(row => row.IsDisplayedItem(0));
             return EnchantRoot.Instance;
         }
