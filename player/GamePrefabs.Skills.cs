@@ -275,6 +275,14 @@ namespace Player
             awake.AwakeInfo.SkillInfoButton.onClick.Add(new EventDelegate(awake.AwakeInfo, "OnSkillInfoButtonClicked"));
             awake.AwakeInfo.SkillInfoButton.gameObject.AddComponent<BoxCollider>();
             awake.AwakePieceList.TweenController = Tweens(awake.AwakePieceList.gameObject);
+            // The piece list: the memory fragments held, a cell a kind, and its close button.
+            awake.AwakePieceList.AwakePieces = new UIAwakePieceCell[3];
+            for (int i = 0; i < awake.AwakePieceList.AwakePieces.Length; i++)
+            {
+                awake.AwakePieceList.AwakePieces[i] = Wired<UIAwakePieceCell>(awake.AwakePieceList.gameObject, "Piece" + i);
+                awake.AwakePieceList.AwakePieces[i].ConsumeType = (OBDATEC.Common.AwakeInsideConsumeData.ConsumeEnum)(i + 1);
+            }
+            Button(awake.AwakePieceList.gameObject, "CloseButton", awake.AwakePieceList, "OnCloseButtonClicked");
             awake.AwakePieceList.gameObject.SetActive(false);
             Button(page, "PieceButton", awake, "OnPiecePageClicked");
             foreach (UIButton button in new[] { awake.AwakeTop.ReturnButton, awake.AwakeTop.CloseButton })

@@ -211,6 +211,13 @@ namespace Game.Tests
             Transform outer = page.AwakeVertexList.ScrollView.transform;
             Assert.True(outer.Find("11").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
             Assert.False(outer.Find("12").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
+            // The piece button lists the fragments held; its close button closes the list.
+            TownSession.Press(page.transform, "PieceButton");
+            FrameLoop.RunFrames(30);
+            Assert.Equal("4", page.AwakePieceList.AwakePieces[0].OwnQuantity.text);
+            TownSession.Press(page.AwakePieceList.transform, "CloseButton");
+            FrameLoop.RunFrames(30);
+            Assert.False(page.AwakePieceList.gameObject.activeSelf);
             TownSession.Press(outer, "11");
             Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<UIAwakeVertex>() != null, 300));
             Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
