@@ -100,6 +100,12 @@ namespace Player
                 make.ButtonPositive.onClick.Add(new EventDelegate(make, "OnConfirmButtonClicked"));
                 make.ButtonNegative.gameObject.AddComponent<BoxCollider>();
                 make.ButtonNegative.onClick.Add(new EventDelegate(make, "OnReturnButtonClicked"));
+                // They sit on the panel's MakeInfo, which stands off until a row opens it (Init).
+                foreach (Component part in new Component[] { make.AccessoryInfo, make.ButtonPositive, make.ButtonNegative })
+                {
+                    part.transform.SetParent(make.MakeInfo.transform, false);
+                }
+                make.MakeInfo.SetActive(false);
                 for (int i = 0; i < 5; i++)
                 {
                     make.ItemStarTweeners[i] = Child(make.gameObject, "Star" + i).AddComponent<TweenAlpha>();
@@ -281,6 +287,9 @@ namespace Player
                 enchant.SourceSelect.TweenController = Tweens(enchant.SourceSelect.gameObject);
                 Button(root, "Return", enchant, "OnReturnClick");
                 Button(root, "Close", enchant, "OnCloseClick");
+                // The confirm and change pages stand off until an equip's row or a full slot opens them (TurnOn).
+                enchant.Confrim.gameObject.SetActive(false);
+                enchant.Change.gameObject.SetActive(false);
             });
         }
 

@@ -112,6 +112,11 @@ namespace Player
                 menu.PartyProgressBar = Child(party, "Progress").AddComponent<UISprite>();
                 menu.PartyProgressValue = Child(party, "ProgressValue").AddComponent<UILabel>();
                 menu.PartyProgressPercent = Child(party, "ProgressPercent").AddComponent<UILabel>();
+                // The chosen party's buttons stand off until a party is shown (OnPartyQuestCellClicked).
+                foreach (Component button in new Component[] { menu.PartyReturnButton.transform, menu.MemberListButton, menu.PartyDecisionButton })
+                {
+                    button.gameObject.SetActive(false);
+                }
             });
         }
 
@@ -156,13 +161,19 @@ namespace Player
             Child(quest.PartySetReadyButton.gameObject, "Bt_sprite").AddComponent<UISprite>();
             quest.PartySetReadyWidget = quest.PartySetReadyButton.gameObject.AddComponent<UIWidget>();
             quest.PartyReadyLabel = Child(quest.PartySetReadyButton.gameObject, "Label").AddComponent<UILabel>();
+            // The party's ready, start and leave buttons and the finished quest's leave button stand
+            // off until the code shows them for a party (IfClientHasQuestDataThenShowQuestMemberUI).
+            foreach (UIButton button in new[] { quest.PartySetReadyButton, quest.PartyStartQuestButton, quest.PartyLeaveButton, quest.QuestFinishedLeaveButton })
+            {
+                button.gameObject.SetActive(false);
+            }
         }
 
         /// <summary>
         /// A quest party's info (UIMissionPartyDisplay): quest, goal, text, captain, server,
         /// level, members, with the quest's items shown (UICarryoutReward, one slot).
         /// </summary>
-        private static UIMissionPartyDisplay PartyDisplay(GameObject parent, string name)
+        internal static UIMissionPartyDisplay PartyDisplay(GameObject parent, string name)
         {
             GameObject go = Child(parent, name);
             UICarryoutReward reward = go.AddComponent<UICarryoutReward>();

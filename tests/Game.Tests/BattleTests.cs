@@ -163,6 +163,12 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterBattleMap("hero");
             Assert.Equal(3, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
+            // The HUD offers no main menu here; the finished quest's leave button waits for the quest's end.
+            Assert.False(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnMainUI").gameObject.activeInHierarchy);
+            Assert.False(UIMissionPartyRootContriller.Instance.QuestFinishedLeaveButton.gameObject.activeInHierarchy);
+            // The quest info button shows the quest's description.
+            Click(UIMissionPartyRootContriller.Instance.QuestInfoButtonInBattleScene);
+            Assert.Equal("Defeat the training dummies before the time runs out.", UIMissionPartyRootContriller.Instance.QuestInfoInBattleScene.QuestDes.text);
             // The mission panel shows the kill target: none of three yet.
             Assert.Equal(30000001, UIMissionInformation.Instance.Option.MissionElementIndex);
             MissionTargetKillController kills = Object.FindObjectOfType<MissionTargetKillController>();

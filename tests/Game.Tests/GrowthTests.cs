@@ -347,6 +347,8 @@ namespace Game.Tests
         {
             TownSession.Press(smith.GetComponentInChildren<UIObjEnchenTop>(), "EnchantNew");
             Assert.True(FrameLoop.RunUntil(() => EnchantRoot.Instance.Confrim != null, 300));
+            // The list shows alone: the confirm and change pages wait for a row.
+            Assert.False(EnchantRoot.Instance.Confrim.gameObject.activeSelf || EnchantRoot.Instance.Change.gameObject.activeSelf);
             TapRow(row => row.IsDisplayedItem(0));
             return EnchantRoot.Instance;
         }
@@ -414,7 +416,10 @@ namespace Game.Tests
             GiveItems(player, Stone.ToString());
             GiveMoney("maker", 100);
             // The make list's row of the ring's recipe (no source).
-            UIManufactureInfoController make = Make(OpenManufacture(), "Create", Ring);
+            UIGroupManager smith = OpenManufacture();
+            // The make panel's buttons show only once a row opens it.
+            Assert.False(smith.GetComponentInChildren<UIManufactureInfoController>().ButtonPositive.gameObject.activeInHierarchy);
+            UIManufactureInfoController make = Make(smith, "Create", Ring);
             Assert.Equal("100", make.CashExpenseInfo.CashText.text);
             Click(make.AccessoryInfo.ButtonEquip);
             Assert.Equal("Not enough materials.", UIWarningInfo.Instance.DialogueLabel.text);

@@ -203,12 +203,21 @@ namespace Game.Tests
             Assert.Equal("Empty", UIMgrMainUI.Instance.NowGroup);
             UIAwakeController page = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>();
             UIAwakeInfo info = page.AwakeInfo;
+            // The info's buttons show with its panel, once a vertex opens it.
+            Assert.False(info.SkillInfoButton.gameObject.activeInHierarchy);
             Assert.True(FrameLoop.RunUntil(() => page.AwakeVertexList.ScrollView.GetComponentInChildren<UIAwakeVertex>() != null, 300));
             // The first vertex glows (nothing before it); the second waits for the first's last
             // inner vertex.
             Transform outer = page.AwakeVertexList.ScrollView.transform;
             Assert.True(outer.Find("11").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
             Assert.False(outer.Find("12").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
+            // The piece button lists the fragments held; its close button closes the list.
+            TownSession.Press(page.transform, "PieceButton");
+            FrameLoop.RunFrames(30);
+            Assert.Equal("4", page.AwakePieceList.AwakePieces[0].OwnQuantity.text);
+            TownSession.Press(page.AwakePieceList.transform, "CloseButton");
+            FrameLoop.RunFrames(30);
+            Assert.False(page.AwakePieceList.gameObject.activeSelf);
             TownSession.Press(outer, "11");
             Assert.True(FrameLoop.RunUntil(() => info.GetComponentInChildren<UIAwakeVertex>() != null, 300));
             Assert.Equal("4", info.AwakePieces[0].OwnQuantity.text);
@@ -245,6 +254,7 @@ namespace Game.Tests
             TownSession.Tap(info.BlackButton);
             FrameLoop.RunFrames(30);
             Assert.False(info.DisplaySet.activeSelf);
+            Assert.False(info.SkillInfoButton.gameObject.activeInHierarchy);
             // The page's close leaves it and the menu.
             Click(page.AwakeTop.CloseButton);
             Assert.True(page == null);
