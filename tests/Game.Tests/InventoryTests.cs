@@ -137,7 +137,8 @@ namespace Game.Tests
         {
             PlayerInfo player = TownSession.EnterTown("bagger");
             UIObjItemList bag = OpenBag(player, "additem " + Stone, "additem " + Potion + " 3", "additem " + Ring);
-            Assert.Equal(new[] { Stone, Potion, Ring }, RowIDs(bag));
+            // By default the page's own order, by kind: equips, usables, materials.
+            Assert.Equal(new[] { Ring, Potion, Stone }, RowIDs(bag));
             // The page shows texts, not keys: the top bar's title, the All filter, the sort.
             Assert.Equal("Items", UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>().InfoLabel.text);
             Assert.Equal("All", bag.ItemFilter.AllButtonLabel.text);
@@ -193,7 +194,7 @@ namespace Game.Tests
             // shows one list.
             Click(UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("CloseButton"));
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<UIObjItemList>());
-            Assert.Equal(new[] { Potion, Ring }, RowIDs(OpenBag(player)));
+            Assert.Equal(new[] { Ring, Potion }, RowIDs(OpenBag(player)));
             Assert.Single(UnityEngine.Object.FindObjectsOfType<UIObjItemList>());
         }
     

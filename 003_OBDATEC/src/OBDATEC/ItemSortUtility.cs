@@ -32,6 +32,8 @@ namespace OBDATEC
         /// </summary>
         private static Dictionary<FilterSortType, Func<ItemBase, ItemBase, int>> _sortedListGetterUseByPageType = new Dictionary<FilterSortType, Func<ItemBase, ItemBase, int>>()
         {
+            // The default sort leaves the order to the page's own rules.
+            { FilterSortType.Default, (x, y) => 0 },
             { FilterSortType.TimeNear, GetTimeNearList },
             { FilterSortType.TimeFar, GetTimeFarList },
             { FilterSortType.QualityHigh, GetQualityHighList },
