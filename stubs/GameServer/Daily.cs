@@ -491,7 +491,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Spends the points when the role has them (a quest's start, Battle.Start) and tells the
+        /// Spends the points when the role has them (a job's or a quest's start) and tells the
         /// client; false when not.
         /// </summary>
         public bool Spend(GameServer.Client client, int points)
@@ -531,17 +531,14 @@ namespace GameServerStandIn
         private void Start(GameServer.Client client)
         {
             BaitoData job = BaseData<string, BaitoData>.Data[JobID];
-            int ap = APOf(client.Role);
-            if (ap < job.ActionPoint)
+            if (!Spend(client, job.ActionPoint))
             {
                 client.SendPlayerRPC(PlayerInfoRPC.SystemMsg, (int)SystemMessageType.APNotEnough);
-                client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { 0, ap }, string.Empty);
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { 0, APOf(client.Role) }, string.Empty);
                 return;
             }
-            _ap[client.Role] = ap - job.ActionPoint;
             _started.Add(client.Role);
-            client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { job.ActionPoint, ap - job.ActionPoint }, string.Empty);
-            SendAP(client);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.BaitoAPSpend, new long[] { job.ActionPoint, APOf(client.Role) }, string.Empty);
         }
 
         private void Result(GameServer.Client client, long[] args)

@@ -273,15 +273,9 @@ namespace Zenlebex.WB
                     // The item's name (its N key, as the other screens name items) is shown when
                     // equipment, usable or unusable items hold the ID. If none do, the label keeps
                     // its previous text.
-                    if (BaseData<int, EquipData>.Data.ContainsKey(itemID))
-                    {
-                        this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
-                    }
-                    else if (BaseData<int, UsableItemData>.Data.ContainsKey(itemID))
-                    {
-                        this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
-                    }
-                    else if (BaseData<int, UnUsableItemData>.Data.ContainsKey(itemID))
+                    if (BaseData<int, EquipData>.Data.ContainsKey(itemID)
+                        || BaseData<int, UsableItemData>.Data.ContainsKey(itemID)
+                        || BaseData<int, UnUsableItemData>.Data.ContainsKey(itemID))
                     {
                         this.CellItem.Name.text = ItemDataUtility.GetItemName(itemID);
                     }
