@@ -601,16 +601,25 @@ namespace GameServerStandIn
 
         /// <summary>
         /// The revival item (Constant "Revival", Value01) used by a dead player with revivals left
-        /// revives it with full HP; any other use is the backpack's.
+        /// revives it with full HP; a usable item held by a live player triggers its skill
+        /// (SkillID), whose Skill_Damage HPRecover it gets back, up to its max HP; any other use
+        /// is the backpack's.
         /// </summary>
         private void OnUseItem(GameServer.Client client, object[] args, Action<GameServer.Client, object[]> useItem)
         {
             Instance instance;
             Constant revival;
+            UsableItemData usable;
+            SkillDamageData skill = null;
             Member member = Instances.TryGetValue(client, out instance) ? instance.MemberOf(client) : null;
             bool revive = member != null && member.Dead && member.Revives > 0
                 && args.Length == 5 && args[1] is int && Constant.Data.TryGetValue("Revival", out revival) && (int)args[1] == revival.Value01
                 && _server.Items.BagOf(client).Items.Values.Any(item => item.ItemID == revival.Value01);
+            if (member != null && !member.Dead && args.Length == 5 && args[1] is int && UsableItemData.Data.TryGetValue((int)args[1], out usable)
+                && _server.Items.BagOf(client).Items.Values.Any(item => item.ItemID == usable.ID))
+            {
+                SkillDamageData.Data.TryGetValue(usable.SkillID, out skill);
+            }
             if (useItem != null)
             {
                 useItem(client, args);
@@ -620,6 +629,11 @@ namespace GameServerStandIn
                 member.Revives--;
                 member.Dead = false;
                 member.HP = member.HPMax;
+                SendPlayerState(member);
+            }
+            else if (skill != null && skill.HPRecover > 0)
+            {
+                member.HP = Math.Min(member.HPMax, member.HP + skill.HPRecover);
                 SendPlayerState(member);
             }
         }

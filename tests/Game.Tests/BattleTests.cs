@@ -213,7 +213,8 @@ namespace Game.Tests
 
         /// <summary>
         /// A potion picked up goes into its item slot (the potion's detail sets it there too); in
-        /// the quest map the HUD's first item button holds it and a tap (or its key) uses one.
+        /// the quest map the HUD's first item button holds it and a tap (or its key) uses one, its
+        /// skill giving back HP.
         /// </summary>
         [Fact]
         public void ThePotionInItsItemSlotIsOnTheHudsItemButtonWhoseTapUsesOne()
@@ -228,8 +229,11 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(3, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
             StepOnQuestGate();
+            // Down to 10 of 110 HP, the potion's skill gives back its 50.
+            Server.Battle.Instances.Values.Single().Members.Single().HP = 10;
             TownSession.Tap(GameObject.Find("UI Root/ItemUI/BtnItem0"));
             FrameLoop.RunFrames(15);
+            Assert.Equal("60/110", UIRootUISkillController.Instance.ActionUI.transform.Find("HPValue").GetComponent<UILabel>().text);
             Assert.Equal(2, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(Potion, ItemFilterType.All));
             Assert.Equal("2", GameObject.Find("UI Root/ItemUI/BtnItem0/Count").GetComponent<UILabel>().text);
             // The left bracket key, held for a frame, uses the first item button's too: one.

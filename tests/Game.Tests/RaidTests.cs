@@ -14,12 +14,13 @@ namespace Game.Tests
     /// the raid tab, whose raid shows its boss's HP from the server's answer (GetRaidBossHp) and,
     /// picked, its free plays left (GetRaidBossFreeTicket); the raid played, its boss hit and the
     /// raid given up, the raid shows the HP the boss has left and one free play fewer; with none
-    /// left and no ticket its start is refused.
+    /// left and no ticket its start is refused, with a ticket it plays and spends it.
     /// </summary>
     [Collection("Tables")]
     public class RaidTests : TownSession
     {
         internal const int Raid = 40301001;
+        private const int RaidTicket = 20009005;
 
         public RaidTests()
             : base("raid-test", BattleTests.LoadTables)
@@ -109,6 +110,19 @@ namespace Game.Tests
             Assert.Equal("Not enough raid tickets.", UIWarningInfo.Instance.DialogueLabel.text);
             Assert.Empty(Server.Battle.Instances);
             Assert.Equal(20, Server.Battle.RaidPlays["raider/" + Raid]);
+
+            // With a raid ticket (the constant's Value02) the raid shows it, plays, and spends it.
+            Assert.True(Server.Items.AddItem(Server.FindClient(Server.FindAccount("raider").PlayingRole), RaidTicket, 1));
+            FrameLoop.RunFrames(15);
+            raid = OpenRaidTab();
+            screen = Object.FindObjectOfType<UIMissionPartyController>();
+            MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
+            Assert.Equal("1", screen.APCostLabel.text);
+            MissionTests.Click(screen.QuestCheckedBtn);
+            Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
+                && SceneManager.State == SceneControllerState.InGame, 900));
+            Assert.Equal(0, BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(RaidTicket, ItemFilterType.All));
+            Assert.Equal(21, Server.Battle.RaidPlays["raider/" + Raid]);
             Assert.Empty(LoggedExceptions);
         }
     }

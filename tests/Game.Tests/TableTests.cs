@@ -49,7 +49,7 @@ namespace Game.Tests
             // Constants, items, equipment, skills.
             Assert.Equal(4000, BaseData<string, Constant>.Data["MemoryRate"].Value01);
             Assert.Equal("[ffffff]", BaseData<string, Constant>.Data["ChatTextColor"].Value09);
-            Assert.Equal(10000101, BaseData<int, UsableItemData>.Data[20000001].SkillID);
+            Assert.Equal(10900101, BaseData<int, UsableItemData>.Data[20000001].SkillID);
             Assert.Equal(2, BaseData<int, EquipData>.Data[20010002].CareerLimit);
             Assert.Equal((int)OBDATEC.Protocol.ItemType.Avatar, AllItemTypes.Data[60400001].ItemType);
             Assert.Equal(10000201, BaseData<int, SkillMainData>.Data[10000201].GroupID);
