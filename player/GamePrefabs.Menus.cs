@@ -1,8 +1,8 @@
 // The menus' prefabs as their prefab files would hold them: the option menu and its pages (serial
-// code, FAQ, GM report, announcements), the news web view, the debug command window, and the
-// premium shop (page, list row, confirm dialog, gacha draw and its clips, gift box), and an NPC's
-// store (talker, goods list, item page, count dialog, result). Objects are named as the pages' code
-// finds them.
+// code, FAQ, GM report, announcements), the news web view, the debug command window, the premium
+// shop (page, list row, confirm dialog, gacha draw and its clips, gift box), an NPC's store
+// (talker, goods list, item page, count dialog, result), and the server and channel picker.
+// Objects are named as the pages' code finds them.
 using System.Collections.Generic;
 using OBDATEC;
 using UnityEngine;
@@ -18,6 +18,7 @@ namespace Player
         {
             RegisterShops();
             RegisterStore();
+            RegisterChangeServer();
             // The option menu (OptionMainMenu): volume sliders, the two camera switches with their
             // ON/OFF marks, the buttons, and the "others" page whose buttons open the FAQ and an
             // announcement.
@@ -623,6 +624,46 @@ namespace Player
             pay.BigButtonRemainLabel = Child(pay.BigButtonRemainGroup, "Label").AddComponent<UILabel>();
             go.SetActive(false);
             return pay;
+        }
+
+        /// <summary>
+        /// The server and channel picker (UIChangeServer, from the options' channel switch): the
+        /// current server and channel, the servers' table (a row: name and load, toggle group 1)
+        /// and the channels' (a row: "CH" and number, group 2), a row clicked on itself, the
+        /// cancel button; one tween turns it in and out.
+        /// </summary>
+        private static void RegisterChangeServer()
+        {
+            GameObject serverRow = Resources.AddPrefab(CommonUINew + "ServerInfo", root => ChangeServerRow(root, 1));
+            GameObject channelRow = Resources.AddPrefab(CommonUINew + "ChannelInfo", root => ChangeServerRow(root, 2));
+            Resources.AddPrefab(CommonUINew + "UIChangeServer", root =>
+            {
+                UIChangeServer picker = root.AddComponent<UIChangeServer>();
+                picker.TweenController = root.AddComponent<PlayTweenController>();
+                picker.TweenController.TweenGroup = new[] { root.AddComponent<UIPlayTween>() };
+                picker.CurrentDisplayer = ChangeServerRow(Child(root, "Current"), 0);
+                picker.Server = Child(root, "Server").AddComponent<Zenlebex.WB.UITableController>();
+                picker.Server.Table = Child(picker.Server.gameObject, "Table").AddComponent<UITable>();
+                picker.Channel = Child(root, "Channel").AddComponent<Zenlebex.WB.UITableController>();
+                picker.Channel.Table = Child(picker.Channel.gameObject, "Table").AddComponent<UITable>();
+                picker.ButtonCancel = Button(root, "ButtonCancel");
+                picker.ServerInfoPrefab = serverRow;
+                picker.ChannelInfoPrefab = channelRow;
+            });
+        }
+
+        /// <summary>A name and a value; in a toggle group, a row that a tap switches on.</summary>
+        private static AbilityDisplayer ChangeServerRow(GameObject go, int group)
+        {
+            AbilityDisplayer row = go.AddComponent<AbilityDisplayer>();
+            row.NameLabel = Child(go, "Name").AddComponent<UILabel>();
+            row.ValueLabel = Child(go, "Value").AddComponent<UILabel>();
+            if (group != 0)
+            {
+                go.AddComponent<BoxCollider>();
+                go.AddComponent<UIToggle>().group = group;
+            }
+            return row;
         }
 
         /// <summary>An amount with its caption and currency icon.</summary>

@@ -38,6 +38,8 @@ namespace GameServerStandIn
             public int ActorEntityID;
             /// <summary>The scene the client was last sent to (EventCode.Teleport).</summary>
             public int SceneID;
+            /// <summary>The channel it plays on (the FlowIndex it entered with, or the one it moved to).</summary>
+            public int Channel;
 
             public void SendEvent(EventCode code, Dictionary<byte, object> parameters)
             {
@@ -401,6 +403,7 @@ namespace GameServerStandIn
             }
             client.Role = role;
             client.Account.PlayingRole = role;
+            client.Channel = request.FlowIndex;
             Tutorial.OnEnterGame(role, request.TutorialIndex);
             SendTicket(client);
         }

@@ -131,8 +131,9 @@ namespace GameServerStandIn
             entry["role_career"] = role.Career;
             entry["guild_name"] = string.Empty;
             entry["mood_msg"] = MoodOf(role.Name);
-            entry["is_online"] = _server.FindPlaying(role.Name) != null ? 1 : 0;
-            entry["flow"] = 1;
+            GameServer.Client playing = _server.FindPlaying(role.Name);
+            entry["is_online"] = playing != null ? 1 : 0;
+            entry["flow"] = playing != null ? playing.Channel : 0;
             entry["last_quit"] = DateTime.Now.ToBinary();
             return entry;
         }

@@ -1,10 +1,11 @@
 // Stand-in for the game server's answers in the town (not part of the game's scripts): the post-load
 // version check and value look-ups, moving the player's actor toward the point it walks to (for
-// its own client and those who see it), the players of a scene shown to each other, and the
-// teleport points that send the player to another map. Each answer is worked out from the
-// request and the player's state here.
+// its own client and those who see it), the players of a scene shown to each other, the teleport
+// points that send the player to another map, and the channel menu and moves. Each answer is
+// worked out from the request and the player's state here.
 using System;
 using System.Collections.Generic;
+using LitJson;
 using OBDATEC.Common;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
@@ -67,6 +68,49 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.PlayerGetValue] = OnGetValue;
             server.PlayerRPCs[PlayerInfoRPC.UpdateTargetPosition] = OnUpdateTargetPosition;
             server.PlayerRPCs[PlayerInfoRPC.CreateInstance] = OnCreateInstance;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.TeleportCmd] = OnTeleportCmd;
+        }
+
+        /// <summary>
+        /// The channels of this one server (a guess; no table names them).
+        /// </summary>
+        public const int Channels = 3;
+
+        /// <summary>
+        /// The channel menu request is answered (RequestMenu2) with this server, named as the
+        /// configuration names it, the player's channel, the channels and the players in the game;
+        /// a move to one of its channels sends the player to its scene again there, as at entry.
+        /// </summary>
+        private static void OnTeleportCmd(GameServer.Client client, long[] args, string serverName)
+        {
+            GameServer server = (GameServer)client.Connection.Server;
+            if (client.Role == null || args.Length == 0)
+            {
+                return;
+            }
+            if (args[0] == (long)TeleportCmdIndex.RequestMenu)
+            {
+                int connections = 0;
+                foreach (GameServer.Client each in server.Clients)
+                {
+                    connections += each.Role != null ? 1 : 0;
+                }
+                JsonData menu = new JsonData();
+                menu["Name"] = OBDATEC.ConfigManager.AppName;
+                menu["FlowIndex"] = client.Channel;
+                menu["NumFlow"] = Channels;
+                JsonData entry = new JsonData();
+                entry["Name"] = OBDATEC.ConfigManager.AppName;
+                entry["Connections"] = connections;
+                menu["ServerList"] = new JsonData();
+                menu["ServerList"].Add(entry);
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.ReadyTeleport, new long[] { (long)TeleportCmdIndex.RequestMenu2 }, menu.ToJson());
+            }
+            else if (args[0] == (long)TeleportCmdIndex.RequestTeleport && args.Length == 2 && serverName == OBDATEC.ConfigManager.AppName && args[1] >= 0 && args[1] < Channels)
+            {
+                client.Channel = (int)args[1];
+                client.SendLoginEvent(EventCode.Teleport, client.SceneID, null, null);
+            }
         }
 
         /// <summary>

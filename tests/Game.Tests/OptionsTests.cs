@@ -1,4 +1,5 @@
 using OBDATEC;
+using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
 using Player;
 using UnityEngine;
@@ -121,6 +122,33 @@ namespace Game.Tests
             EnterWithRole("returner");
             LoadTownMap();
             Assert.NotNull(OpenOptions());
+        }
+
+        [Fact]
+        public void SwitchChannelListsTheChannelsMovesThePlayerAndCancelCloses()
+        {
+            PlayerInfo before = EnterTown("switcher");
+            Click(OpenOptions().SwitchChannelBtn);
+            UIChangeServer picker = Page<UIChangeServer>("UIChangeServer");
+            Transform server = picker.Server.Table.transform.Find(ConfigManager.AppName);
+            Assert.Equal("Light", server.Find("Value").GetComponent<UILabel>().text);
+            Assert.Equal(new[] { "0", "1", "2" }, System.Array.ConvertAll(picker.Channel.Table.GetComponentsInChildren<UIToggle>(), t => t.name));
+            Assert.Equal("CH 0", picker.CurrentDisplayer.ValueLabel.text);
+
+            // A channel tapped, its confirm's OK: the player is sent to the town again on that channel.
+            Click(picker.Channel.Table.transform.Find("1"));
+            Message2ButtonManager confirm = Page<Message2ButtonManager>("DoubleButtonInfo");
+            Assert.Equal("Move to " + ConfigManager.AppName + " CH 1?", confirm.Message.text);
+            TownSession.Press(confirm, "OKButton");
+            Assert.True(FrameLoop.RunUntil(() => Services.View.MainPlayer != null && Services.View.MainPlayer != before, 900));
+            LoadTownMap();
+
+            Click(OpenOptions().SwitchChannelBtn);
+            picker = Page<UIChangeServer>("UIChangeServer");
+            Assert.Equal("CH 1", picker.CurrentDisplayer.ValueLabel.text);
+            Assert.True(picker.Channel.Table.transform.Find("1").GetComponent<UIToggle>().value);
+            Click(picker.ButtonCancel);
+            Assert.Null(GameObject.Find("UI Root/UIChangeServer(Clone)"));
         }
 
         [Fact]

@@ -15,6 +15,19 @@ namespace OBDATEC.ClientPlugin
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.PlayerGetValue, OnPlayerGetValue);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.CurrentAllBillboardScore, OnAllBillboardScore);
             SetMiscAckHandler(PlayerInfoRPC_MiscAck.QuestComplete, OnQuestComplete);
+            SetMiscAckHandler(PlayerInfoRPC_MiscAck.ReadyTeleport, OnReadyTeleport);
+        }
+
+        /// <summary>
+        /// The server's answer to the channel menu request (RequestMenu2 first in the numbers): the
+        /// servers and channels, which the server and channel picker shows.
+        /// </summary>
+        private void OnReadyTeleport(long[] args, string json)
+        {
+            if (args != null && args.Length > 0 && args[0] == (long)OBDATEC.Common.TeleportCmdIndex.RequestMenu2)
+            {
+                UIChangeServer.Instance.TurnOn(json);
+            }
         }
 
         /// <summary>

@@ -384,7 +384,7 @@ namespace OBDATEC.ClientPlugin
         /// </summary>
         public void SendRPCRequestTeleport(string serverName, int channelIndex)
         {
-            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TeleportCmd, new long[] { channelIndex }, serverName);
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TeleportCmd, new long[] { (long)TeleportCmdIndex.RequestTeleport, channelIndex }, serverName);
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace OBDATEC.ClientPlugin
         /// </summary>
         public void SendRPCRequestTeleportMenu()
         {
-            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TeleportCmd);
+            SendRPCMiscCmd(PlayerInfoRPC_MiscCmd.TeleportCmd, (long)TeleportCmdIndex.RequestMenu);
         }
 
         public void SendRPCEdit(string mood)
