@@ -54,6 +54,7 @@ namespace Player
             GameObject weapon = Child(uiRoot, "BtnWeapon");
             WeaponStateController weaponState = weapon.AddComponent<WeaponStateController>();
             weaponState.Icon = weapon.AddComponent<UISprite>();
+            GamePrefabs.Tappable(weapon, weaponState, "OnChangeStateClicked");
             // The news toggle: its UIToggle turns the web view on.
             GameObject news = Child(uiRoot, "WebViewToggle");
             news.AddComponent<BoxCollider>();

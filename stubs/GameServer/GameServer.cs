@@ -38,6 +38,8 @@ namespace GameServerStandIn
             public int ActorEntityID;
             /// <summary>The scene the client was last sent to (EventCode.Teleport).</summary>
             public int SceneID;
+            /// <summary>The weapon taken out or put away (WeaponState), as the player left it.</summary>
+            public int WeaponState;
 
             public void SendEvent(EventCode code, Dictionary<byte, object> parameters)
             {
@@ -448,7 +450,7 @@ namespace GameServerStandIn
             client.SendPlayerRPC(PlayerInfoRPC.AssurePlayerEntity);
             PlayerAssured(client);
             client.SendPlayerRPC(PlayerInfoRPC.InitDone);
-            client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object> { { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object> { { (byte)PlayerInfoProp.PlayerWeaponState, 0 } } } });
+            client.SendEvent(EventCode.SyncUpdateEntity, new Dictionary<byte, object> { { 0, (int)ViewType.Game }, { 1, client.PlayerEntityID }, { 2, new Dictionary<byte, object> { { (byte)PlayerInfoProp.PlayerWeaponState, client.WeaponState } } } });
             Town.ShowPlayersAround(this, client);
             Status.SendCombatInfo(client);
             Battle.OnMapLoaded(client);
@@ -561,7 +563,7 @@ namespace GameServerStandIn
                 { (byte)PlayerInfoProp.GuildName, Guild.ClassOf(role.Name) ?? string.Empty },
                 { (byte)PlayerInfoProp.PlayerAvatarBodyUpper, role.BodyUpper },
                 { (byte)PlayerInfoProp.PlayerAvatarBodyLower, role.BodyLower },
-                { (byte)PlayerInfoProp.PlayerWeaponState, 0 },
+                { (byte)PlayerInfoProp.PlayerWeaponState, client.WeaponState },
             };
             Status.Dress(client, props);
             return props;

@@ -1,8 +1,8 @@
 // Stand-in for the game server's answers in the town (not part of the game's scripts): the post-load
 // version check and value look-ups, moving the player's actor toward the point it walks to (for
-// its own client and those who see it), the players of a scene shown to each other, and the
-// teleport points that send the player to another map. Each answer is worked out from the
-// request and the player's state here.
+// its own client and those who see it), the weapon taken out or put away, the players of a scene
+// shown to each other, and the teleport points that send the player to another map. Each answer is
+// worked out from the request and the player's state here.
 using System;
 using System.Collections.Generic;
 using OBDATEC.Common;
@@ -65,6 +65,7 @@ namespace GameServerStandIn
         {
             server.MiscCmds[PlayerInfoRPC_MiscCmd.VersionCheck] = OnVersionCheck;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.PlayerGetValue] = OnGetValue;
+            server.MiscCmds[PlayerInfoRPC_MiscCmd.ChangeWeaponState] = OnChangeWeaponState;
             server.PlayerRPCs[PlayerInfoRPC.UpdateTargetPosition] = OnUpdateTargetPosition;
             server.PlayerRPCs[PlayerInfoRPC.CreateInstance] = OnCreateInstance;
         }
@@ -158,6 +159,29 @@ namespace GameServerStandIn
                 { (byte)ActorInfoProp.TargetPosition, (Vector3)args[1] },
                 { (byte)ActorInfoProp.FaceTo, (Vector3)args[2] },
             });
+        }
+
+        /// <summary>
+        /// The player takes its weapon out or puts it away (WeaponState): the state is kept
+        /// (PlayerWeaponState) and its actor plays the motion (ActorInfoRPC.WeaponState), for its
+        /// own client and those it is shown to.
+        /// </summary>
+        private static void OnChangeWeaponState(GameServer.Client client, long[] args, string jsonData)
+        {
+            if (client.ActorEntityID == 0 || args.Length != 1 || (args[0] != (int)WeaponState.None && args[0] != (int)WeaponState.TakeOut))
+            {
+                return;
+            }
+            GameServer server = (GameServer)client.Connection.Server;
+            client.WeaponState = (int)args[0];
+            server.SendUpdateToSeers(client, client.PlayerEntityID, new Dictionary<byte, object> { { (byte)PlayerInfoProp.PlayerWeaponState, client.WeaponState } });
+            foreach (KeyValuePair<GameServer.Client, Dictionary<GameServer.Client, int[]>> viewer in server.Shown)
+            {
+                if (viewer.Key == client || viewer.Value.ContainsKey(client))
+                {
+                    viewer.Key.SendEntityRPC(client.ActorEntityID, (byte)ActorInfoRPC.WeaponState, client.WeaponState);
+                }
+            }
         }
 
         /// <summary>

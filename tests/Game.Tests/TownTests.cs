@@ -34,6 +34,22 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
         }
+
+        [Fact]
+        public void TheWeaponButtonTakesTheWeaponOutAndPutsItAway()
+        {
+            PlayerInfo player = TownSession.EnterTown("swordsman");
+            Animator body = MainPlayerInfoComponent.Current.GetComponent<Animator>();
+            TownSession.Tap(UIRootUISkillController.Instance.WeaponState);
+            FrameLoop.RunFrames(15);
+            Assert.Equal((int)WeaponState.TakeOut, player.CurrnetWeaponState);
+            Assert.True(body.GetBool("WeponOutReady"));
+            FrameLoop.RunFrames(120);
+            TownSession.Tap(UIRootUISkillController.Instance.WeaponState);
+            FrameLoop.RunFrames(15);
+            Assert.Equal((int)WeaponState.None, player.CurrnetWeaponState);
+            Assert.False(body.GetBool("WeponOutReady"));
+        }
     }
 
     /// <summary>
