@@ -266,6 +266,43 @@ namespace Player
                 center.OwnWidget = MenusMoney(root, "Own");
             });
 
+            // The purchase check dialog (KakinCheckInfo, the top bar's AP plus): the parts its Start
+            // finds by name (title, pages, labels, item notice); as inspector values the own unit's
+            // label, the icons, OK and cancel (their controllers find their sprites and labels; a
+            // tap reports the result) and the close button.
+            Resources.AddPrefab(CommonUINew + "KakinDoubleButtonInfo", root =>
+            {
+                KakinCheckInfo dialog = root.AddComponent<KakinCheckInfo>();
+                Child(Child(Child(root, "bk_01"), "Sprite"), "Label").AddComponent<UILabel>();
+                foreach (string page in new[] { "Info_01", "Info_02", "Info_03" })
+                {
+                    Child(root, page).AddComponent<UISprite>();
+                }
+                Child(root, "Table_02");
+                foreach (string label in new[] { "GachaName_Label", "Cost_Label", "Own_Label", "Cost_Number_Label", "Cost_Unit_Label", "Own_Number_Label", "Label", "info" })
+                {
+                    Child(root, label).AddComponent<UILabel>();
+                }
+                dialog.UIInfo01OwnUnit = Child(root, "Own_Unit_Label").AddComponent<UILabel>();
+                dialog.Icon1 = Child(root, "Icon1").AddComponent<UISprite>();
+                dialog.Icon2 = Child(root, "Icon2").AddComponent<UISprite>();
+                GameObject ok = Child(root, "OKButton");
+                dialog.KakinOKBtnController = ok.AddComponent<KakinOKBtnController>();
+                Tappable(ok, dialog.KakinOKBtnController, "OnBtnPressed");
+                foreach (string part in new[] { "button", "disbutton" })
+                {
+                    Child(ok, part).AddComponent<UISprite>();
+                }
+                Child(ok, "OK").AddComponent<UILabel>();
+                Child(ok, "disOK").AddComponent<UILabel>();
+                GameObject cancel = Child(root, "CancelButton");
+                dialog.KakinCancelBtnController = cancel.AddComponent<KakinCancelBtnController>();
+                Tappable(cancel, dialog.KakinCancelBtnController, "OnBtnPressed");
+                Child(cancel, "button").AddComponent<UISprite>();
+                Child(cancel, "Cancel").AddComponent<UILabel>();
+                dialog.CloseButtonObject = Button(root, "Close", dialog, "CloseKakinInfo").gameObject;
+            });
+
             // The gacha's draw: the ring the player turns, the full-screen tap button, skip, and the
             // result board with a cell (icon, name, count) for each of up to ten prizes.
             Resources.AddPrefab("ResourcesAB/GachaUI/GachaAnimation", root =>

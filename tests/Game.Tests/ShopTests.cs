@@ -185,6 +185,7 @@ namespace Game.Tests
         [Fact]
         public void AStoreNpcOpensItsStoreWhereABuyAndASellAreAnsweredByTheServer()
         {
+            Server.Menus.GmLevels["customer"] = 1;
             TownSession.EnterTown("customer").SendRPCSendGMCommand("additem " + Stone);
             SpendEntryMoney("customer");
             Server.Shops.Grant(Server.FindAccount("customer").PlayingRole, CoinType.GameCoin, 50);
@@ -332,6 +333,22 @@ namespace Game.Tests
             player.SendRPCStoreShop(70000011, Potion, 1);
             FrameLoop.RunFrames(15);
             Assert.Equal(new long[] { Shops.StoreBuy, 0, Potion, 1 }, _storeResults[0]);
+        }
+
+        [Fact]
+        public void TheTopBarsAPPlusOpensItsPurchaseCheckWhoseCancelClosesIt()
+        {
+            EnterTown("topper");
+            Click(GameObject.Find("UI Root/TopInfomation/AP/BtnPlus").transform);
+            KakinCheckInfo check = Shown<KakinCheckInfo>();
+            // The top bar opens it in the Diamond state, which shows none of its pages.
+            Assert.Equal("UI Root", check.transform.parent.name);
+            Assert.False(check.Info01Page.gameObject.activeSelf || check.Info03Page.gameObject.activeSelf);
+            Click(check.KakinOKBtnController);
+            Assert.True(check.gameObject.activeSelf);
+            Click(check.KakinCancelBtnController);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<KakinCheckInfo>());
+            Assert.Empty(LoggedExceptions);
         }
 
         [Fact]
