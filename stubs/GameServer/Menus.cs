@@ -1,7 +1,8 @@
 // Stand-in for the game server's part of the menus (not part of the game's scripts): the GM level
 // the player enters the game with, as the server's operators have given it to the account
 // (EventCode.GmLevelInfo: the level, 0 for none; for a GM the names of the command sets the GM
-// window offers, as a list), and the command sets the window's buttons run ("cmd_set <name>").
+// window offers, as a list), the command sets the window's buttons run ("cmd_set <name>"), and
+// the check that GM commands come from a GM account.
 using System;
 using System.Collections.Generic;
 using OBDATEC.Protocol;
@@ -30,6 +31,12 @@ namespace GameServerStandIn
             server.PlayerRPCs.TryGetValue(PlayerInfoRPC.SendGMCommand, out next);
             server.PlayerRPCs[PlayerInfoRPC.SendGMCommand] = (client, args) =>
             {
+                // GM commands (a set or a single one) run only for a GM.
+                int level;
+                if (!menus.GmLevels.TryGetValue(client.Account.Name, out level) || level <= 0)
+                {
+                    return;
+                }
                 string line = args.Length > 0 ? args[0] as string : null;
                 string[] set;
                 if (line == null || !line.StartsWith("cmd_set ") || !menus.CommandSets.TryGetValue(line.Substring(8), out set))
@@ -37,14 +44,9 @@ namespace GameServerStandIn
                     next(client, args);
                     return;
                 }
-                // A set runs only for a GM.
-                int level;
-                if (menus.GmLevels.TryGetValue(client.Account.Name, out level) && level > 0)
+                foreach (string command in set)
                 {
-                    foreach (string command in set)
-                    {
-                        next(client, new object[] { command });
-                    }
+                    next(client, new object[] { command });
                 }
             };
             return menus;

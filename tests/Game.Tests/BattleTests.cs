@@ -219,6 +219,7 @@ namespace Game.Tests
         public void ThePotionInItsItemSlotIsOnTheHudsItemButtonWhoseTapUsesOne()
         {
             const int Potion = 20000001;
+            Server.Menus.GmLevels["drinker"] = 1;
             TownSession.EnterTown("drinker").SendRPCSendGMCommand("additem " + Potion + " 4");
             FrameLoop.RunFrames(15);
             Assert.Equal(Potion, BasePlayerInfoMediator<SkillMediator>.Instance.GetItemBySlot(0));

@@ -136,6 +136,7 @@ namespace Game.Tests
         [Fact]
         public void AFinishedDailyTaskGivesItsRewardOnce()
         {
+            Server.Menus.GmLevels["daily"] = 1;
             PlayerInfo player = TownSession.EnterTown("daily");
             // The data tables as the game loads them (QuestUtilityTests points the item table at a
             // text of its own for the rest of the run).
@@ -188,6 +189,7 @@ namespace Game.Tests
         [Fact]
         public void TheMailBoxIsListedAndItsContentsTaken()
         {
+            Server.Menus.GmLevels["mailer"] = 1;
             PlayerInfo player = TownSession.EnterTown("mailer", 1);
             SpendEntryMoney("mailer");
             GameTables.Reload();
@@ -231,6 +233,7 @@ namespace Game.Tests
         [Fact]
         public void AMailWhoseItemDoesNotFitStaysInTheBox()
         {
+            Server.Menus.GmLevels["hoarder"] = 1;
             PlayerInfo player = TownSession.EnterTown("hoarder", 1);
             GameTables.Reload();
             // A full backpack: one equip a slot.
@@ -264,6 +267,7 @@ namespace Game.Tests
         [Fact]
         public void AFinishedTaskIsClaimedFromItsCell()
         {
+            Server.Menus.GmLevels["diligent"] = 1;
             PlayerInfo player = TownSession.EnterTown("diligent", 1);
             GameTables.Reload();
             List<string> exceptions = new List<string>();
@@ -432,6 +436,7 @@ namespace Game.Tests
         [Fact]
         public void TheAPTheHudRecoversIsTheAPTheServerHas()
         {
+            Server.Menus.GmLevels["rested"] = 1;
             PlayerInfo player = TownSession.EnterTown("rested", 1);
             GameTables.Reload();
             // Ten minutes at full AP give nothing back: the first job spends from 110.
@@ -483,6 +488,7 @@ namespace Game.Tests
         [Fact]
         public void AJobIsRefusedWithoutTheAPAndAResultPaysOnlyOnceAJobStarted()
         {
+            Server.Menus.GmLevels["tired"] = 1;
             PlayerInfo player = TownSession.EnterTown("tired", 1);
             SpendEntryMoney("tired");
             GameTables.Reload();
@@ -523,6 +529,7 @@ namespace Game.Tests
         [Fact]
         public void AMasteryIsTakenUpFromTheTaskNpc()
         {
+            Server.Menus.GmLevels["learner"] = 1;
             PlayerInfo player = TownSession.EnterTown("learner", 1);
             GameTables.Reload();
             // What courses would have given.
@@ -566,6 +573,7 @@ namespace Game.Tests
         [Fact]
         public void ACourseIsStartedFromTheTaskNpcAndGivesItsGainsWhenItsTimeIsUp()
         {
+            Server.Menus.GmLevels["student"] = 1;
             PlayerInfo player = TownSession.EnterTown("student", 1);
             GameTables.Reload();
             // Course 10801000 takes one 20200001.
@@ -627,6 +635,7 @@ namespace Game.Tests
         [Fact]
         public void ACourseNeedsItsItemRunsOneAtATimeAndGivesNothingStoppedEarly()
         {
+            Server.Menus.GmLevels["truant"] = 1;
             PlayerInfo player = TownSession.EnterTown("truant", 1);
             GameTables.Reload();
             // Without its item nothing starts.
@@ -650,6 +659,7 @@ namespace Game.Tests
         [Fact]
         public void AMasteryLevelIsTakenInTurnAndOnlyWithItsExperience()
         {
+            Server.Menus.GmLevels["scholar"] = 1;
             PlayerInfo player = TownSession.EnterTown("scholar", 1);
             GameTables.Reload();
 

@@ -68,6 +68,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AChatLineThatIsAGmCommandChangesNothingForAPlayerWithoutAGmLevel()
+        {
+            EnterTown("chatter");
+            ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
+            Click(chat.transform.Find("NormalButton"));
+            chat.InputText.value = "raidpoint 500";
+            chat.InputText.Submit();
+            FrameLoop.RunFrames(15);
+            Assert.Equal(0, MainUIMediator.Instance.RaidPoint);
+        }
+
+        [Fact]
         public void APlayerWithoutAGmLevelHasNoGmButton()
         {
             EnterTown("player");

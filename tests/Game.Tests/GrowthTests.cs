@@ -90,6 +90,7 @@ namespace Game.Tests
         [Fact]
         public void EnhancingTakesMaterialsAndMoneyAndRaisesTheLevel()
         {
+            Server.Menus.GmLevels["smith"] = 1;
             PlayerInfo player = EnterTown("smith");
             player.SendRPCSendGMCommand("additem " + Ring);
             player.SendRPCSendGMCommand("additem " + Stone + " 3");
@@ -173,6 +174,7 @@ namespace Game.Tests
         [Fact]
         public void EnhanceFromTheSmithMenuPricesTheMaterialsAndRaisesTheLevel()
         {
+            Server.Menus.GmLevels["enhancer"] = 1;
             PlayerInfo player = EnterTown("enhancer");
             GiveItems(player, Ring.ToString(), Stone + " 2");
             UIGroupManager smith = OpenSmith();
@@ -236,6 +238,7 @@ namespace Game.Tests
         [Fact]
         public void RecastFromTheSmithMenuUsesTheStoneAndRaisesTheRecastCount()
         {
+            Server.Menus.GmLevels["recaster"] = 1;
             PlayerInfo player = EnterTown("recaster");
             GiveItems(player, Ring.ToString(), Stone + " 2");
             UIGroupManager smith = OpenSmith();
@@ -303,6 +306,7 @@ namespace Game.Tests
         [Fact]
         public void MaxUpUsesASecondCopyAndShowsTheNewLevelCap()
         {
+            Server.Menus.GmLevels["raiser"] = 1;
             PlayerInfo player = EnterTown("raiser");
             GiveItems(player, Ring + " 2");
             MaxUpRoot maxUp = OpenMaxUp(0);
@@ -356,6 +360,7 @@ namespace Game.Tests
         [Fact]
         public void EnchantFromTheSmithMenuAddsAnAbilityForTheTicketAndMoney()
         {
+            Server.Menus.GmLevels["enchanter"] = 1;
             PlayerInfo player = EnterTown("enchanter");
             GiveItems(player, Ring.ToString(), Stone.ToString());
             UIGroupManager smith = OpenSmith();
@@ -412,6 +417,7 @@ namespace Game.Tests
         [Fact]
         public void ManufactureMakesTheRecipesProductFromItsMaterials()
         {
+            Server.Menus.GmLevels["maker"] = 1;
             PlayerInfo player = EnterTown("maker");
             GiveItems(player, Stone.ToString());
             GiveMoney("maker", 100);
@@ -509,6 +515,7 @@ namespace Game.Tests
         {
             // This ring comes with enchant 20300002 in its only slot; its group draws 20300001.
             const int initRing = 20010003;
+            Server.Menus.GmLevels["picker"] = 1;
             PlayerInfo player = EnterTown("picker");
             GiveItems(player, initRing.ToString(), Stone.ToString());
             GiveMoney("picker", 100);
@@ -540,6 +547,7 @@ namespace Game.Tests
         [Fact]
         public void MaxUpStopsAtTheEquipsRecastLimit()
         {
+            Server.Menus.GmLevels["capper"] = 1;
             PlayerInfo player = EnterTown("capper");
             GiveItems(player, Ring + " 4");
             GiveMoney("capper", 300);
@@ -574,6 +582,7 @@ namespace Game.Tests
         [Fact]
         public void EvolutionNeedsTheSourcesLevelAndReplacesTheSource()
         {
+            Server.Menus.GmLevels["evolver"] = 1;
             PlayerInfo player = EnterTown("evolver");
             GiveItems(player, Ring.ToString(), Stone + " 3");
             GiveMoney("evolver", 300);

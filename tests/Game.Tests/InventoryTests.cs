@@ -135,6 +135,7 @@ namespace Game.Tests
         [Fact]
         public void BagListsFiltersAndSortsTheItemsItsDetailUsesDropsAndWearsThem()
         {
+            Server.Menus.GmLevels["bagger"] = 1;
             PlayerInfo player = TownSession.EnterTown("bagger");
             UIObjItemList bag = OpenBag(player, "additem " + Stone, "additem " + Potion + " 3", "additem " + Ring);
             // By default the page's own order, by kind: equips, usables, materials.
@@ -201,6 +202,7 @@ namespace Game.Tests
         [Fact]
         public void JewelryCellOfAnEmptyPositionListsTheEquipsToWearAndThenShowsTheWornOne()
         {
+            Server.Menus.GmLevels["jeweller"] = 1;
             PlayerInfo player = TownSession.EnterTown("jeweller");
             player.SendRPCSendGMCommand("additem " + Ring);
             FrameLoop.RunFrames(15);
@@ -247,6 +249,7 @@ namespace Game.Tests
         public void AnEquipOfAnotherClassOpensNoDetailButSaysSo()
         {
             const int OtherClassRing = 20010002;
+            Server.Menus.GmLevels["classless"] = 1;
             UIObjItemList bag = OpenBag(TownSession.EnterTown("classless"), "additem " + OtherClassRing);
             Press(bag, OtherClassRing);
             Assert.Null(GameObject.Find("UI Root/ItemInfo_accessory(Clone)"));
@@ -258,6 +261,7 @@ namespace Game.Tests
         public void AnEquipForAWornPositionOpensTheCompareScreenWhoseEquipButtonSwapsThem()
         {
             const int OtherRing = 20010003;
+            Server.Menus.GmLevels["swapper"] = 1;
             UIObjItemList bag = OpenBag(TownSession.EnterTown("swapper"), "additem " + Ring, "additem " + OtherRing);
             Press(bag, Ring);
             TownSession.Tap(GameObject.Find("UI Root/ItemInfo_accessory(Clone)").GetComponent<AccessoryItemInfo>().ButtonEquip);
@@ -276,6 +280,7 @@ namespace Game.Tests
         [Fact]
         public void DroppingPartOfAStackAsksHowManyAndKeepsTheRest()
         {
+            Server.Menus.GmLevels["dropper"] = 1;
             UIObjItemList bag = OpenBag(TownSession.EnterTown("dropper"), "additem " + Potion + " 3");
             Press(bag, Potion);
             // The first potion went onto the empty quick slot, which offers no drop: it comes off first.
@@ -303,6 +308,7 @@ namespace Game.Tests
         {
             const int Hat = 60400001;
             const int Shirt = 60400002;
+            Server.Menus.GmLevels["dresser"] = 1;
             PlayerInfo player = TownSession.EnterTown("dresser");
             int ownShirt = player.AvatarBodyUpper;
             UIObjItemList bag = OpenBag(player, "additem " + Shirt, "additem " + Hat);
@@ -370,6 +376,7 @@ namespace Game.Tests
         public void APlayerEnteringLaterSeesTheCostumeAnotherWears()
         {
             const int Shirt = 60400002;
+            Server.Menus.GmLevels["dressed"] = 1;
             OtherClient dressed = new OtherClient("dressed");
             dressed.Call(PlayerInfoRPC.SendGMCommand, "additem " + Shirt);
             dressed.Call(PlayerInfoRPC.AvatarOperation, (int)EquipOperation.On, "BodyUpper", 0);
@@ -389,6 +396,7 @@ namespace Game.Tests
         public void APotionsDetailTakesItOutOfItsItemSlotAndPutsItBack()
         {
             // Picked up while the bag is open: the list shows it.
+            Server.Menus.GmLevels["slotter"] = 1;
             PlayerInfo player = TownSession.EnterTown("slotter");
             UIObjItemList bag = OpenBag(player);
             player.SendRPCSendGMCommand("additem " + Potion + " 3");

@@ -134,6 +134,7 @@ namespace Game.Tests
         public void AQuestIsRefusedWithoutItsAPAndSpendsItWhenStarted()
         {
             GameServerStandIn.Town.LastCompletedMainStory["tired"] = Quest - 1;
+            Server.Menus.GmLevels["tired"] = 1;
             PlayerInfo player = TownSession.EnterTown("tired");
             // Play has left 3 AP ("ap" stands for what play spends); the quest costs 5.
             player.SendRPCSendGMCommand("ap 3");
@@ -324,6 +325,7 @@ namespace Game.Tests
             Assert.Equal("leader", player.CurMatchData.CaptainData.PlayerName);
 
             // Another player joins it and is ready; the panel's start button (yes) takes both.
+            Server.Menus.GmLevels["member"] = 1;
             OtherClient member = JoinReady("member");
             Assert.True(player.CurMatchData.MemberList[1].IsReady);
             // The HUD's party panel (the party is the player's team) lists it, captain first, and
@@ -438,6 +440,7 @@ namespace Game.Tests
         public void TheBagAndTheWornEquipAreThereAgainBackInTheTown()
         {
             const int Ring = 20010001;
+            Server.Menus.GmLevels["packer"] = 1;
             PlayerInfo player = BattleMapTests.EnterBattleMap("packer");
             player.SendRPCSendGMCommand("additem " + Ring);
             player.SendRPCSendGMCommand("additem " + Potion + " 3");

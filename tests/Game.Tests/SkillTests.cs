@@ -156,6 +156,7 @@ namespace Game.Tests
         [Fact]
         public void AvatarTabLeadsToTheSubAvatarListWhoseSlotTakesAPieceAndAWornAvatarDressesThePlayer()
         {
+            Server.Menus.GmLevels["wearer"] = 1;
             PlayerInfo player = TownSession.EnterTown("wearer");
             player.SendRPCSendGMCommand("additem " + Shirt);
             FrameLoop.RunFrames(15);

@@ -536,6 +536,7 @@ namespace Game.Tests
         {
             OtherClient seller;
             PlayerInfo player = EnterBoth(out seller);
+            Server.Menus.GmLevels["seller"] = 1;
             seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20000001 3");
             Server.Shops.Grant(Server.FindRole("seller"), CoinType.GameCoin, 300);
 
@@ -581,6 +582,7 @@ namespace Game.Tests
         {
             OtherClient seller;
             PlayerInfo player = EnterBoth(out seller);
+            Server.Menus.GmLevels["seller"] = 1;
             seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20000001 1");
             seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
             AnswerYes();
@@ -643,6 +645,7 @@ namespace Game.Tests
         [Fact]
         public void TheWeekPageClaimsTheStagesReachedOnce()
         {
+            Server.Menus.GmLevels["raider"] = 1;
             PlayerInfo player = TownSession.EnterTown("raider", 1);
             SpendEntryMoney("raider");
             GameTables.Reload();
@@ -679,6 +682,7 @@ namespace Game.Tests
         [Fact]
         public void TheRPMedalShowsTheWeekAndItsRewardBoardMarksTheRewardsReached()
         {
+            Server.Menus.GmLevels["medalist"] = 1;
             PlayerInfo player = TownSession.EnterTown("medalist", 1);
             GameTables.Reload();
             player.SendRPCSendGMCommand("raidpoint 120");
@@ -735,6 +739,7 @@ namespace Game.Tests
         [Fact]
         public void AClassIsCreatedFromTheClassPageForItsCost()
         {
+            Server.Menus.GmLevels["founder"] = 1;
             PlayerInfo player = TownSession.EnterTown("founder", 1);
             SpendEntryMoney("founder");
             GameTables.Reload();
@@ -1102,6 +1107,7 @@ namespace Game.Tests
         [Fact]
         public void TheClassRankingShowsTheClassesByRP()
         {
+            Server.Menus.GmLevels["ranker"] = 1;
             PlayerInfo player = TownSession.EnterTown("ranker", 1);
             GameTables.Reload();
             Server.Shops.Grant(Server.FindRole("ranker"), CoinType.GameCoin, 10);

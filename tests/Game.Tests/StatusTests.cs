@@ -161,6 +161,7 @@ namespace Game.Tests
         [Fact]
         public void StatusPageShowsTheClassAttributesAndWhatAWornEquipAdds()
         {
+            Server.Menus.GmLevels["stats"] = 1;
             PlayerInfo player = TownSession.EnterTown("stats");
             player.SendRPCSendGMCommand("additem 20010001");
             FrameLoop.RunFrames(15);
@@ -263,6 +264,7 @@ namespace Game.Tests
         [Fact]
         public void SubAvatarIsSetInAnOpenSlotForItsPosition()
         {
+            Server.Menus.GmLevels["dresser"] = 1;
             PlayerInfo player = EnterTown("dresser");
             player.SendRPCSendGMCommand("additem 60400001");
             FrameLoop.RunFrames(15);
