@@ -114,8 +114,8 @@ namespace Player
                 Set(events, "_tabs", tabs);
             });
 
-            // The part-time job menu: a button a job (from the template), the confirm button shown
-            // once a job is picked, the cancel button.
+            // The part-time job menu: a button a job (from the template; its AP, time and details
+            // captions), the confirm button shown once a job is picked, the cancel button.
             Resources.AddPrefab("ResourcesAB/CommonUINew/" + BaitoMenu, root =>
             {
                 BaitoUIMenu menu = root.AddComponent<BaitoUIMenu>();
@@ -137,11 +137,11 @@ namespace Player
                 taskButton.AddComponent<UIButton>();
                 task.ButtonName = Child(taskButton, "Name").AddComponent<UILabel>();
                 task.ButtonInfo = Child(taskButton, "Info");
-                task.APExpendTitle = Child(task.ButtonInfo, "APTitle").AddComponent<UILabel>();
+                task.APExpendTitle = Caption(Child(task.ButtonInfo, "APTitle").AddComponent<UILabel>(), "180");
                 task.APExpend = Child(task.ButtonInfo, "AP").AddComponent<UILabel>();
-                task.ExpendTimeTitle = Child(task.ButtonInfo, "TimeTitle").AddComponent<UILabel>();
+                task.ExpendTimeTitle = Caption(Child(task.ButtonInfo, "TimeTitle").AddComponent<UILabel>(), "RESULT_TIME");
                 task.ExpendTime = Child(task.ButtonInfo, "Time").AddComponent<UILabel>();
-                task.GameExplainTitle = Child(task.ButtonInfo, "ExplainTitle").AddComponent<UILabel>();
+                task.GameExplainTitle = Caption(Child(task.ButtonInfo, "ExplainTitle").AddComponent<UILabel>(), "1113");
                 task.GameExplain = Child(task.ButtonInfo, "Explain").AddComponent<UILabel>();
             });
 
@@ -268,21 +268,24 @@ namespace Player
                 learning.OverAnimation[i] = Child(root, "OverAnimation" + i);
             }
             learning.LearningMainObject = new[] { Child(root, "Learning"), Child(root, "Assigning") };
-            // The picked course's decision button; while a course runs the pause button (its
-            // continue button while paused) and the finish button that stops it. The bottom line
-            // reads "course", "result" or, paused, the pause title.
+            // The picked course's decision button; while a course runs (in the right group's Start
+            // part, which the course list and the result hide) the pause button (its continue
+            // button while paused), the finish button that stops it and the abandon button. The
+            // bottom line reads "course", "result" or, paused, the pause title.
             learning.DecisionButton = Button(root, "DecisionButton", learning, "OnDecisionButton");
-            learning.PauseButton = Button(root, "PauseButton", learning, "OnClickPause");
-            learning.ContinueButton = Button(root, "ContinueButton", learning, "OnClickContinue");
-            Button(root, "FinishButton", learning, "OnClickCancelBtn");
-            Button(root, "AbandonButton", learning, "OnClickAbandon");
+            GameObject running = learning.MainObject[(int)UILearningController.GroupIndex.Right].transform.Find("Start").gameObject;
+            learning.PauseButton = Button(running, "PauseButton", learning, "OnClickPause");
+            learning.ContinueButton = Button(running, "ContinueButton", learning, "OnClickContinue");
+            Button(running, "FinishButton", learning, "OnClickCancelBtn");
+            Button(running, "AbandonButton", learning, "OnClickAbandon");
             // The upper bar's close button leaves the screen, its return button goes back a step
             // (from the course groups to the task menu, as the close tween ends).
             learning.PageCloseButton = Button(root, "PageCloseButton", learning, "OnClose");
             learning.ReturnButton = Button(root, "ReturnButton", learning, "OnCancelButton");
             learning.InfoLocalization = new[] { "187", "203", "1025" };
             // A course group's button (its name and the group's text) and a course's button (its
-            // name, then its details); each is clicked on its "Button" part.
+            // name, then its details); each is clicked on its "Button" part. Both templates stand
+            // off; the list shows its copies.
             learning.ClassButton = Child(root, "ClassButton");
             AbilityDisplayer groupButton = learning.ClassButton.AddComponent<AbilityDisplayer>();
             groupButton.NameLabel = Child(learning.ClassButton, "Name").AddComponent<UILabel>();
@@ -294,6 +297,8 @@ namespace Player
             GameObject courseClick = Child(learning.CourseButton, "Button");
             courseClick.AddComponent<BoxCollider>();
             courseClick.AddComponent<UIPlayTween>();
+            learning.ClassButton.SetActive(false);
+            learning.CourseButton.SetActive(false);
 
             UILearningAssigning assigning = learning.LearningMainObject[1].AddComponent<UILearningAssigning>();
             GameObject parent = assigning.gameObject;

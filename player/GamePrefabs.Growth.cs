@@ -235,10 +235,13 @@ namespace Player
                 maxUp.MaterialSelect.Root = maxUp;
                 Button(maxUp.MaterialSelect.gameObject, "Close", maxUp.MaterialSelect, "OnCloseClick");
                 maxUp.MaterialSelect.gameObject.SetActive(false);
-                // The confirm page: the select button (in its select set) opens the material
-                // list, the max-up and cancel buttons.
+                // The confirm page (its tweens; its background's tap cancels, as its cancel
+                // button does): the select button (in its select set) opens the material list, the
+                // max-up and cancel buttons.
                 maxUp.SourceConfrim = Wired<MaxUpSourceConfrim>(root, "SourceConfrim");
                 maxUp.SourceConfrim.Root = maxUp;
+                maxUp.SourceConfrim.TweenController = Tweens(maxUp.SourceConfrim.gameObject);
+                maxUp.SourceConfrim.BlackButton.AddComponent<BoxCollider>();
                 Button(maxUp.SourceConfrim.SelectSet, "Select", maxUp.SourceConfrim, "OnSelectClick");
                 Button(maxUp.SourceConfrim.gameObject, "MaxUp", maxUp.SourceConfrim, "OnMaxUpClick");
                 Button(maxUp.SourceConfrim.gameObject, "Cancel", maxUp.SourceConfrim, "OnCancelClick");

@@ -19,8 +19,8 @@ namespace Player
             RegisterShops();
             RegisterStore();
             // The option menu (OptionMainMenu): volume sliders, the two camera switches with their
-            // ON/OFF marks, the buttons, and the "others" page whose buttons open the FAQ and an
-            // announcement.
+            // titles and ON/OFF marks, the buttons with their captions, and the "others" page whose
+            // buttons open the FAQ and an announcement.
             Resources.AddPrefab(CommonUINew + "OptionMainMenu", root =>
             {
                 OptionMainMenu menu = root.AddComponent<OptionMainMenu>();
@@ -34,12 +34,12 @@ namespace Player
                     Child(button.gameObject, "ON");
                     Child(button.gameObject, "OFF");
                 }
-                menu.CameraAutoTargetLabel = Child(menu.CameraAutoTargetBtn.gameObject, "Title").AddComponent<UILabel>();
-                menu.CameraAutoAjustLabel = Child(menu.CameraAutoAjustBtn.gameObject, "Title").AddComponent<UILabel>();
-                menu.SwitchChannelBtn = Button(root, "SwitchChannel");
-                menu.SerialCodeBtn = Button(root, "SerialCode");
-                menu.OthersBtn = Button(root, "Others");
-                menu.BackToCharactersBtn = Button(root, "BackToCharacters");
+                menu.CameraAutoTargetLabel = Caption(Child(menu.CameraAutoTargetBtn.gameObject, "Title").AddComponent<UILabel>(), "OPTION_AUTO_TARGET");
+                menu.CameraAutoAjustLabel = Caption(Child(menu.CameraAutoAjustBtn.gameObject, "Title").AddComponent<UILabel>(), "OPTION_AUTO_ADJUST");
+                menu.SwitchChannelBtn = MenusCaptioned(root, "SwitchChannel", "605");
+                menu.SerialCodeBtn = MenusCaptioned(root, "SerialCode", "OPTION_SERIAL_CODE");
+                menu.OthersBtn = MenusCaptioned(root, "Others", "OPTION_OTHERS");
+                menu.BackToCharactersBtn = MenusCaptioned(root, "BackToCharacters", "704");
                 Button(root, "ReturnButton");
                 menu.OthersPage = Child(root, "OthersPage");
                 menu.OthersPageTween = menu.OthersPage.AddComponent<UIPlayTween>();
@@ -47,7 +47,7 @@ namespace Player
                 menu.OthersPageBtns = new List<UIButton> { Button(menu.OthersPage, "FAQ"), Button(menu.OthersPage, "Notice") };
                 menu.OtherButtonSettings = new List<UIOptionAnnounceButton.ButtonSetting>
                 {
-                    new UIOptionAnnounceButton.ButtonSetting("1151", "FAQ", "OptionFAQ", null),
+                    new UIOptionAnnounceButton.ButtonSetting("FAQ_TITLE", "FAQ", "OptionFAQ", null),
                     new UIOptionAnnounceButton.ButtonSetting("1152", "AnnouncementCommonPage", "OptionAnnouncement", new[] { "1153-1" }),
                 };
                 foreach (UIButton button in menu.OthersPageBtns)
@@ -578,7 +578,8 @@ namespace Player
 
         /// <summary>
         /// A premium page filter: its items are the keys the page's filter tables read (shown
-        /// translated), the first (all) chosen; a pick reaches UIObjKakinLeft.OnFilterValueChanged.
+        /// translated, the chosen one on its "Label"), the first (all) chosen; a pick reaches
+        /// UIObjKakinLeft.OnFilterValueChanged.
         /// </summary>
         private static UIPopupList MenusFilter(UIObjKakinLeft left, string name, params string[] items)
         {
@@ -587,6 +588,7 @@ namespace Player
             UIPopupList list = go.AddComponent<UIPopupList>();
             list.items.AddRange(items);
             list.isLocalized = true;
+            list.textLabel = Child(go, "Label").AddComponent<UILabel>();
             list.value = items[0];
             list.onChange.Add(new EventDelegate(left, "OnFilterValueChanged"));
             return list;
@@ -625,6 +627,14 @@ namespace Player
             return pay;
         }
 
+        /// <summary>A button with its caption on its "Label".</summary>
+        private static UIButton MenusCaptioned(GameObject parent, string name, string key)
+        {
+            UIButton button = Button(parent, name);
+            Caption(Child(button.gameObject, "Label").AddComponent<UILabel>(), key);
+            return button;
+        }
+
         /// <summary>An amount with its caption and currency icon.</summary>
         private static MoneyWidget MenusMoney(GameObject parent, string name)
         {
@@ -636,7 +646,7 @@ namespace Player
             return money;
         }
 
-        /// <summary>A volume slider: title, max label, the slider (its foreground) and its thumb, both dragged and listening for presses.</summary>
+        /// <summary>A volume slider: its title (OPTION_<name>) and max captions, the slider (its foreground) and its thumb, both dragged and listening for presses.</summary>
         private static UIVolumnTuner MenusVolume(GameObject parent, string name, UIVolumnTuner.SoundType type)
         {
             GameObject go = Child(parent, name);
@@ -649,8 +659,8 @@ namespace Player
             slider.thumb = Child(slider.gameObject, "Thumb").transform;
             slider.thumb.gameObject.AddComponent<BoxCollider>();
             slider.thumb.gameObject.AddComponent<UIEventListener>();
-            Set(tuner, "_title", Child(go, "Title").AddComponent<UILabel>());
-            Set(tuner, "_max", Child(go, "Max").AddComponent<UILabel>());
+            Set(tuner, "_title", Caption(Child(go, "Title").AddComponent<UILabel>(), "OPTION_" + name.ToUpperInvariant()));
+            Set(tuner, "_max", Caption(Child(go, "Max").AddComponent<UILabel>(), "OPTION_MAX"));
             Set(tuner, "slideBar", slider);
             Set(tuner, "_soundType", type);
             return tuner;

@@ -556,6 +556,13 @@ namespace Game.Tests
             Assert.False(assigning.CheckWindow.activeSelf);
         }
 
+        /// <summary>The learning screen's running course's buttons that a tap reaches now, with its lists' templates.</summary>
+        private static string[] Offered(UILearningController learning)
+        {
+            return Array.FindAll(new[] { "Right/Start/PauseButton", "Right/Start/ContinueButton", "Right/Start/FinishButton", "Right/Start/AbandonButton", "ClassButton/Button", "CourseButton/Button" },
+                path => learning.transform.Find(path).gameObject.activeInHierarchy);
+        }
+
         private static string StartCourse(int courseID)
         {
             LitJson.JsonData request = new LitJson.JsonData();
@@ -572,10 +579,13 @@ namespace Game.Tests
             player.SendRPCSendGMCommand("additem 20200001 1");
             FrameLoop.RunFrames(15);
 
-            // The course groups, then group 10801000's courses (10801001 needs level 2), then course 10801000.
+            // The course groups, then group 10801000's courses (10801001 needs level 2), then course
+            // 10801000; the lists offer no running course's buttons.
             UILearningController learning = BaitoTests.OpenNpcOption<UILearningController>(2);
+            Assert.Empty(Offered(learning));
             TownSession.Tap(learning.CourseView.Table.transform.Find("10801000/Button"));
             FrameLoop.RunFrames(5);
+            Assert.Empty(Offered(learning));
             Assert.Null(learning.CourseView.Table.transform.Find("10801001"));
             Transform course = learning.CourseView.Table.transform.Find("10801000");
             TownSession.Tap(course.Find("Button"));
@@ -593,30 +603,31 @@ namespace Game.Tests
 
             // Paused (its confirm window's OK), the course waits with the continue button out;
             // continued, it runs on.
-            Assert.True(running.PauseButton.gameObject.activeSelf);
-            TownSession.Press(running, "PauseButton");
+            Assert.Equal(new[] { "Right/Start/PauseButton", "Right/Start/FinishButton", "Right/Start/AbandonButton" }, Offered(running));
+            TownSession.Press(running.transform, "Right/Start/PauseButton");
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/UIConfirmWindow(Clone)") != null, 300));
             FrameLoop.RunFrames(5);
             Assert.Equal("Pause the course? Its time stands still until you continue.", GameObject.Find("UI Root/UIConfirmWindow(Clone)/Container/Info/Label").GetComponent<UILabel>().text);
             TownSession.Press(GameObject.Find("UI Root/UIConfirmWindow(Clone)/Container").transform, "OKButton");
             FrameLoop.RunFrames(15);
             Assert.Equal(UILearningController.LearningStateIndex.Pause, running.LearningState);
-            Assert.True(running.ContinueButton.gameObject.activeSelf);
-            Assert.False(running.PauseButton.gameObject.activeSelf);
+            Assert.Equal(new[] { "Right/Start/ContinueButton", "Right/Start/FinishButton", "Right/Start/AbandonButton" }, Offered(running));
             Assert.Equal("Paused", running.BottomInfoLabel.text);
             Click(running.ContinueButton);
             Assert.Equal(UILearningController.LearningStateIndex.Start, running.LearningState);
             Assert.StartsWith("00:29:", running.ProgerssLabel.text);
             Assert.True(running.PauseButton.gameObject.activeSelf);
 
-            // Its thirty minutes pass; the finish button stops it and the result shows its gains.
+            // Its thirty minutes pass; the finish button stops it and the result shows its gains (and
+            // no running course's buttons).
             player.SendRPCSendGMCommand("learnpass 30");
             FrameLoop.RunFrames(15);
-            TownSession.Press(running, "FinishButton");
+            TownSession.Press(running.transform, "Right/Start/FinishButton");
             Assert.True(FrameLoop.RunUntil(() => running.LearningState == UILearningController.LearningStateIndex.Over, 300));
             Assert.Equal("100", running.OverInfo[0].transform.Find("EXP/Label").GetComponent<UILabel>().text);
             Assert.Equal("10", running.OverInfo[0].transform.Find("Property/Value").GetComponent<UILabel>().text);
             Assert.Equal(100, player.GetCurPropVal("Exp"));
+            Assert.Empty(Offered(running));
             TownSession.Press(running.transform, "Center/Over/ResultButton");
             TownSession.Press(running.OverInfo[0].transform, "CloseButton");
             FrameLoop.RunFrames(5);

@@ -326,13 +326,14 @@ namespace Game.Tests
             Assert.Null(ClientItem(1));
             Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Money);
 
-            // The result's background closes it; the confirm page's cancel goes back to the
-            // list, and the top bar's return leaves the page for the smith's menu.
+            // The result's background closes it; the confirm page's cancel closes it and goes back
+            // to the list, and the top bar's return leaves the page for the smith's menu.
             TownSession.Tap(maxUp.Result.BlackButton);
             FrameLoop.RunFrames(15);
             Assert.False(maxUp.Result.gameObject.activeSelf);
             TownSession.Press(maxUp.SourceConfrim, "Cancel");
             FrameLoop.RunFrames(30);
+            Assert.False(maxUp.SourceConfrim.gameObject.activeSelf);
             UIGroupManager smith = GameObject.Find("UI Root/SmithMenu(Clone)").GetComponent<UIGroupManager>();
             Click(smith.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("ReturnButton"));
             Assert.True(maxUp == null);

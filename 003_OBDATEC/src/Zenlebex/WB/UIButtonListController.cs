@@ -5,8 +5,9 @@ namespace Zenlebex.WB
 {
     /// <summary>
     /// A list of buttons made from a prefab under a grid or table (the quest list's chapters and
-    /// quests): each button is named, shows its texts in its labels (first label first; the first
-    /// text is a key, the name's, the others are shown as given) and sends
+    /// quests): each button is named and shown (its prefab may stand off), shows its texts in its
+    /// labels (first label first; the first text is a key, the name's, the others are shown as
+    /// given) and sends
     /// the clicks of its clickable part (the collider's object) to the given handler; the selected
     /// button is remembered.
     /// </summary>
@@ -22,6 +23,7 @@ namespace Zenlebex.WB
         {
             GameObject button = NGUITools.AddChild(Container, prefab);
             button.name = name;
+            button.SetActive(true);
             UILabel[] labels = button.GetComponentsInChildren<UILabel>(true);
             for (int i = 0; i < texts.Length && i < labels.Length; i++)
             {
