@@ -2,7 +2,8 @@
 // game's scripts): the customer-service (GM) report form, the serial codes and the opening of inner
 // awake vertices. Reports are kept in memory; a serial code is one the server has been given
 // (AddSerial), taken once per role; a vertex opens after one of the vertices before it, for the
-// fragments the awake table asks, and the answer carries the new counts and open vertices; a
+// fragments the awake table asks, and the answer carries the new counts and open vertices (a skill
+// vertex teaches its skill's next level); every fragment kind's count is sent at entry; a
 // sub-avatar slot open at the role's level takes an avatar item of the backpack made for its
 // position, and the answer is the role's sub-avatar slots; an avatar item is worn at (or taken off)
 // its own position, answered with the slot now worn there; an exmemory piece goes up a level for
@@ -67,6 +68,7 @@ namespace GameServerStandIn
             server.PlayerRPCs[PlayerInfoRPC.SubAvatarOperation] = status.OnSubAvatarOperation;
             server.PlayerRPCs[PlayerInfoRPC.AvatarOperation] = status.OnAvatarOperation;
             server.PlayerAssured += status.SendSubAvatars;
+            server.PlayerAssured += status.SendFragments;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.CustomerServiceReport] = status.OnCustomerServiceReport;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.SerialNumber] = status.OnSerialNumber;
             server.MiscCmds[PlayerInfoRPC_MiscCmd.AwakeCmd] = status.OnAwakeCmd;
@@ -120,11 +122,53 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// At entry, the role's count of every fragment kind (AwakeUpgradeData), none too: the
+        /// awake pages read each kind.
+        /// </summary>
+        private void SendFragments(GameServer.Client client)
+        {
+            Awake awake = AwakeOf(client.Role);
+            foreach (KeyValuePair<int, string> kind in AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict)
+            {
+                int owned;
+                awake.Fragments.TryGetValue(kind.Key, out owned);
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeUpgradeData, new long[] { owned }, kind.Value);
+            }
+        }
+
+        /// <summary>
+        /// A skill vertex teaches the next level of its skill's group, the group's first when
+        /// none is learned (the skill UIAwakeInfo.OnAwakeSkill names), answered with SkillLearnAdd.
+        /// </summary>
+        private void TeachSkill(GameServer.Client client, AwakeInsideData vertex)
+        {
+            int vertexSkill;
+            SkillMainData skill, known;
+            if (!int.TryParse(vertex.UpgradeParam1, out vertexSkill) || !BaseData<int, SkillMainData>.Data.TryGetValue(vertexSkill, out skill))
+            {
+                return;
+            }
+            Skills.Book book = _server.Skills.BookOf(client.Role);
+            int next = skill.GroupID;
+            foreach (int learned in book.Learned)
+            {
+                if (BaseData<int, SkillMainData>.Data.TryGetValue(learned, out known) && known.GroupID == skill.GroupID && learned >= next)
+                {
+                    next = learned + 1;
+                }
+            }
+            if (BaseData<int, SkillLearnData>.Data.ContainsKey(next) && book.Learned.Add(next))
+            {
+                client.SendMiscAck(PlayerInfoRPC_MiscAck.SkillLearnAdd, new long[] { next }, null);
+            }
+        }
+
+        /// <summary>
         /// Opens the inner vertex (group, UID) of the role's career when it is not open yet, one
         /// vertex before it is open (or none comes before it) and the fragments suffice: the
         /// fragments are spent and their new counts sent (AwakeUpgradeData: count, fragment key),
-        /// then the open vertices (AwakeOpenVertexData) and the open count of the group
-        /// (AwakeGroupOpenListData). Short of fragments, the answer is MemoryFragmentNotEnough.
+        /// a skill vertex's skill taught, then the open vertices (AwakeOpenVertexData) and the
+        /// open count of the group (AwakeGroupOpenListData). Short of fragments, the answer is MemoryFragmentNotEnough.
         /// </summary>
         private void OnAwakeCmd(GameServer.Client client, long[] args, string json)
         {
@@ -161,6 +205,10 @@ namespace GameServerStandIn
                     AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict[consume.ConsumeType]);
             }
             awake.OpenVertices.Add(key);
+            if (vertex.UpgradeProperty == (int)AwakeUpgradeProperty.Skill)
+            {
+                TeachSkill(client, vertex);
+            }
             Dictionary<string, object> open = new Dictionary<string, object>();
             int groupCount = 0;
             foreach (string openKey in awake.OpenVertices)

@@ -689,13 +689,18 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
             Assert.Equal("120/300", medal.WeekRP.text);
+            // The medal and the board name what the week's stages pay (RpPresent: 500 money at 100 RP; 1000 money and two potions at 300).
+            Assert.Equal("Money x 1000、Potion x 2\n", medal.NextRewardName.text);
 
             Click(medal);
             Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/RewardUI(Clone)") != null, 300));
             FrameLoop.RunFrames(30);
             RewardViewer board = GameObject.Find("UI Root/RewardUI(Clone)").GetComponent<RewardViewer>();
-            RewardViewerBehavior row = (RewardViewerBehavior)board.ItemPopulator.ItemBehaviorPool.Find(c => c.gameObject.activeSelf);
+            List<RewardViewerBehavior> rows = board.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => (RewardViewerBehavior)c);
+            Assert.Equal(new[] { "Money x 500", "Money x 1000、Potion x 2\n" }, rows.ConvertAll(r => r.RewardContent.text).ToArray());
+            RewardViewerBehavior row = rows[0];
             Assert.True(row.RewardFinishedIcon.gameObject.activeSelf);
+            Assert.False(rows[1].RewardFinishedIcon.gameObject.activeSelf);
 
             // The board's second tab shows the ranking's rewards.
             Click(board.BottomButtons[1]);

@@ -196,6 +196,10 @@ namespace Game.Tests
             Server.Status.GrantFragments(role, fragment1, 4);
             FrameLoop.RunFrames(15);
 
+            List<string> errors = new List<string>();
+            Action<string, LogType> listener = (text, type) => { if (type == LogType.Error) { errors.Add(text); } };
+            Debug.LogWritten += listener;
+
             // The main page's awake button loads the page; its vertex list's first vertex opens
             // its info with the inner vertices.
             new TownMainPage().Press("BtnAwake");
@@ -211,10 +215,10 @@ namespace Game.Tests
             Transform outer = page.AwakeVertexList.ScrollView.transform;
             Assert.True(outer.Find("11").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
             Assert.False(outer.Find("12").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf);
-            // The piece button lists the fragments held; its close button closes the list.
+            // The piece button lists the fragments held, of every kind; its close button closes the list.
             TownSession.Press(page.transform, "PieceButton");
             FrameLoop.RunFrames(30);
-            Assert.Equal("4", page.AwakePieceList.AwakePieces[0].OwnQuantity.text);
+            Assert.Equal(new[] { "4", "0", "0" }, Array.ConvertAll(page.AwakePieceList.AwakePieces, piece => piece.OwnQuantity.text));
             TownSession.Press(page.AwakePieceList.transform, "CloseButton");
             FrameLoop.RunFrames(30);
             Assert.False(page.AwakePieceList.gameObject.activeSelf);
@@ -237,8 +241,9 @@ namespace Game.Tests
             Assert.True(BasePlayerInfoMediator<MainUIMediator>.Instance.AwakeOpenVertexDict.ContainsKey("11"));
             Assert.Equal("0", info.AwakePieces[0].OwnQuantity.text);
             Assert.False(info.AwakeButton.gameObject.activeSelf);
-            // The vertex list lights the opened inner vertex.
+            // The vertex list lights the opened inner vertex; the skill vertex taught Slash Lv.1.
             Assert.True(page.AwakeVertexList.InfoParentTrans.Find("11").GetComponent<UIAwakeVertex>().IsOpen);
+            Assert.Equal(1, BasePlayerInfoMediator<SkillMediator>.Instance.SkillGroupIDToCurrentLevel[10000101]);
 
             // The vertex's skill info lists the skill's levels; its close button closes it.
             TownSession.Tap(info.SkillInfoButton.gameObject);
@@ -258,6 +263,8 @@ namespace Game.Tests
             // The page's close leaves it and the menu.
             Click(page.AwakeTop.CloseButton);
             Assert.True(page == null);
+            Debug.LogWritten -= listener;
+            Assert.Empty(errors);
         }
 
         [Fact]

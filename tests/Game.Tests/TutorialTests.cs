@@ -78,10 +78,15 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>A lesson opens with its drama, tapped through.</summary>
+        /// <summary>A lesson opens with its drama: its line is typed whole before the drama ends, then tapped through.</summary>
         private static void TapThroughDrama()
         {
             Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State != DramaManager.DramaState.Idle, 600));
+            DramaDialogue dialogue = null;
+            Assert.True(FrameLoop.RunUntil(() => DramaManager.Instance.State == DramaManager.DramaState.Idle
+                || ((dialogue = DramaTests.FindDialogue()) != null && dialogue.Arrow.activeInHierarchy), 600));
+            Assert.NotEqual(DramaManager.DramaState.Idle, DramaManager.Instance.State);
+            Assert.Equal(dialogue.Content, dialogue.DialogueLabel.text);
             for (int taps = 0; taps < 20 && DramaManager.Instance.State != DramaManager.DramaState.Idle; taps++)
             {
                 DramaManager.Instance.DramaTrigger.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
