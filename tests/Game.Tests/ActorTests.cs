@@ -77,6 +77,7 @@ namespace Game.Tests
             GameObject actor = new GameObject("Actor");
             NavController navi = actor.AddComponent<BaseNavController>();
             navi.Speed = 3f;
+            navi.MaxSpeed = 3f;
             navi.StoppingDistance = 0.01f;
 
             navi.SetDestination(new Vector3(3f, 0f, 4f));

@@ -57,6 +57,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePlayerWalksOnRightAfterTalkingToAnNpc()
+        {
+            TownSession.EnterTown("talker");
+            TownMainPage.WalkToNpc(GameScenes.SmithNpcID);
+            TownSession.Tap(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find(Menu + "Close") != null, 300));
+            TownSession.Tap(GameObject.Find(Menu + "Close"));
+            FrameLoop.RunFrames(15);
+
+            Transform body = MainPlayerInfoComponent.Current.transform;
+            Vector3 start = body.position;
+            Input.SetAxis("Vertical", 1f);
+            FrameLoop.RunFrames(30);
+            Input.SetAxis("Vertical", 0f);
+            Assert.True(Vector3.Distance(start, body.position) > 1f);
+        }
+
+        [Fact]
         public void AReadyPartyMemberSteppingOnTheGateStaysInTown()
         {
             PlayerInfo player = TownSession.EnterTown("waiter");

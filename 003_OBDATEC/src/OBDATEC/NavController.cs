@@ -26,8 +26,9 @@ namespace OBDATEC
         public bool IsSetup { get; protected set; }
 
         /// <summary>
-        /// The speed the controller wants now: Speed while the destination is farther than
-        /// StoppingDistance, else 0.
+        /// The speed the controller wants now: MaxSpeed while the destination is farther than
+        /// StoppingDistance, else 0. It does not follow Speed, which callers set from it (and
+        /// set to 0 when a walk ends).
         /// </summary>
         public float DesiredSpeed
         {
@@ -37,7 +38,7 @@ namespace OBDATEC
                     return 0f;
                 Vector3 offset = Destination - transform.position;
                 offset.y = 0f;
-                return offset.magnitude > StoppingDistance ? Speed : 0f;
+                return offset.magnitude > StoppingDistance ? MaxSpeed : 0f;
             }
         }
 
