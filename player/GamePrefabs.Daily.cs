@@ -29,21 +29,16 @@ namespace Player
         }
 
         /// <summary>
-        /// A task NPC where it stands: its toggle opens the task menu with the default tags and
-        /// picture; its interaction sensor offers the HUD's interact button to it when the player is near.
+        /// A task NPC where it stands (BusinessNpc): its toggle opens the task menu with the
+        /// default tags and picture.
         /// </summary>
         private static MenuToggle TaskNpc(string name, Vector3 position, string menuName)
         {
             GameObject npc = new GameObject(name);
             npc.transform.position = position;
-            MenuToggle toggle = npc.AddComponent<MenuToggle>();
-            toggle.MenuName = menuName;
-            toggle.Type = MenuToggle.UIType.AllTaskMenu;
+            MenuToggle toggle = BusinessNpc(npc, menuName, MenuToggle.UIType.AllTaskMenu);
             toggle.NPCTextureID = "50000001";
             toggle.TagValue.AddRange(new[] { "BU99998", "50099998", "NPCT99998" });
-            GameObject sensor = Child(npc, "Interactive");
-            sensor.AddComponent<SphereCollider>().isTrigger = true;
-            sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = toggle;
             return toggle;
         }
 

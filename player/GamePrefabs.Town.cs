@@ -1,6 +1,6 @@
 // The town's prefabs as their prefab files would hold them: the audio events, the intro camera,
 // the main menu, and the name and HP bar over a player (PlayerInfoComponent spawns it from the
-// CommonUI pool under the HUD).
+// CommonUI pool under the HUD) or a town NPC (its name, icon and marks).
 using OBDATEC;
 using UnityEngine;
 
@@ -101,6 +101,17 @@ namespace Player
                 bar.PlayerName = Child(bar.NameGroup.gameObject, "PlayerName").AddComponent<UILabel>();
                 bar.GuildName = Child(bar.NameGroup.gameObject, "GuildName").AddComponent<UILabel>();
                 bar.NPCName = Child(bar.NameGroup.gameObject, "NPCName").AddComponent<UILabel>();
+                // An NPC's parts: the menu's icon, the interact mark shown in its place within
+                // reach, the mission mark, and the range its detector senses the player in.
+                bar.NPCIconSprite = Child(bar.NameGroup.gameObject, "NPCIcon").AddComponent<UISprite>();
+                bar.NPCIcon = bar.NPCIconSprite.gameObject;
+                bar.InteractiveIcon = Child(root, "InteractiveIcon").AddComponent<UISprite>().gameObject;
+                bar.ExclamationIcon = Child(root, "ExclamationIcon").AddComponent<UISprite>().gameObject;
+                foreach (GameObject mark in new[] { bar.NPCIcon, bar.InteractiveIcon, bar.ExclamationIcon })
+                {
+                    mark.SetActive(false);
+                }
+                bar.BusinessIconSensorRange = 5f;
             });
         }
 

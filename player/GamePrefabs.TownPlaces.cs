@@ -1,6 +1,7 @@
-// The town places' prefabs as their prefab files would hold them: an NPC's task menu
+// The town places' prefabs as their prefab files would hold them: a town NPC (BusinessNpc), an NPC's task menu
 // (UIAllTaskMenuController, loaded by itself the first time an NPC opens it): the three tags, the
 // NPC's picture and the five option buttons, which fade in and out with the menu's tween.
+using OBDATEC;
 using UnityEngine;
 using Zenlebex.WB;
 
@@ -9,6 +10,25 @@ namespace Player
     public static partial class GamePrefabs
     {
         public const string AllTaskMenu = "ResourcesAB/CommonUINew/UIAllTaskMenuController";
+
+        /// <summary>
+        /// A town NPC on its model (the object the auto-walk finds by name): the model's renderer
+        /// and the NPC's prefab, named as UINPCIconHelper names the prefab of its type (MenuName),
+        /// with its collider (clicked), its MenuToggle (opens its menu) and the head point its bar
+        /// follows (Root/A_Icon). The bar's detector (GameScenes.NpcBars) offers the HUD's
+        /// interact button to the toggle while the player is in reach.
+        /// </summary>
+        internal static MenuToggle BusinessNpc(GameObject model, string menuName, MenuToggle.UIType type)
+        {
+            Child(model, "Model").AddComponent<SkinnedMeshRenderer>();
+            GameObject npc = Child(model, UINPCIconHelper.GetNpcPerfabName((int)System.Enum.Parse(typeof(NpcType), menuName)));
+            npc.AddComponent<CapsuleCollider>();
+            Child(Child(npc, "Root"), "A_Icon");
+            MenuToggle toggle = npc.AddComponent<MenuToggle>();
+            toggle.MenuName = menuName;
+            toggle.Type = type;
+            return toggle;
+        }
 
         private static void RegisterTownPlaces()
         {

@@ -1,6 +1,6 @@
 // The places of the town scene 40000007 as its scene file would hold them: the NPC layout
-// (NPCDeploy) with the store NPC and the smith NPC, each a MenuToggle named by its model ID (as
-// MainPlayerAutoMove finds an NPC) with its interaction sensor, the gate to the quest map (a
+// (NPCDeploy) with the store NPC and the smith NPC, each a model named by its model ID (as
+// MainPlayerAutoMove finds an NPC) holding the NPC's MenuToggle and head bar, the gate to the quest map (a
 // CityTeleportPoint named "CT" + the map, as the auto-move finds a map's gate), and in the HUD the
 // GM button with its command window and the debug command window's controller (F12).
 // The town has no map settings file and the NPC tables hold no positions: the positions are chosen
@@ -63,22 +63,30 @@ namespace Player
         }
 
         /// <summary>
-        /// An NPC where the layout puts it: clicked (its collider) or offered on the HUD's interact
-        /// button by its sensor while the player is in reach, its toggle opens its menu.
+        /// An NPC where the layout puts it (GamePrefabs.BusinessNpc).
         /// </summary>
         private static MenuToggle Npc(NPCDeploy.NPC place, string menuName, MenuToggle.UIType type)
         {
             GameObject npc = Root(place.ID);
             npc.transform.position = place.Position;
             npc.transform.eulerAngles = place.Rotation;
-            npc.AddComponent<CapsuleCollider>();
-            MenuToggle toggle = npc.AddComponent<MenuToggle>();
-            toggle.MenuName = menuName;
-            toggle.Type = type;
-            GameObject sensor = Child(npc, "Interactive");
-            sensor.AddComponent<SphereCollider>().isTrigger = true;
-            sensor.AddComponent<UIInterActiveOrderController>().NPCMenuToggle = toggle;
-            return toggle;
+            return GamePrefabs.BusinessNpc(npc, menuName, type);
+        }
+
+        /// <summary>
+        /// The head bar each town NPC's prefab brings up once the scene is in: the HUD's name bar
+        /// (UITargetPlayerBar) owned by the NPC's toggle, which it takes for an NPC (the menu's
+        /// name and icon; its detector is the NPC's interaction sensor) and keeps under the
+        /// toggle's name for the interact and mission marks.
+        /// </summary>
+        private static void NpcBars()
+        {
+            foreach (MenuToggle npc in Object.FindObjectsOfType<MenuToggle>())
+            {
+                UITargetPlayerBar bar = Object.Instantiate(Resources.Load<GameObject>(GamePrefabs.PlayerTargetHPBar)).GetComponent<UITargetPlayerBar>();
+                bar.SetOwner(npc.transform, null);
+                bar.TurnOn(npc.transform.parent.GetComponentInChildren<Renderer>());
+            }
         }
     }
 }

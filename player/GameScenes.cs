@@ -29,7 +29,7 @@ namespace Player
             FrameLoop.AddScene(Loading, () => Build(BuildLoading));
             FrameLoop.AddScene(Login, () => Build(BuildLogin));
             FrameLoop.AddScene(RoleSelect, () => Build(BuildRoleSelect));
-            FrameLoop.AddScene(Town, () => Build(BuildTown));
+            FrameLoop.AddScene(Town, () => { Build(BuildTown); NpcBars(); });
             FrameLoop.AddScene(BattleMap, () => Build(BuildBattleMap));
             FrameLoop.AddScene(RaidMap, () => Build(BuildBattleMap));
             GamePrefabs.Register();

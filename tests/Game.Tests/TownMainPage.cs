@@ -60,7 +60,7 @@ namespace Game.Tests
         /// </summary>
         public static MenuToggle WalkToNpc(string npcID)
         {
-            MenuToggle npc = GameObject.Find(npcID).GetComponent<MenuToggle>();
+            MenuToggle npc = GameObject.Find(npcID).GetComponentInChildren<MenuToggle>();
             MainPlayerInfoComponent.Current.transform.position = npc.transform.position + Vector3.back;
             FrameLoop.RunFrames(2);
             Collider player = MainPlayerInfoComponent.Current.GetComponent<Collider>() ?? MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();

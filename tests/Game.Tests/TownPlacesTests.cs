@@ -75,6 +75,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnNpcShowsItsHeadBarWithTheInteractMarkWhenNear()
+        {
+            TownSession.EnterTown("visitor");
+            MenuToggle npc = TownMainPage.WalkToNpc("NPC_Mission");
+            UITargetPlayerBar bar = (UITargetPlayerBar)npc.GetComponentInChildren<UITargetBarController>().BarInstance;
+            FrameLoop.RunFrames(30);
+            Assert.True(bar.gameObject.activeInHierarchy && bar.GetComponent<UIPanel>().alpha == 1f);
+            Assert.Equal(Localization.Get("MMission"), bar.NPCName.text);
+            Assert.True(bar.InteractiveIcon.activeSelf);
+        }
+
+        [Fact]
         public void AReadyPartyMemberSteppingOnTheGateStaysInTown()
         {
             PlayerInfo player = TownSession.EnterTown("waiter");
