@@ -57,6 +57,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePlayerWalksOnRightAfterTalkingToAnNpc()
+        {
+            TownSession.EnterTown("talker");
+            TownMainPage.WalkToNpc(GameScenes.SmithNpcID);
+            TownSession.Tap(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find(Menu + "Close") != null, 300));
+            TownSession.Tap(GameObject.Find(Menu + "Close"));
+            FrameLoop.RunFrames(15);
+
+            Transform body = MainPlayerInfoComponent.Current.transform;
+            Vector3 start = body.position;
+            Input.SetAxis("Vertical", 1f);
+            FrameLoop.RunFrames(30);
+            Input.SetAxis("Vertical", 0f);
+            Assert.True(Vector3.Distance(start, body.position) > 1f);
+        }
+
+        [Fact]
+        public void AnNpcShowsItsHeadBarWithTheInteractMarkWhenNear()
+        {
+            TownSession.EnterTown("visitor");
+            MenuToggle npc = TownMainPage.WalkToNpc("NPC_Mission");
+            UITargetPlayerBar bar = (UITargetPlayerBar)npc.GetComponentInChildren<UITargetBarController>().BarInstance;
+            FrameLoop.RunFrames(30);
+            Assert.True(bar.gameObject.activeInHierarchy && bar.GetComponent<UIPanel>().alpha == 1f);
+            Assert.Equal(Localization.Get("MMission"), bar.NPCName.text);
+            Assert.True(bar.InteractiveIcon.activeSelf);
+        }
+
+        [Fact]
         public void AReadyPartyMemberSteppingOnTheGateStaysInTown()
         {
             PlayerInfo player = TownSession.EnterTown("waiter");
