@@ -15,11 +15,14 @@ namespace Player
         /// <summary>
         /// The audio events BGMScript plays: each map's music (its SceneElement BGM; before a map, named as the scene) and the
         /// login scene's logo voices and the role screen's login voices; the part-time job's and the quest reward's music and
-        /// the UI sounds the screens play (S_UI_*). AudioResourcePathList names their prefabs.
+        /// the UI sounds the screens play (S_UI_*); the voices (AO_*: the role screen's preview, the town NPC's and the quest mob's
+        /// preloads). AudioResourcePathList names their prefabs.
         /// </summary>
         public static readonly string[] AudioEvents = { "40000000", "40000001", "BGM_Login", "BGM_Town", "BGM_Battle", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice",
             "Moroha_LoginVoice", "Satsuki_LoginVoice", "Shizuno_LoginVoice", "40000007", "Partime", "billing",
-            "S_UI_Stamp", "S_UI_Billing", "S_UI_Countdown_30_Seconds", "S_UI_Countdown_10_Seconds", "S_UI_LVUP", "S_UI_Yes" };
+            "S_UI_Stamp", "S_UI_Billing", "S_UI_Countdown_30_Seconds", "S_UI_Countdown_10_Seconds", "S_UI_LVUP", "S_UI_Yes", "S_UI_Savior_1",
+            "AO_Male_01_MissionStart_01", "AO_Male_02_MissionStart_01", "AO_Female_01_MissionStart_01", "AO_Female_02_MissionStart_01",
+            "AO_NPC_01_Business_01", "AO_NPC_01_MissionStart_01" };
 
         /// <summary>
         /// The main menu's groups that hold no page yet (the bag pages load theirs by prefab).
@@ -38,7 +41,7 @@ namespace Player
             // An audio event's prefab: one Fabric audio component (silent here).
             foreach (string audio in AudioEvents)
             {
-                Resources.AddPrefab("ResourcesAB/Audio/" + (audio.Contains("Voice") ? "Voice/" : audio.StartsWith("S_UI_") ? "Sound/" : "Music/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
+                Resources.AddPrefab("ResourcesAB/Audio/" + (audio.Contains("Voice") || audio.StartsWith("AO_") ? "Voice/" : audio.StartsWith("S_UI_") ? "Sound/" : "Music/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
             }
 
             // The main menu the HUD's menu button opens (UIMgrMainUI, from the CommonUI pool): its

@@ -111,14 +111,25 @@ namespace UnityEngine
         public static void Reset()
         {
             // Objects made by OnDestroy while tearing down are torn down too. As when Unity quits,
-            // the scene's objects go first, then the ones kept across scenes.
+            // the scene's objects go first, then the ones kept across scenes, one at a time, the last
+            // made first (its OnDestroy may still call on what was made before it, as a voice
+            // preloader releases its voices through the audio controller kept since the boot).
             List<GameObject> roots;
             while ((roots = GameObject.s_all.FindAll(go => !go._destroyed && go.transform.parent == null)).Count > 0)
             {
                 List<GameObject> scene = roots.FindAll(go => !go._dontDestroyOnLoad);
-                List<GameObject> batch = scene.Count > 0 ? scene : roots;
-                batch.ForEach(Unload);
-                foreach (GameObject go in batch) { DestroyNow(go); }
+                if (scene.Count > 0)
+                {
+                    scene.ForEach(Unload);
+                    foreach (GameObject go in scene) { DestroyNow(go); }
+                    continue;
+                }
+                for (int i = roots.Count - 1; i >= 0; i--)
+                {
+                    if (roots[i]._destroyed) { continue; }
+                    Unload(roots[i]);
+                    DestroyNow(roots[i]);
+                }
             }
             GameObject.s_all.Clear();
             s_coroutines.Clear();
