@@ -714,6 +714,7 @@ namespace Player
             chat.ScrollBarF = Child(go, "ScrollBar").AddComponent<UIWidget>();
             chat.Collider = Child(go, "Collider").AddComponent<BoxCollider>();
             chat.InputText = Child(go, "Input").AddComponent<UIInput>();
+            chat.InputText.gameObject.AddComponent<BoxCollider>();
             chat.InputText.onSubmit.Add(new EventDelegate(chat, "MyChat"));
             // The channel to talk on, the size, and the filter of each channel shown.
             string[] buttons =
@@ -781,6 +782,7 @@ namespace Player
             Set(list, "_sideBannerTweenController", Tweens(banner));
             GameObject inputField = Child(main, "InputField");
             UIInput input = Child(inputField, "Input").AddComponent<UIInput>();
+            input.gameObject.AddComponent<BoxCollider>();
             input.onSubmit.Add(new EventDelegate(list, "OnClickSendMessage"));
             Set(list, "_inputText", input);
             Set(list, "_inputField", inputField);

@@ -687,6 +687,7 @@ public class AvatarHelper : MonoBehaviour
             // below.
             requestToRoleLogin.RoleIndex = (byte)AvatarHelper.Instance.Order;
             requestToRoleLogin.FlowIndex = 0;
+            BasePlayerInfoMediator<MainUIMediator>.Instance.SetFlowIndex(requestToRoleLogin.FlowIndex);
             requestToRoleLogin.TutorialIndex = (byte)OnTutorial;
 
             // With no network service the request is dropped without notice.

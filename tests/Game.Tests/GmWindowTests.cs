@@ -73,8 +73,10 @@ namespace Game.Tests
             EnterTown("chatter");
             ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
             Click(chat.transform.Find("NormalButton"));
+            Tap(chat.InputText);
             chat.InputText.value = "raidpoint 500";
-            chat.InputText.Submit();
+            Input.PressKey(KeyCode.Return);
+            Input.ReleaseKey(KeyCode.Return);
             FrameLoop.RunFrames(15);
             Assert.Equal(0, MainUIMediator.Instance.RaidPoint);
         }

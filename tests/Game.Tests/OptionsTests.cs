@@ -142,6 +142,7 @@ namespace Game.Tests
             TownSession.Press(confirm, "OKButton");
             Assert.True(FrameLoop.RunUntil(() => Services.View.MainPlayer != null && Services.View.MainPlayer != before, 900));
             LoadTownMap();
+            Assert.Equal(1, MainUIMediator.Instance.FlowIndex);
 
             Click(OpenOptions().SwitchChannelBtn);
             picker = Page<UIChangeServer>("UIChangeServer");

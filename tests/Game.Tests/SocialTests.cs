@@ -350,8 +350,10 @@ namespace Game.Tests
             Click(Search("pal").transform.Find("Talk"));
             Assert.False(page.gameObject.activeSelf);
             UIInput input = GameObject.Find("UI Root/BattleChat/ChatMain/InputField/Input").GetComponent<UIInput>();
+            Tap(input);
             input.value = "psst";
-            input.Submit();
+            Input.PressKey(KeyCode.Return);
+            Input.ReleaseKey(KeyCode.Return);
             FrameLoop.RunFrames(15);
 
             Assert.Equal("pal", GameObject.Find("UI Root/BattleChat/ChatMain/Whisper/Target").GetComponent<UIInput>().value);
@@ -448,8 +450,10 @@ namespace Game.Tests
             ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
 
             Click(chat.transform.Find("NormalButton"));
+            Tap(chat.InputText);
             chat.InputText.value = "hello badword";
-            chat.InputText.Submit();
+            Input.PressKey(KeyCode.Return);
+            Input.ReleaseKey(KeyCode.Return);
             FrameLoop.RunFrames(15);
             pest.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "hi", string.Empty);
             FrameLoop.RunFrames(15);

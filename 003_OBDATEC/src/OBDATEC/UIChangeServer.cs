@@ -168,6 +168,7 @@ namespace OBDATEC
 							
 							OBDATEC.ClientPlugin.PlayerInfo playerInfoBase = MainPlayerInfoComponent.Current.Info as OBDATEC.ClientPlugin.PlayerInfo;
 							playerInfoBase.SendRPCRequestTeleport(DestinationServerName1, DestinationChannelIndex1);
+							BasePlayerInfoMediator<MainUIMediator>.Instance.SetFlowIndex(DestinationChannelIndex1);
 						}
 						else
 						{
