@@ -35,14 +35,6 @@ namespace Game.Tests
             DataUtility.ForceInit(global::Common.ResourceModeType.Resource);
             BaseData.RegisterLoader(new ClientFileLoaderFromResource());
             DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
-            // QuestUtilityTests points the scene, reward and item tables at its own files and
-            // leaves them so.
-            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
-            BaseData<int, SceneMain>.Load();
-            BaseData<int, MissionReward>.FilePath = "70000000_Mission_Reward";
-            BaseData<int, MissionReward>.Load();
-            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
-            BaseData<int, UsableItemData>.Load();
         }
 
         /// <summary>

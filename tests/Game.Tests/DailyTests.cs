@@ -138,12 +138,9 @@ namespace Game.Tests
         {
             Server.Menus.GmLevels["daily"] = 1;
             PlayerInfo player = TownSession.EnterTown("daily");
-            // The data tables as the game loads them (QuestUtilityTests points the item table at a
-            // text of its own for the rest of the run).
+            // The data tables as the game loads them.
             BaseData.RegisterLoader(new ClientFileLoaderFromResource());
             DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
-            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
-            BaseData<int, UsableItemData>.Load();
             KatuyakuDataAdapter quests = KatuyakuDataAdapter.Instance;
             // The adapter is the client's for the whole run: forget the tasks of roles entered before.
             quests.RewardState.Clear();
@@ -727,9 +724,6 @@ namespace Game.Tests
         {
             TownSession.EnterTown(account, 1);
             GameTables.Reload();
-            // The scene table as the game loads it (QuestUtilityTests points it at a text of its own).
-            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
-            BaseData<int, SceneMain>.Load();
             CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 14, 11, 59, 0);
             return OpenList();
         }

@@ -23,6 +23,10 @@ namespace Game.Tests
             BaseData<int, MissionReward>.Load();
             BaseData<int, UsableItemData>.FilePath = "Usable";
             BaseData<int, UsableItemData>.Load();
+            // The tables keep these rows; later loads read the game's own files again.
+            BaseData<int, SceneMain>.FilePath = "40100000_Scene_Main";
+            BaseData<int, MissionReward>.FilePath = "70000000_Mission_Reward";
+            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
         }
 
         [Fact]

@@ -143,8 +143,6 @@ namespace Game.Tests
         {
             BaseData.RegisterLoader(new ClientFileLoaderFromResource());
             DataUtility.LoadAllAttributes(global::Common.ResourceModeType.Resource);
-            BaseData<int, UsableItemData>.FilePath = "20000000_Usable_Main";
-            BaseData<int, UsableItemData>.Load();
         }
     }
 
