@@ -311,12 +311,15 @@ namespace Player
             }
             assigning.View = Child(parent, "View").AddComponent<UITableController>();
             assigning.View.Table = Child(assigning.View.gameObject, "Table").AddComponent<UITable>();
+            // A mastery's cell (its selection highlight last); the template stands off, the list
+            // shows its copies.
             GameObject cell = Child(parent, "MasteryCell");
             cell.AddComponent<BoxCollider>();
             Child(cell, "Name").AddComponent<UILabel>();
             Child(cell, "LV").AddComponent<UILabel>();
             Child(cell, "Icon").AddComponent<UISprite>();
             Child(cell, "Select");
+            cell.SetActive(false);
             assigning.AssigningObject = cell;
             assigning.NextObject = new GameObject[(int)UILearningAssigning.NextIndex.Count];
             // The next level's button asks in the confirm window, whose OK takes the level up; the

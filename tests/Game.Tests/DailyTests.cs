@@ -538,6 +538,7 @@ namespace Game.Tests
 
             BaitoTests.OpenNpcOption<UILearningController>(1);
             UILearningAssigning assigning = UnityEngine.Object.FindObjectOfType<UILearningAssigning>();
+            Assert.False(assigning.AssigningObject.activeInHierarchy);
             Assert.Equal("LV 0", Cell(assigning).transform.Find("LV").GetComponent<UILabel>().text);
             Assert.Equal("15", assigning.ProfExpValue.text);
             Assert.Equal("LV 1", assigning.Infos[(int)UILearningAssigning.InfoIndex.Next].LV.text);
