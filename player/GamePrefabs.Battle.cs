@@ -88,12 +88,14 @@ namespace Player
 
             Resources.AddPrefab(MobModel, BuildMobModel);
 
-            // The HP bar over a mob: its panel, the HP slider, the name and the marks.
+            // The HP bar over a mob: its panel, the HP slider, the name and the marks, and the
+            // range its detector senses the player in.
             Resources.AddPrefab(TargetHPBar, root =>
             {
                 root.AddComponent<UIPanel>();
                 OBDATEC.UITargetHPBar bar = root.AddComponent<OBDATEC.UITargetHPBar>();
                 bar.BloodScale = Vector3.one;
+                bar.MobBaseSphereSensorDefaultRange = 5f;
                 bar.CurBloodBar = Child(root, "HPBar").AddComponent<UISlider>();
                 bar.HpBarSlider = bar.CurBloodBar.gameObject.AddComponent<UISprite>();
                 bar.NearDeathEffectBar = Child(root, "NearDeathBar").AddComponent<UISlider>();
@@ -262,7 +264,7 @@ namespace Player
 
         /// <summary>
         /// A mob's model: its body (with the shader controller over it), the head mount the HP bar
-        /// follows (Root/A_Icon) and the shadow under it.
+        /// follows (Root/A_Icon), the bar's detector and the shadow under it.
         /// </summary>
         private static void BuildMobModel(GameObject root)
         {
@@ -271,6 +273,7 @@ namespace Player
             model.AddComponent<SkinnedMeshRenderer>().materials = new[] { new Material(Shader.Find("WB_Model/Standard")) };
             root.AddComponent<MobShaderController>().ModelRender = new[] { model };
             Child(Child(root, "Root"), "A_Icon");
+            Detector(root);
             Child(root, "Shadow").AddComponent<ShadowCreator>();
         }
     }

@@ -118,6 +118,17 @@ namespace Player
             });
         }
 
+        /// <summary>
+        /// The detector a head bar takes from its owner's prefab (UITargetBarController.Init sizes
+        /// its sphere): a trigger, which the player's body enters.
+        /// </summary>
+        internal static void Detector(GameObject owner)
+        {
+            GameObject detector = Child(owner, "Detecter");
+            detector.AddComponent<SphereCollider>().isTrigger = true;
+            detector.AddComponent<UITargetBarController>();
+        }
+
         /// <summary>A piece of a page: a UIObject that fades in and out.</summary>
         private static T Piece<T>(GameObject parent, string name) where T : UIObject
         {

@@ -14,8 +14,8 @@ namespace Player
         /// <summary>
         /// A town NPC on its model (the object the auto-walk finds by name): the model's renderer
         /// and the NPC's prefab, named as UINPCIconHelper names the prefab of its type (MenuName),
-        /// with its collider (clicked), its MenuToggle (opens its menu) and the head point its bar
-        /// follows (Root/A_Icon). The bar's detector (GameScenes.NpcBars) offers the HUD's
+        /// with its collider (clicked), its MenuToggle (opens its menu), the head point its bar
+        /// follows (Root/A_Icon) and its bar's detector (GameScenes.NpcBars), which offers the HUD's
         /// interact button to the toggle while the player is in reach.
         /// </summary>
         internal static MenuToggle BusinessNpc(GameObject model, string menuName, MenuToggle.UIType type)
@@ -24,6 +24,7 @@ namespace Player
             GameObject npc = Child(model, UINPCIconHelper.GetNpcPerfabName((int)System.Enum.Parse(typeof(NpcType), menuName)));
             npc.AddComponent<CapsuleCollider>();
             Child(Child(npc, "Root"), "A_Icon");
+            Detector(npc);
             MenuToggle toggle = npc.AddComponent<MenuToggle>();
             toggle.MenuName = menuName;
             toggle.Type = type;

@@ -33,11 +33,16 @@ namespace Player
             };
         }
 
-        /// <summary>A skeleton with the animator of its motions (the create screen's poses; in game, walking and the weapon).</summary>
+        /// <summary>
+        /// A skeleton with the animator of its motions (the create screen's poses; in game, walking
+        /// and the weapon) and the body physics moves (a Rigidbody), with which the own player's
+        /// collider (the one its camera controller requires) meets the world's triggers.
+        /// </summary>
         private static GameObject CreateSkeleton(GameObject parent, string name)
         {
             GameObject bones = Skeleton(parent, name);
             bones.AddComponent<Animator>();
+            bones.AddComponent<Rigidbody>();
             return bones;
         }
 

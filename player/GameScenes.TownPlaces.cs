@@ -1,7 +1,7 @@
 // The places of the town scene 40000007 as its scene file would hold them: the NPC layout
 // (NPCDeploy) with the store NPC and the smith NPC, each a model named by its model ID (as
 // MainPlayerAutoMove finds an NPC) holding the NPC's MenuToggle and head bar, the gate to the quest map (a
-// CityTeleportPoint named "CT" + the map, as the auto-move finds a map's gate), and in the HUD the
+// CityTeleportPoint named "CT" + the map, as the auto-move finds a map's gate, on its trigger), and in the HUD the
 // GM button with its command window and the debug command window's controller (F12).
 // The town has no map settings file and the NPC tables hold no positions: the positions are chosen
 // here, each NPC out of the others' interaction range (3) and of the player's start (the origin);
@@ -41,6 +41,7 @@ namespace Player
 
             GameObject gate = Root(QuestGate);
             gate.transform.position = new Vector3(0f, 0f, -10f);
+            gate.AddComponent<CapsuleCollider>().isTrigger = true;
             gate.AddComponent<CityTeleportPoint>().NextID = int.Parse(BattleMap);
 
             // The GM button (shown to a GM only) toggles its window, which makes a button a command set.

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player loop (the Unity engine is not here): calls the MonoBehaviour
-// messages by reflection, runs coroutines and Invoke timers, loads levels and destroys objects.
+// messages by reflection, sends the physics step's trigger messages (FrameLoop.Triggers.cs), runs
+// coroutines and Invoke timers, loads levels and destroys objects.
 // The start (player/) and the tests drive it frame by frame with Tick/RunFrames.
 using System;
 using System.Collections;
@@ -62,6 +63,7 @@ namespace UnityEngine
                     if (routine != null) { StartCoroutine(mb, routine, "Start"); }
                 }
             }
+            RunTriggers();
             foreach (MonoBehaviour mb in LiveBehaviours())
             {
                 if (mb._started && mb.isActiveAndEnabled && !mb._destroyed) { CallMethod(mb, "Update", null); }
@@ -136,6 +138,8 @@ namespace UnityEngine
             s_invokes.Clear();
             s_destroy.Clear();
             s_dying.Clear();
+            s_touching.Clear();
+            s_physics.Clear();
             s_pendingLevel = null;
             s_pendingOp = null;
             s_quitRequested = false;
@@ -197,6 +201,7 @@ namespace UnityEngine
         // ---- life cycle ----
         internal static void ComponentAdded(Component c)
         {
+            PhysicsAdded(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb == null || c.gameObject._isAsset || !c.gameObject.activeInHierarchy) { return; }
             Activate(mb);

@@ -251,6 +251,7 @@ namespace UnityEngine
                 if (c is Transform || c._destroyed) { continue; }
                 Component cc = c.CloneFor(copy);
                 copy._components.Add(cc);
+                FrameLoop.PhysicsAdded(cc);
                 map[c] = cc;
             }
             foreach (Transform child in original._transform._children) { CloneObjects(child.gameObject, copy._transform, map); }

@@ -132,9 +132,7 @@ namespace Game.Tests
         /// </summary>
         internal static PlayerInfo StepOnQuestGate()
         {
-            CityTeleportPoint point = GameObject.Find(GameScenes.QuestGate).GetComponent<CityTeleportPoint>();
-            Collider body = MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
-            point.SendMessage("OnTriggerEnter", body);
+            MainPlayerInfoComponent.Current.transform.position = GameObject.Find(GameScenes.QuestGate).transform.position;
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.BattleMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
             MissionTests.SkipOpeningDrama();

@@ -752,8 +752,9 @@ namespace Game.Tests
         public void ARowsWalkButtonWalksThePlayerToItsNpc()
         {
             // The player walks to the mission's NPC (the object named by its model ID, the store
-            // NPC) and stops within reach; the list closes, the top bar's walking sign shows on
-            // the way and the list opened again shows the row walking.
+            // NPC) and stops within reach, where the walk's end opens the store's menu; the list
+            // closes, the top bar's walking sign shows on the way and the list opened again shows
+            // the row walking.
             TownSession.Press(OpenListOnMonday("wanderer"), "WalkButton");
             Transform npc = GameObject.Find(GameScenes.StoreNpcID).transform;
             Transform me = MainPlayerInfoComponent.Current.transform;
@@ -766,6 +767,8 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(npc.position, me.position) <= 1.5f && !UserInputManager.Instance.JoystickMediator.IsAutoWalk, 900));
             FrameLoop.RunFrames(30);
             Assert.InRange(Vector3.Distance(npc.position, me.position), 1f, 1.5f);
+            Assert.True(BusinessMenu.IsOpen);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIObjStoreTalker>());
         }
     }
 }

@@ -54,17 +54,14 @@ namespace Game.Tests
 
         /// <summary>
         /// The town's NPC of that name (GameScenes.StoreNpcID, SmithNpcID, NPC_50000001, NPC_Mission): the main player
-        /// walks up to it, and its interaction sensor, told (as the engine tells it) that the
-        /// player's sensor is there, offers the HUD's interact button to the NPC's toggle: the
-        /// button's collider comes on (within a few seconds), so a tap reaches it.
+        /// walks up to it, and its interaction sensor, which the player's body is in, offers the
+        /// HUD's interact button to the NPC's toggle: the button's collider comes on (within a few
+        /// seconds), so a tap reaches it.
         /// </summary>
         public static MenuToggle WalkToNpc(string npcID)
         {
             MenuToggle npc = GameObject.Find(npcID).GetComponentInChildren<MenuToggle>();
             MainPlayerInfoComponent.Current.transform.position = npc.transform.position + Vector3.back;
-            FrameLoop.RunFrames(2);
-            Collider player = MainPlayerInfoComponent.Current.GetComponent<Collider>() ?? MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
-            npc.GetComponentInChildren<UIInterActiveOrderController>().SendMessage("OnTriggerStay", player);
             Collider button = UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive").GetComponent<Collider>();
             Xunit.Assert.True(FrameLoop.RunUntil(() => button.enabled, 150), "BtnInteractive is not offered");
             return npc;

@@ -28,11 +28,7 @@ namespace Game.Tests
         public void TheSmithIsOfferedOnlyWithinReachAndItsTaskMenuClosesEmptyHanded()
         {
             TownSession.EnterTown("passer");
-            UIInterActiveOrderController sensor = GameObject.Find(GameScenes.SmithNpcID).GetComponentInChildren<UIInterActiveOrderController>();
-            Collider body = MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
-
             // Where the player starts, the smith is out of reach.
-            sensor.SendMessage("OnTriggerStay", body);
             Assert.Null(AvatarHelper.Instance.UIInteractiveMenuToggle);
             MenuToggle smith = TownMainPage.WalkToNpc(GameScenes.SmithNpcID);
             Assert.Same(smith, AvatarHelper.Instance.UIInteractiveMenuToggle);
@@ -51,8 +47,8 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("UI Root/SmithMenu(Clone)"));
 
             // Walking away withdraws the offer.
-            MainPlayerInfoComponent.Current.transform.position = Vector3.zero;
-            sensor.SendMessage("OnTriggerStay", body);
+            MainPlayerInfoComponent.Current.transform.position = smith.transform.position + Vector3.back * 4f;
+            FrameLoop.RunFrames(2);
             Assert.Null(AvatarHelper.Instance.UIInteractiveMenuToggle);
         }
 
@@ -95,16 +91,17 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.True(player.CurMatchData.MemberList[0].IsReady);
 
-            CityTeleportPoint gate = GameObject.Find(GameScenes.QuestGate).GetComponent<CityTeleportPoint>();
-            Collider body = MainPlayerInfoComponent.Current.gameObject.AddComponent<CapsuleCollider>();
-            gate.SendMessage("OnTriggerEnter", body);
+            Transform body = MainPlayerInfoComponent.Current.transform;
+            Vector3 gate = GameObject.Find(GameScenes.QuestGate).transform.position;
+            body.position = gate;
             FrameLoop.RunFrames(15);
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
 
-            // Out of the party, the gate takes the player on.
+            // Out of the party, stepping off the gate and on again takes the player on.
             player.SendRPCTeam(new long[] { (long)TeamCmdIndex.LeaveTeam }, string.Empty);
+            body.position = Vector3.zero;
             FrameLoop.RunFrames(15);
-            gate.SendMessage("OnTriggerEnter", body);
+            body.position = gate;
             FrameLoop.RunFrames(15);
             Assert.Equal(40000101, LoginController.Instance.TeleportSceneID);
         }

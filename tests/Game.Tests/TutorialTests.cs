@@ -147,8 +147,7 @@ namespace Game.Tests
                 Hold(KeyCode.KeypadMinus, () => zoom.UIZoomOUT.gameObject.activeSelf);
                 Hold(KeyCode.KeypadMinus, () => !zoom.gameObject.activeSelf);
 
-                // Lesson 2: walk into the circle the page places (the engine reports the player's
-                // body entering its trigger).
+                // Lesson 2: walk into the circle the page places.
                 TapThroughDrama();
                 MoveTarget circle = null;
                 Assert.True(FrameLoop.RunUntil(() => (circle = Object.FindObjectOfType<MoveTarget>()) != null, 300));
@@ -157,21 +156,13 @@ namespace Game.Tests
                 Input.SetAxis("Vertical", 1f);
                 Assert.True(FrameLoop.RunUntil(() => Vector3.Distance(body.position, circle.transform.position) < 1f, 900));
                 Input.SetAxis("Vertical", 0f);
-                Collider bodyCollider = body.gameObject.AddComponent<CapsuleCollider>();
-                circle.SendMessage("OnTriggerEnter", bodyCollider);
 
                 // Lesson 3: the student the server brought at the tutorial's start is marked; the
-                // player walks up to it (the engine reports the body in its range) and talks.
+                // player walks up to it and talks.
                 DialogPage dialog = PlayLessonDrama<DialogPage>(Localization.Get("90000513-2"));
                 Assert.Equal(3, controller.Progress);
-                MobInfoComponent student = System.Array.Find(Object.FindObjectsOfType<MobInfoComponent>(), m => ((MobInfo)m.Info).MobID == Tutorial.Student);
-                UIInterActiveOrderController range = student.GetComponentInChildren<UIInterActiveOrderController>();
                 Input.SetAxis("Vertical", 1f);
-                Assert.True(FrameLoop.RunUntil(() =>
-                {
-                    range.SendMessage("OnTriggerStay", bodyCollider);
-                    return AvatarHelper.Instance.UIInteractiveTrigger;
-                }, 900));
+                Assert.True(FrameLoop.RunUntil(() => AvatarHelper.Instance.UIInteractiveTrigger, 900));
                 Input.SetAxis("Vertical", 0f);
                 Click(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnInteractive"));
                 Assert.False(dialog.gameObject.activeSelf);

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Collider, BoxCollider, SphereCollider, CapsuleCollider and Bounds (the
-// Unity engine is not here): colliders keep their shape and flags; there is no physics world.
+// Unity engine is not here): colliders keep their shape and flags; the frame loop meets triggers by their
+// world boxes (FrameLoop.Triggers.cs).
 namespace UnityEngine
 {
     public partial class Collider : Component
