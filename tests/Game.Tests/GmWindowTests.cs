@@ -57,11 +57,7 @@ namespace Game.Tests
 
             // A line typed in its input (tapped) is sent with Enter; the window lists it and the answer.
             UIInput input = debug.Debug.GetComponentInChildren<UIInput>();
-            TownSession.Tap(input);
-            input.value = "dailyquest 1 1";
-            Input.PressKey(KeyCode.Return);
-            Input.ReleaseKey(KeyCode.Return);
-            FrameLoop.RunFrames(15);
+            TownSession.TypeAndEnter(input, "dailyquest 1 1");
             Assert.Equal("task 1: 3/3", shown[1]);
             Assert.Equal("[CMD]:dailyquest 1 1\n[Recv]:task 1: 3/3", debug.Debug.GetComponentInChildren<UITextList>().textLabel.text);
             Assert.Equal(string.Empty, input.value);
@@ -73,11 +69,7 @@ namespace Game.Tests
             EnterTown("chatter");
             ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
             Click(chat.transform.Find("NormalButton"));
-            Tap(chat.InputText);
-            chat.InputText.value = "raidpoint 500";
-            Input.PressKey(KeyCode.Return);
-            Input.ReleaseKey(KeyCode.Return);
-            FrameLoop.RunFrames(15);
+            TownSession.TypeAndEnter(chat.InputText, "raidpoint 500");
             Assert.Equal(0, MainUIMediator.Instance.RaidPoint);
         }
 

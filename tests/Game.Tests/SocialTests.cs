@@ -348,11 +348,7 @@ namespace Game.Tests
             Click(Search("pal").transform.Find("Talk"));
             Assert.False(page.gameObject.activeSelf);
             UIInput input = GameObject.Find("UI Root/BattleChat/ChatMain/InputField/Input").GetComponent<UIInput>();
-            Tap(input);
-            input.value = "psst";
-            Input.PressKey(KeyCode.Return);
-            Input.ReleaseKey(KeyCode.Return);
-            FrameLoop.RunFrames(15);
+            TownSession.TypeAndEnter(input, "psst");
 
             Assert.Equal("pal", GameObject.Find("UI Root/BattleChat/ChatMain/Whisper/Target").GetComponent<UIInput>().value);
             // The server tells the talker of a whisper it passed on; the chat panel and the town's
@@ -448,11 +444,7 @@ namespace Game.Tests
             ChatList chat = GameObject.Find("UI Root/ChatList").GetComponent<ChatList>();
 
             Click(chat.transform.Find("NormalButton"));
-            Tap(chat.InputText);
-            chat.InputText.value = "hello badword";
-            Input.PressKey(KeyCode.Return);
-            Input.ReleaseKey(KeyCode.Return);
-            FrameLoop.RunFrames(15);
+            TownSession.TypeAndEnter(chat.InputText, "hello badword");
             pest.Call(PlayerInfoRPC.ChatCmd, (byte)ChatChannel.General, "hi", string.Empty);
             FrameLoop.RunFrames(15);
             Assert.Equal("[00ff00]talker:hello ****[-]\n[00ff00]pest:hi[-]", chat.Chatlist.textLabel.text);

@@ -100,6 +100,16 @@ namespace Game.Tests
             button.SendMessage("OnClick");
         }
 
+        /// <summary>Taps the input, types the line and sends it with Enter.</summary>
+        internal static void TypeAndEnter(UIInput input, string line)
+        {
+            Tap(input);
+            input.value = line;
+            Input.PressKey(KeyCode.Return);
+            Input.ReleaseKey(KeyCode.Return);
+            FrameLoop.RunFrames(15);
+        }
+
         /// <summary>Taps the named button under the object, as a player taps a dialog's or a page's button.</summary>
         internal static void Press(Component parent, string button)
         {
