@@ -1,6 +1,7 @@
 // Stand-in for the game server's quests, quest parties (matches) and raids (not part of the game's
 // scripts): accepting a party quest makes or joins a match, the match list per quest, members
 // setting ready, the captain starting the quest, kicking and leaving, and the raid boss's HP.
+// The guided first quest's acceptance at each town entry is taken and needs no answer.
 // A match's members are a team (TeamAck), sent with each change of the match.
 // A quest played alone, a teleport point into a quest's map or a party's start makes an instance
 // of the quest in its map (BattleInstance.cs).
@@ -105,6 +106,10 @@ namespace GameServerStandIn
                     break;
                 case MissionStateIndex.AssignBonus:
                     AssignBonus(client);
+                    break;
+                case MissionStateIndex.TutorialAcceptQuest:
+                    // The guided first quest taken at the town's intro (with its ID): the client
+                    // reads no answer and starts it from the mission screen; nothing follows here.
                     break;
                 default:
                     Debug.LogWarning("[Battle] no answer to quest action " + args[0]);

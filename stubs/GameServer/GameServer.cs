@@ -542,7 +542,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The player entity's properties: the role's own, dressed in the avatar pieces it wears.
+        /// The player entity's properties, all of them (a prop the client first reads unsent, it
+        /// sends back as its own change): the role's own, dressed in the avatar pieces it wears.
         /// </summary>
         public Dictionary<byte, object> PlayerProps(Client client)
         {
@@ -564,8 +565,11 @@ namespace GameServerStandIn
                 { (byte)PlayerInfoProp.DeadFlag, 0 },
                 { (byte)PlayerInfoProp.RebornLimit, 0 },
                 { (byte)PlayerInfoProp.GuildName, Guild.ClassOf(role.Name) ?? string.Empty },
+                { (byte)PlayerInfoProp.PlayerAvatarHeadWear, 0 },
                 { (byte)PlayerInfoProp.PlayerAvatarBodyUpper, role.BodyUpper },
                 { (byte)PlayerInfoProp.PlayerAvatarBodyLower, role.BodyLower },
+                { (byte)PlayerInfoProp.PlayerAvatarWaist, 0 },
+                { (byte)PlayerInfoProp.PlayerAvatarBack, 0 },
                 { (byte)PlayerInfoProp.PlayerWeaponState, client.WeaponState },
             };
             Status.Dress(client, props);
