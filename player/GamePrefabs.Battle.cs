@@ -226,9 +226,9 @@ namespace Player
         /// <summary>
         /// The battle HUD's state parts beside its skill slots (children of the action UI that
         /// UISkills looks up by name): the EXP bar, the state background, the HP, MP and SG bars
-        /// (UISlider) with the HP and MP titles and values, the level label and the near-death
-        /// marks, which UIUserState fills from the player's state; and the reset, skill page
-        /// (left and right) and trace buttons.
+        /// (UISlider) with the HP and MP titles and values, the level label, the near-death
+        /// marks and the low-HP bar, which UIUserState fills from the player's state; and the
+        /// reset, skill page (left and right) and trace buttons.
         /// </summary>
         public static void AddStateParts(GameObject actionUI, MonoBehaviour skills)
         {
@@ -256,6 +256,7 @@ namespace Player
             state.NearDeathSilderTweener = nearDeathBar.AddComponent<TweenColor>();
             state.NearDeathSilderFrameTweener = nearDeathBar.AddComponent<TweenAlpha>();
             state.NearDeathTweener.enabled = state.NearDeathSilderTweener.enabled = state.NearDeathSilderFrameTweener.enabled = false;
+            Set(state, "_lowHpBar", Child(actionUI, "LowHPBar").AddComponent<UISprite>());
             Button(actionUI, "BtnReset");
             Button(actionUI, "BtnSkillPrev", skills, "ClickLeft1Button");
             Button(actionUI, "BtnSkillNext", skills, "ClickRight1Button");

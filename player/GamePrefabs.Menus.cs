@@ -228,6 +228,7 @@ namespace Player
             {
                 UIMgrMenu menu = root.AddComponent<UIMgrMenu>();
                 menu.StartGroup = "DiamondList";
+                menu.BackgroundTweener = Child(root, "Background").AddComponent<TweenAlpha>();
                 UIObjKaKinDiamondList page = StorePage<UIObjKaKinDiamondList>(root, "DiamondList");
                 page.Title = Child(page.gameObject, "Title").AddComponent<UILabel>();
                 page.UseRule = Child(page.gameObject, "UseRule").AddComponent<UILabel>();
@@ -237,12 +238,18 @@ namespace Player
                 StoreGroup<UIGroup>(root, page).GroupName = "DiamondList";
             });
 
-            // The banner slider on a machine's page.
+            // The banner slider on a machine's page: its clipping panel, its grid and the banner cell.
             Resources.AddPrefab(CommonUINew + "KakinpageFreeAD", root =>
             {
+                root.AddComponent<UIPanel>();
                 UISliderShow slider = root.AddComponent<UISliderShow>();
                 slider.CurGridStartType = SliderGridStartType.Kakinpage;
                 slider.CurrentBannerGroupList = new List<int>();
+                UISliderGrid grid = Child(root, "Grid").AddComponent<UISliderGrid>();
+                grid.StartType = SliderGridStartType.Kakinpage;
+                grid.SliderView = slider;
+                slider.CurrentGrid = grid;
+                slider.BannerTexture = Resources.AddPrefab(CommonUINew + "KakinpageBanner", cell => cell.AddComponent<UITexture>()).transform;
             });
 
             // The confirm dialog's frame (InputBaseController) and its purchase centre: what the
@@ -412,6 +419,7 @@ namespace Player
             {
                 UIMgrStore manager = root.AddComponent<UIMgrStore>();
                 manager.StartGroup = "Talker";
+                manager.BackgroundTweener = Child(root, "Background").AddComponent<TweenAlpha>();
 
                 UIObjStoreTalker talker = StorePage<UIObjStoreTalker>(root, "Talker");
                 talker.StoreName = Child(talker.gameObject, "StoreName").AddComponent<UILabel>();

@@ -91,8 +91,8 @@ namespace Player
 
         /// <summary>
         /// The quest's side panel (UIMissionPartyRootContriller, its tween): the quest info and its
-        /// button, the give-up button (asks, then gives the quest up), and the finished label with
-        /// its leave button.
+        /// button, the give-up button (asks, then gives the quest up), the mission name, and the
+        /// finished label with its leave button.
         /// </summary>
         private static void BuildQuestRoot(GameObject uiRoot)
         {
@@ -105,6 +105,7 @@ namespace Player
             quest.QuestGiveUpButton = GamePrefabs.Button(root, "QuestGiveUpButton");
             quest.QuestGiveUpButton.onClick.Add(new EventDelegate(quest, "OnGiveUpQuestClicked"));
             quest.QuestFinishedLabel = Child(root, "QuestFinished").AddComponent<UILabel>();
+            quest.MissionName = Child(root, "MissionName").AddComponent<UILabel>();
             quest.QuestFinishedLeaveButton = GamePrefabs.Button(root, "QuestFinishedLeaveButton");
             quest.QuestFinishedLeaveButton.onClick.Add(new EventDelegate(quest, "OnQuestFinishedButtonClicked"));
             // It stands off until the quest is finished (SetQuestFinishedSetting shows it).
