@@ -116,9 +116,16 @@ namespace GameServerStandIn
             GameServer.Client client = _server.FindClient(role);
             if (client != null)
             {
-                client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeUpgradeData, new long[] { awake.Fragments[kind] },
-                    AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict[kind]);
+                SendFragmentCount(client, awake, kind);
             }
+        }
+
+        /// <summary>The role's count of one fragment kind, none too (AwakeUpgradeData: count, fragment key).</summary>
+        private static void SendFragmentCount(GameServer.Client client, Awake awake, int kind)
+        {
+            int owned;
+            awake.Fragments.TryGetValue(kind, out owned);
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeUpgradeData, new long[] { owned }, AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict[kind]);
         }
 
         /// <summary>
@@ -128,11 +135,9 @@ namespace GameServerStandIn
         private void SendFragments(GameServer.Client client)
         {
             Awake awake = AwakeOf(client.Role);
-            foreach (KeyValuePair<int, string> kind in AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict)
+            foreach (int kind in AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict.Keys)
             {
-                int owned;
-                awake.Fragments.TryGetValue(kind.Key, out owned);
-                client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeUpgradeData, new long[] { owned }, kind.Value);
+                SendFragmentCount(client, awake, kind);
             }
         }
 
@@ -201,8 +206,7 @@ namespace GameServerStandIn
             foreach (AwakeInsideConsumeData consume in vertex.ConsumeList)
             {
                 awake.Fragments[consume.ConsumeType] -= consume.ConsumeValue;
-                client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeUpgradeData, new long[] { awake.Fragments[consume.ConsumeType] },
-                    AwakeInsideConsumeData.ConsumeTypeToConsumeKeyDict[consume.ConsumeType]);
+                SendFragmentCount(client, awake, consume.ConsumeType);
             }
             awake.OpenVertices.Add(key);
             if (vertex.UpgradeProperty == (int)AwakeUpgradeProperty.Skill)

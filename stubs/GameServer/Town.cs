@@ -2,8 +2,7 @@
 // version check and value look-ups, moving the player's actor toward the point it walks to (for
 // its own client and those who see it), the weapon taken out or put away, the players of a scene
 // shown to each other, the teleport points that send the player to another map, and the channel
-// menu and moves. Each answer is
-// worked out from the request and the player's state here.
+// menu and moves. Each answer is worked out from the request and the player's state here.
 using System;
 using System.Collections.Generic;
 using LitJson;

@@ -26,7 +26,7 @@ namespace UnityEngine
             List<Collider> colliders = new List<Collider>();
             List<Collider> triggers = new List<Collider>();
             // The colliders moved by a body: on a Rigidbody's object or under it.
-            List<Collider> moved = new List<Collider>();
+            HashSet<Collider> moved = new HashSet<Collider>();
             foreach (Component c in s_physics)
             {
                 Collider collider = c as Collider;
@@ -39,7 +39,7 @@ namespace UnityEngine
             {
                 if (!Live(trigger)) { continue; }
                 // A trigger on a body meets every collider; one without, only the colliders on bodies.
-                foreach (Collider other in moved.Contains(trigger) ? colliders : moved)
+                foreach (Collider other in moved.Contains(trigger) ? colliders : (IEnumerable<Collider>)moved)
                 {
                     if (other.gameObject == trigger.gameObject || !Live(other)) { continue; }
                     if (other.isTrigger && touching.Contains(new KeyValuePair<Collider, Collider>(other, trigger))) { continue; }
@@ -58,9 +58,9 @@ namespace UnityEngine
             }
         }
 
-        private static void CollidersUnder(GameObject go, List<Collider> found)
+        private static void CollidersUnder(GameObject go, HashSet<Collider> found)
         {
-            foreach (Component c in go._components) { if (c is Collider && !found.Contains((Collider)c)) { found.Add((Collider)c); } }
+            foreach (Component c in go._components) { if (c is Collider) { found.Add((Collider)c); } }
             foreach (Transform child in go.transform._children) { CollidersUnder(child.gameObject, found); }
         }
 
