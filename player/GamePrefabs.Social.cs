@@ -536,8 +536,9 @@ namespace Player
             medal.RPTitle = Child(medalObject, "Title").AddComponent<UILabel>();
             medal.WeekRP = Child(medalObject, "WeekRP").AddComponent<UILabel>();
             medal.NextRewardName = Child(medalObject, "NextReward").AddComponent<UILabel>();
-            medal.MyPtLabel = Child(medalObject, "MyPt").AddComponent<UILabel>();
-            medal.NeedPtLabel = Child(medalObject, "NeedPt").AddComponent<UILabel>();
+            // The points sit under the next reward's name: with every stage reached the code hides the name, and them with it.
+            medal.MyPtLabel = Child(medal.NextRewardName.gameObject, "MyPt").AddComponent<UILabel>();
+            medal.NeedPtLabel = Child(medal.NextRewardName.gameObject, "NeedPt").AddComponent<UILabel>();
             medal.TakeAllObject = Child(medalObject, "TakeAll");
             medal.RPButtonCollider = medalObject.AddComponent<BoxCollider>();
             medalObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(medal, "OnPressRewardBK"));

@@ -649,9 +649,14 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(320, MainUIMediator.Instance.RaidPoint);
 
-            // The main menu from the HUD, its community button's class tab, then the RP medal's week button.
+            // The main menu from the HUD, its community button's class tab: with every stage reached
+            // the medal shows the week's RP and no next stage's points; then the medal's week button.
             new TownMainPage();
-            UIGroupManager manager = TownMainPage.OpenClassPage("RPMedal/BtnWeek");
+            UIGroupManager manager = TownMainPage.OpenClassPage();
+            UIRPMedalAll medal = manager.GetComponentInChildren<UIRPMedalAll>();
+            Assert.Equal("320", medal.WeekRP.text);
+            Assert.False(medal.NeedPtLabel.gameObject.activeInHierarchy);
+            Press(manager.transform, "RPMedal/BtnWeek");
             FrameLoop.RunFrames(15);
             UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
             Assert.True(week.RewardTakeObject[0].activeSelf);
