@@ -138,6 +138,12 @@ namespace Player
                 task.ExpendTime = Child(task.ButtonInfo, "Time").AddComponent<UILabel>();
                 task.GameExplainTitle = Caption(Child(task.ButtonInfo, "ExplainTitle").AddComponent<UILabel>(), "1113");
                 task.GameExplain = Child(task.ButtonInfo, "Explain").AddComponent<UILabel>();
+                // A tap opens the job's details and a second tap closes them; the job tapped next
+                // closes the last one's (a group that may have none on), as the selection moves.
+                UIToggle toggle = taskButton.AddComponent<UIToggle>();
+                toggle.group = 12;
+                toggle.optionCanBeNone = true;
+                taskButton.AddComponent<UIToggledObjects>().activate.Add(task.ButtonInfo);
             });
 
             // The part-time job's game: the timer, the power bar (600 wide, its thumb and three

@@ -401,6 +401,23 @@ namespace Game.Tests
             Assert.True(game.enabled);
         }
 
+        /// <summary>A tapped job's row shows its details (AP, time, summary); a second tap hides them.</summary>
+        [Fact]
+        public void AJobsDetailsOpenAndCloseByTaps()
+        {
+            TownSession.EnterTown("looker", 1);
+            BaitoUIMenu menu = OpenNpcOption<BaitoUIMenu>(0);
+            BaitoTaskButton job = menu.TaskButton[GameServerStandIn.Baito.JobID];
+            Assert.False(job.ButtonInfo.activeInHierarchy);
+            TownSession.Tap(job);
+            Assert.True(job.ButtonInfo.activeInHierarchy);
+            Assert.Equal(new[] { "5", "60s", "Help out at the shop. Each item done quickly adds to your pay." },
+                new[] { job.APExpend.text, job.ExpendTime.text, job.GameExplain.text });
+            TownSession.Tap(job);
+            Assert.False(job.ButtonInfo.activeInHierarchy);
+            Assert.False(menu.MenuConfirmButton.gameObject.activeSelf);
+        }
+
         [Fact]
         public void AJobFromTheTaskNpcIsPlayedAndPaid()
         {
