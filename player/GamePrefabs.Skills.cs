@@ -42,6 +42,20 @@ namespace Player
                 root.AddComponent<UIPanel>();
                 root.AddComponent<UISprite>();
             });
+            // The awakening's cut-scene (UIAwakeList.StartAwakeAnimation): a tap on it skips it
+            // (UIAwakeAnimationController's trigger); and the camera rig the awake camera rides
+            // (an Animator and the UIAwakeEffectTarget the camera hangs on).
+            Resources.AddPrefab("ResourcesAB/AnimationUI/AnimationUI_Awaken", root =>
+            {
+                UIAwakeAnimationController controller = root.AddComponent<UIAwakeAnimationController>();
+                controller.EventTrigger = Child(root, "SkipButton").AddComponent<UIEventTrigger>();
+                controller.EventTrigger.gameObject.AddComponent<BoxCollider>();
+            });
+            Resources.AddPrefab("HumanWake_Camera_New", root =>
+            {
+                root.AddComponent<Animator>();
+                Child(root, "EffectTarget").AddComponent<UIAwakeEffectTarget>();
+            });
             foreach (string line in new[] { "LineSet_Straight", "LineSet_Arc_Up", "LineSet_Arc_Down", "LineSet_Arc_RightUp", "LineSet_Arc_RightDown", "LineSet_Arc_Inside_3", "LineSet_Arc_Inside_6", "LineSet_Arc_Inside_9" })
             {
                 Resources.AddPrefab("ResourcesAB/Awake/" + line, root =>
@@ -295,6 +309,8 @@ namespace Player
             awake.ListCollider = list.AddComponent<BoxCollider>();
             awake.AwakeVertexList = list.AddComponent<UIAwakeList>();
             GameObject scroll = Child(list, "ScrollView");
+            // Its clipping panel, which the scroll to an awakened vertex reads (UIAwakeList.CorrectSpringPanel).
+            scroll.AddComponent<UIPanel>();
             awake.AwakeVertexList.ScrollView = scroll.AddComponent<UIScrollView>();
             awake.AwakeVertexList.AwakeSpringPanel = scroll.AddComponent<SpringPanel>();
             awake.AwakeVertexList.AwakeAniTexture = Child(list, "AwakeAnimation").AddComponent<UITexture>();

@@ -22,7 +22,9 @@ namespace Player
             "Moroha_LoginVoice", "Satsuki_LoginVoice", "Shizuno_LoginVoice", "40000007", "Partime", "billing",
             "S_UI_Stamp", "S_UI_Billing", "S_UI_Countdown_30_Seconds", "S_UI_Countdown_10_Seconds", "S_UI_LVUP", "S_UI_Yes", "S_UI_Savior_1",
             "AO_Male_01_MissionStart_01", "AO_Male_02_MissionStart_01", "AO_Female_01_MissionStart_01", "AO_Female_02_MissionStart_01",
-            "AO_NPC_01_Business_01", "AO_NPC_01_MissionStart_01" };
+            "AO_NPC_01_Business_01", "AO_NPC_01_MissionStart_01",
+            // The awakening's music (UIAwakeList).
+            "S_Awaking" };
 
         /// <summary>
         /// The main menu's groups that hold no page yet (the bag pages load theirs by prefab).

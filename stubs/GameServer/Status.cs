@@ -3,14 +3,15 @@
 // awake vertices. Reports are kept in memory; a serial code is one the server has been given
 // (AddSerial), taken once per role; a vertex opens after one of the vertices before it, for the
 // fragments the awake table asks, and the answer carries the new counts and open vertices (a skill
-// vertex teaches its skill's next level); every fragment kind's count is sent at entry; a
+// vertex teaches its skill's next level; an outer vertex's tree opens once the outer vertex
+// before it is done); every fragment kind's count is sent at entry; a
 // sub-avatar slot open at the role's level takes an avatar item of the backpack made for its
 // position, and the answer is the role's sub-avatar slots; an avatar item is worn at (or taken off)
 // its own position, answered with the slot now worn there; an exmemory piece goes up a level for
 // the memory fragments its row asks (ExmemoryGroupData of the role's class, the row of the overall
 // level), and the overall level follows once every piece of that row is up; the role's combat
-// attributes (its class's row at its level plus its worn equips' own attributes) go to its actor at
-// entry and after each equip change.
+// attributes (its class's row at its level plus its worn equips' own attributes and its open awake
+// attribute vertices) go to its actor at entry and after each equip change or attribute vertex.
 using System;
 using System.Collections.Generic;
 using OBDATEC;
@@ -39,6 +40,11 @@ namespace GameServerStandIn
         /// A code's length once encoded (four groups of four characters).
         /// </summary>
         public const int SerialLength = 16;
+
+        /// <summary>
+        /// The inner vertex whose opening finishes its outer vertex (UIAwakeVertex._openNextVertexUID).
+        /// </summary>
+        public const int OuterDoneUID = 10;
 
         /// <summary>
         /// A role's awake fragments by kind and its open inner vertices (group and UID as text).
@@ -172,8 +178,10 @@ namespace GameServerStandIn
         /// Opens the inner vertex (group, UID) of the role's career when it is not open yet, one
         /// vertex before it is open (or none comes before it) and the fragments suffice: the
         /// fragments are spent and their new counts sent (AwakeUpgradeData: count, fragment key),
-        /// a skill vertex's skill taught, then the open vertices (AwakeOpenVertexData) and the
-        /// open count of the group (AwakeGroupOpenListData). Short of fragments, the answer is MemoryFragmentNotEnough.
+        /// a skill vertex's skill taught, then the open count of the group (AwakeGroupOpenListData),
+        /// an attribute vertex's new combat attributes, and the open vertices (AwakeOpenVertexData,
+        /// on which the page reads the count). An outer vertex's tree is open once an outer vertex
+        /// before it has its inner vertex OuterDoneUID open. Short of fragments, the answer is MemoryFragmentNotEnough.
         /// </summary>
         private void OnAwakeCmd(GameServer.Client client, long[] args, string json)
         {
@@ -189,6 +197,13 @@ namespace GameServerStandIn
             string key = vertex.VertexGroup.ToString() + vertex.VertexID.ToString();
             bool reachable = vertex.LastVertextList.Count == 0
                 || vertex.LastVertextList.Exists(last => awake.OpenVertices.Contains(vertex.VertexGroup.ToString() + last.ToString()));
+            // The outer vertex's tree opens once an outer vertex before it is done (its inner
+            // vertex OuterDoneUID open).
+            AwakeGroupData outerTree;
+            AwakeData outer;
+            reachable &= BaseData<int, AwakeGroupData>.Data.TryGetValue(client.Role.Career, out outerTree)
+                && outerTree.VertexIDToAwakeDataDict.TryGetValue(vertex.VertexGroup.ToString(), out outer)
+                && (outer.LastVertextList.Count == 0 || outer.LastVertextList.Exists(last => awake.OpenVertices.Contains(last.ToString() + OuterDoneUID)));
             if (awake.OpenVertices.Contains(key) || !reachable)
             {
                 return;
@@ -224,10 +239,14 @@ namespace GameServerStandIn
                     groupCount++;
                 }
             }
-            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeOpenVertexData, null, NormalDictCodec.Encode(open));
             Dictionary<string, object> counts = new Dictionary<string, object>();
             counts[vertex.VertexGroup.ToString()] = groupCount;
             client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeGroupOpenListData, null, NormalDictCodec.Encode(counts));
+            if (vertex.UpgradeProperty == (int)AwakeUpgradeProperty.Elements || vertex.UpgradeProperty == (int)AwakeUpgradeProperty.Attr)
+            {
+                SendCombatInfo(client);
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeOpenVertexData, null, NormalDictCodec.Encode(open));
         }
 
         /// <summary>
@@ -567,7 +586,7 @@ namespace GameServerStandIn
     
         /// <summary>
         /// The role's combat attributes: its class's row of the character table at its level, plus
-        /// the own attributes of each equip it wears.
+        /// the own attributes of each equip it wears and its open awake attribute vertices.
         /// </summary>
         public Dictionary<string, int> CombatOf(GameServer.Client client)
         {
@@ -591,12 +610,46 @@ namespace GameServerStandIn
                     attrs[attr.Key] = value + attr.Value;
                 }
             }
+            AddAwakeAttributes(client, attrs);
             return attrs;
         }
 
         /// <summary>
+        /// The open attribute vertices of the role's awake trees raise its values as the awake
+        /// info shows them: an Elements vertex by its UpgradeParam2, an Attr vertex by
+        /// UpgradeParam2 / 10000 of the value (after the Elements vertices' raises).
+        /// </summary>
+        private void AddAwakeAttributes(GameServer.Client client, Dictionary<string, int> attrs)
+        {
+            AwakeUpgradeData upgrade;
+            if (!BaseData<int, AwakeUpgradeData>.Data.TryGetValue(client.Role.Career, out upgrade))
+            {
+                return;
+            }
+            List<AwakeInsideData> open = new List<AwakeInsideData>();
+            foreach (string key in AwakeOf(client.Role).OpenVertices)
+            {
+                AwakeData vertex;
+                if (upgrade.GroupPlusUIDToAwakeDataDict.TryGetValue(key, out vertex) && attrs.ContainsKey(((AwakeInsideData)vertex).UpgradeParam1))
+                {
+                    open.Add((AwakeInsideData)vertex);
+                }
+            }
+            foreach (AwakeInsideData vertex in open.FindAll(v => v.UpgradeProperty == (int)AwakeUpgradeProperty.Elements))
+            {
+                attrs[vertex.UpgradeParam1] += vertex.UpgradeParam2;
+            }
+            Dictionary<string, int> before = new Dictionary<string, int>(attrs);
+            foreach (AwakeInsideData vertex in open.FindAll(v => v.UpgradeProperty == (int)AwakeUpgradeProperty.Attr))
+            {
+                attrs[vertex.UpgradeParam1] += before[vertex.UpgradeParam1] * vertex.UpgradeParam2 / 10000;
+            }
+        }
+
+        /// <summary>
         /// Sends the role's combat attributes to its actor (ActorInfoRPC UpdateCombatInfo, a JSON
-        /// object of attribute to value); the entry (LoadMapDone) and each equip change call it.
+        /// object of attribute to value); the entry (LoadMapDone), each equip change and each awake
+        /// attribute vertex call it.
         /// </summary>
         public void SendCombatInfo(GameServer.Client client)
         {

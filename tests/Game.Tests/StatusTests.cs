@@ -99,7 +99,8 @@ namespace Game.Tests
             // Vertex 1 costs 5 of the first fragment (the awake table's consumption columns).
             player.SendRPCAwakeUpdate(1, 1);
             FrameLoop.RunFrames(15);
-            Assert.Equal(new[] { "AwakeFragment1=2", "open {\"11\":1}", "groups {\"1\":1}" }, _awakeAnswers.ToArray());
+            // The group's count comes before the open vertices, on which the page reads it.
+            Assert.Equal(new[] { "AwakeFragment1=2", "groups {\"1\":1}", "open {\"11\":1}" }, _awakeAnswers.ToArray());
             Assert.Equal(2, Server.Status.AwakeOf(role).Fragments[1]);
 
             // Vertex 2 is reachable now but 2 fragments are short of its 5: the message says so.
@@ -107,6 +108,14 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(3, _awakeAnswers.Count);
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+
+            // Outer vertex 2's tree stays shut while outer vertex 1's inner vertex 10 is not open.
+            Server.Status.GrantFragments(role, (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1, 3);
+            FrameLoop.RunFrames(15);
+            _awakeAnswers.Clear();
+            player.SendRPCAwakeUpdate(2, 1);
+            FrameLoop.RunFrames(15);
+            Assert.Empty(_awakeAnswers);
         }
 
         /// <summary>
@@ -266,6 +275,62 @@ namespace Game.Tests
             Assert.True(page == null);
             Debug.LogWritten -= listener;
             Assert.Empty(errors);
+        }
+
+        /// <summary>
+        /// Every inner vertex of outer vertex 1 opened by taps: the last (a skill vertex) plays the
+        /// awakening (its tap skips it), the page comes back with vertex 1 done and vertex 2 lit,
+        /// whose tree opens; the attribute vertices raise the player's values.
+        /// </summary>
+        [Fact(Skip = "The awakening plays the player's awake voice (UIAwakeList.PlayAwakeVoice/StopAwakeVoice), which needs the player's VoiceController (issue 54, helper h54b); without it the cut-scene throws and the page never comes back.")]
+        public void OpeningAWholeOuterVertexAwakensAndLightsTheNext()
+        {
+            PlayerInfo player = TownSession.EnterTown("awakening");
+            WBAvatarData role = Server.FindAccount("awakening").PlayingRole;
+            Server.Status.GrantFragments(role, (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1, 50);
+            FrameLoop.RunFrames(15);
+            new TownMainPage().Press("BtnAwake");
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/AwakePage(Clone)") != null, 300));
+            UIAwakeController page = GameObject.Find("UI Root/AwakePage(Clone)").GetComponent<UIAwakeController>();
+            UIAwakeInfo info = page.AwakeInfo;
+            Assert.True(FrameLoop.RunUntil(() => page.AwakeVertexList.ScrollView.GetComponentInChildren<UIAwakeVertex>() != null, 300));
+            Transform outer = page.AwakeVertexList.ScrollView.transform;
+            TownSession.Press(outer, "11");
+            for (int uid = 1; uid <= 10; uid++)
+            {
+                Assert.True(FrameLoop.RunUntil(() => page.AwakeVertexList.InfoParentTrans.Find("1" + uid) != null, 300));
+                UIAwakeVertex inner = page.AwakeVertexList.InfoParentTrans.Find("1" + uid).GetComponent<UIAwakeVertex>();
+                TownSession.Tap(inner.gameObject);
+                TownSession.Tap(info.AwakeButton.gameObject);
+                Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/DoubleButtonInfo(Clone)") != null
+                    && GameObject.Find("UI Root/DoubleButtonInfo(Clone)").activeSelf, 300));
+                TownSession.Press(GameObject.Find("UI Root/DoubleButtonInfo(Clone)").transform, "OKButton");
+                Assert.True(FrameLoop.RunUntil(() => inner.IsOpen && (uid == 10 || !Singleton<BlockingPanel>.Instance.IsBlocking), 600));
+                Assert.Equal(uid + "/10", outer.Find("11").GetComponent<UIAwakeVertex>().TotalCount.text);
+            }
+
+            // The awakening plays; a tap skips it. The page comes back without the info panel.
+            Func<UIAwakeAnimationController> awakening = UnityEngine.Object.FindObjectOfType<UIAwakeAnimationController>;
+            Assert.True(FrameLoop.RunUntil(() => awakening() != null && awakening().EventTrigger.onClick.Count > 0, 600));
+            TownSession.Tap(awakening().EventTrigger.gameObject);
+            FrameLoop.RunFrames(1);
+            Assert.True(awakening() == null);
+            Assert.True(FrameLoop.RunUntil(() => !info.DisplaySet.activeSelf && outer.gameObject.activeInHierarchy, 600));
+            Assert.True(FrameLoop.RunUntil(() => outer.Find("12").GetComponent<UIAwakeVertex>().IconGlow.gameObject.activeSelf, 600));
+            Assert.True(outer.Find("11").GetComponent<UIAwakeVertex>().IsOpen);
+            TownSession.Press(outer, "12");
+            Assert.True(FrameLoop.RunUntil(() => page.AwakeVertexList.InfoParentTrans.Find("21") != null, 300));
+            Assert.Equal("0/10", outer.Find("12").GetComponent<UIAwakeVertex>().TotalCount.text);
+
+            // Max HP: class 1's 110, +10 (flat), then +1% of that; the status page's light attack:
+            // 10, +10.
+            Assert.Equal(121, player.CombatInfo.FinalAttrData["HP_MAX"]);
+            TownSession.Tap(info.BlackButton);
+            FrameLoop.RunFrames(30);
+            Click(page.AwakeTop.CloseButton);
+            OpenStatusPage();
+            Assert.Equal("20", UIMgrMainUI.Instance.GetComponentInChildren<UIObjAbliltyInfo>().LightAtk.ValueLabel.text);
+            Assert.Empty(LoggedExceptions);
         }
 
         [Fact]

@@ -62,7 +62,7 @@ namespace Game.Tests
             {
                 Assert.Equal(new SortedSet<int>(PlayerExpData.DataDict.Keys), new SortedSet<int>(byLevel.Keys));
             }
-            Assert.Equal(2, AwakeUpgradeData.GetInsidePointTotalCount(1, 1));
+            Assert.Equal(10, AwakeUpgradeData.GetInsidePointTotalCount(1, 1));
             Assert.Single(BaseData<int, AwakeUpgradeData>.Data[1].SkillGroupIDToSkillListDict[10000101]);
             Assert.Equal(1, AwakeGroupData.GetLevelGroupByVertexID(1, 2));
             // Mall, gacha, drama, monsters.
