@@ -3,8 +3,7 @@
 // awake vertices. Reports are kept in memory; a serial code is one the server has been given
 // (AddSerial), taken once per role; a vertex opens after one of the vertices before it, for the
 // fragments the awake table asks, and the answer carries the new counts and open vertices (a skill
-// vertex teaches its skill's next level; an outer vertex's tree opens once the outer vertex
-// before it is done); every fragment kind's count is sent at entry; a
+// vertex teaches its skill's next level); every fragment kind's count is sent at entry; a
 // sub-avatar slot open at the role's level takes an avatar item of the backpack made for its
 // position, and the answer is the role's sub-avatar slots; an avatar item is worn at (or taken off)
 // its own position, answered with the slot now worn there; an exmemory piece goes up a level for
@@ -40,11 +39,6 @@ namespace GameServerStandIn
         /// A code's length once encoded (four groups of four characters).
         /// </summary>
         public const int SerialLength = 16;
-
-        /// <summary>
-        /// The inner vertex whose opening finishes its outer vertex (UIAwakeVertex._openNextVertexUID).
-        /// </summary>
-        public const int OuterDoneUID = 10;
 
         /// <summary>
         /// A role's awake fragments by kind and its open inner vertices (group and UID as text).
@@ -180,8 +174,7 @@ namespace GameServerStandIn
         /// fragments are spent and their new counts sent (AwakeUpgradeData: count, fragment key),
         /// a skill vertex's skill taught, then the open count of the group (AwakeGroupOpenListData),
         /// an attribute vertex's new combat attributes, and the open vertices (AwakeOpenVertexData,
-        /// on which the page reads the count). An outer vertex's tree is open once an outer vertex
-        /// before it has its inner vertex OuterDoneUID open. Short of fragments, the answer is MemoryFragmentNotEnough.
+        /// on which the page reads the count). Short of fragments, the answer is MemoryFragmentNotEnough.
         /// </summary>
         private void OnAwakeCmd(GameServer.Client client, long[] args, string json)
         {
@@ -197,13 +190,6 @@ namespace GameServerStandIn
             string key = vertex.VertexGroup.ToString() + vertex.VertexID.ToString();
             bool reachable = vertex.LastVertextList.Count == 0
                 || vertex.LastVertextList.Exists(last => awake.OpenVertices.Contains(vertex.VertexGroup.ToString() + last.ToString()));
-            // The outer vertex's tree opens once an outer vertex before it is done (its inner
-            // vertex OuterDoneUID open).
-            AwakeGroupData outerTree;
-            AwakeData outer;
-            reachable &= BaseData<int, AwakeGroupData>.Data.TryGetValue(client.Role.Career, out outerTree)
-                && outerTree.VertexIDToAwakeDataDict.TryGetValue(vertex.VertexGroup.ToString(), out outer)
-                && (outer.LastVertextList.Count == 0 || outer.LastVertextList.Exists(last => awake.OpenVertices.Contains(last.ToString() + OuterDoneUID)));
             if (awake.OpenVertices.Contains(key) || !reachable)
             {
                 return;

@@ -108,14 +108,6 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(3, _awakeAnswers.Count);
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
-
-            // Outer vertex 2's tree stays shut while outer vertex 1's inner vertex 10 is not open.
-            Server.Status.GrantFragments(role, (int)AwakeInsideConsumeData.ConsumeEnum.Fragment1, 3);
-            FrameLoop.RunFrames(15);
-            _awakeAnswers.Clear();
-            player.SendRPCAwakeUpdate(2, 1);
-            FrameLoop.RunFrames(15);
-            Assert.Empty(_awakeAnswers);
         }
 
         /// <summary>
