@@ -199,7 +199,7 @@ namespace Player
                 page.RightObj.Owner = page;
                 page.RightObj.GachaPay = MenusGachaPay(page.RightObj);
                 page.RightObj.GachaFree = Child(page.RightObj.gameObject, "GachaFree").AddComponent<UIGachaFree>();
-                page.RightObj.GachaGift = Child(page.RightObj.gameObject, "GachaGift").AddComponent<UIGachaGift>();
+                page.RightObj.GachaGift = MenusGachaGift(page.RightObj);
             });
 
             // The diamond shop (MainUIMediator.OpenDiamondMenu): one group, the store's diamond
@@ -671,6 +671,28 @@ namespace Player
             pay.BigButtonRemainLabel = Child(pay.BigButtonRemainGroup, "Label").AddComponent<UILabel>();
             go.SetActive(false);
             return pay;
+        }
+
+        /// <summary>An item page good's buy side: title, rules, the buy button with its price, sale and remaining marks.</summary>
+        private static UIGachaGift MenusGachaGift(UIObjKakinRight right)
+        {
+            GameObject go = Child(right.gameObject, "GachaGift");
+            UIGachaGift gift = go.AddComponent<UIGachaGift>();
+            gift.Owner = right;
+            Child(go, "AD");
+            gift.TitleLabel = Child(go, "Title").AddComponent<UILabel>();
+            gift.InfoLabel = Child(go, "Info").AddComponent<UILabel>();
+            gift.CampainBanner = Child(go, "Banner").AddComponent<UITexture>();
+            gift.ContentBtn = Button(go, "Content", gift, "OnShowContentList").gameObject;
+            gift.OneRoundBtn = Button(go, "Buy", gift, "OnOneRoundClick").gameObject;
+            gift.OneRoundSprite = Child(gift.OneRoundBtn, "Icon").AddComponent<UISprite>();
+            gift.OneRoundLabel = Child(gift.OneRoundBtn, "Price").AddComponent<UILabel>();
+            gift.SaleGroup = Child(go, "Sale");
+            gift.SaleLabel = Child(gift.SaleGroup, "Label").AddComponent<UILabel>();
+            gift.CountGroup = Child(go, "Remain");
+            gift.CountLabel = Child(gift.CountGroup, "Label").AddComponent<UILabel>();
+            go.SetActive(false);
+            return gift;
         }
 
         /// <summary>

@@ -257,7 +257,7 @@ namespace Game.Tests
             RaidMissionBtnController raid = RaidTests.OpenRaidTab();
             Assert.Equal("Raid", raid.GetComponentsInChildren<UILabel>(true)[0].text);
             MissionTests.Click(raid.transform.Find("Frame/Button").gameObject);
-            MissionTests.Click(Object.FindObjectOfType<UIMissionPartyController>().QuestCheckedBtn);
+            RaidTests.StartAlone(Object.FindObjectOfType<UIMissionPartyController>(), false);
             Assert.True(FrameLoop.RunUntil(() => SceneManager.Instance.CurrentSceneName == GameScenes.RaidMap
                 && SceneManager.State == SceneControllerState.InGame, 900));
             FrameLoop.RunFrames(5, 1f);

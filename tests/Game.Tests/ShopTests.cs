@@ -276,7 +276,7 @@ namespace Game.Tests
             }
             System.Collections.ArrayList list = new System.Collections.ArrayList(goods);
             list.Sort(new MallTableComparer());
-            Assert.Equal(new object[] { Gacha, 20900600, GiftBox, Potion }, Array.ConvertAll(list.ToArray(), g => (object)((MallTableList)g).ID));
+            Assert.Equal(new object[] { Gacha, 20900600, GiftBox, Potion, 20009005 }, Array.ConvertAll(list.ToArray(), g => (object)((MallTableList)g).ID));
 
             // One draw from the machine's row: the price taken, the prize put in the bag, and the
             // result's Decision ends the draw.
