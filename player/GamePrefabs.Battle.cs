@@ -265,7 +265,8 @@ namespace Player
 
         /// <summary>
         /// A mob's model: its body (with the shader controller over it), the head mount the HP bar
-        /// follows (Root/A_Icon), the bar's detector and the shadow under it.
+        /// follows (Root/A_Icon), the bar's detector, the shadow under it and its voice (VoiceController,
+        /// which finds its voice by the model's name).
         /// </summary>
         private static void BuildMobModel(GameObject root)
         {
@@ -276,6 +277,7 @@ namespace Player
             Child(Child(root, "Root"), "A_Icon");
             Detector(root);
             Child(root, "Shadow").AddComponent<ShadowCreator>();
+            root.AddComponent<OBDATEC.VoiceController>();
         }
     }
 }

@@ -1,6 +1,7 @@
 // The town's prefabs as their prefab files would hold them: the audio events, the intro camera,
 // the main menu, and the name and HP bar over a player (PlayerInfoComponent spawns it from the
 // CommonUI pool under the HUD) or a town NPC (its name, icon and marks).
+using System.Linq;
 using OBDATEC;
 using UnityEngine;
 
@@ -25,6 +26,16 @@ namespace Player
             "AO_NPC_01_Business_01", "AO_NPC_01_MissionStart_01" };
 
         /// <summary>
+        /// The voices the characters' VoiceControllers ask for (AO_*, blank as the preview voices): the town NPC's greeting and
+        /// goodbye, and each player voice's awakening and the options' voice test (Skill_0: the weapon kind, then 1-4).
+        /// AudioResourcePathList names their prefabs.
+        /// </summary>
+        public static readonly string[] VoiceEvents = new[] { "AO_NPC_01_Greet_01", "AO_NPC_01_Bye_01" }.Concat(
+            from voice in new[] { "Male_01", "Male_02", "Female_01", "Female_02" }
+            from name in new[] { "Awake_01" }.Concat(from weapon in Enumerable.Range(0, 5) from n in Enumerable.Range(1, 4) select "Skill_0_" + weapon + n)
+            select "AO_" + voice + "_" + name).ToArray();
+
+        /// <summary>
         /// The main menu's groups that hold no page yet (the bag pages load theirs by prefab).
         /// </summary>
         public static readonly string[] MainUIGroups = { "BagPage", "JewelryPage", "CommunityPage" };
@@ -39,7 +50,7 @@ namespace Player
             });
 
             // An audio event's prefab: one Fabric audio component (silent here).
-            foreach (string audio in AudioEvents)
+            foreach (string audio in AudioEvents.Concat(VoiceEvents))
             {
                 Resources.AddPrefab("ResourcesAB/Audio/" + (audio.Contains("Voice") || audio.StartsWith("AO_") ? "Voice/" : audio.StartsWith("S_UI_") ? "Sound/" : "Music/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
             }

@@ -16,7 +16,8 @@ namespace Player
         /// and the NPC's prefab, named as UINPCIconHelper names the prefab of its type (MenuName),
         /// with its collider (clicked), its MenuToggle (opens its menu), the head point its bar
         /// follows (Root/A_Icon) and its bar's detector (GameScenes.NpcBars), which offers the HUD's
-        /// interact button to the toggle while the player is in reach.
+        /// interact button to the toggle while the player is in reach, and its voice (VoiceController,
+        /// which finds its voice by the prefab's name), which greets and says goodbye as its menu opens and closes.
         /// </summary>
         internal static MenuToggle BusinessNpc(GameObject model, string menuName, MenuToggle.UIType type)
         {
@@ -25,6 +26,7 @@ namespace Player
             npc.AddComponent<CapsuleCollider>();
             Child(Child(npc, "Root"), "A_Icon");
             Detector(npc);
+            npc.AddComponent<VoiceController>();
             MenuToggle toggle = npc.AddComponent<MenuToggle>();
             toggle.MenuName = menuName;
             toggle.Type = type;

@@ -153,6 +153,9 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterBattleMap("hero");
             Assert.Equal(3, Singleton<UnitySpawnContainer>.Instance.MobComponents.Count);
+            // The quest's start voice: the player's (the mobs, whose voice their model names, are no NPCs to join in).
+            Assert.Equal("AO_Male_02_MissionStart_01", MainPlayerInfoComponent.Current.GetComponent<VoiceController>().CurrentPlay);
+            Assert.All(Singleton<UnitySpawnContainer>.Instance.MobComponents.Values, mob => Assert.Equal(301, mob.GetComponent<VoiceController>().VoiceID));
             // The HUD offers no main menu here; the finished quest's leave button waits for the quest's end.
             Assert.False(UIRootUISkillController.Instance.ActionUI.transform.Find("BtnMainUI").gameObject.activeInHierarchy);
             Assert.False(UIMissionPartyRootContriller.Instance.QuestFinishedLeaveButton.gameObject.activeInHierarchy);
@@ -199,6 +202,8 @@ namespace Game.Tests
             MissionTests.ConfirmResult(result);
             MissionTests.ConfirmResult(result);
             Assert.True(FrameLoop.RunUntil(() => LoginController.Instance.TeleportSceneID == 40000007, 10, 1f));
+            Assert.Empty(LoggedExceptions);
+            Assert.Empty(MissingAudio);
         }
 
         /// <summary>

@@ -67,6 +67,9 @@ namespace Game.Tests
             Drag(bgm.thumb, new Vector2(-225, 0));
             Assert.Equal(0.25f, bgm.value);
             Assert.Equal(0.25f, PlayerPrefs.GetFloat("BGMVolumn"));
+            // The voice slider's release plays the player's test voice (its weapon's Skill_0, the first of four).
+            Drag(menu.Voice.GetComponentInChildren<UISlider>().thumb, new Vector2(-225, 0));
+            Assert.Equal("AO_Male_02_Skill_0_01", MainPlayerInfoComponent.Current.GetComponent<VoiceController>().CurrentPlay);
 
             // The serial code page converts the kana typed in its box and sends them; the answer is shown.
             Server.Status.AddSerial(CodeTable.Instance.Conversion("きゃあいう"));
@@ -111,6 +114,8 @@ namespace Game.Tests
             OptionAnnouncement rules = Page<OptionAnnouncement>("AnnouncementCommonPage");
             Assert.Equal(3, rules.transform.Find("Table").childCount);
             Assert.Equal("Write what happened and when, and the e-mail address to answer to.", rules.transform.Find("Table").GetChild(0).GetComponent<UILabel>().text);
+            Assert.Empty(LoggedExceptions);
+            Assert.Empty(MissingAudio);
         }
 
         [Fact]

@@ -198,6 +198,8 @@ namespace Game.Tests
             UIObjStoreTalker talker = Shown<UIObjStoreTalker>();
             Assert.True(BusinessMenu.IsOpen);
             Assert.Equal(Localization.Get("NPC_50000001"), talker.NPCNameLabel.text);
+            VoiceController voice = npc.GetComponent<VoiceController>();
+            Assert.Equal("AO_NPC_01_Greet_01", voice.CurrentPlay);
             Click(talker.transform.Find("Buy"));
             UIObjStoreItemCell[] cells = talker.Manager.GetComponentsInChildren<UIObjStoreItemCell>();
             Assert.Equal(new[] { Potion }, Array.ConvertAll(cells, c => c.ItemID));
@@ -258,6 +260,9 @@ namespace Game.Tests
             Click(top.transform.Find("Close"));
             Click(talker.transform.Find("Cancel"));
             Assert.False(BusinessMenu.IsOpen);
+            Assert.Equal("AO_NPC_01_Bye_01", voice.CurrentPlay);
+            Assert.Empty(LoggedExceptions);
+            Assert.Empty(MissingAudio);
         }
 
         [Fact]

@@ -26,6 +26,8 @@ namespace Game.Tests
         protected readonly GameServer Server;
         /// <summary>The exceptions the game logs during the test.</summary>
         protected readonly List<string> LoggedExceptions = new List<string>();
+        /// <summary>The audio events the game asked for and its audio lists lack (AudioPrefabController's not-found lines).</summary>
+        protected readonly List<string> MissingAudio = new List<string>();
         private readonly List<string> _missingTexts = new List<string>();
 
         /// <param name="dataName">Prefix of the fresh persistent-data folder.</param>
@@ -71,6 +73,10 @@ namespace Game.Tests
             else if (type == LogType.Exception)
             {
                 LoggedExceptions.Add(text);
+            }
+            else if (type == LogType.Error && text.StartsWith("[AudioPrefabController") && (text.Contains("Not found") || text.Contains("no found")))
+            {
+                MissingAudio.Add(text);
             }
         }
 

@@ -90,6 +90,9 @@ namespace OBDATEC
         /// </summary>
         protected override void Start()
         {
+            // Its voice reads the player's info as it wakes, and the base Start registers it for a
+            // quest's start voices.
+            gameObject.AddComponent<VoiceController>();
             base.Start();
             gameObject.AddComponent<ThreePersonCameraController>();
             gameObject.AddComponent<TouchScriptController>();
