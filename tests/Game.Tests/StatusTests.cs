@@ -274,7 +274,7 @@ namespace Game.Tests
         /// awakening (its tap skips it), the page comes back with vertex 1 done and vertex 2 lit,
         /// whose tree opens; the attribute vertices raise the player's values.
         /// </summary>
-        [Fact(Skip = "The awakening plays the player's awake voice (UIAwakeList.PlayAwakeVoice/StopAwakeVoice), which needs the player's VoiceController (issue 54, helper h54b); without it the cut-scene throws and the page never comes back.")]
+        [Fact]
         public void OpeningAWholeOuterVertexAwakensAndLightsTheNext()
         {
             PlayerInfo player = TownSession.EnterTown("awakening");
