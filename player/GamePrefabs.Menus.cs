@@ -276,8 +276,9 @@ namespace Player
 
             // The purchase check dialog (KakinCheckInfo, the top bar's AP plus): the parts its Start
             // finds by name (title, pages, labels, item notice); as inspector values the own unit's
-            // label, the icons, OK and cancel (their controllers find their sprites and labels; a
-            // tap reports the result) and the close button.
+            // label, the icons, OK and cancel (their controllers' sprites, labels and button, set
+            // here as the dialog draws before their Start; a tap calls what their Refresh adds)
+            // and the close button.
             Resources.AddPrefab(CommonUINew + "KakinDoubleButtonInfo", root =>
             {
                 KakinCheckInfo dialog = root.AddComponent<KakinCheckInfo>();
@@ -295,19 +296,17 @@ namespace Player
                 dialog.Icon1 = Child(root, "Icon1").AddComponent<UISprite>();
                 dialog.Icon2 = Child(root, "Icon2").AddComponent<UISprite>();
                 GameObject ok = Child(root, "OKButton");
-                dialog.KakinOKBtnController = ok.AddComponent<KakinOKBtnController>();
-                Tappable(ok, dialog.KakinOKBtnController, "OnBtnPressed");
-                foreach (string part in new[] { "button", "disbutton" })
-                {
-                    Child(ok, part).AddComponent<UISprite>();
-                }
-                Child(ok, "OK").AddComponent<UILabel>();
-                Child(ok, "disOK").AddComponent<UILabel>();
+                KakinOKBtnController okButton = dialog.KakinOKBtnController = ok.AddComponent<KakinOKBtnController>();
+                okButton.Button = Tappable(ok);
+                okButton.EnableSprite = Child(ok, "button").AddComponent<UISprite>();
+                okButton.DisableSprite = Child(ok, "disbutton").AddComponent<UISprite>();
+                okButton.EnableLabel = Child(ok, "OK").AddComponent<UILabel>();
+                okButton.DisableLabel = Child(ok, "disOK").AddComponent<UILabel>();
                 GameObject cancel = Child(root, "CancelButton");
-                dialog.KakinCancelBtnController = cancel.AddComponent<KakinCancelBtnController>();
-                Tappable(cancel, dialog.KakinCancelBtnController, "OnBtnPressed");
-                Child(cancel, "button").AddComponent<UISprite>();
-                Child(cancel, "Cancel").AddComponent<UILabel>();
+                KakinCancelBtnController cancelButton = dialog.KakinCancelBtnController = cancel.AddComponent<KakinCancelBtnController>();
+                cancelButton.Button = Tappable(cancel);
+                cancelButton.EnableSprite = Child(cancel, "button").AddComponent<UISprite>();
+                cancelButton.Label = Child(cancel, "Cancel").AddComponent<UILabel>();
                 dialog.CloseButtonObject = Button(root, "Close", dialog, "CloseKakinInfo").gameObject;
             });
 

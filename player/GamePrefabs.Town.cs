@@ -68,6 +68,9 @@ namespace Player
                 Button(top.gameObject, "BtnClose", top, "OnClosePressed");
                 UIObjMainPageButtons buttons = Piece<UIObjMainPageButtons>(page, "Buttons");
                 buttons.ObjMainPageTopInfo = top;
+                // The lobby's button controller (MainUIButtonController), where the purchase
+                // check finds the main page's buttons.
+                Set(root.AddComponent<MainUIButtonController>(), "_mainPageButtons", buttons);
                 string[] pageButtons = { "BtnEquip", "OnEquipPressed", "BtnPlayerInfo", "OnPlayerInfoPressed", "BtnSkill", "OnSkillPressed", "BtnItem", "OnItemInfoPressed",
                     "BtnCommunity", "OnCommunityInfoPressed", "BtnKakin", "OnKaKinInfoPressed", "BtnAwake", "OnAwakePagePressed" };
                 for (int i = 0; i < pageButtons.Length; i += 2)

@@ -69,6 +69,8 @@ namespace Player
             GamePrefabs.AddChatList(uiRoot);
             GamePrefabs.AddEmotePanel(uiRoot);
             TopBar(uiRoot);
+            // The world map panel (blank), which opening the main menu from the top bar hides.
+            Child(uiRoot, "WorldMap").AddComponent<UIWorldMap>();
             BuildTownPlaces(uiRoot);
             GamePrefabs.AddTaskNpc();
             GamePrefabs.AddMissionEntries(uiRoot);

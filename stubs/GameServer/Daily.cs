@@ -506,6 +506,15 @@ namespace GameServerStandIn
             return true;
         }
 
+        /// <summary>
+        /// Fills the role's AP to its maximum (the mall's AP purchase) and tells the client.
+        /// </summary>
+        public void Fill(GameServer.Client client)
+        {
+            _ap[client.Role] = CharAttrMainData.DataDict[client.Role.Career][client.Role.LV].ActionPoint;
+            SendAP(client);
+        }
+
         public bool OnGMCommand(GameServer.Client client, string[] words)
         {
             int points;

@@ -1,9 +1,9 @@
 // Stand-in for the game server's shops (not part of the game's scripts): each role's purse
 // (diamonds and money) kept in memory, and the answers to the premium mall (MiscCmd MallKakin: a
 // gacha draw, a gift box or an item), the NPC store (StoreShop, StoreSell) and store receipts
-// (ReceivePurchase) and the bag's plus (MallKakin BaggageSize). Every answer is worked out from
-// the request, the shipped tables and the purse: the price is checked and taken here, a gacha
-// draws from the capsule table with a random roll.
+// (ReceivePurchase), the bag's plus (MallKakin BaggageSize) and the AP purchase (MallKakin 0).
+// Every answer is worked out from the request, the shipped tables and the purse: the price is
+// checked and taken here, a gacha draws from the capsule table with a random roll.
 // There is no store to verify a receipt with, so no receipt is ever paid out: diamonds come only
 // from Grant, which only a test calls for them.
 using System;
@@ -24,6 +24,11 @@ namespace GameServerStandIn
         /// number, on the item page ItemForDiamond.
         /// </summary>
         public const int ItemForDiamond = 5;
+
+        /// <summary>
+        /// The mall good the AP purchase sells (KakinCheckInfo.ItemAPFull).
+        /// </summary>
+        public const int APFull = 20900400;
 
         /// <summary>
         /// StoreResult's first number: a buy or a sell.
@@ -185,6 +190,11 @@ namespace GameServerStandIn
             if (args != null && args.Length == 1 && args[0] == (long)Const.KakinService.BaggageSize)
             {
                 ExpandBag(client);
+                return;
+            }
+            if (args != null && args.Length == 1 && args[0] == 0)
+            {
+                FillAP(client);
                 return;
             }
             MallTable good;
@@ -423,6 +433,24 @@ namespace GameServerStandIn
             Grant(client.Role, good.CurrencyType, -good.CurrencyValue);
             bag.Size += good.GoodsCount;
             client.SendPlayerRPC(PlayerInfoRPC.BaggageNum, bag.Size);
+        }
+
+        /// <summary>
+        /// The top bar's AP purchase (KakinCheckInfo's APBuyCheck: MallKakin with the single
+        /// number 0): the price of the mall good ItemAPFull (20900400) fills the role's AP to its
+        /// maximum, while the purse holds it.
+        /// </summary>
+        private void FillAP(GameServer.Client client)
+        {
+            MallTable good = BaseData<int, MallTable>.Data[APFull];
+            int price = good.CurrencyValue_sales > 0 ? good.CurrencyValue_sales : good.CurrencyValue;
+            if (PurseOf(client.Role)[good.CurrencyType] < price)
+            {
+                Debug.LogWarning("[GameServer] MallKakin: the AP refill costs " + price + " " + good.CurrencyType + ", the player has less");
+                return;
+            }
+            Grant(client.Role, good.CurrencyType, -price);
+            _server.AP.Fill(client);
         }
 
         private static void SendCoin(GameServer.Client client, Purse purse, CoinType coin)

@@ -272,7 +272,11 @@ namespace Game.Tests
             List<MallTableList> goods = new List<MallTableList>();
             foreach (MallTable record in BaseData<int, MallTable>.Data.Values)
             {
-                goods.Add(new MallTableList(record));
+                // A service on no page (the top bar's AP refill) is not listed.
+                if (record.Page != 0)
+                {
+                    goods.Add(new MallTableList(record));
+                }
             }
             System.Collections.ArrayList list = new System.Collections.ArrayList(goods);
             list.Sort(new MallTableComparer());
@@ -336,18 +340,52 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheTopBarsAPPlusOpensItsPurchaseCheckWhoseCancelClosesIt()
+        public void TheTopBarsAPPlusBuysFullAPForDiamondsOrOffersTheDiamondShop()
         {
-            EnterTown("topper");
-            Click(GameObject.Find("UI Root/TopInfomation/AP/BtnPlus").transform);
+            Server.Menus.GmLevels["topper"] = 1;
+            PlayerInfo player = EnterTown("topper");
+            // Missions spend all but four ("ap 4").
+            player.SendRPCSendGMCommand("ap 4");
+            FrameLoop.RunFrames(15);
+            UILabel ap = GameObject.Find("UI Root/TopInfomation/APLabel").GetComponent<UILabel>();
+            Transform apPlus = GameObject.Find("UI Root/TopInfomation/AP/BtnPlus").transform;
+
+            // The AP purchase shows its price (in red, the player has no diamonds) and the
+            // player's diamonds; its cancel opens the main menu's bag page.
+            Click(apPlus);
             KakinCheckInfo check = Shown<KakinCheckInfo>();
-            // The top bar opens it in the Diamond state, which shows none of its pages.
-            Assert.Equal("UI Root", check.transform.parent.name);
-            Assert.False(check.Info01Page.gameObject.activeSelf || check.Info03Page.gameObject.activeSelf);
-            Click(check.KakinOKBtnController);
-            Assert.True(check.gameObject.activeSelf);
+            Assert.Equal(Localization.Get("667"), check.UITitle.text);
+            Assert.Equal("[DC0300]100[-]", check.UIInfo01CostNumber.text);
+            Assert.Equal("0", check.UIInfo01OwnNumbe.text);
             Click(check.KakinCancelBtnController);
             Assert.Null(UnityEngine.Object.FindObjectOfType<KakinCheckInfo>());
+            Assert.Equal("BagPage", UIMgrMainUI.Instance.NowGroup);
+            Assert.NotNull(Shown<UIObjItemList>());
+            Click(UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("CloseButton"));
+            FrameLoop.RunFrames(15);
+            Assert.False(UIMgrMainUI.Instance.IsOpened);
+
+            // Short of diamonds, OK offers the diamond shop, and its OK opens it.
+            Click(apPlus);
+            check = Shown<KakinCheckInfo>();
+            Click(check.KakinOKBtnController);
+            Assert.Equal(Localization.Get("657"), check.UIInfo03.text);
+            Click(check.KakinOKBtnController);
+            Press(Shown<UIObjKaKinDiamondList>(), "Close");
+            FrameLoop.RunFrames(30);
+            Assert.Equal("4/110", ap.text);
+
+            // With the price, OK takes it and fills the AP.
+            Server.Shops.Grant(Server.FindAccount("topper").PlayingRole, CoinType.Diamond, 150);
+            FrameLoop.RunFrames(15);
+            Click(apPlus);
+            check = Shown<KakinCheckInfo>();
+            Assert.Equal("100", check.UIInfo01CostNumber.text);
+            Assert.Equal("150", check.UIInfo01OwnNumbe.text);
+            Click(check.KakinOKBtnController);
+            Assert.Equal("110/110", ap.text);
+            Assert.Equal(50, PurseOf("topper")[CoinType.Diamond]);
+            Assert.Equal(50, MainUIMediator.Instance.Diamond);
             Assert.Empty(LoggedExceptions);
         }
 
@@ -391,9 +429,11 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.False(main.Manager.IsOpened);
 
-            // The town's top bar opens the diamond shop too.
+            // The town's top bar opens the diamond shop too (closed again: the store's events
+            // outlive the scene).
             Click(GameObject.Find("UI Root/TopInfomation/Diamond/BtnPlus").transform);
             Assert.NotNull(Shown<DiamondBehaviour>());
+            Press(Shown<UIObjKaKinDiamondList>(), "Close");
 
             // A receipt sent anyway (as the debug window's test purchase does), past the age gate,
             // is not paid out.

@@ -327,6 +327,8 @@ namespace OBDATEC{
 			if (resultFlag == false) {
 				if (_kakinState == KakinType.APBuyCheck) {
 					UIRootTopInfomation.Instance.OnClickMainUIOpen();
+					// The main menu is made when it first opens: its buttons are looked up again.
+					_getPrivateObjLink();
 					itemBtn.OnItemInfoPressed();
 				}
 				// CloseKakinInfo sets the state to Idel before closing, so a late button result

@@ -296,7 +296,7 @@ namespace OBDATEC
                 KakinCheckInfo kakinDBtn = kakinUIObject.GetComponent<KakinCheckInfo>();
                 if (kakinDBtn != null)
                 {
-                    kakinDBtn.TurnOn((int)KakinCheckInfo.KakinType.Diamond, new object[0]);
+                    kakinDBtn.TurnOn((int)KakinCheckInfo.KakinType.APBuyCheck, new object[0]);
                 }
             }
         }
