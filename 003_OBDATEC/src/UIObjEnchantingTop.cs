@@ -18,7 +18,7 @@ public class UIObjEnchantingTop : OBDATEC.UIObject {
     if (close == true) {
       // The group closes first, then the top bar is shown again.
       Manager.Close();
-      Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, true, "UIObjEnchantingTop.RealClose");
+      Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, true, "UIObjEnchantingTop.RealClose");
     }
   }
 

@@ -18,7 +18,7 @@ public class UIObjEnchenTop : UIObject {
     Manager.Change(Manager.EmptyGroup);
     Manager.ReturnGroup = Manager.StartGroup;
     OBDATEC.BasePlayerInfoMediator<MainUIMediator>.Instance.GroupManager = Manager;
-    Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, true, "UIObjEnchenTop.OnClickClose");
+    Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, true, "UIObjEnchenTop.OnClickClose");
     // The callback stops EnchantRoot from showing the top bar on close, because OnClickClose here
     // shows it instead.
     EnchantRoot.Instance.Init(delegate {
@@ -30,16 +30,16 @@ public class UIObjEnchenTop : UIObject {
 
   public void OnClickClose() {
     Manager.Close();
-    Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, true, "UIObjEnchenTop.OnClickClose");
+    Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, true, "UIObjEnchenTop.OnClickClose");
   }
 
   protected override void OnTurnOn() {
-    Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, false, "UIObjEnchenTop.OnClickClose");
+    Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, false, "UIObjEnchenTop.OnClickClose");
     base.OnTurnOn();
   }
 
   protected override void OnTurnOff() {
-    Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, true, "UIObjEnchenTop.OnClickClose");
+    Singleton<UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, true, "UIObjEnchenTop.OnClickClose");
     base.OnTurnOff();
   }
 }

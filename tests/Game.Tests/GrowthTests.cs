@@ -391,6 +391,8 @@ namespace Game.Tests
             FrameLoop.RunFrames(30);
             Assert.True(enchant == null);
             Assert.False(smith.IsOpened);
+            // Back in the town the HUD's menu button opens the main menu again.
+            Assert.True(new TownMainPage().Manager.IsOpened);
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace OBDATEC {
 
         // Only the loaded root hides the top bar; the placeholder never touches it.
         if (this == _instance) {
-          Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, false, "[EnchantRoot.Start]");
+          Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, false, "[EnchantRoot.Start]");
         }
       }
     }
@@ -91,7 +91,7 @@ namespace OBDATEC {
 
       // Set false by callers that show the top bar from their own close action.
       if (IsNeedChangeUIVisibleWhenClose) {
-        Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, true, "[EnchantRoot.OnDestroy]");
+        Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, true, "[EnchantRoot.OnDestroy]");
       }
     }
 
@@ -135,7 +135,7 @@ namespace OBDATEC {
       BasePlayerInfoMediator<ContainerMediator>.Instance.EnchanCallback += EnchantSuccess;
 
       if (this == _instance) {
-        Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, false, "[EnchantRoot.Start]");
+        Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, false, "[EnchantRoot.Start]");
       }
       UIStateRecorder.Instance.Add(new UIStateRecord(gameObject.name, OnCloseClick));
     }
@@ -146,7 +146,7 @@ namespace OBDATEC {
       BasePlayerInfoMediator<ContainerMediator>.Instance.EnchanCallback -= EnchantSuccess;
       UIStateRecorder.Instance.Remove(gameObject.name);
       if (this == _instance) {
-        Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, true, "[EnchantRoot.OnDestroy]");
+        Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, true, "[EnchantRoot.OnDestroy]");
       }
 
       if (ReOpenEndAct != null) {

@@ -21,7 +21,7 @@ namespace OBDATEC {
                        gameObject, BegPageCallback, _begPrefabLocal, gameObject.name, true));
       SetUpCoinPointNum();
       // The top bar is hidden again each time the list opens.
-      Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)Zenlebex.Framework.UIType.ButtonTop, false, "[EnchantRoot.OnDestroy]");
+      Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.UIVisiable((int)UIVisibleUtility.TYPE.TopUI, false, "[EnchantRoot.OnDestroy]");
     }
 
     public void SetAction() {
