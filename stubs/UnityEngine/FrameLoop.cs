@@ -54,13 +54,20 @@ namespace UnityEngine
             // is done at that frame's end: the object gets no Start.
             RunDestroys(false);
             Time.Advance(dt);
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            // A behaviour added by a Start is started in the same pass, before the frame's Update,
+            // as the engine does.
+            for (bool started = true; started; )
             {
-                if (!mb._started && (mb.isActiveAndEnabled || (mb._startAtLoad && mb.enabled)) && !mb._destroyed)
+                started = false;
+                foreach (MonoBehaviour mb in LiveBehaviours())
                 {
-                    mb._started = true;
-                    IEnumerator routine = CallMethod(mb, "Start", null) as IEnumerator;
-                    if (routine != null) { StartCoroutine(mb, routine, "Start"); }
+                    if (!mb._started && (mb.isActiveAndEnabled || (mb._startAtLoad && mb.enabled)) && !mb._destroyed)
+                    {
+                        mb._started = true;
+                        started = true;
+                        IEnumerator routine = CallMethod(mb, "Start", null) as IEnumerator;
+                        if (routine != null) { StartCoroutine(mb, routine, "Start"); }
+                    }
                 }
             }
             RunTriggers();

@@ -310,8 +310,6 @@ namespace Game.Tests
             Assert.Empty(Server.Battle.Instances);
             Assert.False(player.IsFinishedNormal(Quest));
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
-            // The town's next frame starts the camera its player was just given.
-            FrameLoop.RunFrames(1);
         }
 
         [Fact]
@@ -389,7 +387,6 @@ namespace Game.Tests
             Assert.Empty(Server.Battle.Instances);
             Assert.False(player.IsFinishedNormal(Quest));
             Assert.Equal(40000007, LoginController.Instance.TeleportSceneID);
-            FrameLoop.RunFrames(1);
         }
 
         [Fact]

@@ -49,6 +49,9 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal((int)WeaponState.None, player.CurrnetWeaponState);
             Assert.False(body.GetBool("WeponOutReady"));
+            // The gate after the weapon's model change: the quest map comes up without an error.
+            BattleMapTests.StepOnQuestGate();
+            Assert.Empty(LoggedExceptions);
         }
     }
 

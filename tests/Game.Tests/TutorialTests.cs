@@ -232,6 +232,13 @@ namespace Game.Tests
                 Assert.Equal(Const.TUTORIALFINISHSTATE, role.TutorialState);
                 Assert.True(Server.FindAccount("tutee").IsDoneTutorial);
                 Assert.Equal(MissionStateIndex.TutorialCompleteQuest, Tutorial.Steps[role]);
+                // The connection drops: the game logs in again into the town, the tutorial kept
+                // finished, and the player's model is built anew without an error.
+                Services.Disconnect(null);
+                FrameLoop.RunFrames(30);
+                Assert.True(Services.IsConnected());
+                LoadTownMap();
+                Assert.Empty(LoggedExceptions);
             }
             finally
             {
