@@ -3,14 +3,15 @@
 // awake vertices. Reports are kept in memory; a serial code is one the server has been given
 // (AddSerial), taken once per role; a vertex opens after one of the vertices before it, for the
 // fragments the awake table asks, and the answer carries the new counts and open vertices (a skill
-// vertex teaches its skill's next level); every fragment kind's count is sent at entry; a
-// sub-avatar slot open at the role's level takes an avatar item of the backpack made for its
-// position, and the answer is the role's sub-avatar slots; an avatar item is worn at (or taken off)
-// its own position, answered with the slot now worn there; an exmemory piece goes up a level for
-// the memory fragments its row asks (ExmemoryGroupData of the role's class, the row of the overall
-// level), and the overall level follows once every piece of that row is up; the role's combat
-// attributes (its class's row at its level plus its worn equips' own attributes and its open awake
-// attribute vertices) go to its actor at entry and after each equip change or attribute vertex.
+// vertex teaches its skill's next level); every fragment kind's count, the open vertices and their
+// counts are sent at entry; a sub-avatar slot open at the role's level takes an avatar item of the
+// backpack made for its position, and the answer is the role's sub-avatar slots; an avatar item is
+// worn at (or taken off) its own position, answered with the slot now worn there; an exmemory piece
+// goes up a level for the memory fragments its row asks (ExmemoryGroupData of the role's class, the
+// row of the overall level), and the overall level follows once every piece of that row is up; the
+// role's combat attributes (its class's row at its level plus its worn equips' own attributes and
+// its open awake attribute vertices) go to its actor at entry and after each equip change or
+// attribute vertex.
 using System;
 using System.Collections.Generic;
 using OBDATEC;
@@ -130,7 +131,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// At entry, the role's count of every fragment kind (AwakeUpgradeData), none too: the
-        /// awake pages read each kind.
+        /// awake pages read each kind; then its open vertices and their counts.
         /// </summary>
         private void SendFragments(GameServer.Client client)
         {
@@ -139,6 +140,32 @@ namespace GameServerStandIn
             {
                 SendFragmentCount(client, awake, kind);
             }
+            AwakeUpgradeData upgrade;
+            if (BaseData<int, AwakeUpgradeData>.Data.TryGetValue(client.Role.Career, out upgrade))
+            {
+                SendOpenVertices(client, awake, upgrade);
+            }
+        }
+
+        /// <summary>
+        /// The open count of each group of the role's career (AwakeGroupOpenListData, none too),
+        /// then its open vertices (AwakeOpenVertexData, on which the page reads the counts).
+        /// </summary>
+        private static void SendOpenVertices(GameServer.Client client, Awake awake, AwakeUpgradeData upgrade)
+        {
+            Dictionary<string, object> open = new Dictionary<string, object>();
+            Dictionary<string, object> counts = new Dictionary<string, object>();
+            foreach (AwakeData vertex in upgrade.GroupPlusUIDToAwakeDataDict.Values)
+            {
+                string group = vertex.VertexGroup.ToString();
+                counts[group] = (counts.ContainsKey(group) ? (int)counts[group] : 0) + (awake.OpenVertices.Contains(group + vertex.VertexID) ? 1 : 0);
+            }
+            foreach (string key in awake.OpenVertices)
+            {
+                open[key] = 1;
+            }
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeGroupOpenListData, null, NormalDictCodec.Encode(counts));
+            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeOpenVertexData, null, NormalDictCodec.Encode(open));
         }
 
         /// <summary>
@@ -172,9 +199,8 @@ namespace GameServerStandIn
         /// Opens the inner vertex (group, UID) of the role's career when it is not open yet, one
         /// vertex before it is open (or none comes before it) and the fragments suffice: the
         /// fragments are spent and their new counts sent (AwakeUpgradeData: count, fragment key),
-        /// a skill vertex's skill taught, then the open count of the group (AwakeGroupOpenListData),
-        /// an attribute vertex's new combat attributes, and the open vertices (AwakeOpenVertexData,
-        /// on which the page reads the count). Short of fragments, the answer is MemoryFragmentNotEnough.
+        /// a skill vertex's skill taught, an attribute vertex's new combat attributes, then the open
+        /// counts and vertices (SendOpenVertices). Short of fragments, the answer is MemoryFragmentNotEnough.
         /// </summary>
         private void OnAwakeCmd(GameServer.Client client, long[] args, string json)
         {
@@ -214,25 +240,11 @@ namespace GameServerStandIn
             {
                 TeachSkill(client, vertex);
             }
-            Dictionary<string, object> open = new Dictionary<string, object>();
-            int groupCount = 0;
-            foreach (string openKey in awake.OpenVertices)
-            {
-                open[openKey] = 1;
-                AwakeData openVertex;
-                if (upgrade.GroupPlusUIDToAwakeDataDict.TryGetValue(openKey, out openVertex) && openVertex.VertexGroup == vertex.VertexGroup)
-                {
-                    groupCount++;
-                }
-            }
-            Dictionary<string, object> counts = new Dictionary<string, object>();
-            counts[vertex.VertexGroup.ToString()] = groupCount;
-            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeGroupOpenListData, null, NormalDictCodec.Encode(counts));
             if (vertex.UpgradeProperty == (int)AwakeUpgradeProperty.Elements || vertex.UpgradeProperty == (int)AwakeUpgradeProperty.Attr)
             {
                 SendCombatInfo(client);
             }
-            client.SendMiscAck(PlayerInfoRPC_MiscAck.AwakeOpenVertexData, null, NormalDictCodec.Encode(open));
+            SendOpenVertices(client, awake, upgrade);
         }
 
         /// <summary>

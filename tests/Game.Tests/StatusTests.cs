@@ -100,7 +100,7 @@ namespace Game.Tests
             player.SendRPCAwakeUpdate(1, 1);
             FrameLoop.RunFrames(15);
             // The group's count comes before the open vertices, on which the page reads it.
-            Assert.Equal(new[] { "AwakeFragment1=2", "groups {\"1\":1}", "open {\"11\":1}" }, _awakeAnswers.ToArray());
+            Assert.Equal(new[] { "AwakeFragment1=2", "groups {\"1\":1,\"2\":0}", "open {\"11\":1}" }, _awakeAnswers.ToArray());
             Assert.Equal(2, Server.Status.AwakeOf(role).Fragments[1]);
 
             // Vertex 2 is reachable now but 2 fragments are short of its 5: the message says so.
@@ -108,6 +108,13 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
             Assert.Equal(3, _awakeAnswers.Count);
             Assert.Equal("Not enough memory fragments.", UIWarningInfo.Instance.DialogueLabel.text);
+
+            // Another role of the account, entered next, has its own tree: nothing open.
+            ReturnToRoleScreen();
+            EnterWithRole("awaker2");
+            LoadTownMap();
+            Assert.Empty(MainUIMediator.Instance.AwakeOpenVertexDict);
+            Assert.Equal(0, MainUIMediator.Instance.AwakeLevelGroupOpenVertexCountDict["1"]);
         }
 
         /// <summary>
