@@ -14,28 +14,27 @@ namespace Player
         public const string MainUI = "ResourcesAB/CommonUI/mainUI";
 
         /// <summary>
+        /// The voices the characters' VoiceControllers ask for (AO_*, blank as the preview voices): the town NPC's greeting and
+        /// goodbye, and each player voice's awakening and the options' voice test (Skill_0: the weapon kind, then 1-4).
+        /// </summary>
+        private static readonly string[] VoiceEvents = new[] { "AO_NPC_01_Greet_01", "AO_NPC_01_Bye_01" }.Concat(
+            from voice in new[] { "Male_01", "Male_02", "Female_01", "Female_02" }
+            from name in new[] { "Awake_01" }.Concat(from weapon in Enumerable.Range(0, 5) from n in Enumerable.Range(1, 4) select "Skill_0_" + weapon + n)
+            select "AO_" + voice + "_" + name).ToArray();
+
+        /// <summary>
         /// The audio events BGMScript plays: each map's music (its SceneElement BGM; before a map, named as the scene) and the
         /// login scene's logo voices and the role screen's login voices; the part-time job's and the quest reward's music and
         /// the UI sounds the screens play (S_UI_*); the voices (AO_*: the role screen's preview, the town NPC's and the quest mob's
-        /// preloads). AudioResourcePathList names their prefabs.
+        /// preloads, and VoiceEvents). AudioResourcePathList names their prefabs.
         /// </summary>
-        public static readonly string[] AudioEvents = { "40000000", "40000001", "BGM_Login", "BGM_Town", "BGM_Battle", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice",
+        public static readonly string[] AudioEvents = new[] { "40000000", "40000001", "BGM_Login", "BGM_Town", "BGM_Battle", "Moroha_LogoVoice", "Satsuki_LogoVoice", "Shizuno_LogoVoice",
             "Moroha_LoginVoice", "Satsuki_LoginVoice", "Shizuno_LoginVoice", "40000007", "Partime", "billing",
             "S_UI_Stamp", "S_UI_Billing", "S_UI_Countdown_30_Seconds", "S_UI_Countdown_10_Seconds", "S_UI_LVUP", "S_UI_Yes", "S_UI_Savior_1",
             "AO_Male_01_MissionStart_01", "AO_Male_02_MissionStart_01", "AO_Female_01_MissionStart_01", "AO_Female_02_MissionStart_01",
             "AO_NPC_01_Business_01", "AO_NPC_01_MissionStart_01",
             // The awakening's music (UIAwakeList).
-            "S_Awaking" };
-
-        /// <summary>
-        /// The voices the characters' VoiceControllers ask for (AO_*, blank as the preview voices): the town NPC's greeting and
-        /// goodbye, and each player voice's awakening and the options' voice test (Skill_0: the weapon kind, then 1-4).
-        /// AudioResourcePathList names their prefabs.
-        /// </summary>
-        public static readonly string[] VoiceEvents = new[] { "AO_NPC_01_Greet_01", "AO_NPC_01_Bye_01" }.Concat(
-            from voice in new[] { "Male_01", "Male_02", "Female_01", "Female_02" }
-            from name in new[] { "Awake_01" }.Concat(from weapon in Enumerable.Range(0, 5) from n in Enumerable.Range(1, 4) select "Skill_0_" + weapon + n)
-            select "AO_" + voice + "_" + name).ToArray();
+            "S_Awaking" }.Concat(VoiceEvents).ToArray();
 
         /// <summary>
         /// The main menu's groups that hold no page yet (the bag pages load theirs by prefab).
@@ -52,7 +51,7 @@ namespace Player
             });
 
             // An audio event's prefab: one Fabric audio component (silent here).
-            foreach (string audio in AudioEvents.Concat(VoiceEvents))
+            foreach (string audio in AudioEvents)
             {
                 Resources.AddPrefab("ResourcesAB/Audio/" + (audio.Contains("Voice") || audio.StartsWith("AO_") ? "Voice/" : audio.StartsWith("S_UI_") ? "Sound/" : "Music/") + audio, root => root.AddComponent<Fabric.AudioComponent>());
             }

@@ -27,7 +27,6 @@ namespace Player
             GameObject audio = Child(root, "WB_Audio");
             audio.AddComponent<FabricManager>();
             audio.AddComponent<EventManager>()._eventList.AddRange(GamePrefabs.AudioEvents);
-            audio.GetComponent<EventManager>()._eventList.AddRange(GamePrefabs.VoiceEvents);
             foreach (AudioPrefabController.AudioType group in new[] { AudioPrefabController.AudioType.Music, AudioPrefabController.AudioType.Sound, AudioPrefabController.AudioType.Voice })
             {
                 Child(audio, group.ToString()).AddComponent<Fabric.Component>();

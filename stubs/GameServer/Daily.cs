@@ -456,9 +456,15 @@ namespace GameServerStandIn
             server.MiscCmds[PlayerInfoRPC_MiscCmd.BaitoResult] = (c, a, j) => Result(c, a);
         }
 
+        /// <summary>The role's most AP: its class's ActionPoint at its level.</summary>
+        private static int MaxAPOf(WBAvatarData role)
+        {
+            return CharAttrMainData.DataDict[role.Career][role.LV].ActionPoint;
+        }
+
         public int APOf(WBAvatarData role)
         {
-            int max = CharAttrMainData.DataDict[role.Career][role.LV].ActionPoint;
+            int max = MaxAPOf(role);
             int ap;
             if (!_ap.TryGetValue(role, out ap))
             {
@@ -511,7 +517,7 @@ namespace GameServerStandIn
         /// </summary>
         public void Fill(GameServer.Client client)
         {
-            _ap[client.Role] = CharAttrMainData.DataDict[client.Role.Career][client.Role.LV].ActionPoint;
+            _ap[client.Role] = MaxAPOf(client.Role);
             SendAP(client);
         }
 

@@ -229,7 +229,7 @@ namespace GameServerStandIn
                 Debug.LogWarning("[GameServer] MallKakin: good " + good.ID + " is sold out for this player");
                 return;
             }
-            int price = (good.CurrencyValue_sales > 0 ? good.CurrencyValue_sales : good.CurrencyValue) * count;
+            int price = PriceOf(good) * count;
             if (purse[good.CurrencyType] < price)
             {
                 Debug.LogWarning("[GameServer] MallKakin: " + price + " " + good.CurrencyType + " needed, the player has " + purse[good.CurrencyType]);
@@ -443,7 +443,7 @@ namespace GameServerStandIn
         private void FillAP(GameServer.Client client)
         {
             MallTable good = BaseData<int, MallTable>.Data[APFull];
-            int price = good.CurrencyValue_sales > 0 ? good.CurrencyValue_sales : good.CurrencyValue;
+            int price = PriceOf(good);
             if (PurseOf(client.Role)[good.CurrencyType] < price)
             {
                 Debug.LogWarning("[GameServer] MallKakin: the AP refill costs " + price + " " + good.CurrencyType + ", the player has less");
@@ -451,6 +451,12 @@ namespace GameServerStandIn
             }
             Grant(client.Role, good.CurrencyType, -price);
             _server.AP.Fill(client);
+        }
+
+        /// <summary>A mall good's price: its sale price while it has one.</summary>
+        private static int PriceOf(MallTable good)
+        {
+            return good.CurrencyValue_sales > 0 ? good.CurrencyValue_sales : good.CurrencyValue;
         }
 
         private static void SendCoin(GameServer.Client client, Purse purse, CoinType coin)
