@@ -545,9 +545,9 @@ namespace OBDATEC
 								resPath = string.Empty;
 							}
 
-							if (string.IsNullOrEmpty (resPath) == false) {
-								// For scene bundles, Add throws if two bundles include scenes with
-								// the same file name.
+							if (string.IsNullOrEmpty (resPath) == false && _bundleMap.ContainsKey (resPath) == false) {
+								// For scene bundles, a name already mapped keeps its first bundle,
+								// and later duplicates are ignored.
 								_bundleMap.Add (resPath, bdata.name);
 								string assetMapKey = bdata.name + _bundleExtName;
 								if (_assetMap.ContainsKey(assetMapKey)) {
@@ -781,10 +781,10 @@ namespace OBDATEC
 				if(_assetMap.ContainsKey (bundleName) == true){
 					int assetMapCount = _assetMap[bundleName].Count;
 					for(int i = 0;i < assetMapCount;i++){
-						// All assets in the bundle are loaded with the type of the requested
-						// resPath, not with their own _typeMap types.
-						Object asset = bundleWWW.assetBundle.Load( GetAssetName(_assetMap[bundleName][i]), assetType );
-						_store.Push(_assetMap[bundleName][i], asset,ResourceTagType.None);
+						// All assets in the bundle are loaded with their own _typeMap types.
+						Object asset = bundleWWW.assetBundle.Load( GetAssetName(_assetMap[bundleName][i]), getAssetType(_assetMap[bundleName][i]) );
+						if (asset != null)
+							_store.Push(_assetMap[bundleName][i], asset,ResourceTagType.None);
 					}
 				}else{
 					Debug.LogError("[ResourceManager._bundleLoad] _assetMap error,Not found key: " + bundleName );
@@ -811,9 +811,9 @@ namespace OBDATEC
 			if (resPath.LastIndexOf("/") != -1) {
 				dir = resPath.Substring(0, resPath.LastIndexOf("/"));
 			}
-			// Directory.GetFiles throws if the folder does not exist. The search pattern matches
+			// A folder that does not exist yields no files. The search pattern matches
 			// every extension, so each matching file is pushed, but only the first one is kept.
-			string[] paths = Directory.GetFiles("Assets/" + dir, assetName + ".*");
+			string[] paths = Directory.Exists("Assets/" + dir) ? Directory.GetFiles("Assets/" + dir, assetName + ".*") : new string[0];
 			bool isLoadSucceed = false;
 			for (int i = 0; i < paths.Length; i++) {
 				Object obj = Resources.LoadAssetAtPath(paths[i], typeof(Object));
