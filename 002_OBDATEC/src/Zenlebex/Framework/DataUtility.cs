@@ -301,6 +301,7 @@ namespace Zenlebex.Framework {
             BaseData<int, DailyQuestData>.Load();
             BaseData<string, MapSize>.Load();
             BaseData<int, MallTable>.Load();
+            BaseData<string, ShoppingFilter>.Load();
             BaseData<int, ShaderData>.Load();
             BaseData<int, PromptTriggerData>.Load();
 	    BaseData<int, MapPreloadData>.Load();
