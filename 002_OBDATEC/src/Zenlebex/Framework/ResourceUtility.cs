@@ -18,7 +18,7 @@ namespace Zenlebex.Framework
 		{
 			if (File.Exists(path))
 	        {
-	            using (var fs = new FileStream(path, FileMode.Open))
+	            using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 	            {
 	                MD5 md5 = new MD5CryptoServiceProvider();
 	                var hashInBytes = md5.ComputeHash(fs);
