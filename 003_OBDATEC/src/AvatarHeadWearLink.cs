@@ -100,8 +100,14 @@ public class AvatarHeadWearLink : MonoBehaviour
 		};
 		
 		// Old accessories are cleared before loading starts and again after it finishes, so
-		// anything attached in between is also removed. This call throws if the prefab ID has no
-		// equipment position.
+		// anything attached in between is also removed. A prefab ID with no equipment position
+		// ends here without loading.
+		if (!AvatarGroupData.PrefabIDToEquipPosDict.ContainsKey(itemPrefabID))
+		{
+			CommonLogger.Error("[AvatarHeadWearLink.Create] AvatarGroupData.PrefabIDToEquipPosDict not contain key [" + itemPrefabID + "]");
+			callbackWrapper();
+			return;
+		}
 		RemoveHairAvatar(role, itemPrefabID);
 		StartCoroutine(Singleton<OBDATEC.UIPrefabManager>.Instance.GetAssetObjectAsync(gameObject, callbackLoad, "ResourcesAB/MiscEquipment/" + itemPrefabID, true));
 	}
