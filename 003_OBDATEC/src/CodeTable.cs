@@ -145,8 +145,10 @@ public class CodeTable {
                 _instance._onecode.Add("ゼ", "D337");
                 _instance._onecode.Add("ゾ", "E337");
                 _instance._onecode.Add("だ", "A238");
-                _instance._onecode.Add("ぢ", "D238");
-                _instance._onecode.Add("づ", "E238");
+                _instance._onecode.Add("ぢ", "B238");
+                _instance._onecode.Add("づ", "C238");
+                _instance._onecode.Add("で", "D238");
+                _instance._onecode.Add("ど", "E238");
                 _instance._onecode.Add("ダ", "A338");
                 _instance._onecode.Add("デ", "D338");
                 _instance._onecode.Add("ド", "E338");
