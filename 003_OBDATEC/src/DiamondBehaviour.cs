@@ -35,7 +35,7 @@ public class DiamondBehaviour : InfiniteItemBehavior
         if (_product != null)
         {
             _productID = _product.productId;
-            ItemName.text = Localization.Get(BaseData<string, DiamondTable>.Data[_productID].TitleID);
+            ItemName.text = BaseData<string, DiamondTable>.Data.ContainsKey(_productID) ? Localization.Get(BaseData<string, DiamondTable>.Data[_productID].TitleID) : string.Empty;
             Description.text = string.Empty;
             Price.text = _product.price;
             Symbol.text = _product.priceCurrencyCode;
@@ -79,7 +79,7 @@ public class DiamondBehaviour : InfiniteItemBehavior
         UIUtility.ObjectSetActive(RemainTimeLabel, false, null);
         UIUtility.ObjectSetActive(YellowBackGround, false, null);
 
-        if (!string.IsNullOrEmpty(_productID))
+        if (!string.IsNullOrEmpty(_productID) && BaseData<string, DiamondTable>.Data.ContainsKey(_productID))
         {
             // A resettable product outside its reset activity logs to chat and shows no limit.
             if (BaseData<string,DiamondTable>.Data[_productID].IsReset && !CalendarComponent.Instance.IsActivityRunning(OBDATEC.Protocol.CommonActivityID.DiamondReset,_productID))
@@ -194,7 +194,7 @@ public class DiamondBehaviour : InfiniteItemBehavior
     {
         int realPrice = 0;
 
-        if (!int.TryParse(realPriceStr, out realPrice))
+        if (!int.TryParse(realPriceStr, out realPrice) || !BaseData<string, DiamondTable>.Data.ContainsKey(_productID))
         {
             UIUtility.ObjectSetActive(DiscountPrice, false, null);
             UIUtility.ObjectSetActive(SaleGroupObject, false, null);
