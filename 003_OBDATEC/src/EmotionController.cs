@@ -60,11 +60,11 @@ public class EmotionController : MonoBehaviour {
 
                 Shuffle<int>(_randomEmotionIndex);
             }
-            else if (CurrentEmotionID >= _randomEmotionIndex.Length)
+            if (CurrentEmotionID >= _randomEmotionIndex.Length)
             {
 
-                // Rebuilt only once CurrentEmotionID passes the end. Resetting it to 0 below keeps
-                // PlayerEmotion from wrapping on its own.
+                // Rebuilt only once CurrentEmotionID passes the end. Resetting it to 0 below restarts
+                // the walk through the new order.
                 int[] cur = new int[EmotionIDs.Length];
 
                 for (int i = 0; i < EmotionIDs.Length; ++i)
@@ -90,7 +90,8 @@ public class EmotionController : MonoBehaviour {
 
             }
 
-            PlayerEmotion();
+            _setTrigger(_emotionParam);
+            AnimatorController.SetInteger(_emotionIDParam, EmotionIDs[_randomEmotionIndex[CurrentEmotionID++]]);
         }
     }
 
