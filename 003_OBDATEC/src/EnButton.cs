@@ -58,6 +58,7 @@ public class EnButton : UIButton
             Singleton<UserInputManager>.Instance.UIEvent.RemoveActionEvent(ActionSet);
 			return;
 		}
+		_visible = visible;
     }
 
     #region 点击反馈
