@@ -17,6 +17,7 @@ public class FlyPathScript : MonoBehaviour
 	float _delayTime				= 0f;
 	bool _isBegin					= false;
 	bool _isHit						= false;
+	bool _isRemoved					= false;
 	GameObject _target				= null;
 	Vector3 _targetPos				= Vector3.zero;
 	Vector3 _distanceVector			= Vector3.zero;
@@ -110,7 +111,7 @@ public class FlyPathScript : MonoBehaviour
 		
 		returnValue.name = flyName;
 		FlyPathScript retCom = returnValue.GetComponent<FlyPathScript>();
-		if(retCom == null)
+		if(retCom == null || retCom._isRemoved)
 			retCom = returnValue.AddComponent<FlyPathScript>();
 		
 		return retCom;
@@ -339,6 +340,7 @@ public class FlyPathScript : MonoBehaviour
 		transform.localRotation = Quaternion.identity;
 		transform.localScale = Vector3.one;
 		flyPathScriptObjList[this.gameObject] = false;
+		_isRemoved = true;
 		Destroy(this);
 	}
 }
