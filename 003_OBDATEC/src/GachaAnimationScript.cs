@@ -271,7 +271,10 @@ public class GachaAnimationScript : MonoBehaviour
                 // DeleteLastPlay runs before _lightBallNum is decremented, so it removes the
                 // previous item's ball. Ball k belongs to item k: total - _lightBallNum gives 0,
                 // 1, 2… as items advance.
-                DeleteLastPlay();
+                if (_currentItmeNum != 0)
+                {
+                    DeleteLastPlay();
+                }
                 _gachaIntroScript.Init(_itemList[_currentItmeNum], _rareList[_currentItmeNum],
                                        _gachaAnimationSetList[_currentItmeNum]);
                 if (_currentItmeNum != 0)
