@@ -40,10 +40,9 @@ public class InGameCameraPlayer : MonoBehaviour {
 	private void Load()
     {
         BaseData<int, InGameCameraData>.FilePath = "Attribute/InGameCamera";
-        // Reads the file straight from disk under Application.dataPath rather than through
-        // Resources, so the file must exist at that path.
-        string targetPath = Application.dataPath + "/Resources/" + BaseData<int, InGameCameraData>.FilePath + ".txt";
-        string jsonText = File.ReadAllText(targetPath);
+        // Reads the file through Resources, so it is found in the editor and in built players.
+        TextAsset textAsset = Resources.Load<TextAsset>(BaseData<int, InGameCameraData>.FilePath);
+        string jsonText = textAsset.text;
         JsonData jsonData = JsonMapper.ToObject(jsonText);
         if (jsonData.IsArray)
         {

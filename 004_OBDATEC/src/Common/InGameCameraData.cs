@@ -9,7 +9,7 @@ namespace OBDATEC.Common
     /// 遊戲內運鏡資料: camera paths as a JSON array, each entry
     /// {"Key":1,"TargetStyle":0,"States":[{"Duration":1.0,"Position":[x,y,z],"Rotation":[x,y,z,w]}]
     /// }.
-    /// InGameCameraPlayer reads the same form straight from disk.
+    /// InGameCameraPlayer reads the same form through Resources.
     /// </summary>
     public class InGameCameraData : BaseData<int, InGameCameraData>
     {
