@@ -539,15 +539,18 @@ public class MobShaderController : MonoBehaviour
         shaderName += subName;
 
         // An effect that is not on top only has its snapshot dropped; the renderers are not
-        // touched. This branch wins whenever the key has a saved entry, even if it is also the
-        // active one.
-        if(_materialOrigDict.ContainsKey(shaderName))
+        // touched. The active effect is handled by the next branch, even if it also has a saved
+        // entry.
+        if(_materialOrigDict.ContainsKey(shaderName) && shaderName != _shaderName)
         {
             _shaderMameList.Remove(shaderName);
             _materialOrigDict.Remove(shaderName);
         }
         else if(shaderName == _shaderName)
         {
+            // An older snapshot of the active key is out of date, so it leaves the stack first.
+            _shaderMameList.Remove(shaderName);
+            _materialOrigDict.Remove(shaderName);
             // The last stacked key holds the materials from before the active effect. With only
             // "NULL" left, this returns to the originals and resets the history. Throws if the
             // stack is empty.
