@@ -28,6 +28,7 @@ public class MoveTarget : MonoBehaviour
         if (_collider == null)
         {
             _collider = gameObject.AddComponent<BoxCollider>();
+            _collider.isTrigger = true;
         }
         Transform modelTransform = gameObject.GetComponent<Transform>().FindChild(_modelName);
 
