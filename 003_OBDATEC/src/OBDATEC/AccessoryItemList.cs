@@ -78,7 +78,7 @@ namespace OBDATEC
 
         private void OnEquipSlotUpdateCallback(EquipPosType posType, Protocol.EquipOperation operation, int itemPos)
         {
-            if (UIBaseItemList._itemInfo != null && UIBaseItemList._itemInfo[(int)InfoUIType.Accessory] != null)
+            if (UIBaseItemList._itemInfo != null && UIBaseItemList._itemInfo[(int)InfoUIType.Accessory] != null && _equipCurr != null)
             {
                 AccessoryInfoData param = new AccessoryInfoData();
                 // Expects _equipCurr to have been set by an earlier Drop press.
