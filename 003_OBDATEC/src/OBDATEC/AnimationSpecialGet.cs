@@ -104,14 +104,15 @@ namespace OBDATEC
 
         private static void OnPrefabLoaded(GameObject loadedObj, List<object> paraObj)
         {
-            // If loading fails, the callback is still invoked once and then cleared, so the caller
+            // If loading fails, the callback is cleared and then invoked once, so the caller
             // is not left waiting.
             if (loadedObj == null || paraObj == null)
             {
-                if (OnAnimationFinished != null)
+                System.Action finished = OnAnimationFinished;
+                OnAnimationFinished = null;
+                if (finished != null)
                 {
-                    OnAnimationFinished();
-                    OnAnimationFinished = null;
+                    finished();
                 }
                 return;
             }
@@ -135,15 +136,16 @@ namespace OBDATEC
 
         private void StopAnimation()
         {
-            // The callback is cleared after it is invoked, so stopping a second time does not call
+            // The callback is cleared before it is invoked, so stopping a second time does not call
             // it again.
             _timer = 0f;
             _countingDown = false;
             gameObject.SetActive(false);
-            if (OnAnimationFinished != null)
+            System.Action finished = OnAnimationFinished;
+            OnAnimationFinished = null;
+            if (finished != null)
             {
-                OnAnimationFinished();
-                OnAnimationFinished = null;
+                finished();
             }
         }
         		
