@@ -11,6 +11,7 @@ namespace OBDATEC
     public class AudioPreloaderBase : MonoBehaviour
     {
         private bool _isLoading;
+        private int _loadGeneration = 0;
         private HashSet<string> _preloadList = new HashSet<string>();
         private Queue<string> _loadingQueue = new Queue<string>();
 
@@ -64,6 +65,7 @@ namespace OBDATEC
             {
                 ReleaseInStatic(_loadingQueue.Peek());
                 _isLoading = false;
+                _loadGeneration++;
             }
 
             _loadingQueue.Clear();
@@ -92,12 +94,13 @@ namespace OBDATEC
             if (!_isLoading)
             {
                 _isLoading = true;
+                int generation = _loadGeneration;
 
                 AudioPrefabController.Instance.PreloadAudioPrefab(
                     gameObject,
                     _loadingQueue.Peek(),
                     AudioPrefabController.AudioType.Voice,
-                    BackgroundLoadingCallback);
+                    loaded => { if (generation == _loadGeneration) BackgroundLoadingCallback(loaded); });
             }
         }
 
@@ -116,11 +119,12 @@ namespace OBDATEC
 
             if (_loadingQueue.Count != 0)
             {
+                int generation = _loadGeneration;
                 AudioPrefabController.Instance.PreloadAudioPrefab(
                 gameObject,
                 _loadingQueue.Peek(),
                 AudioPrefabController.AudioType.Voice,
-                BackgroundLoadingCallback);
+                loaded => { if (generation == _loadGeneration) BackgroundLoadingCallback(loaded); });
             }
             else
                 _isLoading = false;
