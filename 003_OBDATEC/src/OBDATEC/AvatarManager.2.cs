@@ -134,6 +134,7 @@ namespace OBDATEC
 
                     AvatarManager instance = gameObjectParent.GetComponent<AvatarManager>();
                     instance = instance == null ? gameObjectParent.AddComponent<AvatarManager>() : instance;
+                    _instance = instance;
                     return instance;
                 }
 
