@@ -113,6 +113,10 @@ namespace OBDATEC
                 }
 
                 var instance = new AvatarPropertyDownload(itemID, gender);
+                if (instance.SkinData == null)
+                {
+                    continue;
+                }
 
                 // Hair-linked items are not downloaded here; their IDs are only passed to the
                 // callback.
