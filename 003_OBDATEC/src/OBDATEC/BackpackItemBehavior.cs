@@ -81,6 +81,7 @@ namespace OBDATEC
             }
             else
             {
+                _isDataItem = false;
                 _data = data;
                 EquipData equip = (EquipData)_data;
 
