@@ -77,9 +77,10 @@ namespace OBDATEC
         {
             if (_fadeInFinishedCallback != null)
             {
-                _fadeInFinishedCallback();
-                // The list is cleared after it runs, so each fade fires its callbacks only once.
+                Action callbacks = _fadeInFinishedCallback;
+                // The list is cleared before it runs, so each fade fires its callbacks only once.
                 _fadeInFinishedCallback = null;
+                callbacks();
             }
         }
 
