@@ -112,6 +112,7 @@ namespace OBDATEC
         public virtual void TurnOn(ItemBase itemInfo)
         {
             // itemInfo is dereferenced here, so it must not be null.
+            SetSelectItem(itemInfo);
             OnBaseItemInfoTurnOn(itemInfo.ItemID);
             SetUpEventList();
         }
