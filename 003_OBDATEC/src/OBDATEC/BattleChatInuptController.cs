@@ -90,6 +90,7 @@ namespace OBDATEC
             {
                 TurnOffWhisperInput();
             }
+            _isNormalInputOn = false;
             ChatUtility.TurnWidgets(_normalInputTweener.gameObject, false);
         }
 
