@@ -258,7 +258,7 @@ namespace OBDATEC
             _chatData.Add(listData);
             if (_isChatfull)
             {
-                _chatData.RemoveAt(999);
+                _chatData.RemoveAt(0);
             }
             else if (_chatData.Count >= _chatsize)
             {
@@ -271,12 +271,19 @@ namespace OBDATEC
         private void ReloadChat()
         {
             _logList.Clear();
-            for(int i = 0, iWork=0; i < _chatData.Count && iWork < 100; i++)
+            int start = _chatData.Count;
+            for(int iWork = 0; start > 0 && iWork < 100; )
             {
-                if(DoChatData(_chatData[i]))
+                start--;
+                ListData d = _chatData[start];
+                if(_acceptChannel.Contains(d.Channel) && (d.Channel != (byte)ChatChannel.SecretFrom || _acceptChannel.Contains((byte)ChatChannel.SecretTo)))
                 {
                     iWork++;
                 }
+            }
+            for(int i = start; i < _chatData.Count; i++)
+            {
+                DoChatData(_chatData[i]);
             }
         }
 
@@ -343,7 +350,7 @@ namespace OBDATEC
                     if (int.TryParse(data.TalkString, out motionId) && BaseData<int, EMotion>.Data.ContainsKey(motionId))
                     {
                         str = BaseData<string, Constant>.Data["SystemTextColor"].Value09;
-                        str = str + string.Format(Localization.Get(BaseData<int, EMotion>.Data[motionId].NTarID), data.Talker,_targetPlayer) + "[-]";
+                        str = str + string.Format(Localization.Get(BaseData<int, EMotion>.Data[motionId].NTarID), data.Talker,data.TarName) + "[-]";
                     }
                     break;
 
