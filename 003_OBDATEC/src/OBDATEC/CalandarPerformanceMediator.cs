@@ -63,7 +63,6 @@ namespace OBDATEC
 			{
 				return;
 			}
-			int num = 0;
 			for (int i = 0; i < this._dataList.Count; i++)
 			{
 				// Because the list is sorted, the first future entry ends the run of due entries.
@@ -71,11 +70,12 @@ namespace OBDATEC
 				{
 					break;
 				}
-				this._dataList[i].Value.Value();
-				num++;
+				// Each due entry is removed before it is invoked, so entries its action adds are checked in order.
+				Action action = this._dataList[i].Value.Value;
+				this._dataList.RemoveAt(i);
+				i--;
+				action();
 			}
-			// Removal waits until the loop ends and takes only the entries that were invoked.
-			this._dataList.RemoveRange(0, num);
 		}
 
 		private bool IsAlreadyHas(KeyValuePair<string, KeyValuePair<DateTime, Action>> data)
