@@ -263,8 +263,8 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Keeps missions that pass the range check against dayRange * 3600 seconds (3 gives
-        /// 10800), then applies the same level pick without the running check.
+        /// Keeps missions that pass the range check against dayRange * 24 * 3600 seconds (3 gives
+        /// 259200), then applies the same level pick without the running check.
         /// </summary>
         private static List<int> UnopenMissionHandle(Dictionary<int, List<int>> dic, CalendarType[] calendarType, int dayRange)
         {
@@ -275,7 +275,7 @@ namespace OBDATEC
             {
                 for (int j = 0; j < pair.Value.Count; j++)
                 {
-                    if (CalendarComponent.Instance.ActivityRunningLeftTimeRange(calendarType, pair.Value[j], dayRange * HourToSecond))
+                    if (CalendarComponent.Instance.ActivityRunningLeftTimeRange(calendarType, pair.Value[j], dayRange * 24 * HourToSecond))
                     {
                         ListDicAdd(tempMissionDic, pair.Key, pair.Value[j]);
                     }
