@@ -122,15 +122,15 @@ namespace OBDATEC
             {
                 Channel.Add(Chat.ChatChannelGM1);
             }
-            if (PlayerPrefs.GetInt(gm1, 2) == 1)
+            if (PlayerPrefs.GetInt(gm2, 1) == 1)
             {
                 Channel.Add(Chat.ChatChannelGM2);
             }
-            if (PlayerPrefs.GetInt(gm1, 3) == 1)
+            if (PlayerPrefs.GetInt(gm3, 1) == 1)
             {
                 Channel.Add(Chat.ChatChannelGM3);
             }
-            if (PlayerPrefs.GetInt(gm1, 4) == 1)
+            if (PlayerPrefs.GetInt(gm4, 1) == 1)
             {
                 Channel.Add(Chat.ChatChannelGM4);
             }
