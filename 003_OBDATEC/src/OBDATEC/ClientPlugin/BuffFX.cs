@@ -166,7 +166,7 @@ namespace OBDATEC.ClientPlugin
 				
 				if(_data.BuffData[14] != "0")
 				{
-					if(pinfo.CameraEffect != null)
+					if(pinfo.CameraEffect != null && _data.BuffData[11] == "0")
 						EffectManager.StopEffect(pinfo.CameraEffect);
 					_cameraDuringEffect = EffectManager.StartEffect(Camera.main.gameObject,_data.BuffData[14],1,false);
 				}
