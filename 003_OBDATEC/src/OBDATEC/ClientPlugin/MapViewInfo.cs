@@ -52,7 +52,9 @@ namespace OBDATEC.ClientPlugin
             var mainCopy = BaseData<int, SceneMain>.Data[mapGroupId];
             CommunityMenu.Instance.Close();
             UIMgrMainUI.Instance.Close();
-            switch (_teleportType)
+            var teleportType = _teleportType;
+            _teleportType = TeleportToTypeIndex.None;
+            switch (teleportType)
             {
                 case TeleportToTypeIndex.QuestFailed:
                     Singleton<BlockingPanel>.Instance.TurnOn(BlockingPanel.BlockingType.QuestAnimationUI, 50);
