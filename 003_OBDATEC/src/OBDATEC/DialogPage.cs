@@ -184,8 +184,11 @@ namespace OBDATEC
             {
                 UserInputManager.Instance.UIEvent.UIEnable((int) UIPanelType.Chat, true);
                 Singleton<EventRegister>.Instance.DialogInterActiveCheck -= OnClickObject;
-                Destroy(_interActiveOrderController);
-                _interActiveOrderController.OnTriggerStateChange -= OnInterObjStateChange;
+                if (_interActiveOrderController != null)
+                {
+                    Destroy(_interActiveOrderController);
+                    _interActiveOrderController.OnTriggerStateChange -= OnInterObjStateChange;
+                }
                 
                 _onTaskFlag = false;
                 PageFinish();
