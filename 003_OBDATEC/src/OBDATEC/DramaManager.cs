@@ -447,6 +447,7 @@ namespace OBDATEC
                 if (donwloadActor == null)
                 {
                     Debug.LogError("[DramaManager.DramaActorCallback] Cannot find talker in : [" + _resPath + actorPrefabName + "]");
+                    StartCheckActorDownloadQueue(downloadActorQueue);
                     return;
                 }
 
@@ -459,6 +460,7 @@ namespace OBDATEC
                 if (actor == null)
                 {
                     Debug.LogError("[DramaManager.DramaActorCallback] " + actorName + " is not BaseDramaActor");
+                    StartCheckActorDownloadQueue(downloadActorQueue);
                     return;
                 }
                 actor.Init(actorTextureName);
