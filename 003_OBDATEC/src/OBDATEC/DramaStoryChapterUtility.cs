@@ -129,6 +129,11 @@ namespace OBDATEC
             if (!BaseData<int, SceneMain>.Data.ContainsKey(sceneID))
             {
                 CommonLogger.Error("[DramaStoryChapterUtility.TurnOn] SceneMain not contain key [" + sceneID + "]");
+                if (callback != null)
+                {
+                    callback();
+                }
+                this.DoDestroySelf();
             }
             else
             {
