@@ -87,6 +87,11 @@ namespace OBDATEC
                 go.SetActive(true);
             }
 
+            foreach (GameObject go in OpenWithoutEnchantSet)
+            {
+                go.SetActive(false);
+            }
+
             // Shows the effect text and hides the "not selected" hint.
             SetSpecialText(true);
         }
