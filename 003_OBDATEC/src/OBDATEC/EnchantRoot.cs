@@ -224,7 +224,7 @@ namespace OBDATEC {
         _instance = downloadedGameObject.GetComponent<EnchantRoot>();
         // The close action set on the placeholder while loading goes with the callback.
         _instance.CloseAct = CloseAct;
-        _instance.Init(_initCallback);
+        _instance.Init();
         if (_initCallback != null) {
           _initCallback();
         }
