@@ -91,6 +91,22 @@ namespace OBDATEC
 						_enchantTable.Remove(enchan.EnchantID);
 					}
 				}	
+				// Equips still worn in other positions keep granting their enchants.
+				foreach(EquipPosType otherType in System.Enum.GetValues(typeof(EquipPosType)))
+				{
+					Equip otherEquip = otherType == type ? null : GetEquipInPos(otherType);
+					if(otherEquip == null)
+					{
+						continue;
+					}
+					foreach(var enchan in otherEquip.EnchantOnEquipData)
+					{
+						if(!_enchantTable.ContainsKey(enchan.EnchantID))
+						{
+							_enchantTable.Add(enchan.EnchantID, enchan.EnchantLV);
+						}
+					}
+				}
 			}
 
 			//當新的裝備存在時
