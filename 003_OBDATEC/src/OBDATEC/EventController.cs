@@ -220,6 +220,8 @@ namespace OBDATEC
 				{
 					Singleton<BlockingPanel>.Instance.TurnOff(BlockingPanel.BlockingType.TutorialPreLoading);
 					Debug.LogWarning("[EventController._onTutorialAcceptQuest]MainPlayerInfoComponent is null");
+					Singleton<UserInputManager>.Instance.UIEvent.IsActive = true;
+					Singleton<UserInputManager>.Instance.UIEvent.UIVisiable( (int)UserInputManager.UIEnum.UI_Tutorial, true, "EventController._onTutorialAcceptQuest" );
 					yield break;
 				}
 				yield return new WaitForSeconds( 2.0f );
@@ -232,6 +234,8 @@ namespace OBDATEC
 				if( _coroutineCount <= 0 )
 				{
 					Singleton<BlockingPanel>.Instance.TurnOff(BlockingPanel.BlockingType.TutorialPreLoading);
+					Singleton<UserInputManager>.Instance.UIEvent.IsActive = true;
+					Singleton<UserInputManager>.Instance.UIEvent.UIVisiable( (int)UserInputManager.UIEnum.UI_Tutorial, true, "EventController._onTutorialAcceptQuest" );
 					yield break;
 				}
 				yield return new WaitForSeconds( 2.0f );
