@@ -104,7 +104,8 @@ namespace OBDATEC
 		private void _onFinish()
 		{
 			// The loaded prologue is destroyed before the step is reported finished.
-			Singleton<UIPrefabManager>.Instance.DestroyPrefabObj(_prologueController.gameObject, false);
+			if(_prologueController != null)
+				Singleton<UIPrefabManager>.Instance.DestroyPrefabObj(_prologueController.gameObject, false);
 			PageFinish();
 		}
 
