@@ -25,8 +25,8 @@ namespace OBDATEC
         protected override void TurnOn()
         {
             // Clears the previous item's text before the first Refresh.
-            StackLabel.text = string.Empty;
-            StackLabelNum.text = string.Empty;
+            if (StackLabel != null) StackLabel.text = string.Empty;
+            if (StackLabelNum != null) StackLabelNum.text = string.Empty;
 
             // The count is refreshed when any item is added or removed.
             BasePlayerInfoMediator<ContainerMediator>.Instance.AddItemCallback += Refresh;
