@@ -1255,8 +1255,8 @@ namespace OBDATEC
             if (!equipData.ReforgeCombatAttrData.ContainsKey(attrName) || !EnhanceGroupData.Data.ContainsKey(equipData.EnhanceGroup))
             {
                 // When the attribute has no reforge entry or the equip's enhance group is missing,
-                // the result is 0, not the base table value.
-                return 0;
+                // the result is the base table value with no bonus.
+                return equipData.CombatAttrData[attrName];
             }
 
             int value = equipData.CombatAttrData[attrName];
