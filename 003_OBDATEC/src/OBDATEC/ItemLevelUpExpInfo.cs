@@ -250,8 +250,7 @@ public class ItemLevelUpMoneyInfo : MonoBehaviour
     public UILabel HaveMoneyLabel;
 
     /// <summary>
-    /// Init never clears this field. If the new selection is not equipment, the previous equipment
-    /// stays set.
+    /// Init clears this field when the new selection is not equipment.
     /// </summary>
     private OBDATEC.Protocol.Equip _equip = null;
 
@@ -260,6 +259,10 @@ public class ItemLevelUpMoneyInfo : MonoBehaviour
         if (OBDATEC.BasePlayerInfoMediator<OBDATEC.MainUIMediator>.Instance.SelectItem is OBDATEC.Protocol.Equip)
         {
             _equip = OBDATEC.BasePlayerInfoMediator<OBDATEC.MainUIMediator>.Instance.SelectItem as OBDATEC.Protocol.Equip;
+        }
+        else
+        {
+            _equip = null;
         }
 
         RefreshInfo();
