@@ -41,6 +41,7 @@ namespace OBDATEC
         private bool _killTask;
         private bool _killTaskFlag;
         private GameObject _animation;
+        private Coroutine _killCheckCoroutine;
 
         public override void TurnOn()
         {
@@ -165,7 +166,7 @@ namespace OBDATEC
                     ((PlayerInfo)MainPlayerInfoComponent.Current.Info).SendRPC((byte)Protocol.EntityBase.PlayerInfoRPC.MiscCmd, 8, targetInsId, condition.ToJson());
                 }
                 // The first check runs one second after this call.
-                this.StartCoroutine(_onKillCheckFade());
+                _killCheckCoroutine = this.StartCoroutine(_onKillCheckFade());
             }
         }
 
@@ -185,7 +186,11 @@ namespace OBDATEC
                 if (!_onAliveCheck(killTaskMobId))
                 {
                     _killTask = false;
-                    StopCoroutine(_onKillCheckFade());
+                    if (_killCheckCoroutine != null)
+                    {
+                        StopCoroutine(_killCheckCoroutine);
+                        _killCheckCoroutine = null;
+                    }
                     _onAnimation();
                 }
             }
