@@ -238,6 +238,7 @@ namespace OBDATEC
 
         private void DialogueFirstRevrse()
         {
+            CurrentClickAction = null;
             if (DialogueTweenController != null)
             {
                 DialogueTweenController.onFinished.Clear();
