@@ -354,11 +354,11 @@ namespace OBDATEC
 		{
 			if(_isDirectlyWalk)
 			{
-				// Destination gets a per-frame step, not a world point. A Speed of 4 at 0.02 s
+				// Destination gets the player position plus a per-frame step. A Speed of 4 at 0.02 s
 				// gives a step of length 0.08.
 				Vector3 diretion = (FinalTransform.position - transform.position).normalized;
 				diretion *= Controller.Speed * Time.deltaTime;
-				Controller.Destination = diretion;
+				Controller.Destination = transform.position + diretion;
 			}
 		}
 	}
