@@ -226,7 +226,7 @@ namespace OBDATEC
             if (MaterialInfo != null)
             {
                 //使用[{0}]進行重鑄，最大可重鑄次數{1}次
-                string info = string.Format(Localization.Get("915"), ItemDataUtility.GetItemName(_curItemID));
+                string info = string.Format(Localization.Get("915"), ItemDataUtility.GetItemName(_curItemID), reforgeMaxLimit);
                 MaterialInfo.text = info;
             }
 
