@@ -194,7 +194,7 @@ namespace OBDATEC
         protected virtual void OnActionFinishEvt()
         {
             _animationCnt--;
-            if (!IsAnimationing && _state != MenuState.None)
+            if (!IsAnimationing && _state != MenuState.None && _state != MenuState.Opening)
             {
                 CloseNow();
             }
