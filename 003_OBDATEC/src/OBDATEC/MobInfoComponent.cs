@@ -89,10 +89,11 @@ namespace OBDATEC
             // A zero vector means there is no aim target.
             if ((info != null) && (info.AimActorPosition != Vector3.zero))
             {
+                bool wasAiming = _aimActorPosition != Vector3.zero;
                 _aimActorPosition = info.AimActorPosition;
                 // With ObjCtrl flag 0x800 the mob must not turn on its own while aiming. Its
                 // angular speed is saved and zeroed here, and restored when the aim clears.
-                if ((BaseData<int, MobMainData>.Data[info.MobID].ObjCtrl & 0x800) != 0)
+                if (!wasAiming && ((BaseData<int, MobMainData>.Data[info.MobID].ObjCtrl & 0x800) != 0))
                 {
                     _angularSpeed = _navi.AngularSpeed;
                     _navi.AngularSpeed = 0f;
@@ -343,7 +344,7 @@ namespace OBDATEC
                 Debug.LogError("[MobInfoComponent.Start] Not expected Null. objname: " + base.gameObject.name + ", _info null? " + (base._info == null), base.gameObject);
             }
             // ObjCtrl flag 0x2000 suppresses the minimap icon.
-            if ((base._mapItem == null) && ((BaseData<int, MobMainData>.Data[((MobInfo) base.Info).MobID].ObjCtrl & 0x2000) == 0))
+            if ((base._mapItem == null) && (info != null) && BaseData<int, MobMainData>.Data.ContainsKey(info.MobID) && ((BaseData<int, MobMainData>.Data[((MobInfo) base.Info).MobID].ObjCtrl & 0x2000) == 0))
             {
                 base._mapItem = base.gameObject.AddComponent<NJGMapItem>();
                 // Faction 1 is what IsNPC checks.
@@ -390,7 +391,7 @@ namespace OBDATEC
             }
             this.SetCurrentBloodBar();
             // A boss also shows its head bar (UIBossBar); the last boss's fall hides it.
-            if (BaseData<int, MobMainData>.Data[((MobInfo) base.Info).MobID].MobType == (int)MobType.Boss)
+            if ((info != null) && BaseData<int, MobMainData>.Data.ContainsKey(info.MobID) && (BaseData<int, MobMainData>.Data[info.MobID].MobType == (int)MobType.Boss))
             {
                 UIBossBar.Instance.SetBossBar(this, true);
             }
@@ -502,6 +503,10 @@ namespace OBDATEC
         private void SetObjCtrl()
         {
             MobInfo info = _info as MobInfo;
+            if ((info == null) || !BaseData<int, MobMainData>.Data.ContainsKey(info.MobID))
+            {
+                return;
+            }
             MobMainData data = BaseData<int, MobMainData>.Data[info.MobID];
             // ObjCtrl flag 0x40 hides the shadow projector and skinned mesh. Lookups are cached
             // across spawns.
