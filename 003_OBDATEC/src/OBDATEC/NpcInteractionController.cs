@@ -35,7 +35,7 @@ namespace OBDATEC
             }
             if (_currentData.TrigerActivaterID != 0)
             {
-                if (IsRightNpc(_currentData.TrigerActivaterID) && IsShow())
+                if (player.name.Contains(MobMainData.Data[_currentData.TrigerActivaterID].ModelId.ToString()) && IsShow())
                 {
                     InteractionShow();
                 }
