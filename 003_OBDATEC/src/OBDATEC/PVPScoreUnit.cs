@@ -86,7 +86,7 @@ namespace OBDATEC
         /// </summary>
         public void SetPlayerLightByNumber(int number)
         {
-            if (_pvpLightBallController != null && _pvpLightBallController.Length > number)
+            if (_pvpLightBallController != null && _pvpLightBallController.Length >= number)
             {
                 // The first number balls are lit and the rest are unlit, e.g. 2 of 5 lights
                 // indices 0 and 1 and unlights 2 to 4.
@@ -106,7 +106,7 @@ namespace OBDATEC
         /// </summary>
         public void SetTotalNumber(int number)
         {
-            if (_pvpLightBallController != null && _pvpLightBallController.Length > number)
+            if (_pvpLightBallController != null && _pvpLightBallController.Length >= number)
             {
                 // Same split as SetPlayerLightByNumber, but it shows or hides the base sprites
                 // instead.
