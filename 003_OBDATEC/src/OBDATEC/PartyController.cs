@@ -432,12 +432,12 @@ namespace OBDATEC
         // 開關隊伍資訊(Slide)
         private void PartyRootTween(bool isOn)
         {
-            // Also closes the info panel if it is open.
+            // When opening, also closes the info panel if it is open.
             _isTweenOn = isOn;
 
             _teamUISlideTweener.Play(_isTweenOn);
 
-            if (_isInfoOn)
+            if (isOn && _isInfoOn)
             {
                 InfoRootTween(false);
             }
@@ -461,12 +461,12 @@ namespace OBDATEC
         // 開關關卡資訊(Slide)
         private void InfoRootTween(bool isOn)
         {
-            // Also collapses the party panel if it is open.
+            // When opening, also collapses the party panel if it is open.
             _isInfoOn = isOn;
 
             _matchInfoTweener.Play(_isInfoOn);
 
-            if (_isTweenOn)
+            if (isOn && _isTweenOn)
             {
                 PartyRootTween(false);
             }
@@ -538,6 +538,11 @@ namespace OBDATEC
             else if (memberName == _currentPlayer.PlayerName && isReady == 0)
             {
                 _currentButtonState = CurrentMatchState.NotRaedy;
+            }
+            else if (_currentButtonState == CurrentMatchState.AllReady)
+            {
+                _currentButtonState = _currentMatchData.MemberList.Exists(m => m.PlayerName == _currentPlayer.PlayerName && m.IsReady)
+                    ? CurrentMatchState.Raedy : CurrentMatchState.NotRaedy;
             }
 
             SetUpButtonDisplay();
