@@ -38,9 +38,9 @@ namespace OBDATEC
             _onFinishedIndex = 0;
             for (int i = 0; i < TweenGroup.Length; i++)
             {
-                // A handler is added on every call. The handlers are cleared only once all tweens
-                // have finished.
-                TweenGroup[i].onFinished.Add(new EventDelegate(OnTweenerFinished));
+                // A handler is added unless one is already present. The handlers are cleared only
+                // once all tweens have finished.
+                EventDelegate.Add(TweenGroup[i].onFinished, OnTweenerFinished);
                 TweenGroup[i].Play(value);
             }
         }
