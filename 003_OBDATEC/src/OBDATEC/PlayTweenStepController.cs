@@ -98,8 +98,8 @@ namespace OBDATEC
             _onAnimationIndex++;
             _onFinishedIndex++;
 
-            // The number of steps is taken from Tweeners, so Tweeners needs one entry per step.
-            if (_onAnimationIndex < Tweeners.Length)
+            // The number of steps is taken from PlayTweens, one entry per step.
+            if (_onAnimationIndex < PlayTweens.Length)
             {
                 PlayTweener(_animationType, PlayTweens[_onAnimationIndex]);
             }
