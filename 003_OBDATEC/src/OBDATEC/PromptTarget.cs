@@ -23,6 +23,7 @@ namespace OBDATEC
 			{
 				//產生區域偵測判斷
 				_collider = (SphereCollider)gameObject.AddComponent(typeof(SphereCollider));
+				_collider.isTrigger = true;
 				UIlayerSettingHelper.SettingLayer(this.gameObject, "Ignore Raycast", true);
 			}
 			_collider.radius = Radin;
