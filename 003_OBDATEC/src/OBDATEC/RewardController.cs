@@ -61,6 +61,7 @@ namespace OBDATEC
             if (downloadedGameObject == null)
             {
                 CommonLogger.Error("[RewardController.RewardUICallback] downloadedGameObject is null");
+                Singleton<BlockingPanel>.Instance.TurnOff(BlockingPanel.BlockingType.RewardController);
                 return;
             }
 
