@@ -73,6 +73,7 @@ namespace OBDATEC
             if (downloadedGameObject == null)
             {
                 CommonLogger.Error("[RuleController.RuleUICallback] downloadedGameObject is null");
+                Singleton<BlockingPanel>.Instance.TurnOff(BlockingPanel.BlockingType.RuleController);
                 return;
             }
 
