@@ -18,9 +18,9 @@ namespace OBDATEC
 
         public override void Play(string[] actionParams)
         {
-            // float.Parse uses the current culture, so "1.5" can fail or read wrongly where the
+            // float.Parse uses the invariant culture, so "1.5" reads the same where the
             // decimal separator is a comma.
-            float scale = float.Parse(actionParams[0]);
+            float scale = float.Parse(actionParams[0], System.Globalization.CultureInfo.InvariantCulture);
 
             Transform tRoot = null;
             tRoot = _actor.transform;
