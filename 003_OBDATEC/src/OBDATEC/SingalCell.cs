@@ -57,7 +57,7 @@ public class SingalCell : InfiniteItemBehavior
 		this.ItemDescription.text = string.Empty;
 
        // 装备 
-       this.ItemEquipObject.SetActive(_equip.IsEquiping());
+       this.ItemEquipObject.SetActive(_equip != null && _equip.IsEquiping());
 
         this.TypeIcon.spriteName = ItemDataUtility.GetCareerIcon(this.GetCareerType(_item.ItemID));
         UIAtlasLoader.LoadAtlas(_item.ItemID, ItemIcon, this);
