@@ -89,6 +89,7 @@ namespace OBDATEC
             _uiactiveFlag = true;
             // Presses from an earlier run must not count toward this one.
             _stepState = 0;
+            _isFinishDelay = false;
             UserInputManager.Instance.UIEvent.UIVisiable((int)GUIStatus.Whole, false, "SkillPage.TurnOn");
             _onDisplayStandPainting();
         }
@@ -170,7 +171,10 @@ namespace OBDATEC
                 {
                     uiSkills = UIRootUISkillController.Instance.ActionUI;
                 }
-                SkillIcon.GetComponent<CDButton>().onClick.Add(new EventDelegate(UIRootUISkillController.Instance.ActionUI, "ClickSkillSlot1"));
+                if (uiSkills != null)
+                {
+                    SkillIcon.GetComponent<CDButton>().onClick.Add(new EventDelegate(uiSkills, "ClickSkillSlot1"));
+                }
                 UserInputManager.Instance.UIEvent.AddClickSkillSlotEvent(_onSkillSlot);
                 UserInputManager.Instance.UIEvent.AddClickCDButtonEvent(_onSkillSlotState);
             }
