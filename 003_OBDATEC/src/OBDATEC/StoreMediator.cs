@@ -165,6 +165,7 @@ namespace OBDATEC
 				if (this.CurrentSelectedList[i].SelectedItem == itemInfo)
 				{
 					this.CurrentSelectedList.RemoveAt(i);
+					i--;
 				}
 			}
 			this.OnSellingListChanged();
