@@ -71,7 +71,7 @@ namespace OBDATEC
 
         /// <summary>
         /// Static, so the loaded icon assets outlive this component and OnTurnOff. The loads run
-        /// once per application session.
+        /// until every icon has been loaded once in the application session.
         /// </summary>
         private static bool _isInitAssetOnce = false;
         private static Dictionary<int, UnityEngine.Object> _curIconAssetDict = new Dictionary<int, UnityEngine.Object>();
@@ -333,9 +333,9 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// The first call starts one async load per prefab name, and CheckAwakeGroupContainKey
-        /// builds the tree once IconCallback has counted them all. Later calls reuse the static
-        /// dictionary and build at once.
+        /// Until every icon is loaded, a call starts one async load per prefab name, and
+        /// CheckAwakeGroupContainKey builds the tree once IconCallback has stored them all. Later
+        /// calls reuse the static dictionary and build at once.
         /// </summary>
         private void SetIconAssetDict()
         {
@@ -345,8 +345,6 @@ namespace OBDATEC
                 _assetLoadFinishedCallback();//不需要再实例化图标
                 return;
             }
-
-            _isInitAssetOnce = true;
 
             _assetLoadFinishedCallback = CheckAwakeGroupContainKey;
             for (int i = 0; i < _curPrefabNameList.Count; i++)
@@ -756,10 +754,11 @@ namespace OBDATEC
             // Only objects whose name is a key of _curIconNameToTypeDict count. The tree is built
             // when the count reaches the length of _curPrefabNameList.
             _assetFinishedIndex++;
-            _curIconAssetDict.Add(_curIconNameToTypeDict[downloadedObj.name], downloadedObj);
+            _curIconAssetDict[_curIconNameToTypeDict[downloadedObj.name]] = downloadedObj;
 
-            if (_curPrefabNameList.Count == _assetFinishedIndex)
+            if (!_isInitAssetOnce && _curPrefabNameList.Count == _curIconAssetDict.Count)
             {
+                _isInitAssetOnce = true;
                 _assetLoadFinishedCallback();
 
                 return;
