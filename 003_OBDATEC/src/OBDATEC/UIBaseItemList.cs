@@ -127,7 +127,8 @@ namespace OBDATEC
         /// </summary>
         public virtual void OnTweenerForwardFinished()
         {
-            ItemTweener.onFinished.Remove(new EventDelegate(OnTweenerForwardFinished));
+            if (ItemTweener != null)
+                ItemTweener.onFinished.Remove(new EventDelegate(OnTweenerForwardFinished));
 
             BlockingPanel.Instance.TurnOff(BlockingPanel.BlockingType.ALLType);
 
@@ -140,7 +141,8 @@ namespace OBDATEC
         /// </summary>
         public virtual void OnTweenerReverseFinished()
         {
-            ItemTweener.onFinished.Remove(new EventDelegate(OnTweenerReverseFinished));
+            if (ItemTweener != null)
+                ItemTweener.onFinished.Remove(new EventDelegate(OnTweenerReverseFinished));
 
             ReleaseAll();
 
