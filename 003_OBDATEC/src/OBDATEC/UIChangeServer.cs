@@ -113,7 +113,8 @@ namespace OBDATEC
 				}
 				else
 				{
-					UIToggle.GetActiveToggle(2).value = false;
+					UIToggle activeChannel = UIToggle.GetActiveToggle(2);
+					if(activeChannel != null) activeChannel.value = false;
 				}
 			};
 			
