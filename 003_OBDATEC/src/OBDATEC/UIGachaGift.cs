@@ -264,6 +264,9 @@ namespace OBDATEC
 				_spriteName = BaseData<string, Icontable>.Data[((Int32)_kakinData.CurrencyType).ToString()].IconID;
 			}
 
+			//是否為替代道具
+			_isSubstituteItem = _kakinData.CurrencyType == PlayerAccumulatePropBase.CoinType.DailyPoint;
+
 			//禮包按鈕固定使用鑽石圖片名稱
 			_spriteName = _diamondSpriteName;
 
