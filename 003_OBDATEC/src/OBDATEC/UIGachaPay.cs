@@ -446,10 +446,12 @@ namespace OBDATEC
 			//若金額類型為替代道具
 			else if ((Int32)_kakinData.CurrencyType == _itemCurrencyType)
 			{
+				//設置ICON顯示
+				TenRoundBtn.SetActive(true);
+
 				//根據替代道具種類讀取不同貼圖
 				UIAtlasLoader.LoadAtlas((Int32)_kakinData.CurrencyType, OneRoundSprite, this);
-				// Currency code 20 keeps TenRoundBtn's active state from the previous setup and
-				// leaves the flag false.
+				// Currency code 20 leaves the flag false.
 				UIAtlasLoader.LoadAtlas((Int32)_kakinData.CurrencyType, TenRoundSprite, this);
 
 				//設定道具綁定圖片名稱
