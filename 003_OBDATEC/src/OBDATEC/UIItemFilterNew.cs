@@ -123,6 +123,7 @@ namespace OBDATEC
         {
             BasePlayerInfoMediator<MainUIMediator>.Instance.OnMemoryPieceClicked -= OnFilterButtonClicked;
             PopList.onChange.Remove(new EventDelegate(OnFilterValueChanged));
+            _isInitPopListEvent = false;
         }
 
         /// <summary>
@@ -265,8 +266,8 @@ namespace OBDATEC
             {
                 int index = filterBtnList[buttonIndex];
                 return (FilterButtonSelectSprite[buttonIndex].gameObject.activeInHierarchy)
-                                        ? -index
-                                        : index;
+                                        ? index
+                                        : -index;
             }
         }
         
