@@ -195,7 +195,7 @@ namespace OBDATEC
                     {
                         this.MailItemIcon.spriteName = BaseData<string, Icontable>.Data[coinIndex.ToString()].IconID;
 
-                        UIAtlasLoader.LoadAtlas(this._mailItemID, this.MailItemIcon, this);
+                        UIAtlasLoader.LoadAtlas(coinIndex, this.MailItemIcon, this);
                     }
                 }
             }
