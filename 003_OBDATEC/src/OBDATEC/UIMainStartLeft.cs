@@ -60,6 +60,9 @@ namespace OBDATEC
         /// </summary>
         private void OnInstanceDrag(GameObject go, Vector2 delta)
         {
+            if (!_instance)
+                return;
+
             _instance.transform.RotateAround(_instance.transform.position,
                                             Vector3.up,
                                             (-1.0f) * delta.x * Time.deltaTime * AvatarManager.Instance.RotationSpeed);
