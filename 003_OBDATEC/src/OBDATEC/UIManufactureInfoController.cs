@@ -253,6 +253,7 @@ namespace OBDATEC
                         if(downloadAccessory == null)
                         {
                             CommonLogger.Error("[UIManufactureInfoController.OnManufactureFinished] DownloadedGameObject is null");
+                            BlockingPanel.Instance.TurnOff(BlockingPanel.BlockingType.UIManufactureInfoController);
                             return;
                         }
                         var itemPassedFromMainUI = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItem("BackPack", itemPos);
