@@ -124,7 +124,7 @@ namespace OBDATEC
 
         protected override void OnFileterChanged()
         {
-            RefreshInfiniteList(GetRefreshItemList(_filterItemList));
+            RefreshInfiniteList(GetRefreshItemList(_backPackList));
             base.OnFileterChanged();
         }
 
