@@ -420,6 +420,8 @@ namespace OBDATEC
             _curPartyUID = teamUID;
             _curMatchData = matchData;
             _curSceneMain = sceneMainData;
+            _raidFreeTicketReady = false;
+            _raidBossHPReady = false;
             MainPlayerInfoComponent.Current.PlayerInfo.SendRPCGetRaidBossFreeTicket(sceneMainData.ID);
             MainPlayerInfoComponent.Current.PlayerInfo.SendRPCGetRaidBossHp(sceneMainData.ID);
             _loadPartyCarryoutCoroutine = StartCoroutine(WaitRaidDataReady(teamUID, matchData, sceneMainData));
