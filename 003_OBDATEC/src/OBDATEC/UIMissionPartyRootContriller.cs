@@ -508,6 +508,7 @@ namespace OBDATEC
             SetMissionName();
 
             // Message
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnPartyMemberSetReady -= OnPartyMemberSetReadyState;
             BasePlayerInfoMediator<MainUIMediator>.Instance.OnPartyMemberSetReady += OnPartyMemberSetReadyState;
         }
 
@@ -784,6 +785,7 @@ namespace OBDATEC
         {
             Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.RemoveUIVisiableEvent(OnUIVisible);
             BasePlayerInfoMediator<MainUIMediator>.Instance.OnClickBlockingPanel -= OnClickedMissionInfoButton;
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnPartyMemberSetReady -= OnPartyMemberSetReadyState;
         }
 
         private void OnUIVisible(int type, bool isVisible, string callerName)
