@@ -255,6 +255,8 @@ namespace OBDATEC
                 return;
             }
 
+            IconCells[index].SetActive(true);
+            Locks[index].gameObject.SetActive(false);
             Descriptions[index].text = string.Empty;
             Icons[index].spriteName = BaseData<string, Icontable>.Data[id].IconID;
             UIAtlasLoader.LoadAtlas(enchant.AtlasName, Icons[index], this);
