@@ -64,7 +64,7 @@ namespace OBDATEC
         
 		public void RemoveItem()
 		{
-			// Blocks repeat requests; cleared only in ReceiveRemoveItem.
+			// Blocks repeat requests; cleared in ReceiveRemoveItem or when the panel is turned off.
 			if (!this._isBusy)
 			{
 				BasePlayerInfoMediator<ContainerMediator>.Instance.SendRemoveItem(this._currentInfo, 0);
@@ -95,6 +95,7 @@ namespace OBDATEC
 			// remains after closing.
 			BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem = this._currentInfo;
 			this._currentInfo = null;
+			this._isBusy = false;
 			this.SetEvents(false);
 		}
         
