@@ -66,9 +66,14 @@ namespace OBDATEC
                 return;
             }
 			
-			// Needs a selected item with an EquipData row. A null selection or an unknown id
-			// throws here.
-			EquipData eData = BaseData<int, EquipData>.Data[BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem.ItemID];
+			// Needs a selected item with an EquipData row. Without a selection there is nothing
+			// to list; an unknown id throws here.
+			ItemBase selected = BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem;
+			if (selected == null)
+			{
+				return;
+			}
+			EquipData eData = BaseData<int, EquipData>.Data[selected.ItemID];
 			string pos = eData.EquipPos.ToString();
 			// EquipPos must be an EquipPosType number, or Enum.Parse throws.
 			EquipPosType type = (EquipPosType)System.Enum.Parse(typeof(EquipPosType), pos);
