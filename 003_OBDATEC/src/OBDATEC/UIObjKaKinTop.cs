@@ -45,6 +45,7 @@ namespace OBDATEC {
         }
 
         private void OnDestroy() {
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnDiamondUpdated -= new Action(this.Refresh);
             base.OnTurnOff();
         }
 
