@@ -423,7 +423,7 @@ namespace OBDATEC
             {
                 Debug.LogError("[UIObjKakinLeft.SelectMall] machineNum " + _preSelectID + " dont excit in MallTable.");
             }
-            if (_preSelectIndex != -1)
+            if (_preSelectIndex != -1 && _preSelectBehavior != null)
             {
                 _itemPanel = ItemPopulator.gameObject.GetComponent<UIPanel>();
                 if (_itemPanel == null)
