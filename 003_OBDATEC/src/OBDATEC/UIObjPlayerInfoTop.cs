@@ -145,8 +145,8 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Container callbacks are removed in OnTurnOff. OnMoneyUpdated is removed only in
-        /// OnDestroy.
+        /// Container callbacks are removed in OnTurnOff. OnMoneyUpdated is removed in OnTurnOff
+        /// and OnDestroy.
         /// </summary>
         protected override void OnTurnOn()
         {
@@ -186,6 +186,7 @@ namespace OBDATEC
             BasePlayerInfoMediator<ContainerMediator>.Instance.AddItemCallback -= OnItemCountChanged;
             BasePlayerInfoMediator<ContainerMediator>.Instance.RemoveItemCallback -= OnItemCountChanged;
             BasePlayerInfoMediator<ContainerMediator>.Instance.OnExpandBaggageCallback -= OnItemCountChanged;
+            BasePlayerInfoMediator<MainUIMediator>.Instance.OnMoneyUpdated -= SetUpCoinPointNum;
         }
 
         private void OnDestroy()
