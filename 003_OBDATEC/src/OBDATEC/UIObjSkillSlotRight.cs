@@ -171,6 +171,9 @@ namespace OBDATEC
 						OnBtnClick(_rightBtnsIndexToBtnID(i), skillID);
 					}
 				}
+				if (_nowSelectBtn == -1) {
+					_clickFirstUnLockBtn();
+				}
 			}
 			else {
 				_clickFirstUnLockBtn();
