@@ -90,6 +90,7 @@ namespace OBDATEC
             // A store with no entry leaves the labels and sprites as they were.
             if (this.StoreMap.ContainsKey(BasePlayerInfoMediator<StoreMediator>.Instance.CurrentStore))
             {
+                if (_curInfo != null) _curInfo.NPCSprite.SetActive(false);
                 _curInfo = this.StoreMap[BasePlayerInfoMediator<StoreMediator>.Instance.CurrentStore];
                 this.DialogueContentLabel.text = Localization.Get(_curInfo.DialogueKey);
                 this.NPCNameLabel.text = Localization.Get(_curInfo.NPCNameKey);
