@@ -100,6 +100,10 @@ namespace OBDATEC
                 });
                 TweenOpenController.PlayTweeners(false);
             }
+            else
+            {
+                this.gameObject.SetActive(false);
+            }
         }
 
 
