@@ -238,7 +238,7 @@ public class UIObjUpgradeResult : MonoBehaviour
                 UpdateSetText();
 
             }
-            else if(_newLevel <= _finalLevel)
+            else if(_oldLevel < _finalLevel)
             {
                 // The tween and sound restart at most once per second while this branch runs every
                 // frame.
@@ -266,6 +266,10 @@ public class UIObjUpgradeResult : MonoBehaviour
                     _waitLevelUpTimer = WaitLevelUpTime;
                     _oldLevel += 1;
                 }                
+            }
+            else
+            {
+                OnClickSkip();
             }
             if (_currentHaveExp >= _finalExp)
             {
