@@ -88,8 +88,8 @@ namespace OBDATEC
 
         public void SetUpUpgradeResult()
         {
-            // Only one work animation may be pending. The count goes back down only once the
-            // animation object existed and is destroyed.
+            // Only one work animation may be pending. The count goes back down once the
+            // animation ends or fails to load.
             if(_workAnimationCount <= 0)
             {
                 var paraObj = new List<object>();
@@ -171,8 +171,8 @@ namespace OBDATEC
             if (_workAnimation != null)
             {
                 UIPrefabManager.Instance.DestroyPrefabObj(_workAnimation);
-                _workAnimationCount--;
             }
+            _workAnimationCount--;
             BasePlayerInfoMediator<MainUIMediator>.Instance.CleanMaterialItem();
 
             // The result is shown for OriginalItem, while the confirm and source panels take the
@@ -188,6 +188,7 @@ namespace OBDATEC
             if (downloadedGameObject == null)
             {
                 Debug.LogError("[UIObjEnhaneTop.UpgradeUIRootCallback] downloadedGameObject is null. GameObject : " + this.gameObject.name);
+                return;
             }
             else
             {
