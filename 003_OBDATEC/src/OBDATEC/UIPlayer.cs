@@ -257,6 +257,28 @@ namespace OBDATEC
 			else
 			{
 				Debug.LogError("[UIPlayer._playCallback]Can't find UIprefab ,prefabName: " + prefabName);
+
+				BusinessMenu.Close();
+				_isPlaying = false;
+
+				if(_prefabNameList.Count > 0)
+				{
+					string nextPrefabName = _prefabNameList[0];
+					int nextID = _nextMapIDList[0];
+					string nextMainText1 = _mainText1List[0];
+					string nextMainText2 = _mainText2List[0];
+					string nextSubText = _subTextList[0];
+					Action<int> nextOnFinish = _onFinishList[0];
+
+					_prefabNameList.RemoveAt(0);
+					_nextMapIDList.RemoveAt (0);
+					_mainText1List.RemoveAt (0);
+					_mainText2List.RemoveAt (0);
+					_subTextList.RemoveAt (0);
+					_onFinishList.RemoveAt (0);
+
+					Play (nextPrefabName, nextID, nextMainText1, nextMainText2, nextSubText, nextOnFinish);
+				}
 				return;
 			}
 			
