@@ -54,7 +54,6 @@ namespace OBDATEC
         /// path uses it.
         /// </summary>
         private Dictionary<string, System.Object> _loadingQueue = new Dictionary<string, object>();
-        private int _waitingCount = 0;
         private int _blockingWaitingCount = 0;
         private bool _isWaitingBlocking = false;
         private bool _waitingBlockingAnime = false;
@@ -384,7 +383,7 @@ namespace OBDATEC
                 StartCoroutine(BlockingPanelOn());
             }
 
-            _waitingCount = 0;
+            int waitingCount = 0;
             // Poll budget for one bundle slot. With the defaults, 60 / 0.1 gives about 600 polls,
             // so a request waits roughly a minute for an earlier request on the same bundle before
             // taking its slot.
@@ -406,14 +405,14 @@ namespace OBDATEC
             }
             while (_callBackDatas.ContainsKey(bundlePath))
             {
-                if (_waitingCount > maxWaitingCount)
+                if (waitingCount > maxWaitingCount)
                 {
                     // Once the budget runs out, the older entry is discarded, so its callback
                     // later receives an empty parameter list.
                     _callBackDatas.Remove(bundlePath);
                     break;
                 }
-                _waitingCount++;
+                waitingCount++;
 
                 yield return new WaitForSeconds(WaitingTimeGap);
             }
@@ -447,7 +446,7 @@ namespace OBDATEC
                 {
                     // Equals is virtual, so a caller that is a destroyed Unity object compares
                     // equal to null here and nothing is instantiated for it.
-                    if (_loadingQueue[path].Equals(null))
+                    if (_loadingQueue[path] != null && _loadingQueue[path].Equals(null))
                     {
                         downloadedObj = null;
                         instanceObj = null;
@@ -505,7 +504,7 @@ namespace OBDATEC
                 StartCoroutine(BlockingPanelOff());
             }
 
-            if (_loadingQueue[path].Equals(null) && instanceObj != null)
+            if (_loadingQueue[path] != null && _loadingQueue[path].Equals(null) && instanceObj != null)
             {
                 DestroyPrefabObj(instanceObj);
                 Debug.LogError("[UIPrefabManager._asyncCallBack] Caller has been Destroyed, path: " + path);
