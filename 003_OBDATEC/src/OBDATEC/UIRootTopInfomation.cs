@@ -190,7 +190,7 @@ namespace OBDATEC
                     BasePlayerInfoMediator<MainUIMediator>.Instance.ActionPointCounter = (extraAP - (int)extraAP) * (BaseData<string, Constant>.Data["Aprecover"].Value01 - bonus);
                     // The gained AP never pushes the total above the cap.
                     BasePlayerInfoMediator<MainUIMediator>.Instance.ReceiveUpdateAP(System.Math.Min(BasePlayerInfoMediator<MainUIMediator>.Instance.AP + (int)extraAP, maxApValue));
-                    BasePlayerInfoMediator<MainUIMediator>.Instance.APRecoverTime = DateTime.Now.AddSeconds(BaseData<string, Constant>.Data["Aprecover"].Value01 - BasePlayerInfoMediator<MainUIMediator>.Instance.ActionPointCounter);
+                    BasePlayerInfoMediator<MainUIMediator>.Instance.APRecoverTime = DateTime.Now.AddSeconds(BaseData<string, Constant>.Data["Aprecover"].Value01 - bonus - BasePlayerInfoMediator<MainUIMediator>.Instance.ActionPointCounter);
                     BasePlayerInfoMediator<MainUIMediator>.Instance.APNoticeTime = DateTime.Now;
                 }
 
