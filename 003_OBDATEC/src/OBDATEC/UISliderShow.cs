@@ -700,11 +700,16 @@ namespace OBDATEC
         /// <param name="paraObj">Para object.</param>
         private void GetBackgroundCallback(object downloadedObj, List<object> paraObj)
         {
-            // A failed load is not counted, so _curTextureIndex never reaches the total and the
-            // layout below never runs.
+            // A failed load is still counted, so the layout runs once every load has returned.
             if (downloadedObj == null)
             {
                 Debug.LogWarning("[UISliderShow.GetBackgroundCallback] downloadedObj is null");
+                _curTextureIndex++;
+                if (_totalBannerCount == _curTextureIndex)
+                {
+                    CurrentGrid.onReposition = InitBannerListAndIndexPage;
+                    CurrentGrid.repositionNow = true;
+                }
                 return;
             }
             var bannerIndex = (int)paraObj[0];
