@@ -22,8 +22,8 @@ namespace OBDATEC
 
         private static UIStepInfo _instance = null;
         /// <summary>
-        /// Until the prefab has loaded, every read creates a new placeholder GameObject with this
-        /// component and returns it. Calling Show on a placeholder starts the load.
+        /// Until the prefab has loaded, every read returns one shared placeholder GameObject with this
+        /// component, created on first need. Calling Show on a placeholder starts the load.
         /// </summary>
         public static UIStepInfo Instance
         {
@@ -31,8 +31,11 @@ namespace OBDATEC
             {
                 if (_instance == null)
                 {
-                    GameObject dummyGameObj = new GameObject("UIStepInfo_dummyGameObj");
-                    _dummyGameObj = dummyGameObj.AddComponent<UIStepInfo>();
+                    if (_dummyGameObj == null)
+                    {
+                        GameObject dummyGameObj = new GameObject("UIStepInfo_dummyGameObj");
+                        _dummyGameObj = dummyGameObj.AddComponent<UIStepInfo>();
+                    }
                     return _dummyGameObj;
                 }
 
@@ -125,16 +128,13 @@ namespace OBDATEC
                 // displays the loaded dialog.
                 _instance = downloadedGameObject.GetComponent<UIStepInfo>();
                 _instance.Show(_dummyDialogueText, _dummyBtnText, _dummyOnBtnClickedCallback);
-                // Only the latest placeholder is destroyed.
                 if (_dummyGameObj != null)
                 {
                     Singleton<UIPrefabManager>.Instance.DestroyPrefabObj(_dummyGameObj.gameObject, false);
                 }
-
-                // If the download comes back null, the flag stays set and that placeholder never
-                // retries.
-                _loadingFlag = false;
             }
+            // A failed load lets the next Show on the placeholder try again.
+            _loadingFlag = false;
         }
 
         private void Start()
