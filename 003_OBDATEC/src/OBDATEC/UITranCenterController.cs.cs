@@ -146,6 +146,7 @@ namespace OBDATEC
             TraderList.TurnOn( _curTraderTranInfo, null );
             ConfirmBtnCollider.enabled = false;
             ConfirmWidget.color = DisableColor;
+            InputMoney.collider.enabled = true;
             SubmitLabel.text = Localization.Get( "409" );
         }
 
