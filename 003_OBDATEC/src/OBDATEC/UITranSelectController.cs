@@ -71,6 +71,7 @@ namespace OBDATEC
 
 			_curSelectList.Clear();
 			_itemPosSet.Clear();
+			SelectList.SetSelectSet(_itemPosSet);
 			CurrentSelectItemCount.text = string.Concat("0/", _maxSelectCount);
 		}
 
