@@ -302,7 +302,7 @@ namespace OBDATEC
 		{
 			_inviterName = traderName;
 			// Input stays blocked from here until the loaded page has been turned on in
-			// TransactionCallback.
+			// TransactionCallback, or until the load fails there.
 			Singleton<BlockingPanel>.Instance.TurnOn(BlockingPanel.BlockingType.UITransactionHelper, 50);
 			StartCoroutine(Singleton<UIPrefabManager>.Instance.InstancePrefabAsync(this.gameObject, TransactionCallback, _curPrefabPath + "TransactionPage", "UI Root", true));
 		}
@@ -314,6 +314,7 @@ namespace OBDATEC
 			if (null == downloadedGameObject)
 			{
 				CommonLogger.Error("[UITransactionHelper.TransactionCallback] AwakeController is null");
+				Singleton<BlockingPanel>.Instance.TurnOff(BlockingPanel.BlockingType.UITransactionHelper);
 				return;
 			}
 
