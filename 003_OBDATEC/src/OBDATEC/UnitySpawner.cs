@@ -37,6 +37,7 @@ namespace OBDATEC {
 		/// </summary>
 		private List<MobInfo> _waitingCreateMob = new List<MobInfo>();
 		private bool _isCreateingMob = false;
+		private int _releaseCount = 0;	// Release 次數，用來辨識 Release 前發出的 Mob 載入
 		private BossDeadCameraController _bossDeadCameraController;
 
 		void Awake() {
@@ -148,6 +149,7 @@ namespace OBDATEC {
 			_isCreateingMob = true;
 			List<object> paraObj = new List<object>();
 			paraObj.Add(info);
+			paraObj.Add(_releaseCount);
 			StartCoroutine(Zenlebex.Framework.Singleton<UIPrefabManager>.Instance.InstancePrefabAsync(gameObject, createMobCallback, paraObj, "ResourcesAB/Mob/" + _modelPath, "MobPool", true));
 		}
 
@@ -338,6 +340,8 @@ namespace OBDATEC {
 					}
 				}
 			}
+			_waitingCreateMob.Clear();
+			_releaseCount++;
 			Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.InfoComponents.Clear();
 			Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.MobComponents.Clear();
 			Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects.Clear();
@@ -360,6 +364,11 @@ namespace OBDATEC {
 		private void createMobCallback(GameObject downloadedGameObject, List<object> paraObj) {
 			MobInfo _info = paraObj[0] as MobInfo;
 			GameObject _mobObj = (downloadedGameObject == null)?(null):(downloadedGameObject);
+			// A load started before the last Release belongs to the old scene and is discarded.
+			if (_mobObj != null && (int)paraObj[1] != _releaseCount) {
+				Destroy(_mobObj);
+				_mobObj = null;
+			}
 			if (_mobObj != null) {
 				_mobObj.transform.position = _info.Position;
 				_mobObj.transform.rotation = Quaternion.identity;
