@@ -848,6 +848,7 @@ namespace OBDATEC
                 if (link == null)
                 {
                     CommonLogger.Error("[WBSkinMeshCombineContainer.CreateCharacter] No link data [" + linkedItemList[i] + "]");
+                    downloadLinkCallback();
                     continue;
                 }
 
