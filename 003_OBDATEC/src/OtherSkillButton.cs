@@ -17,6 +17,12 @@ public class OtherSkillButton : CDButton
         Singleton<UserInputManager>.Instance.UIEvent.AddActionEvent(ActionSet);
     }
 
+    public new void OnDestroy()
+    {
+        base.OnDestroy();
+        Singleton<UserInputManager>.Instance.UIEvent.RemoveActionEvent(ActionSet);
+    }
+
     public void ActionSet(int actionType, bool enable)
     {
         if (actionType == 9)
