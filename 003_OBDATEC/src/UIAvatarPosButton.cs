@@ -16,6 +16,8 @@ public class UIAvatarPosButton : UIButton
 
     private UILabel _buttonLabel;
 
+    private bool _isOpen;
+
     /// <summary>
     /// 设置 ItemName， 和 PostType
     /// 通过点击 AvatarButton 可以获取该 Data 来展开不同部位的道具选择页面
@@ -37,6 +39,7 @@ public class UIAvatarPosButton : UIButton
     /// </summary>
     public void SetToggle(bool isOpen)
     {
+        _isOpen = isOpen;
         OBDATEC.UIUtility.ObjectSetActive(_toggleObject, isOpen, this);
 
         // 根据打开状态 变换文字
@@ -91,12 +94,14 @@ public class UIAvatarPosButton : UIButton
             // The event is raised before this button toggles on, so the page can first close the
             // previously opened button.
             OBDATEC.BasePlayerInfoMediator<OBDATEC.MainUIMediator>.Instance.OnCellChangedToSubAvatarInfo(_currentPostType, this);
-            SetToggle(true);
+            // Opening a page turns the open button off first, so a button still open here was
+            // clicked to close its own page.
+            SetToggle(!_isOpen);
         }
         else 
         {
             OBDATEC.BasePlayerInfoMediator<OBDATEC.MainUIMediator>.Instance.OnAvatarPageCellChanged(_currentPostType, this);
-            SetToggle(true);
+            SetToggle(!_isOpen);
         }
     }
     #endregion
