@@ -317,7 +317,10 @@ public class UIAwakeTest : MonoBehaviour
         {
             // If loading is still running, the last IconCallback calls whichever callback was set
             // most recently.
-            _assetLoadFinishedCallback();
+            if (_curIconAssetDict.Count == _curPrefabNameList.Count)
+            {
+                _assetLoadFinishedCallback();
+            }
             return;
         }
         _isinitAssetOnce = true;
