@@ -30,6 +30,7 @@ public class UICarryoutReward : MonoBehaviour
     public void SetUpReward(int mapID)
     {
         _setItemCount = 0;
+        IsListEmpty = false;
         _itemID.Clear();
         _itemReward.Clear();
 
@@ -57,7 +58,7 @@ public class UICarryoutReward : MonoBehaviour
 
         // Equipment is shown only when its CareerLimit matches the main player's class. Any id not
         // in EquipData is shown directly. Each shown item takes the next free slot.
-        for (int index = 0; index < SceneData.ShowItems.Count; ++index)
+        for (int index = 0; index < SceneData.ShowItems.Count && _setItemCount < widgetCount; ++index)
         {                    
             if (OBDATEC.Common.BaseData<int, OBDATEC.Common.EquipData>.Data.ContainsKey(SceneData.ShowItems[index]))               
             {
@@ -77,6 +78,10 @@ public class UICarryoutReward : MonoBehaviour
         {
             OBDATEC.UIUtility.ObjectSetActive(GetItemLabel, false, this);
             IsListEmpty = true;
+        }
+        else
+        {
+            OBDATEC.UIUtility.ObjectSetActive(GetItemLabel, true, this);
         }
 
         // Hides the unused trailing slots so items from an earlier call do not stay visible.
