@@ -157,15 +157,15 @@ public class UIClassJoinList : UIObject
     }
 
     /// <summary>
-    /// With 23 entries the window moves from 0–10 to 10–20. Once the end would reach the list
-    /// count, both indices go back to 0 and a new list is requested. Its reply then shows the first
-    /// page.
+    /// With 23 entries the window moves from 0–10 to 10–20 and then 20–23. Once the shown window
+    /// already ended at the list count, both indices go back to 0 and a new list is requested. Its
+    /// reply then shows the first page.
     /// </summary>
     private void ChangeGuildPage()
     {
         _previousPageIndex = _pageIndex;
         _pageIndex = _pageIndex + 10 < _guildList.Count ? _pageIndex + 10 : _guildList.Count;
-        if (_pageIndex == _guildList.Count)
+        if (_previousPageIndex == _guildList.Count)
         {
             _pageIndex = 0;
             _previousPageIndex = 0;
