@@ -23,9 +23,10 @@ public class UIClassManagerInfoBar : UIObject
 
     private void OnManagePageListUpdate()
     {
-	    // After a list update the label shows one less than the entry count, e.g. 12 entries read
-	    // 11/30.
-	    GuildMemberCountLabel.text = (_guildData.MemberDict.Count - 1) + "/30";
+	    // After a list update the label shows the entry count, e.g. 12 entries read
+	    // 12/30.
+	    _guildData = Protocol.GuildData.Decode(MainUIMediator.Instance.PlayerGuildData);
+	    GuildMemberCountLabel.text = _guildData.MemberDict.Count + "/30";
     }
 
    private void Init()
