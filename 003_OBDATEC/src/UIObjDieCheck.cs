@@ -23,6 +23,7 @@ public class UIObjDieCheck : OBDATEC.UIObject
                 if (OBDATEC.BasePlayerInfoMediator<OBDATEC.ContainerMediator>.Instance.GetItemNum(BaseData<string, Constant>.Data["Revival"].Value01, OBDATEC.ItemFilterType.All) >= 1)
                 {
                     OBDATEC.BasePlayerInfoMediator<OBDATEC.MainUIMediator>.Instance.OnItemUsed(BaseData<string, Constant>.Data["Revival"].Value01);
+                    Manager.Close();
                 }
                 else
                 {
@@ -44,8 +45,8 @@ public class UIObjDieCheck : OBDATEC.UIObject
                         OBDATEC.BasePlayerInfoMediator<OBDATEC.MainUIMediator>.Instance.IsRemainCountDown = true;
                     }
 
-                    // The page closes on the diamond and shop paths only. When an owned item is
-                    // used, the page stays open.
+                    // The page closes on the diamond and shop paths here. When an owned item is
+                    // used, the page closes in that branch.
                     Manager.Close();
                 }
 
