@@ -85,7 +85,7 @@ public class UIObjRecastingBottom : OBDATEC.UIObject
 
     public void OnClickFinish()
     {
-        // Checks run in order: money, then materials, then the item's reforge limit. The first
+        // Checks run in order: money, then the item's reforge limit, then materials. The first
         // failure shows its message, and a request is sent only when all three pass.
         switch(_nowPage)
         {
@@ -98,7 +98,7 @@ public class UIObjRecastingBottom : OBDATEC.UIObject
                         // times reads row 3.
                         int reforgeLevel = equip.ReforgeNum + 1;
 
-                        if(BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(BaseData<int, ReforgeData>.Data[reforgeLevel].ItemID, ItemFilterType.Material) >= BaseData<int, ReforgeData>.Data[reforgeLevel].ItemNum)
+                        if(equip.ReforgeNum >= BaseData<int, EquipData>.Data[equip.ItemID].ReforgeNum || BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(BaseData<int, ReforgeData>.Data[reforgeLevel].ItemID, ItemFilterType.Material) >= BaseData<int, ReforgeData>.Data[reforgeLevel].ItemNum)
                         {
                             if(equip.ReforgeNum < BaseData<int, EquipData>.Data[equip.ItemID].ReforgeNum)
                             {
