@@ -130,7 +130,9 @@ namespace Zenlebex.Framework
 
 		public void Clear()
 		{
-			TouchEventArgs args = TouchEventArgs.GetCachedEventArgs(new List<ITouch>());
+			List<ITouch> tracked = new List<ITouch>(_activeTouches);
+			tracked.AddRange(_activeNGUITouches);
+			TouchEventArgs args = TouchEventArgs.GetCachedEventArgs(tracked);
 			TouchManagerChanged(null, args, TouchPhase.Canceled);
 		}
 
