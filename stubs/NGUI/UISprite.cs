@@ -69,6 +69,8 @@ public class UISpriteAnimation : MonoBehaviour { }
 public class UISpriteData
 {
     public string name;
+    public int x;
+    public int y;
     public int width;
     public int height;
 }

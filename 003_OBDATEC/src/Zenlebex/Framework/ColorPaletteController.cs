@@ -241,7 +241,7 @@ namespace Zenlebex.Framework
         {
             Vector2 coordinate = Vector2.one;
             // Maps the local offset to 0..1 and then to pixels. With the sizes above and a 256x128
-            // sprite, (0.5, -0.5) becomes (0.75, 0.25), which is pixel (192, 32).
+            // sprite, (0.5, -0.5) becomes (0.75, 0.25), which is pixel (192, 32) of the sprite.
             coordinate.x = _joystickCenter.localPosition.x * _inverseHalfBound.x;
             coordinate.y = _joystickCenter.localPosition.y * _inverseHalfBound.y;
             coordinate += Vector2.one;
@@ -250,7 +250,7 @@ namespace Zenlebex.Framework
             float height = _backgroundData.height;
             width *= coordinate.x;
             height *= coordinate.y;
-            Color selectedColor = _colorPalette.GetPixel((int)width, (int)height);
+            Color selectedColor = _colorPalette.GetPixel(_backgroundData.x + (int)width, _colorPalette.height - _backgroundData.y - _backgroundData.height + (int)height);
             // Forced opaque so palette transparency never reaches the hair color.
             selectedColor.a = 1;
             _colorPicker.color = selectedColor;
@@ -279,7 +279,7 @@ namespace Zenlebex.Framework
             float height = _backgroundData.height;
             width *= coordinate.x;
             height *= coordinate.y;
-            Color selectedColor = _colorPalette.GetPixel((int)width, (int)height);
+            Color selectedColor = _colorPalette.GetPixel(_backgroundData.x + (int)width, _colorPalette.height - _backgroundData.y - _backgroundData.height + (int)height);
             selectedColor.a = 1;
             _colorPicker.color = selectedColor;
             _selectedColorMeditor.SelectedHairColor(selectedColor);
