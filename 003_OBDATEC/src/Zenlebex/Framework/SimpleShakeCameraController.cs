@@ -190,7 +190,7 @@ namespace Zenlebex.Framework
                 _transform.position -= _prePosiDiff;
                 _prePosiDiff = Random.insideUnitSphere * _currentShakeIntensity;
                 _transform.position += _prePosiDiff;
-                _posiDiff += _prePosiDiff;
+                _posiDiff = _prePosiDiff;
 
                 // Likewise for rotation: undo last frame's rotation before applying a new one.
                 _transform.rotation *= Quaternion.Inverse(_preRotaDiff);
@@ -203,7 +203,7 @@ namespace Zenlebex.Framework
                     Random.Range(-ShakeRotaZ, ShakeRotaZ) * _currentShakeIntensity));
                 
                 _transform.rotation *= _preRotaDiff;
-                _rotaDiff *= _preRotaDiff;
+                _rotaDiff = _preRotaDiff;
 
                 // Decay is per frame, not scaled by time: intensity 2 with decay 0.002 lasts 1000
                 // frames.
