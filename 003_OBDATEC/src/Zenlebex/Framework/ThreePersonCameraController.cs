@@ -514,7 +514,7 @@ namespace Zenlebex.Framework
                 {
                     if ((_characterTransform.position - _lastStationaryPosition).sqrMagnitude > _movementThreshold)
                     {
-                        FollowUpdate(deltaTime);
+                        BackBehind();
                     }
                 }
 
