@@ -120,6 +120,7 @@ public class UIHUDFloatingText : MonoBehaviour
     /// </summary>
     void OnSpawned()
     {
+        this.enabled = true;
         _transfrom = base.transform;
         _uiLabel = GetComponentInChildren<UILabel>();
         _uiCamera = NGUITools.FindCameraForLayer(transform.gameObject.layer);
@@ -172,6 +173,9 @@ public class UIHUDFloatingText : MonoBehaviour
         // is 0.5 units above the cached point.
         CachedPos += Vector3.up * deltaTime;
         var pos = CachedPos;
+        pos = _worldCamera.WorldToViewportPoint(pos);
+        pos = _uiCamera.ViewportToWorldPoint(pos);
+        pos.z = 0f;
         _transfrom.position = pos;
     }
 }
