@@ -64,13 +64,17 @@ namespace Zenlebex.Framework
         
 
         float _curPersents;
-        void Awake()
+        void OnEnable()
         {
             Singleton<UserInputManager>.Instance.UserState.AddHpChangeEvent(OnHPValueChange);
             Singleton<UserInputManager>.Instance.UserState.AddMpChangeEvent(OnMPValueChange);
             Singleton<UserInputManager>.Instance.UserState.AddSGChangeEvent(OnSGValueChange);
             Singleton<UserInputManager>.Instance.UserState.AddExpChangeEvent(OnExpValueChange);
+            Singleton<UserInputManager>.Instance.UIEvent.AddUIVisiableEvent(OnUIVisiable);
+        }
 
+        void Awake()
+        {
             // The handlers read entries 0, 1 and 2 as HP, MP and SG. So children named HPBar,
             // MPBar and SGBar must all exist; a missing one shifts the later entries down.
             for (int i = 0; i < (int)UserState.Count; i++)
@@ -85,8 +89,6 @@ namespace Zenlebex.Framework
                 }
 
             }
-
-            Singleton<UserInputManager>.Instance.UIEvent.AddUIVisiableEvent(OnUIVisiable);
 
             _isVisible = false;
             _isInit = false;
@@ -130,6 +132,8 @@ namespace Zenlebex.Framework
                 UIUtility.ObjectSetActive(_lowHpBar, false);
                 return;
             }
+
+            _maxHP = max;
 
             // A max of 0 counts as full HP instead of dividing by zero. Example: 150/500 = 0.3,
             // which already triggers the warning because the tests use <=.
@@ -231,6 +235,7 @@ namespace Zenlebex.Framework
             if (MainPlayerInfoComponent.IsCurrentNull())
             {
                 CommonLogger.Error("[UIUserState.OnExpValueChange] MainPlayerInfoComponent is null");
+                return;
             }
 
             LVValue.text = "Lv." + (MainPlayerInfoComponent.Current.Info as OBDATEC.ClientPlugin.PlayerInfo).PlayerLevel.ToString();
