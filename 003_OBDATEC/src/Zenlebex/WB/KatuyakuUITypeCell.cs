@@ -380,8 +380,10 @@ namespace Zenlebex.WB
                 return;
             }
 
-            int itemID = BaseData<int, DailyQuestData>.Data[taskID].RewardID;
-            int number = BaseData<int, DailyQuestData>.Data[taskID].RewardNumber;
+            bool isUniqueReward = KatuyakuDataAdapter.Instance.RewardState[taskID].IsUniqueReward;
+            DailyQuestData dailyData = BaseData<int, DailyQuestData>.Data[taskID];
+            int itemID = isUniqueReward ? dailyData.UniqueRewardID : dailyData.RewardID;
+            int number = isUniqueReward ? dailyData.UniqueRewardNumber : dailyData.RewardNumber;
             ItemInfoUI.TurnOn(itemID, number);
         }
         #endregion Event
