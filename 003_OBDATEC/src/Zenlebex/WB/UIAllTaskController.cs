@@ -182,8 +182,13 @@ namespace Zenlebex.WB
 			this.SetAllVisible(false);
 			// Shows the UI that Open, OpenBonus and InitBonus hid.
 			UserInputManager.Instance.UIEvent.UIVisiable((int)GameUIEvent.All, true, "UIAllTaskController.OnClose");
+			if (this._isBonus)
+			{
+				CameraManager.SetCameraCanReceiveEvent(Camera.main, true);
+			}
 			this._isOpen = false;
 			this._isBonus = false;
+			this._isVisible = false;
 			BusinessMenu.Close();
 		}
 
@@ -510,6 +515,15 @@ namespace Zenlebex.WB
 			}
 
 	        this._isOpen = false;
+	        this._isBonus = false;
+		}
+
+        private void OnEnable()
+		{
+			if (!this._startFlag)
+			{
+				UserInputManager.Instance.UIEvent.AddUIVisiableEvent(OnUIVisiable);
+			}
 		}
 
         private void OnDespawned()
