@@ -206,6 +206,10 @@ namespace Zenlebex.WB
         /// </summary>
         private bool _startFlag = true;
 
+        // Open requests made on the placeholder while the prefab loads, replayed in SelfCallback.
+        private bool _openCourseOnLoad = false;
+        private bool _openAssignOnLoad = false;
+
         //是否被呼叫做為單例的狀態
         public static bool IsInitSelf = false;
 
@@ -633,6 +637,11 @@ namespace Zenlebex.WB
         {
             // Makes sure setup has run when this is called before Unity's own Start.
             Start();
+            if (IsInitSelf)
+            {
+                _openCourseOnLoad = true;
+                return;
+            }
             if (!_isOpen)
             {
                 // A paused course reopens on the pause display instead of the course list.
@@ -654,6 +663,11 @@ namespace Zenlebex.WB
         public void OpenAssignView()
         {
             Start();
+            if (IsInitSelf)
+            {
+                _openAssignOnLoad = true;
+                return;
+            }
             if (!_isOpen)
             {
                 SetUIEventVisible(false);
@@ -1135,6 +1149,14 @@ namespace Zenlebex.WB
                 UILearningController _controller = downloadedGameObject.GetComponent<UILearningController>();
                 // _instance is still the placeholder here, so this Start does not replace it.
                 _controller.Start();
+                if (_instance._openCourseOnLoad)
+                {
+                    _controller.OpenCourseView();
+                }
+                if (_instance._openAssignOnLoad)
+                {
+                    _controller.OpenAssignView();
+                }
                 // Replays the state recorded on the placeholder while loading; None replays
                 // nothing.
                 switch (_instance.LearningState)
