@@ -50,6 +50,7 @@ namespace Zenlebex.WB
         private GameObject _levelUPAnime;
         private bool _isBonus;
         private Page1State _page1State;
+        private bool _isExpAdded;
         private const string _resultCountAudioName = "S_UI_Billing";
         private const string _rewardBgmName = "billing";
         /// <summary>
@@ -388,7 +389,10 @@ namespace Zenlebex.WB
                         this.OnSkip();
                         this.OnSkip();
                         this.OnConfirm();
-                        this.OnConfirm();
+                        if (this._nowPage == RewardPage.One)
+                        {
+                            this.OnConfirm();
+                        }
                     }
                     else if (this.IsPage1EmptyReward)
                     {
@@ -519,6 +523,7 @@ namespace Zenlebex.WB
                     // skip steps set counters without touching CurrentExp. Example: 100 base, 20
                     // bonus and 30 counted so far add 90.
                     this.CurrentExp += ((this.Value[11] + this.Value[12]) - this.CurrentValue[7]);
+                    this._isExpAdded = true;
                     // Refreshes states 0 to 5, up to RP. TotalEXP waits for the next step.
                     for (int i = 0; i <= 5; i++)
                     {
@@ -864,14 +869,17 @@ namespace Zenlebex.WB
                                     // that was left before this step. Example: target 100, 95
                                     // counted, step 10. CurrentValue[7] becomes 105, so CurrentExp
                                     // grows by 10 + 100 - 105 = 5 and the counter clamps to 100.
-                                    this.CurrentExp += (this._valueIncreaseRate + this.Value[11]) - this.CurrentValue[7];
+                                    if (!this._isExpAdded)
+                                    {
+                                        this.CurrentExp += (this._valueIncreaseRate + this.Value[11]) - this.CurrentValue[7];
+                                    }
                                     this.CurrentValue[7] = this.Value[11];
                                     this.CoinAndCondition(this.State);
                                     flag = true;
                                     this.State++;
                                     this._page1State = Page1State.EXPOver;
                                 }
-                                else
+                                else if (!this._isExpAdded)
                                 {
                                     this.CurrentExp += this._valueIncreaseRate;
                                 }
@@ -947,7 +955,10 @@ namespace Zenlebex.WB
                                 this.CurrentValue[7] += this._valueIncreaseRate;
                                 if (this.CurrentValue[7] > (this.Value[11] + this.Value[12]))
                                 {
-                                    this.CurrentExp += (this._valueIncreaseRate + (this.Value[11] + this.Value[12])) - this.CurrentValue[7];
+                                    if (!this._isExpAdded)
+                                    {
+                                        this.CurrentExp += (this._valueIncreaseRate + (this.Value[11] + this.Value[12])) - this.CurrentValue[7];
+                                    }
                                     this.CurrentValue[7] = this.Value[11] + this.Value[12];
                                     this.CoinAndCondition(this.State);
                                     flag = true;
@@ -958,7 +969,7 @@ namespace Zenlebex.WB
                                         this.OnFinished();
                                     }
                                 }
-                                else
+                                else if (!this._isExpAdded)
                                 {
                                     this.CurrentExp += this._valueIncreaseRate;
                                 }
@@ -1105,12 +1116,16 @@ namespace Zenlebex.WB
                                     UnityEngine.Debug.LogWarning("[UIMissionReward.UpdateCondition] Invalid PlayerLevel in PlayerExpData. playerInfo.PlayerLevel: " + info.PlayerLevel);
                                 }
                             }
-                            num = this.Value[11] - ((int)this.InitRaidInfo[5]);
-                            this.CurrentRaidInfo[5] += (num / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
-                            if (this.CurrentRaidInfo[5] > this.Value[11])
+                            num = this.Value[11] - ((int)this.InitRaidInfo[6]);
+                            float expStep = (num / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            this.CurrentRaidInfo[6] += expStep;
+                            if (this.CurrentRaidInfo[6] >= this.Value[11])
                             {
-                                this.CurrentExp += (this.IncreaseRate + this.Value[11]) - ((int)this.CurrentRaidInfo[5]);
-                                this.CurrentRaidInfo[5] = this.Value[11];
+                                if (!this._isExpAdded)
+                                {
+                                    this.CurrentExp += (expStep + this.Value[11]) - this.CurrentRaidInfo[6];
+                                }
+                                this.CurrentRaidInfo[6] = this.Value[11];
                                 this.RaidRewardGoNextState(ref ischangeState);
                                 this._page1State = Page1State.EXPOver;
                                 if (this._levelUPAnime == null)
@@ -1119,7 +1134,10 @@ namespace Zenlebex.WB
                                 }
                                 break;
                             }
-                            this.CurrentExp += num;
+                            if (!this._isExpAdded)
+                            {
+                                this.CurrentExp += expStep;
+                            }
                             break;
                         }
                 }
