@@ -233,9 +233,7 @@ namespace Zenlebex.WB
 		/// </summary>
 		void Awake()
 		{
-			// Handlers are subscribed here once and removed in OnDisable.
-			UserInputManager.Instance.UIEvent.AddUIVisiableEvent(onUIVisible);
-			UserInputManager.Instance.UIEvent.AddUIEnableEvent(onUIEnable);
+			// Handlers are subscribed in OnEnable and removed in OnDisable.
 			_isVisible = true;
 
 			// Captured once at Awake. Widgets or colliders added under this object later are not
@@ -352,6 +350,12 @@ namespace Zenlebex.WB
 
 			// The savior button is bound to the child named "BtnSaviorOn".
 			TransformUI.SaviorButton = gameObject.transform.Find("BtnSaviorOn");
+		}
+
+		void OnEnable()
+		{
+			UserInputManager.Instance.UIEvent.AddUIVisiableEvent(onUIVisible);
+			UserInputManager.Instance.UIEvent.AddUIEnableEvent(onUIEnable);
 		}
 
 		void OnDisable()
