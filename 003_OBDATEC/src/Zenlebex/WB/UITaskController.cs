@@ -169,7 +169,7 @@ namespace Zenlebex.WB
         private void Start()
         {
             // Start also runs from OnSpawned on pool reuse. The flag keeps the component caches
-            // from being rebuilt and the event from being added again.
+            // from being rebuilt; the event is removed before it is added so it is held once.
             if (_startFlag)
             {
                 _startFlag = false;
@@ -186,14 +186,23 @@ namespace Zenlebex.WB
                     CommonComponentCollider[idx] = CommonComponent[idx].GetComponentsInChildren<Collider>();
                     CommonComponentLabel[idx] = CommonComponent[idx].GetComponentsInChildren<UILabel>();
                 }
-                UserInputManager.Instance.UIEvent.AddUIVisiableEvent(OnUIVisiable);
                 _isOpen = false;
             }
+            UserInputManager.Instance.UIEvent.RemoveUIVisiableEvent(OnUIVisiable);
+            UserInputManager.Instance.UIEvent.AddUIVisiableEvent(OnUIVisiable);
         }
 
         void OnSpawned()
         {
             Start();
+        }
+
+        void OnEnable()
+        {
+            if (!_startFlag)
+            {
+                Start();
+            }
         }
         #region private methods
 
