@@ -166,7 +166,7 @@ namespace OBDATEC.Common
       for (int type = 0; type < (int)DiamondChangeDataType.ChangeItemTotal; type++)
       {
         int paramCount = type * 2 + 1;
-        if (data.Length > paramCount + 2)
+        if (data.Length > paramCount + 1)
         {
           int ItemId = int.Parse(data[paramCount]);
           ChangeData tmpData;
@@ -251,7 +251,7 @@ namespace OBDATEC.Common
         // Slots start at column type*3+1, so at 1, 4, ..., 19, each holding texture name, action
         // type and action goal; with the page ID this fills 22 columns.
         int paramCount = type * (int)BannerDataType.ActionCount + (int)BannerDataType.TextureIndex;
-        if (data.Length > paramCount + (int)BannerDataType.ActionCount)
+        if (data.Length > paramCount + (int)BannerDataType.ActionGoal)
         {
           string textureName = data[paramCount];
           // A texture name of "0" ends the page; later slots are ignored.
