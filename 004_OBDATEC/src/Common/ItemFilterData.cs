@@ -60,7 +60,7 @@ namespace OBDATEC.Common
             // 依序檢查 6 個 Button 的 ID 是否為 0，如果不是 0 就加入
             for (int i = 9; i <= 20; i += 2)
             {
-                if (0 == int.Parse(data[i]) || 0 == int.Parse(data[i + 1]))
+                if (0 == int.Parse(data[i]) || "0" == data[i + 1])
                     continue;
 
                 temp.FilterButtonList.Add(int.Parse(data[i]));
