@@ -136,8 +136,7 @@ namespace Zenlebex.Framework.PhotonClientUtility
             Int32 viewType = contract.ViewType;
             // Only the most recently used view is cached, keyed by its ViewType, so events that
             // alternate between view types fall back to a dictionary lookup each time. DetachView
-            // does not clear this cache, so a detached view can still receive events while it
-            // stays the cached one.
+            // clears this cache, so a detached view no longer receives events.
             if (this._lastView == null || this._lastView.ViewType != viewType)
             {
                 Object value;
@@ -308,6 +307,7 @@ namespace Zenlebex.Framework.PhotonClientUtility
         public void DetachView(Int32 viewType)
         {
             this.ViewTable.Remove(viewType);
+            this._lastView = null;
         }
         #endregion
 
