@@ -54,6 +54,8 @@ namespace Zenlebex.Framework.SyncEntityFramework
             // A direct cast: null input yields null, but another type throws, unlike the Guid
             // array form.
             var srcArray = (DateTime[])source;
+            if (srcArray == null)
+                return null;
             var destArray = new long[srcArray.Length];
             var enumerate = 0;
             foreach (var item in srcArray)
@@ -69,6 +71,8 @@ namespace Zenlebex.Framework.SyncEntityFramework
         public static object TimeSpanArraySerializer(object source)
         {
             var srcArray = (TimeSpan[])source;
+            if (srcArray == null)
+                return null;
             var destArray = new long[srcArray.Length];
             var enumerate = 0;
             foreach (var item in srcArray)
