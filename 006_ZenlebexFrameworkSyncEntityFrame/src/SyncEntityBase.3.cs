@@ -380,7 +380,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 
             // callback
             if (callback)
-                this.InvokeRPC(funcID, param);
+                this.InvokeRPC(funcID, null == param ? null : (object[])param.Clone());
 
             // send
             if (null == this.SyncView)
