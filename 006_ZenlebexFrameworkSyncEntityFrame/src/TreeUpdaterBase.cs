@@ -113,6 +113,11 @@ namespace Zenlebex.Framework.SyncEntityFramework
             }
 
             Root = destRoot;
+            if (OutOfDate)
+            {
+                destRoot._outOfDateBranchList.Add(this);
+                destRoot.SetOutOfDate();
+            }
             return true;
         }
 
@@ -120,6 +125,8 @@ namespace Zenlebex.Framework.SyncEntityFramework
         {
             if (Root == null)
                 return false;
+            if (OutOfDate)
+                Root._outOfDateBranchList.Remove(this);
             Root = null;
             return true;
         }
