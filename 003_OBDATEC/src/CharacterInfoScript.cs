@@ -120,6 +120,7 @@ public class CharacterInfoScript : MonoBehaviour
 		if (Texture != null)
 		{
 			AvatarManager.Instance.Init(Texture, null, AvatarManager.RenderTextureAsset.Avatar);
+			AvatarManager.Instance.SetCharacterDetail(wBAvatarData, null);
 		}
 	}
 
