@@ -6,7 +6,8 @@ using System.Collections.Generic;
 namespace OBDATEC
 {
 	/// <summary>
-	/// Orders GoogleSkuInfo items by ascending DiamondTable SortIndex, looked up by productId.
+	/// Orders GoogleSkuInfo items by ascending DiamondTable SortIndex, looked up by productId;
+	/// products missing from the table go last.
 	/// </summary>
 	public class KaKinDiamondListComparer : IComparer
 	{
@@ -16,8 +17,8 @@ namespace OBDATEC
 			GoogleSkuInfo gameData1 = (GoogleSkuInfo)x;
 			GoogleSkuInfo gameData2 = (GoogleSkuInfo)y;
 			
-			float index1 = BaseData<string, DiamondTable>.Data[gameData1.productId].SortIndex;
-			float index2 = BaseData<string, DiamondTable>.Data[gameData2.productId].SortIndex;
+			float index1 = BaseData<string, DiamondTable>.Data.ContainsKey(gameData1.productId) ? BaseData<string, DiamondTable>.Data[gameData1.productId].SortIndex : float.MaxValue;
+			float index2 = BaseData<string, DiamondTable>.Data.ContainsKey(gameData2.productId) ? BaseData<string, DiamondTable>.Data[gameData2.productId].SortIndex : float.MaxValue;
 			
 			// Equal indexes also return 1; this method never returns 0.
 			if (index1 >= index2)
