@@ -139,10 +139,12 @@ namespace Game.Tests
             FrameLoop.RunFrames(2);
             Assert.Null(UnityEngine.Object.FindObjectOfType<GiftBoxRoot>());
 
-            // Ten draws: the gacha plays, skipping shows the ten prizes drawn from the capsule.
+            // Ten draws: the gacha plays (the first prize with all ten balls on the ring), skipping
+            // shows the ten prizes drawn from the capsule.
             Click(Row(page, Gacha));
             Press(pay, "TwoButtons/TenRound");
             TownSession.Tap(Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
+            Assert.All(Shown<GachaAnimationScript>().Lightball, ball => Assert.True(ball != null && ball.activeSelf));
             Press(Shown<GachaAnimationScript>(), "Skip");
             GachaUIRewardScript reward = Shown<GachaUIRewardScript>();
             Assert.True(reward.gameObject.activeInHierarchy);
