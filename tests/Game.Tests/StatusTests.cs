@@ -378,6 +378,7 @@ namespace Game.Tests
         {
             Assert.Equal("A262A222B222C222", CodeTable.Instance.Conversion("きゃあいう"));
             Assert.Equal("A322A222B222C222", CodeTable.Instance.Conversion("アあいう"));
+            Assert.Equal("A238B238C238D238", CodeTable.Instance.Conversion("だぢづで"));
             Assert.Equal("あいう", CodeTable.Instance.Conversion("あいう"));
             Assert.Equal("あいうX", CodeTable.Instance.Conversion("あいうX"));
             Assert.Equal("きゃあいうえ", CodeTable.Instance.Conversion("きゃあいうえ"));
