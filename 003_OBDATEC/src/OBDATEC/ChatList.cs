@@ -628,10 +628,10 @@ namespace OBDATEC
                 case Chat.ChatChannelEmotion:
 
                     // The message text is an emote id. The localized format gets the talker as {0}
-                    // and TarName as {1}.
+                    // and the message's target as {1}.
                     if(EMotion.Data.ContainsKey(int.Parse(data.TalkString))){
                         text = Constant.Data["SystemTextColor"].Value09;
-                        text = text + string.Format(Localization.Get(EMotion.Data[int.Parse(data.TalkString)].NTarID), data.Talker,TarName) + "[-]";
+                        text = text + string.Format(Localization.Get(EMotion.Data[int.Parse(data.TalkString)].NTarID), data.Talker,data.TarName) + "[-]";
                     }
                     break;
                 case Chat.ChatChannelGM1:
