@@ -515,18 +515,24 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Rebuilds from stored history, oldest first, stopping after 100 displayed lines.
+        /// Rebuilds from stored history the newest 100 displayed lines, oldest first.
         /// Filtered-out messages do not count toward the 100.
         /// </summary>
         private void ReloadChat()
         {
             Chatlist.Clear();
-            for (int i = 0, count = 0; i < _chatData.Count && count < 100; i++)
+            int start = _chatData.Count;
+            for (int count = 0; start > 0 && count < 100; )
             {
-                if (DoChatData(_chatData[i]))
+                ListData data = _chatData[--start];
+                if (Channel.Contains(data.Channel) && (data.Channel != Chat.ChatChannelSecretFrom || Channel.Contains(Chat.ChatChannelSecretTo)))
                 {
                     ++count;
                 }
+            }
+            for (int i = start; i < _chatData.Count; i++)
+            {
+                DoChatData(_chatData[i]);
             }
         }
 
@@ -573,8 +579,7 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Returns true only when the channel is in Channel and a line was added to the list. The
-        /// return value feeds ReloadChat's 100-line count.
+        /// Returns true only when the channel is in Channel and a line was added to the list.
         /// </summary>
         private bool DoChatData(ListData data)
         {
