@@ -755,7 +755,7 @@ namespace Game.Tests
             Assert.True(row.transform.Find("_missionIsOpenDisplay").gameObject.activeSelf);
             Assert.Equal(50000001, row.TargetNpcID);
 
-            // On the Sunday evening (within the constant EventsDisplayList's 5 hours) it waits
+            // On the Sunday evening (within the constant EventsDisplayList's 5 days) it waits
             // three hours for the next Monday.
             TownSession.Press(EventListUIController.Instance, "EventListPage/CloseButton");
             FrameLoop.RunFrames(15);
