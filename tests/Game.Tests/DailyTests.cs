@@ -767,6 +767,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheDailyTabListsTheWeekdayMissionDaysBeforeItOpens()
+        {
+            // On the Saturday at noon, a day and a half before the Monday, within the 5 days.
+            TownSession.EnterTown("planner", 1);
+            GameTables.Reload();
+            CalendarComponent.Instance.ServerDateTime = new DateTime(2026, 12, 19, 12, 0, 0);
+            EventBehavior row = OpenList();
+            Assert.Equal(40101001, row.ThisMissionID);
+            Assert.Equal(Localization.Get("1027") + " 1" + Localization.Get("474"), Shown(row, "_remainTimeHour"));
+        }
+
+        [Fact]
         public void ARowsWalkButtonWalksThePlayerToItsNpc()
         {
             // The player walks to the mission's NPC (the object named by its model ID, the store
