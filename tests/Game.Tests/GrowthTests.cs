@@ -611,6 +611,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EvolutionComparesTheSourcesUnreforgeableAttributeAtItsValue()
+        {
+            // The ring and its evolution both have HP 100, an attribute the ring can't reforge.
+            Server.Menus.GmLevels["comparer"] = 1;
+            GiveItems(EnterTown("comparer"), Ring.ToString());
+            UIManufactureInfoController make = Make(OpenManufacture(), "Evolution", Ring);
+            Assert.Equal("100", make.AbilityOriginal[0].text);
+            Assert.Equal("--", make.AbilityDiff[0].text);
+        }
+
+        [Fact]
         public void ServerRefusesASkillThePlayerCannotLearnYet()
         {
             PlayerInfo player = EnterTown("novice");
