@@ -126,6 +126,7 @@ namespace OBDATEC
             if (downloadedGameObject == null)
             {
                 CommonLogger.Error("[BillboardController.RankUICallback] downloadedGameObject is null");
+                Singleton<BlockingPanel>.Instance.TurnOff(BlockingPanel.BlockingType.BillboardController);
                 return;
             }
 
