@@ -339,6 +339,22 @@ namespace Game.Tests
             Assert.Equal(100, MainUIMediator.Instance.Money);
             Assert.Equal("100", GameObject.Find("UI Root/TopInfomation/CPLabel").GetComponent<UILabel>().text);
         }
+
+        [Fact]
+        public void TappingTheBoardTwiceAsItsDialogueShowsStampsTheDayOnce()
+        {
+            TownSession.LogIn("quick", "pw");
+            TownSession.EnterWithRole("quick", 1);
+            GameObject board = null;
+            Assert.True(FrameLoop.RunUntil(() => (board = GameObject.Find("UI Root/LoginBonusUI(Clone)")) != null
+                && board.transform.Find("Dialogue").gameObject.activeSelf, 3000));
+            TownSession.Tap(board.transform.Find("ClickArea"));
+            FrameLoop.RunFrames(1);
+            TownSession.Tap(board.transform.Find("ClickArea"));
+            FrameLoop.RunFrames(30);
+            Assert.Single(System.Array.FindAll(board.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("AnimationUI_LoginStamp")));
+            TownSession.LoadTownMap();
+        }
     }
     /// <summary>
     /// The part-time job (J12) from the town's task NPC: its menu's job option, the job picked and
