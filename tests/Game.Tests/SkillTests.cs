@@ -66,6 +66,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SlotPageSetsTheNextLevelLearnedOfTheSlottedSkill()
+        {
+            PlayerInfo player = TownSession.EnterTown("leveller");
+            Learn(player, Slash);
+            UIObjSkillSlotPageUnite page = OpenSlotPage();
+            TownSession.Tap(page.SlotRight.ConfirmBtn);
+            FrameLoop.RunFrames(30);
+            TownSession.Press(page, "CloseBtn");
+            FrameLoop.RunFrames(30);
+
+            // The first slot, tapped again, holds the first level; its faction's button shows the
+            // second, learned now, which replaces it.
+            Server.FindRole("leveller").LV = 3;
+            Server.Skills.BookOf(Server.FindRole("leveller")).Exp = 50;
+            Learn(player, Slash + 1);
+            page = OpenSlotPage();
+            TownSession.Tap(page.SlotLeft.LeftSlots[1]);
+            TownSession.Tap(page.SlotLeft.LeftSlots[0]);
+            TownSession.Tap(page.SlotRight.ConfirmBtn);
+            TownSession.Press(Message2ButtonManager.Instance, "OKButton");
+            FrameLoop.RunFrames(30);
+            Assert.Equal(Slash + 1, Server.Skills.BookOf(Server.FindRole("leveller")).SkillSlots[0]);
+        }
+
+        [Fact]
         public void SlotPageRefusesAnUnlearnedSkillAndSwapsOutTheExclusiveOne()
         {
             PlayerInfo player = TownSession.EnterTown("exclusive");
