@@ -29,6 +29,12 @@ public class GeneralSkillButton : CDButton {
         }
     }
 
+    public new void OnDestroy()
+    {
+        base.OnDestroy();
+        Zenlebex.Framework.Singleton<Zenlebex.Framework.UserInputManager>.Instance.UIEvent.RemoveActionEvent(ActionSet);
+    }
+
     public void ActionSet(int actionType, bool enable) {
         if (actionType == (int)OBDATEC.UserInput.ActionType.UseSkillButton) {
             this.SetEnableAction(enable);
