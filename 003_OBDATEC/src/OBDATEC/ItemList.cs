@@ -67,8 +67,8 @@ namespace OBDATEC
 		private Dictionary<PageType,string> _pageTypeLabelTexttDic = new Dictionary<PageType, string>() ;
 		
 		/// <summary>
-		/// While no loaded instance exists, every read creates another placeholder object. Only the
-		/// last one is kept in _dummyInstance, which the load callback destroys.
+		/// While no loaded instance exists, every read gets the one placeholder object, made on first
+		/// need and kept in _dummyInstance, which the load callback destroys.
 		/// </summary>
 		public static ItemList Instance
 		{
@@ -76,7 +76,8 @@ namespace OBDATEC
 			{
 				if (_instance == null)
 				{
-					_dummyInstance = new GameObject("ItemList_dummyInstance").AddComponent<ItemList>();
+					if (_dummyInstance == null)
+						_dummyInstance = new GameObject("ItemList_dummyInstance").AddComponent<ItemList>();
 					
 					return _dummyInstance;
 				}

@@ -43,8 +43,7 @@ public class UIConfirmWindow : MonoBehaviour
     private static string _dummytitle, _dummyinfo;
     private static Action _dummyok, _dummycancel;
     /// <summary>
-    /// Until _instance is set, every access builds a new dummy object, and only the latest one is
-    /// kept in _dummyInstance.
+    /// Until _instance is set, every access gets the one dummy object, made on first need.
     /// </summary>
     public static UIConfirmWindow Instance
     {
@@ -55,8 +54,11 @@ public class UIConfirmWindow : MonoBehaviour
                 return _instance;
             }
 
-            var go = new GameObject("UIConfirmWindow_dummyInstance");
-            _dummyInstance = go.AddComponent<UIConfirmWindow>();
+            if (_dummyInstance == null)
+            {
+                var go = new GameObject("UIConfirmWindow_dummyInstance");
+                _dummyInstance = go.AddComponent<UIConfirmWindow>();
+            }
             return _dummyInstance;
         }
     }
