@@ -85,7 +85,7 @@ namespace OBDATEC.ClientPlugin
         /// <summary>
         /// The AP the server holds (at entry and after a spend): the points, and the seconds since the last point
         /// came back. The HUD's top bar counts the next points on from then (APNoticeTime), the
-        /// next one due a recovery time ("Aprecover") after it (APRecoverTime).
+        /// next one due a recovery time ("Aprecover", less the AP mastery's bonus) after it (APRecoverTime).
         /// </summary>
         private void OnActionPointTick(long[] args, string jsonData)
         {
@@ -96,7 +96,8 @@ namespace OBDATEC.ClientPlugin
             MainUIMediator mediator = MainUIMediator.Instance;
             mediator.ActionPointCounter = 0;
             mediator.APNoticeTime = DateTime.Now.AddSeconds(-args[1]);
-            mediator.APRecoverTime = mediator.APNoticeTime.AddSeconds(BaseData<string, Constant>.Data["Aprecover"].Value01);
+            float bonus = BaseData<int, CharacterMastery>.Data.ContainsKey(mediator.APBonusID) ? BaseData<int, CharacterMastery>.Data[mediator.APBonusID].AttributeValue * 0.01f : 0;
+            mediator.APRecoverTime = mediator.APNoticeTime.AddSeconds(BaseData<string, Constant>.Data["Aprecover"].Value01 - bonus);
             mediator.ReceiveUpdateAP((int)args[0]);
         }
 
