@@ -596,6 +596,9 @@ namespace Game.Tests
             Assert.False(page.SelfList.Lock.activeSelf);
             Assert.False(page.ConfirmBtnCollider.enabled);
             Assert.Null(ContainerMediator.Instance.GetContainer<BackpackContainer>("BackPack").GetItem(0));
+            // Unlocked, his money box takes a sum again (cut to the none he has).
+            TownSession.TypeAndEnter(page.InputMoney, "50");
+            Assert.Equal("0", page.InputMoney.value);
         }
 
         [Fact]
