@@ -94,7 +94,6 @@ namespace Zenlebex.Framework
                 _joystickCenter = _widgetToCenter.FindChild(@"Center");
             }
             _joystickMeditor = Singleton<UserInputManager>.Instance.JoystickMediator;
-            Singleton<UserInputManager>.Instance.UIEvent.AddUIVisiableEvent(OnUIVisiable);
             _isVisible = true;
             _widgets = this.GetComponentsInChildren<UIWidget>();
             _colliders = this.GetComponentsInChildren<Collider>();
@@ -106,6 +105,11 @@ namespace Zenlebex.Framework
             {
                 StartCoroutine(fadeOutJoystick());
             }
+        }
+
+        void OnEnable()
+        {
+            Singleton<UserInputManager>.Instance.UIEvent.AddUIVisiableEvent(OnUIVisiable);
         }
 
         void OnDisable()
