@@ -709,6 +709,15 @@ namespace Zenlebex.WB
             this._curInfo = (MainPlayerInfoComponent.Current.Info as PlayerInfo);
         }
 
+        private void OnEnable()
+        {
+            if (!this._startFlag)
+            {
+                UserInputManager.Instance.UIEvent.AddUIVisiableEvent(new System.Action<int, bool, string>(this.OnUIVisiable));
+                BasePlayerInfoMediator<MainUIMediator>.Instance.OnAPUpdated += new System.Action(this.RefreshAP);
+            }
+        }
+
         private void OnDisable()
         {
             if (UserInputManager.IsExistInstance)
