@@ -752,7 +752,7 @@ namespace Zenlebex.Framework.SyncEntityFramework
 			e.InternalRPCCaller = peer;
 			// The call is relayed to the other peers only when the local invoke returns true and a
 			// peer is attached.
-			if (e.InvokeRPC(funcID, param) && PeerCount != 0)
+			if (e.InvokeRPC(funcID, null == param ? null : (object[])param.Clone()) && PeerCount != 0)
 			{
 				DefaultPeer.SendSyncEntityRPC(ViewType, e.PeerFilter.GetBroadcastArrayExcept(peer), e.EntityID, funcID, param);
 			}
