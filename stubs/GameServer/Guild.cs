@@ -3,6 +3,7 @@
 // or kept for the leader), leaving and kicking, the description, top message and board, and the
 // class's data as the client decodes it (Protocol.GuildData). Kept in memory by class name; each
 // answer is worked out from the request and the class's state.
+using System;
 using System.Collections.Generic;
 using OBDATEC.Protocol;
 using OBDATEC.Protocol.EntityBase;
@@ -38,6 +39,10 @@ namespace GameServerStandIn
             /// </summary>
             public readonly Dictionary<string, long> JoinTimes = new Dictionary<string, long>();
             public int RP;
+            /// <summary>
+            /// When the class was made (DateTime binary).
+            /// </summary>
+            public readonly long RegTime = DateTime.Now.ToBinary();
             /// <summary>
             /// The message board, oldest first (role_name, message).
             /// </summary>
@@ -302,6 +307,7 @@ namespace GameServerStandIn
                 entry["system_guild"] = 0;
                 entry["join_set"] = (int)data.JoinSet;
                 entry["guild_remark"] = data.Remark;
+                entry["reg_time"] = data.RegTime;
                 list.Add(entry);
             }
             client.SendMiscAck(PlayerInfoRPC_MiscAck.GuildAppliableRetrieve, null, ListOfDictCodec.Encode(list));

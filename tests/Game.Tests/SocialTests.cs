@@ -841,11 +841,11 @@ namespace Game.Tests
         }
 
         /// <summary>Another player's class "Owls", made as his class page's create button does.</summary>
-        private OtherClient FoundedByAnother(string name)
+        private OtherClient FoundedByAnother(string name, string className = "Owls")
         {
             OtherClient founder = new OtherClient(name);
             Server.Shops.Grant(Server.FindRole(name), CoinType.GameCoin, 10);
-            founder.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, "Owls");
+            founder.MiscCmd(PlayerInfoRPC_MiscCmd.GuildCreate, null, className);
             return founder;
         }
 
@@ -945,6 +945,7 @@ namespace Game.Tests
             GameTables.Reload();
             OtherClient boss = FoundedByAnother("boss");
             boss.MiscCmd(PlayerInfoRPC_MiscCmd.GuildEditApplySetting, new long[] { (long)global::Protocol.GuildApplySetting.AutoJoin }, null);
+            FoundedByAnother("rook", "Crows");
             new TownMainPage();
             // In no class, the class page shows so and its buttons, not a class's info; the class
             // list's button leads on.
@@ -957,6 +958,8 @@ namespace Game.Tests
             Assert.Equal("Class List", manager.GetComponentInChildren<UIClassManageTop>().ClassManageTitle.text);
             UIClassJoinButton join = manager.GetComponentInChildren<UIClassJoinButton>();
             UIClassJoinList list = manager.GetComponentInChildren<UIClassJoinList>();
+            // The newest class first.
+            Assert.Equal(new List<string> { "Crows", "Owls" }, list.ItemPopulator.ItemBehaviorPool.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => ((UIClassListBehavior)c).GuildNameLabel.text));
 
             // A name no class has is said so; a part of one finds it.
             join.SearchInput.value = "Larks";
