@@ -1,4 +1,4 @@
-// The bag's prefabs (J06) as their prefab files would hold them: the item page the main page's
+// The bag's prefabs as their prefab files would hold them: the item page the main page's
 // bag button, the item tabs and the avatar pages load (BaseItemPage: the filter bar and buttons,
 // the list of backpack rows; the page's loader adds the list's script), the stackable item's
 // detail (ItemInfo), the avatar piece's (ItemInfo_avatar) and the equip compare screen (AccessoryComparedController); the main menu's

@@ -1,4 +1,4 @@
-// The part-time job (baito), learning and events list screens (J12) as their prefab files would
+// The part-time job (baito), learning and events list screens as their prefab files would
 // hold them, and the town NPC whose task menu (GamePrefabs.TownPlaces) offers them.
 using OBDATEC;
 using OBDATEC.Common;

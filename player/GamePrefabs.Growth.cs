@@ -1,4 +1,4 @@
-// The equipment-growth pages' prefabs (J07) and the exmemory page's animations (J09), as their
+// The equipment-growth pages' prefabs and the exmemory page's animations, as their
 // prefab files would hold them: the smith's menu (enhance/recast, max-up and enchant tops, the
 // manufacture pages), the max-up and enchant roots their tops load, the work animation and the
 // exmemory animations. Labels, sprites and plain objects a page names are its children.
@@ -171,7 +171,7 @@ namespace Player
                 Group(root, "EvolutionSelectItem", manufacture);
             });
 
-            // The equip's detail panel (J06), as the manufacture page shows what it made and the
+            // The equip's detail panel, as the manufacture page shows what it made and the
             // bag an equip: its equip and drop buttons (their handlers set by the opener) and the
             // detail/enchant page switch.
             Resources.AddPrefab(AccessoryInfo, root =>
@@ -184,7 +184,7 @@ namespace Player
                 Wire(info);
             });
 
-            // The awake page (J09): its controller and the vertex info panel the vertex list opens,
+            // The awake page: its controller and the vertex info panel the vertex list opens,
             // with the fragment cells a vertex asks and its damage text.
             Resources.AddPrefab(AwakePage, root =>
             {
@@ -204,7 +204,7 @@ namespace Player
                 AddAwakeVertexList(root, awake);
             });
 
-            // The sub-avatar compare screen (J09): the worn, the chosen and the single item pages.
+            // The sub-avatar compare screen: the worn, the chosen and the single item pages.
             Resources.AddPrefab(SubAvatarCompare, root =>
             {
                 SubAvatarCompareController compare = root.AddComponent<SubAvatarCompareController>();
@@ -320,7 +320,7 @@ namespace Player
         }
 
         /// <summary>
-        /// The status panel of the main UI's PlayerInfoPage group (J09): one ability row (name and
+        /// The status panel of the main UI's PlayerInfoPage group: one ability row (name and
         /// value) for each attribute it shows.
         /// </summary>
         private static UIObject StatusPanel(GameObject mainUI)

@@ -1,4 +1,4 @@
-// The mission and party screens (J03) as their prefab files would hold them, and the town's entries
+// The mission and party screens as their prefab files would hold them, and the town's entries
 // to them: the mission NPC (its MenuToggle opens the task menu of GamePrefabs.TownPlaces, whose
 // button loads the mission screen, UIMissionPartyController: chapters, quests, the party list) and
 // the HUD's party panel (UIMissionPartyRootContriller: members, ready, start, leave).

@@ -1,4 +1,4 @@
-// The raid's pieces (J03) as the prefab and scene files would hold them: the mission NPC's raid
+// The raid's pieces as the prefab and scene files would hold them: the mission NPC's raid
 // boss button (its task menu opens the mission screen on the raid boss tab), the raid parts of a
 // quest's cell in the mission screen (RaidMissionBtnController: the boss's icon, HP bar, HP and
 // percent, the time left), the raid's map 40000102, a battle map like 40000101, and the boss's head

@@ -1,6 +1,6 @@
-// The skill pages' prefabs (J08) as their prefab files would hold them: the skill slot page the
+// The skill pages' prefabs as their prefab files would hold them: the skill slot page the
 // main page's skill button loads (four slots on the left, a faction's skills on the right), and
-// the derived-skill (pashan) pages of the main menu's skill-info group; the costume pages (J09):
+// the derived-skill (pashan) pages of the main menu's skill-info group; the costume pages:
 // the item pages' tab bar, the avatar position page and the sub-avatar pages and list; the awake
 // page's vertex list with its vertex and edge assets.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The community, class and daily pages' prefabs (J10, J11, J12) as their prefab files would hold
+// The community, class and daily pages' prefabs as their prefab files would hold
 // them: the objects, their components and the inspector values the pages' code reads.
 using System.Reflection;
 using OBDATEC;

@@ -298,7 +298,7 @@ namespace GameServerStandIn
         }
     }
     /// <summary>
-    /// The mail boxes (J12): each role's own box and its account's box, oldest mail first. A mail
+    /// The mail boxes: each role's own box and its account's box, oldest mail first. A mail
     /// holds one item stack or an amount of a currency; "mail <item ID|Money|Diamond> <number>
     /// [account]" posts one (what the game's rewards and notices would post). The list is sent on
     /// request with the box's count (MailCount/AccountMailCount); taking mails gives their
@@ -428,7 +428,7 @@ namespace GameServerStandIn
         }
     }
     /// <summary>
-    /// The part-time job (J12): each role's action points (AP), full at first (the class and level's
+    /// The part-time job: each role's action points (AP), full at first (the class and level's
     /// ActionPoint of 00000100_Character_Main_Data; "ap <points>" sets them, standing for what
     /// missions spend). Below full, AP comes back as the HUD adds it (UIRootTopInfomation): a point
     /// every "Aprecover" seconds of the constant table, counted from when it fell below full
@@ -573,7 +573,7 @@ namespace GameServerStandIn
         }
     }
     /// <summary>
-    /// The learning screen (J12): each role's learning values by name, sent to its client as
+    /// The learning screen: each role's learning values by name, sent to its client as
     /// PlayerGetValue answers: the mastery experience pools (BattleExp, HeathExp, SaviorExp,
     /// CommonExp; "learnexp <pool> <points>" adds), the other gains of courses (Exp, WairrorExp,
     /// MagicExp) and, for each mastery family (its first level's ID), the level held ("Class_" +

@@ -346,7 +346,7 @@ namespace GameServerStandIn
     }
 
     /// <summary>
-    /// Trades between two players in the game (J10), kept by role name. Each side offers up to
+    /// Trades between two players in the game, kept by role name. Each side offers up to
     /// MaxItems backpack items and an amount of money; any change to an offer lifts both locks.
     /// When both have locked (TradeSubmit) and both confirmed (TradeConfirm), the offers change
     /// hands if the items and the money are still there and each backpack has room; else both are

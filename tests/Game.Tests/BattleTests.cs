@@ -17,7 +17,7 @@ using Zenlebex.WB;
 namespace Game.Tests
 {
     /// <summary>
-    /// Quest parties (J03): the party screens' calls as PlayerInfo sends them, answered by the
+    /// Quest parties: the party screens' calls as PlayerInfo sends them, answered by the
     /// game-server stand-in and kept by the player's CurMatchData.
     /// </summary>
     [Collection("Tables")]

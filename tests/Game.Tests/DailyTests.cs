@@ -172,7 +172,7 @@ namespace Game.Tests
         }
     }
     /// <summary>
-    /// The mail page from the town's top bar (J12): the box is listed, one mail's item is taken
+    /// The mail page from the town's top bar: the box is listed, one mail's item is taken
     /// from its row, the rest with the take-all button.
     /// </summary>
     [Collection("Tables")]
@@ -250,7 +250,7 @@ namespace Game.Tests
         }
     }
     /// <summary>
-    /// The daily quest page from the town HUD's launch button (J12): a finished task's cell
+    /// The daily quest page from the town HUD's launch button: a finished task's cell
     /// offers its reward and claims it.
     /// </summary>
     [Collection("Tables")]
@@ -300,7 +300,7 @@ namespace Game.Tests
         }
     }
     /// <summary>
-    /// The login bonus (J12): the town's version check after entering brings the server's clock
+    /// The login bonus: the town's version check after entering brings the server's clock
     /// (for the events calendar) and the day's reward from the table once a day, and the board
     /// shows the days' rewards.
     /// </summary>
@@ -357,7 +357,7 @@ namespace Game.Tests
         }
     }
     /// <summary>
-    /// The part-time job (J12) from the town's task NPC: its menu's job option, the job picked and
+    /// The part-time job from the town's task NPC: its menu's job option, the job picked and
     /// confirmed, the AP the server spends, the game played to its end (its animations' events
     /// sent as the engine sends them; the game's own robot presses), and the pay the server
     /// answers on the result panel.
@@ -535,7 +535,7 @@ namespace Game.Tests
         }
     }
     /// <summary>
-    /// The learning screen (J12) from the town's task NPC: a course picked and started, the item
+    /// The learning screen from the town's task NPC: a course picked and started, the item
     /// it takes, its time and gains; the masteries (the assigning view): a family's next level
     /// confirmed, the level-up shown, the server taking it up from the experience pools, and the
     /// list showing the new level.
@@ -725,7 +725,7 @@ namespace Game.Tests
         }
     }
     /// <summary>
-    /// The events list (J12) from the town's top bar: its Daily tab lists the weekday mission the
+    /// The events list from the town's top bar: its Daily tab lists the weekday mission the
     /// calendar opens (40101001, Mondays), with the time it has left on a Monday and, shortly
     /// before the next Monday, the time to wait.
     /// </summary>

@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     /// <summary>
-    /// The mission screen from the town (J03): the mission NPC's task menu opens it; a quest
+    /// The mission screen from the town: the mission NPC's task menu opens it; a quest
     /// picked and started alone goes to its map; parties are joined from its party tab or made
     /// from its quest and started from the HUD's party panel, and their members meet in the map.
     /// </summary>

@@ -11,7 +11,7 @@ using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 namespace Game.Tests
 {
     /// <summary>
-    /// A raid (J03) from the town: the mission NPC's raid boss button opens the mission screen on
+    /// A raid from the town: the mission NPC's raid boss button opens the mission screen on
     /// the raid tab, whose raid shows its boss's HP from the server's answer (GetRaidBossHp) and,
     /// picked, its free plays left (GetRaidBossFreeTicket); the raid played, its boss hit and the
     /// raid given up, the raid shows the HP the boss has left and one free play fewer. With none

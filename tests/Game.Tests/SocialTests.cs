@@ -14,7 +14,7 @@ using CoinType = OBDATEC.Protocol.PlayerAccumulatePropBase.CoinType;
 namespace Game.Tests
 {
     /// <summary>
-    /// The community side of the player (J10): search, moods and chat through the game-server
+    /// The community side of the player: search, moods and chat through the game-server
     /// stand-in and back through PlayerInfo's handlers and ChatMediator.
     /// </summary>
     [Collection("Tables")]
@@ -255,7 +255,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The community page from the town's top bar (J10): a player is found by name, asked to be
+    /// The community page from the town's top bar: a player is found by name, asked to be
     /// a friend from his row's action button, says yes, and shows on the friend list.
     /// </summary>
     [Collection("Tables")]
@@ -380,7 +380,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The town's chat box (J10): a line typed on the chosen channel goes to the server, which
+    /// The town's chat box: a line typed on the chosen channel goes to the server, which
     /// echoes it to everyone in the town; bad words are masked, a blocked player's lines dropped.
     /// </summary>
     [Collection("Tables")]
@@ -496,7 +496,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// A trade between the town's player and another player (J10): the other invites, the
+    /// A trade between the town's player and another player: the other invites, the
     /// player says yes in the two-button dialog, the trade page opens and both sides go through
     /// it to the exchange.
     /// </summary>
@@ -628,7 +628,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The weekly RP reward track (J11) as the class page's button opens it (the main menu's
+    /// The weekly RP reward track as the class page's button opens it (the main menu's
     /// community group, its class tab).
     /// </summary>
     [Collection("Tables")]
@@ -717,7 +717,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The class pages (J11), the community menu's class page from the main menu's community
+    /// The class pages, the community menu's class page from the main menu's community
     /// group: a class created for its cost, found and joined, managed, handed over and left, and
     /// each page left by its own button.
     /// </summary>
@@ -1149,7 +1149,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The client's check of the class texts (J11) against blanks and the bad-word tables.
+    /// The client's check of the class texts against blanks and the bad-word tables.
     /// </summary>
     [Collection("Tables")]
     public class ClassTextTests

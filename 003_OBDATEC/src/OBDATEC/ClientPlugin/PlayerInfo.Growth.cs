@@ -5,7 +5,7 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The server's enhance answer on the player (J07). Kept here, beside its client side below,
+    /// The server's enhance answer on the player. Kept here, beside its client side below,
     /// so that both join the build together once ContainerMediator compiles.
     /// </summary>
     public abstract partial class PlayerInfoBase<TPeer, TView>

@@ -5,7 +5,7 @@ namespace OBDATEC.ClientPlugin
 {
     /// <summary>
     /// The server's class ("guild") and billboard answers (MiscAck), handed to MainUIMediator,
-    /// where the class pages and billboards listen (J11).
+    /// where the class pages and billboards listen.
     /// </summary>
     public partial class PlayerInfo
     {

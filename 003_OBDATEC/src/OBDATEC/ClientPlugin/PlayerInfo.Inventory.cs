@@ -5,7 +5,7 @@ using OBDATEC.Protocol.EntityBase;
 namespace OBDATEC.ClientPlugin
 {
     /// <summary>
-    /// The player's item calls (J06): drop, decompose, equip and use, and the item hotbar slots.
+    /// The player's item calls: drop, decompose, equip and use, and the item hotbar slots.
     /// </summary>
     public partial class PlayerInfo
     {

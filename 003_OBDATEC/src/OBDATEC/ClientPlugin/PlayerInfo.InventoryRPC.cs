@@ -3,7 +3,7 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The server's item calls on the player (J06). Kept here, beside their client side below,
+    /// The server's item calls on the player. Kept here, beside their client side below,
     /// so that both join the build together once ContainerMediator compiles.
     /// </summary>
     public abstract partial class PlayerInfoBase<TPeer, TView>

@@ -3,7 +3,7 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The server's shop calls on the player (J05): a mall good's draw or gift box (Egg: the
+    /// The server's shop calls on the player: a mall good's draw or gift box (Egg: the
     /// PlayerInfoRPC_Egg command and the item IDs) and a currency's new amount (PropMiscUpdate:
     /// PlayerAccumulatePropBase.CoinType and amount). Kept beside their client side below, so
     /// that both join the build together once MainUIMediator compiles.

@@ -5,7 +5,7 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The server's slot calls on the player (J08). Kept here, beside their client side below,
+    /// The server's slot calls on the player. Kept here, beside their client side below,
     /// so that both join the build together once SkillMediator compiles.
     /// </summary>
     public abstract partial class PlayerInfoBase<TPeer, TView>

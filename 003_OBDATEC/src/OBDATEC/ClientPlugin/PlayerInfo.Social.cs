@@ -9,7 +9,7 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The client's and the server's community calls on the player (J10): the friend list
+    /// The client's and the server's community calls on the player: the friend list
     /// request, and the answers to search, profile view, mood and chat.
     /// </summary>
     public abstract partial class PlayerInfoBase<TPeer, TView>
@@ -62,7 +62,7 @@ namespace OBDATEC.Protocol.EntityBase
 namespace OBDATEC.ClientPlugin
 {
     /// <summary>
-    /// The player's community side (J10): friend and block lists, own mood, and the callbacks the
+    /// The player's community side: friend and block lists, own mood, and the callbacks the
     /// community screens hang on the server's answers.
     /// A player as the server sends him is a NormalDictCodec dictionary with the keys role_name,
     /// role_level, role_career, guild_name, mood_msg, is_online (0/1), flow and last_quit.

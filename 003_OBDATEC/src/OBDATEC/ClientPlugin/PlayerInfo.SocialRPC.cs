@@ -4,7 +4,7 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The server's friend and block lists (J10); beside their client side below, which tells
+    /// The server's friend and block lists; beside their client side below, which tells
     /// MainUIMediator.
     /// </summary>
     public abstract partial class PlayerInfoBase<TPeer, TView>

@@ -3,7 +3,7 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The server's trade calls on the player (J10): an offer changed (side as
+    /// The server's trade calls on the player: an offer changed (side as
     /// UITransactionPlayerDataType, item IDs and numbers) and the end of the exchange (done, or
     /// the SystemMessageType saying why not).
     /// </summary>

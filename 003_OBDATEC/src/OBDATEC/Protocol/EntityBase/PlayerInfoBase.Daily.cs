@@ -3,7 +3,7 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The server's answer to a GM command (J16), shown in the GM and debug windows.
+    /// The server's answer to a GM command, shown in the GM and debug windows.
     /// </summary>
     public abstract partial class PlayerInfoBase<TPeer, TView>
     {

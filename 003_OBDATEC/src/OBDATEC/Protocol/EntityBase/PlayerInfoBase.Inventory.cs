@@ -3,7 +3,7 @@ using Zenlebex.Framework.SyncEntityFramework;
 namespace OBDATEC.Protocol.EntityBase
 {
     /// <summary>
-    /// The client's item calls on its player (J06), registered so that they are sent with their
+    /// The client's item calls on its player, registered so that they are sent with their
     /// parameter types; the server answers them, so the client never runs these.
     /// </summary>
     public abstract partial class PlayerInfoBase<TPeer, TView>
