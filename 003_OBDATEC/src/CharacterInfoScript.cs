@@ -85,8 +85,8 @@ public class CharacterInfoScript : MonoBehaviour
 		// Direct indexing and casts throw if the reply lacks a key or holds another type.
 		Dictionary<string, object> dictionary = NormalDictCodec.Decode(data);
 		Name.text = (string)dictionary["role_name"];
-		int num = (int)dictionary["role_level"];
-		Level.text = num.ToString();
+		int level = (int)dictionary["role_level"];
+		Level.text = level.ToString();
 		Class.text = (string)dictionary["guild_name"];
 		// miscel_data is itself an encoded dictionary string.
 		Dictionary<string, object> dictionary2 = NormalDictCodec.Decode((string)dictionary["miscel_data"]);

@@ -39,26 +39,26 @@ namespace OBDATEC
             MobMainData data = BaseData<int, MobMainData>.Data[info.MobID];
             // Table Scale is a percentage on top of 1, so a Scale equal to half of PERCENTBASE
             // gives a factor of 1.5.
-            float num = 1f + (((float) data.Scale) / ((float) Const.PERCENTBASE));
+            float tableScale = 1f + (((float) data.Scale) / ((float) Const.PERCENTBASE));
             // Root takes only the part of the actor scale beyond the table scale. With a table
             // factor of 1.5 and an actor Scale of 3, Root is scaled by 2.
-            float num2 = info.ActorInfo.Scale / num;
-            base.transform.Find("Root").localScale = new Vector3(num2, num2, num2);
+            float rootScale = info.ActorInfo.Scale / tableScale;
+            base.transform.Find("Root").localScale = new Vector3(rootScale, rootScale, rootScale);
             float height = data.Height;
             // This is the collider's local radius as set in Start, used as the base for each 10%
             // step.
-            float num4 = info.ActorInfo.Size / info.ActorInfo.Scale;
+            float radius = info.ActorInfo.Size / info.ActorInfo.Scale;
             // Type 0 grows and type 1 shrinks by 10% of the base height and radius per call.
             // Repeated calls add up; any other type only recentres the capsule.
             if (rpcType == 0)
             {
                 _collider.height += height * 0.1f;
-                _collider.radius += num4 * 0.1f;
+                _collider.radius += radius * 0.1f;
             }
             else if (rpcType == 1)
             {
                 _collider.height -= height * 0.1f;
-                _collider.radius -= num4 * 0.1f;
+                _collider.radius -= radius * 0.1f;
             }
             // Half the height puts the capsule's bottom at the object's pivot.
             _collider.center = new Vector3(0f, _collider.height / 2f, 0f);

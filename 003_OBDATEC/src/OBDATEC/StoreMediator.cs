@@ -55,19 +55,19 @@ namespace OBDATEC
 			}
 			// AttributeValue is in ten-thousandths: 1500 gives a factor of 0.85, so a price of 200
 			// is checked as 170.
-			float num = 1f;
+			float priceFactor = 1f;
 			int shopBonusID = BasePlayerInfoMediator<MainUIMediator>.Instance.ShopBonusID;
 			if (BaseData<int, CharacterMastery>.Data.ContainsKey(shopBonusID))
 			{
 				CharacterMastery characterMastery = BaseData<int, CharacterMastery>.Data[shopBonusID];
-				float num2 = (float)characterMastery.AttributeValue / 10000f;
-				num -= num2;
+				float discount = (float)characterMastery.AttributeValue / 10000f;
+				priceFactor -= discount;
 			}
 			// All three must hold: the player's class is allowed, the named container has a free
 			// slot, and the scaled price is below Money.
 			return StoreData.DataDict[this.CurrentStore][itemID].CareerCond.Contains((PlayerClass)this._ownerInfo.PlayerClass) && 
 				BasePlayerInfoMediator<ContainerMediator>.Instance.GetContainer<BaseContainer>(containerName).HasEmptySpace() && 
-				(float)StoreData.DataDict[this.CurrentStore][itemID].MoneyVal * num < BasePlayerInfoMediator<MainUIMediator>.Instance.Money;
+				(float)StoreData.DataDict[this.CurrentStore][itemID].MoneyVal * priceFactor < BasePlayerInfoMediator<MainUIMediator>.Instance.Money;
 		}
 
 		/// <summary>
@@ -111,10 +111,10 @@ namespace OBDATEC
 						return;
 					}
 					// Only exactly 1 counts as success.
-					bool flag = argLongArray[1] == 1L;
+					bool bought = argLongArray[1] == 1L;
 					int itemID = (int)argLongArray[2];
 					int count = (int)argLongArray[3];
-					this.OnStoreResult(flag, itemID, count);
+					this.OnStoreResult(bought, itemID, count);
 					break;
 				case 1:
 					// 販賣
@@ -122,11 +122,11 @@ namespace OBDATEC
 					{
 						return;
 					}
-					bool flag2 = argLongArray[1] == 1L;
+					bool sold = argLongArray[1] == 1L;
 					// A sell reply carries no item or count, so -1 fills both.
 					int num = -1;
 					int num2 = -1;
-					this.OnStoreResult(flag2, num, num2);
+					this.OnStoreResult(sold, num, num2);
 					break;
 			}
 		}
@@ -261,28 +261,28 @@ namespace OBDATEC
 		/// </summary>
 		public int GetSellingPrice()
 		{
-			int num = 0;
+			int total = 0;
 			for (int i = 0; i < this.CurrentSelectedList.Count; i++)
 			{
 				ItemBase selectedItem = this.CurrentSelectedList[i].SelectedItem;
 				if (BaseData<int, EquipData>.Data.ContainsKey(selectedItem.ItemID))
 				{
-					num += BaseData<int, EquipData>.Data[selectedItem.ItemID].MoneyValue;
+					total += BaseData<int, EquipData>.Data[selectedItem.ItemID].MoneyValue;
 				}
 				else if (BaseData<int, UsableItemData>.Data.ContainsKey(selectedItem.ItemID))
 				{
-					num += BaseData<int, UsableItemData>.Data[selectedItem.ItemID].MoneyValue * this.CurrentSelectedList[i].Count;
+					total += BaseData<int, UsableItemData>.Data[selectedItem.ItemID].MoneyValue * this.CurrentSelectedList[i].Count;
 				}
 				else if (BaseData<int, UnUsableItemData>.Data.ContainsKey(selectedItem.ItemID))
 				{
-					num += BaseData<int, UnUsableItemData>.Data[selectedItem.ItemID].MoneyValue * this.CurrentSelectedList[i].Count;
+					total += BaseData<int, UnUsableItemData>.Data[selectedItem.ItemID].MoneyValue * this.CurrentSelectedList[i].Count;
 				}
 				else if (BaseData<int, AvatarGroupData>.Data.ContainsKey(selectedItem.ItemID))
 				{
-					num += BaseData<int, AvatarGroupData>.Data[selectedItem.ItemID].CurrencyValue;
+					total += BaseData<int, AvatarGroupData>.Data[selectedItem.ItemID].CurrencyValue;
 				}
 			}
-			return num;
+			return total;
 		}
 	}
 }

@@ -59,7 +59,7 @@ namespace OBDATEC
             // The cap is the exp table entry for the level limit of reforge stage ReforgeNum + 1.
             // A limit of 20 reads entry 19.
             int levelLimit = BaseData<int, ReforgeData>.Data[reforgeNum + 1].LevelLimit;
-            long num1 = dataDictExp[levelLimit - 1];
+            long expCap = dataDictExp[levelLimit - 1];
             long enhanceExp = this._selectEquip.EnhanceExp;
             List<string> stringList = new List<string>((IEnumerable<string>)this.MaterialSelect.AllowSelectByOrder);
             // There is one slot per allowed ID, at that ID's position in the order list. IDs with
@@ -79,28 +79,28 @@ namespace OBDATEC
                 ++index;
             }
             List<UIObjSelectList.TempItemBaseCache> baseCacheList = new List<UIObjSelectList.TempItemBaseCache>((IEnumerable<UIObjSelectList.TempItemBaseCache>)array);
-            int num2 = 0;
-            while (num2 < baseCacheList.Count && enhanceExp < num1)
+            int slot = 0;
+            while (slot < baseCacheList.Count && enhanceExp < expCap)
             {
-                if (baseCacheList[num2] != null)
+                if (baseCacheList[slot] != null)
                 {
-                    this._clickItem = baseCacheList[num2].Item;
-                    this._clickItemIndex = baseCacheList[num2].Index;
-                    this._clickItemPos = baseCacheList[num2].Item.Container.ContainerPos;
+                    this._clickItem = baseCacheList[slot].Item;
+                    this._clickItemIndex = baseCacheList[slot].Index;
+                    this._clickItemPos = baseCacheList[slot].Item.Container.ContainerPos;
                     if (this._clickItem.SrcType == ItemType.UnUsableItem && stringList.Contains(this._clickItem.ItemID.ToString()))
                     {
                         // Raises the quantity one step at a time and stops as soon as the cap is
                         // met, so no more of a material is taken than needed. Step 0 is ignored by
                         // GetMaterialNum, and the loop may run up to the whole stack. For example,
                         // from 700 toward 1000 with 50 exp each, it stops at 6 pieces.
-                        for (int index1 = 0; (long)index1 <= (long)this._clickItem.GetItemNum() && enhanceExp < num1; ++index1)
+                        for (int quantity = 0; (long)quantity <= (long)this._clickItem.GetItemNum() && enhanceExp < expCap; ++quantity)
                         {
-                            this.GetMaterialNum(index1.ToString());
+                            this.GetMaterialNum(quantity.ToString());
                             enhanceExp = this._selectEquip.EnhanceExp + this.GetMaterialExp();
                         }
                     }
                 }
-                ++num2;
+                ++slot;
             }
         }
 
@@ -165,11 +165,11 @@ namespace OBDATEC
                         // set in place on the stored objects, so the dictionary itself is not
                         // written during enumeration.
                         Dictionary<int, ItemDataUtility.OrderAndQuantityData>.Enumerator enumerator = ItemDataUtility.ItemPosToOrderAndQuantityData.GetEnumerator();
-                        int num = 0;
+                        int order = 0;
                         while (enumerator.MoveNext())
                         {
-                            enumerator.Current.Value.Order = num;
-                            ++num;
+                            enumerator.Current.Value.Order = order;
+                            ++order;
                         }
                     }
                     // This must run before the removal below. It hides marks only for positions

@@ -327,19 +327,19 @@ namespace OBDATEC
 			if (BaseData<int, VoiceData>.Data.ContainsKey(voiceID))
 			{
 				VoiceData voiceData = BaseData<int, VoiceData>.Data[voiceID];
-				int num = voiceData.SerialRangeList[(int)voice];
-				if (num >= 1)
+				int serialCount = voiceData.SerialRangeList[(int)voice];
+				if (serialCount >= 1)
 				{
-					int num2 = UnityEngine.Random.Range(1, num + 1);
+					int serial = UnityEngine.Random.Range(1, serialCount + 1);
 					// The queue keeps two entries, so a number may come up at most twice in a row
 					// before it is redrawn.
-					if (num >= 2 && IsAlreadyTwice(voiceID, voice, num2))
+					if (serialCount >= 2 && IsAlreadyTwice(voiceID, voice, serial))
 					{
-						num2 = ReRandom(num + 1, num2);
+						serial = ReRandom(serialCount + 1, serial);
 					}
-					RecordRandomResult(voiceID, voice, num2);
+					RecordRandomResult(voiceID, voice, serial);
 					// 7 becomes "07".
-					return num2.ToString().PadLeft(2, '0');
+					return serial.ToString().PadLeft(2, '0');
 				}
 			}
 			return "0";
@@ -349,28 +349,28 @@ namespace OBDATEC
 		{
 			// The hundreds digit picks the prefix and the last two digits the number. 203 gives
 			// "AO_Female_03_", while 512 gives "AO_NotFound12_".
-			int num = voiceID / 100;
-			string item = (voiceID % 100).ToString().PadLeft(2, '0');
-			string empty = string.Empty;
-			switch (num)
+			int kind = voiceID / 100;
+			string number = (voiceID % 100).ToString().PadLeft(2, '0');
+			string prefix = string.Empty;
+			switch (kind)
 			{
 			case 1:
-				empty = "Male_";
+				prefix = "Male_";
 				break;
 			case 2:
-				empty = "Female_";
+				prefix = "Female_";
 				break;
 			case 3:
-				empty = "NPC_";
+				prefix = "NPC_";
 				break;
 			case 4:
-				empty = "Staff_";
+				prefix = "Staff_";
 				break;
 			default:
-				empty = "NotFound";
+				prefix = "NotFound";
 				break;
 			}
-			return $"{"AO_"}{empty}{item}_";
+			return $"{"AO_"}{prefix}{number}_";
 		}
 
 		private static bool IsAlreadyTwice(int voiceID, Voice voiceType, int randomResult)
@@ -384,19 +384,19 @@ namespace OBDATEC
 				return false;
 			}
 			Queue<int> queue = _totalRandomResultRecords[voiceID][voiceType];
-			int num = 0;
+			int matches = 0;
 			using (Queue<int>.Enumerator enumerator = queue.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					if (enumerator.Current == randomResult)
 					{
-						num++;
+						matches++;
 					}
 				}
 			}
 			// Equal to 2 only when both remembered draws match.
-			return num == 2;
+			return matches == 2;
 		}
 
 		/// <summary>
@@ -405,12 +405,12 @@ namespace OBDATEC
 		/// </summary>
 		private static int ReRandom(int max, int originResult)
 		{
-			int num = UnityEngine.Random.Range(1, max - 1);
-			if (num >= originResult)
+			int result = UnityEngine.Random.Range(1, max - 1);
+			if (result >= originResult)
 			{
-				num++;
+				result++;
 			}
-			return num;
+			return result;
 		}
 
 		private static void RecordRandomResult(int voiceID, Voice voiceType, int randomResult)
@@ -547,11 +547,11 @@ namespace OBDATEC
 				{
 					_group = RelationType.NPC;
 				}
-				int num = (playerInfo.PlayerGender != 0) ? 100 : 200;
+				int genderBase = (playerInfo.PlayerGender != 0) ? 100 : 200;
 				// The face style is taken modulo 100 so the number keeps two digits. Gender 0 with
 				// face 7 gives 208.
-				int num2 = playerInfo.PlayerFaceStyle % 100 + 1;
-				_voiceID = num + num2;
+				int faceNumber = playerInfo.PlayerFaceStyle % 100 + 1;
+				_voiceID = genderBase + faceNumber;
 				_career = playerInfo.PlayerClass;
 				_weapon = WeaponUtility.GetWeaponIndex(playerInfo.PlayerWeapon);
 				return true;

@@ -456,13 +456,13 @@ namespace Zenlebex.WB
             // Each step of the chain SceneMain → SceneOrderSet → last level group → SceneGroup →
             // last sample's MissionElement must exist, or the quest is not selected. An empty
             // LevelGroups or RandomDataSamples list throws here instead.
-            int num = sceneOrderSet.LevelGroups[sceneOrderSet.LevelGroups.Count - 1];
-            if (!global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneGroup>.Data.ContainsKey(num))
+            int sceneGroupID = sceneOrderSet.LevelGroups[sceneOrderSet.LevelGroups.Count - 1];
+            if (!global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneGroup>.Data.ContainsKey(sceneGroupID))
             {
                 UnityEngine.Debug.LogError(string.Concat(new object[]
                 {
                     "[UIMissionElement.ClickCheckedQuestBtn] invalid SceneGroupID in SceneGroup. SceneGroupID: ",
-                    num,
+                    sceneGroupID,
                     ", SceneMainID: ",
                     sceneMain.ID,
                     " SceneOrderID: ",
@@ -470,7 +470,7 @@ namespace Zenlebex.WB
                 }));
                 return;
             }
-            global::OBDATEC.Common.SceneGroup sceneGroup = global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneGroup>.Data[num];
+            global::OBDATEC.Common.SceneGroup sceneGroup = global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneGroup>.Data[sceneGroupID];
             int missionElementID = sceneGroup.RandomDataSamples[sceneGroup.RandomDataSamples.Count - 1].MissionElementID;
             if (!global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.MissionElement>.Data.ContainsKey(missionElementID))
             {
@@ -479,7 +479,7 @@ namespace Zenlebex.WB
                     "[UIMissionElement.ClickCheckedQuestBtn] invalid MissionElementID in MissionElement. MissionElementID: ",
                     missionElementID,
                     ", SceneGroupID: ",
-                    num,
+                    sceneGroupID,
                     ", SceneMainID: ",
                     sceneMain.ID,
                     " SceneOrderID: ",
@@ -490,7 +490,7 @@ namespace Zenlebex.WB
             global::OBDATEC.Common.MissionElement missionElement = global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.MissionElement>.Data[missionElementID];
             this.QuestCheckedBtn.SetActive(true);
             this._state = MissionState.CheckedPlay;
-            AbilityDisplayerPlus component = btn.transform.parent.parent.GetComponent<AbilityDisplayerPlus>();
+            AbilityDisplayerPlus abilityDisplayer = btn.transform.parent.parent.GetComponent<AbilityDisplayerPlus>();
             string[] args;
             if (this.IsWorldBoss(sceneMain))
             {
@@ -512,14 +512,14 @@ namespace Zenlebex.WB
                     Localization.Get(sceneMain.MissionDesc)
                 };
             }
-            if (component != null)
+            if (abilityDisplayer != null)
             {
-                component.Show(args);
+                abilityDisplayer.Show(args);
             }
-            UICarryoutReward component2 = btn.transform.parent.parent.GetComponent<UICarryoutReward>();
-            if (component2 != null)
+            UICarryoutReward carryoutReward = btn.transform.parent.parent.GetComponent<UICarryoutReward>();
+            if (carryoutReward != null)
             {
-                component2.SetUpReward(SceneSwitcher.Instance.NextMapID);
+                carryoutReward.SetUpReward(SceneSwitcher.Instance.NextMapID);
             }
             if (this.BtnCurrencyIcon != null)
             {
@@ -907,28 +907,28 @@ namespace Zenlebex.WB
                 {
                     return;
                 }
-                bool flag = !this.CheckSceneInPlayedList(sceneMainID);
-                GameObject gameObject = null;
+                bool isNew = !this.CheckSceneInPlayedList(sceneMainID);
+                GameObject button = null;
                 int missionGroup = global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainID].MissionGroup;
                 if (missionGroup != (int)MissionGroupIndex.RadiBoss)
                 {
-                    gameObject = this.Quest.AddButton(this.StoryPlayableCarrout, new UIEventListener.VoidDelegate(this.ClickCheckedQuestBtn), sceneMainID.ToString(), global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainID].Name, Localization.Get(UIMissionElement.InfoText[0]) + ":" + global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainID].RecommendedLV);
+                    button = this.Quest.AddButton(this.StoryPlayableCarrout, new UIEventListener.VoidDelegate(this.ClickCheckedQuestBtn), sceneMainID.ToString(), global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainID].Name, Localization.Get(UIMissionElement.InfoText[0]) + ":" + global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainID].RecommendedLV);
                 }
                 else
                 {
-                    gameObject = this.Quest.AddRaidButton(this.StoryPlayableCarrout, new UIEventListener.VoidDelegate(this.ClickCheckedQuestBtn), sceneMainID.ToString(), global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainID].Name, sceneMainID);
-                    if (gameObject.GetComponent<RaidMissionBtnController>() != null)
+                    button = this.Quest.AddRaidButton(this.StoryPlayableCarrout, new UIEventListener.VoidDelegate(this.ClickCheckedQuestBtn), sceneMainID.ToString(), global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainID].Name, sceneMainID);
+                    if (button.GetComponent<RaidMissionBtnController>() != null)
                     {
-                        RaidMissionBtnController component = gameObject.GetComponent<RaidMissionBtnController>();
-                        component.SetupAllInfo(sceneMainID);
-                        component.SceneMainID = sceneMainID;
+                        RaidMissionBtnController raidButton = button.GetComponent<RaidMissionBtnController>();
+                        raidButton.SetupAllInfo(sceneMainID);
+                        raidButton.SceneMainID = sceneMainID;
                     }
                 }
-                UIObjectController component2 = gameObject.GetComponent<UIObjectController>();
-                component2.ShowNewTag(flag);
+                UIObjectController objectController = button.GetComponent<UIObjectController>();
+                objectController.ShowNewTag(isNew);
                 if (this.IsNextMission(sceneMainID))
                 {
-                    this._nextMissionObj = gameObject;
+                    this._nextMissionObj = button;
                 }
             }
         }
@@ -1140,19 +1140,19 @@ namespace Zenlebex.WB
             // when no Success was found and a CannotRepeat was seen before the loop stopped.
             for (int j = 0; j < list.Count; j++)
             {
-                bool flag = false;
-                int num = list[j];
+                bool cannotRepeat = false;
+                int chapter = list[j];
                 foreach (int current in global::OBDATEC.Common.SceneMain.SceneGroupTypes[type][list[j]])
                 {
                     CreateQuestResult createQuestResult = info.CanCreateQuest(current, (int)this._raidType);
                     switch (createQuestResult)
                     {
                         case CreateQuestResult.Success:
-                            flag = false;
-                            this.OnChapterPlayableSlotAddButtonQuestResultSuccess(isPlayable, num, type, current);
+                            cannotRepeat = false;
+                            this.OnChapterPlayableSlotAddButtonQuestResultSuccess(isPlayable, chapter, type, current);
                             break;
                         case CreateQuestResult.CannotRepeat:
-                            flag = true;
+                            cannotRepeat = true;
                             this.OnChapterPlayableSlotAddButtonQuestResultCannotRepeat();
                             break;
                         case CreateQuestResult.RaidNotStart:
@@ -1167,9 +1167,9 @@ namespace Zenlebex.WB
                         }
                     }
                 }
-                if (flag && !isPlayable)
+                if (cannotRepeat && !isPlayable)
                 {
-                    this.Chapter.AddButton(this.ChapterNonePlayableSlot, null, num.ToString(), "CH" + num.ToString());
+                    this.Chapter.AddButton(this.ChapterNonePlayableSlot, null, chapter.ToString(), "CH" + chapter.ToString());
                 }
             }
         }

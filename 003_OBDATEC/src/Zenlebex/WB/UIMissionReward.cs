@@ -1474,15 +1474,15 @@ namespace Zenlebex.WB
         {
             if ((MainPlayerInfoComponent.Current != null) && (MainPlayerInfoComponent.Current.Info != null))
             {
-                int num = 0;
-                int num2 = 1;
-                float num3 = 0f;
+                int levelExp = 0;
+                int nextLevelExp = 1;
+                float barValue = 0f;
                 ClientPlugin.PlayerInfo info = MainPlayerInfoComponent.Current.Info as ClientPlugin.PlayerInfo;
-                int num4 = (int)this.CurrentExp;
+                int exp = (int)this.CurrentExp;
                 // When CalcLevel returns a new level, it is written back to the player at once.
                 // The next frame then compares against the new level, so the animation starts once
                 // per level change.
-                int current = LevelExt.CalcLevel(info.PlayerLevel, (long)num4);
+                int current = LevelExt.CalcLevel(info.PlayerLevel, (long)exp);
                 if (current != info.PlayerLevel)
                 {
                     base.StartCoroutine(this.levelUp(current));
@@ -1490,23 +1490,23 @@ namespace Zenlebex.WB
                 }
                 if (PlayerExpData.DataDict.ContainsKey(info.PlayerLevel))
                 {
-                    num = (int)PlayerExpData.DataDict[info.PlayerLevel].Level;
+                    levelExp = (int)PlayerExpData.DataDict[info.PlayerLevel].Level;
                 }
                 if (PlayerExpData.DataDict.ContainsKey(info.PlayerLevel + 1))
                 {
-                    num2 = (int)PlayerExpData.DataDict[info.PlayerLevel + 1].Level;
+                    nextLevelExp = (int)PlayerExpData.DataDict[info.PlayerLevel + 1].Level;
                     // Equal thresholds would divide by zero, so in that case the bar stays at 0.
-                    if ((num2 - num) > 0)
+                    if ((nextLevelExp - levelExp) > 0)
                     {
                         // Bar fill is progress through the current level. Example: 1000 for this
                         // level, 1500 for the next and 1200 exp give 0.4, with 300 shown as still
                         // needed.
-                        num3 = ((float)(num4 - num)) / ((float)(num2 - num));
+                        barValue = ((float)(exp - levelExp)) / ((float)(nextLevelExp - levelExp));
                     }
-                    int num5 = num2 - num4;
-                    this.RewardDisplayerPage1[7].Show(Localization.Get(_localizeNextExp), num5.ToString());
+                    int expLeft = nextLevelExp - exp;
+                    this.RewardDisplayerPage1[7].Show(Localization.Get(_localizeNextExp), expLeft.ToString());
                     this.Page1Element[7].SetActive(true);
-                    this.RaidTypeRewardDisplayInfo[6].Show(Localization.Get(_localizeNextExp), num5.ToString());
+                    this.RaidTypeRewardDisplayInfo[6].Show(Localization.Get(_localizeNextExp), expLeft.ToString());
                     UIUtility.ObjectSetActive(this.RaidTypeRewardDisplayInfo[6].gameObject, true, this);
                     UIUtility.ObjectSetActive(this.RewardBar2.gameObject, true, this);
                 }
@@ -1514,28 +1514,28 @@ namespace Zenlebex.WB
                 {
                     // At the last level there is no next entry. This level's entry becomes the
                     // cap, exp is clamped to it, and the bar shows full.
-                    num2 = num;
-                    num = 0;
+                    nextLevelExp = levelExp;
+                    levelExp = 0;
                     if (PlayerExpData.DataDict.ContainsKey(info.PlayerLevel - 1))
                     {
-                        num = (int)PlayerExpData.DataDict[info.PlayerLevel - 1].Level;
+                        levelExp = (int)PlayerExpData.DataDict[info.PlayerLevel - 1].Level;
                     }
-                    if (num4 > num2)
+                    if (exp > nextLevelExp)
                     {
-                        num4 = num2;
+                        exp = nextLevelExp;
                     }
-                    num3 = 1f;
-                    int num6 = num2 - num4;
-                    this.RewardDisplayerPage1[7].Show(Localization.Get(_localizeNextExp), num6.ToString());
+                    barValue = 1f;
+                    int expLeft = nextLevelExp - exp;
+                    this.RewardDisplayerPage1[7].Show(Localization.Get(_localizeNextExp), expLeft.ToString());
                     this.Page1Element[7].SetActive(true);
-                    this.RaidTypeRewardDisplayInfo[6].Show(Localization.Get(_localizeNextExp), num6.ToString());
+                    this.RaidTypeRewardDisplayInfo[6].Show(Localization.Get(_localizeNextExp), expLeft.ToString());
                     UIUtility.ObjectSetActive(this.RaidTypeRewardDisplayInfo[6].gameObject, true, this);
                     UIUtility.ObjectSetActive(this.RewardBar2.gameObject, true, this);
                 }
-                this.RewardBar.value = num3;
+                this.RewardBar.value = barValue;
                 if (this.RewardBar2 != null)
                 {
-                    this.RewardBar2.value = num3;
+                    this.RewardBar2.value = barValue;
                 }
             }
         }
