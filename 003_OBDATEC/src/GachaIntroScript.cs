@@ -58,7 +58,7 @@ public class GachaIntroScript : MonoBehaviour
         }
         else
         {
-            _animationCount = 9;
+            _animationCount = _animationMaxCount;
             _animationArray = new GameObject[_animationCount];
         }
         _currentAnimationIndex = 0;

@@ -45,7 +45,7 @@ namespace OBDATEC
         /// Starts at DefaultLength. SetVoiceLength only overwrites it while it still equals
         /// DefaultLength, so the first length reported for a line wins.
         /// </summary>
-        private float _curVoiceLength = 3;
+        private float _curVoiceLength = DefaultLength;
 
         // Flag whether the play start voice first
         private bool _isStartPlayed = false;

@@ -827,7 +827,7 @@ namespace OBDATEC
                                 awakeCamera.transform.SetParent(cameraParent);
                                 awakeCamera.transform.localPosition = Vector3.zero;
                                 awakeCamera.transform.localRotation = rotation;
-                                awakeCamera.fieldOfView = 14;
+                                awakeCamera.fieldOfView = _awakeAniCameraFOV;
                             }
 
                             // Play Effect

@@ -79,7 +79,7 @@ namespace OBDATEC
 			{
 				// Turns about y and z at 30 degrees per second each, scaled by deltaTime so speed
 				// does not depend on frame rate.
-				this._curWeaponTrans.Rotate(new Vector3(0f, 1f, 1f) * 30f * Time.deltaTime);
+				this._curWeaponTrans.Rotate(new Vector3(0f, 1f, 1f) * _rotateAngle * Time.deltaTime);
 			}
 		}
         

@@ -303,9 +303,9 @@ namespace OBDATEC
 				{
 					return lengthByEventName;
 				}
-				return 3f;
+				return ConstCDTime;
 			default:
-				return 3f;
+				return ConstCDTime;
 			}
 		}
 
