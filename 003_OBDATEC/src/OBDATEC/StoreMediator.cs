@@ -124,9 +124,7 @@ namespace OBDATEC
 					}
 					bool sold = argLongArray[1] == 1L;
 					// A sell reply carries no item or count, so -1 fills both.
-					int num = -1;
-					int num2 = -1;
-					this.OnStoreResult(sold, num, num2);
+					this.OnStoreResult(sold, -1, -1);
 					break;
 			}
 		}

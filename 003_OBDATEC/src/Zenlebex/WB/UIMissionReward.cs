@@ -1037,10 +1037,8 @@ namespace Zenlebex.WB
                         {
                             int num2 = this.Value[15] - ((int)this.InitRaidInfo[1]);
                             int num3 = this.Value[0x10] - ((int)this.InitRaidInfo[2]);
-                            float[] currentRaidInfo = this.CurrentRaidInfo;
-                            currentRaidInfo[1] += (num2 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
-                            float[] numArray2 = this.CurrentRaidInfo;
-                            numArray2[2] += (num3 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            this.CurrentRaidInfo[1] += (num2 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            this.CurrentRaidInfo[2] += (num3 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
                             // The stage ends only when both counters reach their targets. Until
                             // then each keeps adding, and both are clamped on exit.
                             if ((this.CurrentRaidInfo[1] >= this.Value[15]) && (this.CurrentRaidInfo[2] >= this.Value[0x10]))
@@ -1054,10 +1052,8 @@ namespace Zenlebex.WB
                         {
                             int num4 = this.Value[0x11] - ((int)this.InitRaidInfo[1]);
                             int num5 = this.Value[0x12] - ((int)this.InitRaidInfo[2]);
-                            float[] numArray3 = this.CurrentRaidInfo;
-                            numArray3[1] += (num4 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
-                            float[] numArray4 = this.CurrentRaidInfo;
-                            numArray4[2] += (num5 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            this.CurrentRaidInfo[1] += (num4 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            this.CurrentRaidInfo[2] += (num5 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
                             if ((this.CurrentRaidInfo[1] >= this.Value[0x11]) && (this.CurrentRaidInfo[2] >= this.Value[0x12]))
                             {
                                 this.CurrentRaidInfo[1] = this.Value[0x11];
