@@ -60,7 +60,7 @@ namespace OBDATEC
 			if (BaseData<int, CharacterMastery>.Data.ContainsKey(shopBonusID))
 			{
 				CharacterMastery characterMastery = BaseData<int, CharacterMastery>.Data[shopBonusID];
-				float discount = (float)characterMastery.AttributeValue / 10000f;
+				float discount = characterMastery.AttributeValue / 10000f;
 				priceFactor -= discount;
 			}
 			// All three must hold: the player's class is allowed, the named container has a free

@@ -61,7 +61,7 @@ namespace OBDATEC
             int levelLimit = BaseData<int, ReforgeData>.Data[reforgeNum + 1].LevelLimit;
             long expCap = dataDictExp[levelLimit - 1];
             long enhanceExp = this._selectEquip.EnhanceExp;
-            List<string> stringList = new List<string>((IEnumerable<string>)this.MaterialSelect.AllowSelectByOrder);
+            List<string> stringList = new List<string>(this.MaterialSelect.AllowSelectByOrder);
             // There is one slot per allowed ID, at that ID's position in the order list. IDs with
             // no matching item stay null and are skipped below. If several stacks share an ID, the
             // last one in _filterItemList wins.
@@ -78,7 +78,7 @@ namespace OBDATEC
                     array[stringList.IndexOf(this._clickItem.ItemID.ToString())] = new UIObjSelectList.TempItemBaseCache(this._clickItem, this._clickItemIndex, this._clickItemPos);
                 ++index;
             }
-            List<UIObjSelectList.TempItemBaseCache> baseCacheList = new List<UIObjSelectList.TempItemBaseCache>((IEnumerable<UIObjSelectList.TempItemBaseCache>)array);
+            List<UIObjSelectList.TempItemBaseCache> baseCacheList = new List<UIObjSelectList.TempItemBaseCache>(array);
             int slot = 0;
             while (slot < baseCacheList.Count && enhanceExp < expCap)
             {
@@ -264,7 +264,7 @@ namespace OBDATEC
             this._backPackList.Clear();
             // Materials are listed first, then accessories. The item being upgraded and
             // accessories currently equipped are left out.
-            List<ItemBase> itemList = new List<ItemBase>((IEnumerable<ItemBase>)this.CastArrayListToItemBase(BackPack.GetItemList(ItemFilterType.Material)));
+            List<ItemBase> itemList = new List<ItemBase>(this.CastArrayListToItemBase(BackPack.GetItemList(ItemFilterType.Material)));
             using (List<ItemBase>.Enumerator enumerator = this.CastArrayListToItemBase(BackPack.GetItemList(ItemFilterType.Decoration)).GetEnumerator())
             {
                 while (enumerator.MoveNext())

@@ -1478,7 +1478,7 @@ namespace Zenlebex.WB
                 // When CalcLevel returns a new level, it is written back to the player at once.
                 // The next frame then compares against the new level, so the animation starts once
                 // per level change.
-                int current = LevelExt.CalcLevel(info.PlayerLevel, (long)exp);
+                int current = LevelExt.CalcLevel(info.PlayerLevel, exp);
                 if (current != info.PlayerLevel)
                 {
                     base.StartCoroutine(this.levelUp(current));
