@@ -115,13 +115,13 @@ public class AvatarHeadWearLink : MonoBehaviour
 	
 	
 	
-	private void RemoveHairAvatar(GameObject obj, int curPrefabID)
+	private void RemoveHairAvatar(GameObject role, int curPrefabID)
 	{
-		if (obj == null){
+		if (role == null){
 			return;
 		}
 		
-		Transform root = GetRootPoint(obj, AvatarGroupData.PrefabIDToEquipPosDict[curPrefabID]);
+		Transform root = GetRootPoint(role, AvatarGroupData.PrefabIDToEquipPosDict[curPrefabID]);
 		if (root.childCount > 0)
 		{
 			// Walks backwards because detaching a child shifts the indices of those after it;
@@ -150,16 +150,16 @@ public class AvatarHeadWearLink : MonoBehaviour
 	/// Follows the bone path for the slot from the character root. An unknown slot or a missing
 	/// bone falls back to the character root, so the accessory is still attached.
 	/// </summary>
-	private Transform GetRootPoint(GameObject obj, int equipPos)
+	private Transform GetRootPoint(GameObject role, int equipPos)
 	{
 		if(!EquipPosToRootList.ContainsKey(equipPos))
 		{
 			CommonLogger.Error("[AvatarHeadWearLink.GetHearWearPosRoot] _equipPosToRootList not contain key [" + equipPos + "]");
-			return obj.transform;
+			return role.transform;
 		}
 		
 		List<string> nameList = EquipPosToRootList[equipPos];
-		var point = obj.transform;
+		var point = role.transform;
 		for (int i = 0; i < nameList.Count; i++)
 		{
 			point = point.FindChild(nameList[i]);
@@ -172,7 +172,7 @@ public class AvatarHeadWearLink : MonoBehaviour
 		
 		if (point == null) 
 		{
-			return obj.transform;
+			return role.transform;
 		}
 		
 		return point;		
@@ -221,17 +221,17 @@ public class AvatarHeadWearLink : MonoBehaviour
 			}
 		}
 		
-		var transform = target.transform;
+		var targetTransform = target.transform;
 		// Rotation is reset before Rotate so the configured angles apply from identity rather than
 		// stacking on the root rotation set during parenting.
-		transform.localRotation = Quaternion.identity;
-		transform.localPosition = new Vector3(linkDataList[dataIndex].PositionX, 
+		targetTransform.localRotation = Quaternion.identity;
+		targetTransform.localPosition = new Vector3(linkDataList[dataIndex].PositionX, 
 			linkDataList[dataIndex].PositionY, linkDataList[dataIndex].PositionZ);
-		transform.Rotate(new Vector3(linkDataList[dataIndex].RotationX, 
+		targetTransform.Rotate(new Vector3(linkDataList[dataIndex].RotationX, 
 			linkDataList[dataIndex].RotationY,linkDataList[dataIndex].RotationZ));
-		transform.localScale = new Vector3(linkDataList[dataIndex].ScaleX, 
+		targetTransform.localScale = new Vector3(linkDataList[dataIndex].ScaleX, 
 		 	linkDataList[dataIndex].ScaleY, linkDataList[dataIndex].ScaleZ);		
-		transform = null;
+		targetTransform = null;
 		
 		callback();
 	}

@@ -88,26 +88,26 @@ public class CDButton : UIButton
 			Singleton<UserInputManager>.Instance.UIEvent.AddCDButtonCancel(OnCanceling);
 			// Children are found by name; any that are missing stay null and their updates are
 			// skipped.
-			UISprite[] componentsInChildren = GetComponentsInChildren<UISprite>();
-			foreach (UISprite uISprite in componentsInChildren)
+			UISprite[] sprites = GetComponentsInChildren<UISprite>();
+			foreach (UISprite sprite in sprites)
 			{
-				if (uISprite.name == "CDMask")
+				if (sprite.name == "CDMask")
 				{
-					_maskSprite = uISprite;
+					_maskSprite = sprite;
 					_maskSprite.color = Color.black;
 					_maskSprite.alpha = 0.74218f;
 				}
-				if (uISprite.name == "CDBG")
+				if (sprite.name == "CDBG")
 				{
-					_bgsprite = uISprite;
+					_bgsprite = sprite;
 				}
 			}
-			UILabel[] componentsInChildren2 = GetComponentsInChildren<UILabel>();
-			foreach (UILabel uILabel in componentsInChildren2)
+			UILabel[] labels = GetComponentsInChildren<UILabel>();
+			foreach (UILabel label in labels)
 			{
-				if (uILabel.name == "Count")
+				if (label.name == "Count")
 				{
-					_count = uILabel;
+					_count = label;
 				}
 			}
 			_itemsc = GetComponent<BtnItem>();
@@ -130,14 +130,14 @@ public class CDButton : UIButton
 
 	public void Update()
 	{
-		float num = 0f;
+		float maskFill = 0f;
 		SetCountDownLabel();
 		if (_isCD)
 		{
 			_cdtime -= Time.deltaTime;
 			if (_cdtime < 0f)
 			{
-				num = 0f;
+				maskFill = 0f;
 				_isCD = false;
 				// _cdtime is left at the full length after finishing, so GetCDTime reads the max
 				// while idle.
@@ -148,17 +148,17 @@ public class CDButton : UIButton
 			{
 				// Remaining fraction, equal to _cdtime / _maxCDTime: with a max of 10 and 4 left,
 				// the mask fills 0.4.
-				num = 1f - (_maxCDTime - _cdtime) / _maxCDTime;
+				maskFill = 1f - (_maxCDTime - _cdtime) / _maxCDTime;
 			}
 		}
 		// Disabled, short of HP/SP or casting always shows a full mask, whatever the cooldown.
 		if (!_isEnable || !_isEnableAction || !_isSpEnough || _isCasting)
 		{
-			num = 1f;
+			maskFill = 1f;
 		}
 		if (_maskSprite != null)
 		{
-			_maskSprite.fillAmount = num;
+			_maskSprite.fillAmount = maskFill;
 		}
 		// Fires once, on the frame the text flag drops, whether the cooldown ran out or
 		// ResetCDTime cut it.

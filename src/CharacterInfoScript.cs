@@ -50,8 +50,8 @@ public class CharacterInfoScript : MonoBehaviour
 			{
 				return _instance;
 			}
-			GameObject gameObject = new GameObject("CharacterInfoScript_dummyInstance");
-			_instance = gameObject.AddComponent<CharacterInfoScript>();
+			GameObject dummyObject = new GameObject("CharacterInfoScript_dummyInstance");
+			_instance = dummyObject.AddComponent<CharacterInfoScript>();
 			_isDummy = true;
 			return _instance;
 		}
@@ -83,40 +83,40 @@ public class CharacterInfoScript : MonoBehaviour
 	public void RefreshSearch(string data)
 	{
 		// Direct indexing and casts throw if the reply lacks a key or holds another type.
-		Dictionary<string, object> dictionary = NormalDictCodec.Decode(data);
-		Name.text = (string)dictionary["role_name"];
-		int level = (int)dictionary["role_level"];
+		Dictionary<string, object> profile = NormalDictCodec.Decode(data);
+		Name.text = (string)profile["role_name"];
+		int level = (int)profile["role_level"];
 		Level.text = level.ToString();
-		Class.text = (string)dictionary["guild_name"];
+		Class.text = (string)profile["guild_name"];
 		// miscel_data is itself an encoded dictionary string.
-		Dictionary<string, object> dictionary2 = NormalDictCodec.Decode((string)dictionary["miscel_data"]);
-		Mood.text = (string)dictionary2["mood_msg"];
+		Dictionary<string, object> miscelData = NormalDictCodec.Decode((string)profile["miscel_data"]);
+		Mood.text = (string)miscelData["mood_msg"];
 		// Only careers 1 and 2 have icons; other values leave the previous sprite.
-		if ((byte)(int)dictionary["role_career"] == 1)
+		if ((byte)(int)profile["role_career"] == 1)
 		{
 			Career.spriteName = "mainUI_baitie_01";
 		}
-		if ((byte)(int)dictionary["role_career"] == 2)
+		if ((byte)(int)profile["role_career"] == 2)
 		{
 			Career.spriteName = "mainUI_hamo_01";
 		}
 		WBAvatarData wBAvatarData = new WBAvatarData();
-		wBAvatarData.Name = (string)dictionary["role_name"];
-		wBAvatarData.LV = (int)dictionary["role_level"];
-		wBAvatarData.Career = (int)dictionary["role_career"];
-		wBAvatarData.Gender = (int)dictionary["role_gender"];
-		wBAvatarData.Weapon = (int)dictionary["role_weapon"];
-		wBAvatarData.FaceStyle = (int)dictionary["role_face_style"];
-		wBAvatarData.SkinColor = (int)dictionary["role_skin_color"];
-		wBAvatarData.SkinIntensity = (double)dictionary["role_skin_intensity"];
-		wBAvatarData.HairStyle = (int)dictionary["role_hair_style"];
-		wBAvatarData.HairColorR = (double)dictionary["role_hair_color_r"];
-		wBAvatarData.HairColorG = (double)dictionary["role_hair_color_g"];
-		wBAvatarData.HairColorB = (double)dictionary["role_hair_color_b"];
-		wBAvatarData.Order = (int)dictionary["role_order"];
-		Dictionary<string, object> dictionary3 = NormalDictCodec.Decode((string)dictionary["miscel_data"]);
-		wBAvatarData.TutorialState = (int)dictionary3["role_tutorial_state"];
-		wBAvatarData.AvatarPartsData = (string)dictionary3["avatar_parts"];
+		wBAvatarData.Name = (string)profile["role_name"];
+		wBAvatarData.LV = (int)profile["role_level"];
+		wBAvatarData.Career = (int)profile["role_career"];
+		wBAvatarData.Gender = (int)profile["role_gender"];
+		wBAvatarData.Weapon = (int)profile["role_weapon"];
+		wBAvatarData.FaceStyle = (int)profile["role_face_style"];
+		wBAvatarData.SkinColor = (int)profile["role_skin_color"];
+		wBAvatarData.SkinIntensity = (double)profile["role_skin_intensity"];
+		wBAvatarData.HairStyle = (int)profile["role_hair_style"];
+		wBAvatarData.HairColorR = (double)profile["role_hair_color_r"];
+		wBAvatarData.HairColorG = (double)profile["role_hair_color_g"];
+		wBAvatarData.HairColorB = (double)profile["role_hair_color_b"];
+		wBAvatarData.Order = (int)profile["role_order"];
+		Dictionary<string, object> miscelDataCopy = NormalDictCodec.Decode((string)profile["miscel_data"]);
+		wBAvatarData.TutorialState = (int)miscelDataCopy["role_tutorial_state"];
+		wBAvatarData.AvatarPartsData = (string)miscelDataCopy["avatar_parts"];
 		if (Texture != null)
 		{
 			AvatarManager.Instance.Init(Texture, null, AvatarManager.RenderTextureAsset.Avatar);
@@ -160,12 +160,12 @@ public class CharacterInfoScript : MonoBehaviour
 	{
 		if (downloadedGameObject != null)
 		{
-			GameObject gameObject = downloadedGameObject;
+			GameObject loadedObject = downloadedGameObject;
 			CharacterInfoScript characterInfoScript = _instance;
-			_instance = gameObject.GetComponent<CharacterInfoScript>();
+			_instance = loadedObject.GetComponent<CharacterInfoScript>();
 			_isDummy = false;
 			// Kept inactive until Init activates it.
-			gameObject.SetActive(false);
+			loadedObject.SetActive(false);
 			// Carries the caller's callback over from the placeholder.
 			_instance.Callback = Callback;
 			_instance.Init(_dummyname);
@@ -178,11 +178,11 @@ public class CharacterInfoScript : MonoBehaviour
 	{
 		if (downloadedGameObject != null)
 		{
-			GameObject gameObject = downloadedGameObject;
+			GameObject loadedObject = downloadedGameObject;
 			CharacterInfoScript characterInfoScript = _instance;
-			_instance = gameObject.GetComponent<CharacterInfoScript>();
+			_instance = loadedObject.GetComponent<CharacterInfoScript>();
 			_isDummy = false;
-			gameObject.SetActive(false);
+			loadedObject.SetActive(false);
 			_instance.Callback = Callback;
 			_instance.Init(_dummydata);
 			Singleton<UIPrefabManager>.Instance.DestroyPrefabObj(characterInfoScript.gameObject, false);

@@ -98,24 +98,24 @@ public class CirclePath : MonoBehaviour
 		_fixDelayTime -= Time.deltaTime;
 		if (_fixDelayTime < 0f)
 		{
-			float num = StartTheta + (float)NowSelect * rorTheta;
-			if (Theta < num)
+			float targetTheta = StartTheta + (float)NowSelect * rorTheta;
+			if (Theta < targetTheta)
 			{
 				// Fixed 0.08 rad per frame, so snap speed depends on frame rate; overshoot is
 				// clamped to the target.
 				Theta += 0.08f;
-				if (Theta > num)
+				if (Theta > targetTheta)
 				{
-					Theta = num;
+					Theta = targetTheta;
 					_isNeedFix = false;
 				}
 			}
-			else if (Theta > num)
+			else if (Theta > targetTheta)
 			{
 				Theta -= 0.08f;
-				if (Theta < num)
+				if (Theta < targetTheta)
 				{
-					Theta = num;
+					Theta = targetTheta;
 					_isNeedFix = false;
 				}
 			}
@@ -145,16 +145,16 @@ public class CirclePath : MonoBehaviour
 
 	private void Refresh()
 	{
-		float num = Theta;
+		float btnTheta = Theta;
 		// Btn must hold at least BtnCount entries.
 		for (int i = 0; i < BtnCount; i++)
 		{
 			if (Btn[i] != null)
 			{
-				Btn[i].localPosition = Vector3.right * (Len * Mathf.Cos(num) + CenterShift.x);
-				Btn[i].localPosition += Vector3.up * (Len * Mathf.Sin(num) + CenterShift.y);
+				Btn[i].localPosition = Vector3.right * (Len * Mathf.Cos(btnTheta) + CenterShift.x);
+				Btn[i].localPosition += Vector3.up * (Len * Mathf.Sin(btnTheta) + CenterShift.y);
 			}
-			num += CellTheta;
+			btnTheta += CellTheta;
 		}
 	}
 }

@@ -277,24 +277,24 @@ public class CodeTable {
         string changed = string.Empty;
         int pos = 0;
         while (pos < source.Length) {
-            string str = source[pos].ToString();
+            string single = source[pos].ToString();
             // The pair check needs a following character. For the last character only the single
             // table is tried.
             if (pos + 1 < source.Length) {
-                string str2 = source[pos].ToString() + source[pos + 1].ToString();
-                if (_twocode.ContainsKey(str2)) {
-                    changed += _twocode[str2];
+                string pair = source[pos].ToString() + source[pos + 1].ToString();
+                if (_twocode.ContainsKey(pair)) {
+                    changed += _twocode[pair];
                     pos += 2;
-                } else if (_onecode.ContainsKey(str)) {
+                } else if (_onecode.ContainsKey(single)) {
                     pos++;
-                    changed += _onecode[str];
+                    changed += _onecode[single];
                 } else {
                     return source;
                 }
             } else {
-                if (_onecode.ContainsKey(str)) {
+                if (_onecode.ContainsKey(single)) {
                     pos++;
-                    changed += _onecode[str];
+                    changed += _onecode[single];
                 } else {
                     return source;
                 }

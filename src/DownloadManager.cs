@@ -30,10 +30,10 @@ public class DownloadManager : Singleton<DownloadManager>
 
 	private void Awake()
 	{
-		TextAsset list = Resources.Load(_bundleListFile, typeof(TextAsset)) as TextAsset;
-		if (list != null)
+		TextAsset bundleListAsset = Resources.Load(_bundleListFile, typeof(TextAsset)) as TextAsset;
+		if (bundleListAsset != null)
 		{
-			_builtBundles = JsonMapper.ToObject<BundleData[]>(list.text);
+			_builtBundles = JsonMapper.ToObject<BundleData[]>(bundleListAsset.text);
 		}
 		else
 		{

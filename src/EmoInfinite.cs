@@ -18,15 +18,15 @@ public class EmoInfinite : MonoBehaviour {
 		
 		yield return StartCoroutine(OBDATEC.UIAtlasLoader.LoadAtlas("UIicon_04", this));
 		
-		ArrayList list = new ArrayList();
+		ArrayList emotions = new ArrayList();
 		var iter = EMotion.Data.GetEnumerator();
 		while(iter.MoveNext()){
 			if (iter.Current.Value.type == (int)EMotion.EMotionType.Emotion){
-				list.Add (iter.Current.Value);
+				emotions.Add (iter.Current.Value);
 			}
 		}
 		
-		ItemPopulator.InitTableView(list);
+		ItemPopulator.InitTableView(emotions);
 		
 	}
 	

@@ -130,9 +130,9 @@ public class GachaAnimationScript : MonoBehaviour
     /// 10000 gives PlaySpeed 1.0. _gachaResultControl is not fetched here, so Update's result
     /// branch is skipped and the _isTest branch ends the run.
     /// </summary>
-    public void CmdInit(int groupNum, int rareNum, int prob, int num, int speed)
+    public void CmdInit(int groupNum, int rareNum, int prob, int buyCount, int speed)
     {
-        _toatlBuyCount = num;
+        _toatlBuyCount = buyCount;
         _itemList = new long[_toatlBuyCount];
         _rareList = new int[_toatlBuyCount];
         PlaySpeed = speed / 10000.0f;

@@ -212,20 +212,20 @@ public class InfiniteScrollView : UIScrollView
             contentMax = Mathf.Clamp01(-contentMax / contentSize);
         }
 
-        float val = contentMin + contentMax;
+        float hiddenFraction = contentMin + contentMax;
 
         if (scrollBar != null)
         {
             if (inverted)
             {
-                scrollBar.value = val > 0.001f ? 1f - contentMin / val : 0f;
+                scrollBar.value = hiddenFraction > 0.001f ? 1f - contentMin / hiddenFraction : 0f;
             }
             else
             {
-                scrollBar.value = val > 0.001f ? contentMin / val : 1f;
+                scrollBar.value = hiddenFraction > 0.001f ? contentMin / hiddenFraction : 1f;
             }
 
-            scrollBar.barSize = (val == 1f || viewSize > contentSize) ? 1f : 1f - val;
+            scrollBar.barSize = (hiddenFraction == 1f || viewSize > contentSize) ? 1f : 1f - hiddenFraction;
         }
     }
 

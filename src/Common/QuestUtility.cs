@@ -48,9 +48,9 @@ namespace Common
             int arraySize = size/FlagNUMPERELEMENT;
             int mod = size%FlagNUMPERELEMENT;
             if (mod != 0) arraySize++;                  
-            long[] array = new long[arraySize];
-            for (int i = 0; i < arraySize; i++) array[i] = 0;            
-            return array;
+            long[] flags = new long[arraySize];
+            for (int i = 0; i < arraySize; i++) flags[i] = 0;            
+            return flags;
         }
 
         /// <summary>
@@ -225,8 +225,8 @@ namespace Common
         {
             if (!(ptr < FlagNUMPERELEMENT)) return false;
             if (ptr < 0) return false;
-            long val = (long)1 << ptr;            
-            return ((val & srcLong) == 0) ? false : true;
+            long bit = (long)1 << ptr;            
+            return ((bit & srcLong) == 0) ? false : true;
         }
 
 

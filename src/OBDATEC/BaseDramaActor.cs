@@ -140,14 +140,14 @@ namespace OBDATEC
                 }
             });
 
-            int enumerator = 0;
+            int index = 0;
             TweenAlpha alphaTweener = null;
-            alphaTweener = this.AlphaTweeners[enumerator];
+            alphaTweener = this.AlphaTweeners[index];
             // With no fade the duration is 0, so the alpha jumps straight to its end value.
             alphaTweener.duration = isUseFade ? DramaManager.Instance.FadeDuration : 0;
 
             UIPlayTween tween = null;
-            tween = this.TweenControllers[enumerator];
+            tween = this.TweenControllers[index];
             // Earlier listeners are removed so a pending fade-in callback does not fire at the end
             // of a fade-out.
             tween.onFinished.Clear();

@@ -52,8 +52,8 @@ namespace OBDATEC
 
         public void AddNewData(string actionName, DateTime actTime, Action action)
         {
-            KeyValuePair<DateTime, Action> keyValuePair = new KeyValuePair<DateTime, Action>(actTime, action);
-            KeyValuePair<string, KeyValuePair<DateTime, Action>> data = new KeyValuePair<string, KeyValuePair<DateTime, Action>>(actionName, keyValuePair);
+            KeyValuePair<DateTime, Action> timedAction = new KeyValuePair<DateTime, Action>(actTime, action);
+            KeyValuePair<string, KeyValuePair<DateTime, Action>> data = new KeyValuePair<string, KeyValuePair<DateTime, Action>>(actionName, timedAction);
             this.AddNewData(data);
         }
 
@@ -80,18 +80,18 @@ namespace OBDATEC
 
 		private bool IsAlreadyHas(KeyValuePair<string, KeyValuePair<DateTime, Action>> data)
 		{
-            int num = -1;
+            int foundIndex = -1;
 			for (int i = 0; i < this._dataList.Count; i++)
 			{
 				if (this._dataList[i].Key == data.Key)
 				{
-					num = i;
+					foundIndex = i;
 					break;
 				}
 			}
-			if (num >= 0)
+			if (foundIndex >= 0)
 			{
-				this._dataList.RemoveAt(num);
+				this._dataList.RemoveAt(foundIndex);
 				this.AddNewData(data);
 				return true;
 			}

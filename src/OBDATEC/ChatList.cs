@@ -267,25 +267,25 @@ namespace OBDATEC
                     if (PlayerPrefs.GetInt(selectChannel, 2) == Chat.ChatChannelSecretFrom)
                     {
                         char[] sper = { ' ' };
-                        string str = InputText.value;
-                        string[] sArray = str.Split(sper);
+                        string message = InputText.value;
+                        string[] sArray = message.Split(sper);
                         int i = 0;
                         foreach (string s in sArray)
                         {
                             if (i == 0)
                             {
                                 TarName = sArray[0];
-                                str = string.Empty;
+                                message = string.Empty;
                             }
                             else
                             {
-                                str = str + s + " ";
+                                message = message + s + " ";
                             }
 
                             i++;
                         }
 
-                        _pinfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.ChatCmd, (byte)PlayerPrefs.GetInt(selectChannel, 2), str, TarName);
+                        _pinfo.SendRPC((byte)OBDATEC.Protocol.EntityBase.PlayerInfoRPC.ChatCmd, (byte)PlayerPrefs.GetInt(selectChannel, 2), message, TarName);
                     }
                     else
                     {
@@ -689,7 +689,7 @@ namespace OBDATEC
         /// Moves each label's text down one slot and puts the newest in slot 0; the last slot's
         /// text is lost. The root is shown only while some label has text.
         /// </summary>
-        private void _addResidentLog(string str) {
+        private void _addResidentLog(string line) {
             // Restarts the timeout on every shown line, even when no ResidentLog labels are
             // assigned.
             _residentLogTimeOut = DateTime.Now.AddSeconds(ResidentLogRemain);
@@ -704,7 +704,7 @@ namespace OBDATEC
                     _istmptyResidentLog = false;
                 }
             }
-            ResidentLog[0].text = str;
+            ResidentLog[0].text = line;
             if (string.IsNullOrEmpty(ResidentLog[0].text) == false) {
                 _istmptyResidentLog = false;
             }

@@ -17,14 +17,14 @@ namespace OBDATEC
         public static void Load(this ConfigData configData)
         {
             // Resources.Load takes the name without extension, unlike Save, which adds Ext.
-            UnityEngine.Object obj = Resources.Load(ConfigData.FileName);
-            if (obj == null)
+            UnityEngine.Object configAsset = Resources.Load(ConfigData.FileName);
+            if (configAsset == null)
             {
                 Debug.LogError("[ConfigData.Load] found no file name(" + ConfigData.FileName + ") under Resource.");
                 return;
             }
 
-            TextAsset configText = obj as TextAsset;
+            TextAsset configText = configAsset as TextAsset;
 
             configData.SetContentFromNode(configText.text);
 

@@ -385,16 +385,16 @@ namespace OBDATEC
 			// and 3 with the same ID give 8.
 			var backpack = GetContainer<BackpackContainer>(BackPack);
 			var itemList = backpack.GetItemList(filterType);
-			int num = 0;
+			int total = 0;
 			for(int i = 0; i < itemList.Count; i++)
 			{
 				var item = itemList[i] as ItemBase;
 				if(item.ItemID == itemID)
 				{
-					num += item.GetItemNum();
+					total += item.GetItemNum();
 				}
 			}
-			return num;
+			return total;
 		}
 
 		/// <summary>

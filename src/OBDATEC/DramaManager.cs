@@ -22,8 +22,8 @@ namespace OBDATEC
             {
                 if (_instance == null)
                 {
-                    GameObject obj = new GameObject("Fake_DramaManager");
-                    _instance = obj.AddComponent<DramaManager>();
+                    GameObject fakeObject = new GameObject("Fake_DramaManager");
+                    _instance = fakeObject.AddComponent<DramaManager>();
                     _instance.IsDownloadingFake = true;
                 }
                 return _instance;

@@ -116,7 +116,7 @@ namespace OBDATEC
 
         public void SetEventNewSightSymbol()
         {
-            bool result = false;
+            bool anyFirstSight = false;
 
             foreach (int missionID in _currentTabCacheMissionID)
             {
@@ -124,11 +124,11 @@ namespace OBDATEC
                 if (CalendarUtility.MissionToCalandarDateForClientDic.ContainsKey(missionID))
                 {
                     // OR across all missions, so one unseen event is enough to show the hint.
-                    result = result || OBDATEC.EventListUtility.IsFirstSight(CalendarUtility.MissionToCalandarDateForClientDic[missionID]);
+                    anyFirstSight = anyFirstSight || OBDATEC.EventListUtility.IsFirstSight(CalendarUtility.MissionToCalandarDateForClientDic[missionID]);
                 }
             }
 
-            UIUtility.ObjectSetActive(_newHintObject, result, this);
+            UIUtility.ObjectSetActive(_newHintObject, anyFirstSight, this);
         }
 
         #endregion public

@@ -351,8 +351,8 @@ namespace OBDATEC.ClientPlugin
 				UINPCIconHelper.SetDisplayInfo(buffTarget.Info.EntityID.ToString(), displayInfo);
 			}
 			else {
-				var pInfo2 = buffTarget.Info as PlayerInfo;
-				UINPCIconHelper.SetDisplayInfo(pInfo2.PlayerName, displayInfo);
+				var playerInfo = buffTarget.Info as PlayerInfo;
+				UINPCIconHelper.SetDisplayInfo(playerInfo.PlayerName, displayInfo);
 			}
 
 			if ((ctrl & (int)AppearenceControlIndex.NotDisplayModel) != 0) {
@@ -398,8 +398,8 @@ namespace OBDATEC.ClientPlugin
 			if (buffTarget is MobInfoComponent) {
 				UINPCIconHelper.SetDisplayInfo (buffTarget.Info.EntityID.ToString (), displayInfo);
 			} else {
-				var pInfo2 = buffTarget.Info as PlayerInfo;
-				UINPCIconHelper.SetDisplayInfo (pInfo2.PlayerName, displayInfo);
+				var playerInfo = buffTarget.Info as PlayerInfo;
+				UINPCIconHelper.SetDisplayInfo (playerInfo.PlayerName, displayInfo);
 			}
 
 			if (shouldDisplayModel) {
