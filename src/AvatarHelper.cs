@@ -597,8 +597,7 @@ public class AvatarHelper : MonoBehaviour
     /// <returns>int</returns>
     public int GetAvatarPrefabID(int gender, int partIndex, Avatar part)
     {
-        int avatarId = int.Parse(_stringIndexList[gender][part][partIndex]);
-        return avatarId;
+        return int.Parse(_stringIndexList[gender][part][partIndex]);
     }
 
     public enum WeaponAinmatorLayer

@@ -78,7 +78,7 @@ public class CirclePath : MonoBehaviour
 
 	private void Start()
 	{
-		rorTheta = CellTheta * (float)CellCount;
+		rorTheta = CellTheta * CellCount;
 		// Overrides any inspector StartTheta, so the range is always two pages below EndTheta.
 		StartTheta = EndTheta - rorTheta * 2f;
 		Theta = EndTheta;
@@ -98,7 +98,7 @@ public class CirclePath : MonoBehaviour
 		_fixDelayTime -= Time.deltaTime;
 		if (_fixDelayTime < 0f)
 		{
-			float targetTheta = StartTheta + (float)NowSelect * rorTheta;
+			float targetTheta = StartTheta + NowSelect * rorTheta;
 			if (Theta < targetTheta)
 			{
 				// Fixed 0.08 rad per frame, so snap speed depends on frame rate; overshoot is

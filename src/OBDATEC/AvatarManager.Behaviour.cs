@@ -455,8 +455,7 @@ namespace OBDATEC
                     }
                     catch (Exception e)
                     {
-                        Exception ex = e;
-                        CommonLogger.Error("[AvatarManager.CreateAvatar] Occur Exception [" + ex.Message + "]");
+                        CommonLogger.Error("[AvatarManager.CreateAvatar] Occur Exception [" + e.Message + "]");
                         CommonLogger.Error("[AvatarManager.CreateAvatar] RoleAvatarData contains invalid type data");
                     }
                 }

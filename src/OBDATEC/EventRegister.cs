@@ -91,7 +91,7 @@ namespace OBDATEC {
                 // If the mob is missing from this scan, the camera turns toward Vector3.zero.
                 var ite = Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects.Values.GetEnumerator();
                 while (ite.MoveNext()) {
-                    GameObject mobInfoObj  = (GameObject)ite.Current;
+                    GameObject mobInfoObj  = ite.Current;
                     var mobInfoComponent = mobInfoObj.GetComponent<MobInfoComponent>();
                     if (mobInfoComponent != null) {
                         var mobInfo = (MobInfo)mobInfoComponent.Info;
@@ -229,7 +229,7 @@ namespace OBDATEC {
             // skipped, and each null Info logs a warning.
             var ite = Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects.Values.GetEnumerator();
             while (ite.MoveNext()) {
-                GameObject mobInfoObj = (GameObject)ite.Current;
+                GameObject mobInfoObj = ite.Current;
                 var mobInfoComponent = mobInfoObj.GetComponent<MobInfoComponent>();
                 if (mobInfoComponent != null) {
                     var mobInfo = (MobInfo)mobInfoComponent.Info;
