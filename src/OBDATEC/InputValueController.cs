@@ -270,18 +270,18 @@ namespace OBDATEC
         /// </summary>
         private void OnValueChange()
         {
-            int	num;
+            int	typedCount;
             // Partial text that is not a number yet is left alone here and handled on submit by
             // RemovePrefixZero.
-            if (!Int32.TryParse(InputController.label.text, out num))
+            if (!Int32.TryParse(InputController.label.text, out typedCount))
             {
                 return;
             }
 
-            Int32 boundNum = BoundInputValue(num);
+            Int32 boundNum = BoundInputValue(typedCount);
             // The cost is refreshed only when the text was already in range. Out-of-range text is
             // replaced by the clamped value.
-            if (boundNum != num)
+            if (boundNum != typedCount)
             {
                 InputController.value = boundNum.ToString();
             }

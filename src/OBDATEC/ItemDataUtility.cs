@@ -1140,7 +1140,7 @@ namespace OBDATEC
             }
         }
 
-        public static void SetItemIconAtlas(int itemID, int itemType, MonoBehaviour obj, UIPrefabManager.UnityObjectCallback bundleCallback)
+        public static void SetItemIconAtlas(int itemID, int itemType, MonoBehaviour owner, UIPrefabManager.UnityObjectCallback bundleCallback)
         {
             // Guards the lookup in GetAtlasName, which throws for avatar positions without an
             // atlas entry.
@@ -1149,7 +1149,7 @@ namespace OBDATEC
                 CommonLogger.Error("[BackPackItemBehaviorNew.SetIcon] _avatarPosToAtlasNameDict not contain key");
                 return;
             }
-            obj.StartCoroutine(Singleton<UIPrefabManager>.Instance.GetAssetObjectAsync(obj.gameObject,
+            owner.StartCoroutine(Singleton<UIPrefabManager>.Instance.GetAssetObjectAsync(owner.gameObject,
                                                                                         bundleCallback,
                                                                                         "ResourcesAB/Atlas/" + GetAtlasName(itemType, itemID)));
         }
@@ -1157,9 +1157,9 @@ namespace OBDATEC
         /// <summary>
         /// The atlas name is used as given, under the same folder as the item-based overload.
         /// </summary>
-        public static void SetItemIconAtlas(string atlasName, MonoBehaviour obj, UIPrefabManager.UnityObjectCallback bundleCallback)
+        public static void SetItemIconAtlas(string atlasName, MonoBehaviour owner, UIPrefabManager.UnityObjectCallback bundleCallback)
         {
-            obj.StartCoroutine(Singleton<UIPrefabManager>.Instance.GetAssetObjectAsync(obj.gameObject,
+            owner.StartCoroutine(Singleton<UIPrefabManager>.Instance.GetAssetObjectAsync(owner.gameObject,
                                                                                         bundleCallback,
                                                                                         "ResourcesAB/Atlas/" + atlasName));
         }

@@ -108,10 +108,10 @@ namespace OBDATEC
             gameObject.SetActive(false);
         }
 
-        public void SetUp(OBDATEC.ClientPlugin.MallTableList kakinData, int num)
+        public void SetUp(OBDATEC.ClientPlugin.MallTableList kakinData, int itemCount)
         {
             _kakinData = kakinData;
-            _numOfItem = num;
+            _numOfItem = itemCount;
             SetUpText();
             SetUpInfo();
             gameObject.SetActive(true);

@@ -33,8 +33,8 @@ namespace OBDATEC
                 // before the load finishes share one object.
                 if (MailPageController._dummyInstance == null)
                 {
-                    GameObject obj = new GameObject("MailPage_dummyInstance");
-                    MailPageController._dummyInstance = obj.AddComponent<MailPageController>();
+                    GameObject holder = new GameObject("MailPage_dummyInstance");
+                    MailPageController._dummyInstance = holder.AddComponent<MailPageController>();
                 }
                 MailPageController._dummyInstance.gameObject.SetActive(true);
                 return MailPageController._dummyInstance;

@@ -124,23 +124,23 @@ namespace OBDATEC
         /// </summary>
         private void InitList()
         {
-            System.Collections.Generic.List<ItemBase> list = new System.Collections.Generic.List<ItemBase>();
-            list.Clear();
+            System.Collections.Generic.List<ItemBase> candidates = new System.Collections.Generic.List<ItemBase>();
+            candidates.Clear();
             _backPackList.Clear();
-            System.Collections.Generic.List<ItemBase> list2 = new System.Collections.Generic.List<ItemBase>(CastArrayListToItemBase(BackPack.GetItemList(ItemFilterType.Decoration)));
-            foreach (ItemBase item in list2)
+            System.Collections.Generic.List<ItemBase> decorations = new System.Collections.Generic.List<ItemBase>(CastArrayListToItemBase(BackPack.GetItemList(ItemFilterType.Decoration)));
+            foreach (ItemBase item in decorations)
             {
                 Equip equip = BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem as Equip;
                 if ((item != equip) && (item.ItemID == equip.ItemID))
                 {
-                    Equip equip2 = item as Equip;
-                    if (!equip2.IsEquiping())
+                    Equip itemEquip = item as Equip;
+                    if (!itemEquip.IsEquiping())
                     {
-                        list.Add(item);
+                        candidates.Add(item);
                     }
                 }
             }
-            RefreshInfiniteList(GetFilterItemDataList(ItemSortUtility.GetSortedItemData(ItemFilter.CurFilterType, list, CurPageType), _behaviorList, _filterItemList));
+            RefreshInfiniteList(GetFilterItemDataList(ItemSortUtility.GetSortedItemData(ItemFilter.CurFilterType, candidates, CurPageType), _behaviorList, _filterItemList));
         }
     }
 }

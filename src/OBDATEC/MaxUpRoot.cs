@@ -64,10 +64,10 @@ namespace OBDATEC
 
         public void SetMaxUpResult()
         {
-            System.Collections.Generic.List<object> list = new System.Collections.Generic.List<object>();
+            System.Collections.Generic.List<object> animationParams = new System.Collections.Generic.List<object>();
             // Value 0 reaches WorkScript.Init through paraObj[0].
-            list.Add(0);
-            StartCoroutine(Singleton<UIPrefabManager>.Instance.InstancePrefabAsync(base.gameObject, WorkAnimationCallback, list, "ResourcesAB/AnimationUI/WorkAnimation", base.gameObject.name, true));
+            animationParams.Add(0);
+            StartCoroutine(Singleton<UIPrefabManager>.Instance.InstancePrefabAsync(base.gameObject, WorkAnimationCallback, animationParams, "ResourcesAB/AnimationUI/WorkAnimation", base.gameObject.name, true));
         }
 
         private void Start()
@@ -95,9 +95,9 @@ namespace OBDATEC
         {
             if (downloadedGameObject != null)
             {
-                int num = (int)paraObj[0];
+                int workType = (int)paraObj[0];
                 _workAnimation = downloadedGameObject;
-                _workAnimation.GetComponent<WorkScript>().Init(num, WorkAnimationEndaction);
+                _workAnimation.GetComponent<WorkScript>().Init(workType, WorkAnimationEndaction);
             }
             else
             {

@@ -222,17 +222,17 @@ namespace OBDATEC
         /// </summary>
         protected override void OnDestroy()
         {
-            MobInfo item = this._info as MobInfo;
-            if (item != null && item.DestroyedFlag && Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.MobComponents.ContainsKey(item.ActorInfoID))
+            MobInfo mobInfo = this._info as MobInfo;
+            if (mobInfo != null && mobInfo.DestroyedFlag && Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.MobComponents.ContainsKey(mobInfo.ActorInfoID))
             {
-                item.OnRemovedEvent();
+                mobInfo.OnRemovedEvent();
             }
         }
 
         protected override void OnRemovedEvent()
         {
-            MobInfo item = this._info as MobInfo;
-            Zenlebex.Framework.Singleton<OBDATEC.ClientPlugin.SpawnerManager>.Instance.DestroyMob(item);
+            MobInfo mobInfo = this._info as MobInfo;
+            Zenlebex.Framework.Singleton<OBDATEC.ClientPlugin.SpawnerManager>.Instance.DestroyMob(mobInfo);
             this.RemoveComponent();
         }
 
@@ -316,15 +316,15 @@ namespace OBDATEC
                 {
                     MobMainData data2 = BaseData<int, MobMainData>.Data[info.MobID];
                     base._transform.localScale = new Vector3(info.ActorInfo.Scale, info.ActorInfo.Scale, info.ActorInfo.Scale);
-                    ShadowCreator componentInChildren = base.GetComponentInChildren<ShadowCreator>();
-                    if (componentInChildren != null)
+                    ShadowCreator shadowCreator = base.GetComponentInChildren<ShadowCreator>();
+                    if (shadowCreator != null)
                     {
                         // Widens the shadow on x and z only.
-                        componentInChildren.transform.localScale = new Vector3(1.3f, 1f, 1.3f);
+                        shadowCreator.transform.localScale = new Vector3(1.3f, 1f, 1.3f);
                     }
                     else
                     {
-                        Debug.LogError("[MobInfoComponent.Start] Not expected Null. objname: " + base.gameObject.name + ", Shadow null? " + (componentInChildren == null), base.gameObject);
+                        Debug.LogError("[MobInfoComponent.Start] Not expected Null. objname: " + base.gameObject.name + ", Shadow null? " + (shadowCreator == null), base.gameObject);
                     }
                 }
             }
@@ -438,9 +438,9 @@ namespace OBDATEC
             MobInfo info = this._info as MobInfo;
             if ((info != null) && (info.BuffContainer != null))
             {
-                foreach (BuffInfo info2 in info.BuffContainer.Values)
+                foreach (BuffInfo buff in info.BuffContainer.Values)
                 {
-                    string str = BaseData<int, BuffMainData>.Data[info2.BuffID].BuffData[13];
+                    string str = BaseData<int, BuffMainData>.Data[buff.BuffID].BuffData[13];
                     // Any buff with one of these values stops the facing update below. Movement
                     // speed has already been handled above.
                     if ((str == "10") || (str == "20") || (str == "30"))

@@ -644,10 +644,10 @@ namespace OBDATEC
                 {
                     if (Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects.ContainsKey(_tmpSkillTargetIDList[i]))
                     {
-                        GameObject obj = Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects[_tmpSkillTargetIDList[i]];
-                        if (obj != null)
+                        GameObject targetObject = Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects[_tmpSkillTargetIDList[i]];
+                        if (targetObject != null)
                         {
-                            PlayerInfoComponent com = obj.GetComponent<PlayerInfoComponent>();
+                            PlayerInfoComponent com = targetObject.GetComponent<PlayerInfoComponent>();
                             if (com != null)
                             {
                                 com.OnHit();
@@ -849,9 +849,9 @@ namespace OBDATEC
                 // Only real characters get a health bar. Follow avatars do not.
                 if (_followStep == FollowStep.DontFollow)
                 {
-                    GameObject obj = PoolHelper.Spawn(_bloodSilderPool, _bloodSilderPath, UIRootUISkillController.Instance.gameObject);
-                    obj.transform.position = Vector3.zero;
-                    _baseBarInstance = obj.GetComponent<UIBaseBar>();
+                    GameObject barObject = PoolHelper.Spawn(_bloodSilderPool, _bloodSilderPath, UIRootUISkillController.Instance.gameObject);
+                    barObject.transform.position = Vector3.zero;
+                    _baseBarInstance = barObject.GetComponent<UIBaseBar>();
                     _targetBarInstance = _baseBarInstance as UITargetPlayerBar;
                     _targetBarInstance.SetOwner(transform, this);
 
@@ -1459,10 +1459,10 @@ namespace OBDATEC
 
                 if (Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects.ContainsKey(attackerID))
                 {
-                    GameObject obj = Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects[attackerID];
-                    if (obj != null)
+                    GameObject attacker = Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects[attackerID];
+                    if (attacker != null)
                     {
-                        PlayerInfoComponent com = obj.GetComponent<PlayerInfoComponent>();
+                        PlayerInfoComponent com = attacker.GetComponent<PlayerInfoComponent>();
                         if (com)
                             com.RegistTarget(Info.ActorInfoID);
                     }
@@ -2233,11 +2233,11 @@ namespace OBDATEC
             _skill = BaseData<int, SkillMainData>.Data[skillID];
 
             _duringSkill = true;
-            GameObject obj = null;
+            GameObject targetObject = null;
             var objs = Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects;
             if (objs.ContainsKey(targetID))
             {
-                obj = objs[targetID];
+                targetObject = objs[targetID];
             }
 
             if (_skill.SpreadPoint == SkillSpreadPoint.Self)
@@ -2247,9 +2247,9 @@ namespace OBDATEC
                     float radianAngle = gameObject.transform.localEulerAngles.y * Mathf.Deg2Rad;
                     _flyEffectTargetPos = gameObject.transform.position + Vector3.forward * SkillCommon.FindParam(_skill.SpreadParam1) * Mathf.Cos(radianAngle) + Vector3.up + Vector3.right * SkillCommon.FindParam(_skill.SpreadParam1) * Mathf.Sin(radianAngle);
                 }
-                else if (obj != null)
+                else if (targetObject != null)
                 {
-                    _flyEffectTargetPos = obj.transform.position;
+                    _flyEffectTargetPos = targetObject.transform.position;
                 }
             }
 
@@ -2287,7 +2287,7 @@ namespace OBDATEC
             // Special Function, number 119
             // Special Function, number 111
             // Normal flying effect
-            if (!DoSF113() && !DoSF119() && !DoSF111(obj) && _skill.FlyingVelocity > 0)
+            if (!DoSF113() && !DoSF119() && !DoSF111(targetObject) && _skill.FlyingVelocity > 0)
             {
                 // Vector3.zero means "no fixed point" here. In that case the projectile homes on
                 // the target object. The field is reset to zero at the end so a later launch does
@@ -2298,7 +2298,7 @@ namespace OBDATEC
                 }
                 else
                 {
-                    PlayFlyEffect(obj, false, _skill.FlyingVelocity, false);
+                    PlayFlyEffect(targetObject, false, _skill.FlyingVelocity, false);
                 }
             }
 

@@ -89,7 +89,7 @@ namespace OBDATEC
         /// </summary>
         private static int FilterQuestsByMainStory(int questID)
         {
-            int num = 0;
+            int queued = 0;
             NoticeQueue.Clear();
             foreach (KeyValuePair<int, PromptTriggerData> pair in BaseData<int, PromptTriggerData>.Data)
             {
@@ -97,10 +97,10 @@ namespace OBDATEC
                 if (((pair.Value.TriggerType == 1) && (data.Conditions[0].Value == questID)) && !IsComplete(data))
                 {
                     NoticeQueue.Add(data.ID);
-                    num++;
+                    queued++;
                 }
             }
-            return num;
+            return queued;
         }
 
         /// <summary>
@@ -109,14 +109,14 @@ namespace OBDATEC
         private static int FilterQuestByGuidQuest(int questID)
         {
             PromptTriggerData data;
-            int num = 0;
+            int queued = 0;
             NoticeQueue.Clear();
             if ((BaseData<int, PromptTriggerData>.Data.TryGetValue(questID, out data) && IsComplete(BaseData<int, SceneMain>.Data[questID])) && (data.TriggerType == 2))
             {
                 NoticeQueue.Add(questID);
-                num++;
+                queued++;
             }
-            return num;
+            return queued;
         }
 
         private static void Display(int questID)

@@ -88,21 +88,21 @@ namespace OBDATEC
 				return null;
 			}
 
-			Object obj = _store.Get(storeType, resPath);
-			if (obj != null)
-				return obj;
+			Object asset = _store.Get(storeType, resPath);
+			if (asset != null)
+				return asset;
 
 			// Typed loading makes sure a path shared by several asset types resolves to the type
 			// recorded from the bundle list.
 			if (_typeMap.ContainsKey(resPath)) {
-				obj = Resources.Load(resPath, _typeMap[resPath]);
+				asset = Resources.Load(resPath, _typeMap[resPath]);
 			} else {
-				obj = Resources.Load(resPath);
+				asset = Resources.Load(resPath);
 			}
 
-			if (obj != null) {
-				_store.Push(storeType, resPath, obj);
-				return obj;
+			if (asset != null) {
+				_store.Push(storeType, resPath, asset);
+				return asset;
 			} else {
 				return null;
 			}
@@ -816,9 +816,9 @@ namespace OBDATEC
 			string[] paths = Directory.Exists("Assets/" + dir) ? Directory.GetFiles("Assets/" + dir, assetName + ".*") : new string[0];
 			bool isLoadSucceed = false;
 			for (int i = 0; i < paths.Length; i++) {
-				Object obj = Resources.LoadAssetAtPath(paths[i], typeof(Object));
-				if (obj != null) {
-					_store.Push(resPath, obj, type);	
+				Object asset = Resources.LoadAssetAtPath(paths[i], typeof(Object));
+				if (asset != null) {
+					_store.Push(resPath, asset, type);	
 					isLoadSucceed = true;
 				}
 			}

@@ -20,10 +20,10 @@ namespace OBDATEC
         /// Both labels are reset to SatisfiedColor. The color tweens run only when the need is
         /// unmet, so a met need stays plain.
         /// </summary>
-        public void Display(string text1, string text2, bool isSatisfied)
+        public void Display(string needName, string needValue, bool isSatisfied)
         {
-            Label1.text = text1;
-            Label2.text = text2;
+            Label1.text = needName;
+            Label2.text = needValue;
 
             Label1.color = SatisfiedColor;
             Label2.color = SatisfiedColor;

@@ -17,11 +17,11 @@ namespace OBDATEC
         public override void Play(string[] actionParams)
         {
             // Param 0 is a localization key and param 1 is the speaker id as a string.
-            string text = Localization.Get(actionParams[0]);
-            string textID = actionParams[1];
+            string content = Localization.Get(actionParams[0]);
+            string speakerIDText = actionParams[1];
 
             // "0" means no speaker, and the action finishes at once so the sequence goes on.
-            if (textID == "0")
+            if (speakerIDText == "0")
             {
                 Debug.LogError("[SpeakAction.Play] Invalid speaker");
                 OnActionFinished();
@@ -37,7 +37,7 @@ namespace OBDATEC
             }
 
             // This throws on a non-numeric id.
-            int speakerID = int.Parse(textID);
+            int speakerID = int.Parse(speakerIDText);
             var speakerName = string.Empty;
             var talkerPath = string.Empty;
             // An id not in the table still shows the text, with an empty name and an empty prefab
@@ -52,7 +52,7 @@ namespace OBDATEC
             DramaSpeaker speaker = (DramaSpeaker)actor;
             // The array order must match DramaSpeaker.ActionDataIndex: Name, Content,
             // TalkerPrefabName. The action completes when the speaker calls back.
-            speaker.Display(speakerID, new string[] { speakerName, text, talkerPath }, OnActionFinished);
+            speaker.Display(speakerID, new string[] { speakerName, content, talkerPath }, OnActionFinished);
         }
 
         public override void Skip()

@@ -83,14 +83,14 @@ namespace OBDATEC
 			// Flattens the list into pairs, position then count: two entries give [pos0, count0,
 			// pos1, count1]. An empty list sends an empty array. The list itself is not cleared
 			// here.
-			int num = this.CurrentSelectedList.Count * 2;
-			long[] array = new long[num];
-			for (int i = 0; i < num; i += 2)
+			int length = this.CurrentSelectedList.Count * 2;
+			long[] posAndCounts = new long[length];
+			for (int i = 0; i < length; i += 2)
 			{
-				array[i] = this.CurrentSelectedList[i / 2].ContainerPos;
-				array[i + 1] = this.CurrentSelectedList[i / 2].Count;
+				posAndCounts[i] = this.CurrentSelectedList[i / 2].ContainerPos;
+				posAndCounts[i + 1] = this.CurrentSelectedList[i / 2].Count;
 			}
-			this._ownerInfo.SendRPCStoreSell(array);
+			this._ownerInfo.SendRPCStoreSell(posAndCounts);
 			this.OnSellingListChanged();
 		}
 
@@ -197,35 +197,35 @@ namespace OBDATEC
 			ArrayList arrayList = new ArrayList();
 			if (StoreData.DataDict.ContainsKey(storeID))
 			{
-				foreach (StoreData current in StoreData.DataDict[storeID].Values)
+				foreach (StoreData goods in StoreData.DataDict[storeID].Values)
 				{
 					if (filterType == ItemFilterType.All)
 					{
-						arrayList.Add(current);
+						arrayList.Add(goods);
 					}
 					else
 					{
 						ItemFilterType itemFilterType = ItemFilterType.All;
-						int itemID = current.ItemID;
-						if (BaseData<int, UsableItemData>.Data.ContainsKey(current.ItemID))
+						int itemID = goods.ItemID;
+						if (BaseData<int, UsableItemData>.Data.ContainsKey(goods.ItemID))
 						{
 							itemFilterType = (ItemFilterType)BaseData<int, UsableItemData>.Data[itemID].FilterType;
 						}
-						else if (BaseData<int, UnUsableItemData>.Data.ContainsKey(current.ItemID))
+						else if (BaseData<int, UnUsableItemData>.Data.ContainsKey(goods.ItemID))
 						{
 							itemFilterType = (ItemFilterType)BaseData<int, UnUsableItemData>.Data[itemID].FilterType;
 						}
-						else if (BaseData<int, AvatarGroupData>.Data.ContainsKey(current.ItemID))
+						else if (BaseData<int, AvatarGroupData>.Data.ContainsKey(goods.ItemID))
 						{
 							itemFilterType = (ItemFilterType)BaseData<int, AvatarGroupData>.Data[itemID].SelectType;
 						}
-						else if (BaseData<int, EquipData>.Data.ContainsKey(current.ItemID))
+						else if (BaseData<int, EquipData>.Data.ContainsKey(goods.ItemID))
 						{
 							itemFilterType = ItemFilterType.Decoration;
 						}
 						if (itemFilterType == filterType)
 						{
-							arrayList.Add(current);
+							arrayList.Add(goods);
 						}
 					}
 				}

@@ -40,8 +40,8 @@ namespace OBDATEC
 				}
 				if (SubAvatarList._dummyInstance == null)
 				{
-					GameObject gameObject = new GameObject("EventList_dummyInstance");
-					SubAvatarList._dummyInstance = gameObject.AddComponent<SubAvatarList>();
+					GameObject holder = new GameObject("EventList_dummyInstance");
+					SubAvatarList._dummyInstance = holder.AddComponent<SubAvatarList>();
 				}
 				SubAvatarList._dummyInstance.gameObject.SetActive(true);
 				return SubAvatarList._dummyInstance;
@@ -103,30 +103,30 @@ namespace OBDATEC
 		private void ListGenerater()
 		{
 			List<int> subAvatarLevelData = SubAvatarUtility.GetSubAvatarLevelData();
-			List<SubAvatarCellData> list = new List<SubAvatarCellData>();
+			List<SubAvatarCellData> cells = new List<SubAvatarCellData>();
 			// Slots after the first empty or locked one are not useable, so slots fill in order.
 			// For positions [12, -1, 40] this gives true, true, false. The level list must have an
 			// entry for every slot.
-			bool flag = true;
-			int num = 0;
-			foreach (KeyValuePair<string, SubAvatarUtility.SubAvatarData> current in this._playerInfo.NewSubAvaterData["SubAvatar" + this._posType])
+			bool useable = true;
+			int slot = 0;
+			foreach (KeyValuePair<string, SubAvatarUtility.SubAvatarData> entry in this._playerInfo.NewSubAvaterData["SubAvatar" + this._posType])
 			{
-				SubAvatarCellData item = new SubAvatarCellData
+				SubAvatarCellData cell = new SubAvatarCellData
 				{
-					SlotCount = num,
-					ItemPos = current.Value.ItemPos,
-					OpenLevel = subAvatarLevelData[num],
+					SlotCount = slot,
+					ItemPos = entry.Value.ItemPos,
+					OpenLevel = subAvatarLevelData[slot],
 					PosType = this._posType,
-					IsUseable = (flag && current.Value.ItemPos != -2)
+					IsUseable = (useable && entry.Value.ItemPos != -2)
 				};
-				if (current.Value.ItemPos == -1 || current.Value.ItemPos == -2)
+				if (entry.Value.ItemPos == -1 || entry.Value.ItemPos == -2)
 				{
-					flag = false;
+					useable = false;
 				}
-				list.Add(item);
-				num++;
+				cells.Add(cell);
+				slot++;
 			}
-			ArrayList itemGeneraterData = new ArrayList(list);
+			ArrayList itemGeneraterData = new ArrayList(cells);
 			if (this._itemPopulator != null)
 			{
 				this._itemPopulator.InitTableView(itemGeneraterData);

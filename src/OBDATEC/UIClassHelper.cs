@@ -189,12 +189,12 @@ namespace OBDATEC
             }
         }
 
-        public static void SetArrowRotation(GameObject obj, Vector3 value)
+        public static void SetArrowRotation(GameObject arrow, Vector3 value)
         {
-            if (obj != null)
+            if (arrow != null)
             {
                 // Rotate adds to the current rotation, so repeated calls accumulate.
-                obj.transform.Rotate(value);
+                arrow.transform.Rotate(value);
             }
             else
             {

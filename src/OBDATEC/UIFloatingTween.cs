@@ -184,12 +184,12 @@ namespace OBDATEC
             switch (type)
             {
                 case FloatingTextManager.TextType.Digit:
-                    string str = text;
+                    string digitText = text;
                     if (text.Length > _maxDamage.Length)
                     {
-                        str = _maxDamage;
+                        digitText = _maxDamage;
                     }
-                    var digitList = str.ToCharArray();
+                    var digitList = digitText.ToCharArray();
                     for (int i = 0; i < digitList.Length; i++)
                         if (i < DigitLabel.Length)
                             DigitLabel[i].text += digitList[i];
@@ -203,12 +203,12 @@ namespace OBDATEC
                 case FloatingTextManager.TextType.CritDigit:
                     // Crit text gets one more character than plain digits. For example, 7
                     // characters are kept, and 8 become 999999.
-                    string str1 = text;
+                    string critDigitText = text;
                     if (text.Length > (_maxDamage.Length + 1))                //1為爆擊碼的長度
                     {
-                        str1 = _maxDamage;
+                        critDigitText = _maxDamage;
                     }
-                    var criticalDigitList = str1.ToCharArray();
+                    var criticalDigitList = critDigitText.ToCharArray();
                     for (int i = 0; i < criticalDigitList.Length; i++)
                         if (i < CriticalDigitLabel.Length)
                             CriticalDigitLabel[i].text += criticalDigitList[i];

@@ -57,12 +57,12 @@ public class UIFollowTarget : MonoBehaviour
     /// Set the visibility of this object, marking its state dirty in the process.
     /// </summary>
 
-    void SetVisible(bool val)
+    void SetVisible(bool visible)
     {
-        IsVisible = val;
+        IsVisible = visible;
         for (int i = 0, imax = mTrans.childCount; i < imax; ++i)
         {
-            NGUITools.SetActive(mTrans.GetChild(i).gameObject, val);
+            NGUITools.SetActive(mTrans.GetChild(i).gameObject, visible);
         }
     }
 

@@ -43,12 +43,12 @@ namespace OBDATEC
         /// </summary>
         static UIMailBehavior()
         {
-            Dictionary<int, string> dictionary = new Dictionary<int, string>();
-            dictionary.Add(0, "474");
-            dictionary.Add(1, "475");
-            dictionary.Add(2, "476");
-            dictionary.Add(3, "477");
-            _localizeTimeDict = dictionary;
+            Dictionary<int, string> timeKeys = new Dictionary<int, string>();
+            timeKeys.Add(0, "474");
+            timeKeys.Add(1, "475");
+            timeKeys.Add(2, "476");
+            timeKeys.Add(3, "477");
+            _localizeTimeDict = timeKeys;
             _spanDataDict = new Dictionary<int, int>();
         }
 
@@ -242,15 +242,15 @@ namespace OBDATEC
             else
             {
                 string moneyType = this._itemDataDict["money_type"].ToString();
-                string str2 = string.Empty;
+                string localizeID = string.Empty;
                 if (!UIAccumulateBaseHelper.IsContainKey(UIAccumulateBaseHelper.CheckType.KeyToLocalizeIDDict, moneyType))
                 {
-                    this.MailTitle.text = str2;
+                    this.MailTitle.text = localizeID;
                 }
                 else
                 {
-                    str2 = UIAccumulateBaseHelper.GetLocalizeID(moneyType);
-                    this.MailTitle.text = Localization.Get(str2) + " X " + this._itemDataDict["money_value"].ToString();
+                    localizeID = UIAccumulateBaseHelper.GetLocalizeID(moneyType);
+                    this.MailTitle.text = Localization.Get(localizeID) + " X " + this._itemDataDict["money_value"].ToString();
                 }
             }
         }

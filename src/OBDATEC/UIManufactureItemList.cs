@@ -213,16 +213,16 @@ namespace OBDATEC
         private int GetItemNumber(int itemID)
         {
             ArrayList itemList = BackPack.GetItemList(ItemFilterType.Decoration);
-            int num = 0;
+            int matches = 0;
             for (int i = 0; i < itemList.Count; i++)
             {
                 ItemBase itemBase = (ItemBase)itemList[i];
                 if (itemBase.ItemID == itemID)
                 {
-                    num++;
+                    matches++;
                 }
             }
-            return num;
+            return matches;
         }
 
         /// <summary>

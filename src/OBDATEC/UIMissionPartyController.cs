@@ -512,9 +512,9 @@ namespace OBDATEC
                 CommonLogger.Error("[UIMissionPartyController.SetTeamDataExistPage] SceneMain not contain key [" + questId + "]");
                 return;
             }
-            string str = PlayerPrefs.GetString(_curInfo.PlayerName + "MatchData");
+            string savedMatch = PlayerPrefs.GetString(_curInfo.PlayerName + "MatchData");
             // Decode also fills _curQuestID and _curQuestGuid.
-            MatchData matchData = MatchData.Decode(str, ref _curQuestID, ref _curQuestGuid);
+            MatchData matchData = MatchData.Decode(savedMatch, ref _curQuestID, ref _curQuestGuid);
             SceneMain sceneMainData = BaseData<int, SceneMain>.Data[questId];
 
             // The panel opens only when the saved scene belongs to this element's group. The tab

@@ -37,21 +37,21 @@ namespace OBDATEC
 			}
 			// Stays false when nothing matched, which also covers a null item, and then the remove
 			// button is hidden.
-			bool flag = false;
+			bool matched = false;
 			for (int i = 0; i < this.InfoDisplayers.Length; i++)
 			{
 				if (itemInfo != null && this.InfoDisplayers[i].Type == itemInfo.SrcType)
 				{
 					this.InfoDisplayers[i].TurnOn(itemInfo);
 					this.QualityDisplayer.Init(itemInfo.ItemID);
-					flag = true;
+					matched = true;
 				}
 				else
 				{
 					this.InfoDisplayers[i].TurnOff();
 				}
 			}
-			if (!flag && this.RemoveBtn != null)
+			if (!matched && this.RemoveBtn != null)
 			{
 				this.RemoveBtn.gameObject.SetActive(false);
 			}

@@ -31,8 +31,8 @@ namespace OBDATEC {
         /// </summary>
         public void OnUseRule()
         {
-            GameObject obj2 = new GameObject();
-            MenuPage page = obj2.AddComponent<MenuPage>();
+            GameObject pageObject = new GameObject();
+            MenuPage page = pageObject.AddComponent<MenuPage>();
             page.Depth = 10;
             page.ChangeTo(this.ButtonSetting.PrefabName, this.ButtonSetting.ScriptName, new object[] { this.ButtonSetting });
         }

@@ -61,11 +61,11 @@ namespace OBDATEC
             int levelLimit = BaseData<int, ReforgeData>.Data[reforgeNum + 1].LevelLimit;
             long expCap = dataDictExp[levelLimit - 1];
             long enhanceExp = this._selectEquip.EnhanceExp;
-            List<string> stringList = new List<string>(this.MaterialSelect.AllowSelectByOrder);
+            List<string> allowedIDs = new List<string>(this.MaterialSelect.AllowSelectByOrder);
             // There is one slot per allowed ID, at that ID's position in the order list. IDs with
             // no matching item stay null and are skipped below. If several stacks share an ID, the
             // last one in _filterItemList wins.
-            UIObjSelectList.TempItemBaseCache[] array = new UIObjSelectList.TempItemBaseCache[this.MaterialSelect.AllowSelectByOrder.Length];
+            UIObjSelectList.TempItemBaseCache[] slots = new UIObjSelectList.TempItemBaseCache[this.MaterialSelect.AllowSelectByOrder.Length];
             int index = 0;
             while (index < this._filterItemList.Count)
             {
@@ -74,11 +74,11 @@ namespace OBDATEC
                 this._clickItem = this._filterItemList[index];
                 this._clickItemIndex = index;
                 this._clickItemPos = this._clickItem.Container.ContainerPos;
-                if (this._clickItem.SrcType == ItemType.UnUsableItem && stringList.Contains(this._clickItem.ItemID.ToString()))
-                    array[stringList.IndexOf(this._clickItem.ItemID.ToString())] = new UIObjSelectList.TempItemBaseCache(this._clickItem, this._clickItemIndex, this._clickItemPos);
+                if (this._clickItem.SrcType == ItemType.UnUsableItem && allowedIDs.Contains(this._clickItem.ItemID.ToString()))
+                    slots[allowedIDs.IndexOf(this._clickItem.ItemID.ToString())] = new UIObjSelectList.TempItemBaseCache(this._clickItem, this._clickItemIndex, this._clickItemPos);
                 ++index;
             }
-            List<UIObjSelectList.TempItemBaseCache> baseCacheList = new List<UIObjSelectList.TempItemBaseCache>(array);
+            List<UIObjSelectList.TempItemBaseCache> baseCacheList = new List<UIObjSelectList.TempItemBaseCache>(slots);
             int slot = 0;
             while (slot < baseCacheList.Count && enhanceExp < expCap)
             {
@@ -87,7 +87,7 @@ namespace OBDATEC
                     this._clickItem = baseCacheList[slot].Item;
                     this._clickItemIndex = baseCacheList[slot].Index;
                     this._clickItemPos = baseCacheList[slot].Item.Container.ContainerPos;
-                    if (this._clickItem.SrcType == ItemType.UnUsableItem && stringList.Contains(this._clickItem.ItemID.ToString()))
+                    if (this._clickItem.SrcType == ItemType.UnUsableItem && allowedIDs.Contains(this._clickItem.ItemID.ToString()))
                     {
                         // Raises the quantity one step at a time and stops as soon as the cap is
                         // met, so no more of a material is taken than needed. Step 0 is ignored by
@@ -137,10 +137,10 @@ namespace OBDATEC
                     // input, and an item of any other type is not added on press.
                     if (this._clickItem.SrcType == ItemType.Equip)
                     {
-                        BackPackItemBehaviorNew byItemContainerPos = ItemPopulator.GetBehaviorByItemContainerPos(this._clickItemPos) as BackPackItemBehaviorNew;
+                        BackPackItemBehaviorNew cellBehavior = ItemPopulator.GetBehaviorByItemContainerPos(this._clickItemPos) as BackPackItemBehaviorNew;
                         this.ItemPosAndNumList.Add(this._clickItemPos, 1);
                         this.MaterialDic.Add(this._clickItem, 1);
-                        byItemContainerPos.SetOrderAndQuantity(this.MaterialDic.Count - 1, 1);
+                        cellBehavior.SetOrderAndQuantity(this.MaterialDic.Count - 1, 1);
                         this.MaterialSelect.ResetText(this.MaterialDic);
                     }
                     else if (this._clickItem.SrcType == ItemType.UnUsableItem)
@@ -157,7 +157,7 @@ namespace OBDATEC
                 }
                 else
                 {
-                    BackPackItemBehaviorNew byItemContainerPos = ItemPopulator.GetBehaviorByItemContainerPos(this._clickItemPos) as BackPackItemBehaviorNew;
+                    BackPackItemBehaviorNew cellBehavior = ItemPopulator.GetBehaviorByItemContainerPos(this._clickItemPos) as BackPackItemBehaviorNew;
                     if (ItemDataUtility.ItemPosToOrderAndQuantityData.ContainsKey(this._clickItemPos))
                     {
                         ItemDataUtility.ItemPosToOrderAndQuantityData.Remove(this._clickItemPos);
@@ -274,17 +274,17 @@ namespace OBDATEC
             {
                 while (enumerator.MoveNext())
                 {
-                    ItemBase current = enumerator.Current;
-                    if (current != BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem)
+                    ItemBase item = enumerator.Current;
+                    if (item != BasePlayerInfoMediator<MainUIMediator>.Instance.SelectItem)
                     {
-                        if (current.SrcType == ItemType.Equip)
+                        if (item.SrcType == ItemType.Equip)
                         {
-                            Equip equip = current as Equip;
+                            Equip equip = item as Equip;
                             if (!equip.IsEquiping())
-                                itemBaseList.Add(current);
+                                itemBaseList.Add(item);
                         }
                         else
-                            itemBaseList.Add(current);
+                            itemBaseList.Add(item);
                     }
                 }
             }
@@ -299,35 +299,35 @@ namespace OBDATEC
         {
             // int.Parse throws on non-numeric text. Zero or negative counts change nothing, and
             // counts above the stack size are cut to it.
-            int num = int.Parse(value);
-            if (num <= 0)
+            int amount = int.Parse(value);
+            if (amount <= 0)
                 return;
-            BackPackItemBehaviorNew byItemContainerPos = ItemPopulator.GetBehaviorByItemContainerPos(this._clickItemPos) as BackPackItemBehaviorNew;
-            if (num > this._clickItem.GetItemNum())
-                num = this._clickItem.GetItemNum();
+            BackPackItemBehaviorNew cellBehavior = ItemPopulator.GetBehaviorByItemContainerPos(this._clickItemPos) as BackPackItemBehaviorNew;
+            if (amount > this._clickItem.GetItemNum())
+                amount = this._clickItem.GetItemNum();
             // The count before adding is the new entry's zero-based order, so a third item gets
             // order 2.
             int count = this.MaterialDic.Count;
             if (this.MaterialDic.ContainsKey(this._clickItem))
             {
                 int index = count - 1;
-                this.MaterialDic[this._clickItem] = num;
-                this.ItemPosAndNumList[this._clickItemPos] = num;
-                ItemDataUtility.ItemPosToOrderAndQuantityData[this._clickItemPos] = new ItemDataUtility.OrderAndQuantityData(index, num);
-                if ((Object)byItemContainerPos != (Object)null)
+                this.MaterialDic[this._clickItem] = amount;
+                this.ItemPosAndNumList[this._clickItemPos] = amount;
+                ItemDataUtility.ItemPosToOrderAndQuantityData[this._clickItemPos] = new ItemDataUtility.OrderAndQuantityData(index, amount);
+                if ((Object)cellBehavior != (Object)null)
                 {
                     // The cell keeps the order it already shows, and only its quantity changes.
-                    int orderNumberData = byItemContainerPos.OrderNumberData;
-                    byItemContainerPos.UpgradeSetOrderAndQuantity(orderNumberData, num);
+                    int orderNumberData = cellBehavior.OrderNumberData;
+                    cellBehavior.UpgradeSetOrderAndQuantity(orderNumberData, amount);
                 }
             }
             else
             {
-                this.ItemPosAndNumList.Add(this._clickItemPos, num);
-                this.MaterialDic.Add(this._clickItem, num);
-                ItemDataUtility.ItemPosToOrderAndQuantityData[this._clickItemPos] = new ItemDataUtility.OrderAndQuantityData(count, num);
-                if ((Object)byItemContainerPos != (Object)null)
-                    byItemContainerPos.UpgradeSetOrderAndQuantity(count, num);
+                this.ItemPosAndNumList.Add(this._clickItemPos, amount);
+                this.MaterialDic.Add(this._clickItem, amount);
+                ItemDataUtility.ItemPosToOrderAndQuantityData[this._clickItemPos] = new ItemDataUtility.OrderAndQuantityData(count, amount);
+                if ((Object)cellBehavior != (Object)null)
+                    cellBehavior.UpgradeSetOrderAndQuantity(count, amount);
             }
             this.MaterialSelect.ResetText(this.MaterialDic);
         }
@@ -339,16 +339,16 @@ namespace OBDATEC
         /// </summary>
         private void ItemCellOrderOn()
         {
-            int num = 0;
+            int cellOrder = 0;
             using (Dictionary<int, int>.Enumerator enumerator = this.ItemPosAndNumList.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
-                    KeyValuePair<int, int> current = enumerator.Current;
-                    BackPackItemBehaviorNew byItemContainerPos = ItemPopulator.GetBehaviorByItemContainerPos(current.Key) as BackPackItemBehaviorNew;
-                    if ((bool)((Object)byItemContainerPos))
-                        byItemContainerPos.SetOrderAndQuantityUpgradeList(num, current.Value);
-                    ++num;
+                    KeyValuePair<int, int> entry = enumerator.Current;
+                    BackPackItemBehaviorNew cellBehavior = ItemPopulator.GetBehaviorByItemContainerPos(entry.Key) as BackPackItemBehaviorNew;
+                    if ((bool)((Object)cellBehavior))
+                        cellBehavior.SetOrderAndQuantityUpgradeList(cellOrder, entry.Value);
+                    ++cellOrder;
                 }
             }
         }
@@ -363,10 +363,10 @@ namespace OBDATEC
             {
                 while (enumerator.MoveNext())
                 {
-                    KeyValuePair<int, int> current = enumerator.Current;
-                    BackPackItemBehaviorNew byItemContainerPos = ItemPopulator.GetBehaviorByItemContainerPos(current.Key) as BackPackItemBehaviorNew;
-                    if ((bool)((Object)byItemContainerPos))
-                        byItemContainerPos.SetSelectObjectActive(false);
+                    KeyValuePair<int, int> entry = enumerator.Current;
+                    BackPackItemBehaviorNew cellBehavior = ItemPopulator.GetBehaviorByItemContainerPos(entry.Key) as BackPackItemBehaviorNew;
+                    if ((bool)((Object)cellBehavior))
+                        cellBehavior.SetSelectObjectActive(false);
                 }
             }
         }
@@ -379,59 +379,59 @@ namespace OBDATEC
         /// </summary>
         private long GetMaterialExp()
         {
-            long num = 0;
+            long totalExp = 0;
             using (Dictionary<ItemBase, int>.Enumerator enumerator = this.MaterialDic.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
-                    KeyValuePair<ItemBase, int> current = enumerator.Current;
-                    ItemBase key = current.Key;
-                    int num1 = current.Value;
-                    switch (key.SrcType)
+                    KeyValuePair<ItemBase, int> entry = enumerator.Current;
+                    ItemBase material = entry.Key;
+                    int selectedAmount = entry.Value;
+                    switch (material.SrcType)
                     {
                         case ItemType.Equip:
-                            Equip equip = (Equip)key;
+                            Equip equip = (Equip)material;
                             if (BaseData<string, Constant>.Data.ContainsKey("AccessoryEXP") && BaseData<int, EquipData>.Data.ContainsKey(equip.ItemID))
                             {
                                 switch (BaseData<int, EquipData>.Data[equip.ItemID].Quality)
                                 {
                                     case 1:
-                                        num += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value01;
+                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value01;
                                         break;
                                     case 2:
-                                        num += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value02;
+                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value02;
                                         break;
                                     case 3:
-                                        num += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value03;
+                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value03;
                                         break;
                                     case 4:
-                                        num += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value04;
+                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value04;
                                         break;
                                     case 5:
-                                        num += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value05;
+                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value05;
                                         break;
                                 }
                                 break;
                             }
                             break;
                         case ItemType.UsableItem:
-                            Item obj1 = (Item)key;
-                            long enhanceExp1 = (long)BaseData<int, UsableItemData>.Data[obj1.ItemID].EnhanceExp;
-                            int num2 = num1;
+                            Item usableItem = (Item)material;
+                            long enhanceExp1 = (long)BaseData<int, UsableItemData>.Data[usableItem.ItemID].EnhanceExp;
+                            int num2 = selectedAmount;
                             long num3 = enhanceExp1 * (long)num2;
-                            num += num3;
+                            totalExp += num3;
                             break;
                         case ItemType.UnUsableItem:
-                            UnUsableltem obj2 = (UnUsableltem)key;
-                            long enhanceExp2 = (long)BaseData<int, UnUsableItemData>.Data[obj2.ItemID].EnhanceExp;
-                            int num4 = num1;
+                            UnUsableltem unUsableItem = (UnUsableltem)material;
+                            long enhanceExp2 = (long)BaseData<int, UnUsableItemData>.Data[unUsableItem.ItemID].EnhanceExp;
+                            int num4 = selectedAmount;
                             long num5 = enhanceExp2 * (long)num4;
-                            num += num5;
+                            totalExp += num5;
                             break;
                     }
                 }
             }
-            return num;
+            return totalExp;
         }
 
         /// <summary>
