@@ -93,7 +93,7 @@ namespace OBDATEC
                         // met, so no more of a material is taken than needed. Step 0 is ignored by
                         // GetMaterialNum, and the loop may run up to the whole stack. For example,
                         // from 700 toward 1000 with 50 exp each, it stops at 6 pieces.
-                        for (int quantity = 0; (long)quantity <= (long)this._clickItem.GetItemNum() && enhanceExp < expCap; ++quantity)
+                        for (int quantity = 0; quantity <= this._clickItem.GetItemNum() && enhanceExp < expCap; ++quantity)
                         {
                             this.GetMaterialNum(quantity.ToString());
                             enhanceExp = this._selectEquip.EnhanceExp + this.GetMaterialExp();
@@ -314,7 +314,7 @@ namespace OBDATEC
                 this.MaterialDic[this._clickItem] = amount;
                 this.ItemPosAndNumList[this._clickItemPos] = amount;
                 ItemDataUtility.ItemPosToOrderAndQuantityData[this._clickItemPos] = new ItemDataUtility.OrderAndQuantityData(index, amount);
-                if ((Object)cellBehavior != (Object)null)
+                if (cellBehavior != null)
                 {
                     // The cell keeps the order it already shows, and only its quantity changes.
                     int orderNumberData = cellBehavior.OrderNumberData;
@@ -326,7 +326,7 @@ namespace OBDATEC
                 this.ItemPosAndNumList.Add(this._clickItemPos, amount);
                 this.MaterialDic.Add(this._clickItem, amount);
                 ItemDataUtility.ItemPosToOrderAndQuantityData[this._clickItemPos] = new ItemDataUtility.OrderAndQuantityData(count, amount);
-                if ((Object)cellBehavior != (Object)null)
+                if (cellBehavior != null)
                     cellBehavior.UpgradeSetOrderAndQuantity(count, amount);
             }
             this.MaterialSelect.ResetText(this.MaterialDic);
@@ -346,7 +346,7 @@ namespace OBDATEC
                 {
                     KeyValuePair<int, int> entry = enumerator.Current;
                     BackPackItemBehaviorNew cellBehavior = ItemPopulator.GetBehaviorByItemContainerPos(entry.Key) as BackPackItemBehaviorNew;
-                    if ((bool)((Object)cellBehavior))
+                    if (cellBehavior)
                         cellBehavior.SetOrderAndQuantityUpgradeList(cellOrder, entry.Value);
                     ++cellOrder;
                 }
@@ -365,7 +365,7 @@ namespace OBDATEC
                 {
                     KeyValuePair<int, int> entry = enumerator.Current;
                     BackPackItemBehaviorNew cellBehavior = ItemPopulator.GetBehaviorByItemContainerPos(entry.Key) as BackPackItemBehaviorNew;
-                    if ((bool)((Object)cellBehavior))
+                    if (cellBehavior)
                         cellBehavior.SetSelectObjectActive(false);
                 }
             }
@@ -396,19 +396,19 @@ namespace OBDATEC
                                 switch (BaseData<int, EquipData>.Data[equip.ItemID].Quality)
                                 {
                                     case 1:
-                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value01;
+                                        totalExp += BaseData<string, Constant>.Data["AccessoryEXP"].Value01;
                                         break;
                                     case 2:
-                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value02;
+                                        totalExp += BaseData<string, Constant>.Data["AccessoryEXP"].Value02;
                                         break;
                                     case 3:
-                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value03;
+                                        totalExp += BaseData<string, Constant>.Data["AccessoryEXP"].Value03;
                                         break;
                                     case 4:
-                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value04;
+                                        totalExp += BaseData<string, Constant>.Data["AccessoryEXP"].Value04;
                                         break;
                                     case 5:
-                                        totalExp += (long)BaseData<string, Constant>.Data["AccessoryEXP"].Value05;
+                                        totalExp += BaseData<string, Constant>.Data["AccessoryEXP"].Value05;
                                         break;
                                 }
                                 break;
@@ -416,17 +416,13 @@ namespace OBDATEC
                             break;
                         case ItemType.UsableItem:
                             Item usableItem = (Item)material;
-                            long enhanceExp1 = (long)BaseData<int, UsableItemData>.Data[usableItem.ItemID].EnhanceExp;
-                            int num2 = selectedAmount;
-                            long num3 = enhanceExp1 * (long)num2;
-                            totalExp += num3;
+                            long enhanceExp1 = BaseData<int, UsableItemData>.Data[usableItem.ItemID].EnhanceExp;
+                            totalExp += enhanceExp1 * selectedAmount;
                             break;
                         case ItemType.UnUsableItem:
                             UnUsableltem unUsableItem = (UnUsableltem)material;
-                            long enhanceExp2 = (long)BaseData<int, UnUsableItemData>.Data[unUsableItem.ItemID].EnhanceExp;
-                            int num4 = selectedAmount;
-                            long num5 = enhanceExp2 * (long)num4;
-                            totalExp += num5;
+                            long enhanceExp2 = BaseData<int, UnUsableItemData>.Data[unUsableItem.ItemID].EnhanceExp;
+                            totalExp += enhanceExp2 * selectedAmount;
                             break;
                     }
                 }
