@@ -80,8 +80,8 @@ public class UIRPMedalAll : UIObject
                 RewardIcon.spriteName = rewardList[i].RewardIcon;
                 WeekRP.text = MainUIMediator.Instance.RaidPoint + "/" + rewardList[i].RangeStartValue;
                 MyPtLabel.text = string.Format("{0} pt", MainUIMediator.Instance.RaidPoint);
-                int num = (int)rewardList[i].RangeStartValue - MainUIMediator.Instance.RaidPoint;
-                NeedPtLabel.text = string.Format("{0} {1}", Localization.Get("823"), num);
+                int neededPoints = (int)rewardList[i].RangeStartValue - MainUIMediator.Instance.RaidPoint;
+                NeedPtLabel.text = string.Format("{0} {1}", Localization.Get("823"), neededPoints);
                 NextRewardName.text = GetRewardName(rewardList[i]);
                 UIUtility.ObjectSetActive(NextRewardName.gameObject, true);
                 RPButtonCollider.enabled = true;

@@ -34,9 +34,9 @@ namespace OBDATEC
 
             for (int ii = 0; ii < data.MaterialList.Count; ii++)
             {
-                int num = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(data.MaterialList[ii].ItemID, ItemFilterType.Material);
+                int have = BasePlayerInfoMediator<ContainerMediator>.Instance.GetItemNum(data.MaterialList[ii].ItemID, ItemFilterType.Material);
                 int need = data.MaterialList[ii].ItemNum;
-                if (num < need)
+                if (have < need)
                 {
                     return true;
                 }

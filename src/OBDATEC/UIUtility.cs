@@ -309,8 +309,8 @@ namespace OBDATEC
 					{
 						// C# % keeps the dividend's sign (-7 % 10 is -7), so Abs is needed for a
 						// valid index. This also keeps int.MinValue in range.
-						int num = Mathf.Abs(i % 10);
-						result += FULL_WIDTH_NUMBER_INDEXS[num];
+						int digit = Mathf.Abs(i % 10);
+						result += FULL_WIDTH_NUMBER_INDEXS[digit];
 					}
 					// Digits are collected lowest first and the sign is added last, so one reverse
 					// fixes both. For -120: "０２１－" becomes "－１２０".

@@ -76,8 +76,8 @@ namespace OBDATEC
             // An existing entry for this actor id is destroyed and removed first, so Add never
             // throws on a duplicate key.
             if (allInstance.ContainsKey(info.ActorInfoID)) {
-                GameObject obj = allInstance[info.ActorInfoID];
-                Object.Destroy(obj);
+                GameObject oldRole = allInstance[info.ActorInfoID];
+                Object.Destroy(oldRole);
                 allInstance.Remove(info.ActorInfoID);
                 info.Release(true);
             }

@@ -456,9 +456,9 @@ namespace OBDATEC
 
 		private bool SpecialCheck(Voice voice)
 		{
-			MainPlayerInfoComponent component = GetComponent<MainPlayerInfoComponent>();
+			MainPlayerInfoComponent mainPlayerComp = GetComponent<MainPlayerInfoComponent>();
 			// Only the main player is checked for being alive. Other characters pass.
-			if ((bool)component && !component.IsAlive())
+			if ((bool)mainPlayerComp && !mainPlayerComp.IsAlive())
 			{
 				return false;
 			}
@@ -561,10 +561,10 @@ namespace OBDATEC
 
 		private void InitMobInfo()
 		{
-			MobInfoComponent component = GetComponent<MobInfoComponent>();
-			if ((bool)component && component.Info is MobInfo)
+			MobInfoComponent mobInfoComp = GetComponent<MobInfoComponent>();
+			if ((bool)mobInfoComp && mobInfoComp.Info is MobInfo)
 			{
-				MobInfo mobInfo = component.Info as MobInfo;
+				MobInfo mobInfo = mobInfoComp.Info as MobInfo;
 				// An unknown MobID throws here.
 				_group = (RelationType)BaseData<int, MobMainData>.Data[mobInfo.MobID].Faction;
 			}

@@ -833,10 +833,10 @@ namespace Zenlebex.Framework
             else if (AvatarHelper.Instance.SaveCameraPos != Vector3.zero)
             {
                 float offsetY = RotationOffset(AvatarHelper.Instance.SavePlayerForward, _characterTransform.forward);
-                Vector3 temp = AvatarHelper.Instance.SaveCameraPos;
+                Vector3 savedPos = AvatarHelper.Instance.SaveCameraPos;
                 // Subtracting the heading change keeps the camera at the same angle to the
                 // character as when it was saved.
-                cameraPosition = TranToCartesianCoordinate(new Vector3(temp.x, temp.y, temp.z - offsetY));
+                cameraPosition = TranToCartesianCoordinate(new Vector3(savedPos.x, savedPos.y, savedPos.z - offsetY));
                 
                 // Saved positions are relative to the look-at point, so the offset is added back.
                 // Map data is relative to the character position.

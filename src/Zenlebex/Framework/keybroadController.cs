@@ -282,13 +282,13 @@ namespace Zenlebex.Framework
             {
                 GameObject UIRoot = GameObject.Find("UI Root");
                 if (UIRoot == null) return false;
-                Transform transform1 = UIRoot.transform.Find("ActionUI");
-                if (transform1 == null) return false;
-                transform1 = transform1.Find("BtnHide");
-                if (transform1 == null) return false;
-                transform1 = transform1.Find("CDMask");
-                if (transform1 == null) return false;
-                _hideCDMask=transform1.gameObject.GetComponent<UISprite>();
+                Transform node = UIRoot.transform.Find("ActionUI");
+                if (node == null) return false;
+                node = node.Find("BtnHide");
+                if (node == null) return false;
+                node = node.Find("CDMask");
+                if (node == null) return false;
+                _hideCDMask=node.gameObject.GetComponent<UISprite>();
                 if (_hideCDMask == null) return false;
             }
             // A nonzero fill means the cooldown is still running.

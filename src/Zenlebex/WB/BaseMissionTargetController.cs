@@ -119,7 +119,7 @@ namespace Zenlebex.WB
 		/// </summary>
 		protected void setLableNum(int value, UILabel[] labels)
 		{
-			int num = value;
+			int inputValue = value;
 			for (int i = 0; i < labels.Length; i++)
 			{
 				if (value > 0 || i == 0)
@@ -138,7 +138,7 @@ namespace Zenlebex.WB
 				Debug.LogWarning(string.Concat(new object[]
 				{
 					"[BaseMissionTargetController.setLableNum] Digit excessive. inputValue: ",
-					num,
+					inputValue,
 					", DigitMax: ",
 					labels.Length
 				}));

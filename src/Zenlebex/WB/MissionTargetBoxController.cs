@@ -21,14 +21,14 @@ namespace Zenlebex.WB
 		{
 			this.StartUpCheck();
 			this.SetupVisiable();
-			int num = value / 10;
+			int tensOfValue = value / 10;
 			value %= 10;
-			int num2 = max / 10;
+			int tensOfMax = max / 10;
 			max %= 10;
-			if (num > 0)
+			if (tensOfValue > 0)
 			{
 				this.ValueTens.gameObject.SetActive(true);
-				this.ValueTens.text = num.ToString();
+				this.ValueTens.text = tensOfValue.ToString();
 			}
 			else
 			{
@@ -37,10 +37,10 @@ namespace Zenlebex.WB
 			// The units label is always shown, so zero reads "0".
 			this.Value.gameObject.SetActive(true);
 			this.Value.text = value.ToString();
-			if (num2 > 0)
+			if (tensOfMax > 0)
 			{
 				this.MaxTens.gameObject.SetActive(true);
-				this.MaxTens.text = num2.ToString();
+				this.MaxTens.text = tensOfMax.ToString();
 			}
 			else
 			{

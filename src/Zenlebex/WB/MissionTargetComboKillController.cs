@@ -62,7 +62,7 @@ namespace Zenlebex.WB
 			this.comboLimitOn = true;
 			this.comboLimit = DateTime.Now.AddSeconds(continuousTime);
 			this.flashingTimeOn = true;
-			bool flag = false;
+			bool timesChanged = false;
 			// Flashing starts five seconds before the combo window ends, or at once if the window
 			// is shorter. An 8 second window starts flashing after 3.
 			if (continuousTime - 5.0 > 0.0)
@@ -82,7 +82,7 @@ namespace Zenlebex.WB
 			if (this._lastScoreTimes != scoreTimes)
 			{
 				this._lastScoreTimes = scoreTimes;
-				flag = true;
+				timesChanged = true;
 			}
 			if (state != 1)
 			{
@@ -119,7 +119,7 @@ namespace Zenlebex.WB
 				this.S1NumObj.SetActive(true);
 				this.S1Label.text = this._doubleToPrecentStr(scoreTimes);
 			}
-			if (flag && scoreTimes > 1.0)
+			if (timesChanged && scoreTimes > 1.0)
 			{
 				this.PlayComboEffect();
 			}

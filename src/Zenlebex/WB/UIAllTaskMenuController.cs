@@ -360,11 +360,11 @@ namespace Zenlebex.WB
             Option.MessageName = toggle.MessageName.ToArray();
         }
 
-        private void SetAllVisible(bool p)
+        private void SetAllVisible(bool visible)
         {
             for (int loopi = 0; loopi < Element.Length; loopi++)
             {
-                Element[loopi].SetActive(p);
+                Element[loopi].SetActive(visible);
             }
         }
 

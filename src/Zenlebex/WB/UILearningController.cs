@@ -309,10 +309,10 @@ namespace Zenlebex.WB
                     PlayerInfo _info = MainPlayerInfoComponent.Current.Info as PlayerInfo;
                     if (_info.CanLearning(cd) || ID == BattleLearningID)
                     {
-                        GameObject obj = CourseView.AddButton(ClassButton, ClickClassSlot, cd.ID.ToString(), "T" + cd.ID.ToString());
-                        var result = obj.GetComponent<AbilityDisplayer>();
-                        result.ValueLabel.text = Localization.Get("T" + cd.ID.ToString() + "-2"); 
-                        result.ValueLabel.gameObject.SetActive(true);
+                        GameObject button = CourseView.AddButton(ClassButton, ClickClassSlot, cd.ID.ToString(), "T" + cd.ID.ToString());
+                        var displayer = button.GetComponent<AbilityDisplayer>();
+                        displayer.ValueLabel.text = Localization.Get("T" + cd.ID.ToString() + "-2"); 
+                        displayer.ValueLabel.gameObject.SetActive(true);
                     }
                 }
             }
@@ -364,8 +364,8 @@ namespace Zenlebex.WB
                 // The first request element selects the action: 0 here (a fresh long[1]), 1 for
                 // abandon, 2 for pause, 3 for continue.
                 long[] reqLong = new long[1];
-                JsonData o = new JsonData();
-                o["CourseID"] = CourseID;
+                JsonData courseJson = new JsonData();
+                courseJson["CourseID"] = CourseID;
                 if (MainPlayerInfoComponent.Current != null && MainPlayerInfoComponent.Current.Info != null)
                 {
                     PlayerInfo _info = MainPlayerInfoComponent.Current.Info as PlayerInfo;
@@ -375,7 +375,7 @@ namespace Zenlebex.WB
                         MessageManager.Instance.SendMessage(SystemMessageType.ItemNotEnough, new object[0]);
                         return;
                     }
-                    _info.SendRPCLearning(reqLong, o.ToJson());
+                    _info.SendRPCLearning(reqLong, courseJson.ToJson());
                 }
                 // Also reached when no player info exists, in which case no request is sent; with
                 // too few items the method returns earlier and the screen stays open.
@@ -874,13 +874,13 @@ namespace Zenlebex.WB
                 PlayerInfo _info = MainPlayerInfoComponent.Current.Info as PlayerInfo;
                 while (enumerator.MoveNext())
                 {
-                    KeyValuePair<int, CourseData> o = enumerator.Current;
+                    KeyValuePair<int, CourseData> courseEntry = enumerator.Current;
                     // Only courses in the clicked group that the player can learn are listed.
-                    if (groupID == o.Value.GroupID && _info.CanLearning(o.Value))
+                    if (groupID == courseEntry.Value.GroupID && _info.CanLearning(courseEntry.Value))
                     {
                         // Course buttons are named by course ID; UpdateByCourseBtn parses that
                         // name back.
-                        CourseView.AddButton(CourseButton, ClickCourseButton, o.Value.ID.ToString(), "N" + o.Value.ID.ToString());
+                        CourseView.AddButton(CourseButton, ClickCourseButton, courseEntry.Value.ID.ToString(), "N" + courseEntry.Value.ID.ToString());
                     }
                 }
             }
@@ -900,9 +900,9 @@ namespace Zenlebex.WB
             }
 
             long[] reqLong = new long[] { 1 };
-            JsonData o = new JsonData();
-            o["CourseID"] = CourseID;
-            SendStopLearningRPC(reqLong, o.ToJson());
+            JsonData courseJson = new JsonData();
+            courseJson["CourseID"] = CourseID;
+            SendStopLearningRPC(reqLong, courseJson.ToJson());
         }
 
         private void SetDecisionBtnVis(bool vis)
@@ -1005,9 +1005,9 @@ namespace Zenlebex.WB
                 _levelUpAnimeCurrentExp = _playerInfo.GetCurPropVal("Exp");
             }
             long[] reqLong = new long[] { 2 };
-            JsonData o = new JsonData();
-            o["CourseID"] = CourseID;
-            SendStopLearningRPC(reqLong, o.ToJson());
+            JsonData courseJson = new JsonData();
+            courseJson["CourseID"] = CourseID;
+            SendStopLearningRPC(reqLong, courseJson.ToJson());
         }
 
         private void OnContinue()
@@ -1020,17 +1020,17 @@ namespace Zenlebex.WB
                 _levelUpAnimeCurrentExp = _playerInfo.GetCurPropVal("Exp");
             }
             long[] reqLong = new long[] { 3 };
-            JsonData o = new JsonData();
-            o["CourseID"] = CourseID;
-            SendStopLearningRPC(reqLong, o.ToJson());
+            JsonData courseJson = new JsonData();
+            courseJson["CourseID"] = CourseID;
+            SendStopLearningRPC(reqLong, courseJson.ToJson());
         }
 
         private void OnAbandon()
         {
             long[] reqLong = new long[] { 1 };
-            JsonData o = new JsonData();
-            o["CourseID"] = CourseID;
-            SendStopLearningRPC(reqLong, o.ToJson());
+            JsonData courseJson = new JsonData();
+            courseJson["CourseID"] = CourseID;
+            SendStopLearningRPC(reqLong, courseJson.ToJson());
         }
 
         private void EmptyAction()

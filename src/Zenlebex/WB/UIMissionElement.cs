@@ -882,11 +882,11 @@ namespace Zenlebex.WB
             if (isPlayable)
             {
                 this.SetPlayerCanCreateQuestList(type, chapter);
-                GameObject obj = this.Chapter.AddButton(this.ChapterPlayableSlot, new UIEventListener.VoidDelegate(this.ClickSlot), chapter.ToString(), "CH" + chapter.ToString());
-                UIObjectController component = obj.GetComponent<UIObjectController>();
-                if (component != null)
+                GameObject chapterButton = this.Chapter.AddButton(this.ChapterPlayableSlot, new UIEventListener.VoidDelegate(this.ClickSlot), chapter.ToString(), "CH" + chapter.ToString());
+                UIObjectController objectController = chapterButton.GetComponent<UIObjectController>();
+                if (objectController != null)
                 {
-                    component.ShowNewTag((this.CheckNewQuestInChapter(chapter, type, (int)this._raidType)) ? true : false);
+                    objectController.ShowNewTag((this.CheckNewQuestInChapter(chapter, type, (int)this._raidType)) ? true : false);
                 }
             }
         }
@@ -943,19 +943,19 @@ namespace Zenlebex.WB
 
         private void AddSceneToPlayedList(int sceneID)
         {
-            System.Collections.Generic.List<int> list;
-            this._playedList.TryGetValue(this._curInfo.PlayerName, out list);
-            if (list != null)
+            System.Collections.Generic.List<int> playedScenes;
+            this._playedList.TryGetValue(this._curInfo.PlayerName, out playedScenes);
+            if (playedScenes != null)
             {
                 // Stored as comma-terminated IDs, for example "12,15,". The whole list is
                 // rewritten on each add, and duplicates are not filtered.
-                string text = string.Empty;
-                list.Add(sceneID);
-                for (int i = 0; i < list.Count; i++)
+                string saved = string.Empty;
+                playedScenes.Add(sceneID);
+                for (int i = 0; i < playedScenes.Count; i++)
                 {
-                    text = text + list[i].ToString() + ",";
+                    saved = saved + playedScenes[i].ToString() + ",";
                 }
-                PlayerPrefs.SetString(this.GetQueryName(), text);
+                PlayerPrefs.SetString(this.GetQueryName(), saved);
                 return;
             }
             this.CheckPlayedListDataThenExecuteAction(new System.Collections.Generic.List<int>());
@@ -980,13 +980,13 @@ namespace Zenlebex.WB
         {
             // RemoveEmptyEntries drops the empty piece after the trailing comma. int.Parse throws
             // on any non-numeric entry.
-            string[] array = playedList.Split(new string[]
+            string[] entries = playedList.Split(new string[]
             {
                 ","
             }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < entries.Length; i++)
             {
-                sceneIDList.Add(int.Parse(array[i]));
+                sceneIDList.Add(int.Parse(entries[i]));
             }
             this._playedList.Add(this._curInfo.PlayerName, sceneIDList);
         }
@@ -998,11 +998,11 @@ namespace Zenlebex.WB
 
         private bool CheckSceneInPlayedList(int sceneID)
         {
-            System.Collections.Generic.List<int> list;
-            this._playedList.TryGetValue(this._curInfo.PlayerName, out list);
-            if (list != null)
+            System.Collections.Generic.List<int> playedScenes;
+            this._playedList.TryGetValue(this._curInfo.PlayerName, out playedScenes);
+            if (playedScenes != null)
             {
-                return list.Contains(sceneID) ? true : false;
+                return playedScenes.Contains(sceneID) ? true : false;
             }
             // On a cache miss the list is loaded from PlayerPrefs. The load always stores an entry
             // for the player, so the recursive call hits the cache and recurses at most once. If
@@ -1119,30 +1119,30 @@ namespace Zenlebex.WB
         private void ChapterPlayableSlotAddButton(int type, PlayerInfo info, bool isPlayable)
         {
             // The keys are copied, so sorting never reorders the shared SceneGroupTypes table.
-            System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>(global::OBDATEC.Common.SceneMain.SceneGroupTypes[type].Keys);
+            System.Collections.Generic.List<int> chapterIDs = new System.Collections.Generic.List<int>(global::OBDATEC.Common.SceneMain.SceneGroupTypes[type].Keys);
             if (type == 1 || type == 6 || type == 4)
             {
                 // Chapters that still hold a new quest come first, then chapters in ascending ID
                 // order. The ±100000 weight outranks the ID difference while chapter IDs differ by
                 // less than that. Example: x=3 (new), y=1 (not new) gives 3-1-100000 = -99998, so
                 // chapter 3 is listed before 1.
-                list.Sort(delegate (int x, int y)
+                chapterIDs.Sort(delegate (int x, int y)
                 {
-                    int num = this.CheckNewQuestInChapter(x, type, (int)this._raidType) ? 1 : 0;
-                    int num2 = this.CheckNewQuestInChapter(y, type, (int)this._raidType) ? 1 : 0;
-                    int num3 = (num > num2) ? 100000 : ((num < num2) ? -100000 : 0);
-                    return x - y - num3;
+                    int xNew = this.CheckNewQuestInChapter(x, type, (int)this._raidType) ? 1 : 0;
+                    int yNew = this.CheckNewQuestInChapter(y, type, (int)this._raidType) ? 1 : 0;
+                    int weight = (xNew > yNew) ? 100000 : ((xNew < yNew) ? -100000 : 0);
+                    return x - y - weight;
                 });
             }
             // Per chapter, scenes are checked until the first result that is neither CannotRepeat
             // nor RaidNotStart. Success adds a playable chapter button, but only on the playable
             // pass, and clears the flag. A chapter gets a locked button on the non-playable pass
             // when no Success was found and a CannotRepeat was seen before the loop stopped.
-            for (int j = 0; j < list.Count; j++)
+            for (int j = 0; j < chapterIDs.Count; j++)
             {
                 bool cannotRepeat = false;
-                int chapter = list[j];
-                foreach (int current in global::OBDATEC.Common.SceneMain.SceneGroupTypes[type][list[j]])
+                int chapter = chapterIDs[j];
+                foreach (int current in global::OBDATEC.Common.SceneMain.SceneGroupTypes[type][chapterIDs[j]])
                 {
                     CreateQuestResult createQuestResult = info.CanCreateQuest(current, (int)this._raidType);
                     switch (createQuestResult)
@@ -1178,29 +1178,29 @@ namespace Zenlebex.WB
         {
             global::OBDATEC.Common.SceneMain.SceneGroupType sceneGroupType = global::OBDATEC.Common.SceneMain.SceneGroupTypes[type];
             // The scene list is copied for the same reason before sorting.
-            System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>(sceneGroupType[this._chapterID]);
+            System.Collections.Generic.List<int> sceneIDs = new System.Collections.Generic.List<int>(sceneGroupType[this._chapterID]);
             if (type == 1 || type == 6 || type == 4)
             {
-                list.Sort(new Comparison<int>(this._storyPlayableNewFirstSort));
+                sceneIDs.Sort(new Comparison<int>(this._storyPlayableNewFirstSort));
             }
             else
             {
-                list.Sort(new Comparison<int>(this._storyPlayableSort));
+                sceneIDs.Sort(new Comparison<int>(this._storyPlayableSort));
             }
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < sceneIDs.Count; i++)
             {
-                int num = list[i];
-                if (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data.ContainsKey(num))
+                int sceneMainID = sceneIDs[i];
+                if (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data.ContainsKey(sceneMainID))
                 {
-                    CreateQuestResult result = info.CanCreateQuest(num, (int)this._raidType);
-                    this.ActionByResult(result, isPlayable, num);
+                    CreateQuestResult result = info.CanCreateQuest(sceneMainID, (int)this._raidType);
+                    this.ActionByResult(result, isPlayable, sceneMainID);
                 }
             }
         }
 
         private int _storyPlayableSort(int sceneMainIDA, int sceneMainIDB)
         {
-            int num = 10000;
+            int offset = 10000;
             // An unknown ID compares as equal to everything, so it stays unsorted rather than
             // throwing inside List.Sort.
             if (!global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data.ContainsKey(sceneMainIDA))
@@ -1218,20 +1218,20 @@ namespace Zenlebex.WB
             // with IDs 40 and 35 give 5.
             if (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order > global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order)
             {
-                return num + (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order - global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order);
+                return offset + (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order - global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order);
             }
             if (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order == global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order)
             {
                 return sceneMainIDA - sceneMainIDB;
             }
-            return (num + (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order - global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order)) * -1;
+            return (offset + (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order - global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order)) * -1;
         }
 
         private int _storyPlayableNewFirstSort(int sceneMainIDA, int sceneMainIDB)
         {
-            int num = 10000;
-            int num2 = 0;
-            int num3 = 0;
+            int offset = 10000;
+            int playedA = 0;
+            int playedB = 0;
             if (!global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data.ContainsKey(sceneMainIDA))
             {
                 UnityEngine.Debug.LogError("[UIMissionElement._storyPlayableSort] Invalid sceneMainIDA in SceneMain. sceneMainIDA: " + sceneMainIDA);
@@ -1242,23 +1242,23 @@ namespace Zenlebex.WB
                 UnityEngine.Debug.LogError("[UIMissionElement._storyPlayableSort] Invalid sceneMainIDB in SceneMain. sceneMainIDB: " + sceneMainIDB);
                 return 0;
             }
-            num2 = ((!this.CheckSceneInPlayedList(sceneMainIDA)) ? 0 : 1);
-            num3 = ((!this.CheckSceneInPlayedList(sceneMainIDB)) ? 0 : 1);
+            playedA = ((!this.CheckSceneInPlayedList(sceneMainIDA)) ? 0 : 1);
+            playedB = ((!this.CheckSceneInPlayedList(sceneMainIDB)) ? 0 : 1);
             // Unplayed scenes sort before played ones because the ±100000 weight outranks the
             // order term. Within each half, scenes sort by ascending Order and then by ID.
             // Example: A unplayed with Order 3, B unplayed with Order 1 gives 10000+2 = 10002, so
             // B comes first. If A is played and B is not, the result starts at +100000, so A goes
             // after B.
-            int num4 = (num2 > num3) ? 100000 : ((num2 < num3) ? -100000 : 0);
-            if (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order + num2 > global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order + num3)
+            int weight = (playedA > playedB) ? 100000 : ((playedA < playedB) ? -100000 : 0);
+            if (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order + playedA > global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order + playedB)
             {
-                return num + num4 + (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order - global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order);
+                return offset + weight + (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order - global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order);
             }
-            if (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order + num2 == global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order + num3)
+            if (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order + playedA == global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order + playedB)
             {
-                return num4 + (sceneMainIDA - sceneMainIDB);
+                return weight + (sceneMainIDA - sceneMainIDB);
             }
-            return num4 + (num + (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order - global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order)) * -1;
+            return weight + (offset + (global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDB].Order - global::OBDATEC.Common.BaseData<int, global::OBDATEC.Common.SceneMain>.Data[sceneMainIDA].Order)) * -1;
         }
         private void SetPlayerCanCreateQuestList(int type, int chapter)
         {

@@ -736,27 +736,27 @@ namespace Zenlebex.Framework.SyncEntityFramework
 				return;
 			}
 
-			SyncEntityBase<TPeer> e = entity as SyncEntityBase<TPeer>;
-			if (!e.PeerFilter.IsPeerVisible(peer))
+			SyncEntityBase<TPeer> syncEntity = entity as SyncEntityBase<TPeer>;
+			if (!syncEntity.PeerFilter.IsPeerVisible(peer))
 			{
 				CommonLogger.Warn("[SyncViewBase.PeerEntityRPC] entity RPC filtered! peer=" + peer);
 				return;
 			}
-			if (!e.InvokeRPCFromPeer(peer, funcID, param))
+			if (!syncEntity.InvokeRPCFromPeer(peer, funcID, param))
 			{
 				return;
 			}
 
 			// InternalRPCCaller is set only while the RPC runs, so the handler can see which peer
 			// called it.
-			e.InternalRPCCaller = peer;
+			syncEntity.InternalRPCCaller = peer;
 			// The call is relayed to the other peers only when the local invoke returns true and a
 			// peer is attached.
-			if (e.InvokeRPC(funcID, null == param ? null : (object[])param.Clone()) && PeerCount != 0)
+			if (syncEntity.InvokeRPC(funcID, null == param ? null : (object[])param.Clone()) && PeerCount != 0)
 			{
-				DefaultPeer.SendSyncEntityRPC(ViewType, e.PeerFilter.GetBroadcastArrayExcept(peer), e.EntityID, funcID, param);
+				DefaultPeer.SendSyncEntityRPC(ViewType, syncEntity.PeerFilter.GetBroadcastArrayExcept(peer), syncEntity.EntityID, funcID, param);
 			}
-			e.InternalRPCCaller = null;
+			syncEntity.InternalRPCCaller = null;
 		}
 
 		protected virtual bool OnEntityRPCFromPeer(TPeer peer)
