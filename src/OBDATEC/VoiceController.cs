@@ -458,7 +458,7 @@ namespace OBDATEC
 		{
 			MainPlayerInfoComponent mainPlayerComp = GetComponent<MainPlayerInfoComponent>();
 			// Only the main player is checked for being alive. Other characters pass.
-			if ((bool)mainPlayerComp && !mainPlayerComp.IsAlive())
+			if (mainPlayerComp && !mainPlayerComp.IsAlive())
 			{
 				return false;
 			}
@@ -535,7 +535,7 @@ namespace OBDATEC
 		private bool InitByPlayerInfo()
 		{
 			_master = GetComponent<PlayerInfoComponent>();
-			if ((bool)_master && _master.Info is PlayerInfo)
+			if (_master && _master.Info is PlayerInfo)
 			{
 				_masterInfo = _master.Info;
 				PlayerInfo playerInfo = _masterInfo as PlayerInfo;
@@ -562,7 +562,7 @@ namespace OBDATEC
 		private void InitMobInfo()
 		{
 			MobInfoComponent mobInfoComp = GetComponent<MobInfoComponent>();
-			if ((bool)mobInfoComp && mobInfoComp.Info is MobInfo)
+			if (mobInfoComp && mobInfoComp.Info is MobInfo)
 			{
 				MobInfo mobInfo = mobInfoComp.Info as MobInfo;
 				// An unknown MobID throws here.

@@ -739,7 +739,7 @@ namespace Zenlebex.WB
 			data["IsAutoParty"] = isAutoParty;
 			data["MissionElementID"] = AvatarHelper.Instance.MissionElementID;
 
-			pi.SendRPCQuest(target, (string)data.ToJson());
+			pi.SendRPCQuest(target, data.ToJson());
 		}
         #endregion
 

@@ -310,8 +310,7 @@ namespace Zenlebex.WB
             // is destroyed here, so nothing may touch this component afterwards.
             if (!this._isOpen)
             {
-                UICamera eventHandler = UICamera.eventHandler;
-                eventHandler.allowMultiTouch = true;
+                UICamera.eventHandler.allowMultiTouch = true;
                 // False when the close leads elsewhere (billboard, purchase page, quest start), so
                 // the task menu is not reopened over it.
                 if (this._isOpenTalker)
@@ -390,8 +389,7 @@ namespace Zenlebex.WB
         {
             if (!this._isOpen)
             {
-                UICamera eventHandler = UICamera.eventHandler;
-                eventHandler.allowMultiTouch = true;
+                UICamera.eventHandler.allowMultiTouch = true;
                 UserInputManager.Instance.UIEvent.UIVisiable(0, false, "UIMissionElement.Open");
                 BusinessMenu.SetOpen();
                 this.SetAllVisible(true);
