@@ -1933,7 +1933,7 @@ namespace Zenlebex.WB
                 return;
             }
 
-            GameObject gameObject = null;
+            GameObject targetObj = null;
             int count = 0;
             int max = 0;
             int id = 0;
@@ -1949,10 +1949,10 @@ namespace Zenlebex.WB
             switch (targetType)
             {
                 case BaseMissionTargetController.MissionTargetType.Telepoint:             
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Telepoint);
-                    if (gameObject != null)
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Telepoint);
+                    if (targetObj != null)
                     {
-                        MissionTargetTelepointController targetController = gameObject.GetComponent<MissionTargetTelepointController>();
+                        MissionTargetTelepointController targetController = targetObj.GetComponent<MissionTargetTelepointController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -1965,12 +1965,12 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.Time:                    
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Time);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Time);
 
                     int second = (int)paraObj[0];
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetTimeController targetController = gameObject.GetComponent<MissionTargetTimeController>();
+                        MissionTargetTimeController targetController = targetObj.GetComponent<MissionTargetTimeController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -1986,14 +1986,14 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.Kill:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Kill);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Kill);
 
                     count = (int)paraObj[0];
                     max = (int)paraObj[1];
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetKillController targetController = gameObject.GetComponent<MissionTargetKillController>();
+                        MissionTargetKillController targetController = targetObj.GetComponent<MissionTargetKillController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2006,13 +2006,13 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.Npc:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Npc);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Npc);
                     id = (int)paraObj[0];
                     showDistance = (bool)paraObj[1];
                     
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetNPCController targetController = gameObject.GetComponent<MissionTargetNPCController>();
+                        MissionTargetNPCController targetController = targetObj.GetComponent<MissionTargetNPCController>();
                         if (targetController == null)
                         {                            
                             // A missing controller ends the whole call, not just this case.
@@ -2030,12 +2030,12 @@ namespace Zenlebex.WB
                             // the tracker is not shown.
                             foreach (KeyValuePair<int, GameObject> iter in Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects)
                             {
-                                GameObject obj = iter.Value;
+                                GameObject spawnedObj = iter.Value;
 
-                                if (obj == null)
+                                if (spawnedObj == null)
                                     continue;
 
-                                global::OBDATEC.MobInfoComponent mobInfo = obj.GetComponent<global::OBDATEC.MobInfoComponent>();
+                                global::OBDATEC.MobInfoComponent mobInfo = spawnedObj.GetComponent<global::OBDATEC.MobInfoComponent>();
                                 if (mobInfo == null)
                                     continue;
 
@@ -2058,14 +2058,14 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.Box:                    
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Box);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Box);
 
                     count = (int)paraObj[0];
                     max = (int)paraObj[1];
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetBoxController targetController = gameObject.GetComponent<MissionTargetBoxController>();
+                        MissionTargetBoxController targetController = targetObj.GetComponent<MissionTargetBoxController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2079,15 +2079,15 @@ namespace Zenlebex.WB
                     break;
                 case BaseMissionTargetController.MissionTargetType.Boss:
                     
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Boss);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Boss);
 
                     
                     count = (int)paraObj[0];
                     max = (int)paraObj[1];
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetBossController targetController = gameObject.GetComponent<MissionTargetBossController>();
+                        MissionTargetBossController targetController = targetObj.GetComponent<MissionTargetBossController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2100,15 +2100,15 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.ComboKill:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.ComboKill);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.ComboKill);
                     int combo = (int)paraObj[0];
                     int score = (int)paraObj[1];
                     int continuousKills = (int)paraObj[2];
                     double scoreBonus = (double)paraObj[3];
                     double comboTimeLimit = (double)paraObj[4];
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetComboKillController targetController = gameObject.GetComponent<MissionTargetComboKillController>();
+                        MissionTargetComboKillController targetController = targetObj.GetComponent<MissionTargetComboKillController>();
                         if (targetController != null) 
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2124,13 +2124,13 @@ namespace Zenlebex.WB
                     Debug.LogWarning("[UIMissionInformation.setMissionTargetOn] non-define type. type: " + targetType);
                     break;
                 case BaseMissionTargetController.MissionTargetType.NpcProtect:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.NpcProtect);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.NpcProtect);
                     id = (int)paraObj[0];
                     showDistance = (bool)paraObj[1];
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetNpcProtectController targetController = gameObject.GetComponent<MissionTargetNpcProtectController>();
+                        MissionTargetNpcProtectController targetController = targetObj.GetComponent<MissionTargetNpcProtectController>();
                         if (targetController == null)
                         {
                             return;
@@ -2145,12 +2145,12 @@ namespace Zenlebex.WB
                             // Same scan as the Npc case: the last matching mob wins.
                             foreach (KeyValuePair<int, GameObject> iter in Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects)
                             {
-                                GameObject obj = iter.Value;
+                                GameObject spawnedObj = iter.Value;
 
-                                if (obj == null)
+                                if (spawnedObj == null)
                                     continue;
 
-                                global::OBDATEC.MobInfoComponent mobInfo = obj.GetComponent<global::OBDATEC.MobInfoComponent>();
+                                global::OBDATEC.MobInfoComponent mobInfo = spawnedObj.GetComponent<global::OBDATEC.MobInfoComponent>();
                                 if (mobInfo == null)
                                     continue;
 
@@ -2173,13 +2173,13 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.NpcStop:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.NpcStop);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.NpcStop);
                     id = (int)paraObj[0];
                     showDistance = (bool)paraObj[1];
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetNpcStopController targetController = gameObject.GetComponent<MissionTargetNpcStopController>();
+                        MissionTargetNpcStopController targetController = targetObj.GetComponent<MissionTargetNpcStopController>();
                         if (targetController == null)
                         {
                             return;
@@ -2194,12 +2194,12 @@ namespace Zenlebex.WB
                             // Same scan as the Npc case: the last matching mob wins.
                             foreach (KeyValuePair<int, GameObject> iter in Zenlebex.Framework.Singleton<UnitySpawnContainer>.Instance.GameObjects)
                             {
-                                GameObject obj = iter.Value;
+                                GameObject spawnedObj = iter.Value;
 
-                                if (obj == null)
+                                if (spawnedObj == null)
                                     continue;
 
-                                global::OBDATEC.MobInfoComponent mobInfo = obj.GetComponent<global::OBDATEC.MobInfoComponent>();
+                                global::OBDATEC.MobInfoComponent mobInfo = spawnedObj.GetComponent<global::OBDATEC.MobInfoComponent>();
                                 if (mobInfo == null)
                                     continue;
 
@@ -2222,15 +2222,15 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.NpcLeft:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.NpcLeft);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.NpcLeft);
 
                     count = (int)paraObj[0];
                     max = (int)paraObj[1];
                     showDistance = (bool)paraObj[2];
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetNpcLeftController targetController = gameObject.GetComponent<MissionTargetNpcLeftController>();
+                        MissionTargetNpcLeftController targetController = targetObj.GetComponent<MissionTargetNpcLeftController>();
                         if (targetController == null)
                         {
                             return;
@@ -2246,13 +2246,13 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.Damage:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Damage);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Damage);
 
                     int percentage = (int)paraObj[0];
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetDamageController targetController = gameObject.GetComponent<MissionTargetDamageController>();
+                        MissionTargetDamageController targetController = targetObj.GetComponent<MissionTargetDamageController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2265,14 +2265,14 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.Guide:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Guide);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Guide);
                     string title = (string)paraObj[0];
                     string goal = (string)paraObj[1];
                     int npcID = (int)paraObj[2];
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetGuide targetController = gameObject.GetComponent<MissionTargetGuide>();
+                        MissionTargetGuide targetController = targetObj.GetComponent<MissionTargetGuide>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2290,7 +2290,7 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.NPCAlive:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.NPCAlive);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.NPCAlive);
 
                     count = (int)paraObj[0];
                     max = (int)paraObj[1];
@@ -2298,9 +2298,9 @@ namespace Zenlebex.WB
                     id = (int)paraObj[3];
                     int pass = (int)paraObj[4];
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetNPCAlive targetController = gameObject.GetComponent<MissionTargetNPCAlive>();
+                        MissionTargetNPCAlive targetController = targetObj.GetComponent<MissionTargetNPCAlive>();
                         if (targetController != null)
                         {
                             if (!global::OBDATEC.Common.BaseData<int, MobMainData>.Data.ContainsKey(id))
@@ -2319,15 +2319,15 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.Enemy:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Enemy);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Enemy);
 
                     int rank = (int)paraObj[0];
                     int enemyCount = (int)paraObj[1];
                     int totalCount = (int)paraObj[2];
 
-                    if(gameObject != null)
+                    if(targetObj != null)
                     {
-                        MissionTargetEnemyController targetController = gameObject.GetComponent<MissionTargetEnemyController>();
+                        MissionTargetEnemyController targetController = targetObj.GetComponent<MissionTargetEnemyController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2340,13 +2340,13 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.Raid:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Raid);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Raid);
 
                     int leftSecond = (int)paraObj[0];
                     int point = (int)paraObj[1];
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetRaidController targetController = gameObject.GetComponent<MissionTargetRaidController>();
+                        MissionTargetRaidController targetController = targetObj.GetComponent<MissionTargetRaidController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2359,14 +2359,14 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.Task:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Task);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.Task);
                                         
                     string taskProcess = (string)paraObj[0];
                     int taskValue = (int)paraObj[1];
                     int taskMax = (int)paraObj[2];
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetTaskController targetController = gameObject.GetComponent<MissionTargetTaskController>();
+                        MissionTargetTaskController targetController = targetObj.GetComponent<MissionTargetTaskController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2379,11 +2379,11 @@ namespace Zenlebex.WB
                     }
                     break;
                 case BaseMissionTargetController.MissionTargetType.PVP:
-                    gameObject = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.PVP);
+                    targetObj = getMissionTargetObj((int)BaseMissionTargetController.MissionTargetType.PVP);
 
-                    if (gameObject != null)
+                    if (targetObj != null)
                     {
-                        MissionTargetPVPController targetController = gameObject.GetComponent<MissionTargetPVPController>();
+                        MissionTargetPVPController targetController = targetObj.GetComponent<MissionTargetPVPController>();
                         if (targetController != null)
                         {
                             targetController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, missionTargetIsVisiable, "setMissionTargetOn");
@@ -2424,23 +2424,23 @@ namespace Zenlebex.WB
 
                 foreach (KeyValuePair<int, GameObject> iter in _missionTargetObj)
                 {
-                    GameObject obj = iter.Value;
+                    GameObject targetObj = iter.Value;
 
-                    if (exceptionObj != null && exceptionObj == obj)
+                    if (exceptionObj != null && exceptionObj == targetObj)
                     {
                         continue;
                     }
 
-                    if (obj != null)
+                    if (targetObj != null)
                     {
-                        basController = obj.GetComponent<BaseMissionTargetController>();
+                        basController = targetObj.GetComponent<BaseMissionTargetController>();
                         if (basController != null)
                         {
                             basController.OnUIVisiable((int)BaseUIEventMeditaor.UIType.Battle, false, "setAllMissionTargetOff");
                         }
                         else
                         {
-                            Debug.LogError("[UIMissionInformation.setAllMissionTargetOff] baseController(Component) is null. gameObject.name" + obj.name, this.gameObject);
+                            Debug.LogError("[UIMissionInformation.setAllMissionTargetOff] baseController(Component) is null. gameObject.name" + targetObj.name, this.gameObject);
                         }
                     }
                 }
@@ -2457,17 +2457,17 @@ namespace Zenlebex.WB
                 BaseMissionTargetController basController = null;
                 foreach (KeyValuePair<int, GameObject> iter in _missionTargetObj)
                 {
-                    GameObject obj = iter.Value;
-                    if (obj != null)
+                    GameObject targetObj = iter.Value;
+                    if (targetObj != null)
                     {
-                        basController = obj.GetComponent<BaseMissionTargetController>();
+                        basController = targetObj.GetComponent<BaseMissionTargetController>();
                         if (basController != null)
                         {
                             basController.RemoveVisiableEvent();
                         }
                         else
                         {
-                            Debug.LogError("[UIMissionInformation.removeAllMissionTargetVisiableEvent] baseController(Component) is null. gameObject.name" + obj.name, this.gameObject);
+                            Debug.LogError("[UIMissionInformation.removeAllMissionTargetVisiableEvent] baseController(Component) is null. gameObject.name" + targetObj.name, this.gameObject);
                         }
                     }
                 }

@@ -461,14 +461,14 @@ namespace Zenlebex.WB
                 {
                     if (go.transform.localPosition.y <= (this.Page2IconGap * -2f))
                     {
-                        UIPanel component = this.ItemGrid.transform.parent.GetComponent<UIPanel>();
-                        Vector2 vector = component.clipOffset;
-                        float num = (go.transform.localPosition.y * -1f) - (this.Page2IconGap * 1.5f);
-                        vector.y = num * -1f;
-                        component.clipOffset = vector;
-                        Vector3 localPosition = component.transform.localPosition;
-                        localPosition.y = num;
-                        component.transform.localPosition = localPosition;
+                        UIPanel panel = this.ItemGrid.transform.parent.GetComponent<UIPanel>();
+                        Vector2 clipOffset = panel.clipOffset;
+                        float panelY = (go.transform.localPosition.y * -1f) - (this.Page2IconGap * 1.5f);
+                        clipOffset.y = panelY * -1f;
+                        panel.clipOffset = clipOffset;
+                        Vector3 localPosition = panel.transform.localPosition;
+                        localPosition.y = panelY;
+                        panel.transform.localPosition = localPosition;
                         this._isPanelMove = true;
                     }
                 }
@@ -724,8 +724,8 @@ namespace Zenlebex.WB
                     {
                         break;
                     }
-                    bool flag = false;
-                    int num = 0;
+                    bool stateAdvanced = false;
+                    int target = 0;
                     switch (this.State)
                     {
                         case StateIndex.Contain:
@@ -733,7 +733,7 @@ namespace Zenlebex.WB
                             {
                                 CommonLogger.Error("[UIMissionReward.UpdateCondition] SecenMainID:" + this.Value[1] + " error");
                                 this.CoinAndCondition(this.State);
-                                flag = true;
+                                stateAdvanced = true;
                                 this.State++;
                                 return;
                             }
@@ -748,7 +748,7 @@ namespace Zenlebex.WB
                                     {
                                         this.CurrentValue[0] = this.Value[13];
                                         this.CoinAndCondition(this.State);
-                                        flag = true;
+                                        stateAdvanced = true;
                                         this.State++;
                                     }
                                     break;
@@ -759,7 +759,7 @@ namespace Zenlebex.WB
                                     {
                                         this.CurrentValue[0] = this.Value[14];
                                         this.CoinAndCondition(this.State);
-                                        flag = true;
+                                        stateAdvanced = true;
                                         this.State++;
                                     }
                                     break;
@@ -770,7 +770,7 @@ namespace Zenlebex.WB
                                     {
                                         this.CurrentValue[0] = this.Value[2];
                                         this.CoinAndCondition(this.State);
-                                        flag = true;
+                                        stateAdvanced = true;
                                         this.State++;
                                     }
                                     break;
@@ -784,25 +784,25 @@ namespace Zenlebex.WB
                                 {
                                     this.CurrentValue[1] = this.Value[3];
                                     this.CoinAndCondition(this.State);
-                                    flag = true;
+                                    stateAdvanced = true;
                                     this.State++;
                                 }
-                                num = this.Value[3];
+                                target = this.Value[3];
                                 break;
                             }
                         // States with nothing counted here pass in one frame.
                         case StateIndex.Diamond:
-                            flag = true;
+                            stateAdvanced = true;
                             this.State++;
                             break;
 
                         case StateIndex.MemoryFragment:
-                            flag = true;
+                            stateAdvanced = true;
                             this.State++;
                             break;
 
                         case StateIndex.JobExp:
-                            flag = true;
+                            stateAdvanced = true;
                             this.State++;
                             break;
 
@@ -813,13 +813,13 @@ namespace Zenlebex.WB
                                 {
                                     this.CurrentValue[5] = this.Value[10];
                                     this.CoinAndCondition(this.State);
-                                    flag = true;
+                                    stateAdvanced = true;
                                     // Reaching each end point also updates _page1State, so OnSkip
                                     // continues from where counting stands.
                                     this._page1State = Page1State.RPOver;
                                     this.State++;
                                 }
-                                num = this.Value[10];
+                                target = this.Value[10];
                                 break;
                             }
                         case StateIndex.Exp:
@@ -829,10 +829,10 @@ namespace Zenlebex.WB
                                 {
                                     this.CurrentValue[6] = this.Value[11];
                                     this.CoinAndCondition(this.State);
-                                    flag = true;
+                                    stateAdvanced = true;
                                     this.State++;
                                 }
-                                num = this.Value[11];
+                                target = this.Value[11];
                                 break;
                             }
                         case StateIndex.TotalEXP:
@@ -851,7 +851,7 @@ namespace Zenlebex.WB
                                             this.CurrentExp = maxExp;
                                             this.CurrentValue[7] = this.Value[11];
                                             this.CoinAndCondition(this.State);
-                                            flag = true;
+                                            stateAdvanced = true;
                                             this.State++;
                                             this._page1State = Page1State.EXPOver;
                                             break;
@@ -875,7 +875,7 @@ namespace Zenlebex.WB
                                     }
                                     this.CurrentValue[7] = this.Value[11];
                                     this.CoinAndCondition(this.State);
-                                    flag = true;
+                                    stateAdvanced = true;
                                     this.State++;
                                     this._page1State = Page1State.EXPOver;
                                 }
@@ -883,7 +883,7 @@ namespace Zenlebex.WB
                                 {
                                     this.CurrentExp += this._valueIncreaseRate;
                                 }
-                                num = this.Value[11];
+                                target = this.Value[11];
                                 break;
                             }
                         case StateIndex.BonusMoney:
@@ -895,19 +895,19 @@ namespace Zenlebex.WB
                                 {
                                     this.CurrentValue[1] = this.Value[3] + this.Value[4];
                                     this.CoinAndCondition(this.State);
-                                    flag = true;
+                                    stateAdvanced = true;
                                     this.State++;
                                 }
-                                num = this.Value[3] + this.Value[4];
+                                target = this.Value[3] + this.Value[4];
                                 break;
                             }
                         case StateIndex.BonusDiamond:
-                            flag = true;
+                            stateAdvanced = true;
                             this.State++;
                             break;
 
                         case StateIndex.BonusMemoryFragment:
-                            flag = true;
+                            stateAdvanced = true;
                             this.State++;
                             break;
 
@@ -918,26 +918,26 @@ namespace Zenlebex.WB
                                 {
                                     this.CurrentValue[6] = this.Value[11] + this.Value[12];
                                     this.CoinAndCondition(this.State);
-                                    flag = true;
+                                    stateAdvanced = true;
                                     this.State++;
                                 }
-                                num = this.Value[11] + this.Value[12];
+                                target = this.Value[11] + this.Value[12];
                                 break;
                             }
                         case StateIndex.BonusTotalEXP:
                             {
-                                ClientPlugin.PlayerInfo info2 = MainPlayerInfoComponent.Current.Info as ClientPlugin.PlayerInfo;
-                                if (!PlayerExpData.DataDict.ContainsKey(info2.PlayerLevel + 1))
+                                ClientPlugin.PlayerInfo playerInfo = MainPlayerInfoComponent.Current.Info as ClientPlugin.PlayerInfo;
+                                if (!PlayerExpData.DataDict.ContainsKey(playerInfo.PlayerLevel + 1))
                                 {
-                                    if (PlayerExpData.DataDict.ContainsKey(info2.PlayerLevel))
+                                    if (PlayerExpData.DataDict.ContainsKey(playerInfo.PlayerLevel))
                                     {
-                                        int maxBonusExp = (int)PlayerExpData.DataDict[info2.PlayerLevel].Level;
+                                        int maxBonusExp = (int)PlayerExpData.DataDict[playerInfo.PlayerLevel].Level;
                                         if (this.CurrentExp >= maxBonusExp)
                                         {
                                             this.CurrentExp = maxBonusExp;
                                             this.CurrentValue[7] = this.Value[11] + this.Value[12];
                                             this.CoinAndCondition(this.State);
-                                            flag = true;
+                                            stateAdvanced = true;
                                             this.State++;
                                             this._page1State = Page1State.BonusOver;
                                             if (this._levelUPAnime == null)
@@ -949,7 +949,7 @@ namespace Zenlebex.WB
                                     }
                                     else
                                     {
-                                        UnityEngine.Debug.LogWarning("[UIMissionReward.UpdateCondition] Invalid PlayerLevel in PlayerExpData. playerInfo.PlayerLevel: " + info2.PlayerLevel);
+                                        UnityEngine.Debug.LogWarning("[UIMissionReward.UpdateCondition] Invalid PlayerLevel in PlayerExpData. playerInfo.PlayerLevel: " + playerInfo.PlayerLevel);
                                     }
                                 }
                                 this.CurrentValue[7] += this._valueIncreaseRate;
@@ -961,7 +961,7 @@ namespace Zenlebex.WB
                                     }
                                     this.CurrentValue[7] = this.Value[11] + this.Value[12];
                                     this.CoinAndCondition(this.State);
-                                    flag = true;
+                                    stateAdvanced = true;
                                     this.State++;
                                     this._page1State = Page1State.BonusOver;
                                     if (this._levelUPAnime == null)
@@ -973,11 +973,11 @@ namespace Zenlebex.WB
                                 {
                                     this.CurrentExp += this._valueIncreaseRate;
                                 }
-                                num = this.Value[11] + this.Value[12];
+                                target = this.Value[11] + this.Value[12];
                                 break;
                             }
                     }
-                    if (!flag)
+                    if (!stateAdvanced)
                     {
                         if (this.State <= StateIndex.TotalEXP)
                         {
@@ -990,10 +990,10 @@ namespace Zenlebex.WB
                     }
                     // The step is recomputed only when the target changes, so each counter keeps a
                     // constant speed.
-                    if ((this.State <= StateIndex.Count) && (this._cacheValueChange != num))
+                    if ((this.State <= StateIndex.Count) && (this._cacheValueChange != target))
                     {
-                        this._valueIncreaseRate = this.CalculateIncreaseRate(num);
-                        this._cacheValueChange = num;
+                        this._valueIncreaseRate = this.CalculateIncreaseRate(target);
+                        this._cacheValueChange = target;
                     }
                     break;
 
@@ -1006,7 +1006,7 @@ namespace Zenlebex.WB
         {
             if (this._currentRiadRewardDiaplyState < RiadRewardDiaplyState.Count)
             {
-                int num = 0;
+                int gain = 0;
                 bool ischangeState = false;
                 switch (this._currentRiadRewardDiaplyState)
                 {
@@ -1018,12 +1018,12 @@ namespace Zenlebex.WB
                         }
                         else
                         {
-                            num = this.Value[2] - ((int)this.InitRaidInfo[0]);
+                            gain = this.Value[2] - ((int)this.InitRaidInfo[0]);
                             // Raid counters are time based. Each frame adds (target - start) /
                             // RewardNumberPlayTime per second, so a stage lasts about
                             // RewardNumberPlayTime seconds at any frame rate. With 300 to add and
                             // 0.5 s, that is 600 per second.
-                            this.CurrentRaidInfo[0] += (num / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            this.CurrentRaidInfo[0] += (gain / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
                             if (this.CurrentRaidInfo[0] >= this.Value[2])
                             {
                                 this.CurrentRaidInfo[0] = this.Value[2];
@@ -1035,10 +1035,10 @@ namespace Zenlebex.WB
                     case RiadRewardDiaplyState.Score:
                         if (BaseData<int, SceneMain>.Data[this.Value[1]].MissionGroup == 7)
                         {
-                            int num2 = this.Value[15] - ((int)this.InitRaidInfo[1]);
-                            int num3 = this.Value[0x10] - ((int)this.InitRaidInfo[2]);
-                            this.CurrentRaidInfo[1] += (num2 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
-                            this.CurrentRaidInfo[2] += (num3 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            int scoreGain = this.Value[15] - ((int)this.InitRaidInfo[1]);
+                            int totalGain = this.Value[0x10] - ((int)this.InitRaidInfo[2]);
+                            this.CurrentRaidInfo[1] += (scoreGain / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            this.CurrentRaidInfo[2] += (totalGain / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
                             // The stage ends only when both counters reach their targets. Until
                             // then each keeps adding, and both are clamped on exit.
                             if ((this.CurrentRaidInfo[1] >= this.Value[15]) && (this.CurrentRaidInfo[2] >= this.Value[0x10]))
@@ -1050,10 +1050,10 @@ namespace Zenlebex.WB
                         }
                         else if (BaseData<int, SceneMain>.Data[this.Value[1]].MissionGroup == 5)
                         {
-                            int num4 = this.Value[0x11] - ((int)this.InitRaidInfo[1]);
-                            int num5 = this.Value[0x12] - ((int)this.InitRaidInfo[2]);
-                            this.CurrentRaidInfo[1] += (num4 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
-                            this.CurrentRaidInfo[2] += (num5 / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            int scoreGain = this.Value[0x11] - ((int)this.InitRaidInfo[1]);
+                            int totalGain = this.Value[0x12] - ((int)this.InitRaidInfo[2]);
+                            this.CurrentRaidInfo[1] += (scoreGain / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            this.CurrentRaidInfo[2] += (totalGain / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
                             if ((this.CurrentRaidInfo[1] >= this.Value[0x11]) && (this.CurrentRaidInfo[2] >= this.Value[0x12]))
                             {
                                 this.CurrentRaidInfo[1] = this.Value[0x11];
@@ -1077,8 +1077,8 @@ namespace Zenlebex.WB
                         break;
 
                     case RiadRewardDiaplyState.Exp:
-                        num = this.Value[11] - ((int)this.InitRaidInfo[5]);
-                        this.CurrentRaidInfo[5] += (num / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                        gain = this.Value[11] - ((int)this.InitRaidInfo[5]);
+                        this.CurrentRaidInfo[5] += (gain / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
                         if (this.CurrentRaidInfo[5] >= this.Value[11])
                         {
                             this.CurrentRaidInfo[5] = this.Value[11];
@@ -1112,8 +1112,8 @@ namespace Zenlebex.WB
                                     UnityEngine.Debug.LogWarning("[UIMissionReward.UpdateCondition] Invalid PlayerLevel in PlayerExpData. playerInfo.PlayerLevel: " + info.PlayerLevel);
                                 }
                             }
-                            num = this.Value[11] - ((int)this.InitRaidInfo[6]);
-                            float expStep = (num / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
+                            gain = this.Value[11] - ((int)this.InitRaidInfo[6]);
+                            float expStep = (gain / this.RewardNumberPlayTime) * UnityEngine.Time.deltaTime;
                             this.CurrentRaidInfo[6] += expStep;
                             if (this.CurrentRaidInfo[6] >= this.Value[11])
                             {
@@ -1198,8 +1198,8 @@ namespace Zenlebex.WB
         private void CoinAndCondition(StateIndex state)
         {
             SceneMain main = BaseData<int, SceneMain>.Data[this.Value[1]];
-            string str = string.Empty;
-            string str2 = string.Empty;
+            string labelKey = string.Empty;
+            string valueText = string.Empty;
             if (state <= StateIndex.TotalEXP)
             {
                 switch (state)
@@ -1211,26 +1211,26 @@ namespace Zenlebex.WB
                             case 2:
                                 // Localize entries follow ValueIndex positions: 13 KillCount, 14
                                 // HitCount, 2 Time, 3 Money, 10 RP, 11 Exp.
-                                str = this.Localize[13];
-                                str2 = ((int)this.CurrentValue[0]).ToString();
+                                labelKey = this.Localize[13];
+                                valueText = ((int)this.CurrentValue[0]).ToString();
                                 break;
 
                             case 3:
-                                str = this.Localize[14];
-                                str2 = ((int)this.CurrentValue[0]).ToString();
+                                labelKey = this.Localize[14];
+                                valueText = ((int)this.CurrentValue[0]).ToString();
                                 break;
 
                             default:
                             {
-                                str = this.Localize[2];
+                                labelKey = this.Localize[2];
                                 // The counter is seconds, so 3725 shows as 01:02:05.
                                 // TimeSpan.Hours drops whole days, so 90000 shows as 01:00:00.
                                 TimeSpan span = new TimeSpan(0, 0, (int)this.CurrentValue[0]);
-                                str2 = string.Format("{0:00}:{1:00}:{2:00}", span.Hours, span.Minutes, span.Seconds);
+                                valueText = string.Format("{0:00}:{1:00}:{2:00}", span.Hours, span.Minutes, span.Seconds);
                                 break;
                             }
                         }
-                        this.RewardDisplayerPage1[0].Show(Localization.Get(str), str2);
+                        this.RewardDisplayerPage1[0].Show(Localization.Get(labelKey), valueText);
                         this.Page1Element[0].SetActive(true);
                         break;
                     }
@@ -1334,8 +1334,8 @@ namespace Zenlebex.WB
         private void SetRaidDisplayValue(RiadRewardDiaplyState state)
         {
             SceneMain main = BaseData<int, SceneMain>.Data[this.Value[1]];
-            string str = string.Empty;
-            string str2 = string.Empty;
+            string labelKey = string.Empty;
+            string valueText = string.Empty;
             if (state < RiadRewardDiaplyState.Count)
             {
                 switch (state)
@@ -1348,10 +1348,10 @@ namespace Zenlebex.WB
                             this._currentRiadRewardDiaplyState++;
                             return;
                         }
-                        str = this.Localize[2];
+                        labelKey = this.Localize[2];
                         TimeSpan span = new TimeSpan(0, 0, (int)this.CurrentRaidInfo[0]);
-                        str2 = string.Format("{0:00}:{1:00}:{2:00}", span.Hours, span.Minutes, span.Seconds);
-                        this.RaidTypeRewardDisplayInfo[0].Show(Localization.Get(str), str2);
+                        valueText = string.Format("{0:00}:{1:00}:{2:00}", span.Hours, span.Minutes, span.Seconds);
+                        this.RaidTypeRewardDisplayInfo[0].Show(Localization.Get(labelKey), valueText);
                         UIUtility.ObjectSetActive(this.RaidTypeRewardDisplayInfo[0].gameObject, true, this);
                         break;
                     }
@@ -1399,29 +1399,29 @@ namespace Zenlebex.WB
                             // With no threshold above the current score, a single message is shown
                             // instead, and the widget is resized to 520 × 140 and moved to y -150.
                             this.RaidTypeRewardDisplayInfo[3].Show(Localization.Get("1118"));
-                            UISprite component = this.RaidTypeRewardDisplayInfo[3].gameObject.GetComponent<UISprite>();
-                            component.type = UISprite.Type.Sliced;
-                            component.GetComponent<UIWidget>().SetDimensions(520, 140);
-                            component.transform.localPosition = new Vector3(0f, -150f, 0f);
+                            UISprite sprite = this.RaidTypeRewardDisplayInfo[3].gameObject.GetComponent<UISprite>();
+                            sprite.type = UISprite.Type.Sliced;
+                            sprite.GetComponent<UIWidget>().SetDimensions(520, 140);
+                            sprite.transform.localPosition = new Vector3(0f, -150f, 0f);
                         }
                         UIUtility.ObjectSetActive(this.RaidTypeRewardDisplayInfo[3].gameObject, true, this);
                         break;
                     }
                     case RiadRewardDiaplyState.RewardItem:
                     {
-                        int num3 = (int)this.CurrentRaidInfo[2];
-                        SystemRewardData data2 = new SystemRewardData();
+                        int currentScore = (int)this.CurrentRaidInfo[2];
+                        SystemRewardData rewardItem = new SystemRewardData();
                         if (BaseData<int, SceneMain>.Data[this.Value[1]].MissionGroup == 7)
                         {
-                            data2 = this.GetRewardItem(num3, RewardModel.RewardUIType.BossRank, SystemRewardData.SystemRewardSystemType.Boss);
+                            rewardItem = this.GetRewardItem(currentScore, RewardModel.RewardUIType.BossRank, SystemRewardData.SystemRewardSystemType.Boss);
                             this.RaidTypeRewardDisplayInfo[4].Show(Localization.Get(this.Localize[0x10]));
                         }
                         else if (BaseData<int, SceneMain>.Data[this.Value[1]].MissionGroup == 5)
                         {
-                            data2 = this.GetRewardItem(num3, RewardModel.RewardUIType.TrainAttackRank, SystemRewardData.SystemRewardSystemType.AttackTraining);
+                            rewardItem = this.GetRewardItem(currentScore, RewardModel.RewardUIType.TrainAttackRank, SystemRewardData.SystemRewardSystemType.AttackTraining);
                             this.RaidTypeRewardDisplayInfo[4].Show(Localization.Get(this.Localize[0x12]));
                         }
-                        if (data2 == null)
+                        if (rewardItem == null)
                         {
                             UIUtility.ObjectSetActive(this.NextScoreRewardIcon.gameObject, false, this);
                             this.RaidTypeRewardDisplayInfo[4].Show(Localization.Get("1118"));
@@ -1429,8 +1429,8 @@ namespace Zenlebex.WB
                         }
                         else
                         {
-                            this.NextScoreRewardIcon.spriteName = data2.RewardIcon;
-                            UIAtlasLoader.LoadAtlas(data2.RewardIconAtlas, this.NextScoreRewardIcon, this);
+                            this.NextScoreRewardIcon.spriteName = rewardItem.RewardIcon;
+                            UIAtlasLoader.LoadAtlas(rewardItem.RewardIconAtlas, this.NextScoreRewardIcon, this);
                             UIUtility.ObjectSetActive(this.NextScoreRewardIcon.gameObject, true, this);
                             UIUtility.ObjectSetActive(this.RaidTypeRewardDisplayInfo[4], true, this);
                         }
@@ -1547,11 +1547,11 @@ namespace Zenlebex.WB
         {
             if (downloadedGameObject != null)
             {
-                int num = (int)paraObj[0];
+                int level = (int)paraObj[0];
                 this._levelUPAnime = downloadedGameObject;
                 // The shown previous level is always current - 1, even when CalcLevel moved more
                 // than one level.
-                string[] args = new string[] { Localization.Get(_localizeCharLv), (num - 1).ToString(), string.Format("Lv({0})", num.ToString()) };
+                string[] args = new string[] { Localization.Get(_localizeCharLv), (level - 1).ToString(), string.Format("Lv({0})", level.ToString()) };
                 this._levelUPAnime.GetComponent<AbilityDisplayerPlus>().Show(args, true);
                 // LateUpdate destroys the animation once DestroyTime passes and only then calls
                 // OnFinished.
@@ -1638,9 +1638,9 @@ namespace Zenlebex.WB
             {
                 // The loaded prefab carries its own UIMissionReward. IsReady marks it as the live
                 // copy, so Start and InitBonus do real work.
-                UIMissionReward component = downloadedGameObject.GetComponent<UIMissionReward>();
-                component.IsReady = true;
-                component.Start();
+                UIMissionReward loaded = downloadedGameObject.GetComponent<UIMissionReward>();
+                loaded.IsReady = true;
+                loaded.Start();
                 // Replays what the placeholder recorded, InitBonus before OpenBonus, because
                 // OpenBonus reads Value and the icon list that InitBonus builds. It then destroys
                 // the placeholder and takes its place.
@@ -1648,17 +1648,17 @@ namespace Zenlebex.WB
                 {
                     if (_instance.TmpReward != null)
                     {
-                        component.InitBonus(_instance.TmpReward);
+                        loaded.InitBonus(_instance.TmpReward);
                         if (_instance._isBonus)
                         {
-                            component.OpenBonus();
+                            loaded.OpenBonus();
                         }
                     }
                     if (_instance != null)
                     {
                         UnityEngine.Object.DestroyObject(_instance.gameObject);
                     }
-                    _instance = component;
+                    _instance = loaded;
                 }
                 else
                 {
@@ -1693,17 +1693,17 @@ namespace Zenlebex.WB
         private int _initPage2Bonus(Page2RewardType type, JsonData data, int startRow)
         {
             // Returns the last grid row this section filled. If no icon is added it returns
-            // startRow - 1, so the caller's +1 puts the next section on the same row. The column
-            // count num2 restarts at 0 for each section, so a section always begins at column 0.
-            int num = startRow - 1;
-            int num2 = 0;
+            // startRow - 1, so the caller's +1 puts the next section on the same row. The icon
+            // count iconCount restarts at 0 for each section, so a section always begins at column 0.
+            int lastRow = startRow - 1;
+            int iconCount = 0;
             switch (type)
             {
                 case Page2RewardType.Memory:
                 {
-                    Transform transform = this.Page2TitleLabel[0].transform.parent;
-                    transform.parent = this.ItemGrid.transform;
-                    transform.localPosition = new Vector3(this.Page2TitleLeftGap, this.Page2TitleTopGap - (this.Page2IconGap * startRow), 0f);
+                    Transform title = this.Page2TitleLabel[0].transform.parent;
+                    title.parent = this.ItemGrid.transform;
+                    title.localPosition = new Vector3(this.Page2TitleLeftGap, this.Page2TitleTopGap - (this.Page2IconGap * startRow), 0f);
                     this._page2MemoryIndex = this._iconList.Count;
                     // Keys 4 and below are skipped, and so are zero counts. The JSON needs a value
                     // for every name in the map. Memory icons have their button and collider
@@ -1713,7 +1713,7 @@ namespace Zenlebex.WB
                         if ((pair.Key > 4) && (((int)data[pair.Value]) > 0))
                         {
                             string key = pair.Key.ToString();
-                            string str2 = ((int)data[pair.Value]).ToString();
+                            string countText = ((int)data[pair.Value]).ToString();
                             int itemID = int.Parse(key);
                             if (!BaseData<string, Icontable>.Data.ContainsKey(key))
                             {
@@ -1723,30 +1723,30 @@ namespace Zenlebex.WB
                             {
                                 this._stableRewareCount++;
                                 GameObject prefabObject = UnityEngine.Object.Instantiate(this.ItemNormalIcon) as GameObject;
-                                UIMissionRewardIconController component = prefabObject.GetComponent<UIMissionRewardIconController>();
-                                if (component == null)
+                                UIMissionRewardIconController icon = prefabObject.GetComponent<UIMissionRewardIconController>();
+                                if (icon == null)
                                 {
                                     UnityEngine.Debug.LogError("[UIMissionReward.InitBonus] not found UIMissionRewardIconController");
                                 }
                                 else
                                 {
-                                    component.ItemID = itemID;
-                                    component.ItemIndex = this._iconList.Count;
-                                    component.ItemCount = int.Parse(str2);
-                                    component.Refresh();
-                                    Transform transform3 = component.transform;
-                                    transform3.parent = this.ItemGrid.transform;
-                                    transform3.localRotation = Quaternion.identity;
-                                    transform3.localScale = Vector3.one;
-                                    int num5 = num2 % this.Page2IconRowCount;
-                                    int num6 = num2 / this.Page2IconRowCount;
+                                    icon.ItemID = itemID;
+                                    icon.ItemIndex = this._iconList.Count;
+                                    icon.ItemCount = int.Parse(countText);
+                                    icon.Refresh();
+                                    Transform iconTransform = icon.transform;
+                                    iconTransform.parent = this.ItemGrid.transform;
+                                    iconTransform.localRotation = Quaternion.identity;
+                                    iconTransform.localScale = Vector3.one;
+                                    int column = iconCount % this.Page2IconRowCount;
+                                    int row = iconCount / this.Page2IconRowCount;
                                     // Worked example with Page2IconGap 125, Page2IconTopGap 10,
-                                    // Page2IconRowCount 7 and startRow 0: the ninth icon (num2 8)
+                                    // Page2IconRowCount 7 and startRow 0: the ninth icon (iconCount 8)
                                     // is at column 1, row 1, so x 125 and y -135.
-                                    transform3.localPosition = new Vector3((float)(this.Page2IconGap * num5), (float)(((this.Page2IconGap * (num6 + startRow)) + this.Page2IconTopGap) * -1f), 0f);
-                                    num2++;
-                                    this._iconList.Add(component);
-                                    UIAtlasLoader.LoadAtlas(itemID, component.IconSprite, this);
+                                    iconTransform.localPosition = new Vector3((float)(this.Page2IconGap * column), (float)(((this.Page2IconGap * (row + startRow)) + this.Page2IconTopGap) * -1f), 0f);
+                                    iconCount++;
+                                    this._iconList.Add(icon);
+                                    UIAtlasLoader.LoadAtlas(itemID, icon.IconSprite, this);
                                     UIButton button = prefabObject.GetComponent<UIButton>();
                                     if (button != null)
                                     {
@@ -1757,7 +1757,7 @@ namespace Zenlebex.WB
                                     {
                                         collider.enabled = false;
                                     }
-                                    num = num6 + startRow;
+                                    lastRow = row + startRow;
                                 }
                             }
                         }
@@ -1773,41 +1773,41 @@ namespace Zenlebex.WB
                     {
                         this._page2RewardTitleShow[0] = true;
                     }
-                    return num;
+                    return lastRow;
                 }
                 case Page2RewardType.Stable:
                 {
-                    Transform transform4 = this.Page2TitleLabel[1].transform.parent;
-                    transform4.parent = this.ItemGrid.transform;
-                    float num7 = 0f;
+                    Transform title = this.Page2TitleLabel[1].transform.parent;
+                    title.parent = this.ItemGrid.transform;
+                    float titleOffset = 0f;
                     // Each title shown above this section pushes it down by Page2TitleHeight.
                     if (this._page2RewardTitleShow[0])
                     {
-                        num7 += this.Page2TitleHeight;
+                        titleOffset += this.Page2TitleHeight;
                     }
-                    transform4.localPosition = new Vector3(this.Page2TitleLeftGap, (this.Page2TitleTopGap - (this.Page2IconGap * startRow)) - num7, 0f);
+                    title.localPosition = new Vector3(this.Page2TitleLeftGap, (this.Page2TitleTopGap - (this.Page2IconGap * startRow)) - titleOffset, 0f);
                     this._page2StableIndex = this._iconList.Count;
                     for (int i = 0; i < data[rewardTypeName].Count; i++)
                     {
-                        string str3 = ((int)data[rewardTypeName][i]["ID"]).ToString();
-                        string str4 = ((int)data[rewardTypeName][i]["Count"]).ToString();
-                        int num9 = int.Parse(str3);
+                        string idText = ((int)data[rewardTypeName][i]["ID"]).ToString();
+                        string countText = ((int)data[rewardTypeName][i]["Count"]).ToString();
+                        int itemID = int.Parse(idText);
                         // IDs below 20 are not listed in this section.
-                        if (num9 < 20)
+                        if (itemID < 20)
                         {
                             continue;
                         }
-                        if (!BaseData<string, Icontable>.Data.ContainsKey(str3))
+                        if (!BaseData<string, Icontable>.Data.ContainsKey(idText))
                         {
-                            UnityEngine.Debug.LogError("[UIMissionReward.InitBonus] Invalid ID in Icontable. id: " + str3);
+                            UnityEngine.Debug.LogError("[UIMissionReward.InitBonus] Invalid ID in Icontable. id: " + idText);
                         }
                         else
                         {
                             this._stableRewareCount++;
-                            ItemType type2 = ItemDataUtility.GetItemType(num9);
+                            ItemType itemType = ItemDataUtility.GetItemType(itemID);
                             GameObject prefabObject;
                             // Quality at or above RareQuality uses the rare prefab.
-                            if (ItemDataUtility.GetItemQuality(type2, num9) >= this.RareQuality)
+                            if (ItemDataUtility.GetItemQuality(itemType, itemID) >= this.RareQuality)
                             {
                                 prefabObject = UnityEngine.Object.Instantiate(this.ItemRareIcon) as GameObject;
                             }
@@ -1815,28 +1815,28 @@ namespace Zenlebex.WB
                             {
                                 prefabObject = UnityEngine.Object.Instantiate(this.ItemNormalIcon) as GameObject;
                             }
-                            UIMissionRewardIconController controller2 = prefabObject.GetComponent<UIMissionRewardIconController>();
-                            if (controller2 == null)
+                            UIMissionRewardIconController icon = prefabObject.GetComponent<UIMissionRewardIconController>();
+                            if (icon == null)
                             {
                                 UnityEngine.Debug.LogError("[UIMissionReward.InitBonus] not found UIMissionRewardIconController");
                             }
                             else
                             {
-                                controller2.ItemID = num9;
-                                controller2.ItemIndex = this._iconList.Count;
-                                controller2.ItemCount = int.Parse(str4);
-                                controller2.Refresh();
-                                Transform transform6 = controller2.transform;
-                                transform6.parent = this.ItemGrid.transform;
-                                transform6.localRotation = Quaternion.identity;
-                                transform6.localScale = Vector3.one;
-                                int num10 = num2 % this.Page2IconRowCount;
-                                int num11 = num2 / this.Page2IconRowCount;
-                                transform6.localPosition = new Vector3((float)(this.Page2IconGap * num10), (float)((((this.Page2IconGap * (num11 + startRow)) + this.Page2IconTopGap) + num7) * -1f), 0f);
-                                num2++;
-                                this._iconList.Add(controller2);
-                                num = num11 + startRow;
-                                UIAtlasLoader.LoadAtlas(num9, controller2.IconSprite, this);
+                                icon.ItemID = itemID;
+                                icon.ItemIndex = this._iconList.Count;
+                                icon.ItemCount = int.Parse(countText);
+                                icon.Refresh();
+                                Transform iconTransform = icon.transform;
+                                iconTransform.parent = this.ItemGrid.transform;
+                                iconTransform.localRotation = Quaternion.identity;
+                                iconTransform.localScale = Vector3.one;
+                                int column = iconCount % this.Page2IconRowCount;
+                                int row = iconCount / this.Page2IconRowCount;
+                                iconTransform.localPosition = new Vector3((float)(this.Page2IconGap * column), (float)((((this.Page2IconGap * (row + startRow)) + this.Page2IconTopGap) + titleOffset) * -1f), 0f);
+                                iconCount++;
+                                this._iconList.Add(icon);
+                                lastRow = row + startRow;
+                                UIAtlasLoader.LoadAtlas(itemID, icon.IconSprite, this);
                             }
                         }
                     }
@@ -1849,33 +1849,33 @@ namespace Zenlebex.WB
                     {
                         this._page2RewardTitleShow[1] = true;
                     }
-                    return num;
+                    return lastRow;
                 }
                 case Page2RewardType.Interactive:
                 {
-                    Transform transform7 = this.Page2TitleLabel[2].transform.parent;
-                    transform7.parent = this.ItemGrid.transform;
-                    float num12 = 0f;
+                    Transform title = this.Page2TitleLabel[2].transform.parent;
+                    title.parent = this.ItemGrid.transform;
+                    float titleOffset = 0f;
                     if (this._page2RewardTitleShow[0])
                     {
-                        num12 += this.Page2TitleHeight;
+                        titleOffset += this.Page2TitleHeight;
                     }
                     if (this._page2RewardTitleShow[1])
                     {
-                        num12 += this.Page2TitleHeight;
+                        titleOffset += this.Page2TitleHeight;
                     }
-                    transform7.localPosition = new Vector3(this.Page2TitleLeftGap, (this.Page2TitleTopGap - (this.Page2IconGap * startRow)) - num12, 0f);
+                    title.localPosition = new Vector3(this.Page2TitleLeftGap, (this.Page2TitleTopGap - (this.Page2IconGap * startRow)) - titleOffset, 0f);
                     this._page2InteractiveIndex = this._iconList.Count;
                     for (int j = 0; j < data[rewardInteractiveTypeName].Count; j++)
                     {
-                        bool flag = false;
-                        string str5 = ((int)data[rewardInteractiveTypeName][j]["ID"]).ToString();
-                        string str6 = ((int)data[rewardInteractiveTypeName][j]["Count"]).ToString();
-                        string s = (string)data[rewardInteractiveTypeName][j]["RewardIconName"];
-                        int num14 = int.Parse(str5);
-                        if (!BaseData<string, Icontable>.Data.ContainsKey(str5))
+                        bool merged = false;
+                        string idText = ((int)data[rewardInteractiveTypeName][j]["ID"]).ToString();
+                        string countText = ((int)data[rewardInteractiveTypeName][j]["Count"]).ToString();
+                        string boxSpriteName = (string)data[rewardInteractiveTypeName][j]["RewardIconName"];
+                        int itemID = int.Parse(idText);
+                        if (!BaseData<string, Icontable>.Data.ContainsKey(idText))
                         {
-                            UnityEngine.Debug.LogError("[UIMissionReward.InitBonus] Invalid ID in Icontable. id: " + str5);
+                            UnityEngine.Debug.LogError("[UIMissionReward.InitBonus] Invalid ID in Icontable. id: " + idText);
                         }
                         else
                         {
@@ -1888,20 +1888,20 @@ namespace Zenlebex.WB
                             // icons.
                             for (int k = this._stableRewareCount; k < (j + this._stableRewareCount); k++)
                             {
-                                if (((k < this._iconList.Count) && (this._iconList[k].ItemID == num14)) && (this._iconList[k].BoxSprite.spriteName == s))
+                                if (((k < this._iconList.Count) && (this._iconList[k].ItemID == itemID)) && (this._iconList[k].BoxSprite.spriteName == boxSpriteName))
                                 {
-                                    UIMissionRewardIconController controller3 = this._iconList[k];
-                                    controller3.ItemCount += int.Parse(str6);
-                                    controller3.BoxCount++;
-                                    controller3.Refresh();
-                                    flag = true;
+                                    UIMissionRewardIconController sameIcon = this._iconList[k];
+                                    sameIcon.ItemCount += int.Parse(countText);
+                                    sameIcon.BoxCount++;
+                                    sameIcon.Refresh();
+                                    merged = true;
                                 }
                             }
-                            if (!flag)
+                            if (!merged)
                             {
-                                ItemType type3 = ItemDataUtility.GetItemType(num14);
+                                ItemType itemType = ItemDataUtility.GetItemType(itemID);
                                 GameObject prefabObject;
-                                if (ItemDataUtility.GetItemQuality(type3, num14) >= this.RareQuality)
+                                if (ItemDataUtility.GetItemQuality(itemType, itemID) >= this.RareQuality)
                                 {
                                     prefabObject = UnityEngine.Object.Instantiate(this.ItemInteractiveRareIcon) as GameObject;
                                 }
@@ -1909,39 +1909,39 @@ namespace Zenlebex.WB
                                 {
                                     prefabObject = UnityEngine.Object.Instantiate(this.ItemInteractiveNormalIcon) as GameObject;
                                 }
-                                UIMissionRewardIconController controller4 = prefabObject.GetComponent<UIMissionRewardIconController>();
-                                if (controller4 == null)
+                                UIMissionRewardIconController icon = prefabObject.GetComponent<UIMissionRewardIconController>();
+                                if (icon == null)
                                 {
                                     UnityEngine.Debug.LogError("[UIMissionReward.InitBonus] not found UIMissionRewardIconController");
                                 }
                                 else
                                 {
-                                    if (controller4.BoxSprite != null)
+                                    if (icon.BoxSprite != null)
                                     {
-                                        controller4.BoxSprite.spriteName = s;
+                                        icon.BoxSprite.spriteName = boxSpriteName;
                                     }
                                     // Interactive IDs below 20 are listed but cannot be pressed.
-                                    if (num14 < 20)
+                                    if (itemID < 20)
                                     {
                                         prefabObject.GetComponent<Collider>().enabled = false;
                                         prefabObject.GetComponent<UIButton>().enabled = false;
                                     }
-                                    controller4.ItemID = num14;
-                                    controller4.ItemIndex = this._iconList.Count;
-                                    controller4.ItemCount = int.Parse(str6);
-                                    controller4.BoxCount = 1;
-                                    controller4.Refresh();
-                                    Transform transform9 = controller4.transform;
-                                    transform9.parent = this.ItemGrid.transform;
-                                    transform9.localRotation = Quaternion.identity;
-                                    transform9.localScale = Vector3.one;
-                                    int num15 = num2 % this.Page2IconRowCount;
-                                    int num16 = num2 / this.Page2IconRowCount;
-                                    transform9.localPosition = new Vector3((float)(this.Page2IconGap * num15), (float)((((this.Page2IconGap * (num16 + startRow)) + this.Page2IconTopGap) + num12) * -1f), 0f);
-                                    num2++;
-                                    this._iconList.Add(controller4);
-                                    num = num16 + startRow;
-                                    UIAtlasLoader.LoadAtlas(num14, controller4.IconSprite, this);
+                                    icon.ItemID = itemID;
+                                    icon.ItemIndex = this._iconList.Count;
+                                    icon.ItemCount = int.Parse(countText);
+                                    icon.BoxCount = 1;
+                                    icon.Refresh();
+                                    Transform iconTransform = icon.transform;
+                                    iconTransform.parent = this.ItemGrid.transform;
+                                    iconTransform.localRotation = Quaternion.identity;
+                                    iconTransform.localScale = Vector3.one;
+                                    int column = iconCount % this.Page2IconRowCount;
+                                    int row = iconCount / this.Page2IconRowCount;
+                                    iconTransform.localPosition = new Vector3((float)(this.Page2IconGap * column), (float)((((this.Page2IconGap * (row + startRow)) + this.Page2IconTopGap) + titleOffset) * -1f), 0f);
+                                    iconCount++;
+                                    this._iconList.Add(icon);
+                                    lastRow = row + startRow;
+                                    UIAtlasLoader.LoadAtlas(itemID, icon.IconSprite, this);
                                 }
                             }
                         }
@@ -1955,10 +1955,10 @@ namespace Zenlebex.WB
                     {
                         this._page2RewardTitleShow[2] = true;
                     }
-                    return num;
+                    return lastRow;
                 }
                 default:
-                    return num;
+                    return lastRow;
             }
         }
 
@@ -2097,16 +2097,16 @@ namespace Zenlebex.WB
 
         private int CalculateIncreaseRate(int Value)
         {
-            int num = BaseData<string, global::OBDATEC.Common.Constant>.Data["MissionRewardCountLimitTime"].Value01;
+            int limitTime = BaseData<string, global::OBDATEC.Common.Constant>.Data["MissionRewardCountLimitTime"].Value01;
             int increaseRate = this.IncreaseRate;
             // Raises the per-frame step so a count lasts at most about MissionRewardCountLimitTime
             // seconds at the assumed _frameRate. Example with IncreaseRate 1, a limit of 3 and a
             // target of 9000: 9000 / 45 = 200 is more than 3, so the step becomes 9000 / 135 = 66
             // and the count ends in about 137 frames. IncreaseRate and the table limit must both
             // be nonzero, or the integer division throws.
-            if ((Value / (this.IncreaseRate * this._frameRate)) > num)
+            if ((Value / (this.IncreaseRate * this._frameRate)) > limitTime)
             {
-                increaseRate = Value / (this._frameRate * num);
+                increaseRate = Value / (this._frameRate * limitTime);
             }
             return increaseRate;
         }

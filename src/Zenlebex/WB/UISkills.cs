@@ -372,8 +372,8 @@ namespace Zenlebex.WB
 		{
 			if (MainPlayerInfoComponent.Current != null)
 			{
-				PlayerInfoComponent component = MainPlayerInfoComponent.Current;
-				component.OnInterAct();
+				PlayerInfoComponent mainPlayer = MainPlayerInfoComponent.Current;
+				mainPlayer.OnInterAct();
 
                 // When OnTutorial is 1, only the dialog check and the animation trigger run, and
                 // no Interact RPC is sent.
@@ -389,7 +389,7 @@ namespace Zenlebex.WB
                     // carrying the interactive entity ID.
                     if (AvatarHelper.Instance.UIInteractiveMenuToggle == null)
                     {
-                        PlayerInfo player = component.Info as PlayerInfo;
+                        PlayerInfo player = mainPlayer.Info as PlayerInfo;
                         if (player != null)
                         {
                             long[] uids = new long[1];
