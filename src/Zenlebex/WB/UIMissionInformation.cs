@@ -1331,7 +1331,7 @@ namespace Zenlebex.WB
                 timer = TimeSpan.Zero;
             }
 
-            this.Option.StartMissionInfo = string.Format(Localization.Get("Q" + id + pass), (string.Format("{0:00}:{1:00}", (int)timer.Minutes, timer.Seconds)));
+            this.Option.StartMissionInfo = string.Format(Localization.Get("Q" + id + pass), (string.Format("{0:00}:{1:00}", timer.Minutes, timer.Seconds)));
             return string.Empty;
         }
 
@@ -1357,7 +1357,7 @@ namespace Zenlebex.WB
                 timer = TimeSpan.Zero;
             }
             
-            return string.Format(Localization.Get(formatTranslationKey), (string.Format("{0:00}:{1:00}", (int)timer.Minutes, timer.Seconds)));
+            return string.Format(Localization.Get(formatTranslationKey), (string.Format("{0:00}:{1:00}", timer.Minutes, timer.Seconds)));
         }
 
         private string QuestComponentTouchPoint(JsonData data)
@@ -1606,7 +1606,7 @@ namespace Zenlebex.WB
             {
                 timer = TimeSpan.Zero;
             }
-            this.Option.StartMissionInfo = string.Format(Localization.Get("Q" + questCompontID + pass), (string.Format("{0:00}:{1:00}", (int)timer.Minutes, timer.Seconds)), point);
+            this.Option.StartMissionInfo = string.Format(Localization.Get("Q" + questCompontID + pass), (string.Format("{0:00}:{1:00}", timer.Minutes, timer.Seconds)), point);
             return string.Empty;
         }
 
@@ -1690,7 +1690,7 @@ namespace Zenlebex.WB
             {
                 timer = TimeSpan.Zero;
             }
-            this.Option.StartMissionInfo = string.Format(Localization.Get("Q" + questCompontID + pass), (string.Format("{0:00}:{1:00}", (int)timer.Minutes, timer.Seconds)), myTeamPoint);
+            this.Option.StartMissionInfo = string.Format(Localization.Get("Q" + questCompontID + pass), (string.Format("{0:00}:{1:00}", timer.Minutes, timer.Seconds)), myTeamPoint);
 
             return string.Empty;
         }

@@ -1555,7 +1555,7 @@ namespace Zenlebex.WB
                 this._levelUPAnime.GetComponent<AbilityDisplayerPlus>().Show(args, true);
                 // LateUpdate destroys the animation once DestroyTime passes and only then calls
                 // OnFinished.
-                this.DestroyTime = DateTime.Now.AddSeconds((double)this.LevelUpLiveSecond);
+                this.DestroyTime = DateTime.Now.AddSeconds(this.LevelUpLiveSecond);
             }
         }
 
@@ -1743,7 +1743,7 @@ namespace Zenlebex.WB
                                     // Worked example with Page2IconGap 125, Page2IconTopGap 10,
                                     // Page2IconRowCount 7 and startRow 0: the ninth icon (iconCount 8)
                                     // is at column 1, row 1, so x 125 and y -135.
-                                    iconTransform.localPosition = new Vector3((float)(this.Page2IconGap * column), (float)(((this.Page2IconGap * (row + startRow)) + this.Page2IconTopGap) * -1f), 0f);
+                                    iconTransform.localPosition = new Vector3(this.Page2IconGap * column, ((this.Page2IconGap * (row + startRow)) + this.Page2IconTopGap) * -1f, 0f);
                                     iconCount++;
                                     this._iconList.Add(icon);
                                     UIAtlasLoader.LoadAtlas(itemID, icon.IconSprite, this);
@@ -1832,7 +1832,7 @@ namespace Zenlebex.WB
                                 iconTransform.localScale = Vector3.one;
                                 int column = iconCount % this.Page2IconRowCount;
                                 int row = iconCount / this.Page2IconRowCount;
-                                iconTransform.localPosition = new Vector3((float)(this.Page2IconGap * column), (float)((((this.Page2IconGap * (row + startRow)) + this.Page2IconTopGap) + titleOffset) * -1f), 0f);
+                                iconTransform.localPosition = new Vector3(this.Page2IconGap * column, (((this.Page2IconGap * (row + startRow)) + this.Page2IconTopGap) + titleOffset) * -1f, 0f);
                                 iconCount++;
                                 this._iconList.Add(icon);
                                 lastRow = row + startRow;
@@ -1937,7 +1937,7 @@ namespace Zenlebex.WB
                                     iconTransform.localScale = Vector3.one;
                                     int column = iconCount % this.Page2IconRowCount;
                                     int row = iconCount / this.Page2IconRowCount;
-                                    iconTransform.localPosition = new Vector3((float)(this.Page2IconGap * column), (float)((((this.Page2IconGap * (row + startRow)) + this.Page2IconTopGap) + titleOffset) * -1f), 0f);
+                                    iconTransform.localPosition = new Vector3(this.Page2IconGap * column, (((this.Page2IconGap * (row + startRow)) + this.Page2IconTopGap) + titleOffset) * -1f, 0f);
                                     iconCount++;
                                     this._iconList.Add(icon);
                                     lastRow = row + startRow;
