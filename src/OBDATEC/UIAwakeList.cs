@@ -93,7 +93,6 @@ namespace OBDATEC
         private int _curInsideClickedVertexID;
         private int _curInsideClickedUID;
         private int _curClickedVertexLevelGroup;
-        private int _assetFinishedIndex;
 
         private bool _isOpenCounter = false;
         private float _awakeAniCounter = 0;
@@ -752,8 +751,7 @@ namespace OBDATEC
             }
 
             // Only objects whose name is a key of _curIconNameToTypeDict count. The tree is built
-            // when the count reaches the length of _curPrefabNameList.
-            _assetFinishedIndex++;
+            // when the stored icons number the length of _curPrefabNameList.
             _curIconAssetDict[_curIconNameToTypeDict[downloadedObj.name]] = downloadedObj;
 
             if (!_isInitAssetOnce && _curPrefabNameList.Count == _curIconAssetDict.Count)
