@@ -49,8 +49,9 @@ namespace OBDATEC
 		
 		public void OnDestroy() {
 			Singleton<PreloadHelper>.Instance.LoadingLogDelegate -= OnLogChange;
-			Singleton<PreloadHelper>.Instance.LoadingFail -= OnLoadingFail;
+			// First, so the list Start added, OnLoadingFail still in it, leaves the ResourceManager.
 			Singleton<ResourceManager>.Instance.LoadingFail -= Singleton<PreloadHelper>.Instance.LoadingFail;
+			Singleton<PreloadHelper>.Instance.LoadingFail -= OnLoadingFail;
 		}
 		
 		public void OnLogChange(string logText) {
