@@ -249,6 +249,11 @@ namespace Zenlebex.Framework
                 }
                 for (int index = 0; index < _baseBarCollection.Length; ++index)
                 {
+                    // A bar destroyed since it was found (its owner left) compares equal to null and is skipped.
+                    if (_baseBarCollection[index] == null)
+                    {
+                        continue;
+                    }
                     _baseBarCollection[index].gameObject.SetActive(_uiVisiable);
                 }
             }
