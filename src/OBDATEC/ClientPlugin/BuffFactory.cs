@@ -12,8 +12,9 @@ namespace OBDATEC.ClientPlugin
 		public delegate void BuffTextDelegate(BuffMainData data);
 		
 		/// <summary>
-		/// Unknown IDs are ignored. An existing buff with the same ID only has its timer reset,
-		/// with no second Affect. Floating text is shown in both cases.
+		/// Unknown IDs are ignored. A live buff with the same ID only has its timer reset, with no
+		/// second Affect; a removed one still waiting to be purged is replaced by a new buff.
+		/// Floating text is shown in both cases.
 		/// </summary>
 		public static void CreateBuff(int buffID, ICharacterBase character, double remainTime = 0)
 		{
@@ -22,7 +23,7 @@ namespace OBDATEC.ClientPlugin
 				var data = BaseData<int, BuffMainData>.Data[buffID];
 				var chaBuffCollection = character.BuffContainer;
 				if (chaBuffCollection == null) return;
-				if(chaBuffCollection.ContainsKey(buffID))
+				if(chaBuffCollection.ContainsKey(buffID) && !chaBuffCollection[buffID].IsRemoveable())
 				{
 					var buff = chaBuffCollection[buffID];
 					var timerBuff = buff.GetInfo<TimerBuff>() as TimerBuff;
@@ -92,10 +93,10 @@ namespace OBDATEC.ClientPlugin
 			buff.AddComponent(allowType);
 			
 			// Affect runs before the buff is added, so the container does not yet hold this buff
-			// while its effects start.
+			// while its effects start. A removed buff of the same ID is replaced.
 			buff.Affect();
 			
-			character.BuffContainer.Add(int.Parse(data.BuffData[(int)BuffMainDataParam.ID]), buff);
+			character.BuffContainer[int.Parse(data.BuffData[(int)BuffMainDataParam.ID])] = buff;
 		}
 	}//end of class BuffFactory
 }
