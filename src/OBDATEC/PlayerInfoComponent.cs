@@ -3081,7 +3081,7 @@ namespace OBDATEC
 
         private void destroyAllRangeEffect()
         {
-            for (int i = 0; i < _rangeEffectCountDownList.Count; ++i)
+            for (int i = _rangeEffectCountDownList.Count - 1; i >= 0; --i)
             {
                 if (_rangeEffectCountDownList[i] != null)
                 {
