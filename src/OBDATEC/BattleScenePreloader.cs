@@ -83,6 +83,7 @@ namespace OBDATEC
                                 int modelId = MobMainData.Data[mobId].ModelId;
                                 string path = _mobRootPath + modelId.ToString() + ".prefab";
                                 yield return Singleton<ResourceManager>.Instance.Load(useAB, path, false);
+                                _preloadList.Add(path);
                             }
                             // Counts the item even when its mob id is unknown, so progress still
                             // advances.
@@ -97,6 +98,7 @@ namespace OBDATEC
                                 int modelId = MobMainData.Data[mobId].ModelId;
                                 string path = _mobRootPath + modelId.ToString() + ".prefab";
                                 yield return Singleton<ResourceManager>.Instance.Load(useAB, path, false);
+                                _preloadList.Add(path);
                             }
                             _completed++;
                         }
