@@ -47,9 +47,10 @@ namespace OBDATEC
             {
                 foreach (KeyValuePair<string, HashSet<int>> data in MapPreloadData.Data[sceneElementID].SceneData)
                 {
-                    // Every group counts toward the total, but only the "Mob" and
-                    // "DecorationSetting" groups advance _completed.
-                    _total += data.Value.Count;
+                    // Only the "Mob" and "DecorationSetting" groups are loaded and advance
+                    // _completed, so only they count toward the total.
+                    if (data.Key == "Mob" || data.Key == "DecorationSetting")
+                        _total += data.Value.Count;
                 }
                 StartCoroutine(BackgroundPreloading(MapPreloadData.Data[sceneElementID]));
             }
