@@ -62,7 +62,8 @@ public class UIRewardThisWeek : UIObject
     {
         Init();
 
-        // getting next clear reward time
+        // getting next clear reward time: the first schedule of _cronJobKey
+        CronJobData.DataDict[_cronJobKey][0].GetNextCronTrigger(ref _updateTime);
         TimeSpan diff = _updateTime - DateTime.Now;
         // Days is whole days, truncated, so 2 days 23 hours shows "2".
         CollectDay.text = diff.Days.ToString();

@@ -662,6 +662,8 @@ namespace Game.Tests
             Press(manager.transform, "RPMedal/BtnWeek");
             FrameLoop.RunFrames(15);
             UIRewardThisWeek week = manager.GetComponentInChildren<UIRewardThisWeek>();
+            // The days left until the week's RP is cleared (the clearPersonalRP schedule: Mondays).
+            Assert.InRange(int.Parse(week.CollectDay.text), 0, 6);
             Assert.True(week.RewardTakeObject[0].activeSelf);
             Assert.True(week.RewardTakeObject[1].activeSelf);
             TownSession.Tap(week.transform.Find("1"));

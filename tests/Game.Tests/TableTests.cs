@@ -111,6 +111,8 @@ namespace Game.Tests
             BaseData<int, CronJobData>.FilePath = "Cron";
             loader.Files["Cron"] = "Key\tMin\tHour\tDay\tMonth\tWeekDay\nRank\t30\t*\t*\t*\t*\nDaily\t0\t5\t*\t*\t*\n";
             BaseData<int, CronJobData>.Load();
+            // Later loads read the game's own file again (its schedules the week page counts to).
+            BaseData<int, CronJobData>.FilePath = "00000000_CronJob";
 
             DateTime next = DateTime.MinValue;
             CronJobData.DataDict["Rank"][0].GetNextCronTrigger(ref next);
