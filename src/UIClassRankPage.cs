@@ -76,7 +76,8 @@ public class UIClassRankPage : UIObject
         RefreshLabel.text = Localization.Get("340");
 
         // Only whole days and hours are shown. For example, 1 day 3 h 50 min prints 1 and 3, and
-        // the minutes are dropped.
+        // the minutes are dropped. The update is the next run of the first schedule of _cronJobKey.
+        OBDATEC.Common.CronJobData.DataDict[_cronJobKey][0].GetNextCronTrigger(ref _nextUpdateTime);
         TimeSpan timeSpan = _nextUpdateTime - DateTime.Now;
         TimeUpdateLabel.text = Localization.Get("473") + timeSpan.Days.ToString() + Localization.Get("474") + timeSpan.Hours.ToString() + Localization.Get("475");
     }
