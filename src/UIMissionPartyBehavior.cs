@@ -45,15 +45,16 @@ public class UIMissionPartyBehavior : InfiniteItemBehavior
             return;
         }
 
+        // Decode can rewrite _curSceneMainID and _curGuid through ref. The scene row below is
+        // checked and read with the ID as Decode leaves it.
+        _curMatchData = MatchData.Decode(tempData["MemberList"].ToString(), ref _curSceneMainID, ref _curGuid);
+
         if (!BaseData<int, SceneMain>.Data.ContainsKey(_curSceneMainID))
         {
             CommonLogger.Error("[UIMissionPartyBehavior.Init] SceneMain not contain key [" + _curSceneMainID + "]");
             return;
         }
 
-        // Decode can rewrite _curSceneMainID and _curGuid through ref. The scene row below is read
-        // with the ID as Decode leaves it.
-        _curMatchData = MatchData.Decode(tempData["MemberList"].ToString(), ref _curSceneMainID, ref _curGuid);
         _curSceneMainData = BaseData<int, SceneMain>.Data[_curSceneMainID];
 
         PartyDisplayer.SetQuestPartyInfo(_curMatchData, _curSceneMainData);
