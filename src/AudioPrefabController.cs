@@ -851,10 +851,6 @@ public class AudioPrefabController : MonoBehaviour
 
     private IEnumerator LoadAudioList(string fileName)
     {
-        // The list is created before loading, so it is non-null even if loading fails. A failed
-        // load leaves it empty, and later lookups report not-found instead of retrying.
-        _audioPathList = new Dictionary<string, string>();
-
         Object file = null;
 
         if (ConfigManager.ResourceMode == global::Common.ResourceModeType.LocalAB)
@@ -874,6 +870,12 @@ public class AudioPrefabController : MonoBehaviour
         {
             file = Resources.Load(_filePath + fileName);
         }
+
+        // The list is created once the file is at hand (after any wait for ResourceManager), so a
+        // request made meanwhile still sees null and loads the list too. It is non-null even if
+        // loading fails: a failed load leaves it empty, and later lookups report not-found
+        // instead of retrying.
+        _audioPathList = new Dictionary<string, string>();
 
         if (file != null)
         {
