@@ -167,10 +167,6 @@ public class GachaIntroScript : MonoBehaviour
                             {
                                 _gachaAnimationScript.IsPlayLightBall = true;
                                 _waitContinue = true;
-                                // A later draw advances by two here. With a count of 2, the
-                                // sequence ends after its first animation once the wait is
-                                // released.
-                                _currentAnimationIndex += 1;
                             }
                             else
                             {

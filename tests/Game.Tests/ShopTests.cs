@@ -145,7 +145,42 @@ namespace Game.Tests
             Press(pay, "TwoButtons/TenRound");
             TownSession.Tap(Shown<InputKakinController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
             Assert.All(Shown<GachaAnimationScript>().Lightball, ball => Assert.True(ball != null && ball.activeSelf));
-            Press(Shown<GachaAnimationScript>(), "Skip");
+            // The first prize's play stops at the ring: turned clockwise, it plays on to the light
+            // ball, whose tap ends the first prize. The second prize opens on its light ball; a tap
+            // shows its last animation, the prize's own.
+            GachaAnimationScript draw = Shown<GachaAnimationScript>();
+            Assert.True(FrameLoop.RunUntil(() => draw.ControlRing.activeSelf, 300));
+            Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+            Input.mousePosition = centre + new Vector3(0, 100, 0);
+            Input.PressKey(KeyCode.Mouse0);
+            foreach (float angle in new[] { 0f, 10f, 30f })
+            {
+                Input.mousePosition = centre + 100 * new Vector3(Mathf.Sin(angle * Mathf.Deg2Rad), Mathf.Cos(angle * Mathf.Deg2Rad), 0);
+                FrameLoop.RunFrames(1);
+            }
+            Input.ReleaseKey(KeyCode.Mouse0);
+            Assert.False(draw.ControlRing.activeSelf);
+            Assert.True(FrameLoop.RunUntil(() => draw.IsPlayLightBall, 300));
+            Press(draw, "InvisableBtn");
+            Func<List<GameObject>> clips = () =>
+            {
+                List<GameObject> shown = new List<GameObject>();
+                foreach (Transform child in draw.Stage.transform)
+                {
+                    if (!child.name.StartsWith("Lightball"))
+                    {
+                        shown.Add(child.gameObject);
+                    }
+                }
+                return shown;
+            };
+            Assert.True(FrameLoop.RunUntil(() => draw.IsPlayLightBall && clips().Count == 2 && clips()[0].activeSelf, 300));
+            GameObject secondPrize = clips()[1];
+            Assert.False(secondPrize.activeSelf);
+            Press(draw, "InvisableBtn");
+            FrameLoop.RunFrames(1);
+            Assert.True(secondPrize.activeSelf);
+            Press(draw, "Skip");
             GachaUIRewardScript reward = Shown<GachaUIRewardScript>();
             Assert.True(reward.gameObject.activeInHierarchy);
             foreach (GameObject prize in reward.GachaItemList)
