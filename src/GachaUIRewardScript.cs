@@ -31,20 +31,20 @@ public class GachaUIRewardScript : MonoBehaviour
 	#endregion
 
     /// <summary>
-    /// An empty list returns before any icon is set up and before the animation script is looked
-    /// up.
+    /// The animation script is looked up first, so the decision button closes the window even for
+    /// an empty list, which returns before any icon is set up.
     /// </summary>
     public void Init(long[] itemList)
     {
 		_itemList = itemList;
 		_totalBuyCount = _itemList.Length ;
+		_gachaAnimationScript = transform.parent.gameObject.GetComponent<GachaAnimationScript>();
 		if(_totalBuyCount == 0)
 		{
 			return;
 		}
 
         ItemIconSetUp();
-		_gachaAnimationScript = transform.parent.gameObject.GetComponent<GachaAnimationScript>();
 
     }
 
