@@ -37,8 +37,8 @@ public class UIObjMainPageButtons : UIObject
         if (_isLoadingSkillPage == false && _slotPageUnite == null)
         {
             _isLoadingSkillPage = true;
-            // This blocking panel is turned off only in SkillSlotPageCallback, when a non-null
-            // page arrives.
+            // This blocking panel is turned off in SkillSlotPageCallback, whether or not a page
+            // arrives.
             BlockingPanel.Instance.TurnOn(BlockingPanel.BlockingType.LoadUI, 50);
             StartCoroutine(UIPrefabManager.Instance.InstancePrefabAsync(this.gameObject, SkillSlotPageCallback,
             _curPrefabPath + "SkillSlotPage"
@@ -146,10 +146,10 @@ public class UIObjMainPageButtons : UIObject
     /// <summary>技能部分下载回调</summary>
     private void SkillSlotPageCallback(GameObject downloadedGameObject, List<object> paraObj)
     {
+        _isLoadingSkillPage = false;
+        BlockingPanel.Instance.TurnOff(BlockingPanel.BlockingType.LoadUI);
         if (downloadedGameObject != null)
         {
-            _isLoadingSkillPage = false;
-            BlockingPanel.Instance.TurnOff(BlockingPanel.BlockingType.LoadUI);
             _slotPageUnite = downloadedGameObject.GetComponent<UIObjSkillSlotPageUnite>();
             if (ObjMainPageTopInfo != null)
             {
