@@ -337,6 +337,9 @@ namespace Player
                 result.GachaUIRewardObj.SetActive(false);
             });
 
+            // A light ball of a multi-prize draw, its fade started as it flies in to the centre.
+            Resources.AddPrefab("ResourcesAB/AnimationUI/Lightball_01", root => root.AddComponent<TweenAlpha>().enabled = false);
+
             // The draw's animation clips the gacha play table names (its empty slots name "0"),
             // each with the prize's two icons (GachaIntroScript shows them on the last two).
             foreach (string clip in new[] { "Open", "Spin", "Shine", "0" })
