@@ -79,9 +79,9 @@ public class UIExmemoryLeft : UIObject
         ExmemoryGroupData groupData = BaseData<int, ExmemoryGroupData>.Data[(int)CurrentPlayer.PlayerClass];
         List<ExmemoryGroupData.AbilityData> list = groupData.MemoryList[_exmemoryLevelList[0]].AbilityList;
         int consumeMaterial = list[_clikcPieceType - 1].ConsumeMaterial;
-        // Strictly less: fragments must exceed the cost. With cost 5 and 5 fragments, MemoryFragmentNotEnough is
+        // The fragments held must cover the cost. With cost 5 and 4 fragments, MemoryFragmentNotEnough is
         // shown.
-        if (consumeMaterial < BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment)
+        if (consumeMaterial <= BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment)
         {
             GameObject container = StatusPiece[_clikcPieceType - 1];
             // The RPC is sent only when this animation ends, in OnPieceAnimationFinished.

@@ -134,7 +134,7 @@ namespace Game.Tests
         {
             PlayerInfo player = EnterTown("rememberer");
             WBAvatarData role = Server.FindAccount("rememberer").PlayingRole;
-            Server.Status.GrantMemoryFragments(role, 11);
+            Server.Status.GrantMemoryFragments(role, 10);
             FrameLoop.RunFrames(15);
             TownSession.Press(OpenStatusPage(), "BtnExmemory");
             FrameLoop.RunFrames(30);
@@ -147,18 +147,18 @@ namespace Game.Tests
             Click(left.CheckBox.transform.Find("Yes"));
             Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[1].text == "1", 600));
             Assert.Equal("0", left.StatusLevel[0].text);
-            Assert.Equal(6, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
+            Assert.Equal(5, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
 
             // The server takes a piece once a level: piece 1 again changes nothing.
             player.SendRPCExmemory(1);
             FrameLoop.RunFrames(15);
             Assert.Equal(new List<int> { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 }, Server.Status.ExmemoryOf(role).Levels);
 
-            // Piece 2 completes the row: the overall level goes up.
+            // Piece 2, paid with exactly the 5 left, completes the row: the overall level goes up.
             Click(left.StatusPiece[1].transform);
             Click(left.CheckBox.transform.Find("Yes"));
             Assert.True(FrameLoop.RunUntil(() => left.StatusLevel[0].text == "1", 600));
-            Assert.Equal(1, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
+            Assert.Equal(0, BasePlayerInfoMediator<MainUIMediator>.Instance.Fragment);
 
             // Level 1's row asks 8: the page itself refuses.
             Click(left.StatusPiece[0].transform);
