@@ -666,10 +666,10 @@ namespace OBDATEC
         /// </summary>
         private void OnSkillAndWeaponAnimationFinished()
         {
-            if (_curAwakeInsideData.UpgradeProperty == (int)AwakeUpgradeProperty.Weapon)
+            if (_curAwakeInsideData.UpgradeProperty == (int)AwakeUpgradeProperty.Weapon && _awakeWeaponHelper != null)
             {
-                // The weapon helper only exists for weapon nodes, so its weapon is destroyed only
-                // there.
+                // The weapon helper only exists for weapon nodes that found a WeaponRoot, so its
+                // weapon is destroyed only there.
                 _awakeWeaponHelper.DestroyWeapon();
             }
 
