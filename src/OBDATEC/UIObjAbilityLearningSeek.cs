@@ -75,13 +75,14 @@ namespace OBDATEC
         public void OnTurnOff()
         {
             CurrentInfo = null;
+            Abilitys = null;
             gameObject.SetActive(false);
         }
 
         void SetUIComponent()
         {
-            // The cell table is built only once; a non-empty array, including one set in the
-            // inspector, is kept as is.
+            // OnTurnOff clears the cell table, so it is built again at each turn-on and the hidden
+            // skill follows the current player's class; a table still set is kept as is.
             if (Abilitys != null && Abilitys.Length > 0)
                 return;
 
