@@ -191,10 +191,12 @@ namespace OBDATEC
 				return;
 			}
 
-			// When the selection is full, a sound plays and the pick is ignored.
+			// When the selection is full, a sound plays and the pick is ignored; the list, which
+			// recorded it already, gets the selection back without it.
 			if (_curSelectList.Count == _maxSelectCount)
 			{
 				AudioPrefabController.Instance.PlayAudio("S_UI_Yes", AudioPrefabController.AudioType.Sound, false);
+				SelectList.SetSelectSet(_itemPosSet);
 				return;
 			}
 

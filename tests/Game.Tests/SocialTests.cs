@@ -601,6 +601,63 @@ namespace Game.Tests
             Assert.Equal("0", page.InputMoney.value);
         }
 
+        /// <summary>
+        /// The own list's cell opens the item picker (six picks at most); a potion asks its count.
+        /// </summary>
+        [Fact]
+        public void TheItemPickerLeavesAPickRefusedWhenFullOutOfItsSelection()
+        {
+            OtherClient seller;
+            PlayerInfo player = EnterBoth(out seller);
+            Server.Menus.GmLevels["buyer"] = 1;
+            for (int i = 0; i < 6; i++)
+            {
+                player.SendRPCSendGMCommand("additem 20010001");
+            }
+            player.SendRPCSendGMCommand("additem 20000001 3");
+            FrameLoop.RunFrames(15);
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            AnswerYes();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(60);
+            UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+            Click(page.SelfList.ItemCells[0].ItemButton);
+            Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITranSelectList>() != null, 300));
+            FrameLoop.RunFrames(30);
+            // The six rings, then the potion.
+            BackPackItemBehaviorNew[] rows = UnityEngine.Object.FindObjectOfType<UITranSelectList>().GetComponentsInChildren<BackPackItemBehaviorNew>();
+            Action<int> press = index =>
+            {
+                rows[index].ItemButton.gameObject.SendMessage("OnPress", true);
+                rows[index].ItemButton.gameObject.SendMessage("OnPress", false);
+                FrameLoop.RunFrames(30);
+            };
+            Func<bool> countAsked = () => UnityEngine.Object.FindObjectOfType<InputValueController>() != null
+                && UnityEngine.Object.FindObjectOfType<InputValueController>().gameObject.activeInHierarchy;
+            for (int i = 0; i < 6; i++)
+            {
+                press(i);
+            }
+            UILabel picked = page.SelectController.CurrentSelectItemCount;
+            Assert.Equal("6/6", picked.text);
+
+            // With six picked, the potion's count is asked, then the pick refused.
+            press(6);
+            Assert.True(countAsked());
+            TownSession.Tap(UnityEngine.Object.FindObjectOfType<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
+            FrameLoop.RunFrames(30);
+            Assert.Equal("6/6", picked.text);
+
+            // A ring let go, the potion is a new pick: its count is asked again.
+            press(0);
+            Assert.Equal("5/6", picked.text);
+            press(6);
+            Assert.True(countAsked());
+            TownSession.Tap(UnityEngine.Object.FindObjectOfType<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
+            FrameLoop.RunFrames(30);
+            Assert.Equal("6/6", picked.text);
+        }
+
         [Fact]
         public void ATraderBelowLevelTenIsRefusedAndACancelClosesTheOthersPage()
         {
