@@ -632,8 +632,15 @@ namespace Game.Tests
                 rows[index].ItemButton.gameObject.SendMessage("OnPress", false);
                 FrameLoop.RunFrames(30);
             };
-            Func<bool> countAsked = () => UnityEngine.Object.FindObjectOfType<InputValueController>() != null
-                && UnityEngine.Object.FindObjectOfType<InputValueController>().gameObject.activeInHierarchy;
+            // The potion's press asks its count, which is then confirmed.
+            Action pressPotion = () =>
+            {
+                press(6);
+                InputValueController count = UnityEngine.Object.FindObjectOfType<InputValueController>();
+                Assert.True(count != null && count.gameObject.activeInHierarchy);
+                TownSession.Tap(count.GetComponentInParent<InputBaseController>().NextButton.gameObject);
+                FrameLoop.RunFrames(30);
+            };
             for (int i = 0; i < 6; i++)
             {
                 press(i);
@@ -641,20 +648,14 @@ namespace Game.Tests
             UILabel picked = page.SelectController.CurrentSelectItemCount;
             Assert.Equal("6/6", picked.text);
 
-            // With six picked, the potion's count is asked, then the pick refused.
-            press(6);
-            Assert.True(countAsked());
-            TownSession.Tap(UnityEngine.Object.FindObjectOfType<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
-            FrameLoop.RunFrames(30);
+            // With six picked, the potion's pick is refused.
+            pressPotion();
             Assert.Equal("6/6", picked.text);
 
-            // A ring let go, the potion is a new pick: its count is asked again.
+            // A ring let go, the potion is a new pick (its count asked again).
             press(0);
             Assert.Equal("5/6", picked.text);
-            press(6);
-            Assert.True(countAsked());
-            TownSession.Tap(UnityEngine.Object.FindObjectOfType<InputValueController>().GetComponentInParent<InputBaseController>().NextButton.gameObject);
-            FrameLoop.RunFrames(30);
+            pressPotion();
             Assert.Equal("6/6", picked.text);
         }
 
