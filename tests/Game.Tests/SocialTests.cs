@@ -525,6 +525,16 @@ namespace Game.Tests
             FrameLoop.RunFrames(15);
         }
 
+        /// <summary>The seller invites the buyer to trade, the buyer says yes and the page opens.</summary>
+        private static UITranCenterController OpenTradePage(OtherClient seller)
+        {
+            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
+            AnswerYes();
+            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
+            FrameLoop.RunFrames(60);
+            return GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+        }
+
         [Fact]
         public void AnInvitedTradeOpensThePageAndBothConfirmedOffersChangeHands()
         {
@@ -578,11 +588,7 @@ namespace Game.Tests
             PlayerInfo player = EnterBoth(out seller);
             Server.Menus.GmLevels["seller"] = 1;
             seller.Call(PlayerInfoRPC.SendGMCommand, "additem 20000001 1");
-            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
-            AnswerYes();
-            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
-            FrameLoop.RunFrames(60);
-            UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+            UITranCenterController page = OpenTradePage(seller);
             seller.MiscCmd(PlayerInfoRPC_MiscCmd.TradeUpdate, new long[] { 20000001, 0, 1 }, "buyer");
             Click(page.SubmitButton);
             seller.Call(PlayerInfoRPC.TradeSubmit, true, "buyer");
@@ -616,11 +622,7 @@ namespace Game.Tests
             }
             player.SendRPCSendGMCommand("additem 20000001 3");
             FrameLoop.RunFrames(15);
-            seller.Call(PlayerInfoRPC.InviteCmd, (int)InviteType.Trade, "buyer");
-            AnswerYes();
-            Assert.True(FrameLoop.RunUntil(() => GameObject.Find("UI Root/TransactionPage(Clone)") != null, 300));
-            FrameLoop.RunFrames(60);
-            UITranCenterController page = GameObject.Find("UI Root/TransactionPage(Clone)").GetComponentInChildren<UITranCenterController>();
+            UITranCenterController page = OpenTradePage(seller);
             Click(page.SelfList.ItemCells[0].ItemButton);
             Assert.True(FrameLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITranSelectList>() != null, 300));
             FrameLoop.RunFrames(30);
