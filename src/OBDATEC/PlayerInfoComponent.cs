@@ -1863,12 +1863,12 @@ namespace OBDATEC
                 else if (skill.SpreadPoint == SkillSpreadPoint.Target)
                 {
                     // Targets beyond MaximumRange are pulled in along the caster-to-target line,
-                    // to the spread distance of the current _skill from the caster.
-                    if (Vector3.Distance(gameObject.transform.position, skillPos) > SkillCommon.FindParam(_skill.MaximumRange))
+                    // to the spread distance of this skill from the caster.
+                    if (Vector3.Distance(gameObject.transform.position, skillPos) > SkillCommon.FindParam(skill.MaximumRange))
                     {
                         Vector3 vv = skillPos;
                         Vector3 skillDirection = (skillPos - gameObject.transform.position).normalized;
-                        skillDirection = skillDirection * SkillCommon.FindParam(_skill.SpreadParam1) +
+                        skillDirection = skillDirection * SkillCommon.FindParam(skill.SpreadParam1) +
                                            gameObject.transform.position;
                         effectObj.transform.position = skillDirection + Vector3.up * 0.1f;
                     }
@@ -1924,7 +1924,7 @@ namespace OBDATEC
 
                 //SkillRange45D的特別處理
                 _skillAngle = false;
-                if (_skill.SpreadShape == SkillSpreadShape.Sector && _skill.SpreadParam2 == 90)
+                if (skill.SpreadShape == SkillSpreadShape.Sector && skill.SpreadParam2 == 90)
                 {
                     _skillAngle = true;
                     effectObj.transform.localEulerAngles += Vector3.up * 45f;
@@ -2406,7 +2406,7 @@ namespace OBDATEC
                     // Without a target, the projectile flies to the end of the rectangle area at
                     // the launch height.
                     float radianAngle = gameObject.transform.localEulerAngles.y * Mathf.Deg2Rad;
-                    Vector3 hitRectanglePos = gameObject.transform.position + Vector3.up * script.gameObject.transform.position.y +
+                    Vector3 hitRectanglePos = gameObject.transform.position + Vector3.up * (script.gameObject.transform.position.y - gameObject.transform.position.y) +
                                               Vector3.forward * SkillCommon.FindParam(_skill.SpreadParam1) *
                                               Mathf.Cos(radianAngle) +
                                               Vector3.right * SkillCommon.FindParam(_skill.SpreadParam1) *
