@@ -340,6 +340,10 @@ namespace OBDATEC
                 _info.RemoveSetupEvent(OnSetupEvent);
                 _info.RemoveReceiveGMMessageEvent(OnReceiveGMMessage);
                 _info.RemoveDataChangeEvent(OnDataChange);
+                _info.RemoveBuffFloatingTextEvent(OnBuffSetFloatingText);
+                _info.RemoveBuffFloatingTextEvent(OnAddBuff);
+                _info.RemoveSkillAvatar(OnSkillAvatar);
+                _info.RemoveRemoveBuff(OnRemoveBuff);
                 if (_info is global::OBDATEC.ClientPlugin.PlayerInfo)
                 {
                     global::OBDATEC.ClientPlugin.PlayerInfo info2 = _info as global::OBDATEC.ClientPlugin.PlayerInfo;
@@ -1517,7 +1521,7 @@ namespace OBDATEC
                 {
                     CommonLogger.Error("[PlayerInfoComponent.OnCombat] MainPlayerInfoComponent is null");
                 }
-                if (attackerID == MainPlayerInfoComponent.Current.Info.ActorInfoID)
+                else if (attackerID == MainPlayerInfoComponent.Current.Info.ActorInfoID)
                 {
                     isMainPlayer = true;
                 }
@@ -1558,7 +1562,7 @@ namespace OBDATEC
                 {
                     // Damage on non-player characters from anyone other than the local player is
                     // marked as other, for a different text style.
-                    if (attackerID != MainPlayerInfoComponent.Current.Info.ActorInfoID)
+                    if (MainPlayerInfoComponent.IsCurrentNull() || attackerID != MainPlayerInfoComponent.Current.Info.ActorInfoID)
                     {
                         isOther = true;
                     }
@@ -1591,7 +1595,7 @@ namespace OBDATEC
                 int spCur = afterData - prevData;
                 bool spCurRise = spCur >= 0;
                 bool isMainPlayer = false;
-                if (attackerID == MainPlayerInfoComponent.Current.Info.ActorInfoID)
+                if (!MainPlayerInfoComponent.IsCurrentNull() && attackerID == MainPlayerInfoComponent.Current.Info.ActorInfoID)
                 {
                     isMainPlayer = true;
                 }
