@@ -2757,6 +2757,7 @@ namespace OBDATEC
 
 	            OBDATEC.ClientPlugin.PlayerInfo info = Info as OBDATEC.ClientPlugin.PlayerInfo;
 
+	            CurrentDownloadState = DownloadState.Loading;
 	            BaseRoleParams param = new BaseRoleParams((int)info.PlayerGender, info.PlayerHairStyle, info.PlayerFaceStyle);
 	            StartCoroutine(AvatarManager.Instance.DownloadBaseRoleAvatar((int)AvatarPosType.Count, param, (initAssets) =>
 	            {
@@ -2770,6 +2771,7 @@ namespace OBDATEC
 				            //Destroy 上一個角色
 				            DestroyCurrentRole(info);
 				            InitPlayerSetting(roleInstance, initAssets, info);
+				            CurrentDownloadState = DownloadState.None;
 			            }));
 		            });
 	            }));

@@ -1,6 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using ExitGames.Client.Photon;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
@@ -384,6 +387,55 @@ namespace Game.Tests
             PlayerInfoComponent shown = null;
             Assert.True(FrameLoop.RunUntil(() => (shown = Spawned("dressed")) != null, 100));
             Assert.Equal(Shirt, ((PlayerInfo)shown.Info).AvatarBodyUpper);
+        }
+
+        /// <summary>
+        /// Two avatar pieces another player puts on in the same update dress his shown model
+        /// through one download and one rebuild; a piece taken off once it is done rebuilds it again.
+        /// </summary>
+        [Fact]
+        public void TwoPiecesAnotherPutsOnInOneUpdateRebuildHisModelOnce()
+        {
+            const int Hat = 60400001;
+            const int Shirt = 60400002;
+            Server.Menus.GmLevels["changer"] = 1;
+            OtherClient changer = new OtherClient("changer");
+            changer.Call(PlayerInfoRPC.SendGMCommand, "additem " + Hat);
+            changer.Call(PlayerInfoRPC.SendGMCommand, "additem " + Shirt);
+            TownSession.EnterTown("watcher");
+            PlayerInfoComponent shown = null;
+            Assert.True(FrameLoop.RunUntil(() => (shown = Spawned("changer")) != null, 100));
+
+            // Both wear requests leave his client together, so their updates reach the onlooker in one frame.
+            PhotonPeer peer = (PhotonPeer)typeof(OtherClient).GetField("_peer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(changer);
+            peer.OpCustom((byte)OpCode.SyncEntityRPC, new Dictionary<byte, object>
+            {
+                { 0, (int)ViewType.Game }, { 1, changer.PlayerEntityID }, { 2, (byte)PlayerInfoRPC.AvatarOperation }, { 3, new object[] { (int)EquipOperation.On, "Hair", 0 } },
+            }, true);
+            peer.OpCustom((byte)OpCode.SyncEntityRPC, new Dictionary<byte, object>
+            {
+                { 0, (int)ViewType.Game }, { 1, changer.PlayerEntityID }, { 2, (byte)PlayerInfoRPC.AvatarOperation }, { 3, new object[] { (int)EquipOperation.On, "BodyUpper", 1 } },
+            }, true);
+            peer.Service();
+            int downloads = 0;
+            PlayerInfoComponent rebuilt = null;
+            Assert.True(FrameLoop.RunUntil(() =>
+            {
+                downloads = Math.Max(downloads, UnityEngine.Object.FindObjectsOfType<AvatarSetLoginProperty>().Length);
+                return (rebuilt = Spawned("changer")) != null && rebuilt != shown;
+            }, 100));
+            FrameLoop.RunFrames(30);
+            Assert.Equal(1, downloads);
+            Assert.Same(rebuilt, Spawned("changer"));
+            Assert.Equal(Hat, ((PlayerInfo)rebuilt.Info).AvatarHeadWear);
+            Assert.Equal(Shirt, ((PlayerInfo)rebuilt.Info).AvatarBodyUpper);
+
+            changer.Call(PlayerInfoRPC.AvatarOperation, (int)EquipOperation.Off, "Hair", 0);
+            PlayerInfoComponent undressed = Spawned("changer");
+            Assert.NotNull(undressed);
+            Assert.NotSame(rebuilt, undressed);
+            Assert.Equal(0, ((PlayerInfo)undressed.Info).AvatarHeadWear);
+            Assert.Equal(Shirt, ((PlayerInfo)undressed.Info).AvatarBodyUpper);
         }
 
         /// <summary>
