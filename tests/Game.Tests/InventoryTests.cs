@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using ExitGames.Client.Photon;
 using OBDATEC;
 using OBDATEC.ClientPlugin;
 using OBDATEC.Common;
@@ -407,16 +404,8 @@ namespace Game.Tests
             Assert.True(FrameLoop.RunUntil(() => (shown = Spawned("changer")) != null, 100));
 
             // Both wear requests leave his client together, so their updates reach the onlooker in one frame.
-            PhotonPeer peer = (PhotonPeer)typeof(OtherClient).GetField("_peer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(changer);
-            peer.OpCustom((byte)OpCode.SyncEntityRPC, new Dictionary<byte, object>
-            {
-                { 0, (int)ViewType.Game }, { 1, changer.PlayerEntityID }, { 2, (byte)PlayerInfoRPC.AvatarOperation }, { 3, new object[] { (int)EquipOperation.On, "Hair", 0 } },
-            }, true);
-            peer.OpCustom((byte)OpCode.SyncEntityRPC, new Dictionary<byte, object>
-            {
-                { 0, (int)ViewType.Game }, { 1, changer.PlayerEntityID }, { 2, (byte)PlayerInfoRPC.AvatarOperation }, { 3, new object[] { (int)EquipOperation.On, "BodyUpper", 1 } },
-            }, true);
-            peer.Service();
+            changer.Post(PlayerInfoRPC.AvatarOperation, (int)EquipOperation.On, "Hair", 0);
+            changer.Post(PlayerInfoRPC.AvatarOperation, (int)EquipOperation.On, "BodyUpper", 1);
             int downloads = 0;
             PlayerInfoComponent rebuilt = null;
             Assert.True(FrameLoop.RunUntil(() =>

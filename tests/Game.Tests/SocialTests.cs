@@ -202,11 +202,21 @@ namespace Game.Tests
 
         public void Call(PlayerInfoRPC funcID, params object[] args)
         {
+            Post(funcID, args);
+            Pump();
+        }
+
+        /// <summary>
+        /// Sends the call with no frames run, so calls posted back to back reach the others in
+        /// one update.
+        /// </summary>
+        public void Post(PlayerInfoRPC funcID, params object[] args)
+        {
             _peer.OpCustom((byte)OpCode.SyncEntityRPC, new Dictionary<byte, object>
             {
                 { 0, (int)ViewType.Game }, { 1, PlayerEntityID }, { 2, (byte)funcID }, { 3, args },
             }, true);
-            Pump();
+            _peer.Service();
         }
 
         public void MiscCmd(PlayerInfoRPC_MiscCmd subCode, long[] args, string jsonData)
