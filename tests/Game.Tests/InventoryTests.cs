@@ -457,6 +457,11 @@ namespace Game.Tests
             Assert.Equal(Potion, slots[(int)PotionType.HPPotion]);
             Assert.Equal(Potion, BasePlayerInfoMediator<SkillMediator>.Instance.GetItemBySlot((int)PotionType.HPPotion));
             Assert.True(info.EquippingIcon.activeSelf);
+
+            // Pressed again and the bag closed: the closed detail hears no more slot changes.
+            Press(bag, Potion);
+            Click(UIMgrMainUI.Instance.GetComponentInChildren<UIObjPlayerInfoTop>().transform.Find("CloseButton"));
+            Assert.DoesNotContain(BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotChangedCallback.GetInvocationList(), d => d.Target is StackableItemInfo);
         }
     }
 }
