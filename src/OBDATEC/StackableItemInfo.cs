@@ -66,9 +66,9 @@ namespace OBDATEC
             {
                 SetButtonDisplay(BaseData<int, UsableItemData>.Data[item.ItemID]);
 
-                // Only usable items subscribe. A TurnOn on the open panel (after a use) removes the
-                // last subscription first, so the one TurnOff unsubscribes it; removing a delegate
-                // that was never added has no effect.
+                // Only usable items subscribe. A TurnOn on the open panel (pressed again, or after a
+                // use) removes the last subscription first, so the one TurnOff unsubscribes it;
+                // removing a delegate that was never added has no effect.
                 BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotChangedCallback -= OnSlotChange;
                 BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotPosChangedCallback -= OnSlotItemPosChange;
                 BasePlayerInfoMediator<SkillMediator>.Instance.OnItemSlotChangedCallback += OnSlotChange;
