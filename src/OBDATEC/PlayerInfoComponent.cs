@@ -1562,7 +1562,7 @@ namespace OBDATEC
                 {
                     // Damage on non-player characters from anyone other than the local player is
                     // marked as other, for a different text style.
-                    if (MainPlayerInfoComponent.IsCurrentNull() || attackerID != MainPlayerInfoComponent.Current.Info.ActorInfoID)
+                    if (!isMainPlayer)
                     {
                         isOther = true;
                     }
